@@ -1,0 +1,29 @@
+using CYLAREX.EDIUS.Hub.Models;
+using CYLAREX.EDIUS.Hub.Models.EFKTrace;
+using CYLAREX.EDIUS.Exec;
+using HP.Render.Logging;
+using HP.Render.Logging.TraceableLogger;
+using HP.Render.Plan.Model;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.JsonPatch;
+using Microsoft.AspNetCore.JsonPatch.Operations;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Options;
+using System.Transactions;
+using XREService.Controllers;
+using XREService.Logging;
+using XREService.Models;
+using CYLAREX.Job.Extensions;
+using CYLAREX.EDIUS.Hub.Models.Search;
+using StringExtensions = CYLAREX.EDIUS.Hub.Models.StringExtensions;
+using CYLAREX.EDIUS.Hub.Models.Search.Operations;
+
+namespace CYLAREX.EDIUS.Hub.RenderService.Controllers
+{
+    /// <summary>
+    /// JobChecker API
+    /// </summary>
+    public partial class JobContextsController : XREJobContextsController
+    {
+    }
+}

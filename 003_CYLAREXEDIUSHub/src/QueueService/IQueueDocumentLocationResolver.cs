@@ -1,0 +1,5 @@
+namespace CYLAREX.EDIUS.Hub.QueueService {
+    public interface IQueueDocumentLocationResolver {
+        string GetDocumentLocation();
+    }
+}

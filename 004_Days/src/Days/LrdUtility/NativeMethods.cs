@@ -1,0 +1,17 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+namespace Days.LrdUtility
+{
+	/// <summary>
+	/// P/Invoke declarations for shlwapi size formatting.
+	/// </summary>
+	internal class NativeMethods
+	{
+		/// <summary>
+		/// cchBuf must not exceed pszBuf capacity; text is written into pszBuf.
+		/// </summary>
+		[DllImport("shlwapi.dll")]
+		internal static extern IntPtr StrFormatByteSize64(ulong qdw,StringBuilder pszBuf,uint cchBuf);
+	}
+}

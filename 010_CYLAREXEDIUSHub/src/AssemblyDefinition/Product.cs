@@ -1,0 +1,49 @@
+namespace AssemblyDefinition
+{
+    class LocalDefinition
+    {
+        public const string copyright_year = "2021";
+        public const string description = "Chorus Hub Identity Service";
+    }
+
+    class GlobalDefinition
+    {
+        protected const string _build_year = "2026";
+        protected const string _build_month = "10";
+        protected const string _build_day = "20";
+
+        protected const string _filever_major = "11";
+        protected const string _filever_minor = "5";
+        protected const string _filever_revision = "1";
+        protected const string _filever_build_number = "22591";
+
+        protected const string _prodver_major = "11";
+        protected const string _prodver_minor = "5";
+        protected const string _prodver_revision = "1";
+        protected const string _prodver_build_number = "22591";
+        protected const string _this_year = "2026";
+
+        protected const string _product_name = "EDIUS";
+
+        protected const string str_copyright_year = "2021-" + _this_year;
+        public const string company_name = "Example Vendor K.K.";
+        /// <summary>
+        /// Built by string concatenation of constants, so it stays a compile-time constant; for
+        /// example "11" + "." + "5" + "." + "1" + "." + "22591" gives "11.5.1.22591".
+        /// </summary>
+        public const string file_version = _filever_major + "." + _filever_minor + "." + _filever_revision + "." + _filever_build_number;
+        public const string product_name = "EDIUS";
+        public const string product_version = _prodver_major + "." + _prodver_minor + "." + _prodver_revision + "." + _prodver_build_number;
+        /// <summary>
+        /// Uses the protected _product_name rather than the public product_name; both hold "EDIUS"
+        /// today, so changing one without the other makes the trademark line disagree.
+        /// </summary>
+        public const string legal_trademarks = _product_name + " is a registered trademark of " + company_name;
+        public const string legal_copyright = "Copyright (C) " + str_copyright_year + " " + company_name + " All rights reserved.";
+        /// <summary>
+        /// Each assembly supplies its own LocalDefinition, so this picks up the per-assembly
+        /// description.
+        /// </summary>
+        public const string file_description = LocalDefinition.description;
+    }
+}

@@ -1,0 +1,5 @@
+using CYLAREX.EDIUS.Hub.Models;
+
+namespace CYLAREX.EDIUS.Hub.CBL
+{
+}

@@ -1,0 +1,69 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Primitives;
+using OpenIddict.Server;
+using OpenIddict.Validation;
+using System;
+using System.Threading.Tasks;
+
+namespace CYLAREX.EDIUS.Hub.IdentityService
+{
+    public class IssuerServerHandler<T> : IOpenIddictServerHandler<T> where T : OpenIddictServerEvents.BaseContext
+    {
+        private readonly IHttpContextAccessor _httpContextAccessor;
+
+        public IssuerServerHandler(IHttpContextAccessor httpContextAccessor)
+        {
+            _httpContextAccessor = httpContextAccessor;
+        }
+
+        public ValueTask HandleAsync(T context)
+        {
+            UriBuilder url = new(context.Issuer);
+            url.Path = "/edius-hub/identity/v1/".Trim('/');
+
+            if (_httpContextAccessor.HttpContext.Request.Headers.TryGetValue("X-Forwarded-Host", out StringValues hosts))
+            {
+                string[] parts = hosts[0].Split(':');
+                if (parts.Length == 2)
+                {
+                    url.Host = parts[0];
+                    url.Port = ushort.Parse(parts[1]);
+                }
+            }
+
+            context.Issuer = url.Uri;
+
+            return default;
+        }
+    }
+
+    public class IssuerValidationHandler<T> : IOpenIddictValidationHandler<T> where T : OpenIddictValidationEvents.BaseContext
+    {
+        private readonly IHttpContextAccessor _httpContextAccessor;
+
+        public IssuerValidationHandler(IHttpContextAccessor httpContextAccessor)
+        {
+            _httpContextAccessor = httpContextAccessor;
+        }
+
+        public ValueTask HandleAsync(T context)
+        {
+            UriBuilder url = new(context.Issuer);
+            url.Path = "/edius-hub/identity/v1/".Trim('/');
+
+            if (_httpContextAccessor.HttpContext.Request.Headers.TryGetValue("X-Forwarded-Host", out StringValues hosts))
+            {
+                string[] parts = hosts[0].Split(':');
+                if (parts.Length == 2)
+                {
+                    url.Host = parts[0];
+                    url.Port = ushort.Parse(parts[1]);
+                }
+            }
+
+            context.Issuer = url.Uri;
+
+            return default;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CYLAREX.EDIUS.Hub.Repository
+{
+    public class QueryExpression
+    {
+        public static QueryExpression Config()
+        {
+            return new QueryExpression();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// View of a background-music delete command. Its Dispose deletes native memory only when created
+/// as owning.
+/// </summary>
+public class ILrdStoryboardCommand_DeleteBGMClip : IDisposable {
+  private HandleRef swigCPtr;
+  protected bool swigCMemOwn;
+
+  internal ILrdStoryboardCommand_DeleteBGMClip(IntPtr cPtr, bool cMemoryOwn) {
+    swigCMemOwn = cMemoryOwn;
+    swigCPtr = new HandleRef(this, cPtr);
+  }
+
+  internal static HandleRef getCPtr(ILrdStoryboardCommand_DeleteBGMClip obj) {
+    return (obj == null) ? new HandleRef(null, IntPtr.Zero) : obj.swigCPtr;
+  }
+
+  ~ILrdStoryboardCommand_DeleteBGMClip() {
+    Dispose();
+  }
+
+  public virtual void Dispose() {
+    lock(this) {
+      if (swigCPtr.Handle != IntPtr.Zero) {
+        if (swigCMemOwn) {
+          swigCMemOwn = false;
+          DaysCorePINVOKE.delete_ILrdStoryboardCommand_DeleteBGMClip(swigCPtr);
+        }
+        swigCPtr = new HandleRef(null, IntPtr.Zero);
+      }
+      GC.SuppressFinalize(this);
+    }
+  }
+
+  /// <summary>
+  /// Each call returns a new owning vector, built without a null check. Dispose it to free native
+  /// memory promptly.
+  /// </summary>
+  public virtual ILrdBGMClipIDVector GetDeleteBGMClips() {
+    ILrdBGMClipIDVector ret = new ILrdBGMClipIDVector(DaysCorePINVOKE.ILrdStoryboardCommand_DeleteBGMClip_GetDeleteBGMClips(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+}

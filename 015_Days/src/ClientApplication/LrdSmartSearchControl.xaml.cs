@@ -1,0 +1,170 @@
+using Days.JalveRio;
+using Days.LrdConstant;
+using Days.LrdGlobalDataName;
+using Days.LrdUtility;
+using Days.Properties;
+using Days.Tools;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Days.ClientApplication
+{
+  /// <summary>
+  /// LrdSmartSearchControl.xaml の相互作用ロジック
+  /// </summary>
+  public partial class LrdSmartSearchControl : UserControl
+  {
+    #region +++++++++++++++++++++++++ Read/Write(Dependency的) +++++++++++++++
+    public LrdSmartSearchControl_VM mSSVM
+    {
+      get { return (LrdSmartSearchControl_VM)GetValue(mSSVMProperty); }
+      set { SetValue(mSSVMProperty, value); }
+    }
+
+    public static readonly DependencyProperty mSSVMProperty =
+    DependencyProperty.Register(
+      "mSSVM"
+      , typeof( LrdSmartSearchControl_VM )
+      , typeof( LrdSmartSearchControl )
+      , new PropertyMetadata( null, OnSSVMChanged ) );
+
+    public static void OnSSVMChanged(
+                        DependencyObject d, DependencyPropertyChangedEventArgs e )
+    {
+      var SSC = d as LrdSmartSearchControl;
+      if( SSC is null ) {
+        return;
+      }
+
+      // Binding the view model as DataContext lets the XAML bindings resolve against it; the combo
+      // and tag list are also fed directly below.
+      SSC.DataContext = e.NewValue;
+
+      // Assumes the new value is a LrdSmartSearchControl_VM; a null or other type here throws on
+      // the member access.
+      SSC.CategolyCombo.ItemsSource = ( e.NewValue as LrdSmartSearchControl_VM ).insertItems;
+
+      SSC.TagList.ItemsSource = ( e.NewValue as LrdSmartSearchControl_VM ).TagListVM;
+
+      // Keeps a typed copy so the event handlers can reach the view model without casting
+      // DataContext.
+      SSC.SSVM = ( e.NewValue as LrdSmartSearchControl_VM );
+    }
+    #endregion
+
+    private LrdSmartSearchControl_VM SSVM;
+    private LrdSmartSearchListBox_VM SSLBVM;
+
+    private LrdGlobalData GD = LrdGlobalData.GetInstance();
+
+
+    public LrdSmartSearchControl()
+    {
+      this.InitializeComponent();
+
+      // Read right after InitializeComponent, before any mSSVM is assigned, so this only holds a
+      // value set elsewhere in XAML.
+      this.SSLBVM = this.DataContext as LrdSmartSearchListBox_VM;
+
+      string[] tag
+        = { 
+            Properties.Resources.RES_v03_strKiro, 
+            Properties.Resources.RES_v03_strMega, 
+            Properties.Resources.RES_v03_strGiga
+          };
+
+      this.FromCom.ItemsSource = tag;
+      this.ToCom.ItemsSource = tag;
+
+      // Each duration box holds a reference to the other so the two ends of the range can see each
+      // other.
+      this.FromTextD.otherBox = this.ToTextD;
+      this.ToTextD.otherBox = this.FromTextD;
+    }
+
+    public LrdSmartSearchControl( ListBox box, string select, ulong id = 0U )
+    {
+      this.InitializeComponent();
+    }
+
+
+    //  コントロールのロード後の処理（こちらから発行する初期化）
+    private void Smart_Loaded( object sender, RoutedEventArgs e )
+    {
+      // Selecting the enclosing ListBox row makes this condition the active one as soon as it
+      // loads.
+      var itemlist = VirtualTreeTools.FindVisualParent<ListBox>( this );
+      if( itemlist != null ) {
+        itemlist.SelectedItem = this;
+        this.SSVM.SelectedItem = this.SSVM.InitString;
+        this.SearchText.Focus();
+      }
+      // Signalled even when no parent ListBox is found, so anything waiting on initialization is
+      // always released.
+      this.SSVM.InitEvent.Set();
+    }
+
+    private void SmartSearch_PreviewMouseup( object sender, RoutedEventArgs e )
+    {
+      var itemlist = VirtualTreeTools.FindVisualParent<ListBox>( this );
+      if( itemlist != null ) {
+        itemlist.SelectedItem = this;
+
+        // Clicks on the row's own interactive parts are left to those parts; only clicks elsewhere
+        // open the shoot-date calendar.
+        if( e.Source is ComboBox ) {
+          return;
+        }
+        if( e.Source is Button ) {
+          return;
+        }
+        if( e.Source is TextBlock ) {
+          return;
+        }
+        if( e.Source is LrdImageButton ) {
+          return;
+        }
+        if( SSVM?.SelectedItemString == Properties.Resources.RES_strShootDate ) {
+          SSVM?.Calendar();
+        }
+
+      }
+    }
+
+    private void DropdownOpened( object sender, EventArgs e )
+    {
+      // Deferred so the item containers exist by the time the loop looks them up;
+      // ContainerFromIndex returns null until they are generated.
+      Application.Current.Dispatcher.BeginInvoke( new Action( () =>
+        {
+          try {
+            foreach( var x in LrdSmartSearchControl_VM.SelectedCategory ) {
+              // Stored category values are 1-based while combo indices are 0-based; a category
+              // already used by another row is disabled unless it is this row's own selection.
+              if( this.CategolyCombo.SelectedIndex != x.Value - 1 ) {
+                var combo
+                = this.CategolyCombo.ItemContainerGenerator.ContainerFromIndex( x.Value - 1 );
+                if( combo != null ) {
+                  ( ( ComboBoxItem )combo ).IsEnabled = false;
+                }
+              }
+            }
+          }
+          catch { }
+        } )
+      );
+    }
+
+    private void DropdownClosed( object sender, EventArgs e )
+    {
+      // Re-enables every item so the disabled state from the last opening does not linger.
+      for( int i = 0; i < this.CategolyCombo.Items.Count; i++ ) {
+        var combo = this.CategolyCombo.ItemContainerGenerator.ContainerFromIndex( i );
+        if( combo != null ) {
+          ( ( ComboBoxItem )combo ).IsEnabled = true;
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,95 @@
+using System.Diagnostics;
+using System.Windows.Markup;
+using DaysCore;
+using Days.GetFunction;
+using Days.Tools;
+using LrdBind.LrdTool.Command;
+using Days.UnLockerPage;
+using static System.Net.Mime.MediaTypeNames;
+using StackPanel = System.Windows.Controls.StackPanel;
+using DataObject = System.Windows.DataObject;
+using Application = System.Windows.Application;
+using Kernel32 = Vanara.PInvoke.Kernel32;
+using ProcessModule = System.Diagnostics.ProcessModule;
+using VisualTreeHelper = System.Windows.Media.VisualTreeHelper;
+using Vanara.PInvoke;
+
+#region    社内部品
+
+using Days.LrdConstant;
+using Days.LrdGlobalDataName;
+using Days.LrdUtility;
+using Days.LrdResource.uc;
+using Days.JalveRio;
+using Days.LrdCommon;
+using Days.LrdImageItem;
+using Days.LrdResource.Animation;
+using Days.LrdSideBar;
+using Days.LrdLabel;
+using Days.LrdGhoastWindow;
+using Days.ClipSceneControl;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+using System.Reactive.Linq;
+using System.Reactive.Concurrency;
+using System.Reactive.Disposables;
+using System.Reactive;
+using Microsoft.Xaml.Behaviors;
+using LrdBind.LrdTool.Command.Std;
+using Days.LrdResource.AlbumMake.page;
+using Microsoft.Windows.Shell;
+#endregion
+
+#region    外部
+
+using System.ComponentModel;
+using System.Diagnostics.CodeAnalysis;
+using System.Reflection.Emit;
+using System.Threading.Channels;
+using System.Runtime.Serialization.Json;
+using System.Runtime.CompilerServices;
+using static System.Math;
+using System.ServiceModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+using System.Windows.Threading;
+using System.Security.AccessControl;
+using System.Security.Principal;
+
+using EHServiceUtil;
+
+
+using LrdBind.LrdTool;
+using LrdBind.LrdTool.Command.Shared;
+
+using Days.LrdEventLogger;
+
+using Days.ClientApplication.Page.ScenePicker.Undo;
+using Days.ClientApplication.Page.MarkerEditor.Undo;
+
+#endregion
+using Days.LrdResource;
+
+using Microsoft.Win32;
+
+namespace Days.ClientApplication;
+#pragma warning disable // Disable all warnings
+/// <summary>
+/// MainWindow.xaml の相互作用ロジック
+/// </summary>
+
+#pragma warning restore // Restore all warnings
+public partial class MainWindow : Window, IDisposable, IComponentConnector, IStyleConnector
+{
+    /// <summary>
+    /// Callback the window uses to report a colour change. It carries only the sender and no colour
+    /// value, so a handler has to read the current colour itself, typically from the sender.
+    /// Because it is declared inside MainWindow, outside code refers to it as
+    /// MainWindow.ChangeColorHandler. Changing this signature breaks every method and event already
+    /// bound to it.
+    /// </summary>
+    public delegate void ChangeColorHandler(object sender);
+}

@@ -1,0 +1,23 @@
+namespace Days.Converter
+{
+    using System;
+
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Media.Animation;
+    using System.Windows.Threading;
+
+    using Days.ImagePlugIn;
+    using Days.ViewModel;
+    using JalveRio.Style.UIFramework;
+    using LrdGlobalDataName;
+
+    /// <summary>
+    /// Exposes a read-only flag that is always true, because nothing in this class writes _on.
+    /// </summary>
+    public class GPXRead
+    {
+        public bool GPXOn { get { return this._on; } }
+        private bool _on = true;
+    }
+}

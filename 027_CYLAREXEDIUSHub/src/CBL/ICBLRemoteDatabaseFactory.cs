@@ -1,0 +1,7 @@
+namespace CYLAREX.EDIUS.Hub.CBL
+{
+    public interface ICBLRemoteDatabaseFactory
+    {
+        ICBLRemoteDatabase CreateRemoteDatabase(CBLRemoteConfig config);
+    }
+}

@@ -1,0 +1,7 @@
+namespace CYLAREX.EDIUS.Hub
+{
+    public interface IDBConfig
+    {
+        void EnableFileLogging(bool enabled);
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace CYLAREX.EDIUS.Hub
+{
+    public interface IDBDataMigration
+    {
+        /// <summary>
+        /// The callback is optional and receives a string and two DBSchemaVersions.
+        /// </summary>
+        DBDataMigrationResult Migrate(DBDataMigrationFlags flags, Action<string, DBSchemaVersions, DBSchemaVersions> doMigration = null);
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Json.Patch;
+using Json.Pointer;
+using Microsoft.Extensions.Logging;
+
+namespace CYLAREX.EDIUS.Hub
+{
+    public class JsonPatchService : IJsonPatchService
+    {
+        private readonly ILogger<JsonPatchService> logger;
+
+        public JsonPatchService(ILogger<JsonPatchService> logger)
+        {
+            this.logger = logger;
+        }
+
+        public string ApplyJsonPatch(string target_json_str, JsonElement je_patch)
+        {
+            try
+            {
+                string json_patch_str = je_patch.SerializeToJsonString();
+                // The patch element is converted to text and parsed again as a JsonPatch.
+                var patch = JsonSerializer.Deserialize<JsonPatch>(json_patch_str);
+                var node = JsonNode.Parse(target_json_str);
+                // A failed apply is not thrown here; its Result is read next, and any exception
+                // raised there is logged with both JSONs and rethrown.
+                var updates = patch.Apply(node);
+                return updates.Result.ToJsonString(EHCommonExtensions.CustomJsonSerializerOptions);
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, $"Failed to patch:\nTarget:\n{target_json_str}\nPatch:\n{je_patch.SerializeToJsonString()}\n");
+                throw;
+            }
+        }
+    }
+
+    public static class JsonPatchExtensions
+    {
+        public static T ApplyJsonPatch<T>(this IJsonPatchService svc, T target, JsonElement patch)
+        {
+            // A round trip through JSON, so only the serialized members of T survive the patch.
+            var json_str = target.SerializeToJsonString();
+            var json2 = svc.ApplyJsonPatch(json_str, patch);
+            return json2.DeserializeJsonString<T>();
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+
+namespace CYLAREX.EDIUS.Hub.Models
+{
+    /// <summary>
+    /// Reorder is a separate operation from Update.
+    /// </summary>
+    public enum ChangeOperation
+    {
+        Create,
+        Update,
+        Delete,
+        Reorder,
+    }
+
+    public enum ArrayPatchOperation
+    {
+        Upsert,
+        Delete
+    }
+
+    public enum ChangeType
+    {
+        Asset,
+        Association,
+        Marker,
+        Project,
+        Clip,
+        SyncTarget,
+        SyncContext,
+        MetadataSchema,
+        Attachment,
+        Configuration,
+        RenderJob,
+        User,
+        Queue,
+        QueueJob,
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Text.Json.Serialization;
+
+namespace CYLAREX.EDIUS.Hub.Models
+{
+    public interface IModifiedHolder
+    {
+        DateTime? modified { get; set; }
+    }
+}

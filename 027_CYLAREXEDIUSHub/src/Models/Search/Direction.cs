@@ -1,0 +1,8 @@
+namespace CYLAREX.EDIUS.Hub.Models.Search
+{
+    public enum Direction
+    {
+        Asc,
+        Desc
+    }
+}

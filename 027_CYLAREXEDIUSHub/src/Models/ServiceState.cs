@@ -1,0 +1,8 @@
+namespace CYLAREX.EDIUS.Hub.Models
+{
+    public enum ServiceState
+    {
+        Ready,
+        UnderMaintenance
+    }
+}
