@@ -28,6 +28,9 @@ namespace EHServiceUtility
 
         #region json ファイル名
 
+        /// <summary>ProgramData フォルダー (環境変数 ProgramData があればそれを使う)</summary>
+        public static string ProgramDataFolder = Environment.GetEnvironmentVariable("ProgramData") ?? Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+
         /// <summary>json ファイル名</summary>
         public const string jsonString = "appsettings.json";
 
@@ -55,7 +58,7 @@ namespace EHServiceUtility
         /// <param name="service">Service</param>
         /// <param name="isHttps">https かどうか</param>
         /// <returns>Service の Port 番号</returns>
-        public static ushort GetServicePortSetting(serviceEnum service, bool isHttps)
+        public static ushort GetServicePortSetting(serviceEnum service, bool isHttps = false)
         {
             try
             {
@@ -205,7 +208,7 @@ namespace EHServiceUtility
         /// <returns>Service のフォルダー</returns>
         public static string GetProgramDataServiceFolder(string name)
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), gvString, hubString, name);
+            return Path.Combine(ProgramDataFolder, gvString, hubString, name);
         }
 
         /// <summary>
@@ -358,7 +361,7 @@ namespace EHServiceUtility
         /// <param name="service">Service</param>
         /// <param name="useInternalUrl">Hub 内部の Url かどうか</param>
         /// <returns>Base Url</returns>
-        public static string GetBaseUrl(serviceEnum service, bool useInternalUrl)
+        public static string GetBaseUrl(serviceEnum service, bool useInternalUrl = true)
         {
             // Every URL points at localhost; only the scheme, the port and the path differ between
             // services.

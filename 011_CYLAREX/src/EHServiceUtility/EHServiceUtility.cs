@@ -91,5 +91,9 @@ namespace EHServiceUtility
     [StringValue("Sync Service")] SyncGateway,
     [StringValue("Asset Admin Engine")] AssetAdminEngine,
     [StringValue("Queue Service")] Queue,
+    /// <summary>
+    /// Has no ProgramData folder and no route; EHServiceUtil gives it the fallback port and an empty URL.
+    /// </summary>
+    [StringValue("Eds")] Eds,
   }
 }

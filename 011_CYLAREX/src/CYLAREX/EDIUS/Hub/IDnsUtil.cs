@@ -14,6 +14,6 @@ namespace CYLAREX.EDIUS.Hub
     /// <summary>
     /// Overload taking the address as a uint instead of an IP string.
     /// </summary>
-    DnsUtil.RegisterContext RegisterService(string serviceName, string hostName, uint addr, ushort port, DnsUtil.RegisterOptions opts);
+    DnsUtil.RegisterContext RegisterService(string serviceName, string hostName, uint addr, ushort port, DnsUtil.RegisterOptions opts = null);
   }
 }

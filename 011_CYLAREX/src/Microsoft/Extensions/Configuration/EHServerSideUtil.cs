@@ -14,7 +14,7 @@ namespace Microsoft.Extensions.Configuration
         public static string OldSettingsDir(this serviceEnum serviceName)
         {
             return Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+                EHServiceUtility.EHServiceUtil.ProgramDataFolder,
                 EHServiceUtility.EHServiceUtil.gvString,
                 EHServiceUtility.EHServiceUtil.oldHubString,
                 serviceName.GetStringValue());
