@@ -195,6 +195,12 @@ namespace Vanara.PInvoke
                 return Win32Error.ERROR_INVALID_PARAMETER;
             }
             var serviceType = new DomainName(pRequest.QueryName.TrimEnd('.'));
+            // The query names the type in "local"; Makaretu adds the domain itself.
+            var labels = serviceType.Labels.ToList();
+            if (labels.Count > 1 && string.Equals(labels[labels.Count - 1], "local", StringComparison.OrdinalIgnoreCase))
+            {
+                labels.RemoveAt(labels.Count - 1);
+            }
             if (!TryGetDiscovery(out var sd, out var error))
             {
                 return error;
@@ -222,7 +228,7 @@ namespace Vanara.PInvoke
             };
             sd.ServiceInstanceDiscovered += handler;
             pCancel.reserved = AddRequest(() => sd.ServiceInstanceDiscovered -= handler);
-            sd.QueryServiceInstances(serviceType);
+            sd.QueryServiceInstances(new DomainName(labels.ToArray()));
             return Win32Error.DNS_REQUEST_PENDING;
         }
 
