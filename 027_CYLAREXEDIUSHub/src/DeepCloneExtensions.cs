@@ -46,7 +46,7 @@ public static class DeepCloneExtensions
         // Any non-null value goes through a JSON round trip, so the result is always a new
         // instance.
         if (source is not object d) return null;
-        return d.DuplicateViaJson<T>();
+        return ((T)d).DuplicateViaJson();
     }
 
     /// <summary>

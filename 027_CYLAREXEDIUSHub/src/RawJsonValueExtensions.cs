@@ -232,7 +232,7 @@ public static class RawJsonValueExtensions
     private static void StartRawJsonBuffering(ref Utf8JsonReader reader, ParseContext c)
     {
         c.bufferWriter = RecyclableMemory.StreamManager.GetStream();
-        c.jsonWriter = new Utf8JsonWriter(c.bufferWriter, new JsonWriterOptions
+        c.jsonWriter = new Utf8JsonWriter((Stream)c.bufferWriter, new JsonWriterOptions
         {
             SkipValidation = true, // We don't need round trip validation here, since if we're buffering, we've already passed through the only reader
             Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
@@ -446,9 +446,8 @@ public static class RawJsonValueExtensions
 
             // Partly built objects and the result are disposed when they are IDisposable, so a
             // failed parse does not leak pooled buffers.
-            stackedObjs.Select(x => x as IDisposable)
-                .Append(result as IDisposable)
-                .DisposeAll();
+            ScopedMultiDisposer.DisposeAll(stackedObjs.Select(x => x as IDisposable)
+                .Append(result as IDisposable));
             stackedObjs.Clear();
             result = default;
         }

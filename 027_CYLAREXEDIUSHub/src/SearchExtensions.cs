@@ -387,7 +387,7 @@ namespace CYLAREX.EDIUS.Hub
                     return (long)((double)m.pos.Value * f.denominator / f.numerator * 1000000);
                 }
             }
-            else if (m != null && m.incalc != null && m.incalc == Models.Incalculable.PlusInfinite)
+            else if (m != null && m.incalc != null && m.incalc == Models.Incalculable.Infinite)
             {
                 // pos takes precedence over incalc. pos without unit yields null.
                 return long.MaxValue;

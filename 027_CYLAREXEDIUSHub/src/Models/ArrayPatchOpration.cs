@@ -1,6 +1,5 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using EH.Common;
 using Swashbuckle.AspNetCore.Annotations;
 
 namespace CYLAREX.EDIUS.Hub.Models;

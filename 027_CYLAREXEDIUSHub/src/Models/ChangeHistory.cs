@@ -13,12 +13,6 @@ namespace CYLAREX.EDIUS.Hub.Models
         Reorder,
     }
 
-    public enum ArrayPatchOperation
-    {
-        Upsert,
-        Delete
-    }
-
     public enum ChangeType
     {
         Asset,

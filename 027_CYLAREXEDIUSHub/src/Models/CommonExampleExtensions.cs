@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json.Nodes;
 using Microsoft.OpenApi;
-using CYLAREX.EDIUS.Hub.Models.Common;
 
 namespace CYLAREX.EDIUS.Hub.Models;
 

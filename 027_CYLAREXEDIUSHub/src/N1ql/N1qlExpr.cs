@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using CYLAREX.EDIUS.Hub.Common;
 using CYLAREX.EDIUS.Hub.Models;
 
 namespace CYLAREX.EDIUS.Hub.N1ql

@@ -1,4 +1,3 @@
-using CYLAREX.EDIUS.Hub.Common;
 using CYLAREX.EDIUS.Hub.Models;
 using System;
 using System.Collections.Generic;
@@ -101,7 +100,7 @@ namespace CYLAREX.EDIUS.Hub.N1ql
         public static IN1qlExpr? ToN1qlExpr(this string? value, string property, QueryOpe ope)
         {
             if (value == null) return null;
-            else if (ope == QueryOpe.EqualTo) return N1qlExpr.Property(property).EqualTo(N1qlExpr.String(value));
+            else if (ope == QueryOpe.Equal) return N1qlExpr.Property(property).EqualTo(N1qlExpr.String(value));
             else if (ope == QueryOpe.NotEqual) return N1qlExpr.Property(property).NotEqualTo(N1qlExpr.String(value));
             else throw new ArgumentException();
         }
