@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using EH.Common;
 using CYLAREX.EDIUS.Hub.Models;
 using Microsoft.Extensions.Logging;
 
@@ -101,11 +100,11 @@ public class AssetModelService : IAssetModelService
         // A null id passes; each caller checks for missing ids separately where one is required.
         if (id?.StartsWith('_') == true)
         {
-            throw new EHubException(EHubError.InvalidRequest, id + " starts '_'");
+            throw new EHubException(EHubError.InvalidArg, id + " starts '_'");
         }
         if (id?.Contains(':') == true)
         {
-            throw new EHubException(EHubError.InvalidRequest, id + " contains ':'");
+            throw new EHubException(EHubError.InvalidArg, id + " contains ':'");
         }
     }
 
@@ -113,13 +112,13 @@ public class AssetModelService : IAssetModelService
     {
         if (!asset.assetType.HasValue)
         {
-            throw new EHubException(EHubError.InvalidRequest, "'assetType' is missing in Asset.");
+            throw new EHubException(EHubError.InvalidArg, "'assetType' is missing in Asset.");
         }
         if (asset.assetType == AssetType.SmartBin)
         {
             if (asset.metadata?.properties?.Find(x => x.key == Asset.SmartBinParameterKey) == null)
             {
-                throw new EHubException(EHubError.InvalidRequest, "'" + Asset.SmartBinParameterKey + "' MetadataProperty is missing in SmartBin Asset.");
+                throw new EHubException(EHubError.InvalidArg, "'" + Asset.SmartBinParameterKey + "' MetadataProperty is missing in SmartBin Asset.");
             }
         }
         ValidateEntityID(asset.id);
@@ -129,11 +128,11 @@ public class AssetModelService : IAssetModelService
     {
         if (association.state == AssociationState.Ready && string.IsNullOrEmpty(association.uri))
         {
-            throw new EHubException(EHubError.InvalidRequest, "'uri' is missing even though state is 'Ready'.");
+            throw new EHubException(EHubError.InvalidArg, "'uri' is missing even though state is 'Ready'.");
         }
         if (!association.type.HasValue)
         {
-            throw new EHubException(EHubError.InvalidRequest, "'type' is missing in Association.");
+            throw new EHubException(EHubError.InvalidArg, "'type' is missing in Association.");
         }
         ValidateEntityID(association.id);
     }
@@ -142,7 +141,7 @@ public class AssetModelService : IAssetModelService
     {
         if (string.IsNullOrEmpty(project.id))
         {
-            throw new EHubException(EHubError.InvalidRequest, "'id' is missing in Project.");
+            throw new EHubException(EHubError.InvalidArg, "'id' is missing in Project.");
         }
         ValidateEntityID(project.id);
         project.tlsequences?.ForEach(tlseq =>
@@ -163,7 +162,7 @@ public class AssetModelService : IAssetModelService
     {
         if (string.IsNullOrEmpty(tlseq.id))
         {
-            throw new EHubException(EHubError.InvalidRequest, "'id' is missing in TLSequence.");
+            throw new EHubException(EHubError.InvalidArg, "'id' is missing in TLSequence.");
         }
         ValidateEntityID(tlseq.id);
     }
@@ -172,7 +171,7 @@ public class AssetModelService : IAssetModelService
     {
         if (string.IsNullOrEmpty(bin.id))
         {
-            throw new EHubException(EHubError.InvalidRequest, "'id' is missing in Bin.");
+            throw new EHubException(EHubError.InvalidArg, "'id' is missing in Bin.");
         }
         ValidateEntityID(bin.id);
     }
@@ -181,11 +180,11 @@ public class AssetModelService : IAssetModelService
     {
         if (string.IsNullOrEmpty(smartBin.id))
         {
-            throw new EHubException(EHubError.InvalidRequest, "'id' is missing in SmartBin.");
+            throw new EHubException(EHubError.InvalidArg, "'id' is missing in SmartBin.");
         }
         if (smartBin.search?.query == null)
         {
-            throw new EHubException(EHubError.InvalidRequest, "'search.query' is missing in SmartBin.");
+            throw new EHubException(EHubError.InvalidArg, "'search.query' is missing in SmartBin.");
         }
         ValidateEntityID(smartBin.id);
     }
@@ -194,7 +193,7 @@ public class AssetModelService : IAssetModelService
     {
         if (string.IsNullOrEmpty(clip.id))
         {
-            throw new EHubException(EHubError.InvalidRequest, "'id' is missing in Clip.");
+            throw new EHubException(EHubError.InvalidArg, "'id' is missing in Clip.");
         }
         ValidateEntityID(clip.id);
     }
@@ -203,14 +202,14 @@ public class AssetModelService : IAssetModelService
     {
         if (string.IsNullOrEmpty(marker.id))
         {
-            throw new EHubException(EHubError.InvalidRequest, "'id' is missing in Marker.");
+            throw new EHubException(EHubError.InvalidArg, "'id' is missing in Marker.");
         }
         // Deleted markers skip the markerType check and only need an id.
         if (marker.deleted != true) // Deletion marker does not have these values
         {
             if (!marker.markerType.HasValue)
             {
-                throw new EHubException(EHubError.InvalidRequest, "'markerType' is missing in Marker.");
+                throw new EHubException(EHubError.InvalidArg, "'markerType' is missing in Marker.");
             }
         }
         ValidateEntityID(marker.id);
@@ -228,7 +227,7 @@ public class AssetModelService : IAssetModelService
         {
             if (attachment.content == null)
             {
-                throw new EHubException(EHubError.InvalidRequest, "'content' is missing in Attachment.");
+                throw new EHubException(EHubError.InvalidArg, "'content' is missing in Attachment.");
             }
         }
         ValidateEntityID(attachment.id);

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using CYLAREX.EDIUS.Hub.Models;
-using EH.Common;
 
 namespace CYLAREX.EDIUS.Hub;
 

@@ -49,7 +49,7 @@ public class ChangeBuffer<T> : IChangeBuffer<T>, IDisposable where T : ChangeTag
     {
         lock (this.changes)
         {
-            this.changes.Enqueue((null, true));
+            this.changes.Enqueue((default, true));
         }
         this.signal.Release();
     }
@@ -57,13 +57,13 @@ public class ChangeBuffer<T> : IChangeBuffer<T>, IDisposable where T : ChangeTag
     private void _Push(ChangeMessage changeMsg, string originatorId)
     {
         // The originator from the HTTP context is stamped only when the metadata carries no
-        // X-Originator-Id key. A null message also reaches this branch.
-        if (changeMsg?.metadata?.ContainsKey("X-Originator-Id") != true)
+        // originatorId key.
+        if (changeMsg.metadata?.ContainsKey(Constants.OriginatorMetadataKey) != true)
         {
             if (!string.IsNullOrEmpty(originatorId))
             {
                 changeMsg.metadata ??= new GenericObject();
-                changeMsg.metadata["originatorId"] = originatorId.ObjectToJsonElement();
+                changeMsg.metadata[Constants.OriginatorMetadataKey] = originatorId.ObjectToJsonElement();
             }
         }
 

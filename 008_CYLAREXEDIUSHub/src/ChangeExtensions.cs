@@ -55,7 +55,7 @@ public static class ChangeExtensions
         // A DELETE may pass only the former versions. Moving them into models makes the deleted
         // documents the payload, and clearing formerModels keeps the update comparison out of the
         // delete path.
-        if (change.changeOperation == Models.ChangeOperation.DELETE
+        if (change.changeOperation == Models.ChangeOperation.Delete
             && models == null
             && formerModels != null)
         {
@@ -374,7 +374,7 @@ public static class ChangeExtensions
 
         // Same deletion issue happened to markers from another direction (clip deleted). 
         // The deletion of markers should separated from the clips.
-        if (changeOperation == Models.ChangeOperation.DELETE)
+        if (changeOperation == Models.ChangeOperation.Delete)
             _GetSubDocChanges<Models.Marker>(
                 changed,
                 changeOperation,
@@ -394,7 +394,7 @@ public static class ChangeExtensions
             null);
 
         // On create, markers come last, after the associations and clips they hang from.
-        if (changeOperation == Models.ChangeOperation.CREATE)
+        if (changeOperation == Models.ChangeOperation.Create)
             _GetSubDocChanges<Models.Marker>(
                 changed,
                 changeOperation,
@@ -611,9 +611,9 @@ public static class ChangeExtensions
             addAssetInfo: addAssetInfo);
 
         // Creates, then updates, then deletes for this sub-document type.
-        _GetSubDocChanges<T>(changed, Models.ChangeOperation.CREATE, res.news, null);
-        _GetSubDocChanges<T>(changed, Models.ChangeOperation.UPDATE, res.currents, res.formers);
-        _GetSubDocChanges<T>(changed, Models.ChangeOperation.DELETE, res.deleteds, null);
+        _GetSubDocChanges<T>(changed, Models.ChangeOperation.Create, res.news, null);
+        _GetSubDocChanges<T>(changed, Models.ChangeOperation.Update, res.currents, res.formers);
+        _GetSubDocChanges<T>(changed, Models.ChangeOperation.Delete, res.deleteds, null);
     }
 
     static void OnAssetChanging(
@@ -625,7 +625,7 @@ public static class ChangeExtensions
         if (assets == null || assets.Count == 0)
             return;
 
-        if (changeOperation == Models.ChangeOperation.DELETE)
+        if (changeOperation == Models.ChangeOperation.Delete)
         {
             _OnAssetCreateDelete(
                 changed,
@@ -634,7 +634,7 @@ public static class ChangeExtensions
 
             return;
         }
-        else if (changeOperation == Models.ChangeOperation.UPDATE)
+        else if (changeOperation == Models.ChangeOperation.Update)
         {
             if (formers != null)
             {
@@ -691,7 +691,7 @@ public static class ChangeExtensions
         if (assets == null || assets.Count == 0)
             return;
 
-        if (changeOperation == Models.ChangeOperation.CREATE)
+        if (changeOperation == Models.ChangeOperation.Create)
         {
             _OnAssetCreateDelete(changed, changeOperation, assets);
             return;
@@ -707,7 +707,7 @@ public static class ChangeExtensions
         if (associations == null || associations.Count == 0)
             return;
 
-        if (changeOperation == Models.ChangeOperation.DELETE)
+        if (changeOperation == Models.ChangeOperation.Delete)
         {
             _OnAssociationCreateDelete(
                 changed,
@@ -716,7 +716,7 @@ public static class ChangeExtensions
 
             return;
         }
-        else if (changeOperation == Models.ChangeOperation.UPDATE)
+        else if (changeOperation == Models.ChangeOperation.Update)
         {
             if (formers != null)
             {
@@ -739,7 +739,7 @@ public static class ChangeExtensions
         if (associations == null || associations.Count == 0)
             return;
 
-        if (changeOperation == Models.ChangeOperation.CREATE)
+        if (changeOperation == Models.ChangeOperation.Create)
         {
             _OnAssociationCreateDelete(changed, changeOperation, associations);
             return;
@@ -755,7 +755,7 @@ public static class ChangeExtensions
         if (clips == null || clips.Count == 0)
             return;
 
-        if (changeOperation == Models.ChangeOperation.DELETE)
+        if (changeOperation == Models.ChangeOperation.Delete)
         {
             _OnClipCreateDelete(
                 changed,
@@ -764,7 +764,7 @@ public static class ChangeExtensions
 
             return;
         }
-        else if (changeOperation == Models.ChangeOperation.UPDATE)
+        else if (changeOperation == Models.ChangeOperation.Update)
         {
             if (formers != null)
             {
@@ -787,7 +787,7 @@ public static class ChangeExtensions
         if (clips == null || clips.Count == 0)
             return;
 
-        if (changeOperation == Models.ChangeOperation.CREATE)
+        if (changeOperation == Models.ChangeOperation.Create)
         {
             _OnClipCreateDelete(changed, changeOperation, clips);
             return;
@@ -827,9 +827,9 @@ public static class ChangeExtensions
             : x.schemas.Where(s => !s.deleted.GetValueOrDefault()), (x, _) => x);
 
         // Creates, updates and deletes are appended in that order to the same list.
-        changes = union.news.GetChangesForDocuments(Models.ChangeOperation.CREATE, null, null, changes);
-        changes = union.currents.GetChangesForDocuments(Models.ChangeOperation.UPDATE, null, union.formers, changes);
-        changes = union.deleteds.GetChangesForDocuments(Models.ChangeOperation.DELETE, null, null, changes);
+        changes = union.news.GetChangesForDocuments(Models.ChangeOperation.Create, null, null, changes);
+        changes = union.currents.GetChangesForDocuments(Models.ChangeOperation.Update, null, union.formers, changes);
+        changes = union.deleteds.GetChangesForDocuments(Models.ChangeOperation.Delete, null, null, changes);
 
         return changes;
     }
@@ -864,8 +864,8 @@ public static class ChangeExtensions
                     {
                         // The record lists every current clip id in the new order. changeIds
                         // carries only the first clip's id.
-                        changeType = Models.ChangeType.CLIP,
-                        changeOperation = Models.ChangeOperation.ORDER,
+                        changeType = Models.ChangeType.Clip,
+                        changeOperation = Models.ChangeOperation.Reorder,
                         changeIds = current.clips.Take(1).Select(x => x.id).ToList(),
                         data = new ChangeData
                         {

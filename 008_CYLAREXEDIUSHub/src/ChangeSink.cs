@@ -30,7 +30,7 @@ namespace CYLAREX.EDIUS.Hub
                 // Reset changes, and MasterClip changes with 10000 or more clips, are published on
                 // their own. The pending group is flushed first so that order is kept.
                 if (cmsg.change.changeType == ChangeType.Reset
-                    || (cmsg.change.changeType == ChangeType.MasterClip && cmsg.change.data?.clips?.Count >= 10000))
+                    || (cmsg.change.changeType == ChangeType.Clip && cmsg.change.data?.clips?.Count >= 10000))
                 {
                     await this._PushChanges(tmp, lastChannel);
                     lastChannel = null;

@@ -787,8 +787,8 @@ namespace CYLAREX.EDIUS.Hub
         }
         public static bool IsReverted(this QueueJobState now, QueueJobState prev)
         {
-            // For queue jobs only a move from InProgress back to Queueing counts as a revert.
-            return now == QueueJobState.Queueing && prev == QueueJobState.InProgress;
+            // For queue jobs only a move from InProgress back to Waiting counts as a revert.
+            return now == QueueJobState.Waiting && prev == QueueJobState.InProgress;
         }
 
 

@@ -24,7 +24,7 @@ namespace CYLAREX.EDIUS.Hub
         }
         protected class Pool2 : Pool
         {
-            public Pool2(string[] ids) : base(ids)
+            public Pool2(params string[] ids) : base(ids)
             {
             }
             /// <summary>

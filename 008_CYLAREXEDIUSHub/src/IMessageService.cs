@@ -38,5 +38,10 @@ namespace CYLAREX.EDIUS.Hub
         /// <param name="channel">The channel to subscribe to (path param).</param>
         /// <param name="cancellationToken">Cancellation token.</param>
         System.Threading.Tasks.Task<SubscribeResult> SubscribeAsync(string channel, SubscribeRequest body, System.Threading.CancellationToken cancellationToken);
+
+        /// <summary>
+        /// Long-polls the channel for the messages after sequence (timeout in milliseconds).
+        /// </summary>
+        System.Threading.Tasks.Task<SubscribeResult> SubscribeAsync(string channel, string? subject, string? sequence, int? timeout, int? maxResults, System.Threading.CancellationToken cancellationToken);
     }
 }

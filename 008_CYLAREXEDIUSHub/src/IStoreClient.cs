@@ -49,6 +49,10 @@ namespace CYLAREX.EDIUS.Hub
         Task Ping(CancellationToken cancellation);
     }
 
+    public interface IAssetStoreClient : IWebServiceClientBase, IAssetStoreApiAssets, IAssetStoreApiManagement
+    {
+    }
+
     public interface IAssetStoreClientStartup
     {
         /// <summary>

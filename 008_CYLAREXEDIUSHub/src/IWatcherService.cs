@@ -21,6 +21,13 @@ namespace CYLAREX.EDIUS.Hub
         Task<(List<ChangeMessage> changes, bool capacityFree)> PopAsync(int limit, CancellationToken cancellationToken);
     }
 
+    /// <summary>
+    /// The change buffer of one service, told apart by its change tag.
+    /// </summary>
+    public interface IChangeBuffer<in T> : IChangeBuffer where T : ChangeTag
+    {
+    }
+
     public interface IChangeSink<in T> where T: ChangeTag
     {
         Task PushChanges(IList<ChangeMessage> changes);

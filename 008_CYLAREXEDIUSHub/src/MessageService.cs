@@ -1,5 +1,3 @@
-using CYLAREX.EDIUS.Hub.EHealth.SecurityContext;
-using CYLAREX.EDIUS.Hub.Models.Context;
 using CYLAREX.EDIUS.Hub.Models.Search;
 using Microsoft.Extensions.Logging;
 using System.Net.Http;
@@ -9,7 +7,7 @@ using System.Text.Json.Serialization;
 
 namespace CYLAREX.EDIUS.Hub;
 
-public class MessageService
+public class MessageServiceUtil
 {
     /// <summary>
     /// Builds a search Operation to find messages from one originator; originatorId is passed
@@ -22,7 +20,7 @@ public class MessageService
         return SearchExtensions.ToSearchCombination(Operator.And, new Operation[]
         {
             SearchExtensions.ToSearchCondition(Operator.Not, "metadata:originatorId", false),
-            SearchExtensions.ToSearchCondition(Operator.Equal, "metadata:originatorId", originatorId)
+            SearchExtensions.ToSearchCondition(Operator.Eq, "metadata:originatorId", originatorId)
         });
     }
 }

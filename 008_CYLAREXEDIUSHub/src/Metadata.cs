@@ -203,7 +203,7 @@ namespace CYLAREX.EDIUS.Hub
 					// A missing canDelete is treated as true.
 					if ((schema0.canDelete).GetValueOrDefault(true) == false)
 					{
-						throw new EHubException(EHubError.Metadata, $"'{md0.key}' isn't allowed to delete.");
+						throw new EHubException(EHubError.InvalidArg, $"'{md0.key}' isn't allowed to delete.");
 					}
 				}
 			}
@@ -213,12 +213,12 @@ namespace CYLAREX.EDIUS.Hub
 			{
 				if (string.IsNullOrWhiteSpace(md.key) || md.type.HasValue == false)
 				{
-					throw new EHubException(EHubError.Metadata, $"'key' or 'type' is missing.");
+					throw new EHubException(EHubError.InvalidArg, $"'key' or 'type' is missing.");
 				}
 
 				if (updated.Contains(md.key))
 				{
-					throw new EHubException(EHubError.Metadata, $"'{md.key}' is duplicated.");
+					throw new EHubException(EHubError.InvalidArg, $"'{md.key}' is duplicated.");
 				}
 				updated.Add(md.key);
 
@@ -231,7 +231,7 @@ namespace CYLAREX.EDIUS.Hub
 					// format kind のバリデーション
 					if (attr.kinds.Any(x => x == md.value.Value.ValueKind) == false)
 					{
-						throw new EHubException(EHubError.Metadata, $"'{md.key}': 'value' format ({md.type}) is inconsistent with the schema.");
+						throw new EHubException(EHubError.InvalidArg, $"'{md.key}': 'value' format ({md.type}) is inconsistent with the schema.");
 					}
 
 					// 型境界のバリデーション
@@ -243,7 +243,7 @@ namespace CYLAREX.EDIUS.Hub
 						{
 							if (fmtValidator(value) == false)
 							{
-								throw new EHubException(EHubError.Metadata, $"'{md.key}': invalid value.");
+								throw new EHubException(EHubError.InvalidArg, $"'{md.key}': invalid value.");
 							}
 						});
 					}
@@ -261,7 +261,7 @@ namespace CYLAREX.EDIUS.Hub
 			// mdのtypeとschemaのtypeの整合性チェックと型訂正
 			if (md.CorrectToFitSchema(schema.type.Value) == false)
 			{
-				throw new EHubException(EHubError.Metadata, $"Type '{md.type}' of '{md.key}' isn't matched to the schema (type: {schema.type}).");
+				throw new EHubException(EHubError.InvalidArg, $"Type '{md.type}' of '{md.key}' isn't matched to the schema (type: {schema.type}).");
 			}
 			var typicalType = md.type.TypicalType().Value;
 
@@ -274,7 +274,7 @@ namespace CYLAREX.EDIUS.Hub
 				{
 					if (_CompareValue(md, bfmd) == false)
 					{
-						throw new EHubException(EHubError.Metadata, $"'{md.key}' isn't allowed to update.");
+						throw new EHubException(EHubError.InvalidArg, $"'{md.key}' isn't allowed to update.");
 					}
 				}
 			}
@@ -290,7 +290,7 @@ namespace CYLAREX.EDIUS.Hub
 					// nullを設定することはできない
 					if (baseLayer)
 					{
-						throw new EHubException(EHubError.Metadata, $"'{md.key}': value is null and isn't matched to the choices");
+						throw new EHubException(EHubError.InvalidArg, $"'{md.key}': value is null and isn't matched to the choices");
 					}
 				}
 				else
@@ -302,7 +302,7 @@ namespace CYLAREX.EDIUS.Hub
 						var strValue = value.GetString();
 						if (schema.choices.Find(x => x == strValue) == null)
 						{
-							throw new EHubException(EHubError.Metadata, $"'{md.key}': value isn't matched to the choices");
+							throw new EHubException(EHubError.InvalidArg, $"'{md.key}': value isn't matched to the choices");
 						}
 					});
 				}
@@ -323,7 +323,7 @@ namespace CYLAREX.EDIUS.Hub
 						{
 							if (md.value.IsNullOrMissing())
 							{
-								throw new EHubException(EHubError.Metadata, $"'{md.key}': value isn't nullable.");
+								throw new EHubException(EHubError.InvalidArg, $"'{md.key}': value isn't nullable.");
 							}
 						}
 					}
@@ -348,7 +348,7 @@ namespace CYLAREX.EDIUS.Hub
 							if (type == MetadataType.Double) { succ = value.GetDouble() >= val.minimum.Value.GetDouble(); }
 							if (succ == false)
 							{
-								throw new EHubException(EHubError.Metadata, $"'{md.key}': value is smaller then mininum.");
+								throw new EHubException(EHubError.InvalidArg, $"'{md.key}': value is smaller then mininum.");
 							}
 						});
 					}
@@ -367,7 +367,7 @@ namespace CYLAREX.EDIUS.Hub
 							if (type == MetadataType.Double) { succ = value.GetDouble() <= val.maximum.Value.GetDouble(); }
 							if (succ == false)
 							{
-								throw new EHubException(EHubError.Metadata, $"'{md.key}': value is larger then maximum.");
+								throw new EHubException(EHubError.InvalidArg, $"'{md.key}': value is larger then maximum.");
 							}
 						});
 					}
@@ -381,7 +381,7 @@ namespace CYLAREX.EDIUS.Hub
 							// non-string elements.
 							if (value.GetString().Length < val.minLength)
 							{
-								throw new EHubException(EHubError.Metadata, $"'{md.key}': value length is shorter then minLength.");
+								throw new EHubException(EHubError.InvalidArg, $"'{md.key}': value length is shorter then minLength.");
 							}
 						});
 					}
@@ -393,7 +393,7 @@ namespace CYLAREX.EDIUS.Hub
 						{
 							if (value.GetString().Length > val.maxLength)
 							{
-								throw new EHubException(EHubError.Metadata, $"'{md.key}': value length is longer then maxLength.");
+								throw new EHubException(EHubError.InvalidArg, $"'{md.key}': value length is longer then maxLength.");
 							}
 						});
 					}
@@ -407,7 +407,7 @@ namespace CYLAREX.EDIUS.Hub
 							// The pattern is compiled on every call with no timeout.
 							if (Regex.IsMatch(str, val.pattern) == false)
 							{
-								throw new EHubException(EHubError.Metadata, $"'{md.key}': value isn't matched the pattern.");
+								throw new EHubException(EHubError.InvalidArg, $"'{md.key}': value isn't matched the pattern.");
 							}
 						});
 					}
@@ -455,7 +455,7 @@ namespace CYLAREX.EDIUS.Hub
 		bool _CompareValue(MetadataProperty lhs, MetadataProperty rhs)
 		{
 			// Both values must be present, since .Value on a missing value throws.
-			return JsonCompare(lhs.value.Value, rhs.value.Value);
+			return lhs.value.Value.JsonCompare(rhs.value.Value);
 		}
 
 		public void ValidateMetadata(Metadata metadata, Metadata current, bool baseLayer)
@@ -468,7 +468,7 @@ namespace CYLAREX.EDIUS.Hub
 			// Asset ids must not contain ':'.
 			if (model.id.Contains(':'))
 			{
-				throw new EHubException(EHubError.Param, $"{model.id} contains ':'");
+				throw new EHubException(EHubError.InvalidArg, $"{model.id} contains ':'");
 			}
 
 			// relation.uriが重複していないことを確認
@@ -483,7 +483,7 @@ namespace CYLAREX.EDIUS.Hub
 
 				if (doubled.Length > 0)
 				{
-					throw new EHubException(EHubError.Metadata, $"{doubled[0].Item2} relations with uri of {doubled[0].Item1}");
+					throw new EHubException(EHubError.InvalidArg, $"{doubled[0].Item2} relations with uri of {doubled[0].Item1}");
 				}
 			}
 

@@ -28,17 +28,17 @@ public static class MetadataExtensions {
 		{ MetadataType.Boolean, new(){ kinds = [JsonValueKind.True, JsonValueKind.False],  searchDataType = Models.SearchDataType.Boolean } },
 		{ MetadataType.Double, new(){ kinds = [JsonValueKind.Number],   searchDataType = Models.SearchDataType.Double, signed = true, bits = 53 } },
 		{ MetadataType.DateTime, new(){ kinds = [JsonValueKind.String],   searchDataType = Models.SearchDataType.DateTime } },
-		{ MetadataType.Frame, new(){ kinds = [JsonValueKind.Object], typicalType = MetadataType.Position,     searchDataType = Models.SearchDataType.Frame } },
-		{ MetadataType.Sample, new(){ kinds = [JsonValueKind.Object], typicalType = MetadataType.Position,      searchDataType = Models.SearchDataType.Frame } },
-		{ MetadataType.Position, new(){ kinds = [JsonValueKind.Object],    searchDataType = Models.SearchDataType.Frame } },
-		{ MetadataType.Range, new(){ kinds = [JsonValueKind.Object],       searchDataType = Models.SearchDataType.FrameRange } },
+		{ MetadataType.Frame, new(){ kinds = [JsonValueKind.Object], typicalType = MetadataType.Position,     searchDataType = Models.SearchDataType.Position } },
+		{ MetadataType.Sample, new(){ kinds = [JsonValueKind.Object], typicalType = MetadataType.Position,      searchDataType = Models.SearchDataType.Position } },
+		{ MetadataType.Position, new(){ kinds = [JsonValueKind.Object],    searchDataType = Models.SearchDataType.Position } },
+		{ MetadataType.Range, new(){ kinds = [JsonValueKind.Object],       searchDataType = Models.SearchDataType.Range } },
 		{ MetadataType.TimeCode, new(){ kinds = [JsonValueKind.Object],       searchDataType = Models.SearchDataType.TimeCode } },
 		{ MetadataType.Fraction, new(){ kinds = [JsonValueKind.Object],       searchDataType = Models.SearchDataType.Fraction } },
 		{ MetadataType.UFraction, new(){ kinds = [JsonValueKind.Object],       searchDataType = Models.SearchDataType.Fraction } },
-		{ MetadataType.Size, new(){ kinds = [JsonValueKind.Object],       searchDataType = Models.SearchDataType.Resolution } },
-		{ MetadataType.Object, new(){ kinds = [JsonValueKind.Object],       searchDataType = Models.SearchDataType.Unknown } },
-		{ MetadataType.Undefined, new(){ kinds = [JsonValueKind.Object,JsonValueKind.Array,JsonValueKind.String,JsonValueKind.Number,JsonValueKind.True,JsonValueKind.False,JsonValueKind.Null]
-										, searchDataType = Models.SearchDataType.Unknown } },
+		{ MetadataType.Size, new(){ kinds = [JsonValueKind.Object],       searchDataType = Models.SearchDataType.Size } },
+		{ MetadataType.SearchRequest, new(){ kinds = [JsonValueKind.Object],       searchDataType = Models.SearchDataType.Unsupported } },
+		{ MetadataType.Any, new(){ kinds = [JsonValueKind.Object,JsonValueKind.Array,JsonValueKind.String,JsonValueKind.Number,JsonValueKind.True,JsonValueKind.False,JsonValueKind.Null]
+										, searchDataType = Models.SearchDataType.Unsupported } },
 		{ MetadataType.Int8Array, new(){ isArray = true, kinds = [JsonValueKind.Array], elementType = MetadataType.Int8, typicalType = MetadataType.Int32Array, searchDataType = Models.SearchDataType.Int32Array, signed = true, bits = 8 } },
 		{ MetadataType.Int16Array, new(){ isArray = true, kinds = [JsonValueKind.Array], elementType = MetadataType.Int16, typicalType = MetadataType.Int32Array, searchDataType = Models.SearchDataType.Int32Array, signed = true, bits = 16 } },
 		{ MetadataType.Int32Array, new(){ isArray = true, kinds = [JsonValueKind.Array], elementType = MetadataType.Int32, typicalType = MetadataType.Int32Array, searchDataType = Models.SearchDataType.Int32Array, signed = true, bits = 32 } },
@@ -51,14 +51,14 @@ public static class MetadataExtensions {
 		{ MetadataType.BooleanArray, new(){ isArray = true, kinds = [JsonValueKind.Array], elementType = MetadataType.Boolean, searchDataType = Models.SearchDataType.BooleanArray } },
 		{ MetadataType.DoubleArray, new(){ isArray = true, kinds = [JsonValueKind.Array], elementType = MetadataType.Double, searchDataType = Models.SearchDataType.DoubleArray, signed = true, bits = 53 } },
 		{ MetadataType.DateTimeArray, new(){ isArray = true, kinds = [JsonValueKind.Array], elementType = MetadataType.DateTime,   searchDataType = Models.SearchDataType.DateTimeArray } },
-		{ MetadataType.FrameArray, new(){ isArray = true, kinds = [JsonValueKind.Array], elementType = MetadataType.Frame,     typicalType = MetadataType.PositionArray, searchDataType = Models.SearchDataType.FrameArray } },
-		{ MetadataType.SampleArray, new(){ isArray = true, kinds = [JsonValueKind.Array], elementType = MetadataType.Sample,      typicalType = MetadataType.PositionArray, searchDataType = Models.SearchDataType.FrameArray } },
-		{ MetadataType.PositionArray, new(){ isArray = true, kinds = [JsonValueKind.Array],   elementType = MetadataType.Position,    searchDataType = Models.SearchDataType.FrameArray } },
-		{ MetadataType.RangeArray, new(){ isArray = true, kinds = [JsonValueKind.Array],   elementType = MetadataType.Range, searchDataType = Models.SearchDataType.FrameRangeArray } },
+		{ MetadataType.FrameArray, new(){ isArray = true, kinds = [JsonValueKind.Array], elementType = MetadataType.Frame,     typicalType = MetadataType.PositionArray, searchDataType = Models.SearchDataType.PositionArray } },
+		{ MetadataType.SampleArray, new(){ isArray = true, kinds = [JsonValueKind.Array], elementType = MetadataType.Sample,      typicalType = MetadataType.PositionArray, searchDataType = Models.SearchDataType.PositionArray } },
+		{ MetadataType.PositionArray, new(){ isArray = true, kinds = [JsonValueKind.Array],   elementType = MetadataType.Position,    searchDataType = Models.SearchDataType.PositionArray } },
+		{ MetadataType.RangeArray, new(){ isArray = true, kinds = [JsonValueKind.Array],   elementType = MetadataType.Range, searchDataType = Models.SearchDataType.RangeArray } },
 		{ MetadataType.TimeCodeArray, new(){ isArray = true, kinds = [JsonValueKind.Array],   elementType = MetadataType.TimeCode, searchDataType = Models.SearchDataType.TimeCodeArray } },
 		{ MetadataType.FractionArray, new(){ isArray = true, kinds = [JsonValueKind.Array],   elementType = MetadataType.Fraction, searchDataType = Models.SearchDataType.FractionArray } },
 		{ MetadataType.UFractionArray, new(){ isArray = true, kinds = [JsonValueKind.Array],   elementType = MetadataType.UFraction, searchDataType = Models.SearchDataType.FractionArray } },
-		{ MetadataType.SizeArray, new(){ isArray = true, kinds = [JsonValueKind.Array],   elementType = MetadataType.Size, searchDataType = Models.SearchDataType.FrameSizeArray } },
+		{ MetadataType.SizeArray, new(){ isArray = true, kinds = [JsonValueKind.Array],   elementType = MetadataType.Size, searchDataType = Models.SearchDataType.SizeArray } },
 	};
 
 	/// <summary>
@@ -137,7 +137,7 @@ public static class MetadataExtensions {
 				if(mdpType.isArray && schemaTypeAttr.isArray) {
 					List<JsonElement?> retValue = new List<JsonElement?>();
 					foreach(var value in mdp.value.Value.EnumerateArray()) {
-						MetadataProperty elementProp = new() { type = mdpType.elementType, value = value };
+						MetadataProperty elementProp = new() { key = mdp.key, type = mdpType.elementType, value = value };
 						// Any element that cannot be converted aborts the whole array, leaving the
 						// property's value and type unchanged.
 						if (!elementProp.CorrectToFitSchema(schemaTypeAttr.elementType.Value))
@@ -203,7 +203,7 @@ public static class MetadataExtensions {
 		// conversion entirely, so reaching here with a different type means a null type or value
 		// was left unconverted.
 		if (mdp.type != schemaType)
-			throw new EHubException(EHubError.MetadataDiscardFailed);
+			throw new EHubException(EHubError.InvalidArg);
 
 		return true;
 	}
@@ -232,7 +232,7 @@ public static class MetadataExtensions {
 					throw new FormatException();
 				return retVal;
 			default:
-				throw new EHubException(EHubError.MetadataDiscardFailed);
+				throw new EHubException(EHubError.InvalidArg);
 		}
 	}
 
@@ -259,7 +259,7 @@ public static class MetadataExtensions {
 					throw new FormatException();
 				return retVal;
 			default:
-				throw new EHubException(EHubError.MetadataDiscardFailed);
+				throw new EHubException(EHubError.InvalidArg);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System.Net.Http;
-using EH.Common;
 using CYLAREX.EDIUS.Hub.Models;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;

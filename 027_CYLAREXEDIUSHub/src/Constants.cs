@@ -72,5 +72,25 @@ namespace CYLAREX.EDIUS.Hub
         /// 100 × 1,000,000 is 100,000,000 bytes in decimal, not 100 MiB.
         /// </summary>
         public const int MaxRequestBodySize = 100*1000000;  // server MaxRequestBodySize, Max 100MB.
+
+        /// <summary>
+        /// Search keys, in the "type:field" form the search data schemas use.
+        /// </summary>
+        public static class Search
+        {
+            public static class Clip
+            {
+                public const string NameKey = @"clip:metadata:name";
+                public const string OriginalAssociationUriKey = @"association:Original:uri";
+
+                /// <summary>
+                /// Metadata property keys of a clip.
+                /// </summary>
+                public static class Properties
+                {
+                    public const string Name = @"name";
+                }
+            }
+        }
     }
 }

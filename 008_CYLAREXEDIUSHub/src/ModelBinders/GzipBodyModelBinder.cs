@@ -58,7 +58,7 @@ namespace CYLAREX.EDIUS.Hub.ModelBinders
 
         /// <summary>
         /// Gzip bodies are decompressed and parsed as JSON; other bodies go to the plain readers.
-        /// Decompression and JSON errors become EHubException with EHubError.ModelError.
+        /// Decompression and JSON errors become EHubException with EHubError.InvalidArg.
         /// </summary>
         public async Task BindModelAsync(ModelBindingContext bindingContext)
         {
@@ -124,13 +124,13 @@ namespace CYLAREX.EDIUS.Hub.ModelBinders
             catch (InvalidDataException ex)
             {
                 // Gzip decompression error
-                throw new EHubException(EHubError.ModelError, 
+                throw new EHubException(EHubError.InvalidArg, 
                     "Failed to decompress request body. Ensure Content-Encoding is correct.", ex);
             }
             catch (JsonException ex)
             {
                 // JSON parsing error
-                throw new EHubException(EHubError.ModelError, 
+                throw new EHubException(EHubError.InvalidArg, 
                     "Failed to parse request body as JSON.", ex);
             }
         }

@@ -21,6 +21,7 @@ namespace CYLAREX.EDIUS.Hub.Models
         protected string SampleAssetName = "Video Media Name";
         protected string SampleClipName = "Sample Clip";
         protected string SampleMarkerName = "Sample Marker";
+        protected string SampleMediaUri = @"C:\VideoMedia.mxf";
         /// <summary>
         /// Fixed UTC instant passed to the model service setup calls, so the timestamps in the
         /// examples never change between runs.
@@ -31,7 +32,7 @@ namespace CYLAREX.EDIUS.Hub.Models
         /// A null value is kept as null rather than serialized, so the property appears with no
         /// value.
         /// </summary>
-        public MetadataProperty BuildMdProp(string key, MetadataType? type, object? value)
+        public MetadataProperty BuildMdProp(string key, MetadataType? type = null, object? value = null)
         {
             return new MetadataProperty
             {
@@ -247,6 +248,7 @@ namespace CYLAREX.EDIUS.Hub.Models
             var projectId = idSvc.CreateNewAssetID();
             return new Project
             {
+                rev = null!,
                 id = projectId,
                 metadata = new Metadata {
                     properties = new List<MetadataProperty> {
@@ -282,6 +284,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                 [
                     new Bin
                     {
+                        parentId = null!, rev = null!,
                         id = idSvc.CreateNewAssetID(),
                         metadata = new Metadata {
                             properties = new List<MetadataProperty> {
@@ -291,9 +294,9 @@ namespace CYLAREX.EDIUS.Hub.Models
                         clips =
                         [
                             BuildClip(idSvc, ClipType.Media, "BinClip-1", [
-                                BuildClipSource(SourceTrackType.Video, 0, BuildRange(BuildPosition(0), BuildPosition(60))),
-                                BuildClipSource(SourceTrackType.Audio, 0, BuildRange(BuildPosition(0), BuildPosition(60))),
-                                BuildClipSource(SourceTrackType.Audio, 1, BuildRange(BuildPosition(0), BuildPosition(60)))
+                                BuildClipSource(SourceTrackType.Video, 0, BuildRange(BuildPosition(0L), BuildPosition(60))),
+                                BuildClipSource(SourceTrackType.Audio, 0, BuildRange(BuildPosition(0L), BuildPosition(60))),
+                                BuildClipSource(SourceTrackType.Audio, 1, BuildRange(BuildPosition(0L), BuildPosition(60)))
                             ]),
                         ],
                     },
@@ -302,6 +305,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                 [
                     new()
                     {
+                        parentId = null!, rev = null!,
                         // The smart bin search is a single equality condition on project:id. It is
                         // stored as a JSON element so it serializes as plain query JSON.
                         id = idSvc.CreateNewAssetID(),
@@ -315,7 +319,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                         {
                             query = (new Search.Condition
                             {
-                                ope = Search.Operator.Equal,
+                                ope = Search.Operator.Eq,
                                 name = "project:id",
                                 value = projectId.ObjectToJsonElement(),
                             }).ToJsonElement(),
@@ -326,6 +330,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                 [
                     new TLSequence
                     {
+                        rev = null!,
                         // Each timeline gets its own asset ID. Its clips take clip and marker IDs
                         // from the same shared pools, in the order they are declared.
                         id = idSvc.CreateNewAssetID(),
@@ -369,6 +374,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                     },
                     new TLSequence
                     {
+                        rev = null!,
                         id = idSvc.CreateNewAssetID(),
                         metadata = new Metadata {
                             properties = new List<MetadataProperty>  {

@@ -22,7 +22,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                         new()
                         {
                             id = ID,
-                            rev = rev,
+                            rev = es.CreateNewAssetRevision(),
                             modified = SampleDateTime.AddDays(-1),
                         },
                     },

@@ -22,9 +22,9 @@ namespace CYLAREX.EDIUS.Hub.Models
                     {
                         name = "Clip Name",
                         key = Constants.Search.Clip.NameKey,
-                        type = SearchDataType.STRING,
+                        type = SearchDataType.String,
                         isSortable = true,
-                        operators = new() { EQ, NEQ, IN, NIN, LIKE, NLIKE, BEGINS, NBEGINS, ENDS, CONTAINS, NENDS }
+                        operators = new() { Eq, Ne, In, StartsWith, EndsWith, Contains }
                     }
                 };
                 schema.Example = list.ModelToOpenApi();

@@ -98,8 +98,8 @@ namespace CYLAREX.EDIUS.Hub.Models
                 rev = "string",
                 patches = new List<ArrayPatch<ConfigurationKey>>
                 {
-                    new() { ope = ArrayPatchOperation.put, value = Key("key2", "value2")},
-                    new() { ope = ArrayPatchOperation.delete, value = Key("key3", null) },
+                    new() { ope = ArrayPatchOperation.Upsert, value = Key("key2", "value2")},
+                    new() { ope = ArrayPatchOperation.Remove, value = Key("key3", null) },
                 }
             }.ModelToOpenApi();
         }

@@ -7,7 +7,7 @@ namespace CYLAREX.EDIUS.Hub.Models;
 /// Each marker attribute allows one type to route change and document-type handling.
 /// </summary>
 [SwaggerSchemaFilter(typeof(ConfigurationSchemaFilter))]
-[ChangeType(ChangeType.Config)]
+[ChangeType(ChangeType.Configuration)]
 [ConfigDocType(ConfigDocType.Config)]
 public class ConfigurationResource : IConfigDocument
 {

@@ -245,7 +245,7 @@ namespace CYLAREX.EDIUS.Hub.Models
 	/// <inheritdoc cref="RenderServiceDocument" /> with attributes <see cref="RenderServiceDocTypeAttribute" />, <see cref="ChangeTypeAttribute" />.
 	/// Represents a request to render/render job.
 	/// </summary>
-    [ChangeType(ChangeType.FullyManaged)]
+    [ChangeType(ChangeType.RenderJob)]
     [RenderServiceDocType(RenderServiceDocType.Job)]
     [SwaggerSchemaFilter(typeof(JobSchemaFilter))]
     public class Job : RenderServiceDocument

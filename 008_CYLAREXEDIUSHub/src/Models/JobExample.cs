@@ -123,13 +123,13 @@ namespace CYLAREX.EDIUS.Hub.Models
                     maxResults = 50,
                     query = new Condition
                     {
-                        ope = Operator.Equal,
+                        ope = Operator.Eq,
                         name = nameof(Job.jobName),
                         value = "Project-Export-Sample".ObjectToJsonElement()
                     }.ToJsonElement(),
                     orderBy = new dynamic[]
                     {
-                        new Dictionary<string, dynamic>{ { nameof(Job.jobName), Direction.Ascending } }
+                        new Dictionary<string, dynamic>{ { nameof(Job.jobName), Direction.Asc } }
                     }.ObjectToJsonElement()
                 };
                 schema.Example = query.ModelToOpenApi();

@@ -40,7 +40,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                         },
                         new()
         {
-            ope = ArrayPatchOperation.Add,
+            ope = ArrayPatchOperation.Upsert,
             value = BuildMdProp("metadata-key-1", MetadataType.Int32, 1)
         }
                     ]
@@ -119,13 +119,13 @@ namespace CYLAREX.EDIUS.Hub.Models
                         },
                         new()
                         {
-                            ope = ArrayPatchOperation.Add,
+                            ope = ArrayPatchOperation.Upsert,
                             value = MetadataSchema_1()
 
                         },
                         new()
                         {
-                            ope = ArrayPatchOperation.Add,
+                            ope = ArrayPatchOperation.Upsert,
                             value = MetadataSchema_2()
                         }
                     ]

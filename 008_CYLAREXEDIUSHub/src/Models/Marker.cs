@@ -9,7 +9,7 @@ namespace CYLAREX.EDIUS.Hub.Models
     /// It implements <seealso cref="IIDHolder" /> so that each marker instance can be uniquely identified and also <seealso cref="IAttachmentHolder" /> as so that it can associate arbitrary number of attachments.
     ///In addition, the class implements <seealso cref="IDeepEquatable" /> and <seealso cref="IDeepCloneable" /> interfaces so that the instances can be compared without taking <seealso cref="Id" /> into consideration, and to be initialized by another marker instance.
     /// </remarks>
-    [ChangeType(ChangeType.ReadOnly)]
+    [ChangeType(ChangeType.Marker)]
     [SwaggerSchemaFilter(typeof(MarkerSchemaFilter))]
     public class Marker : IIDHolder, IModifiedHolder, IAttachmentHolder, IDeepEquatable<Marker>, IDeepCloneable<Marker>
     {

@@ -84,7 +84,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                 };
                 // SetupNewAsset is given the same example ID service, so any IDs it fills in come
                 // from that service and not from random generation.
-                GetAssetModelService(es).SetupNewAsset(asset, SampleDateTime);
+                GetAssetModelService(es).SetupNewAsset(asset, SampleDateTime, AssetModelSetupFlags.None);
 
                 resp.Example = asset.ModelToOpenApi();
             }

@@ -11,7 +11,7 @@ namespace CYLAREX.EDIUS.Hub.Models
     /// 메타데이터 스키마
     /// </para>
     /// </summary>
-    [ChangeType(ChangeType.Metadata)]
+    [ChangeType(ChangeType.MetadataSchema)]
     public class MetadataSchema
         : IIDHolder, IModifiedHolder, ICloneable, IDeepEquatable<MetadataSchema>
     {

@@ -26,15 +26,16 @@ namespace CYLAREX.EDIUS.Hub.Models
 							// brings a full bin with metadata, because a new element needs its
 							// properties.
 							ope = ArrayPatchOperation.Remove,
-							value = new ProjectElement { smartBin = new SmartBin {  id = "fd32535363cf47738ec02c671b065792" } },
+							value = new ProjectElement { smartBin = new SmartBin { parentId = null!, rev = null!,  id = "fd32535363cf47738ec02c671b065792" } },
 						},
 						new ArrayPatch<ProjectElement>
 						{
-							ope = ArrayPatchOperation.Add,
+							ope = ArrayPatchOperation.Upsert,
 							value = new ProjectElement
 							{
 								bin = new Bin
 								{
+									parentId = null!, rev = null!,
 									id = "158f09249f2c47818004478c3982b51f",
 									metadata = new Metadata
 									{

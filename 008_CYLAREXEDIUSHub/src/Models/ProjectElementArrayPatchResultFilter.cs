@@ -25,6 +25,7 @@ namespace CYLAREX.EDIUS.Hub.Models
 							// revisions and modified times filled in, as the server returns them.
 							smartBin = new SmartBin
 							{
+								parentId = null!,
 								id = "fd32535363cf47738ec02c671b065792",
 								rev = "2-62e7e216717540be9b533383bbb71a91",
 								modified = SampleDateTime,
@@ -41,6 +42,7 @@ namespace CYLAREX.EDIUS.Hub.Models
 						{
 							bin = new Bin
 							{
+								parentId = null!,
 								id = "158f09249f2c47818004478c3982b51f",
 								rev = "1-ed76e43ba2ba4d779e104c79ec0fc8b3",
 								modified = SampleDateTime,

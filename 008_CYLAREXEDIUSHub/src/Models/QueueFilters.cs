@@ -107,7 +107,7 @@ namespace CYLAREX.EDIUS.Hub.Models
             // request example and no error.
             if (operation.TryGetJsonRequestBody(out var request))
             {
-                // Operator.Any across three state equalities amounts to "state is Finished, Error
+                // Operator.Or across three state equalities amounts to "state is Finished, Error
                 // or Cancelled", showing how to search for jobs that have ended.
                 request.Example = new QueueJobSearchRequest()
                 {
@@ -115,21 +115,21 @@ namespace CYLAREX.EDIUS.Hub.Models
                     maxResults = 10,
                     query = new Combination()
                     {
-                        ope = Operator.Any,
+                        ope = Operator.Or,
                         children = [
                             new Condition()
                             {
-                                ope = Operator.Equals,
+                                ope = Operator.Eq,
                                 name = "state",
                                 value = QueueJobState.Finished.ObjectToJsonElement()
                             },new Condition()
                             {
-                                ope = Operator.Equals,
+                                ope = Operator.Eq,
                                 name = "state",
                                 value = QueueJobState.Error.ObjectToJsonElement()
                             },new Condition()
                             {
-                                ope = Operator.Equals,
+                                ope = Operator.Eq,
                                 name = "state",
                                 value = QueueJobState.Cancelled.ObjectToJsonElement()
                             }
@@ -141,7 +141,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                         {
                             // orderBy is an array of single-key objects that map a field to a
                             // direction, so more than one sort key can be listed in order.
-                            ["name"] = Direction.Ascending
+                            ["name"] = Direction.Asc
                         }
                     }.ObjectToJsonElement()
                 }.ModelToOpenApi();

@@ -26,7 +26,7 @@ namespace CYLAREX.EDIUS.Hub.Models
 						{
 							// One Add and one Remove show both operations; the Remove relation
 							// carries only the target ID, so a removal needs no type or date.
-							ope = ArrayPatchOperation.Add,
+							ope = ArrayPatchOperation.Upsert,
 							value = BuildRelation(idService.CreateNewAssetID(), RelationType.Media, null, null),
 						},
 						new ArrayPatch<Relation>

@@ -37,13 +37,13 @@ namespace CYLAREX.EDIUS.Hub.Models
 								// The two conditions are joined with And and match the name and
 								// URI of the asset shown in the response, so the request and
 								// response agree.
-								ope = Models.Search.Operator.Equal,
+								ope = Models.Search.Operator.Eq,
 								name = "asset:metadata:name",
 								value = name.ObjectToJsonElement(),
 							},
 							new Condition
 							{
-								ope = Models.Search.Operator.Equal,
+								ope = Models.Search.Operator.Eq,
 								name = "association:Original:uri",
 								value = uri.ObjectToJsonElement(),
 							}
@@ -53,7 +53,7 @@ namespace CYLAREX.EDIUS.Hub.Models
 					{
 						new Dictionary<string, object>
 						{
-							{ "asset:metadata:name", Models.Search.Direction.Ascendant },
+							{ "asset:metadata:name", Models.Search.Direction.Asc },
 						},
 					}.ObjectToJsonElement(),
 				};
@@ -87,7 +87,7 @@ namespace CYLAREX.EDIUS.Hub.Models
 				var example = new AssetSearchExampleIDService();
 				// Assigns IDs and dates through the fixed-pool ID service, in the same way a
 				// stored asset would get them.
-				GetAssetModelService(example).SetupNewAsset<Asset>(asset, SampleDateTime);
+				GetAssetModelService(example).SetupNewAsset<Asset>(asset, SampleDateTime, AssetModelSetupFlags.None);
 
 				// total is 1 because exactly one asset is shown.
 				var result = new AssetSearchResult

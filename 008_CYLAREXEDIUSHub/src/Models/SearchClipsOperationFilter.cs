@@ -2,6 +2,7 @@ using Microsoft.OpenApi;
 using Swashbuckle.AspNetCore.SwaggerGen;
 using System.Diagnostics.CodeAnalysis;
 
+using CYLAREX.EDIUS.Hub.Models.Search;
 using static CYLAREX.EDIUS.Hub.Models.Search.Operator;
 
 namespace CYLAREX.EDIUS.Hub.Models
@@ -27,18 +28,18 @@ namespace CYLAREX.EDIUS.Hub.Models
                     // 'where'
                     query = new Combination()
                     {
-                        ope = AND,
+                        ope = And,
                         children = new()
                         {
-                            new Condition { ope = CONTAINS, name = Constants.Search.Clip.NameKey, value = name.ObjectToJsonElement() },
-                            new Condition { ope = EQ, name = Constants.Search.Clip.OriginalAssociationUriKey, value = uri.ObjectToJsonElement() },
+                            new Condition { ope = Contains, name = Constants.Search.Clip.NameKey, value = name.ObjectToJsonElement() },
+                            new Condition { ope = Eq, name = Constants.Search.Clip.OriginalAssociationUriKey, value = uri.ObjectToJsonElement() },
                         }
                     }.ToJsonElement(),
 
                     // ascending name
                     orderBy = new List<Dictionary<string, Search.Direction>>
                     {
-                        new() { [Constants.Search.Clip.NameKey] = Search.Direction.ASC }
+                        new() { [Constants.Search.Clip.NameKey] = Search.Direction.Asc }
                     }.ObjectToJsonElement()
                 };
 
@@ -51,7 +52,6 @@ namespace CYLAREX.EDIUS.Hub.Models
                 // service.
                 var asset = new Asset()
                 {
-                    rev = rev,
                     assetType = AssetType.Media,
                     associations = new()
                     {
@@ -80,7 +80,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                 // IDs from one sequence. The asset must be set up first, because the clip is set
                 // up against it.
                 var es = new AssetSearchExampleIDService();
-                GetAssetModelService(es).SetupNewAsset(asset, SampleDateTime);
+                GetAssetModelService(es).SetupNewAsset(asset, SampleDateTime, AssetModelSetupFlags.None);
                 GetAssetModelService(es).SetupNewClip(clip, asset, SampleDateTime);
 
                 var result = new ClipSearchResult()
@@ -111,7 +111,7 @@ namespace CYLAREX.EDIUS.Hub.Models
 
                     query = new Condition()
                     {
-                        ope = CONTAINS,
+                        ope = Contains,
                         name = Constants.Search.Clip.NameKey,
                         value = "Sam".ObjectToJsonElement(),
                     }.ToJsonElement(),

@@ -21,7 +21,7 @@ namespace CYLAREX.EDIUS.Hub.Models
 					maxResults = 10,
 					query = new Models.Search.Condition
 					{
-						ope = Models.Search.Operator.StartWith,
+						ope = Models.Search.Operator.StartsWith,
 						name = "association:Original:uri",
 						value = UriService.PathToUri(@"C:\").ToString().ObjectToJsonElement(),
 					}.ToJsonElement(),

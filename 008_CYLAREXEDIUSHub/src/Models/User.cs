@@ -11,7 +11,7 @@ namespace CYLAREX.EDIUS.Hub.Models
     /// The attributes mark this type as the User identity document and as an Identity change.
     /// </summary>
     [IdentityDocType(IdentityDocType.User)]
-    [ChangeType(ChangeType.Identity)]
+    [ChangeType(ChangeType.User)]
     [SwaggerSchemaFilter(typeof(UserSchemaFilter))]
     public class User : IIdentityDocument
     {

@@ -29,5 +29,9 @@ namespace CYLAREX.EDIUS.Hub.Models
         User,
         Queue,
         QueueJob,
+        /// <summary>
+        /// Everything the subscriber holds is to be read again; published on its own.
+        /// </summary>
+        Reset,
     }
 }
