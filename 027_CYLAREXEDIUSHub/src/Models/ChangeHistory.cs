@@ -13,12 +13,6 @@ namespace CYLAREX.EDIUS.Hub.Models
         Reorder,
     }
 
-    public enum ArrayPatchOperation
-    {
-        Upsert,
-        Delete
-    }
-
     public enum ChangeType
     {
         Asset,
@@ -35,5 +29,9 @@ namespace CYLAREX.EDIUS.Hub.Models
         User,
         Queue,
         QueueJob,
+        /// <summary>
+        /// Everything the subscriber holds is to be read again; published on its own.
+        /// </summary>
+        Reset,
     }
 }
