@@ -12,7 +12,7 @@ public static class MakeChangeExtension
 {
     public static List<Change>? MakeRemoveChangeFrom<T>(this T model, IDbOperationResult result, string? queueName = null) where T : class, IDocument, IIDHolder
     {
-        return model.GetChangeForDocument<T>(ChangeOperation.Remove, result, queueName: queueName);
+        return model.GetChangeForDocument<T>(ChangeOperation.Delete, result, queueName: queueName);
     }
 
     /// <summary>
