@@ -1,8 +1,5 @@
 using System.Text.Json;
 
-using MediaService;
-using PortInfo;
-using Request;
 
 using Microsoft.Extensions.CommandLineUtils;
 
