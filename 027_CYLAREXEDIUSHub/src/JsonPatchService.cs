@@ -24,9 +24,10 @@ namespace CYLAREX.EDIUS.Hub
                 // The patch element is converted to text and parsed again as a JsonPatch.
                 var patch = JsonSerializer.Deserialize<JsonPatch>(json_patch_str);
                 var node = JsonNode.Parse(target_json_str);
-                // A failed apply is not thrown here; its Result is read next, and any exception
-                // raised there is logged with both JSONs and rethrown.
+                // A failed apply (a test that does not match, a path that can't be reached) is
+                // thrown, logged with both JSONs and rethrown.
                 var updates = patch.Apply(node);
+                if (updates.Error != null) throw new EHubException(EHubError.InvalidArg, updates.Error);
                 return updates.Result.ToJsonString(EHCommonExtensions.CustomJsonSerializerOptions);
             }
             catch (Exception ex)
