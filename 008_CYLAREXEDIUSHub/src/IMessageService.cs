@@ -12,6 +12,14 @@ namespace CYLAREX.EDIUS.Hub
         /// Publishes a batch of messages to the channel.
         /// </summary>
         Task Publish(string channel, IList<PublishMessageRequest> messages, CancellationToken cancellationToken = default);
+        /// <summary>
+        /// Publishes one message (the Message Service's POST messages/{channel}).
+        /// </summary>
+        Task Publish(string channel, string subject, RawJsonValue data, GenericObject metadata, CancellationToken cancellationToken = default);
+        /// <summary>
+        /// Publishes the messages of a bulk request (the Message Service's POST messages/{channel}/_bulk).
+        /// </summary>
+        Task Publish(string channel, PublishRequest messages, CancellationToken cancellationToken = default);
         Task<SubscribeResult> Subscribe(string channel, SubscribeRequest subscRequest, CancellationToken cancellationToken);
     }
 

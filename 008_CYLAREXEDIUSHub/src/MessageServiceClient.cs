@@ -87,6 +87,13 @@ public class MessageServiceClientBridge : IMessageService
     public Task Publish(string channel, IList<PublishMessageRequest> messages, CancellationToken cancellationToken = default)
         => client.PublishAsync(channel, messages, cancellationToken);
 
+    public Task Publish(string channel, string subject, RawJsonValue data, GenericObject metadata, CancellationToken cancellationToken = default)
+        => client.PublishAsync(channel, [new PublishMessageRequest { subject = subject, data = data, metadata = metadata }], cancellationToken);
+
+    public Task Publish(string channel, PublishRequest messages, CancellationToken cancellationToken = default)
+        => client.PublishAsync(channel,
+            messages.Select(x => new PublishMessageRequest { subject = x.subject, data = x.data, metadata = x.metadata }).ToList(), cancellationToken);
+
     public Task<SubscribeResult> Subscribe(string channel, SubscribeRequest subscRequest, CancellationToken cancellationToken)
         => client.SubscribeAsync(channel, subscRequest, cancellationToken);
 }

@@ -138,6 +138,16 @@ public class CBLMessageService : IMessageService, IMessageServicePurge, IDisposa
         return channelObj.Publish(messages);
     }
 
+    public Task Publish(string channel, string subject, RawJsonValue data, GenericObject metadata, CancellationToken cancellationToken = default)
+    {
+        return Publish(channel, [new PublishMessageRequest { subject = subject, data = data, metadata = metadata }], cancellationToken);
+    }
+
+    public Task Publish(string channel, PublishRequest messages, CancellationToken cancellationToken = default)
+    {
+        return Publish(channel, messages.Select(x => new PublishMessageRequest { subject = x.subject, data = x.data, metadata = x.metadata }).ToList(), cancellationToken);
+    }
+
     public async Task<SubscribeResult> Subscribe(string channel, SubscribeRequest req, CancellationToken cancellationToken)
     {
         // Subscribe never creates a channel; only Publish or Initialize can.

@@ -47,6 +47,10 @@ public class ChangeMessageTests
             Published.Add((channel, messages.Select(m => m.subject).ToList()));
             return Task.CompletedTask;
         }
+        public Task Publish(string channel, string subject, RawJsonValue data, GenericObject metadata, CancellationToken cancellationToken = default)
+            => throw new NotSupportedException();
+        public Task Publish(string channel, PublishRequest messages, CancellationToken cancellationToken = default)
+            => throw new NotSupportedException();
         public Task<SubscribeResult> Subscribe(string channel, SubscribeRequest subscRequest, CancellationToken cancellationToken)
             => throw new NotSupportedException();
     }

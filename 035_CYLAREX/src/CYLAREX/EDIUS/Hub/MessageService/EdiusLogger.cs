@@ -49,32 +49,32 @@ public class MessageServiceEventSource : EdiusHubEventSource
     public static readonly MessageServiceEventSource Instance = new MessageServiceEventSource();
 
     #region for message_service
-    [Event(1, Level = EventLevel.Critical, Task = Tasks.Logging, Channel = EventChannel.Admin, Keywords = Keywords.MessageService)]
+    [Event(1, Level = EventLevel.Critical, Task = Task.MessageService, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
     public void WriteCritical(string message)
     {
         // A null message is written as an empty string so WriteEvent always gets a string payload.
         WriteEvent(1, message ?? "");
     }
 
-    [Event(2, Level = EventLevel.Error, Task = Tasks.Logging, Channel = EventChannel.Admin, Keywords = Keywords.MessageService)]
+    [Event(2, Level = EventLevel.Error, Task = Task.MessageService, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
     public void WriteError(string message)
     {
         WriteEvent(2, message ?? "");
     }
 
-    [Event(3, Level = EventLevel.Warning, Task = Tasks.Logging, Channel = EventChannel.Admin, Keywords = Keywords.MessageService)]
+    [Event(3, Level = EventLevel.Warning, Task = Task.MessageService, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
     public void WriteWarning(string message)
     {
         WriteEvent(3, message ?? "");
     }
 
-    [Event(4, Level = EventLevel.Informational, Task = Tasks.Logging, Channel = EventChannel.Admin, Keywords = Keywords.MessageService)]
+    [Event(4, Level = EventLevel.Informational, Task = Task.MessageService, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
     public void WriteInformational(string message)
     {
         WriteEvent(4, message ?? "");
     }
 
-    [Event(5, Level = EventLevel.Verbose, Task = Tasks.Logging, Channel = EventChannel.Admin, Keywords = Keywords.MessageService)]
+    [Event(5, Level = EventLevel.Verbose, Task = Task.MessageService, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
     public void WriteVerbose(string message)
     {
         WriteEvent(5, message ?? "");

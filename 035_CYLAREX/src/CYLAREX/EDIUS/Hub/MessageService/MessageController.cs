@@ -39,7 +39,7 @@ public class MessageController : ControllerBase
     private void _ValidateChannelName(string channel)
     {
         if (channel.StartsWith('_'))
-            throw new EHubException(EHubError.InvalidParameter, "channel is not allowed: " + channel);
+            throw new EHubException(EHubError.InvalidArg, "channel is not allowed: " + channel);
     }
 
     /// <summary>

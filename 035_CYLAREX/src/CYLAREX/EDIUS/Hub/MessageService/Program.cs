@@ -39,7 +39,7 @@ public class Program
                 // Settings are resolved from the executable's folder, as a Windows service's
                 // working directory is not the install folder.
                 config.SetBasePath(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName));
-                config.SetSettingJson(EHServiceUtility.serviceEnum.message_service);
+                config.SetSettingJson(EHServiceUtility.serviceEnum.Message);
             })
             .ConfigureKestrel((context, options) =>
             {
