@@ -1,5 +1,4 @@
 using Couchbase.Lite;
-using CYLAREX.Couchbase.CBL;
 using CYLAREX.EDIUS.Hub.Models;
 
 namespace CYLAREX.EDIUS.Hub.CBL

@@ -5,7 +5,6 @@ using System.Text;
 using Couchbase.Lite.Query;
 using System.Text.Json.Serialization;
 using System.Text.Json;
-using CYLAREX.EDIUS.Hub.Common;
 using System;
 using CYLAREX.EDIUS.Hub.Models;
 using System.Diagnostics.SymbolStore;

@@ -1,4 +1,3 @@
-using CYLAREX.EDIUS.Hub.Common;
 using CYLAREX.EDIUS.Hub.Models;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using Couchbase.Lite;
 using Couchbase.Lite.Logging;
-using CYLAREX.EDIUS.Hub.Extensions;
 using CYLAREX.EDIUS.Hub.Models;
-using CYLAREX.EDIUS.Hub.Models.Enums;
-using CYLAREX.EDIUS.Hub.Runtime.Excpeption;
 
 namespace CYLAREX.EDIUS.Hub.CBL;
 

@@ -1,12 +1,6 @@
 using System;
 using CYLAREX.EDIUS.Hub.Models;
-using CYLAREX.EDIUS.Hub.Extensions;
-using CYLAREX.EDIUS.Hub.Models.Enums;
-using CYLAREX.EDIUS.Hub.Runtime.Enums;
 using CYLAREX.EDIUS.Hub.Repository;
-using CYLAREX.EDIUS.Hub.Runtime;
-using CYLAREX.EDIUS.Hub.Runtime.Excpeption;
-using Runtime;
 using Couchbase.Lite;
 using System.Collections.Concurrent;
 using CYLAREX.EDIUS.Hub.N1ql;

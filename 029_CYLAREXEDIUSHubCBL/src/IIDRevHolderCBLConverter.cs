@@ -52,7 +52,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
                 var m = result.GetDictionary(dbName!).CBLDictToModel<T>(ctx);
                 // Query results carry the revision in a separate column next to the model's
                 // dictionary.
-                m.rev = result.GetString(CBLDavinci.RevField);
+                m.rev = result.GetString(MetaResult.RevisionID);
                 return m;
             };
 

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using Couchbase.Lite;
 using CYLAREX.EDIUS.Hub.Models;
-using CYLAREX.EDIUS.Hub.Models.Enums;
-using CYLAREX.EDIUS.Hub.Extensions;
-using CYLAREX.EDIUS.Hub.Runtime.Excpeption;
 
 namespace CYLAREX.EDIUS.Hub.CBL;
 

@@ -1,7 +1,4 @@
 using System.Text.Json;
-using EH.Common;
-using EH.Common.Jsonify;
-using EH.Common.Extensions;
 using Couchbase.Lite;
 using CYLAREX.EDIUS.Hub.Models;
 

@@ -3,7 +3,6 @@ using Couchbase.Lite;
 using CYLAREX.EDIUS.Hub.Models;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using EH.Common;
 
 namespace CYLAREX.EDIUS.Hub.CBL;
 
