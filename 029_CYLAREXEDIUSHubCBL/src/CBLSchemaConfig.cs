@@ -6,7 +6,7 @@ public class CBLSchemaConfig : ICBLSchemaConfig
 {
     public DBSchemaVersions Versions { get; }
     public DBSchemaVersions[] NoBackupVersions { get; }
-    public (int serverProtocol, DBSchemaVersions versions)[] TakeoverBreakingVersionSet { get; }
+    public (int breakingVer, DBSchemaVersions taken)[] TakeoverBreakingVersionSet { get; }
 
     /// <summary>
     /// Missing array settings become empty arrays, so these properties are never null.

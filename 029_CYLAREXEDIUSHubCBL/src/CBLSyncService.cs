@@ -198,7 +198,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 						if (cfgDoc.versions.BreakingVersion != schemaCfg.Versions.BreakingVersion)
 						{
 							var toResolved = schemaCfg.TakeoverBreakingVersionSet
-								?.FirstOrDefault(x => x.From == cfgDoc.versions.BreakingVersion && x.To.BreakingVersion == schemaCfg.Versions.BreakingVersion).To;
+								?.FirstOrDefault(x => x.breakingVer == cfgDoc.versions.BreakingVersion && x.taken.BreakingVersion == schemaCfg.Versions.BreakingVersion).taken;
 							if (toResolved != null)
 							{
 								toUpdate = true;

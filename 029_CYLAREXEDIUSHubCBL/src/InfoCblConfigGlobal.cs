@@ -23,7 +23,7 @@ public interface ICBLSchemaConfig
 
     DBSchemaVersions[] NoBackupVersions { get; }
 
-    (int Index, DBSchemaVersions ver)[] TakeoverBreakingVersionSet { get; }
+    (int breakingVer, DBSchemaVersions taken)[] TakeoverBreakingVersionSet { get; }
 }
 
 public interface ICBLConverterFactory

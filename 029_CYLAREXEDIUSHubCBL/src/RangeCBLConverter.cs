@@ -1,6 +1,7 @@
 using Couchbase.Lite;
 using Couchbase.Lite.Query;
 using CYLAREX.EDIUS.Hub.Models;
+using Range = CYLAREX.EDIUS.Hub.Models.Range;
 
 namespace CYLAREX.EDIUS.Hub.CBL
 {
