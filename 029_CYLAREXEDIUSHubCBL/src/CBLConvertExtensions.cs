@@ -7,6 +7,7 @@ using System.Text.Json.Serialization;
 using System.Text.Json;
 using System;
 using CYLAREX.EDIUS.Hub.Models;
+using Result = Couchbase.Lite.Query.Result;
 using System.Diagnostics.SymbolStore;
 
 namespace CYLAREX.EDIUS.Hub.CBL
@@ -260,7 +261,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
                     {
                         if (former != null && former.Count != existingArray.Count)
                         {
-                            throw new EHubException(EHubError.DataEditFailure_CannotLocateItem);
+                            throw new EHubException(EHubError.NotFound);
                         }
 
                         // With no former list every item counts as new, but the stored array is

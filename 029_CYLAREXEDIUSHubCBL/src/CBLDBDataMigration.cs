@@ -244,9 +244,9 @@ namespace CYLAREX.EDIUS.Hub.CBL
             else if (versions.MigrationVersion < config.Versions.MigrationVersion)
             {
                 //data migration is allowed?
-                if (flags.HasFlag(DBDataMigrationFlags.Apply))
+                if (flags.HasFlag(DBDataMigrationFlags.DontMigrateWhenUpgradeMigrationVersion))
                 {
-                    // Without the Apply flag, backup stays null and the in-place path runs.
+                    // Without the DontMigrateWhenUpgradeMigrationVersion flag, backup stays null and the in-place path runs.
                     backup = new Backup { versions = this.config.Versions };
                 }
                 else

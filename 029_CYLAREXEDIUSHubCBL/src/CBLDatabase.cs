@@ -482,7 +482,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
         public void SaveDocument(MutableDocument document, ConcurrencyControl concurrencyControl, string hint = null)
         {
             if (!SaveDocumentNotThrow(document, concurrencyControl))
-                throw new EHubException(EHubError.CBLError, $"Failed to save '{document.Id}' to DB. ({concurrencyControl}, {hint ?? string.Empty})");
+                throw new EHubException(EHubError.Internal, $"Failed to save '{document.Id}' to DB. ({concurrencyControl}, {hint ?? string.Empty})");
         }
         public void SaveDocument(MutableDocument document, string hint = null)
         {
@@ -501,7 +501,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
                 // The current revision is read again so the error shows both the revision that was
                 // targeted and the one now stored.
                 var docNew = collection.GetDocument(document.Id);
-                throw new EHubException(EHubError.CBLError, $"Failed to delete '{document.Id}' from DB. Target rev:'{document.RevisionID}', Current rev:{docNew?.RevisionID}");
+                throw new EHubException(EHubError.Internal, $"Failed to delete '{document.Id}' from DB. Target rev:'{document.RevisionID}', Current rev:{docNew?.RevisionID}");
             }
         }
         public void Purge(string docId)

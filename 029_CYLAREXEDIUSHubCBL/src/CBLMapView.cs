@@ -100,14 +100,14 @@ namespace CYLAREX.EDIUS.Hub.CBL
                 // indexed for this docId, throws.
                 if (!ids.Remove(viewDocId))
                 {
-                    throw new EHubException(EHubError.Unexpected, "Unexpected Get(" + viewDocId + ")");
+                    throw new EHubException(EHubError.Internal, "Unexpected Get(" + viewDocId + ")");
                 }
 
                 using (Document vdoc = view.viewDB.GetDocument(viewDocId))
                 {
                     if (vdoc == null)
                     {
-                        throw new EHubException(EHubError.Unexpected, "Unexpected Not Found (" + viewDocId + ")");
+                        throw new EHubException(EHubError.Internal, "Unexpected Not Found (" + viewDocId + ")");
                     }
 
                     return vdoc.ToMutable();
@@ -140,7 +140,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
                 // be Got or Kept again.
                 if (!ids.Remove(viewDocId))
                 {
-                    throw new EHubException(EHubError.Unexpected, "Unexpected Keep(" + viewDocId + ")");
+                    throw new EHubException(EHubError.Internal, "Unexpected Keep(" + viewDocId + ")");
                 }
                 keepCount++;
                 // Only the first kept id is remembered; it is used just for the trace message.
@@ -419,12 +419,12 @@ namespace CYLAREX.EDIUS.Hub.CBL
         {
             var groupByProps = string.IsNullOrEmpty(groupBy) ? null : new[] { N1qlExpr.Property(groupBy) };
 
-            var qstring = N1ql.ToSelectString(N1qlSelectResult.Property(DocIdName))
-                + N1ql.ToFromString(N1qlDataSource.Database())
-                + N1ql.ToWhereString(exp ?? _N1qlExprAll())
-                + N1ql.ToGroupByString(groupByProps)
-                + N1ql.ToOrderString(orders)
-                + N1ql.ToOffsetString(start, count ?? QueryMaxCount);
+            var qstring = CYLAREX.EDIUS.Hub.N1ql.N1ql.ToSelectString(N1qlSelectResult.Property(DocIdName))
+                + CYLAREX.EDIUS.Hub.N1ql.N1ql.ToFromString(N1qlDataSource.Database())
+                + CYLAREX.EDIUS.Hub.N1ql.N1ql.ToWhereString(exp ?? _N1qlExprAll())
+                + CYLAREX.EDIUS.Hub.N1ql.N1ql.ToGroupByString(groupByProps)
+                + CYLAREX.EDIUS.Hub.N1ql.N1ql.ToOrderString(orders)
+                + CYLAREX.EDIUS.Hub.N1ql.N1ql.ToOffsetString(start, count ?? QueryMaxCount);
             using var query = viewDB.CreateQuery(qstring);
             List<string> result = null;
             // The query runs inside a batch so it reads a state not split by a concurrent batch

@@ -20,7 +20,7 @@ public class CBLReplicator : ICBLReplicator, IDisposable
     private ILogger logger;
     private ILogger filterLogger;
     private CBLReplicatorConfig config;
-    private CBLListenerTokenList listenerTokens = [];
+    private CBLListenerTokenList listenerTokens = new();
 
     private CBLDatabase db;
     private Replicator? repl;
@@ -307,7 +307,7 @@ public class CBLReplicator : ICBLReplicator, IDisposable
                             }
                             else if (doc.Flags == DocumentFlags.None)
                             {
-                                (var updated, model, var seq, var rev) = db.OnDocumentUpdated(doc.Id);
+                                (var updated, model, var seq, var rev) = db.OnDocumentUpdated(doc.Id, null);
 
                                 if (seq != null)
                                 {
@@ -423,7 +423,7 @@ public class CBLReplicator : ICBLReplicator, IDisposable
     public void Start()
     {
         // A stopped replicator cannot be started again; a new instance is needed.
-        if (stopping) throw new EHubException(EHubError.DataAccessError, "Restarting is not supported");
+        if (stopping) throw new EHubException(EHubError.Internal, "Restarting is not supported");
 
         // Seeds the sequence used by view verification in case nothing is pulled before an
         // abnormal stop.

@@ -35,8 +35,8 @@ public class CBLReplicatorConfig
     /// </summary>
     public ReplicatorType ReplicatorType => SyncType switch
     {
-        SyncType.PullOnly => ReplicatorType.Pull,
-        SyncType.PushOnly => ReplicatorType.Push,
+        SyncType.Pull => ReplicatorType.Pull,
+        SyncType.Push => ReplicatorType.Push,
         SyncType.PushAndPull => ReplicatorType.PushAndPull,
         _ => throw new InvalidOperationException()
     };

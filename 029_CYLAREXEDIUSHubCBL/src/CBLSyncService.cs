@@ -188,7 +188,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 					// cannot read data written by a later schema.
 					if (cfgDoc.versions.CompareTo(schemaCfg.Versions) > 0)
 					{
-						throw new EHubException(EHubError.IncompatibleState, $"Target schema version is not compatible. ({cfgDoc.versions.ToDottedString()} > {schemaCfg.Versions.ToDottedString()})");
+						throw new EHubException(EHubError.Conflict, $"Target schema version is not compatible. ({cfgDoc.versions.ToDottedString()} > {schemaCfg.Versions.ToDottedString()})");
 					}
 					else if (cfgDoc.versions.CompareTo(schemaCfg.Versions) != 0)
 					{
@@ -205,7 +205,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 							}
 							else
 							{
-								throw new EHubException(EHubError.IncompatibleState, $"Target schema breaking version is not compatible. ({cfgDoc.versions.ToDottedString()} != {schemaCfg.Versions.ToDottedString()})");
+								throw new EHubException(EHubError.Conflict, $"Target schema breaking version is not compatible. ({cfgDoc.versions.ToDottedString()} != {schemaCfg.Versions.ToDottedString()})");
 							}
 						}
 						else
@@ -215,7 +215,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 							// the target is updated.
 							if (cfgDoc.versions.MigrationVersion != schemaCfg.Versions.MigrationVersion)
 							{
-								throw new EHubException(EHubError.IncompatibleState, $"Target schema migration version is not compatible. ({cfgDoc.versions.ToDottedString()} != {schemaCfg.Versions.ToDottedString()})");
+								throw new EHubException(EHubError.Conflict, $"Target schema migration version is not compatible. ({cfgDoc.versions.ToDottedString()} != {schemaCfg.Versions.ToDottedString()})");
 							}
 							else
 							{
@@ -283,7 +283,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 			}
 			if (remoteSchemaVersions.versions.CompareTo(schemaCfg.Versions) != 0)
 			{
-				throw new EHubException(EHubError.IncompatibleState, "Target ('" + remoteCfg.HostName + "') schema version is not compatible.");
+				throw new EHubException(EHubError.Conflict, "Target ('" + remoteCfg.HostName + "') schema version is not compatible.");
 			}
 
 			var remoteDbInf = await remoteDB.GetDatabaseAsync<CBLRemoteDatabaseInfo>().ConfigureAwait(false);
@@ -308,9 +308,9 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 		Func<object, object, (Type, ChangeOperation?)> toChangeInfo = (formerModel, model) =>
 		{
 			var type = (formerModel ?? model)?.GetType();
-			if (model != null && formerModel == null) return (type, ChangeOperation.Added);
-			if (model != null && formerModel != null) return (type, ChangeOperation.Modified);
-			if (model == null && formerModel != null) return (type, ChangeOperation.Deleted);
+			if (model != null && formerModel == null) return (type, ChangeOperation.Create);
+			if (model != null && formerModel != null) return (type, ChangeOperation.Update);
+			if (model == null && formerModel != null) return (type, ChangeOperation.Delete);
 			return (type, null);
 		};
 
@@ -444,7 +444,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 				{
 					try
 					{
-						var (type, chgOpe) = toChangeInfo(formerModel, model);
+						var (type, chgOpe) = ((Type, ChangeOperation?))toChangeInfo(formerModel, model);
 						ctx.pulled++;
 						if (pullBuffer.Count > 0)
 						{
@@ -515,7 +515,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 							}
 							logger.LogError("Data sync with '" + movedThisState.targetHost + "' error.\nState: " + movedThisState.state + "\nError: " + error);
 						}
-						param.OnSyncContextChanged?.Invoke(movedThisState, ChangeOperation.Modified);
+						param.OnSyncContextChanged?.Invoke(movedThisState, ChangeOperation.Update);
 
 						// At most one reconnect runs per context. A failover-type error reconnects
 						// without a reset; reaching Idle with documents still pending reconnects
@@ -651,7 +651,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 			// The status is taken before Start so callers get the Added notice before any status
 			// change for this context.
 			var st = ctx.SetStatus(ctx.replicator.Status);
-			param.OnSyncContextChanged?.Invoke(st, ChangeOperation.Added);
+			param.OnSyncContextChanged?.Invoke(st, ChangeOperation.Create);
 
 			ctx.replicator.Start();
 
@@ -699,7 +699,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 		}
 		else if (param.PullFirst == true && param.SyncType != SyncType.PushAndPull)
 		{
-			throw new EHubException(EHubError.InvalidParameters, "pullFirst can only be true when SyncType is PushAndPull.");
+			throw new EHubException(EHubError.InvalidArg, "pullFirst can only be true when SyncType is PushAndPull.");
 		}
 		return _CreateSyncContextAsync(targetHost, param, CreateContextType.ByAPI);
 	}
@@ -710,7 +710,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 
 		if (string.IsNullOrEmpty(targetHost))
 		{
-			throw new EHubException(EHubError.InvalidParameters, "Target host not provided");
+			throw new EHubException(EHubError.InvalidArg, "Target host not provided");
 		}
 
 		var remoteCfg = new CBLRemoteConfig
@@ -778,7 +778,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 					ctx.DisposeTimer();
 					ctx.SetExpiry(param.SecondsToContinue);
 					st = ctx.NewSyncContext();
-					ctx.param.OnSyncContextChanged?.Invoke(st, ChangeOperation.Modified);
+					ctx.param.OnSyncContextChanged?.Invoke(st, ChangeOperation.Update);
 					ctx.SetupTimer();
 				}
 				else
@@ -788,7 +788,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 					logger.LogInformation($"Data sync with '{targetHost}' stopped.");
 
 					var stopped = ctx.SetStatus(ctx.replicator.Status);
-					ctx.param.OnSyncContextChanged?.Invoke(stopped, ChangeOperation.Deleted);
+					ctx.param.OnSyncContextChanged?.Invoke(stopped, ChangeOperation.Delete);
 
 					ctx.Dispose();
 				}
@@ -819,7 +819,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 			logger.LogInformation($"Data sync with '{targetHost}' stopped and SyncContext deleted.");
 
 			st = ctx.SetStatus(ctx.replicator.Status);
-			ctx.param.OnSyncContextChanged?.Invoke(st, ChangeOperation.Deleted);
+			ctx.param.OnSyncContextChanged?.Invoke(st, ChangeOperation.Delete);
 
 			ctx.Dispose();
 			// Runs after Dispose, using only the context's parameters to report the target change.
@@ -877,7 +877,7 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 	{
 		if (string.IsNullOrEmpty(targetHost))
 		{
-			throw new EHubException(EHubError.InvalidParameters, "Invalid host name.");
+			throw new EHubException(EHubError.InvalidArg, "Invalid host name.");
 		}
 
 		var doc = localDB.GetDocument(syncInfoDocId);
@@ -899,14 +899,14 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 	{
 		var doc = localDB.GetDocument(syncInfoDocId);
 		syncDoc = doc?.CBLDocToModel<SyncDocument>() ?? new SyncDocument();
-		chgOpe = ChangeOperation.Modified;
+		chgOpe = ChangeOperation.Update;
 		syncDoc.targets ??= new List<SyncTarget>();
 		syncTarget = syncDoc.targets.Find(x => string.Compare(x.targetHost, targetHost, true) == 0);
 		if (syncTarget == null)
 		{
 			syncTarget = new SyncTarget { targetHost = targetHost };
 			syncDoc.targets.Add(syncTarget);
-			chgOpe = ChangeOperation.Added;
+			chgOpe = ChangeOperation.Create;
 		}
 		return doc;
 	}
@@ -1051,8 +1051,8 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 				expiry = expiry,
 				state = lastStatus.Activity.ToSyncState(),
 				error = lastStatus.Error?.ToString(),
-				completed = lastStatus.Completed,
-				total = lastStatus.Total,
+				completed = (long)lastStatus.Completed,
+				total = (long)lastStatus.Total,
 				continuous = param.Continuous,
 				type = param.SyncType,
 				pulled = pulled,

@@ -16,11 +16,11 @@ public static class CBLSyncServiceExtensions
     public static SyncState ToSyncState(this ReplicatorActivityLevel activityLevel) => ReplicatorStateConverter[activityLevel];
     internal static Dictionary<ReplicatorActivityLevel, SyncState> ReplicatorStateConverter = new()
     {
-        {ReplicatorActivityLevel.Stopped, SyncState.None},
-        {ReplicatorActivityLevel.Offline, SyncState.OffLine},
+        {ReplicatorActivityLevel.Stopped, SyncState.Stopped},
+        {ReplicatorActivityLevel.Offline, SyncState.Offline},
         {ReplicatorActivityLevel.Connecting, SyncState.Connecting},
-        {ReplicatorActivityLevel.Idle, SyncState.Synced},
-        {ReplicatorActivityLevel.Busy, SyncState.Syncing},
+        {ReplicatorActivityLevel.Idle, SyncState.Idle},
+        {ReplicatorActivityLevel.Busy, SyncState.Busy},
     };
 
     /// <summary>

@@ -98,9 +98,9 @@ public class CBLBatchContext : ICBLBatchContext
     public void PreprocessToBatch(IList<(string, Document?, object?)> toBeUpdated)
     {
         if (history.Count > 0)
-            throw new EHubException(EHubError.Fail_InternalLogicError, "Unexpected PreprocessToBatch()");
+            throw new EHubException(EHubError.Internal, "Unexpected PreprocessToBatch()");
         if (toBeUpdated.Any(x => string.IsNullOrEmpty(x.Item1) || (x.Item2 == null && x.Item3 != null) || (x.Item2 != null && x.Item3 == null)))
-            throw new EHubException(EHubError.Fail_InternalLogicError);
+            throw new EHubException(EHubError.Internal);
 
         // Only entries with an existing document are planned; their current sequence and model are
         // what a rollback restores.
@@ -142,7 +142,7 @@ public class CBLBatchContext : ICBLBatchContext
         {
             var undoDoc = plannedDocs.FirstOrDefault(x => !x.Value.done);
             if (undoDoc.Key != null)
-                throw new EHubException(EHubError.Fail_InternalLogicError, $"Not done '{undoDoc.Key}'");
+                throw new EHubException(EHubError.Internal, $"Not done '{undoDoc.Key}'");
         }
     }
 
@@ -157,7 +157,7 @@ public class CBLBatchContext : ICBLBatchContext
             if (plannedDocs.TryGetValue(docId, out var found))
             {
                 if (found.done)
-                    throw new EHubException(EHubError.Fail_InternalLogicError, $"Unexpected save again '{docId}'");
+                    throw new EHubException(EHubError.Internal, $"Unexpected save again '{docId}'");
                 found.done = true;
                 return true;
             }

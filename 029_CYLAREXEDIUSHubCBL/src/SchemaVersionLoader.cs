@@ -14,7 +14,7 @@ public class CBLMigrationResult : DBDataMigrationResult
 {
     public string? backedupDirPath { get; set; }
     public string? restoredDirPath { get; set; }
-    public (DBSchemaVersions, DBSchemaVersions) migrated { get; set; }
+    public (DBSchemaVersions from, DBSchemaVersions to) migrated { get; set; }
 }
 
 public class DataOperator

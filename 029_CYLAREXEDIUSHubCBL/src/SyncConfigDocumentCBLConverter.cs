@@ -10,7 +10,7 @@ public class SyncConfigDocumentCBLConverter : IIDRevHolderCBLConverter<SyncConfi
 	public SyncConfigDocumentCBLConverter()
 	{
 		SetModel =	(dict, m, _, ctx) =>
-					dict.SetEnum(nameof(m.docType), DocType.SyncConfigDocument).
+					dict.SetEnum("docType", DocType.SyncConfig).
 						 SetOrRemove(nameof(m.versions), m.versions?.ToCBLDictionary(ctx));
 
 		GetModel =	(dict, ctx) => new()

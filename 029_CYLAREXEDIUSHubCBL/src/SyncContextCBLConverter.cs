@@ -13,7 +13,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
     {
         public SyncContextCBLConverter()
         {
-            SetModel = (dict, m, options) =>
+            SetModel = (dict, m, _, options) =>
             {
                 // The state enum goes through the enum-specific setter, and GetModel reads it back
                 // as SyncState.

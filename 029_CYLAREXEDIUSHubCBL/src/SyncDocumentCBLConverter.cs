@@ -13,7 +13,7 @@ public class SyncDocumentCBLConverter : IIDRevHolderCBLConverter<SyncDocument>
 		// The docType key is always written, so a stored sync document can be told apart from
 		// other document kinds.
 		SetModel =	(dict, m, _, ctx) =>
-					dict.SetEnum(nameof(m.docType), DocType.SyncDocument).
+					dict.SetEnum("docType", DocType.SyncInfo).
 					SetOrRemoveList(nameof(SyncDocument.targets), m.targets, ctx);
 
 		GetModel =	(dict, ctx) => new()

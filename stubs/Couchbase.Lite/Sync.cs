@@ -65,6 +65,10 @@ namespace Couchbase.Lite.Sync
         public bool Continuous { get; set; }
         public Authenticator? Authenticator { get; set; }
 
+        // Replicator options by name (the library keeps them in an internal dictionary that part
+        // 029 reaches by reflection); this replacement keeps them and does nothing with them.
+        internal Dictionary<string, object?> Options { get; } = new();
+
         public ReplicatorConfiguration AddCollection(Collection collection, CollectionConfiguration? config = null)
         {
             Collections[collection] = config ?? new CollectionConfiguration();

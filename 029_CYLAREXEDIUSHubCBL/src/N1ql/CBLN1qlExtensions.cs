@@ -17,7 +17,7 @@ public static class CBLN1qlExtensions
 	    IN1qlExpr? e = null;
 	    if (q?.values != null)
 		    e = N1qlExpr.SafeOr(q.values.Select(v => CBLN1qlSearchExtensions.GetUriEqualExpression(null, v, property) ?? N1qlExpr.Property(property).EqualTo(N1qlExpr.String(v))));
-	    if (e != null && q.ope == QueryOpe.Not)
+	    if (e != null && q.ope == QueryOpe.NotEqual)
 		    e = N1qlExpr.Not(e);
 	    return e;
     }

@@ -17,21 +17,21 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
         {
             JsonValueKind.Number => (sInfo.schema?.type) switch
             {
-                SearchDataType.Integer or SearchDataType.IntegerList => N1qlExpr.Int(value.GetInt32()),
-                SearchDataType.AbsTime or SearchDataType.AbsTimeList => N1qlExpr.Long(value.GetUInt32()),
-                SearchDataType.Millisec or SearchDataType.MillisecList => N1qlExpr.Long(value.GetInt64()),
-                SearchDataType.BigInteger or SearchDataType.BigIntegerList => N1qlExpr.Long(value.GetUInt64().UInt64_to_ConstValue()),
-                SearchDataType.Float or SearchDataType.FloatList => N1qlExpr.Double(value.GetDouble()),
+                SearchDataType.Int32 or SearchDataType.Int32Array => N1qlExpr.Int(value.GetInt32()),
+                SearchDataType.UInt32 or SearchDataType.UInt32Array => N1qlExpr.Long(value.GetUInt32()),
+                SearchDataType.Int64 or SearchDataType.Int64Array => N1qlExpr.Long(value.GetInt64()),
+                SearchDataType.UInt64 or SearchDataType.UInt64Array => N1qlExpr.Long(value.GetUInt64().UInt64_to_ConstValue()),
+                SearchDataType.Double or SearchDataType.DoubleArray => N1qlExpr.Double(value.GetDouble()),
                 _ => value.GetRawText().Contains('.') ? N1qlExpr.Double(value.GetDouble()) : N1qlExpr.Long(value.GetInt64()), 
             },
             JsonValueKind.String => (sInfo.schema?.type) switch
             {
-                SearchDataType.Date or SearchDataType.DateList => N1qlExpr.Date(value.ToDateTimeOffsetAsUTC()),
+                SearchDataType.DateTime or SearchDataType.DateTimeArray => N1qlExpr.Date(value.ToDateTimeOffsetAsUTC()),
                 _ => N1qlExpr.String(value.GetString()), 
             },
             JsonValueKind.True => N1qlExpr.Boolean(true),
             JsonValueKind.False => N1qlExpr.Boolean(false),
-            _ => throw new EHubException(EHubError.InvalidParameter, $"Not a valid value format of '{sInfo.schema?.key}' (type='{sInfo.schema?.type}')."),
+            _ => throw new EHubException(EHubError.InvalidArg, $"Not a valid value format of '{sInfo.schema?.key}' (type='{sInfo.schema?.type}')."),
         };
 
         private static IN1qlExpr _ArrayConstValueExpression(JsonElement value, N1qlSearchInfo sInfo)
@@ -40,33 +40,33 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
             {
                 switch (sInfo.schema?.type)
                 {
-                    case SearchDataType.IntegerList:
+                    case SearchDataType.Int32Array:
                         return N1qlExpr.Array(value.EnumerateArray().Select(elem => elem.GetInt32()).ToArray());
-                    case SearchDataType.AbsTimeList:
+                    case SearchDataType.UInt32Array:
                         return N1qlExpr.Array(value.EnumerateArray().Select(elem => (long)elem.GetUInt32()).ToArray());
-                    case SearchDataType.MillisecList:
+                    case SearchDataType.Int64Array:
                         return N1qlExpr.Array(value.EnumerateArray().Select(elem => elem.GetInt64()).ToArray());
-                    case SearchDataType.BigIntegerList:
+                    case SearchDataType.UInt64Array:
                         return N1qlExpr.Array(value.EnumerateArray().Select(elem => elem.GetUInt64().UInt64_to_ConstValue()).ToArray());
-                    case SearchDataType.StringList:
+                    case SearchDataType.StringArray:
                         return N1qlExpr.Array(value.EnumerateArray().Select(elem => elem.GetString()).ToArray());
-                    case SearchDataType.BooleanList:
+                    case SearchDataType.BooleanArray:
                         return N1qlExpr.Array(value.EnumerateArray().Select(elem => elem.GetBoolean()).ToArray());
-                    case SearchDataType.FloatList:
+                    case SearchDataType.DoubleArray:
                         return N1qlExpr.Array(value.EnumerateArray().Select(elem => elem.GetDouble()).ToArray());
-                    case SearchDataType.DateList:
+                    case SearchDataType.DateTimeArray:
                         return N1qlExpr.Array(value.EnumerateArray().Select(elem => elem.ToDateTimeOffsetAsUTC()).ToArray());
                     default:
                         break;
                 }
             }
-            throw new EHubException(EHubError.InvalidParameter, $"Not a valid value format of '{sInfo.schema?.key}' (type='{sInfo.schema?.type}').");
+            throw new EHubException(EHubError.InvalidArg, $"Not a valid value format of '{sInfo.schema?.key}' (type='{sInfo.schema?.type}').");
         }
 
         private static IN1qlExpr _FullTextSearch(this Condition cond, N1qlSearchInfo sInfo)
         {
             // FullTextPrefix appends '*' so the match query searches by prefix.
-            var postfix = cond.ope == Operator.FullTextPrefix ? "*" : "";
+            var postfix = cond.ope == Operator.StartsWith ? "*" : "";
 
             if (cond.value.ValueKind == JsonValueKind.String)
             {
@@ -74,17 +74,17 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                 return N1qlFullTextFunction.Match(sInfo.indexName, sInfo.dbAlias, query);
             }
 
-           throw new EHubException(EHubError.InvalidParameter, "Not a valid value format of '" + sInfo.schema?.key + "'.");
+           throw new EHubException(EHubError.InvalidArg, "Not a valid value format of '" + sInfo.schema?.key + "'.");
         }
 
         public static IN1qlExpr Operate(this IN1qlExpr exp1, Operator ope, IN1qlExpr exp2) => ope switch
         {
-            Operator.EqualTo => exp1.EqualTo(exp2),
-            Operator.NotEqualTo => exp1.NotEqualTo(exp2),
-            Operator.LessThan => exp1.LessThan(exp2),
-            Operator.LessThanOrEqualTo => exp1.LessThanOrEqualTo(exp2),
-            Operator.GreaterThan => exp1.GreaterThan(exp2),
-            Operator.GreaterThanOrEqualTo => exp1.GreaterThanOrEqualTo(exp2),
+            Operator.Eq => exp1.EqualTo(exp2),
+            Operator.Ne => exp1.NotEqualTo(exp2),
+            Operator.Lt => exp1.LessThan(exp2),
+            Operator.Lte => exp1.LessThanOrEqualTo(exp2),
+            Operator.Gt => exp1.GreaterThan(exp2),
+            Operator.Gte => exp1.GreaterThanOrEqualTo(exp2),
             _ => throw new ArgumentException(),
         };
 
@@ -101,7 +101,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
         public static IN1qlExpr ConditionToExpression(this Condition cond, N1qlSearchInfo sInfo, IN1qlSearchInfoProvider provider)
         {
             // array comparison optimization
-            if (cond.value.ValueKind == JsonValueKind.Array && cond.ope == Operator.In && sInfo.schema?.type == SearchDataType.Text)
+            if (cond.value.ValueKind == JsonValueKind.Array && cond.ope == Operator.In && sInfo.schema?.type == SearchDataType.TimeCode)
             {
                 var exprs = cond.value.EnumerateArray().Select(elem =>
                 {
@@ -114,7 +114,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
             }
             else if (cond.value.ValueKind == JsonValueKind.Object)
             {
-                if (sInfo.schema?.type == SearchDataType.Text)
+                if (sInfo.schema?.type == SearchDataType.TimeCode)
                 {
                     var tc = cond.value.JsonElementTo<TimeCode>()!;
                     var pair = tc.ToSearchString();
@@ -129,9 +129,9 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                         return provider.GetCompareExpression(sInfo).Operate(cond.ope, N1qlExpr.String(pair.Item2));
                     }
                 }
-                else if (sInfo.schema?.type == SearchDataType.TextList)
+                else if (sInfo.schema?.type == SearchDataType.TimeCodeArray)
                 {
-                    if (cond.ope == Operator.Contain)
+                    if (cond.ope == Operator.Contains)
                     {
                         var tc = cond.value.JsonElementTo<TimeCode>()!;
                         var pair = tc.ToSearchString();
@@ -161,9 +161,9 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                         }
                     }
                 }
-                else if (sInfo.schema?.type == SearchDataType.PositionList)
+                else if (sInfo.schema?.type == SearchDataType.PositionArray)
                 {
-                    if (cond.ope == Operator.Contain)
+                    if (cond.ope == Operator.Contains)
                     {
                         var pos = cond.value.JsonElementTo<Position>()!;
                         var eq = _GetPositionEquivalenceArrayExpression(pos, CBL.Search.CBLSearchExtensions.AddArrayElementPrefix("x"));
@@ -184,7 +184,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                             return equivalence;
                         }
                     }
-                    else if (cond.ope == Operator.Overlap)
+                    else if (cond.ope == Operator.Overlapped)
                     {
                         var pms = rng.inPoint!.GetPositionMicroSec();
                         if (pms != null)
@@ -209,9 +209,9 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                         }
                     }
                 }
-                else if (sInfo.schema?.type == SearchDataType.RangeList)
+                else if (sInfo.schema?.type == SearchDataType.RangeArray)
                 {
-                    if (cond.ope == Operator.Contain)
+                    if (cond.ope == Operator.Contains)
                     {
                         var rng = cond.value.JsonElementTo<Range>()!;
                         var eq = _GetRangeEquivalenceArrayExpression(rng, CBL.Search.CBLSearchExtensions.AddArrayElementPrefix("x"));
@@ -235,26 +235,26 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                         return provider.GetCompareExpression(sInfo).Operate(cond.ope, N1qlExpr.Double(fr.numerator / (double)fr.denominator));
                     }
                 }
-                else if (sInfo.schema?.type == SearchDataType.FractionList)
+                else if (sInfo.schema?.type == SearchDataType.FractionArray)
                 {
-                    if (cond.ope == Operator.Contain)
+                    if (cond.ope == Operator.Contains)
                     {
                         var fr = cond.value.JsonElementTo<LongFraction>()!;
                         var eq = _GetFractionEquivalenceArrayExpression(fr, CBL.Search.CBLSearchExtensions.AddArrayElementPrefix("x"));
                         return sInfo._GetArrayExpression("x", eq);
                     }
                 }
-                else if (sInfo.schema?.type == SearchDataType.FrameSize)
+                else if (sInfo.schema?.type == SearchDataType.Size)
                 {
                     var fs = cond.value.JsonElementTo<FrameSize>()!;
                     var keys = sInfo.docKey.GetFrameSizePropertyKeys();
-                    if (cond.ope == Operator.EqualTo)
+                    if (cond.ope == Operator.Eq)
                     {
                         var eqw = sInfo.GetPropertyExpression(keys.Item1).EqualTo(N1qlExpr.Long(fs.width));
                         var eqh = sInfo.GetPropertyExpression(keys.Item2).EqualTo(N1qlExpr.Long(fs.height));
                         return eqw.And(eqh);
                     }
-                    else if (cond.ope == Operator.NotEqualTo)
+                    else if (cond.ope == Operator.Ne)
                     {
                         var nqw = sInfo.GetPropertyExpression(keys.Item1).NotEqualTo(N1qlExpr.Long(fs.width));
                         var nqh = sInfo.GetPropertyExpression(keys.Item2).NotEqualTo(N1qlExpr.Long(fs.height));
@@ -269,9 +269,9 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                         return provider.GetCompareExpression(sInfo).Operate(cond.ope, N1qlExpr.Long(fs.width * fs.height));
                     }
                 }
-                else if (sInfo.schema?.type == SearchDataType.FrameSizeList)
+                else if (sInfo.schema?.type == SearchDataType.SizeArray)
                 {
-                    if (cond.ope == Operator.Contain)
+                    if (cond.ope == Operator.Contains)
                     {
                         var keys = "x".AddArrayElementPrefix().GetFrameSizePropertyKeys();
                         var fs = cond.value.JsonElementTo<FrameSize>()!;
@@ -302,13 +302,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
             }
 
             // URI match optimization
-            if (exact && sInfo.schema?.isUri == true && (cond.ope == Operator.EqualTo || cond.ope == Operator.NotEqualTo))
+            if (exact && sInfo.schema?.isUri == true && (cond.ope == Operator.Eq || cond.ope == Operator.Ne))
             {
                 var value = cond.value.GetString()!;
                 var uriQuery = sInfo.GetUriEqualExpression(value, sInfo.docKey);
                 if (uriQuery != null)
                 {
-                    if (cond.ope == Operator.NotEqualTo)
+                    if (cond.ope == Operator.Ne)
                     {
                         return N1qlExpr.Not(uriQuery);
                     }
@@ -321,7 +321,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
             {
                 if (sInfo.schema?.isArray == true)
                 {
-                    if (cond.ope == Operator.EqualTo || cond.ope == Operator.NotEqualTo)
+                    if (cond.ope == Operator.Eq || cond.ope == Operator.Ne)
                     {
                         return e.Operate(cond.ope, _ArrayConstValueExpression(cond.value, sInfo));
                     }
@@ -335,13 +335,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
 
             return cond.ope switch
             {
-                Operator.EqualTo when sInfo.schema?.isFullText == true => cond._FullTextSearch(sInfo),
-                Operator.IsValued when cond.value.ValueKind == JsonValueKind.True || cond.value.ValueKind == JsonValueKind.False =>
+                Operator.Eq when sInfo.schema?.isFullText == true => cond._FullTextSearch(sInfo),
+                Operator.Exists when cond.value.ValueKind == JsonValueKind.True || cond.value.ValueKind == JsonValueKind.False =>
                     provider.GetExistsExpression(sInfo, cond.value.ValueKind == JsonValueKind.True)!,
-                Operator.Contain when sInfo.schema?.isArray == true => N1qlArrayFunction.Contains(e, _SimpleConstValueExpression(cond.value, sInfo)),
-                Operator.Contain when cond.value.ValueKind == JsonValueKind.String => N1qlFunction.Contains(e, N1qlExpr.String(cond.value.GetString()!)),
-                Operator.FullTextPrefix when sInfo.schema?.isFullText == true => cond._FullTextSearch(sInfo),
-                Operator.FullTextPrefix when cond.value.ValueKind == JsonValueKind.String =>
+                Operator.Contains when sInfo.schema?.isArray == true => N1qlArrayFunction.Contains(e, _SimpleConstValueExpression(cond.value, sInfo)),
+                Operator.Contains when cond.value.ValueKind == JsonValueKind.String => N1qlFunction.Contains(e, N1qlExpr.String(cond.value.GetString()!)),
+                Operator.StartsWith when sInfo.schema?.isFullText == true => cond._FullTextSearch(sInfo),
+                Operator.StartsWith when cond.value.ValueKind == JsonValueKind.String =>
                     e.Between(N1qlExpr.String(cond.value.GetString()!), N1qlExpr.String(cond.value.GetString() + "\uFFF0"), false),
                 Operator.StartsWith when cond.value.ValueKind == JsonValueKind.String => e.Like(N1qlExpr.String('%' + cond.value.GetString()!), false),
                 _ => e.Operate(cond.ope, _SimpleConstValueExpression(cond.value, sInfo)),
@@ -371,16 +371,16 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                 // conditions become a single index match.
                 if (!ftsConditions.All(x => x!.name == name))
                 {
-                    throw new EHubException(EHubError.InvalidParameter, "Different full text search operations cannot be specified in a query.");
+                    throw new EHubException(EHubError.InvalidArg, "Different full text search operations cannot be specified in a query.");
                 }
 
                 var op = comb.ope == Operator.And ? "AND" : "OR";
                 // All full-text conditions merge into one match query joined by the combination's
                 // operator. Example: "cat" EqualTo and "dog" FullTextPrefix under And give "cat
                 // AND dog*".
-                var query = ftsConditions.Select(x => x!.value.GetString()! + (x.ope == Operator.FullTextPrefix ? "*" : "")).Aggregate((q, x) => q + ' ' + op + ' ' + x);
+                var query = ftsConditions.Select(x => x!.value.GetString()! + (x.ope == Operator.StartsWith ? "*" : "")).Aggregate((q, x) => q + ' ' + op + ' ' + x);
  
-                var newCond = new Condition { name = name, ope = Operator.EqualTo, value = query.ObjectToJsonElement() };
+                var newCond = new Condition { name = name, ope = Operator.Eq, value = query.ObjectToJsonElement() };
                 var others = comb.children.Except(ftsConditions);
 
                 if (comb.ope == Operator.And)
@@ -396,7 +396,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                     // only a pure full-text Or is accepted.
                     if (others.Any())
                     {
-                        throw new EHubException(EHubError.InvalidParameter, "Full text search operations cannot be combined with others by 'or'.");
+                        throw new EHubException(EHubError.InvalidArg, "Full text search operations cannot be combined with others by 'or'.");
                     }
                     return _ConditionToExpression(newCond, provider);
                 }
@@ -449,13 +449,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                     return N1qlExpr.Not(expr);
                 }
             }
-            else if (operation.ope == Operator.Empty)
+            else if (operation.ope == Operator.All)
             {
                 // An Empty operation yields null, meaning no filter.
                 return null!;
             }
 
-            throw new EHubException(EHubError.InvalidParameter, $"Not a valid operation format of '{operation.ope}'.");
+            throw new EHubException(EHubError.InvalidArg, $"Not a valid operation format of '{operation.ope}'.");
         }
 
         // interface
@@ -479,13 +479,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                 // Only an explicit false rejects a key; a missing schema is allowed.
                 if (sInfo.schema?.isSortable == false)
                 {
-                    throw new EHubException(EHubError.InvalidParameter, $"'{sInfo.schema?.key}' is not sortable (type='{sInfo.schema?.type}').");
+                    throw new EHubException(EHubError.InvalidArg, $"'{sInfo.schema?.key}' is not sortable (type='{sInfo.schema?.type}').");
                 }
 
-                var expr = provider.GetSpecialCompareExpression(sInfo) ?? GetCompareExpression(provider, sInfo);
+                var expr = provider.GetSpecialCompareExpression(sInfo, null) ?? GetCompareExpression(provider, sInfo);
                 var order = N1qlOrdering.Expression(expr);
-                if (x.direction == Direction.Ascending) return order.Ascending();
-                if (x.direction == Direction.Descending) return order.Descending();
+                if (x.direction == Direction.Asc) return order.Ascending();
+                if (x.direction == Direction.Desc) return order.Descending();
 
                 // A direction other than Ascending or Descending yields a null entry.
                 return null;
@@ -514,14 +514,14 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                     var (fNum, fDen, _) = sInfo.docKey.GetFractionPropertyKeys();
                     return new GroupByInfo[] { new GroupByInfo(gInfo, fNum), new GroupByInfo(gInfo, fDen) };
                 }
-                if (sInfo.schema?.type == SearchDataType.FrameSize)
+                if (sInfo.schema?.type == SearchDataType.Size)
                 {
                     var (fW, fH) = sInfo.docKey.GetFrameSizePropertyKeys();
                     return new GroupByInfo[] { new GroupByInfo(gInfo, fW), new GroupByInfo(gInfo, fH) };
                 }
-                if (sInfo.schema?.isArray == true || sInfo.schema?.type == SearchDataType.Text || sInfo.schema?.type == SearchDataType.Position || sInfo.schema?.type == SearchDataType.Range)
+                if (sInfo.schema?.isArray == true || sInfo.schema?.type == SearchDataType.TimeCode || sInfo.schema?.type == SearchDataType.Position || sInfo.schema?.type == SearchDataType.Range)
                 {
-                    throw new EHubException(EHubError.InvalidParameter, $"Not supported to group by '{sInfo.schema?.key}' (type='{sInfo.schema?.type}').");
+                    throw new EHubException(EHubError.InvalidArg, $"Not supported to group by '{sInfo.schema?.key}' (type='{sInfo.schema?.type}').");
                 }
                 
                 // Only the out key is used here; the returned expression is discarded.
@@ -543,7 +543,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
             var vals = groupBy.Select(x => 
             {
                 var sInfo = provider.GetSearchInfo(x);
-                if (sInfo.schema?.type == SearchDataType.BigInteger)
+                if (sInfo.schema?.type == SearchDataType.UInt64)
                 {
                     var val = values[i++];
                     if (val == null) return null;
@@ -551,7 +551,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                     // was stored or filtered.
                     return (object)CBL.Search.CBLSearchExtensions.UInt64_from_ConstValue((long)val);
                 }
-                else if (sInfo.schema?.type == SearchDataType.Date)
+                else if (sInfo.schema?.type == SearchDataType.DateTime)
                 {
                     var val = values[i++];
                     if (val == null) return null;
@@ -565,7 +565,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                     if (val1 == null || val2 == null) return null;
                     return (object)new LongFraction { numerator = (long)val1, denominator = (long)val2 };
                 }
-                else if (sInfo.schema?.type == SearchDataType.FrameSize)
+                else if (sInfo.schema?.type == SearchDataType.Size)
                 {
                     var val1 = values[i++];
                     var val2 = values[i++];
@@ -610,7 +610,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
             switch (sInfo.schema?.type)
             {
                 // Text ordering uses the companion ":comp" property.
-                case SearchDataType.Text: return sInfo.GetPropertyExpression(sInfo.docKey + ":comp");
+                case SearchDataType.TimeCode: return sInfo.GetPropertyExpression(sInfo.docKey + ":comp");
                 case SearchDataType.Position:
                     {
                         var (_, _, expr) = sInfo.docKey.GetPositionPropertyKeys();
@@ -629,19 +629,19 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                         // 30000/1001 gives about 29.97, not the integer 29.
                         return N1qlExpr.Double(1.0).Multiply(sInfo.GetPropertyExpression(fNum)).Divide(sInfo.GetPropertyExpression(fDen));
                     }
-                case SearchDataType.FrameSize:
+                case SearchDataType.Size:
                     {
                         var (fW, fH) = sInfo.docKey.GetFrameSizePropertyKeys();
                         return sInfo.GetPropertyExpression(fW).Multiply(sInfo.GetPropertyExpression(fH));
                     }
-                case SearchDataType.Integer:
-                case SearchDataType.Millisec:
-                case SearchDataType.AbsTime:
-                case SearchDataType.BigInteger:
+                case SearchDataType.Int32:
+                case SearchDataType.Int64:
+                case SearchDataType.UInt32:
+                case SearchDataType.UInt64:
                 case SearchDataType.String:
                 case SearchDataType.Boolean:
-                case SearchDataType.Float:
-                case SearchDataType.Date:
+                case SearchDataType.Double:
+                case SearchDataType.DateTime:
                    return provider.GetPropertyExpression(sInfo, overrideExactMatch).Item1;
                 default:
                    return sInfo.GetPropertyExpression();
@@ -666,7 +666,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                             expr = sInfo.GetPropertyExpression(fNum);
                             break;
                         }
-                    case SearchDataType.FrameSize:
+                    case SearchDataType.Size:
                         {
                             var (fW, _) = sInfo.docKey.GetFrameSizePropertyKeys();
                             expr = sInfo.GetPropertyExpression(fW);
@@ -726,13 +726,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
 
             if (m.incalc != null)
             {
-                if (ope == Operator.EqualTo)
+                if (ope == Operator.Eq)
                 {
                     // An incalc value matches the sample property's text, and only where incalc
                     // itself is unset.
                     return sInfo.GetPropertyExpression(sample).EqualTo(N1qlExpr.String(m.incalc.ToString()!)).And(sInfo.GetPropertyExpression(incalc).IsNotValued());
                 }
-                else if (ope == Operator.NotEqualTo)
+                else if (ope == Operator.Ne)
                 {
                     return sInfo.GetPropertyExpression(sample).NotEqualTo(N1qlExpr.String(m.incalc.ToString()!)).Or(sInfo.GetPropertyExpression(incalc).IsValued());
                 }
@@ -741,13 +741,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
             var pms = m.GetPositionMicroSec();
             if (pms != null)
             {
-                if (ope == Operator.EqualTo)
+                if (ope == Operator.Eq)
                 {
                     // A microsecond position matches the isample property, and only where sample
                     // is unset.
                     return sInfo.GetPropertyExpression(isample).EqualTo(N1qlExpr.Long(pms.Value)).And(sInfo.GetPropertyExpression(sample).IsNotValued());
                 }
-                else if (ope == Operator.NotEqualTo)
+                else if (ope == Operator.Ne)
                 {
                     return sInfo.GetPropertyExpression(isample).NotEqualTo(N1qlExpr.Long(pms.Value)).Or(sInfo.GetPropertyExpression(sample).IsValued());
                 }
@@ -779,13 +779,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
             if (m.inPoint != null)
             {
                 var (sInpoint, sDuration, _) = sInfo.docKey.GetRangePropertyKeys();
-                var expr = sInfo._GetPositionEquivalenceExpression(m.inPoint, Operator.EqualTo, sInpoint);
+                var expr = sInfo._GetPositionEquivalenceExpression(m.inPoint, Operator.Eq, sInpoint);
                 if (m.duration != null)
                 {
                     // A duration without a unit inherits the in-point's unit. This writes into the
                     // request's Range object.
                     m.duration.unit ??= m.inPoint.unit;
-                    expr = expr.ConcatAnd(sInfo._GetPositionEquivalenceExpression(m.duration, Operator.EqualTo, sDuration));
+                    expr = expr.ConcatAnd(sInfo._GetPositionEquivalenceExpression(m.duration, Operator.Eq, sDuration));
                 }
                 else
                 {
@@ -795,7 +795,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                 }
 
                 // NotEqualTo negates the whole in-point and duration conjunction.
-                if (expr != null && ope == Operator.NotEqualTo)
+                if (expr != null && ope == Operator.Ne)
                 {
                     expr = N1qlExpr.Not(expr);
                 }
@@ -839,13 +839,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
 
             var expr = exND.Operate(ope, exDN);
 
-            if (ope == Operator.EqualTo)
+            if (ope == Operator.Eq)
             {
                 // A stored denominator of 0 is excluded from equality, so any numerator over 0
                 // never counts as equal.
                 expr = expr.And(sInfo.GetPropertyExpression(deno).NotEqualTo(N1qlExpr.Long(0)));
             }
-            else if (ope == Operator.NotEqualTo)
+            else if (ope == Operator.Ne)
             {
                 // NotEqualTo adds back stored denominator 0, so its result stays the exact
                 // complement of EqualTo.

@@ -22,7 +22,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
             {
                 case JsonValueKind.String:
                     // For date types, string values are turned into UTC dates.
-                    if(sInfo.schema?.type == SearchDataType.DateTime || sInfo.schema?.type == SearchDataType.DateArray)
+                    if(sInfo.schema?.type == SearchDataType.DateTime || sInfo.schema?.type == SearchDataType.DateTimeArray)
                         return Expression.Date(value.ToDateTimeOffsetAsUTC());
                     return Expression.String(value.GetString());
 
@@ -30,7 +30,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     if(sInfo.schema?.type == SearchDataType.Double || sInfo.schema?.type == SearchDataType.DoubleArray)
                         return Expression.Double(value.GetDouble());
 
-                    if(sInfo.schema?.type == SearchDataType.AvUidInt32 || sInfo.schema?.type == SearchDataType.AvUidInt32Array)
+                    if(sInfo.schema?.type == SearchDataType.UInt32 || sInfo.schema?.type == SearchDataType.UInt32Array)
                         return Expression.Long(value.GetUInt32());
 
                     if(sInfo.schema?.type == SearchDataType.Int64 || sInfo.schema?.type == SearchDataType.Int64Array)
@@ -50,7 +50,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     return Expression.Boolean(false);
 
                 default:
-                    throw new EHubException(EHubError.InvalidFormat, $"Not a valid value format of '{sInfo.schema?.key}' (type='{sInfo.schema?.type}').");
+                    throw new EHubException(EHubError.InvalidArg, $"Not a valid value format of '{sInfo.schema?.key}' (type='{sInfo.schema?.type}').");
             }
         }
 
@@ -62,7 +62,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     case SearchDataType.Int32Array:
                         return Expression.Array(value.EnumerateArray().Select(static elem => elem.GetInt32()).ToArray());
 
-                    case SearchDataType.AvUidInt32Array:
+                    case SearchDataType.UInt32Array:
                         // Unsigned 32-bit values are widened to long so values above int.MaxValue
                         // stay positive.
                         return Expression.Array(value.EnumerateArray().Select(static elem => (long)elem.GetUInt32()).ToArray());
@@ -82,23 +82,23 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     case SearchDataType.DoubleArray:
                         return Expression.Array(value.EnumerateArray().Select(static elem => elem.GetDouble()).ToArray());
 
-                    case SearchDataType.DateArray:
+                    case SearchDataType.DateTimeArray:
                         return Expression.Array(value.EnumerateArray().Select(static elem => elem.ToDateTimeOffsetAsUTC()).ToArray());
                 }
 
-            throw new EHubException(EHubError.InvalidFormat, $"Not a valid value format of '{sInfo.schema?.key}' (type='{sInfo.schema?.type}').");
+            throw new EHubException(EHubError.InvalidArg, $"Not a valid value format of '{sInfo.schema?.key}' (type='{sInfo.schema?.type}').");
         }
 
         static IExpression _FullTextSearch(this Condition cond, SearchInfo sInfo)
         {
             // A trailing * makes the full-text engine match words by prefix.
-            var tail = cond.ope == Operator.FullTextPrefixSearchEquals ? "*" : "";
+            var tail = cond.ope == Operator.StartsWith ? "*" : "";
             if(cond.value.ValueKind == JsonValueKind.String)
             {
                 var value = cond.value.GetString() + tail;
                 return FullTextFunction.Match(sInfo.indexName, value);
             }
-            throw new EHubException(EHubError.InvalidFormat, $"Not a valid value format of '{sInfo.schema?.key}'.");
+            throw new EHubException(EHubError.InvalidArg, $"Not a valid value format of '{sInfo.schema?.key}'.");
         }
 
         /// <summary>
@@ -112,12 +112,12 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
         {
             return ope switch
             {
-                Operator.SimpleEquals => exp1.EqualTo(exp2),
-                Operator.SimpleNotEquals => exp1.NotEqualTo(exp2),
-                Operator.LessThan => exp1.LessThan(exp2),
-                Operator.LessThanOrEqualTo => exp1.LessThanOrEqualTo(exp2),
-                Operator.GreaterThan => exp1.GreaterThan(exp2),
-                Operator.GreaterThanOrEqualTo => exp1.GreaterThanOrEqualTo(exp2),
+                Operator.Eq => exp1.EqualTo(exp2),
+                Operator.Ne => exp1.NotEqualTo(exp2),
+                Operator.Lt => exp1.LessThan(exp2),
+                Operator.Lte => exp1.LessThanOrEqualTo(exp2),
+                Operator.Gt => exp1.GreaterThan(exp2),
+                Operator.Gte => exp1.GreaterThanOrEqualTo(exp2),
                 _ => throw new ArgumentException()
             };
         }
@@ -140,7 +140,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
         {
             if(cond.value.ValueKind == JsonValueKind.Array && cond.ope == Operator.In)
             {
-                if(sInfo.schema?.type == SearchDataType.Timecode)
+                if(sInfo.schema?.type == SearchDataType.TimeCode)
                 {
                     var exps = cond.value.EnumerateArray().Select(static elem => {
                         var tc = elem.JsonElementTo<TimeCode>();
@@ -154,23 +154,23 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
 
             if(cond.value.ValueKind == JsonValueKind.Object)
             {
-                if(sInfo.schema?.type == SearchDataType.Timecode)
+                if(sInfo.schema?.type == SearchDataType.TimeCode)
                 {
                     var tc = cond.value.JsonElementTo<TimeCode>();
                     var strs = tc.ToSearchString();
                     if(cond.ope.IsEquivalence())
-                        return sInfo.GetPropertyExpression().Operate(cond.ope, Expression.String(strs.normSec));
+                        return sInfo.GetPropertyExpression().Operate(cond.ope, Expression.String(strs.str1));
 
                     if(cond.ope.IsComparison())
-                        return provider.GetCompareExpression(sInfo).Operate(cond.ope, Expression.String(strs.interSec));
+                        return provider.GetCompareExpression(sInfo).Operate(cond.ope, Expression.String(strs.str2));
                 }
-                else if(sInfo.schema?.type == SearchDataType.TagArray)
+                else if(sInfo.schema?.type == SearchDataType.TimeCodeArray)
                 {
                     if(cond.ope == Operator.Contains)
                     {
                         var tc = cond.value.JsonElementTo<TimeCode>();
                         var strs = tc.ToSearchString();
-                        var test = ArrayExpression.Variable("x".AddArrayElementPrefix()).EqualTo(Expression.String(strs.normSec));
+                        var test = ArrayExpression.Variable("x".AddArrayElementPrefix()).EqualTo(Expression.String(strs.str1));
                         return sInfo._GetArrayExpression("x", test);
                     }
                 }
@@ -179,9 +179,9 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     var pos = cond.value.JsonElementTo<Position>();
                     if(cond.ope.IsEquivalence())
                     {
-                        var exp = sInfo._GetPositionEquivalenceExpression(pos, cond.ope, sInfo.docKey);
-                        if(exp != null)
-                            return exp;
+                        var found = sInfo._GetPositionEquivalenceExpression(pos, cond.ope, sInfo.docKey);
+                        if(found != null)
+                            return found;
                     }
                     else if(cond.ope.IsComparison())
                     {
@@ -195,9 +195,9 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     if(cond.ope == Operator.Contains)
                     {
                         var pos = cond.value.JsonElementTo<Position>();
-                        var exp = _GetPositionEquivalenceArrayExpression(pos, "x".AddArrayElementPrefix());
-                        if(exp != null)
-                            return sInfo._GetArrayExpression("x", exp);
+                        var found = _GetPositionEquivalenceArrayExpression(pos, "x".AddArrayElementPrefix());
+                        if(found != null)
+                            return sInfo._GetArrayExpression("x", found);
                     }
                 }
                 else if(sInfo.schema?.type == SearchDataType.Range)
@@ -205,11 +205,11 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     var range = cond.value.JsonElementTo<Range>();
                     if(cond.ope.IsEquivalence())
                     {
-                        var exp = sInfo._GetRangeEquivalenceExpression(range, cond.ope);
-                        if(exp != null)
-                            return exp;
+                        var found = sInfo._GetRangeEquivalenceExpression(range, cond.ope);
+                        if(found != null)
+                            return found;
                     }
-                    else if(cond.ope == Operator.Intersect)
+                    else if(cond.ope == Operator.Overlapped)
                     {
                         var frames = range.inPoint.GetPositionMicroSec();
                         if(frames != null)
@@ -221,8 +221,8 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                             var posDur = new Position { pos = range.inPoint.pos + (range.duration?.pos ?? 1), unit = range.inPoint.unit };
                             var duration = posDur.GetPositionMicroSec();
                             var (inKey, durationKey, outKey) = sInfo.docKey.GetRangePropertyKeys();
-                            var inExp = sInfo.GetPropertyExpression((inKey.GetPositionPropertyKeys().micro));
-                            var outExp = sInfo.GetPropertyExpression((outKey.GetPositionPropertyKeys().micro));
+                            var inExp = sInfo.GetPropertyExpression((inKey.GetPositionPropertyKeys().microseconds));
+                            var outExp = sInfo.GetPropertyExpression((outKey.GetPositionPropertyKeys().microseconds));
                             var inVal = Expression.Long(frames.Value);
                             var outVal = Expression.Long(duration.Value);
                             // Half-open overlap test: a stored range [in, out) intersects the
@@ -237,9 +237,9 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     if(cond.ope == Operator.Contains)
                     {
                         var range = cond.value.JsonElementTo<Range>();
-                        var exp = _GetRangeEquivalenceArrayExpression(range, "x".AddArrayElementPrefix());
-                        if(exp != null)
-                            return sInfo._GetArrayExpression("x", exp);
+                        var found = _GetRangeEquivalenceArrayExpression(range, "x".AddArrayElementPrefix());
+                        if(found != null)
+                            return sInfo._GetArrayExpression("x", found);
                     }
                 }
                 else if(sInfo.schema?.type == SearchDataType.Fraction)
@@ -256,21 +256,21 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     if(cond.ope == Operator.Contains)
                     {
                         var frac = cond.value.JsonElementTo<LongFraction>();
-                        var exp = _GetFractionEquivalenceArrayExpression(frac, "x".AddArrayElementPrefix());
-                        return sInfo._GetArrayExpression("x", exp);
+                        var found = _GetFractionEquivalenceArrayExpression(frac, "x".AddArrayElementPrefix());
+                        return sInfo._GetArrayExpression("x", found);
                     }
                 }
-                else if(sInfo.schema?.type == SearchDataType.FrameSize)
+                else if(sInfo.schema?.type == SearchDataType.Size)
                 {
                     var size = cond.value.JsonElementTo<FrameSize>();
                     var (width, height) = sInfo.docKey.GetFrameSizePropertyKeys();
-                    if(cond.ope == Operator.SimpleEquals)
+                    if(cond.ope == Operator.Eq)
                     {
                         var exp1 = sInfo.GetPropertyExpression(width).EqualTo(Expression.Long(size.width));
                         var exp2 = sInfo.GetPropertyExpression(height).EqualTo(Expression.Long(size.height));
                         return exp1.And(exp2);
                     }
-                    else if(cond.ope == Operator.SimpleNotEquals)
+                    else if(cond.ope == Operator.Ne)
                     {
                         // Inequality holds when either dimension differs, the negation of equal
                         // width and equal height.
@@ -281,7 +281,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     else if(cond.ope.IsComparison())
                         return provider.GetCompareExpression(sInfo).Operate(cond.ope, Expression.Long(size.width * size.height));
                 }
-                else if(sInfo.schema?.type == SearchDataType.FrameSizeArray)
+                else if(sInfo.schema?.type == SearchDataType.SizeArray)
                 {
                     if(cond.ope == Operator.Contains)
                     {
@@ -317,12 +317,12 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
             // equality.
             if(exactMatch && sInfo.schema?.isUri == true)
             {
-                if(cond.ope == Operator.SimpleEquals || cond.ope == Operator.SimpleNotEquals)
+                if(cond.ope == Operator.Eq || cond.ope == Operator.Ne)
                 {
                     var val = cond.value.GetString();
                     var uriEq = sInfo.GetUriEqualExpression(val, sInfo.docKey);
                     if(uriEq != null)
-                        return cond.ope == Operator.SimpleNotEquals ? Expression.Not(uriEq) : uriEq;
+                        return cond.ope == Operator.Ne ? Expression.Not(uriEq) : uriEq;
                 }
             }
 
@@ -332,7 +332,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
             {
                 if(sInfo.schema?.isArray == true)
                 {
-                    if(cond.ope == Operator.SimpleEquals || cond.ope == Operator.SimpleNotEquals)
+                    if(cond.ope == Operator.Eq || cond.ope == Operator.Ne)
                         return exp.Operate(cond.ope, _ArrayConstValueExpression(cond.value, sInfo));
                 }
                 else if(cond.ope == Operator.In) //IN演算子
@@ -344,7 +344,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
 
             switch(cond.ope)
             {
-                case Operator.SimpleEquals:
+                case Operator.Eq:
                     if(sInfo.schema?.isFullText == true)
                         return cond._FullTextSearch(sInfo);
 
@@ -370,7 +370,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
 
                     return exp.Operate(cond.ope, _SimpleConstValueExpression(cond.value, sInfo));
 
-                case Operator.FullTextPrefixSearchEquals:
+                case Operator.StartsWith:
                     if(sInfo.schema?.isFullText == true)
                         return cond._FullTextSearch(sInfo);
 
@@ -384,7 +384,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
 
                     return exp.Operate(cond.ope, _SimpleConstValueExpression(cond.value, sInfo));
 
-                case Operator.Like:
+                case Operator.EndsWith:
                     if(cond.value.ValueKind == JsonValueKind.String)
                         return exp.Like(Expression.String("%" + cond.value.GetString()));
                     
@@ -413,13 +413,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                 // they are merged into a single MATCH query.
                 var name = fts.First().name;
                 if(!fts.All(x => x.name == name))
-                    throw new EHubException(EHubError.InvalidFormat, "Different full text search operations cannot be specified in a query.");
+                    throw new EHubException(EHubError.InvalidArg, "Different full text search operations cannot be specified in a query.");
 
                 // Merged query text joins terms with the combination's operator. Example: "cat"
                 // and prefix "do" under And give "cat AND do*".
                 var op = comb.ope == Operator.And ? "AND" : "OR";
-                var value = fts.Select(x => x.value.GetString() + (x.ope == Operator.FullTextPrefixSearchEquals ? "*" : "")).Aggregate((q, x) => q + " " + op + " " + x);
-                var cond = new Condition { name = name, ope = Operator.SimpleEquals, value = value.ObjectToJsonElement() };
+                var value = fts.Select(x => x.value.GetString() + (x.ope == Operator.StartsWith ? "*" : "")).Aggregate((q, x) => q + " " + op + " " + x);
+                var cond = new Condition { name = name, ope = Operator.Eq, value = value.ObjectToJsonElement() };
                 // Except relies on reference equality of the same Condition objects taken from
                 // children.
                 var rest = comb.children.Except(fts);
@@ -435,7 +435,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     // Or cannot mix full text with other conditions, because the merged MATCH
                     // would have to be ORed with non-full-text terms.
                     if(rest.Any())
-                        throw new EHubException(EHubError.InvalidFormat, "Full text search operations cannot be combined with others by 'or'.");
+                        throw new EHubException(EHubError.InvalidArg, "Full text search operations cannot be combined with others by 'or'.");
                     else
                         return cond._ConditionToExpression(provider);
                 }
@@ -481,7 +481,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                 return null;
             }
 
-            throw new EHubException(EHubError.InvalidFormat, $"Not a valid operation format of '{operation.ope}'.");
+            throw new EHubException(EHubError.InvalidArg, $"Not a valid operation format of '{operation.ope}'.");
         }
 
         /// <summary>
@@ -504,13 +504,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                 // Only an explicit false blocks sorting; a property without a schema is still
                 // sortable.
                 if(sInfo.schema?.isSortable == false)
-                    throw new EHubException(EHubError.InvalidFormat, $"'{sInfo.schema?.key}' is not sortable (type='{sInfo.schema?.type}').");
+                    throw new EHubException(EHubError.InvalidArg, $"'{sInfo.schema?.key}' is not sortable (type='{sInfo.schema?.type}').");
 
                 var exp = provider.GetCompareExpression(sInfo);
                 var ordering = Ordering.Expression(exp);
-                if(x.direction == Direction.Ascending)
+                if(x.direction == Direction.Asc)
                     return (IOrdering)ordering.Ascending();
-                else if(x.direction == Direction.Descending)
+                else if(x.direction == Direction.Desc)
                     return ordering.Descending();
                 else
                     return null;
@@ -530,7 +530,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                 if(sInfo.schema?.isTag == true)
                 {
                     var tagKey = sInfo.docKey.GetTagPropertyKeys();
-                    return new[] { (tagKey.sec, alias) };
+                    return new[] { (tagKey.Tag, alias) };
                 }
                 else if(sInfo.schema?.type == SearchDataType.Fraction)
                 {
@@ -539,17 +539,17 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     // them back in the same order.
                     return new[] { (n, alias), (d, alias) };
                 }
-                else if(sInfo.schema?.type == SearchDataType.FrameSize)
+                else if(sInfo.schema?.type == SearchDataType.Size)
                 {
                     var (w, h) = sInfo.docKey.GetFrameSizePropertyKeys();
                     return new[] { (w, alias), (h, alias) };
                 }
                 else if(sInfo.schema?.isArray == true
-                        || sInfo.schema?.type == SearchDataType.Timecode
+                        || sInfo.schema?.type == SearchDataType.TimeCode
                         || sInfo.schema?.type == SearchDataType.Position
                         || sInfo.schema?.type == SearchDataType.Range)
                 {
-                    throw new EHubException(EHubError.InvalidFormat, $"Not supported to group by '{sInfo.schema?.key}' (type='{sInfo.schema?.type}').");
+                    throw new EHubException(EHubError.InvalidArg, $"Not supported to group by '{sInfo.schema?.key}' (type='{sInfo.schema?.type}').");
                 }
                 else
                 {
@@ -593,7 +593,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     if(numerator == null || denominator == null) return null;
                     return new LongFraction { numerator = (long)numerator, denominator = (long)denominator };
                 }
-                else if(x.schema?.type == SearchDataType.FrameSize)
+                else if(x.schema?.type == SearchDataType.Size)
                 {
                     var width = values[i++];
                     var height = values[i++];
@@ -652,34 +652,34 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
         {
             switch(sInfo.schema?.type)
             {
-                case SearchDataType.Timecode:
+                case SearchDataType.TimeCode:
                     // Time codes are compared through a separate comparison key rather than the
                     // stored value.
                     return sInfo.GetPropertyExpression(sInfo.docKey + ":comp");
 
                 case SearchDataType.Position:
                     var positionKey = sInfo.docKey.GetPositionPropertyKeys();
-                    return sInfo.GetPropertyExpression(positionKey.micro);
+                    return sInfo.GetPropertyExpression(positionKey.microseconds);
 
                 case SearchDataType.Range:
                     var rangeKey = sInfo.docKey.GetRangePropertyKeys();
                     var rangeInKey = rangeKey.inPoint.GetPositionPropertyKeys();
-                    return sInfo.GetPropertyExpression(rangeInKey.micro);
+                    return sInfo.GetPropertyExpression(rangeInKey.microseconds);
 
                 case SearchDataType.Fraction:
                     var fracKey = sInfo.docKey.GetFractionPropertyKeys();
                     // Multiplying by 1.0 first forces floating-point division, so a stored 1/2
                     // compares as 0.5 instead of integer division giving 0.
-                    return Expression.Double(1d).Multiply(sInfo.GetPropertyExpression(fracKey.num)).Divide(sInfo.GetPropertyExpression(fracKey.denom));
+                    return Expression.Double(1d).Multiply(sInfo.GetPropertyExpression(fracKey.numerator)).Divide(sInfo.GetPropertyExpression(fracKey.denominator));
 
-                case SearchDataType.FrameSize:
+                case SearchDataType.Size:
                     var frameKey = sInfo.docKey.GetFrameSizePropertyKeys();
-                    return sInfo.GetPropertyExpression(frameKey.w).Multiply(sInfo.GetPropertyExpression(frameKey.h));
+                    return sInfo.GetPropertyExpression(frameKey.width).Multiply(sInfo.GetPropertyExpression(frameKey.height));
 
                 case SearchDataType.Int32:
                 case SearchDataType.Int64:
                 case SearchDataType.UInt64:
-                case SearchDataType.AvUidInt32:
+                case SearchDataType.UInt32:
                 case SearchDataType.Boolean:
                 case SearchDataType.String:
                 case SearchDataType.DateTime:
@@ -707,12 +707,12 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
 
                 case SearchDataType.Fraction:
                     var fracKey = sInfo.docKey.GetFractionPropertyKeys();
-                    exp = sInfo.GetPropertyExpression(fracKey.num);
+                    exp = sInfo.GetPropertyExpression(fracKey.numerator);
                     break;
 
-                case SearchDataType.FrameSize:
+                case SearchDataType.Size:
                     var frameKey = sInfo.docKey.GetFrameSizePropertyKeys();
-                    exp = sInfo.GetPropertyExpression(frameKey.w);
+                    exp = sInfo.GetPropertyExpression(frameKey.width);
                     break;
             }
 
@@ -758,14 +758,14 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
             // matches.
             if(m.incalc != null)
             {
-                if(ope == Operator.SimpleEquals)
+                if(ope == Operator.Eq)
                 {
                     var posNullCheck = sInfo.GetPropertyExpression(pos);
                     // The null check here is on the pos key while the match is on incalc;
                     // inequality is the exact negation of the equality form below it.
                     return sInfo.GetPropertyExpression(incalc).EqualTo(Expression.String(m.incalc.ToString())).And(posNullCheck.IsNotValued());
                 }
-                else if(ope == Operator.SimpleNotEquals)
+                else if(ope == Operator.Ne)
                 {
                     var posNullCheck = sInfo.GetPropertyExpression(pos);
                     return sInfo.GetPropertyExpression(incalc).NotEqualTo(Expression.String(m.incalc.ToString())).Or(posNullCheck.IsValued());
@@ -774,12 +774,12 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
             var frames = m.GetPositionMicroSec();
             if(frames != null)
             {
-                if(ope == Operator.SimpleEquals)
+                if(ope == Operator.Eq)
                 {
                     var incalcNullCheck = sInfo.GetPropertyExpression(incalc);
                     return sInfo.GetPropertyExpression(micro).EqualTo(Expression.Long(frames.Value)).And(incalcNullCheck.IsNotValued());
                 }
-                else if(ope == Operator.SimpleNotEquals)
+                else if(ope == Operator.Ne)
                 {
                     var incalcNullCheck = sInfo.GetPropertyExpression(incalc);
                     return sInfo.GetPropertyExpression(micro).NotEqualTo(Expression.Long(frames.Value)).Or(incalcNullCheck.IsValued());
@@ -808,13 +808,13 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
             if(m.inPoint != null)
             {
                 var (inKey, durationKey, outKey) = sInfo.docKey.GetRangePropertyKeys();
-                var exp = sInfo._GetPositionEquivalenceExpression(m.inPoint, Operator.SimpleEquals, inKey);
+                var exp = sInfo._GetPositionEquivalenceExpression(m.inPoint, Operator.Eq, inKey);
                 if(m.duration != null)
                 {
                     // A duration without its own unit inherits the in-point unit; this writes into
                     // the caller's Range object.
                     m.duration.unit = m.duration.unit ?? m.inPoint.unit;
-                    exp = exp.ConcatAnd(sInfo._GetPositionEquivalenceExpression(m.duration, Operator.SimpleEquals, durationKey));
+                    exp = exp.ConcatAnd(sInfo._GetPositionEquivalenceExpression(m.duration, Operator.Eq, durationKey));
                 }
                 else
                 {
@@ -823,7 +823,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                     exp = exp.ConcatAnd(sInfo._GetPositionExistsExpression(durationKey, false));
                 }
                 // Not-equals is the negation of the whole in-point and duration match.
-                if(exp != null && ope == Operator.SimpleNotEquals)
+                if(exp != null && ope == Operator.Ne)
                     return Expression.Not(exp);
 
                 return exp;
@@ -862,9 +862,9 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
             // A stored denominator of zero makes both products zero for any query value, so
             // equality also requires a non-zero denominator, and inequality treats a zero
             // denominator as not equal.
-            if(ope == Operator.SimpleEquals)
+            if(ope == Operator.Eq)
                 exp = exp.And(sInfo.GetPropertyExpression(denom).NotEqualTo(Expression.Long(0)));
-            else if(ope == Operator.SimpleNotEquals)
+            else if(ope == Operator.Ne)
                 exp = exp.Or(sInfo.GetPropertyExpression(denom).EqualTo(Expression.Long(0)));
             return exp;
         }
@@ -892,11 +892,11 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
         public static IExpression GetUriEqualExpression(this SearchInfo sInfo, string value, string key)
         {
             var parts = value.SplitUri();
-            if(parts.schemeAndAccount != null)
+            if(parts.scheme != null)
             {
                 var (scKey, resKey) = key.GetUriPropertyKeys();
-                var scEq = sInfo.GetPropertyExpression(scKey).EqualTo(Expression.String(parts.schemeAndAccount.ToLower()));
-                var resEq = sInfo.GetPropertyExpression(resKey).EqualTo(Expression.String(parts.resource));
+                var scEq = sInfo.GetPropertyExpression(scKey).EqualTo(Expression.String(parts.scheme.ToLower()));
+                var resEq = sInfo.GetPropertyExpression(resKey).EqualTo(Expression.String(parts.location));
                 return scEq.And(resEq);
             }
             return null;

@@ -58,11 +58,11 @@ public static class CBLSearchExtensions
     {
         // With a host, only the host is case-folded since the path and query keep their case.
         var split = m.SplitUri();
-        if (split.host != null)
+        if (split.scheme != null)
         {
             var keys = key.GetUriPropertyKeys();
-            dict.SetString(keys.CaseInsens, split.host.ToLower());
-            dict.SetString(keys.CaseSens, split.pathAndQuery);
+            dict.SetString(keys.CaseInsens, split.scheme.ToLower());
+            dict.SetString(keys.CaseSens, split.location);
         } 
         else
             dict.SetOrNone(key, m);
@@ -73,10 +73,10 @@ public static class CBLSearchExtensions
     {
         var keys = key.GetUriPropertyKeys();
         var split = m.SplitUri();
-        if (split.host != null)
+        if (split.scheme != null)
         {
-            dict.SetString(keys.CaseInsens, split.host.ToLower());
-            dict.SetString(keys.CaseSens, split.pathAndQuery);
+            dict.SetString(keys.CaseInsens, split.scheme.ToLower());
+            dict.SetString(keys.CaseSens, split.location);
         }
         else
             dict.SetString(keys.CaseSens, m);
@@ -113,14 +113,14 @@ public static class CBLSearchExtensions
     private static void _StoreAndIndex(this IMutableDictionary doc, string key, long numerator, long denominator, IList<int?> decimalPlaces = null)
     {
         var keys = key.GetFractionPropertyKeys();
-        doc.SetLong(keys.Numerator, numerator);
-        doc.SetLong(keys.Denominator, denominator);
+        doc.SetLong(keys.numerator, numerator);
+        doc.SetLong(keys.denominator, denominator);
 
         // A zero denominator stores only the raw numerator and denominator, with no decimal forms.
         if (decimalPlaces != null && denominator != 0)
         {
             foreach (var place in decimalPlaces.NormalizeDecimalPlaces())
-                doc.SetDouble($"{keys.Decimal}:{place}", ((double)numerator).Fraction_to_Decimal(denominator, place));
+                doc.SetDouble($"{keys.decimalPlaces}:{place}", SearchDataSchemaHelperExtensions.Fraction_to_Decimal(numerator, denominator, place));
         }
     }
 
@@ -142,7 +142,7 @@ public static class CBLSearchExtensions
         var keys = key.GetPositionPropertyKeys();
         if (m.pos != null)
         {
-            doc.SetLong(keys.Position, m.pos.Value);
+            doc.SetLong(keys.pos, m.pos.Value);
             // The position's own unit wins over the sample rate; without either, no seek time is
             // written.
             var unit = m.unit ?? sampleRate;
@@ -152,21 +152,21 @@ public static class CBLSearchExtensions
                 // Seek time in microseconds: pos 48 at unit 24/1 gives 48 * 1 / 24 * 1e6 =
                 // 2,000,000.
                 long sec = (long)((double)m.pos.Value * reduced.denominator / reduced.numerator * 1e6);
-                doc.SetLong(keys.SeekTime, sec);
+                doc.SetLong(keys.microseconds, sec);
             }
         }
         else if (m.incalc != null)
         {
-            doc.SetEnum(keys.Incalc, m.incalc.Value);
+            doc.SetEnum(keys.incalc, m.incalc.Value);
             switch (m.incalc.Value)
             {
-                case Incalculable.Shapeless:
-                    // Shapeless sorts after every real seek time.
-                    doc.SetLong(keys.SeekTime, long.MaxValue);
+                case Incalculable.Infinite:
+                    // Infinite sorts after every real seek time.
+                    doc.SetLong(keys.microseconds, long.MaxValue);
                     break;
                 case Incalculable.Invalid:
                     // Invalid sorts before every real seek time.
-                    doc.SetLong(keys.SeekTime, long.MinValue);
+                    doc.SetLong(keys.microseconds, long.MinValue);
                     break;
             }
         }
@@ -184,9 +184,9 @@ public static class CBLSearchExtensions
         if (m.inPoint != null)
         {
             var keys = key.GetRangePropertyKeys();
-            doc.StoreAndIndex(keys.InPoint, m.inPoint, sampleRate);
+            doc.StoreAndIndex(keys.inPoint, m.inPoint, sampleRate);
             if (m.duration != null)
-                doc.StoreAndIndex(keys.Duration, m.duration, m.inPoint.unit ?? sampleRate);
+                doc.StoreAndIndex(keys.duration, m.duration, m.inPoint.unit ?? sampleRate);
             if (m.inPoint.pos != null)
             {
                 var outPoint = new Position()
@@ -194,7 +194,7 @@ public static class CBLSearchExtensions
                     pos = m.inPoint.pos + (m.duration?.pos ?? 1),
                     unit = m.inPoint.unit
                 };
-                doc.StoreAndIndex(keys.OutPoint, outPoint, sampleRate);
+                doc.StoreAndIndex(keys.outPoint, outPoint, sampleRate);
             }
         }
     }
@@ -209,9 +209,9 @@ public static class CBLSearchExtensions
     public static void StoreAndIndex(this IMutableDictionary doc, string key, TimeCode m)
     {
         var v = m.ToSearchString();
-        doc.SetString(key, v.value);
+        doc.SetString(key, v.str1);
         // The ":comp" form sits beside the display string for comparison-based searching.
-        doc.SetString($"{key}:comp", v.comp);
+        doc.SetString($"{key}:comp", v.str2);
     }
 
     public static void StoreAndIndex(this IMutableArray array, TimeCode m)
@@ -224,8 +224,8 @@ public static class CBLSearchExtensions
     public static void StoreAndIndex(this IMutableDictionary doc, string key, FrameSize m)
     {
         var keys = key.GetFrameSizePropertyKeys();
-        doc.SetInt(keys.Width, m.width);
-        doc.SetInt(keys.Height, m.height);
+        doc.SetInt(keys.width, m.width);
+        doc.SetInt(keys.height, m.height);
     }
 
     public static void StoreAndIndex(this IMutableArray array, FrameSize m)
