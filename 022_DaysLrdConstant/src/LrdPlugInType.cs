@@ -11,6 +11,8 @@ namespace Days.LrdConstant
 	    DownLoader = 0x00000002,
         Browse = 0x00000004,
         Reference = 0x00000008,
+        MultiUser = 0x00000010,
+        PLUGIN_TYPE_SNSALBUM = 0x00000020,
     }
 
 }

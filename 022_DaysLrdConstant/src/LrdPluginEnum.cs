@@ -16,5 +16,6 @@ namespace Days.LrdConstant
         Version,
         IsDownLoad,
         Capabilities,
+        IsLoggedIn,
     }
 }

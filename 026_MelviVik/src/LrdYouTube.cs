@@ -92,7 +92,7 @@ namespace MelviVik
 		/// <returns></returns>
 		public int GetPlugInType()
 		{
-			return (int)LrdPlugInType.UPLOADER;
+			return (int)Days.LrdConstant.LrdPlugInType.UpLoader;
 		}
 
 		/// <summary>

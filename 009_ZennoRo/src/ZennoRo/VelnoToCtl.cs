@@ -39,7 +39,7 @@ namespace ZennoRo
         public string GetValidPlugIn() { return "Days Plugin"; }
         public string GetPlugInName() { return "S3 Setting"; }
         public string GetPlugInMatchedName() { return "Days Uploader For S3 - Sample Vendor Co."; }
-        public int GetPlugInType() { return (int)PlugInType.UpLoader; }
+        public int GetPlugInType() { return (int)Days.LrdConstant.LrdPlugInType.UpLoader; }
         public string GetPlugInDescription()
 
         {

@@ -348,7 +348,7 @@ namespace Days.ClientApplication
                 var pi = pmanager.GetPlugIn(dt.Name);
                 if (pi == null) continue;
                 // Only plugins whose type flags include PLUGIN_TYPE_SNSALBUM are kept.
-                if (((LrdPlugInType)pi[LrdPluginEnum.PLUGIN_TYPE_ENUM] & LrdConstant.LrdPlugInType.PLUGIN_TYPE_SNSALBUM) != LrdConstant.LrdPlugInType.PLUGIN_TYPE_SNSALBUM) continue;
+                if (((LrdPlugInType)pi[LrdPluginEnum.PlugInType] & LrdConstant.LrdPlugInType.PLUGIN_TYPE_SNSALBUM) != LrdConstant.LrdPlugInType.PLUGIN_TYPE_SNSALBUM) continue;
 
                 var client = new UploaderClass();
                 var jsonResult = client.GetServiceInformation(dt.ID);
@@ -435,7 +435,7 @@ namespace Days.ClientApplication
                     var pmanager = LrdPlugIn.LrdPlugInManager.GetInstance();
                     var snsPlugins = new LrdPlugInType[] { LrdPlugInType.PLUGIN_TYPE_SNSALBUM };
                     var snsclassKeyValue = pmanager.GetPlugIns(snsPlugins).First();
-                    dynamic snsPluginClass = Activator.CreateInstance(snsclassKeyValue[LrdPluginEnum.CLASS_NAME] as Type);
+                    dynamic snsPluginClass = Activator.CreateInstance(snsclassKeyValue[LrdPluginEnum.Type] as Type);
 
                     foreach (var token in additionalList)
                     {

@@ -171,7 +171,7 @@ namespace Days.ClientApplication
                 // アップローダを取得
                 var setting = pm.GetPlugIn(json.Name);
 
-                Assembly asm = Assembly.LoadFrom(setting[LrdPluginEnum.Instance]);
+                Assembly asm = Assembly.LoadFrom(setting[LrdPluginEnum.DllName]);
                 Type type = setting[LrdPluginEnum.Type];
                 // The instance is created through the dispatcher because the control it returns
                 // later is shown in a WPF window owned by the UI thread.

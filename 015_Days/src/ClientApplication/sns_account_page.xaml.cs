@@ -25,7 +25,7 @@ namespace Days.ClientApplication
 		/// </summary>
 		private void Initialize()
 		{
-			Days.LrdConstant.LrdPlugInType[] arPlugInType = { Days.LrdConstant.LrdPlugInType.Upload };
+			Days.LrdConstant.LrdPlugInType[] arPlugInType = { Days.LrdConstant.LrdPlugInType.UpLoader };
 			var lsPlugIns = PIM.GetPlugIns(arPlugInType);
 
 			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.GD_SECTTION_UPLOAD_SETTING]).lsSnsAlbum;
@@ -37,7 +37,7 @@ namespace Days.ClientApplication
 
 			foreach (Days.LrdGlobalDataName.SnsAlbumData item in lsSnsAlbum)
 			{
-				var PlugInTable = lsPlugIns.FirstOrDefault(p => (string)p[Days.LrdConstant.LrdPluginEnum.Name] == item.Name);
+				var PlugInTable = lsPlugIns.FirstOrDefault(p => (string)p[Days.LrdConstant.LrdPluginEnum.Match] == item.Name);
 				if (PlugInTable == null) continue;
 
 				if (item.Name == "Days Uploader For S3 - IxmeZo K.K.")
@@ -45,7 +45,7 @@ namespace Days.ClientApplication
 					if (!DaysCore.IsEnableS3Feature()) continue;
 				}
 
-				var newSnsAlbumListItem = new SnsAlbumListItem((System.Windows.Media.Imaging.BitmapImage)PlugInTable[Days.LrdConstant.LrdPluginEnum.SmallImage], item.DisplayName, item.Name, item.ID);
+				var newSnsAlbumListItem = new SnsAlbumListItem((System.Windows.Media.Imaging.BitmapImage)PlugInTable[Days.LrdConstant.LrdPluginEnum.Icon], item.DisplayName, item.Name, item.ID);
 				SN.Add(newSnsAlbumListItem);
 			}
 
@@ -210,7 +210,7 @@ namespace Days.ClientApplication
 		{
 			var PlugInTable = this.PIM.GetPlugIn(name);
 
-			dynamic og = System.Activator.CreateInstance((System.Type)PlugInTable[Days.LrdConstant.LrdPluginEnum.Plugin]);
+			dynamic og = System.Activator.CreateInstance((System.Type)PlugInTable[Days.LrdConstant.LrdPluginEnum.Type]);
 
 			// snsAccountのnullを防止
 			if (dat == null)
@@ -220,7 +220,7 @@ namespace Days.ClientApplication
 				if (dat == null) return null;
 			}
 
-			System.Type type = (System.Type)PlugInTable[Days.LrdConstant.LrdPluginEnum.Plugin];
+			System.Type type = (System.Type)PlugInTable[Days.LrdConstant.LrdPluginEnum.Type];
 			Days.Tools.LrdUploaderHelper.SetEventHandlerToUploader(type, og, this);
 
 			string json = MakeParameter(dat);

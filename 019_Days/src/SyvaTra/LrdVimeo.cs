@@ -63,7 +63,7 @@ namespace SyvaTra
 		/// <returns></returns>
 		public int GetPlugInType()
 		{
-			return (int)Days.LrdPlugIn.PlugInType.Uploader;
+			return (int)Days.LrdConstant.LrdPlugInType.UpLoader;
 		}
 
 		/// <summary>

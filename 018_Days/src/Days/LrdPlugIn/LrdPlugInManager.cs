@@ -104,15 +104,15 @@ namespace Days.LrdPlugIn
                                 String strPlugInName = Object.GetPlugInMatchedName();
                                 LrdPlugInType plugInType = (LrdPlugInType)Object.GetPlugInType();
                                 Dictionary<LrdPluginEnum, dynamic> Dic = new Dictionary<LrdPluginEnum, dynamic>();
-                                Dic.Add(LrdPluginEnum.PlugInUri, dll.FullName);
-                                Dic.Add(LrdPluginEnum.PlugInName, strPlugInName);
-                                Dic.Add(LrdPluginEnum.PlugInType, type);
-                                Dic.Add(LrdPluginEnum.DisplayName, Object.GetPlugInName());
-                                Dic.Add(LrdPluginEnum.LrdPlugInType, plugInType);
-                                Dic.Add(LrdPluginEnum.Description, Object.GetPlugInDescription());
-                                Dic.Add(LrdPluginEnum.IconSource, Object.GetPlugInIconSource());
-                                Dic.Add(LrdPluginEnum.VenderName, Object.GetPlugInVenderName());
-                                Dic.Add(LrdPluginEnum.VersionInfo, Object.GetPlugInVersionInfo());
+                                Dic.Add(LrdPluginEnum.DllName, dll.FullName);
+                                Dic.Add(LrdPluginEnum.Match, strPlugInName);
+                                Dic.Add(LrdPluginEnum.Type, type);
+                                Dic.Add(LrdPluginEnum.Name, Object.GetPlugInName());
+                                Dic.Add(LrdPluginEnum.PlugInType, plugInType);
+                                Dic.Add(LrdPluginEnum.Descript, Object.GetPlugInDescription());
+                                Dic.Add(LrdPluginEnum.Icon, Object.GetPlugInIconSource());
+                                Dic.Add(LrdPluginEnum.Vender, Object.GetPlugInVenderName());
+                                Dic.Add(LrdPluginEnum.Version, Object.GetPlugInVersionInfo());
                                 Dic.Add(LrdPluginEnum.Capabilities, Object.GetCapabilities());
                                 // Only multi-user plug-ins get a login state, and it starts as the
                                 // string "false", not a bool.
@@ -144,7 +144,7 @@ namespace Days.LrdPlugIn
             return PlugInList
                 .Where(p =>
                  {
-                     LrdPlugInType _type = (LrdPlugInType)p.Value[LrdPluginEnum.LrdPlugInType];
+                     LrdPlugInType _type = (LrdPlugInType)p.Value[LrdPluginEnum.PlugInType];
                      foreach (var item in types)
                      {
                          // Types are compared as flags, so a plug-in matches when it has every bit
