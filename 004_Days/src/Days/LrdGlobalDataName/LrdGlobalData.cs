@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Days.LrdGraphicPathEnum;
 
 namespace Days.LrdGlobalDataName
 {

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;
 using Days.LrdConstant;
-using Days.LrdSecurity;
 using System;
 using System.Collections.Generic;
 using System.Management;
@@ -39,7 +38,7 @@ namespace Days.LrdGlobalDataName
             Volume = (float)1.0;
             IsPin = true;
             IsPinFullScreen = false;
-            ColorSpace = LrdOutputColorSpace.LrdOutputColor_SRGB;
+            ColorSpace = LrdOutputColorSpace.LrdOutputColorSpace_BT709;
         }
     }
     // レイアウトの情報
@@ -193,8 +192,8 @@ namespace Days.LrdGlobalDataName
             CalendarSlider = 0.0;//カレンダービューはゼロ！
             // CurrentSelectedSideItem and CurrentView store enum member names as text, so renaming
             // those enum members leaves saved values unmatched.
-            CurrentSelectedSideItem = LrdCurrentSideBar.CurrentSideBar_Library.ToString();
-            CurrentView = LrdViewMode.LrdViewMode_photo.ToString();
+            CurrentSelectedSideItem = LrdCurrentSideBar.All.ToString();
+            CurrentView = LrdViewMode.modeThumbnail.ToString();
             CurrentSelectedAlbum = 0;
             CurrentSelectedFolder = String.Empty;
             Properties_Opened = "true";
@@ -218,7 +217,7 @@ namespace Days.LrdGlobalDataName
             Offline_Width = 0;
             Offline_Height = 0;
             RotationPreview = 0;
-            ExportQuality = LrdExporterQuality.LrdExporterQuality_High;
+            ExportQuality = LrdExporterQuality.LrdExporterQualityHigh;
             RegisterAfterExport = true;
             H264HardwareEncode = false;
             InformationCheck = false;
@@ -244,7 +243,7 @@ namespace Days.LrdGlobalDataName
         {
             UseHardware = true;
             UseVideoRawHardwareDecode = true;
-            UseREDGPUModeDecode = RedGPUMode.RedGPUMode_cuda;
+            UseREDGPUModeDecode = RedGPUMode.RedGPUMode_CUDA;
         }
     }
 

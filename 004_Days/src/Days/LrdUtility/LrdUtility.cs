@@ -18,7 +18,6 @@ using System.Windows.Media;
 
 using Days.LrdGlobalDataName;
 using Days.LrdConstant;
-using Days.LrdSecurity;
 using Days.LrdImageItem;
 using System.Globalization;
 using System.Windows.Forms;
@@ -612,10 +611,10 @@ public class LimitConcurrentQueue<T> : ConcurrentQueue<T>
             string mainpath = filepathlib;
             bool bthrow = false;
             // The default stays in use when the import page or its folder setting is null.
-            if (gd[LrdGlobalConst.GCpageID_Import] != null)
+            if (gd[LrdGlobalConst.ImportPage] != null)
             {
-                if (((ImportPageDlg)gd[LrdGlobalConst.GCpageID_Import]).strImportFolder != null)
-                    filepathlib = ((ImportPageDlg)gd[LrdGlobalConst.GCpageID_Import]).strImportFolder;
+                if (((ImportPageDlg)gd[LrdGlobalConst.ImportPage]).strImportFolder != null)
+                    filepathlib = ((ImportPageDlg)gd[LrdGlobalConst.ImportPage]).strImportFolder;
             }
 
             // check exist folder. (no) create folder. and copy files.
@@ -661,7 +660,7 @@ public class LimitConcurrentQueue<T> : ConcurrentQueue<T>
                 {
                     // Abnormality
                     filepathlib = mainpath;
-                    ((ImportPageDlg)gd[LrdGlobalConst.GCpageID_Import]).strImportFolder = filepathlib;
+                    ((ImportPageDlg)gd[LrdGlobalConst.ImportPage]).strImportFolder = filepathlib;
                 }
             }
 
@@ -684,10 +683,10 @@ public class LimitConcurrentQueue<T> : ConcurrentQueue<T>
 
             string mainpath = filepathlib;
             bool bthrow = false;
-            if (gd[LrdGlobalConst.GCpageID_Import] != null)
+            if (gd[LrdGlobalConst.ImportPage] != null)
             {
-                if (((ImportPageDlg)gd[LrdGlobalConst.GCpageID_Import]).strTranscodeFolder != null)
-                    filepathlib = ((ImportPageDlg)gd[LrdGlobalConst.GCpageID_Import]).strTranscodeFolder;
+                if (((ImportPageDlg)gd[LrdGlobalConst.ImportPage]).strTranscodeFolder != null)
+                    filepathlib = ((ImportPageDlg)gd[LrdGlobalConst.ImportPage]).strTranscodeFolder;
             }
 
             // check exist folder. (no) create folder. and copy files.
@@ -706,7 +705,7 @@ public class LimitConcurrentQueue<T> : ConcurrentQueue<T>
                 {
                     // Abnormality
                     filepathlib = mainpath;
-                    ((ImportPageDlg)gd[LrdGlobalConst.GCpageID_Import]).strTranscodeFolder = filepathlib;
+                    ((ImportPageDlg)gd[LrdGlobalConst.ImportPage]).strTranscodeFolder = filepathlib;
                 }
             }
 
@@ -735,10 +734,10 @@ public class LimitConcurrentQueue<T> : ConcurrentQueue<T>
 
             // Overwrite with user value set in the XML file
             string filepathlib = FileSnapshotDefaultPath;
-            if (gd[LrdGlobalConst.GCpageID_Import] != null)
+            if (gd[LrdGlobalConst.ImportPage] != null)
             {
-                if (((ImportPageDlg)gd[LrdGlobalConst.GCpageID_Import]).strSnapshotFolder != null)
-                    filepathlib = ((ImportPageDlg)gd[LrdGlobalConst.GCpageID_Import]).strSnapshotFolder;
+                if (((ImportPageDlg)gd[LrdGlobalConst.ImportPage]).strSnapshotFolder != null)
+                    filepathlib = ((ImportPageDlg)gd[LrdGlobalConst.ImportPage]).strSnapshotFolder;
             }
 
             return filepathlib;

@@ -13,5 +13,11 @@ namespace Days.LrdUtility
 		/// </summary>
 		[DllImport("shlwapi.dll")]
 		internal static extern IntPtr StrFormatByteSize64(ulong qdw,StringBuilder pszBuf,uint cchBuf);
+
+		/// <summary>
+		/// Sizes in bytes of the volume that holds path: free to the caller, total, free in all.
+		/// </summary>
+		[DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+		internal static extern bool GetDiskFreeSpaceEx(string lpDirectoryName, out ulong lpFreeBytesAvailable, out ulong lpTotalNumberOfBytes, out ulong lpTotalNumberOfFreeBytes);
 	}
 }

@@ -1,7 +1,7 @@
 using System.Linq;
-using Pellarix.LrdGlobalDataName;
-using Pellarix.LrdImageItem;
-using Pellarix.LrdGlobalData.Properties;
+using Days.LrdGlobalDataName;
+using Days.LrdImageItem;
+using Days.LrdGlobalDataName.Properties;
 using System;
 using System.Globalization;
 using System.Windows;
@@ -14,7 +14,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Collections.Generic;
 using System.IO;
-using Pellarix.Tools;
+using Days.Tools;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Diagnostics;
@@ -22,7 +22,7 @@ using System.Reflection;
 using System.Web;
 using System.Windows.Threading;
 
-namespace Pellarix.LrdUtility
+namespace Days.LrdUtility
 {
 	public class indextag
 	{
@@ -61,7 +61,7 @@ namespace Pellarix.LrdUtility
 		/// <summary>
 		/// Same lookup for a point that is already in device pixels.
 		/// </summary>
-		public static System.Windows.Forms.Screen CurrentScreen(Pellarix.Tools.POINT pos)
+		public static System.Windows.Forms.Screen CurrentScreen(Days.Tools.POINT pos)
 		{
 			System.Windows.Forms.Screen theScreen = null;
 
@@ -202,7 +202,7 @@ namespace Pellarix.LrdUtility
 		static IntPtr GetTaskBarHandle(bool bPrimary)
 		{
 			int i = bPrimary == true ? 0 : 1;
-            IntPtr	hWnd = Pellarix.Tools.NativeMethods.FindWindow(ClassName[i], null);
+            IntPtr	hWnd = Days.Tools.NativeMethods.FindWindow(ClassName[i], null);
 
 			return hWnd;
 		}
@@ -493,7 +493,7 @@ namespace Pellarix.LrdUtility
 			// w must already have an HwndSource, which means it has been shown.
 			HwndSource source = PresentationSource.FromVisual(w) as HwndSource;
 			IntPtr hWnd = source.Handle;
-			Pellarix.LrdGlobalDataName.RECT rect;
+			Days.LrdGlobalDataName.RECT rect;
 			if (!LrdNative.GetWindowRect(hWnd, out rect))
 				return;
 
@@ -620,7 +620,7 @@ namespace Pellarix.LrdUtility
 		{
 			try
 			{
-				using (ILrdUserSetting lus = PellarixCore.GetUserSetting())
+				using (ILrdUserSetting lus = DaysCore.GetUserSetting())
 				{
 					if (lus != null)
 					{
@@ -854,7 +854,7 @@ namespace Pellarix.LrdUtility
 		/// <param name="aboutString"></param>
 		public static string GetEstimatedTimeFormat(uint remaining_time, string aboutString)
 		{
-			LrdDisplayRemainingTime displayRemainingTime = PellarixCore.GetDisplayRemainingTime(remaining_time);
+			LrdDisplayRemainingTime displayRemainingTime = DaysCore.GetDisplayRemainingTime(remaining_time);
 
 			int secondsRemaining = displayRemainingTime.hour;
 			int minutesRemaining = displayRemainingTime.minite;

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Input;
-namespace Pellarix.LrdUtility
+namespace Days.LrdUtility
 {
     public class DelegateCommand : ICommand
     {

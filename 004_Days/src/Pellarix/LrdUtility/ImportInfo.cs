@@ -1,11 +1,11 @@
-using Pellarix.LrdGlobalData.Properties;
-using Pellarix.LrdGlobalDataName;
-using Pellarix.LrdImageItem;
+using Days.LrdGlobalDataName.Properties;
+using Days.LrdGlobalDataName;
+using Days.LrdImageItem;
 using System;
 using System.ComponentModel;
 using System.Text;
 
-namespace Pellarix.LrdUtility
+namespace Days.LrdUtility
 {
 	/// <summary>
 	/// Holds the import drive's capacity and the selected and bulk import sizes, each as display
@@ -82,7 +82,7 @@ namespace Pellarix.LrdUtility
 			SelectedItemSizeInt   = 0;
 			// Zero is built from the resource unit text rather than formatted, so it reads the
 			// same as in CalcSelectedItemAdd.
-			SelectedItemSize = "0 " + Pellarix.LrdGlobalData.Properties.Resource.RES_strB;
+			SelectedItemSize = "0 " + Days.LrdGlobalDataName.Properties.Resource.RES_strB;
 			SelectedItemSizeRate = 0.0;
 		}
 
@@ -92,7 +92,7 @@ namespace Pellarix.LrdUtility
 		public void ClearBulkImportSize()
 		{
 			BulkItemSizeInt   = 0;
-			BulkItemSize = "0 " +Pellarix.LrdGlobalData.Properties.Resource.RES_strB;
+			BulkItemSize = "0 " +Days.LrdGlobalDataName.Properties.Resource.RES_strB;
 			BulkItemSizeRate = 0.0;
 		}
 
@@ -132,7 +132,7 @@ namespace Pellarix.LrdUtility
 					SelectedItemSize = logicalDriveSizeString.ToString();
 				}
 				else
-					SelectedItemSize = "0 " + Pellarix.LrdGlobalData.Properties.Resource.RES_strB;
+					SelectedItemSize = "0 " + Days.LrdGlobalDataName.Properties.Resource.RES_strB;
 				SelectedItemSizeRate = (double)SelectedItemSizeInt / (double)TotalSizeInt;
 			}
 		}
@@ -155,7 +155,7 @@ namespace Pellarix.LrdUtility
 				SelectedItemSize = logicalDriveSizeString.ToString();
 			}
 			else
-				SelectedItemSize = "0 " + Pellarix.LrdGlobalData.Properties.Resource.RES_strB;
+				SelectedItemSize = "0 " + Days.LrdGlobalDataName.Properties.Resource.RES_strB;
 			SelectedItemSizeRate = (double)SelectedItemSizeInt / (double)TotalSizeInt;
 			if (SelectedItemSizeInt == 0)
 				return false;

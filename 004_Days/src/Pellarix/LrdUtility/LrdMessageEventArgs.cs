@@ -1,6 +1,6 @@
 using System;
-using Pellarix.LrdGlobalDataName;
-namespace Pellarix.LrdUtility
+using Days.LrdGlobalDataName;
+namespace Days.LrdUtility
 {
 	/// <summary>
 	/// Request is fixed at construction. A receiver sets Response to reply.

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Threading;
 
-namespace Pellarix.LrdUtility
+namespace Days.LrdUtility
 {
     /// <summary>
     /// Process-wide registry that maps a name to a multicast Action&lt;object&gt;. The instance is

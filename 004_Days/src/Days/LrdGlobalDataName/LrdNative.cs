@@ -1,0 +1,84 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace Days.LrdGlobalDataName
+{
+    /// <summary>
+    /// MONITOR_DPI_TYPE of GetDpiForMonitor.
+    /// </summary>
+    public enum DpiType
+    {
+        Effective = 0,
+    }
+
+    /// <summary>
+    /// SetWindowPos flags (SWP_*).
+    /// </summary>
+    [Flags]
+    public enum SetWindowPosFlags : uint
+    {
+        SWP_NOSIZE = 0x0001,
+        SWP_NOMOVE = 0x0002,
+        SWP_NOACTIVATE = 0x0010,
+        SWP_DRAWFRAME = 0x0020,
+    }
+
+    /// <summary>
+    /// StrFormatByteSizeEx flags (SFBS_FLAGS_*).
+    /// </summary>
+    public enum SFBS_FLAGS
+    {
+        TRUNCATE_UNDISPLAYED_DECIMAL_DIGITS = 0x0002,
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct RECT
+    {
+        public int Left;
+        public int Top;
+        public int Right;
+        public int Bottom;
+    }
+
+    /// <summary>
+    /// Monitor rectangle handed to the EnumDisplayMonitors callback.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct ScreenInfo
+    {
+        public int left;
+        public int top;
+        public int right;
+        public int bottom;
+    }
+
+    /// <summary>
+    /// Win32 calls of the client (user32, shcore, shlwapi).
+    /// </summary>
+    public static class LrdNative
+    {
+        public delegate bool MonitorEnumProc(IntPtr hMonitor, IntPtr hdcMonitor, ref ScreenInfo lprcMonitor, int dwData);
+
+        [DllImport("user32.dll")]
+        public static extern IntPtr MonitorFromPoint(System.Drawing.Point pt, uint dwFlags);
+
+        [DllImport("shcore.dll")]
+        public static extern IntPtr GetDpiForMonitor(IntPtr hmonitor, DpiType dpiType, out uint dpiX, out uint dpiY);
+
+        [DllImport("user32.dll", SetLastError = true)]
+        public static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int X, int Y, int cx, int cy, SetWindowPosFlags uFlags);
+
+        [DllImport("user32.dll", SetLastError = true)]
+        public static extern bool GetWindowRect(IntPtr hWnd, out RECT lpRect);
+
+        [DllImport("user32.dll")]
+        public static extern bool EnumDisplayMonitors(IntPtr hdc, IntPtr lprcClip, MonitorEnumProc lpfnEnum, int dwData);
+
+        [DllImport("user32.dll")]
+        public static extern bool PostMessage(IntPtr hWnd, int Msg, IntPtr wParam, int lParam);
+
+        [DllImport("shlwapi.dll", CharSet = CharSet.Unicode)]
+        public static extern int StrFormatByteSizeEx(ulong ull, SFBS_FLAGS flags, StringBuilder pszBuf, uint cchBuf);
+    }
+}
