@@ -101,8 +101,8 @@ public class CtsMetaData : IDisposable {
   /// <summary>
   /// The returned vector is owned and frees its native memory when disposed.
   /// </summary>
-  public IGarsavelStringVector GetArrayString() {
-    IGarsavelStringVector ret = new IGarsavelStringVector(DaysCorePINVOKE.CtsMetaData_GetArrayString(swigCPtr), true);
+  public ILrdStringVector GetArrayString() {
+    ILrdStringVector ret = new ILrdStringVector(DaysCorePINVOKE.CtsMetaData_GetArrayString(swigCPtr), true);
     return ret;
   }
 

@@ -455,15 +455,15 @@ public class DaysCore {
     return ret;
   }
 
-  public static ILrdMediaControllerBuilder0 CreateMediaControllerBuilder() {
+  public static IGarsavelMediaControllerBuilder0 CreateMediaControllerBuilder() {
     IntPtr cPtr = DaysCorePINVOKE.CreateMediaControllerBuilder();
-    return (cPtr == IntPtr.Zero) ? null : new ILrdMediaControllerBuilder0(cPtr, true);
+    return (cPtr == IntPtr.Zero) ? null : new IGarsavelMediaControllerBuilder0(cPtr, true);
   }
 
-  public static ILrdMediaController CreateMediaController(ILrdContentDB pDB, ILrdThumbnailManager pThumbnailManager) {
+  public static IGarsavelMediaController CreateMediaController(ILrdContentDB pDB, ILrdThumbnailManager pThumbnailManager) {
     // Unlike CreateMedia, no pending-exception check follows this call.
     IntPtr cPtr = DaysCorePINVOKE.CreateMediaController(ILrdContentDB.getCPtr(pDB), ILrdThumbnailManager.getCPtr(pThumbnailManager));
-    return (cPtr == IntPtr.Zero) ? null : new ILrdMediaController(cPtr, true);
+    return (cPtr == IntPtr.Zero) ? null : new IGarsavelMediaController(cPtr, true);
   }
 
   public static CtsFraction POSTER_FRAME_DEFAULT_POSITION { get {
@@ -648,18 +648,18 @@ public class DaysCore {
     return ret;
   }
 
-  public static ILrdLansadexDBtoAssetStoreMigrationPreExecutor GetLansadexDBtoAssetStoreMigrationPreExecutor(ILrdContentDB pILrdContentDB, SWIGTYPE_p_std__shared_ptrT_EdiusHubSAL__EdiusHubServer_t pServer) {
+  public static IGarsavelLansadexDBtoAssetStoreMigrationPreExecutor GetLansadexDBtoAssetStoreMigrationPreExecutor(ILrdContentDB pILrdContentDB, SWIGTYPE_p_std__shared_ptrT_EdiusHubSAL__EdiusHubServer_t pServer) {
     // The server is passed as an opaque pointer wrapper. Only its native pointer crosses, and
     // nothing here keeps the wrapper alive beyond the call.
     IntPtr cPtr = DaysCorePINVOKE.GetLansadexDBtoAssetStoreMigrationPreExecutor__SWIG_0(ILrdContentDB.getCPtr(pILrdContentDB), SWIGTYPE_p_std__shared_ptrT_EdiusHubSAL__EdiusHubServer_t.getCPtr(pServer));
-    ILrdLansadexDBtoAssetStoreMigrationPreExecutor ret = (cPtr == IntPtr.Zero) ? null : new ILrdLansadexDBtoAssetStoreMigrationPreExecutor(cPtr, true);
+    IGarsavelLansadexDBtoAssetStoreMigrationPreExecutor ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelLansadexDBtoAssetStoreMigrationPreExecutor(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static ILrdLansadexDBtoAssetStoreMigrationPreExecutor GetLansadexDBtoAssetStoreMigrationPreExecutor(ILrdContentDB pILrdContentDB) {
+  public static IGarsavelLansadexDBtoAssetStoreMigrationPreExecutor GetLansadexDBtoAssetStoreMigrationPreExecutor(ILrdContentDB pILrdContentDB) {
     IntPtr cPtr = DaysCorePINVOKE.GetLansadexDBtoAssetStoreMigrationPreExecutor__SWIG_1(ILrdContentDB.getCPtr(pILrdContentDB));
-    ILrdLansadexDBtoAssetStoreMigrationPreExecutor ret = (cPtr == IntPtr.Zero) ? null : new ILrdLansadexDBtoAssetStoreMigrationPreExecutor(cPtr, true);
+    IGarsavelLansadexDBtoAssetStoreMigrationPreExecutor ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelLansadexDBtoAssetStoreMigrationPreExecutor(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -701,14 +701,14 @@ public class DaysCore {
     return (cPtr == IntPtr.Zero) ? null : new ILrdMediaDeviceTransferCommand(cPtr, true);
   }
 
-  public static ILrdMediaDeviceRegisterToAssetStoreCommand QueryRegisterToAssetStoreCommandInterface(ILrdMediaDeviceCommand p) {
+  public static IGarsavelMediaDeviceRegisterToAssetStoreCommand QueryRegisterToAssetStoreCommandInterface(ILrdMediaDeviceCommand p) {
     IntPtr cPtr = DaysCorePINVOKE.QueryRegisterToAssetStoreCommandInterface(ILrdMediaDeviceCommand.getCPtr(p));
-    return (cPtr == IntPtr.Zero) ? null : new ILrdMediaDeviceRegisterToAssetStoreCommand(cPtr, true);
+    return (cPtr == IntPtr.Zero) ? null : new IGarsavelMediaDeviceRegisterToAssetStoreCommand(cPtr, true);
   }
 
-  public static ILrdMediaDeviceTransferAndRegisterToAssetStoreCommand QueryTransferAndRegisterToAssetStoreCommandInterface(ILrdMediaDeviceCommand p) {
+  public static IGarsavelMediaDeviceTransferAndRegisterToAssetStoreCommand QueryTransferAndRegisterToAssetStoreCommandInterface(ILrdMediaDeviceCommand p) {
     IntPtr cPtr = DaysCorePINVOKE.QueryTransferAndRegisterToAssetStoreCommandInterface(ILrdMediaDeviceCommand.getCPtr(p));
-    return (cPtr == IntPtr.Zero) ? null : new ILrdMediaDeviceTransferAndRegisterToAssetStoreCommand(cPtr, true);
+    return (cPtr == IntPtr.Zero) ? null : new IGarsavelMediaDeviceTransferAndRegisterToAssetStoreCommand(cPtr, true);
   }
 
   public static ILrdMediaDeviceOpenPlayerCommand QueryOpenPlayerCommandInterface(ILrdMediaDeviceCommand p) {
@@ -721,9 +721,9 @@ public class DaysCore {
     return (cPtr == IntPtr.Zero) ? null : new ILrdMediaDeviceBulkImportCommand(cPtr, true);
   }
 
-  public static ILrdMediaDeviceBulkImportAndRegisterToAssetStoreCommand QueryBulkImportAndRegisterToAssetStoreCommandInterface(ILrdMediaDeviceCommand p) {
+  public static IGarsavelMediaDeviceBulkImportAndRegisterToAssetStoreCommand QueryBulkImportAndRegisterToAssetStoreCommandInterface(ILrdMediaDeviceCommand p) {
     IntPtr cPtr = DaysCorePINVOKE.QueryBulkImportAndRegisterToAssetStoreCommandInterface(ILrdMediaDeviceCommand.getCPtr(p));
-    return (cPtr == IntPtr.Zero) ? null : new ILrdMediaDeviceBulkImportAndRegisterToAssetStoreCommand(cPtr, true);
+    return (cPtr == IntPtr.Zero) ? null : new IGarsavelMediaDeviceBulkImportAndRegisterToAssetStoreCommand(cPtr, true);
   }
 
   public static ILrdMediaImportLogVerifyCommand QueryImportLogVerifyCommandInterface(ILrdMediaCommand p) {

@@ -61,25 +61,25 @@ public class GarsavelStoryboardCommandCreator : IDisposable {
   /// then rethrow any native error. arg1 goes through unchanged; this layer does not check its
   /// range.
   /// </summary>
-  public static IGarsavelStoryboardCommand SetIn(GarsavelClipID clipID, int arg1) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetIn(GarsavelClipID.getCPtr(clipID), arg1);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand SetIn(LrdClipID clipID, int arg1) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetIn(LrdClipID.getCPtr(clipID), arg1);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     // The pending check runs after wrapping. If it throws, the command built on the line above is
     // never returned and is freed only by its finalizer.
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetOut(GarsavelClipID clipID, int arg1) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetOut(GarsavelClipID.getCPtr(clipID), arg1);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand SetOut(LrdClipID clipID, int arg1) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetOut(LrdClipID.getCPtr(clipID), arg1);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand RollingTrim(GarsavelClipID clipID, int arg1) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_RollingTrim(GarsavelClipID.getCPtr(clipID), arg1);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand RollingTrim(LrdClipID clipID, int arg1) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_RollingTrim(LrdClipID.getCPtr(clipID), arg1);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -87,44 +87,44 @@ public class GarsavelStoryboardCommandCreator : IDisposable {
   /// <summary>
   /// Null vectors or a null insertPoint reach native as zero pointers rather than failing here.
   /// </summary>
-  public static IGarsavelStoryboardCommand MoveClip(IGarsavelClipIDVector clipIDs, GarsavelClipID insertPoint) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_MoveClip(IGarsavelClipIDVector.getCPtr(clipIDs), GarsavelClipID.getCPtr(insertPoint));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand MoveClip(ILrdClipIDVector clipIDs, LrdClipID insertPoint) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_MoveClip(ILrdClipIDVector.getCPtr(clipIDs), LrdClipID.getCPtr(insertPoint));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand DeleteClip(IGarsavelClipIDVector clipIDs) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_DeleteClip(IGarsavelClipIDVector.getCPtr(clipIDs));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand DeleteClip(ILrdClipIDVector clipIDs) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_DeleteClip(ILrdClipIDVector.getCPtr(clipIDs));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand DuplicateClip(IGarsavelClipIDVector clipIDs) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_DuplicateClip(IGarsavelClipIDVector.getCPtr(clipIDs));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand DuplicateClip(ILrdClipIDVector clipIDs) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_DuplicateClip(ILrdClipIDVector.getCPtr(clipIDs));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand AddClip(IGarsavelAssetIDVector assetID) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_AddClip(IGarsavelAssetIDVector.getCPtr(assetID));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand AddClip(ILrdAssetIDVector assetID) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_AddClip(ILrdAssetIDVector.getCPtr(assetID));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand InsertClips(IGarsavelClipIDVector clipIDs, GarsavelClipID insertPoint) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_InsertClips(IGarsavelClipIDVector.getCPtr(clipIDs), GarsavelClipID.getCPtr(insertPoint));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand InsertClips(ILrdClipIDVector clipIDs, LrdClipID insertPoint) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_InsertClips(ILrdClipIDVector.getCPtr(clipIDs), LrdClipID.getCPtr(insertPoint));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand InsertAssets(IGarsavelAssetIDVector assetIDs, GarsavelClipID insertPoint) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_InsertAssets(IGarsavelAssetIDVector.getCPtr(assetIDs), GarsavelClipID.getCPtr(insertPoint));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand InsertAssets(ILrdAssetIDVector assetIDs, LrdClipID insertPoint) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_InsertAssets(ILrdAssetIDVector.getCPtr(assetIDs), LrdClipID.getCPtr(insertPoint));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -133,37 +133,37 @@ public class GarsavelStoryboardCommandCreator : IDisposable {
   /// Clip, master and video-track volumes are ints, while BGM volume at SetBGMVolume is a float.
   /// Each goes through unconverted.
   /// </summary>
-  public static IGarsavelStoryboardCommand SetClipVolume(GarsavelClipID clipID, int volume) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetClipVolume(GarsavelClipID.getCPtr(clipID), volume);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand SetClipVolume(LrdClipID clipID, int volume) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetClipVolume(LrdClipID.getCPtr(clipID), volume);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetMasterVolume(int volume) {
+  public static ILrdStoryboardCommand SetMasterVolume(int volume) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetMasterVolume(volume);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetMasterVolumeMute(bool mute) {
+  public static ILrdStoryboardCommand SetMasterVolumeMute(bool mute) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetMasterVolumeMute(mute);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetVideoTrackVolume(int volume) {
+  public static ILrdStoryboardCommand SetVideoTrackVolume(int volume) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetVideoTrackVolume(volume);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetVideoTrackVolumeMute(bool mute) {
+  public static ILrdStoryboardCommand SetVideoTrackVolumeMute(bool mute) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetVideoTrackVolumeMute(mute);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -172,16 +172,16 @@ public class GarsavelStoryboardCommandCreator : IDisposable {
   /// A null pSetting is passed as a zero pointer. The drop flag travels separately from the
   /// setting.
   /// </summary>
-  public static IGarsavelStoryboardCommand SetSequenceSetting(IGarsavelStoryboardSequenceSetting pSetting, bool drop) {
+  public static ILrdStoryboardCommand SetSequenceSetting(IGarsavelStoryboardSequenceSetting pSetting, bool drop) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetSequenceSetting(IGarsavelStoryboardSequenceSetting.getCPtr(pSetting), drop);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetTCMode(bool drop) {
+  public static ILrdStoryboardCommand SetTCMode(bool drop) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetTCMode(drop);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -190,16 +190,16 @@ public class GarsavelStoryboardCommandCreator : IDisposable {
   /// clipIDs and Ins are separate vectors. Nothing here checks that their lengths match, so any
   /// mismatch is left to native.
   /// </summary>
-  public static IGarsavelStoryboardCommand SetClipsIn(IGarsavelClipIDVector clipIDs, IGarsavelCtsFrameVector Ins) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetClipsIn(IGarsavelClipIDVector.getCPtr(clipIDs), IGarsavelCtsFrameVector.getCPtr(Ins));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand SetClipsIn(ILrdClipIDVector clipIDs, ILrdCtsFrameVector Ins) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetClipsIn(ILrdClipIDVector.getCPtr(clipIDs), ILrdCtsFrameVector.getCPtr(Ins));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetClipsOut(IGarsavelClipIDVector clipIDs, IGarsavelCtsFrameVector Outs) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetClipsOut(IGarsavelClipIDVector.getCPtr(clipIDs), IGarsavelCtsFrameVector.getCPtr(Outs));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand SetClipsOut(ILrdClipIDVector clipIDs, ILrdCtsFrameVector Outs) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetClipsOut(ILrdClipIDVector.getCPtr(clipIDs), ILrdCtsFrameVector.getCPtr(Outs));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -207,37 +207,37 @@ public class GarsavelStoryboardCommandCreator : IDisposable {
   /// <summary>
   /// BGM clips use their own ID and vector types, so video clip IDs cannot be passed here.
   /// </summary>
-  public static IGarsavelStoryboardCommand MoveBGMClip(IGarsavelBGMClipIDVector bgmClipIDs, GarsavelBGMClipID insertPoint) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_MoveBGMClip(IGarsavelBGMClipIDVector.getCPtr(bgmClipIDs), GarsavelBGMClipID.getCPtr(insertPoint));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand MoveBGMClip(ILrdBGMClipIDVector bgmClipIDs, LrdBGMClipID insertPoint) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_MoveBGMClip(ILrdBGMClipIDVector.getCPtr(bgmClipIDs), LrdBGMClipID.getCPtr(insertPoint));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand DeleteBGMClip(IGarsavelBGMClipIDVector bgmClipIDs) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_DeleteBGMClip(IGarsavelBGMClipIDVector.getCPtr(bgmClipIDs));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand DeleteBGMClip(ILrdBGMClipIDVector bgmClipIDs) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_DeleteBGMClip(ILrdBGMClipIDVector.getCPtr(bgmClipIDs));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand InsertBGMClips(IGarsavelBGMClipIDVector clipIDs, GarsavelBGMClipID insertPoint) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_InsertBGMClips(IGarsavelBGMClipIDVector.getCPtr(clipIDs), GarsavelBGMClipID.getCPtr(insertPoint));
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand InsertBGMClips(ILrdBGMClipIDVector clipIDs, LrdBGMClipID insertPoint) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_InsertBGMClips(ILrdBGMClipIDVector.getCPtr(clipIDs), LrdBGMClipID.getCPtr(insertPoint));
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetBGMVolume(float volume) {
+  public static ILrdStoryboardCommand SetBGMVolume(float volume) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetBGMVolume(volume);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetBGMVolumeMute(bool mute) {
+  public static ILrdStoryboardCommand SetBGMVolumeMute(bool mute) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetBGMVolumeMute(mute);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -246,37 +246,37 @@ public class GarsavelStoryboardCommandCreator : IDisposable {
   /// All second-based BGM values are floats passed without rounding or range checks. Zero and
   /// negative values are not rejected here.
   /// </summary>
-  public static IGarsavelStoryboardCommand SetBGMOffsetSec(float sec) {
+  public static ILrdStoryboardCommand SetBGMOffsetSec(float sec) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetBGMOffsetSec(sec);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetFadeInSec(float sec) {
+  public static ILrdStoryboardCommand SetFadeInSec(float sec) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetFadeInSec(sec);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetFadeOutSec(float sec) {
+  public static ILrdStoryboardCommand SetFadeOutSec(float sec) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetFadeOutSec(sec);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetBGMRepeat(bool repeat) {
+  public static ILrdStoryboardCommand SetBGMRepeat(bool repeat) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetBGMRepeat(repeat);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public static IGarsavelStoryboardCommand SetBGMIntervalSec(float sec) {
+  public static ILrdStoryboardCommand SetBGMIntervalSec(float sec) {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetBGMIntervalSec(sec);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -284,9 +284,9 @@ public class GarsavelStoryboardCommandCreator : IDisposable {
   /// <summary>
   /// splitPoint is not checked against the clip's bounds at this layer.
   /// </summary>
-  public static IGarsavelStoryboardCommand SplitClip(GarsavelClipID clipID, int splitPoint) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SplitClip(GarsavelClipID.getCPtr(clipID), splitPoint);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand SplitClip(LrdClipID clipID, int splitPoint) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SplitClip(LrdClipID.getCPtr(clipID), splitPoint);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -294,9 +294,9 @@ public class GarsavelStoryboardCommandCreator : IDisposable {
   /// <summary>
   /// subClipIn and subClipOut go through as given. This layer never checks that in precedes out.
   /// </summary>
-  public static IGarsavelStoryboardCommand SetSubClipInOut(GarsavelClipID clipID, int subClipIn, int subClipOut) {
-    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetSubClipInOut(GarsavelClipID.getCPtr(clipID), subClipIn, subClipOut);
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+  public static ILrdStoryboardCommand SetSubClipInOut(LrdClipID clipID, int subClipIn, int subClipOut) {
+    IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_SetSubClipInOut(LrdClipID.getCPtr(clipID), subClipIn, subClipOut);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -304,9 +304,9 @@ public class GarsavelStoryboardCommandCreator : IDisposable {
   /// <summary>
   /// Even a no-op yields an owned native command, which must be disposed like any other.
   /// </summary>
-  public static IGarsavelStoryboardCommand Nop() {
+  public static ILrdStoryboardCommand Nop() {
     IntPtr cPtr = DaysCorePINVOKE.GarsavelStoryboardCommandCreator_Nop();
-    IGarsavelStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand(cPtr, true);
+    ILrdStoryboardCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

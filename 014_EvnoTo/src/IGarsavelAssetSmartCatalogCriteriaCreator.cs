@@ -55,10 +55,10 @@ public class IGarsavelAssetSmartCatalogCriteriaCreator : System.IDisposable
   /// Each TagIDs overload calls its own native entry point. Arguments left out of the shorter
   /// overloads are supplied on the native side, not in this class.
   /// </summary>
-  public virtual IGarsavelAssetSmartCatalogCriteria TagIDs(IGarsavelTagIDVector tagIDs, string name, bool includeNotSetTag) {
+  public virtual IGarsavelAssetSmartCatalogCriteria TagIDs(ILrdTagIDVector tagIDs, string name, bool includeNotSetTag) {
     // Only the vector's native handle is passed, so the vector must stay undisposed until this
     // call returns.
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_TagIDs__SWIG_0(swigCPtr, IGarsavelTagIDVector.getCPtr(tagIDs), name, includeNotSetTag);
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_TagIDs__SWIG_0(swigCPtr, ILrdTagIDVector.getCPtr(tagIDs), name, includeNotSetTag);
     // The returned wrapper takes ownership of the new native rule object and becomes responsible
     // for releasing it. A zero pointer from the native side is reported as null rather than as an
     // empty wrapper.
@@ -70,22 +70,22 @@ public class IGarsavelAssetSmartCatalogCriteriaCreator : System.IDisposable
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria TagIDs(IGarsavelTagIDVector tagIDs, string name) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_TagIDs__SWIG_1(swigCPtr, IGarsavelTagIDVector.getCPtr(tagIDs), name);
+  public virtual IGarsavelAssetSmartCatalogCriteria TagIDs(ILrdTagIDVector tagIDs, string name) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_TagIDs__SWIG_1(swigCPtr, ILrdTagIDVector.getCPtr(tagIDs), name);
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria TagIDs(IGarsavelTagIDVector tagIDs) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_TagIDs__SWIG_2(swigCPtr, IGarsavelTagIDVector.getCPtr(tagIDs));
+  public virtual IGarsavelAssetSmartCatalogCriteria TagIDs(ILrdTagIDVector tagIDs) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_TagIDs__SWIG_2(swigCPtr, ILrdTagIDVector.getCPtr(tagIDs));
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria AlbumIDs(IGarsavelAlbumIDVector albumIDs) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_AlbumIDs(swigCPtr, IGarsavelAlbumIDVector.getCPtr(albumIDs));
+  public virtual IGarsavelAssetSmartCatalogCriteria AlbumIDs(ILrdAlbumIDVector albumIDs) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_AlbumIDs(swigCPtr, ILrdAlbumIDVector.getCPtr(albumIDs));
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
@@ -140,8 +140,8 @@ public class IGarsavelAssetSmartCatalogCriteriaCreator : System.IDisposable
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria Extension(IGarsavelStringVector ext) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_Extension(swigCPtr, IGarsavelStringVector.getCPtr(ext));
+  public virtual IGarsavelAssetSmartCatalogCriteria Extension(ILrdStringVector ext) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_Extension(swigCPtr, ILrdStringVector.getCPtr(ext));
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
@@ -219,7 +219,7 @@ public class IGarsavelAssetSmartCatalogCriteriaCreator : System.IDisposable
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria ClipType(GarsavelClipType clipType) {
+  public virtual IGarsavelAssetSmartCatalogCriteria ClipType(LrdClipType clipType) {
     // The clip type goes through as its integer value, so the enum numbering must match the native
     // side.
     System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_ClipType(swigCPtr, (int)clipType);
@@ -228,22 +228,22 @@ public class IGarsavelAssetSmartCatalogCriteriaCreator : System.IDisposable
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria FNumber(IGarsavelFloatVector fNumberList) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_FNumber(swigCPtr, IGarsavelFloatVector.getCPtr(fNumberList));
+  public virtual IGarsavelAssetSmartCatalogCriteria FNumber(ILrdFloatVector fNumberList) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_FNumber(swigCPtr, ILrdFloatVector.getCPtr(fNumberList));
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria ISOSpeed(IGarsavelFloatVector isoSpeedList) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_ISOSpeed(swigCPtr, IGarsavelFloatVector.getCPtr(isoSpeedList));
+  public virtual IGarsavelAssetSmartCatalogCriteria ISOSpeed(ILrdFloatVector isoSpeedList) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_ISOSpeed(swigCPtr, ILrdFloatVector.getCPtr(isoSpeedList));
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria ShutterSpeed(IGarsavelFloatVector shutterSpeedList) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_ShutterSpeed(swigCPtr, IGarsavelFloatVector.getCPtr(shutterSpeedList));
+  public virtual IGarsavelAssetSmartCatalogCriteria ShutterSpeed(ILrdFloatVector shutterSpeedList) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_ShutterSpeed(swigCPtr, ILrdFloatVector.getCPtr(shutterSpeedList));
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
@@ -259,29 +259,29 @@ public class IGarsavelAssetSmartCatalogCriteriaCreator : System.IDisposable
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria FocalLength(IGarsavelFloatVector focalLengthList) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_FocalLength(swigCPtr, IGarsavelFloatVector.getCPtr(focalLengthList));
+  public virtual IGarsavelAssetSmartCatalogCriteria FocalLength(ILrdFloatVector focalLengthList) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_FocalLength(swigCPtr, ILrdFloatVector.getCPtr(focalLengthList));
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria LensModel(IGarsavelStringVector lensModelNames) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_LensModel(swigCPtr, IGarsavelStringVector.getCPtr(lensModelNames));
+  public virtual IGarsavelAssetSmartCatalogCriteria LensModel(ILrdStringVector lensModelNames) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_LensModel(swigCPtr, ILrdStringVector.getCPtr(lensModelNames));
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria ExposureBiasValue(IGarsavelFloatVector ExposureBiasValue) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_ExposureBiasValue(swigCPtr, IGarsavelFloatVector.getCPtr(ExposureBiasValue));
+  public virtual IGarsavelAssetSmartCatalogCriteria ExposureBiasValue(ILrdFloatVector ExposureBiasValue) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_ExposureBiasValue(swigCPtr, ILrdFloatVector.getCPtr(ExposureBiasValue));
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelAssetSmartCatalogCriteria ColorSpace(GarsavelColorSpaceDescriptionVector colorSpaceList) {
-    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_ColorSpace(swigCPtr, GarsavelColorSpaceDescriptionVector.getCPtr(colorSpaceList));
+  public virtual IGarsavelAssetSmartCatalogCriteria ColorSpace(LrdColorSpaceDescriptionVector colorSpaceList) {
+    System.IntPtr cPtr = DaysCorePINVOKE.IGarsavelAssetSmartCatalogCriteriaCreator_ColorSpace(swigCPtr, LrdColorSpaceDescriptionVector.getCPtr(colorSpaceList));
     IGarsavelAssetSmartCatalogCriteria ret = (cPtr == System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteria(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;

@@ -33,9 +33,9 @@ public class IGarsavelColorSpaceDescriptionList : System.IDisposable {
     }
   }
 
-  public virtual GarsavelColorSpaceDescriptionVector GetColorSpaceDescriptions() {
+  public virtual LrdColorSpaceDescriptionVector GetColorSpaceDescriptions() {
     // The true flag makes the new vector own the returned native object.
-    GarsavelColorSpaceDescriptionVector ret = new GarsavelColorSpaceDescriptionVector(DaysCorePINVOKE.IGarsavelColorSpaceDescriptionList_GetColorSpaceDescriptions(swigCPtr), true);
+    LrdColorSpaceDescriptionVector ret = new LrdColorSpaceDescriptionVector(DaysCorePINVOKE.IGarsavelColorSpaceDescriptionList_GetColorSpaceDescriptions(swigCPtr), true);
     // Native errors are queued during the call and rethrown here, after the result has been read.
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
@@ -59,8 +59,8 @@ public class IGarsavelColorSpaceDescriptionList : System.IDisposable {
     return ret;
   }
 
-  public static GarsavelColorSpaceDescriptionVector GetSupportedColorSpaceDescriptions() {
-    GarsavelColorSpaceDescriptionVector ret = new GarsavelColorSpaceDescriptionVector(DaysCorePINVOKE.IGarsavelColorSpaceDescriptionList_GetSupportedColorSpaceDescriptions(), true);
+  public static LrdColorSpaceDescriptionVector GetSupportedColorSpaceDescriptions() {
+    LrdColorSpaceDescriptionVector ret = new LrdColorSpaceDescriptionVector(DaysCorePINVOKE.IGarsavelColorSpaceDescriptionList_GetSupportedColorSpaceDescriptions(), true);
     return ret;
   }
 

@@ -54,8 +54,8 @@ public class IGarsavelLansadexDBtoAssetStoreMigrationExecutor : IDisposable {
   /// Only the native pointer of the notifier is passed, so the caller must keep the notifier alive
   /// while the job can report progress.
   /// </summary>
-  public virtual void SetProgressUpdater(IGarsavelRegisterNotifier pIGarsavelRegisterNotifier) {
-    DaysCorePINVOKE.IGarsavelLansadexDBtoAssetStoreMigrationExecutor_SetProgressUpdater(swigCPtr, IGarsavelRegisterNotifier.getCPtr(pIGarsavelRegisterNotifier));
+  public virtual void SetProgressUpdater(ILrdRegisterNotifier pIGarsavelRegisterNotifier) {
+    DaysCorePINVOKE.IGarsavelLansadexDBtoAssetStoreMigrationExecutor_SetProgressUpdater(swigCPtr, ILrdRegisterNotifier.getCPtr(pIGarsavelRegisterNotifier));
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 

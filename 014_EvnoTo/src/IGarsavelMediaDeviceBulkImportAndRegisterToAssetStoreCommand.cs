@@ -39,11 +39,11 @@ public class IGarsavelMediaDeviceBulkImportAndRegisterToAssetStoreCommand : IGar
     }
   }
 
-  public virtual IGarsavelBulkCopyFile GetBulkCopyFile() {
+  public virtual ILrdBulkCopyFile GetBulkCopyFile() {
     IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaDeviceBulkImportAndRegisterToAssetStoreCommand_GetBulkCopyFile(swigCPtr);
     // The wrapper owns the returned object, so disposing it frees the native copy job; a zero
     // pointer yields null.
-    IGarsavelBulkCopyFile ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelBulkCopyFile(cPtr, true);
+    ILrdBulkCopyFile ret = (cPtr == IntPtr.Zero) ? null : new ILrdBulkCopyFile(cPtr, true);
     // Native errors are queued during the call and rethrown here as managed exceptions.
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;

@@ -41,9 +41,9 @@ public class IGarsavelMediaDeviceCommandRegisterToAssetStoreInfoSetter : IDispos
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
-  public virtual void SetAssetMetadata(GarsavelAssetRegistrarMetadataForAssetStore pMetadata) {
+  public virtual void SetAssetMetadata(LrdAssetRegistrarMetadataForAssetStore pMetadata) {
     // A null pMetadata is passed as a zero pointer.
-    DaysCorePINVOKE.IGarsavelMediaDeviceCommandRegisterToAssetStoreInfoSetter_SetAssetMetadata(swigCPtr, GarsavelAssetRegistrarMetadataForAssetStore.getCPtr(pMetadata));
+    DaysCorePINVOKE.IGarsavelMediaDeviceCommandRegisterToAssetStoreInfoSetter_SetAssetMetadata(swigCPtr, LrdAssetRegistrarMetadataForAssetStore.getCPtr(pMetadata));
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 

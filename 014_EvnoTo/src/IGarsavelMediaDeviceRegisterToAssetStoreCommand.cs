@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-public class IGarsavelMediaDeviceRegisterToAssetStoreCommand : IGarsavelMediaDeviceCommand {
+public class IGarsavelMediaDeviceRegisterToAssetStoreCommand : ILrdMediaDeviceCommand {
   private HandleRef swigCPtr;
   private bool swigCMemOwnDerived;
 
@@ -49,10 +49,10 @@ public class IGarsavelMediaDeviceRegisterToAssetStoreCommand : IGarsavelMediaDev
     return ret;
   }
 
-  public virtual IGarsavelRegisterToAssetStoreResultsMap GetRegisterResult() {
+  public virtual ILrdRegisterToAssetStoreResultsMap GetRegisterResult() {
     // The results map is not owning and points into the command's native state, so it should not
     // outlive this command.
-    IGarsavelRegisterToAssetStoreResultsMap ret = new IGarsavelRegisterToAssetStoreResultsMap(DaysCorePINVOKE.IGarsavelMediaDeviceRegisterToAssetStoreCommand_GetRegisterResult(swigCPtr), false);
+    ILrdRegisterToAssetStoreResultsMap ret = new ILrdRegisterToAssetStoreResultsMap(DaysCorePINVOKE.IGarsavelMediaDeviceRegisterToAssetStoreCommand_GetRegisterResult(swigCPtr), false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-public class IGarsavelMediaDeviceTransferAndRegisterToAssetStoreCommand : IGarsavelMediaDeviceCommand {
+public class IGarsavelMediaDeviceTransferAndRegisterToAssetStoreCommand : ILrdMediaDeviceCommand {
   private HandleRef swigCPtr;
   private bool swigCMemOwnDerived;
 
@@ -46,9 +46,9 @@ public class IGarsavelMediaDeviceTransferAndRegisterToAssetStoreCommand : IGarsa
     return ret;
   }
 
-  public virtual IGarsavelRegisterToAssetStoreResultsMap GetRegisterResult() {
+  public virtual ILrdRegisterToAssetStoreResultsMap GetRegisterResult() {
     // Wrapped with ownership false; dispose the command only after reading the map.
-    IGarsavelRegisterToAssetStoreResultsMap ret = new IGarsavelRegisterToAssetStoreResultsMap(DaysCorePINVOKE.IGarsavelMediaDeviceTransferAndRegisterToAssetStoreCommand_GetRegisterResult(swigCPtr), false);
+    ILrdRegisterToAssetStoreResultsMap ret = new ILrdRegisterToAssetStoreResultsMap(DaysCorePINVOKE.IGarsavelMediaDeviceTransferAndRegisterToAssetStoreCommand_GetRegisterResult(swigCPtr), false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

@@ -32,9 +32,9 @@ public class IGarsavelStoryboardCommand_SetClipVolume : System.IDisposable {
             System.GC.SuppressFinalize((object)this);
         }
     }
-    public virtual GarsavelClipID GetClipID() {
+    public virtual LrdClipID GetClipID() {
         // Passing true makes the returned clip ID the owner of its native object.
-        GarsavelClipID ret = new GarsavelClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetClipVolume_GetClipID(swigCPtr), true);
+        LrdClipID ret = new LrdClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetClipVolume_GetClipID(swigCPtr), true);
         if (DaysCorePINVOKE.SWIGPendingException.Pending) {
             throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
         }

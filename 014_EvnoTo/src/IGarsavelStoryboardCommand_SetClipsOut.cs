@@ -33,16 +33,16 @@ public class IGarsavelStoryboardCommand_SetClipsOut : IDisposable {
     }
   }
 
-  public virtual IGarsavelClipIDVector GetClipIDs() {
+  public virtual ILrdClipIDVector GetClipIDs() {
     // The vector is built as owner, so disposing it frees its native memory.
-    IGarsavelClipIDVector ret = new IGarsavelClipIDVector(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetClipsOut_GetClipIDs(swigCPtr), true);
+    ILrdClipIDVector ret = new ILrdClipIDVector(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetClipsOut_GetClipIDs(swigCPtr), true);
     // Errors raised in native code are stored during the call and rethrown here.
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelCtsFrameVector GetOuts() {
-    IGarsavelCtsFrameVector ret = new IGarsavelCtsFrameVector(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetClipsOut_GetOuts(swigCPtr), true);
+  public virtual ILrdCtsFrameVector GetOuts() {
+    ILrdCtsFrameVector ret = new ILrdCtsFrameVector(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetClipsOut_GetOuts(swigCPtr), true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

@@ -33,9 +33,9 @@ public class IGarsavelStoryboardCommand_SetIn : System.IDisposable {
             System.GC.SuppressFinalize((object)this);
         }
     }
-    public virtual GarsavelClipID GetClipID() {
+    public virtual LrdClipID GetClipID() {
         // Passing true hands ownership of the returned ID to the new wrapper.
-        GarsavelClipID ret = new GarsavelClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetIn_GetClipID(swigCPtr), true);
+        LrdClipID ret = new LrdClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetIn_GetClipID(swigCPtr), true);
         if (DaysCorePINVOKE.SWIGPendingException.Pending) {
             throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
         }

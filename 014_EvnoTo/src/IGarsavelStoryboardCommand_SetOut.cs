@@ -33,10 +33,10 @@ public class IGarsavelStoryboardCommand_SetOut : System.IDisposable {
             System.GC.SuppressFinalize((object)this);
         }
     }
-    public virtual GarsavelClipID GetClipID() {
+    public virtual LrdClipID GetClipID() {
         // The clip ID wrapper is created before the error check, so on a pending error it is
         // discarded without being returned.
-        GarsavelClipID ret = new GarsavelClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetOut_GetClipID(swigCPtr), true);
+        LrdClipID ret = new LrdClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetOut_GetClipID(swigCPtr), true);
         if (DaysCorePINVOKE.SWIGPendingException.Pending) {
             throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
         }

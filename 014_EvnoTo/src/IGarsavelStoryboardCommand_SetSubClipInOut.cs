@@ -32,9 +32,9 @@ public class IGarsavelStoryboardCommand_SetSubClipInOut : System.IDisposable {
             System.GC.SuppressFinalize((object)this);
         }
     }
-    public virtual GarsavelClipID GetClipID() {
+    public virtual LrdClipID GetClipID() {
         // The returned clip ID owns its native object.
-        GarsavelClipID ret = new GarsavelClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetSubClipInOut_GetClipID(swigCPtr), true);
+        LrdClipID ret = new LrdClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SetSubClipInOut_GetClipID(swigCPtr), true);
         if (DaysCorePINVOKE.SWIGPendingException.Pending) {
             throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
         }

@@ -30,17 +30,17 @@ public class IGarsavelStoryboardCommand_SplitClip : System.IDisposable {
             System.GC.SuppressFinalize((object)this);
         }
     }
-    public virtual GarsavelClipID GetClipID() {
+    public virtual LrdClipID GetClipID() {
         // Each call returns a new owning wrapper, so every returned ID is released separately.
-        GarsavelClipID ret = new GarsavelClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SplitClip_GetClipID(swigCPtr), true);
+        LrdClipID ret = new LrdClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SplitClip_GetClipID(swigCPtr), true);
         if (DaysCorePINVOKE.SWIGPendingException.Pending) {
             throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
         }
         return ret;
     }
-    public virtual GarsavelClipID GetNewClipID() {
+    public virtual LrdClipID GetNewClipID() {
         // Ownership of this second ID also moves to the returned wrapper.
-        GarsavelClipID ret = new GarsavelClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SplitClip_GetNewClipID(swigCPtr), true);
+        LrdClipID ret = new LrdClipID(DaysCorePINVOKE.IGarsavelStoryboardCommand_SplitClip_GetNewClipID(swigCPtr), true);
         if (DaysCorePINVOKE.SWIGPendingException.Pending) {
             throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
         }

@@ -57,8 +57,8 @@ public class ILrdAssetCriteriaCreator : global::System.IDisposable {
     }
   }
 
-  public virtual ILrdAssetCriteria TagID(LrdTagID tagID) {
-    global::System.IntPtr cPtr = DaysCorePINVOKE.ILrdAssetCriteriaCreator_TagID(swigCPtr, LrdTagID.getCPtr(tagID));
+  public virtual ILrdAssetCriteria TagID(GarsavelTagID tagID) {
+    global::System.IntPtr cPtr = DaysCorePINVOKE.ILrdAssetCriteriaCreator_TagID(swigCPtr, GarsavelTagID.getCPtr(tagID));
     // The result is created with ownership, so disposing it deletes the native criteria; a zero
     // pointer becomes null with no exception.
     ILrdAssetCriteria ret = (cPtr == global::System.IntPtr.Zero) ? null : new ILrdAssetCriteria(cPtr, true);

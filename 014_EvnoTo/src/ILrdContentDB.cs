@@ -741,8 +741,8 @@ public class ILrdContentDB : global::System.IDisposable {
   /// A zero native pointer becomes null, so the caller must check it. The wrapper is created with
   /// ownership true.
   /// </summary>
-  public virtual ILrdAssetTag GetTag(LrdTagID id) {
-    global::System.IntPtr cPtr = DaysCorePINVOKE.ILrdContentDB_GetTag(swigCPtr, LrdTagID.getCPtr(id));
+  public virtual ILrdAssetTag GetTag(GarsavelTagID id) {
+    global::System.IntPtr cPtr = DaysCorePINVOKE.ILrdContentDB_GetTag(swigCPtr, GarsavelTagID.getCPtr(id));
     ILrdAssetTag ret = (cPtr == global::System.IntPtr.Zero) ? null : new ILrdAssetTag(cPtr, true);
   if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
@@ -758,14 +758,14 @@ public class ILrdContentDB : global::System.IDisposable {
   /// metaID is sent as its int value. The returned tag ID is owned by the caller. The overload
   /// without idList calls a separate native entry point.
   /// </summary>
-  public virtual LrdTagID CreateMetaTag(CtsMetaDataId metaID, string value, ILrdAssetIDVector idList) {
-    LrdTagID ret = new LrdTagID(DaysCorePINVOKE.ILrdContentDB_CreateMetaTag__SWIG_0(swigCPtr, (int)metaID, value, ILrdAssetIDVector.getCPtr(idList)), true);
+  public virtual GarsavelTagID CreateMetaTag(CtsMetaDataId metaID, string value, ILrdAssetIDVector idList) {
+    GarsavelTagID ret = new GarsavelTagID(DaysCorePINVOKE.ILrdContentDB_CreateMetaTag__SWIG_0(swigCPtr, (int)metaID, value, ILrdAssetIDVector.getCPtr(idList)), true);
   if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual LrdTagID CreateMetaTag(CtsMetaDataId metaID, string value) {
-    LrdTagID ret = new LrdTagID(DaysCorePINVOKE.ILrdContentDB_CreateMetaTag__SWIG_1(swigCPtr, (int)metaID, value), true);
+  public virtual GarsavelTagID CreateMetaTag(CtsMetaDataId metaID, string value) {
+    GarsavelTagID ret = new GarsavelTagID(DaysCorePINVOKE.ILrdContentDB_CreateMetaTag__SWIG_1(swigCPtr, (int)metaID, value), true);
   if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -774,26 +774,26 @@ public class ILrdContentDB : global::System.IDisposable {
   /// With two strings the meaning is (name, value). With a string and a list it is (value, idList).
   /// Mixing them up still compiles and silently passes the wrong value.
   /// </summary>
-  public virtual LrdTagID CreateTag(string name, string value, ILrdAssetIDVector idList) {
-    LrdTagID ret = new LrdTagID(DaysCorePINVOKE.ILrdContentDB_CreateTag__SWIG_0(swigCPtr, name, value, ILrdAssetIDVector.getCPtr(idList)), true);
+  public virtual GarsavelTagID CreateTag(string name, string value, ILrdAssetIDVector idList) {
+    GarsavelTagID ret = new GarsavelTagID(DaysCorePINVOKE.ILrdContentDB_CreateTag__SWIG_0(swigCPtr, name, value, ILrdAssetIDVector.getCPtr(idList)), true);
   if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual LrdTagID CreateTag(string name, string value) {
-    LrdTagID ret = new LrdTagID(DaysCorePINVOKE.ILrdContentDB_CreateTag__SWIG_1(swigCPtr, name, value), true);
+  public virtual GarsavelTagID CreateTag(string name, string value) {
+    GarsavelTagID ret = new GarsavelTagID(DaysCorePINVOKE.ILrdContentDB_CreateTag__SWIG_1(swigCPtr, name, value), true);
   if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual LrdTagID CreateTag(string value, ILrdAssetIDVector idList) {
-    LrdTagID ret = new LrdTagID(DaysCorePINVOKE.ILrdContentDB_CreateTag__SWIG_2(swigCPtr, value, ILrdAssetIDVector.getCPtr(idList)), true);
+  public virtual GarsavelTagID CreateTag(string value, ILrdAssetIDVector idList) {
+    GarsavelTagID ret = new GarsavelTagID(DaysCorePINVOKE.ILrdContentDB_CreateTag__SWIG_2(swigCPtr, value, ILrdAssetIDVector.getCPtr(idList)), true);
   if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual LrdTagID CreateTag(string value) {
-    LrdTagID ret = new LrdTagID(DaysCorePINVOKE.ILrdContentDB_CreateTag__SWIG_3(swigCPtr, value), true);
+  public virtual GarsavelTagID CreateTag(string value) {
+    GarsavelTagID ret = new GarsavelTagID(DaysCorePINVOKE.ILrdContentDB_CreateTag__SWIG_3(swigCPtr, value), true);
   if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -910,9 +910,9 @@ public class ILrdContentDB : global::System.IDisposable {
   /// Returns null when native code returns no creator. Otherwise the wrapper owns it and frees it
   /// on Dispose.
   /// </summary>
-  public virtual ILrdAssetSmartCatalogCriteriaCreator GetAssetSmartCatalogCriteriaCreator() {
+  public virtual IGarsavelAssetSmartCatalogCriteriaCreator GetAssetSmartCatalogCriteriaCreator() {
     global::System.IntPtr cPtr = DaysCorePINVOKE.ILrdContentDB_GetAssetSmartCatalogCriteriaCreator(swigCPtr);
-    ILrdAssetSmartCatalogCriteriaCreator ret = (cPtr == global::System.IntPtr.Zero) ? null : new ILrdAssetSmartCatalogCriteriaCreator(cPtr, true);
+    IGarsavelAssetSmartCatalogCriteriaCreator ret = (cPtr == global::System.IntPtr.Zero) ? null : new IGarsavelAssetSmartCatalogCriteriaCreator(cPtr, true);
   if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

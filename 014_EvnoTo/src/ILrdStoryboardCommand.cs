@@ -93,18 +93,18 @@ public class ILrdStoryboardCommand : IDisposable {
   /// Every typed accessor below follows this shape. It returns a non-owning view, or null when
   /// native code yields a zero pointer, so callers must check for null.
   /// </summary>
-  public virtual ILrdStoryboardCommand_SetIn SetIn() {
+  public virtual IGarsavelStoryboardCommand_SetIn SetIn() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetIn(swigCPtr);
     // false means disposing the view never frees native memory. A view dropped by the exception
     // check below therefore leaks nothing.
-    ILrdStoryboardCommand_SetIn ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetIn(cPtr, false);
+    IGarsavelStoryboardCommand_SetIn ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetIn(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetOut SetOut() {
+  public virtual IGarsavelStoryboardCommand_SetOut SetOut() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetOut(swigCPtr);
-    ILrdStoryboardCommand_SetOut ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetOut(cPtr, false);
+    IGarsavelStoryboardCommand_SetOut ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetOut(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -169,51 +169,51 @@ public class ILrdStoryboardCommand : IDisposable {
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetClipVolume SetClipVolume() {
+  public virtual IGarsavelStoryboardCommand_SetClipVolume SetClipVolume() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetClipVolume(swigCPtr);
-    ILrdStoryboardCommand_SetClipVolume ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetClipVolume(cPtr, false);
+    IGarsavelStoryboardCommand_SetClipVolume ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetClipVolume(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetMasterVolume SetMasterVolume() {
+  public virtual IGarsavelStoryboardCommand_SetMasterVolume SetMasterVolume() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetMasterVolume(swigCPtr);
-    ILrdStoryboardCommand_SetMasterVolume ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetMasterVolume(cPtr, false);
+    IGarsavelStoryboardCommand_SetMasterVolume ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetMasterVolume(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetMasterVolumeMute SetMasterVolumeMute() {
+  public virtual IGarsavelStoryboardCommand_SetMasterVolumeMute SetMasterVolumeMute() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetMasterVolumeMute(swigCPtr);
-    ILrdStoryboardCommand_SetMasterVolumeMute ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetMasterVolumeMute(cPtr, false);
+    IGarsavelStoryboardCommand_SetMasterVolumeMute ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetMasterVolumeMute(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetVideoTrackVolume SetVideoTrackVolume() {
+  public virtual IGarsavelStoryboardCommand_SetVideoTrackVolume SetVideoTrackVolume() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetVideoTrackVolume(swigCPtr);
-    ILrdStoryboardCommand_SetVideoTrackVolume ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetVideoTrackVolume(cPtr, false);
+    IGarsavelStoryboardCommand_SetVideoTrackVolume ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetVideoTrackVolume(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetVideoTrackVolumeMute SetVideoTrackVolumeMute() {
+  public virtual IGarsavelStoryboardCommand_SetVideoTrackVolumeMute SetVideoTrackVolumeMute() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetVideoTrackVolumeMute(swigCPtr);
-    ILrdStoryboardCommand_SetVideoTrackVolumeMute ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetVideoTrackVolumeMute(cPtr, false);
+    IGarsavelStoryboardCommand_SetVideoTrackVolumeMute ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetVideoTrackVolumeMute(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetSequenceSetting SetSequenceSetting() {
+  public virtual IGarsavelStoryboardCommand_SetSequenceSetting SetSequenceSetting() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetSequenceSetting(swigCPtr);
-    ILrdStoryboardCommand_SetSequenceSetting ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetSequenceSetting(cPtr, false);
+    IGarsavelStoryboardCommand_SetSequenceSetting ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetSequenceSetting(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetTCMode SetTCMode() {
+  public virtual IGarsavelStoryboardCommand_SetTCMode SetTCMode() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetTCMode(swigCPtr);
-    ILrdStoryboardCommand_SetTCMode ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetTCMode(cPtr, false);
+    IGarsavelStoryboardCommand_SetTCMode ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetTCMode(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -229,9 +229,9 @@ public class ILrdStoryboardCommand : IDisposable {
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetClipsOut SetClipsOut() {
+  public virtual IGarsavelStoryboardCommand_SetClipsOut SetClipsOut() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetClipsOut(swigCPtr);
-    ILrdStoryboardCommand_SetClipsOut ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetClipsOut(cPtr, false);
+    IGarsavelStoryboardCommand_SetClipsOut ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetClipsOut(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -285,16 +285,16 @@ public class ILrdStoryboardCommand : IDisposable {
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetFadeInSec SetFadeInSec() {
+  public virtual IGarsavelStoryboardCommand_SetFadeInSec SetFadeInSec() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetFadeInSec(swigCPtr);
-    ILrdStoryboardCommand_SetFadeInSec ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetFadeInSec(cPtr, false);
+    IGarsavelStoryboardCommand_SetFadeInSec ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetFadeInSec(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetFadeOutSec SetFadeOutSec() {
+  public virtual IGarsavelStoryboardCommand_SetFadeOutSec SetFadeOutSec() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetFadeOutSec(swigCPtr);
-    ILrdStoryboardCommand_SetFadeOutSec ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetFadeOutSec(cPtr, false);
+    IGarsavelStoryboardCommand_SetFadeOutSec ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetFadeOutSec(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -327,9 +327,9 @@ public class ILrdStoryboardCommand : IDisposable {
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SplitClip SplitClip() {
+  public virtual IGarsavelStoryboardCommand_SplitClip SplitClip() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SplitClip(swigCPtr);
-    ILrdStoryboardCommand_SplitClip ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SplitClip(cPtr, false);
+    IGarsavelStoryboardCommand_SplitClip ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SplitClip(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -341,9 +341,9 @@ public class ILrdStoryboardCommand : IDisposable {
     return ret;
   }
 
-  public virtual ILrdStoryboardCommand_SetSubClipInOut SetSubClipInOut() {
+  public virtual IGarsavelStoryboardCommand_SetSubClipInOut SetSubClipInOut() {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardCommand_SetSubClipInOut(swigCPtr);
-    ILrdStoryboardCommand_SetSubClipInOut ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardCommand_SetSubClipInOut(cPtr, false);
+    IGarsavelStoryboardCommand_SetSubClipInOut ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCommand_SetSubClipInOut(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

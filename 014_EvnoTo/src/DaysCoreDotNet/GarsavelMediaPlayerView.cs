@@ -13,7 +13,7 @@ namespace DaysCoreDotNet
     {
         public delegate void GarsavelPlayerMessageEventHandler(
             object sender,
-            GarsavelPlayerEventArgs e);
+            LrdPlayerEventArgs e);
 
         public static RoutedEvent GarsavelPlayerMessageEvent =
              EventManager.RegisterRoutedEvent(
@@ -28,7 +28,7 @@ namespace DaysCoreDotNet
             remove { RemoveHandler(GarsavelPlayerMessageEvent, value); }
         }
 
-        private IGarsavelMediaPlayerView m_View;
+        private ILrdMediaPlayerView m_View;
         private int m_Width;
         private int m_Height;
 
@@ -36,7 +36,7 @@ namespace DaysCoreDotNet
 
         public GarsavelMediaPlayerView()
         {
-            m_View = DaysCore.GarsavelCreateMediaPlayerView();
+            m_View = DaysCore.LrdCreateMediaPlayerView();
         }
 
         public GarsavelMediaPlayerView(double width, double height)
@@ -51,7 +51,7 @@ namespace DaysCoreDotNet
 
         #region Public Virtual
 
-        public void SetPlayer(IGarsavelMediaPlayer player)
+        public void SetPlayer(ILrdMediaPlayer player)
         {
             if (m_View != null)
             {
@@ -113,7 +113,7 @@ namespace DaysCoreDotNet
             handled = false;
             // Casting through long sign-extends, so in a 32-bit process a wParam of -1 becomes
             // 0xFFFFFFFFFFFFFFFF.
-            GarsavelPlayerEventArgs stemp = new GarsavelPlayerEventArgs(GarsavelPlayerMessageEvent, msg, (ulong)(long)wParam, (ulong)(long)lParam);
+            LrdPlayerEventArgs stemp = new LrdPlayerEventArgs(GarsavelPlayerMessageEvent, msg, (ulong)(long)wParam, (ulong)(long)lParam);
             // Only TargetInvocationException from handlers is swallowed; any other exception
             // leaves WndProc.
             try

@@ -74,26 +74,26 @@ public class IGarsavelMediaController : IDisposable {
   /// Returns null when native code returns no database. The result is a new owned wrapper: the
   /// caller should dispose it, or the finalizer frees it later.
   /// </summary>
-  public virtual IGarsavelContentDB GetContentDB() {
+  public virtual ILrdContentDB GetContentDB() {
     IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_GetContentDB(swigCPtr);
     // The wrapper is built before the error check. If native code both returns a pointer and
     // records an error, the exception is thrown and this unreachable wrapper is freed only by its
     // finalizer.
-    IGarsavelContentDB ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelContentDB(cPtr, true);
+    ILrdContentDB ret = (cPtr == IntPtr.Zero) ? null : new ILrdContentDB(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelThumbnailManager GetThumbnailManager() {
+  public virtual ILrdThumbnailManager GetThumbnailManager() {
     IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_GetThumbnailManager(swigCPtr);
-    IGarsavelThumbnailManager ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelThumbnailManager(cPtr, true);
+    ILrdThumbnailManager ret = (cPtr == IntPtr.Zero) ? null : new ILrdThumbnailManager(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelMediaApplicationSettings GetApplicationSettings() {
+  public virtual ILrdMediaApplicationSettings GetApplicationSettings() {
     IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_GetApplicationSettings(swigCPtr);
-    IGarsavelMediaApplicationSettings ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelMediaApplicationSettings(cPtr, true);
+    ILrdMediaApplicationSettings ret = (cPtr == IntPtr.Zero) ? null : new ILrdMediaApplicationSettings(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -103,13 +103,13 @@ public class IGarsavelMediaController : IDisposable {
   /// code. This wrapper stores no reference to the listener, so keeping the managed listener alive
   /// is up to the caller.
   /// </summary>
-  public virtual void SetChangeListener(IGarsavelMediaControllerChangeListener pIGarsavelMediaEngineManagerChangeListener, bool async) {
-    DaysCorePINVOKE.IGarsavelMediaController_SetChangeListener__SWIG_0(swigCPtr, IGarsavelMediaControllerChangeListener.getCPtr(pIGarsavelMediaEngineManagerChangeListener), async);
+  public virtual void SetChangeListener(ILrdMediaControllerChangeListener pIGarsavelMediaEngineManagerChangeListener, bool async) {
+    DaysCorePINVOKE.IGarsavelMediaController_SetChangeListener__SWIG_0(swigCPtr, ILrdMediaControllerChangeListener.getCPtr(pIGarsavelMediaEngineManagerChangeListener), async);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
-  public virtual void SetChangeListener(IGarsavelMediaControllerChangeListener pIGarsavelMediaEngineManagerChangeListener) {
-    DaysCorePINVOKE.IGarsavelMediaController_SetChangeListener__SWIG_1(swigCPtr, IGarsavelMediaControllerChangeListener.getCPtr(pIGarsavelMediaEngineManagerChangeListener));
+  public virtual void SetChangeListener(ILrdMediaControllerChangeListener pIGarsavelMediaEngineManagerChangeListener) {
+    DaysCorePINVOKE.IGarsavelMediaController_SetChangeListener__SWIG_1(swigCPtr, ILrdMediaControllerChangeListener.getCPtr(pIGarsavelMediaEngineManagerChangeListener));
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
@@ -124,8 +124,8 @@ public class IGarsavelMediaController : IDisposable {
   /// <summary>
   /// Only the player's pointer crosses. This wrapper keeps no managed reference to pPlayer.
   /// </summary>
-  public virtual void SetPlayer(IGarsavelMediaPlayer pPlayer) {
-    DaysCorePINVOKE.IGarsavelMediaController_SetPlayer(swigCPtr, IGarsavelMediaPlayer.getCPtr(pPlayer));
+  public virtual void SetPlayer(ILrdMediaPlayer pPlayer) {
+    DaysCorePINVOKE.IGarsavelMediaController_SetPlayer(swigCPtr, ILrdMediaPlayer.getCPtr(pPlayer));
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
@@ -140,9 +140,9 @@ public class IGarsavelMediaController : IDisposable {
   /// Builds a new storyboard from the one named by id under the given name. Returns null when
   /// native code returns none.
   /// </summary>
-  public virtual IGarsavelStoryboard CreateStoryboardFromStoryboard(string name, GarsavelStoryboardID id) {
+  public virtual ILrdStoryboard CreateStoryboardFromStoryboard(string name, GarsavelStoryboardID id) {
     IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromStoryboard(swigCPtr, name, GarsavelStoryboardID.getCPtr(id));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -152,39 +152,39 @@ public class IGarsavelMediaController : IDisposable {
   /// native default. Passing null for an object argument instead sends a zero pointer through the
   /// full overload.
   /// </summary>
-  public virtual IGarsavelStoryboard CreateStoryboardFromAlbum(string name, GarsavelAlbumID id, GarsavelAssetOrderSetting orderSetting, IGarsavelAssetCriteria pIGarsavelAssetCriteria, GarsavelExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting, bool IsDropFrame) {
+  public virtual ILrdStoryboard CreateStoryboardFromAlbum(string name, LrdAlbumID id, LrdAssetOrderSetting orderSetting, ILrdAssetCriteria pIGarsavelAssetCriteria, LrdExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting, bool IsDropFrame) {
     // orderSetting crosses as its int value, so the managed enum values must match the native
     // ones.
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAlbum__SWIG_0(swigCPtr, name, GarsavelAlbumID.getCPtr(id), (int)orderSetting, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria), GarsavelExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting), IsDropFrame);
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAlbum__SWIG_0(swigCPtr, name, LrdAlbumID.getCPtr(id), (int)orderSetting, ILrdAssetCriteria.getCPtr(pIGarsavelAssetCriteria), LrdExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting), IsDropFrame);
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromAlbum(string name, GarsavelAlbumID id, GarsavelAssetOrderSetting orderSetting, IGarsavelAssetCriteria pIGarsavelAssetCriteria, GarsavelExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAlbum__SWIG_1(swigCPtr, name, GarsavelAlbumID.getCPtr(id), (int)orderSetting, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria), GarsavelExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAlbum(string name, LrdAlbumID id, LrdAssetOrderSetting orderSetting, ILrdAssetCriteria pIGarsavelAssetCriteria, LrdExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAlbum__SWIG_1(swigCPtr, name, LrdAlbumID.getCPtr(id), (int)orderSetting, ILrdAssetCriteria.getCPtr(pIGarsavelAssetCriteria), LrdExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromAlbum(string name, GarsavelAlbumID id, GarsavelAssetOrderSetting orderSetting, IGarsavelAssetCriteria pIGarsavelAssetCriteria, GarsavelExportSetting exportSetting) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAlbum__SWIG_2(swigCPtr, name, GarsavelAlbumID.getCPtr(id), (int)orderSetting, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria), GarsavelExportSetting.getCPtr(exportSetting));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAlbum(string name, LrdAlbumID id, LrdAssetOrderSetting orderSetting, ILrdAssetCriteria pIGarsavelAssetCriteria, LrdExportSetting exportSetting) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAlbum__SWIG_2(swigCPtr, name, LrdAlbumID.getCPtr(id), (int)orderSetting, ILrdAssetCriteria.getCPtr(pIGarsavelAssetCriteria), LrdExportSetting.getCPtr(exportSetting));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromAlbum(string name, GarsavelAlbumID id, GarsavelAssetOrderSetting orderSetting, IGarsavelAssetCriteria pIGarsavelAssetCriteria) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAlbum__SWIG_3(swigCPtr, name, GarsavelAlbumID.getCPtr(id), (int)orderSetting, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAlbum(string name, LrdAlbumID id, LrdAssetOrderSetting orderSetting, ILrdAssetCriteria pIGarsavelAssetCriteria) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAlbum__SWIG_3(swigCPtr, name, LrdAlbumID.getCPtr(id), (int)orderSetting, ILrdAssetCriteria.getCPtr(pIGarsavelAssetCriteria));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromAlbum(string name, GarsavelAlbumID id, GarsavelAssetOrderSetting orderSetting) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAlbum__SWIG_4(swigCPtr, name, GarsavelAlbumID.getCPtr(id), (int)orderSetting);
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAlbum(string name, LrdAlbumID id, LrdAssetOrderSetting orderSetting) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAlbum__SWIG_4(swigCPtr, name, LrdAlbumID.getCPtr(id), (int)orderSetting);
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -192,37 +192,37 @@ public class IGarsavelMediaController : IDisposable {
   /// <summary>
   /// Same overload pattern as CreateStoryboardFromAlbum, keyed by a smart catalog id.
   /// </summary>
-  public virtual IGarsavelStoryboard CreateStoryboardFromSmartCatalog(string name, GarsavelSmartCatalogID id, GarsavelAssetOrderSetting orderSetting, IGarsavelAssetCriteria pIGarsavelAssetCriteria, GarsavelExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting, bool IsDropFrame) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromSmartCatalog__SWIG_0(swigCPtr, name, GarsavelSmartCatalogID.getCPtr(id), (int)orderSetting, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria), GarsavelExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting), IsDropFrame);
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromSmartCatalog(string name, LrdSmartCatalogID id, LrdAssetOrderSetting orderSetting, ILrdAssetCriteria pIGarsavelAssetCriteria, LrdExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting, bool IsDropFrame) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromSmartCatalog__SWIG_0(swigCPtr, name, LrdSmartCatalogID.getCPtr(id), (int)orderSetting, ILrdAssetCriteria.getCPtr(pIGarsavelAssetCriteria), LrdExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting), IsDropFrame);
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromSmartCatalog(string name, GarsavelSmartCatalogID id, GarsavelAssetOrderSetting orderSetting, IGarsavelAssetCriteria pIGarsavelAssetCriteria, GarsavelExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromSmartCatalog__SWIG_1(swigCPtr, name, GarsavelSmartCatalogID.getCPtr(id), (int)orderSetting, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria), GarsavelExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromSmartCatalog(string name, LrdSmartCatalogID id, LrdAssetOrderSetting orderSetting, ILrdAssetCriteria pIGarsavelAssetCriteria, LrdExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromSmartCatalog__SWIG_1(swigCPtr, name, LrdSmartCatalogID.getCPtr(id), (int)orderSetting, ILrdAssetCriteria.getCPtr(pIGarsavelAssetCriteria), LrdExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromSmartCatalog(string name, GarsavelSmartCatalogID id, GarsavelAssetOrderSetting orderSetting, IGarsavelAssetCriteria pIGarsavelAssetCriteria, GarsavelExportSetting exportSetting) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromSmartCatalog__SWIG_2(swigCPtr, name, GarsavelSmartCatalogID.getCPtr(id), (int)orderSetting, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria), GarsavelExportSetting.getCPtr(exportSetting));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromSmartCatalog(string name, LrdSmartCatalogID id, LrdAssetOrderSetting orderSetting, ILrdAssetCriteria pIGarsavelAssetCriteria, LrdExportSetting exportSetting) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromSmartCatalog__SWIG_2(swigCPtr, name, LrdSmartCatalogID.getCPtr(id), (int)orderSetting, ILrdAssetCriteria.getCPtr(pIGarsavelAssetCriteria), LrdExportSetting.getCPtr(exportSetting));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromSmartCatalog(string name, GarsavelSmartCatalogID id, GarsavelAssetOrderSetting orderSetting, IGarsavelAssetCriteria pIGarsavelAssetCriteria) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromSmartCatalog__SWIG_3(swigCPtr, name, GarsavelSmartCatalogID.getCPtr(id), (int)orderSetting, IGarsavelAssetCriteria.getCPtr(pIGarsavelAssetCriteria));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromSmartCatalog(string name, LrdSmartCatalogID id, LrdAssetOrderSetting orderSetting, ILrdAssetCriteria pIGarsavelAssetCriteria) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromSmartCatalog__SWIG_3(swigCPtr, name, LrdSmartCatalogID.getCPtr(id), (int)orderSetting, ILrdAssetCriteria.getCPtr(pIGarsavelAssetCriteria));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromSmartCatalog(string name, GarsavelSmartCatalogID id, GarsavelAssetOrderSetting orderSetting) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromSmartCatalog__SWIG_4(swigCPtr, name, GarsavelSmartCatalogID.getCPtr(id), (int)orderSetting);
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromSmartCatalog(string name, LrdSmartCatalogID id, LrdAssetOrderSetting orderSetting) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromSmartCatalog__SWIG_4(swigCPtr, name, LrdSmartCatalogID.getCPtr(id), (int)orderSetting);
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -231,30 +231,30 @@ public class IGarsavelMediaController : IDisposable {
   /// assetIDs crosses as a native vector pointer and stays owned by the caller. The shorter
   /// overloads follow the same pattern as the album ones.
   /// </summary>
-  public virtual IGarsavelStoryboard CreateStoryboardFromAssetIDs(string name, IGarsavelAssetIDVector assetIDs, GarsavelExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting, bool IsDropFrame) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs__SWIG_0(swigCPtr, name, IGarsavelAssetIDVector.getCPtr(assetIDs), GarsavelExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting), IsDropFrame);
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAssetIDs(string name, ILrdAssetIDVector assetIDs, LrdExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting, bool IsDropFrame) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs__SWIG_0(swigCPtr, name, ILrdAssetIDVector.getCPtr(assetIDs), LrdExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting), IsDropFrame);
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromAssetIDs(string name, IGarsavelAssetIDVector assetIDs, GarsavelExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs__SWIG_1(swigCPtr, name, IGarsavelAssetIDVector.getCPtr(assetIDs), GarsavelExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAssetIDs(string name, ILrdAssetIDVector assetIDs, LrdExportSetting exportSetting, IGarsavelStoryboardSequenceSetting sequenceSetting) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs__SWIG_1(swigCPtr, name, ILrdAssetIDVector.getCPtr(assetIDs), LrdExportSetting.getCPtr(exportSetting), IGarsavelStoryboardSequenceSetting.getCPtr(sequenceSetting));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromAssetIDs(string name, IGarsavelAssetIDVector assetIDs, GarsavelExportSetting exportSetting) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs__SWIG_2(swigCPtr, name, IGarsavelAssetIDVector.getCPtr(assetIDs), GarsavelExportSetting.getCPtr(exportSetting));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAssetIDs(string name, ILrdAssetIDVector assetIDs, LrdExportSetting exportSetting) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs__SWIG_2(swigCPtr, name, ILrdAssetIDVector.getCPtr(assetIDs), LrdExportSetting.getCPtr(exportSetting));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromAssetIDs(string name, IGarsavelAssetIDVector assetIDs) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs__SWIG_3(swigCPtr, name, IGarsavelAssetIDVector.getCPtr(assetIDs));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAssetIDs(string name, ILrdAssetIDVector assetIDs) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs__SWIG_3(swigCPtr, name, ILrdAssetIDVector.getCPtr(assetIDs));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -263,30 +263,30 @@ public class IGarsavelMediaController : IDisposable {
   /// Takes a single asset id and no sequence setting or drop-frame flag. The overload without
   /// exportSetting calls a separate native entry point.
   /// </summary>
-  public virtual IGarsavelStoryboard CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetID(string name, GarsavelAssetID assetID, GarsavelExportSetting exportSetting) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetID__SWIG_0(swigCPtr, name, GarsavelAssetID.getCPtr(assetID), GarsavelExportSetting.getCPtr(exportSetting));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetID(string name, LrdAssetID assetID, LrdExportSetting exportSetting) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetID__SWIG_0(swigCPtr, name, LrdAssetID.getCPtr(assetID), LrdExportSetting.getCPtr(exportSetting));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetID(string name, GarsavelAssetID assetID) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetID__SWIG_1(swigCPtr, name, GarsavelAssetID.getCPtr(assetID));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetID(string name, LrdAssetID assetID) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetID__SWIG_1(swigCPtr, name, LrdAssetID.getCPtr(assetID));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetIDs(string name, IGarsavelAssetIDVector assetIDs, GarsavelExportSetting exportSetting) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetIDs__SWIG_0(swigCPtr, name, IGarsavelAssetIDVector.getCPtr(assetIDs), GarsavelExportSetting.getCPtr(exportSetting));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetIDs(string name, ILrdAssetIDVector assetIDs, LrdExportSetting exportSetting) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetIDs__SWIG_0(swigCPtr, name, ILrdAssetIDVector.getCPtr(assetIDs), LrdExportSetting.getCPtr(exportSetting));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
 
-  public virtual IGarsavelStoryboard CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetIDs(string name, IGarsavelAssetIDVector assetIDs) {
-    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetIDs__SWIG_1(swigCPtr, name, IGarsavelAssetIDVector.getCPtr(assetIDs));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+  public virtual ILrdStoryboard CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetIDs(string name, ILrdAssetIDVector assetIDs) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetIDs__SWIG_1(swigCPtr, name, ILrdAssetIDVector.getCPtr(assetIDs));
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -294,8 +294,8 @@ public class IGarsavelMediaController : IDisposable {
   /// <summary>
   /// The bool is read first and returned only when no native error is pending.
   /// </summary>
-  public virtual bool CanExportFCPXML_For_ED39818(IGarsavelAssetIDVector assetIDs) {
-    bool ret = DaysCorePINVOKE.IGarsavelMediaController_CanExportFCPXML_For_ED39818(swigCPtr, IGarsavelAssetIDVector.getCPtr(assetIDs));
+  public virtual bool CanExportFCPXML_For_ED39818(ILrdAssetIDVector assetIDs) {
+    bool ret = DaysCorePINVOKE.IGarsavelMediaController_CanExportFCPXML_For_ED39818(swigCPtr, ILrdAssetIDVector.getCPtr(assetIDs));
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -304,9 +304,9 @@ public class IGarsavelMediaController : IDisposable {
   /// Returns null when native code finds no storyboard for id. Each call yields a new owned wrapper
   /// that the caller should dispose.
   /// </summary>
-  public virtual IGarsavelStoryboard GetStoryboard(GarsavelStoryboardID id) {
+  public virtual ILrdStoryboard GetStoryboard(GarsavelStoryboardID id) {
     IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_GetStoryboard(swigCPtr, GarsavelStoryboardID.getCPtr(id));
-    IGarsavelStoryboard ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboard(cPtr, true);
+    ILrdStoryboard ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboard(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -372,9 +372,9 @@ public class IGarsavelMediaController : IDisposable {
   /// <summary>
   /// Returns null when native code returns no database. Otherwise the caller owns the new wrapper.
   /// </summary>
-  public virtual IGarsavelContentDB CreateInMemoryContentDB(string name) {
+  public virtual ILrdContentDB CreateInMemoryContentDB(string name) {
     IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_CreateInMemoryContentDB(swigCPtr, name);
-    IGarsavelContentDB ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelContentDB(cPtr, true);
+    ILrdContentDB ret = (cPtr == IntPtr.Zero) ? null : new ILrdContentDB(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

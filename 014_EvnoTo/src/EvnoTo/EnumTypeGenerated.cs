@@ -537,4 +537,31 @@ namespace EvnoTo
         LrdWhiteBalanceOption_Auto = 2,
         LrdWhiteBalanceOption_Manual = 4,
     }
+
+    public enum AssetCompareFlag {
+    }
+
+    public enum CtsBackgroundJobManagerCallbackType {
+    }
+
+    public enum CtsBackgroundJobManagerState {
+    }
+
+    public enum CtsBackgroundJobState {
+    }
+
+    public enum CtsBackgroundJobType {
+    }
+
+    public enum CtsField {
+    }
+
+    public enum CtsMatteType {
+    }
+
+    public enum CtsFOURCC {
+        CTS_VIDEOCODEC_RGB,
+        CTS_VIDEOCODEC_RGBA32,
+        CTS_VIDEOCODEC_RGBA32_PR,
+    }
 }
