@@ -3951,6 +3951,12 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdAssetIDVector")]
   public static extern void delete_ILrdAssetIDVector(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetIDVector_size")]
+  public static extern uint ILrdAssetIDVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetIDVector_getitemcopy")]
+  public static extern IntPtr ILrdAssetIDVector_getitemcopy(HandleRef jarg1, int jarg2);
+
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdAssetProperty")]
   public static extern void delete_ILrdAssetProperty(HandleRef jarg1);
 
@@ -3971,6 +3977,24 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdAssetTime")]
   public static extern void delete_ILrdAssetTime(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetYear")]
+  public static extern int ILrdAssetTime_GetYear(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetMonth")]
+  public static extern int ILrdAssetTime_GetMonth(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetDay")]
+  public static extern int ILrdAssetTime_GetDay(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetHour")]
+  public static extern int ILrdAssetTime_GetHour(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetMinute")]
+  public static extern int ILrdAssetTime_GetMinute(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetSecond")]
+  public static extern int ILrdAssetTime_GetSecond(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdAssetTimeCode")]
   public static extern void delete_ILrdAssetTimeCode(HandleRef jarg1);
@@ -4064,6 +4088,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdMediaDeviceNode")]
   public static extern void delete_ILrdMediaDeviceNode(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetIcon")]
+  public static extern IntPtr ILrdMediaDeviceNode_GetIcon(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdMediaDeviceNodeVector")]
   public static extern void delete_ILrdMediaDeviceNodeVector(HandleRef jarg1);
@@ -4265,6 +4292,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdUserSetting")]
   public static extern void delete_ILrdUserSetting(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdUserSetting_SetTransferTargetFolder")]
+  public static extern void ILrdUserSetting_SetTransferTargetFolder(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdUserSettingListener")]
   public static extern void delete_ILrdUserSettingListener(HandleRef jarg1);

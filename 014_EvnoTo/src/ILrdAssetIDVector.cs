@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-public class ILrdAssetIDVector : IDisposable {
+public class ILrdAssetIDVector : IDisposable, System.Collections.IEnumerable, System.Collections.Generic.IEnumerable<LrdAssetID> {
   private HandleRef swigCPtr;
   protected bool swigCMemOwn;
 
@@ -29,6 +29,33 @@ public class ILrdAssetIDVector : IDisposable {
       }
       GC.SuppressFinalize(this);
     }
+  }
+
+  public int Count {
+    get {
+      return (int)DaysCorePINVOKE.ILrdAssetIDVector_size(swigCPtr);
+    }
+  }
+
+  public LrdAssetID this[int index] {
+    get {
+      if (index < 0 || index >= Count)
+        throw new ArgumentOutOfRangeException("index");
+      IntPtr cPtr = DaysCorePINVOKE.ILrdAssetIDVector_getitemcopy(swigCPtr, index);
+      LrdAssetID ret = (cPtr == IntPtr.Zero) ? null : new LrdAssetID(cPtr, true);
+      if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+      return ret;
+    }
+  }
+
+  public System.Collections.Generic.IEnumerator<LrdAssetID> GetEnumerator() {
+    int count = Count;
+    for (int i = 0; i < count; i++)
+      yield return this[i];
+  }
+
+  System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
+    return GetEnumerator();
   }
 
 }

@@ -31,4 +31,10 @@ public class ILrdMediaDeviceNode : IDisposable {
     }
   }
 
+  public virtual IntPtr GetIcon() {
+    IntPtr ret = DaysCorePINVOKE.ILrdMediaDeviceNode_GetIcon(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

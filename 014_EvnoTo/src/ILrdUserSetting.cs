@@ -31,4 +31,9 @@ public class ILrdUserSetting : IDisposable {
     }
   }
 
+  public virtual void SetTransferTargetFolder(string folder) {
+    DaysCorePINVOKE.ILrdUserSetting_SetTransferTargetFolder(swigCPtr, folder);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
 }
