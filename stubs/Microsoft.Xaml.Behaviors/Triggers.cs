@@ -4,6 +4,7 @@ using System;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Markup;
 
 namespace Microsoft.Xaml.Behaviors
 {
@@ -32,6 +33,7 @@ namespace Microsoft.Xaml.Behaviors
         protected new T AssociatedObject => (T)base.AssociatedObject;
     }
 
+    [ContentProperty("Actions")]
     public abstract class TriggerBase : AttachedObjectBase
     {
         private static readonly DependencyPropertyKey ActionsPropertyKey = DependencyProperty.RegisterReadOnly(

@@ -282,7 +282,7 @@ namespace Days.ClientApplication
 														StringBuilder sizeText = new StringBuilder(64);
 														// Formats the byte count into at most 64 characters,
 														// truncating decimals that cannot be shown.
-														global::Days.LrdGlobalDataName.LrdNative.StrFormatByteSizeEx(dataSize, global::Days.LrdGlobalDataName.SFBS_FLAGS.SFBS_FLAGS_TRUNCATE_UNDISPLAYABLE_DECIMAL_DIGITS, sizeText, (uint)sizeText.Capacity);
+														global::Days.LrdGlobalDataName.LrdNative.StrFormatByteSizeEx(dataSize, global::Days.LrdGlobalDataName.SFBS_FLAGS.TRUNCATE_UNDISPLAYED_DECIMAL_DIGITS, sizeText, (uint)sizeText.Capacity);
 														lrdImportedHistory.Size = sizeText.ToString();
 														string importDestinationURI = importLog.GetImportDestinationURI();
 														if (!string.IsNullOrEmpty(importDestinationURI))

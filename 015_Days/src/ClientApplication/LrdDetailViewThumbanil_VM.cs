@@ -831,7 +831,7 @@ namespace Days.ClientApplication
                 if ((ulong)value == 0) return "";
                 System.Text.StringBuilder sb = new System.Text.StringBuilder(64);
 
-                LrdNative.StrFormatByteSizeEx((ulong)value, SFBS_FLAGS.SFBS_FLAGS_TRUNCATE_UNDISPLAYED_DECIMAL_DIGITS, sb, (uint)sb.Capacity);
+                LrdNative.StrFormatByteSizeEx((ulong)value, SFBS_FLAGS.TRUNCATE_UNDISPLAYED_DECIMAL_DIGITS, sb, (uint)sb.Capacity);
 
                 return sb.ToString();
             }

@@ -165,7 +165,7 @@ namespace Days.ClientApplication
                             (int)vm.StartPos.X,
                             (int)vm.StartPos.Y,
                             0, 0,
-                            SetWindowPosFlags.FRAMECHANGED | SetWindowPosFlags.NOSIZE);
+                            SetWindowPosFlags.SWP_DRAWFRAME | SetWindowPosFlags.SWP_NOSIZE);
                     }
 
                     var pt = this.ActualPosition();

@@ -746,7 +746,7 @@ namespace Days.ClientApplication
                     if (hWndSource != null)
                     {
                         IntPtr handle = hWndSource.Handle;
-                        LrdNative.SetWindowPos(handle, IntPtr.Zero, nNewLeftValue, nNewTopValue, 0, 0, SetWindowPosFlags.NOSIZE | SetWindowPosFlags.NOACTIVATE | SetWindowPosFlags.FRAMECHANGED);
+                        LrdNative.SetWindowPos(handle, IntPtr.Zero, nNewLeftValue, nNewTopValue, 0, 0, SetWindowPosFlags.SWP_NOSIZE | SetWindowPosFlags.SWP_NOACTIVATE | SetWindowPosFlags.FRAMECHANGED);
                     }
                 }
                 catch (NullReferenceException) { return; }

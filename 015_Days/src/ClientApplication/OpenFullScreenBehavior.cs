@@ -136,7 +136,7 @@ internal class OpenFullScreenBehavior : Behavior<Window>
 
                 var screen = ScreenClass.CurrentScreen(p);
 
-                var dpi = screen.GetDpi(DpiType.EFFECTIVE, parent);
+                var dpi = screen.GetDpi(DpiType.Effective, parent);
 
                 (double X, double Y) d1financeX = (dpi.Item1 / 96.0, dpi.Item2 / 96.0);
                 // When the monitor reports zero DPI, the main window's own DPI is used instead.
