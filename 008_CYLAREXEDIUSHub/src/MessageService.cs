@@ -10,17 +10,15 @@ namespace CYLAREX.EDIUS.Hub;
 public class MessageServiceUtil
 {
     /// <summary>
-    /// Builds a search Operation to find messages from one originator; originatorId is passed
-    /// through as given.
+    /// Builds a search Operation that leaves out the messages of one originator (a client's own
+    /// changes); messages without an originator pass.
     /// </summary>
     public static Operation GetOriginatorQuery(string originatorId)
     {
-        // Both conditions are joined with And, so a message matches only when it passes the Not
-        // check on metadata:originatorId and its value equals originatorId.
-        return SearchExtensions.ToSearchCombination(Operator.And, new Operation[]
+        return SearchExtensions.ToSearchCombination(Operator.Or, new Operation[]
         {
-            SearchExtensions.ToSearchCondition(Operator.Not, "metadata:originatorId", false),
-            SearchExtensions.ToSearchCondition(Operator.Eq, "metadata:originatorId", originatorId)
+            SearchExtensions.ToSearchCondition(Operator.Exists, "metadata:originatorId", false),
+            SearchExtensions.ToSearchCondition(Operator.Ne, "metadata:originatorId", originatorId)
         });
     }
 }

@@ -133,8 +133,8 @@ public class MessageController : ControllerBase
             timeout = timeout,
             maxResults = maxResults
         };
-        // When the caller carries an originator id, the request is narrowed to that originator's
-        // messages by a query built from it.
+        // When the caller carries an originator id, its own messages are left out by a query
+        // built from it.
         var originatorId = SecurityExtensions.GetOriginatorId(HttpContext);
         if (!string.IsNullOrEmpty(originatorId))
         {

@@ -30,6 +30,8 @@ public class Startup
             .AddControllers(options => {
                 // Lets an empty request body bind instead of failing model binding with 400.
                 options.AllowEmptyInputInBodyModelBinding = true;
+                // The models were written without nullable annotations: an unset string is optional.
+                options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true;
             })
             .AddJsonOptions(options =>
         {
