@@ -12,6 +12,16 @@ namespace CYLAREX.EDIUS.Hub
         /// Publishes a batch of messages to the channel.
         /// </summary>
         Task Publish(string channel, IList<PublishMessageRequest> messages, CancellationToken cancellationToken = default);
+        /// <summary>
+        /// Publishes one message: its subject, payload and metadata.
+        /// </summary>
+        Task Publish(string channel, string subject, IMessagePayload data, GenericObject metadata, CancellationToken cancellationToken = default)
+            => Publish(channel, [new PublishMessageRequest { subject = subject, data = data, metadata = metadata }], cancellationToken);
+        /// <summary>
+        /// Publishes the messages of a bulk request, in their order.
+        /// </summary>
+        Task Publish(string channel, PublishRequest messages, CancellationToken cancellationToken = default)
+            => Publish(channel, messages.Select(x => new PublishMessageRequest { subject = x.subject, data = x.data, metadata = x.metadata }).ToList(), cancellationToken);
         Task<SubscribeResult> Subscribe(string channel, SubscribeRequest subscRequest, CancellationToken cancellationToken);
     }
 

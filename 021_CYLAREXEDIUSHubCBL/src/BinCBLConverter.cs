@@ -11,29 +11,27 @@ namespace CYLAREX.EDIUS.Hub.CBL
     {
         public BinCBLConverter()
         {
-            SetModel = (IMutableDictionary dict, Bin m, CBLConvertOptions? options) =>
+            SetModel = (IMutableDictionary dict, Bin m, Bin? former, CBLConvertContext ctx) =>
             {
                 // Only "id" is always written; every other field goes through SetOrNone, whose
                 // handling of null values is defined outside this file.
                 dict
                     .SetString("id", m.id)
                     .SetOrNone("rev", m.rev)
-                    .SetOrNone("name", m.name)
                     .SetOrNone("parentId", m.parentId)
-                    .SetOrNone("metadata", m.metadata?.ToCBLDictionary())
-                    .SetOrNoneList("clips", m.clips);
+                    .SetOrNone("metadata", m.metadata?.ToCBLDictionary(ctx))
+                    .SetOrNoneList("clips", m.clips, ctx);
             };
 
-            GetModel = (IDictionaryObject dict, CBLConvertOptions? options) =>
+            GetModel = (IDictionaryObject dict, CBLConvertContext ctx) =>
             {
                 return new Bin
                 {
                     id = dict.GetString("id"),
                     rev = dict.GetString("rev"),
-                    name = dict.GetString("name"),
                     parentId = dict.GetString("parentId"),
-                    metadata = dict.GetModel<Metadata>("metadata"),
-                    clips = dict.GetModelList<Clip>("clips"),
+                    metadata = dict.GetModel<Metadata>("metadata", ctx),
+                    clips = dict.GetModelList<Clip>("clips", ctx),
                 };
             };
         }

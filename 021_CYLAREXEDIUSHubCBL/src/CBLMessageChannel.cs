@@ -39,7 +39,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
             )
           )
         {
-          throw new EHubException(EHubError.InvalidArgument, "subject is not allowed: " + s);
+          throw new EHubException(EHubError.InvalidArg, "subject is not allowed: " + s);
         }
       }
     }
@@ -114,7 +114,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
         else if (key == publishedKey)
         {
           info.docKey = publishedDocKey;
-          info.schema = new SearchDataSchema { key = key, type = SearchDataType.date };
+          info.schema = new SearchDataSchema { key = key, type = SearchDataType.DateTime };
         }
         return info;
       }
@@ -410,7 +410,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
       this.config = config;
       this.channelName = channelName;
       msgDB = cblFactory.GetDB(
-          dbName: "message-" + channelName,
+          name: "message-" + channelName,
           cblLocation.GetDatabaseConfiguration()
         );
       var sw = Stopwatch.StartNew();

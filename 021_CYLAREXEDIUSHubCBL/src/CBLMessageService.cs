@@ -90,7 +90,7 @@ public class CBLMessageService : IMessageService, IMessageServicePurge, IDisposa
         // channel list and used as a database name.
         if (channel.Any(x => "\\/:,;*?\"<>|".Contains(x)))
         {
-            throw new EHubException(EHubError.BadRequest, "channel is not allowed: " + channel);
+            throw new EHubException(EHubError.InvalidArg, "channel is not allowed: " + channel);
         }
     }
 

@@ -30,7 +30,7 @@ public class ExistingBlobHolder : IBlobHolder, ICBLBlobHolder
 		// A holder made without a database path cannot find the file, so reading from it counts as
 		// uninitialized use.
 		if (String.IsNullOrEmpty(databasePath))
-			throw new EHubException(EHubError.NotInitialized);
+			throw new EHubException(EHubError.Internal);
 		if (String.IsNullOrEmpty(blobKey))
 			return null;
 

@@ -1,3 +1,4 @@
+using Couchbase.Lite;
 using CYLAREX.EDIUS.Hub.Models;
 
 namespace CYLAREX.EDIUS.Hub.CBL;
@@ -19,6 +20,7 @@ public class MetadataSchemaDocumentCBLConverter : IIDRevHolderCBLConverter<Metad
         GetModel = (dict, ctx) =>
             new MetadataSchemaDocument
             {
+                id = (dict as Document)?.Id,
                 modified = dict.GetNullableDateTime("modified"),
                 schemas = dict.GetModelList<MetadataSchema>("schemas", ctx),
             };

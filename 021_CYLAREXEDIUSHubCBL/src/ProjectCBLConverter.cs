@@ -11,21 +11,20 @@ namespace CYLAREX.EDIUS.Hub.CBL
     {
         public ProjectCBLConverter()
         {
-            SetModel = (IMutableDictionary dict, Project m, CBLConvertOptions? options) =>
+            SetModel = (IMutableDictionary dict, Project m, Project? former, CBLConvertContext ctx) =>
             {
-                // Nested sequences and bins go through SetOrNoneList with no options argument, so
-                // a caller's options never reach their converters.
+                // Nested sequences and bins go through SetOrNoneList with the caller's context, so
+                // their converters see the same options.
                 dict
                     .SetString("id", m.id)
                     .SetOrNone("rev", m.rev)
-                    .SetOrNone("name", m.name)
                     .SetOrNone("activeTlsequenceId", m.activeTlsequenceId)
-                    .SetOrNone("metadata", m.metadata?.ToCBLDictionary())
-                    .SetOrNoneList("tlsequences", m.tlsequences)
-                    .SetOrNoneList("bins", m.bins)
-                    .SetOrNoneList("associations", m.associations)
-                    .SetOrNoneList("relations", m.relations)
-                    .SetOrNoneList("attachments", m.attachments)
+                    .SetOrNone("metadata", m.metadata?.ToCBLDictionary(ctx))
+                    .SetOrNoneList("tlsequences", m.tlsequences, ctx)
+                    .SetOrNoneList("bins", m.bins, ctx)
+                    .SetOrNoneList("associations", m.associations, ctx)
+                    .SetOrNoneList("relations", m.relations, ctx)
+                    .SetOrNoneList("attachments", m.attachments, ctx)
                     .SetOrNone("created", m.created)
                     .SetOrNone("modified", m.modified)
                     ;
@@ -33,20 +32,19 @@ namespace CYLAREX.EDIUS.Hub.CBL
 
             // The timestamps are read back as nullable values, so a record saved without them
             // keeps them null.
-            GetModel = (IDictionaryObject dict, CBLConvertOptions? options) =>
+            GetModel = (IDictionaryObject dict, CBLConvertContext ctx) =>
             {
                 return new Project
                 {
                     id = dict.GetString("id"),
                     rev = dict.GetString("rev"),
-                    name = dict.GetString("name"),
                     activeTlsequenceId = dict.GetString("activeTlsequenceId"),
-                    metadata = dict.GetModel<Metadata>("metadata"),
-                    tlsequences = dict.GetModelList<TLSequence>("tlsequences"),
-                    bins = dict.GetModelList<Bin>("bins"),
-                    associations = dict.GetModelList<Association>("associations"),
-                    relations = dict.GetModelList<Relation>("relations"),
-                    attachments = dict.GetModelList<Attachment>("attachments"),
+                    metadata = dict.GetModel<Metadata>("metadata", ctx),
+                    tlsequences = dict.GetModelList<TLSequence>("tlsequences", ctx),
+                    bins = dict.GetModelList<Bin>("bins", ctx),
+                    associations = dict.GetModelList<Association>("associations", ctx),
+                    relations = dict.GetModelList<Relation>("relations", ctx),
+                    attachments = dict.GetModelList<Attachment>("attachments", ctx),
                     created = dict.GetNullableDateTime("created"),
                     modified = dict.GetNullableDateTime("modified"),
                 };

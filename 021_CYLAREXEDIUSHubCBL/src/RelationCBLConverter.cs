@@ -1,4 +1,5 @@
 using CYLAREX.EDIUS.Hub.Models;
+using Range = CYLAREX.EDIUS.Hub.Models.Range;
 
 namespace CYLAREX.EDIUS.Hub.CBL;
 

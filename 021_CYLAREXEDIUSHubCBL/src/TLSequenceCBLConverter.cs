@@ -11,35 +11,33 @@ namespace CYLAREX.EDIUS.Hub.CBL
     {
         public TLSequenceCBLConverter()
         {
-            SetModel = (IMutableDictionary dict, TLSequence m, CBLConvertOptions? options) =>
+            SetModel = (IMutableDictionary dict, TLSequence m, TLSequence? former, CBLConvertContext ctx) =>
             {
                 // Only "id" is always written; every other field goes through SetOrNone, and its
                 // handling of null values is defined outside this file.
                 dict
                     .SetString("id", m.id)
                     .SetOrNone("rev", m.rev)
-                    .SetOrNone("name", m.name)
-                    .SetOrNone("metadata", m.metadata?.ToCBLDictionary())
-                    .SetOrNoneList("clips", m.clips)
-                    .SetOrNoneList("associations", m.associations)
-                    .SetOrNoneList("relations", m.relations)
-                    .SetOrNoneList("attachments", m.attachments);
+                    .SetOrNone("metadata", m.metadata?.ToCBLDictionary(ctx))
+                    .SetOrNoneList("clips", m.clips, ctx)
+                    .SetOrNoneList("associations", m.associations, ctx)
+                    .SetOrNoneList("relations", m.relations, ctx)
+                    .SetOrNoneList("attachments", m.attachments, ctx);
             };
 
             // Reads back exactly the keys SetModel writes, so a key renamed on one side alone is
             // lost when the record is read back.
-            GetModel = (IDictionaryObject dict, CBLConvertOptions? options) =>
+            GetModel = (IDictionaryObject dict, CBLConvertContext ctx) =>
             {
                 return new TLSequence
                 {
                     id = dict.GetString("id"),
                     rev = dict.GetString("rev"),
-                    name = dict.GetString("name"),
-                    metadata = dict.GetModel<Metadata>("metadata"),
-                    clips = dict.GetModelList<Clip>("clips"),
-                    associations = dict.GetModelList<Association>("associations"),
-                    relations = dict.GetModelList<Relation>("relations"),
-                    attachments = dict.GetModelList<Attachment>("attachments"),
+                    metadata = dict.GetModel<Metadata>("metadata", ctx),
+                    clips = dict.GetModelList<Clip>("clips", ctx),
+                    associations = dict.GetModelList<Association>("associations", ctx),
+                    relations = dict.GetModelList<Relation>("relations", ctx),
+                    attachments = dict.GetModelList<Attachment>("attachments", ctx),
                 };
             };
         }
