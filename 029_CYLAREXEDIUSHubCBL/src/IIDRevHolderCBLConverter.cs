@@ -31,10 +31,12 @@ namespace CYLAREX.EDIUS.Hub.CBL
 
 
 
-            // A top-level document takes its revision from the database, not from a stored field.
+            // A top-level document takes its id and revision from the database, not from a stored
+            // field.
             CBLDocToModel = (doc, ctx) =>
             {
                 var m = CBLDictToModel(doc, ctx);
+                m.id = doc.Id;
                 m.rev = doc.RevisionID;
                 return m;
             };
@@ -50,8 +52,9 @@ namespace CYLAREX.EDIUS.Hub.CBL
             CBLResultToModel = (result, dbName, ctx) =>
             {
                 var m = result.GetDictionary(dbName!).CBLDictToModel<T>(ctx);
-                // Query results carry the revision in a separate column next to the model's
+                // Query results carry the id and revision in separate columns next to the model's
                 // dictionary.
+                m.id = result.GetString(MetaResult.ID);
                 m.rev = result.GetString(MetaResult.RevisionID);
                 return m;
             };
@@ -59,6 +62,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
             JsonToModel = (json, ctx) =>
             {
                 var model = json.DocJson != null ? ctx.Options.DeserializeJsonString<T>(json.DocJson) : GetModelFromJson(json.DocJson!, ctx);
+                model.id = json.Id;
                 model.rev = json.Rev;
                 return model;
             };
