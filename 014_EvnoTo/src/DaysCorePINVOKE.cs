@@ -1494,6 +1494,25 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAlbumCriteria_CreateCopy")]
   public static extern IntPtr ILrdAlbumCriteria_CreateCopy(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAlbumIDVector_Add")]
+  public static extern void ILrdAlbumIDVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAlbumIDVector_getitem")]
+  public static extern IntPtr ILrdAlbumIDVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAlbumIDVector_size")]
+  public static extern uint ILrdAlbumIDVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetAlbum_AddAssets")]
+  public static extern IntPtr ILrdAssetAlbum_AddAssets(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetAlbum_GetName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdAssetAlbum_GetName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetAlbum_RemoveAssets")]
+  public static extern IntPtr ILrdAssetAlbum_RemoveAssets(HandleRef jarg1, HandleRef jarg2);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetCriteriaCreator_AlbumID")]
   public static extern IntPtr ILrdAssetCriteriaCreator_AlbumID(HandleRef jarg1, HandleRef jarg2);
 
@@ -1617,6 +1636,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetCriteriaCreator_WhiteBalance")]
   public static extern IntPtr ILrdAssetCriteriaCreator_WhiteBalance(HandleRef jarg1, uint jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetCriteria_CreateCopy")]
+  public static extern IntPtr ILrdAssetCriteria_CreateCopy(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetDuration_GetDurationString")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdAssetDuration_GetDurationString(HandleRef jarg1, bool jarg2);
@@ -1626,6 +1648,15 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetEditInfo_SetOrientation")]
   public static extern void ILrdAssetEditInfo_SetOrientation(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetFileInfoVector_Add")]
+  public static extern void ILrdAssetFileInfoVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetFileInfoVector_getitem")]
+  public static extern IntPtr ILrdAssetFileInfoVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetFileInfoVector_size")]
+  public static extern uint ILrdAssetFileInfoVector_size(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetFileInfo_GetEnd")]
   public static extern long ILrdAssetFileInfo_GetEnd(HandleRef jarg1);
@@ -1639,6 +1670,15 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetFileInfo_IsAudio")]
   public static extern bool ILrdAssetFileInfo_IsAudio(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetIDVector_Add")]
+  public static extern void ILrdAssetIDVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetIDVector_getitem")]
+  public static extern IntPtr ILrdAssetIDVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetIDVector_size")]
+  public static extern uint ILrdAssetIDVector_size(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetPropertyVector_Add")]
   public static extern void ILrdAssetPropertyVector_Add(HandleRef jarg1, HandleRef jarg2);
@@ -1833,6 +1873,98 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetReader_IsChecked")]
   public static extern bool ILrdAssetReader_IsChecked(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetSmartCatalog_GetAssetCriteria")]
+  public static extern IntPtr ILrdAssetSmartCatalog_GetAssetCriteria(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetSmartCatalog_GetName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdAssetSmartCatalog_GetName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTag_GetCategoryName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdAssetTag_GetCategoryName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTag_GetValue")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdAssetTag_GetValue(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetDay")]
+  public static extern int ILrdAssetTime_GetDay(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetHour")]
+  public static extern int ILrdAssetTime_GetHour(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetMinute")]
+  public static extern int ILrdAssetTime_GetMinute(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetMonth")]
+  public static extern int ILrdAssetTime_GetMonth(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetSecond")]
+  public static extern int ILrdAssetTime_GetSecond(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetYear")]
+  public static extern int ILrdAssetTime_GetYear(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTrashBox_DeleteTag")]
+  public static extern void ILrdAssetTrashBox_DeleteTag(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetAssetFileInfo")]
+  public static extern IntPtr ILrdAsset_GetAssetFileInfo(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetAssetType")]
+  public static extern int ILrdAsset_GetAssetType(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetID")]
+  public static extern IntPtr ILrdAsset_GetID(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdAsset_GetName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetShootDate")]
+  public static extern IntPtr ILrdAsset_GetShootDate(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetURI")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdAsset_GetURI(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_HaveGpxLocation")]
+  public static extern bool ILrdAsset_HaveGpxLocation(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_SetGpxCoordinate")]
+  public static extern void ILrdAsset_SetGpxCoordinate(HandleRef jarg1, double jarg2, double jarg3);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdBGMClipIDVector_Add")]
+  public static extern void ILrdBGMClipIDVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdBGMClipIDVector_getitem")]
+  public static extern IntPtr ILrdBGMClipIDVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdBGMClipIDVector_size")]
+  public static extern uint ILrdBGMClipIDVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClipIDVector_Add")]
+  public static extern void ILrdClipIDVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClipIDVector_getitem")]
+  public static extern IntPtr ILrdClipIDVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClipIDVector_size")]
+  public static extern uint ILrdClipIDVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetAssetDurationString")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdClip_GetAssetDurationString(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetDurationString")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdClip_GetDurationString(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetSubClipDurationString")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdClip_GetSubClipDurationString(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdContentDB_AddFavoriteAsset")]
   public static extern void ILrdContentDB_AddFavoriteAsset(HandleRef jarg1, HandleRef jarg2, int jarg3);
@@ -2215,6 +2347,88 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdContentDB_SetSmartCatalogOrder")]
   public static extern void ILrdContentDB_SetSmartCatalogOrder(HandleRef jarg1, HandleRef jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_Cancel")]
+  public static extern void ILrdCopyExecuter_Cancel(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_GetCopiedFileSize")]
+  public static extern ulong ILrdCopyExecuter_GetCopiedFileSize(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_GetCurrentCopiedFileName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdCopyExecuter_GetCurrentCopiedFileName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_GetFileSize")]
+  public static extern ulong ILrdCopyExecuter_GetFileSize(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_GetNumberOfFile")]
+  public static extern uint ILrdCopyExecuter_GetNumberOfFile(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_GetNumberOfProcessedFile")]
+  public static extern uint ILrdCopyExecuter_GetNumberOfProcessedFile(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCtsFrameVector_Add")]
+  public static extern void ILrdCtsFrameVector_Add(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCtsFrameVector_getitem")]
+  public static extern int ILrdCtsFrameVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCtsFrameVector_size")]
+  public static extern uint ILrdCtsFrameVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLogCriteriaCreator_And")]
+  public static extern IntPtr ILrdImportLogCriteriaCreator_And(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLogCriteriaCreator_BetweenDate")]
+  public static extern IntPtr ILrdImportLogCriteriaCreator_BetweenDate(HandleRef jarg1, int jarg2, int jarg3, int jarg4, int jarg5, int jarg6, int jarg7);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLogCriteriaCreator_Name")]
+  public static extern IntPtr ILrdImportLogCriteriaCreator_Name(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLogIDVector_Add")]
+  public static extern void ILrdImportLogIDVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLogIDVector_getitem")]
+  public static extern IntPtr ILrdImportLogIDVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLogIDVector_size")]
+  public static extern uint ILrdImportLogIDVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLog_GetDataSize")]
+  public static extern ulong ILrdImportLog_GetDataSize(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLog_GetDeletedDate")]
+  public static extern IntPtr ILrdImportLog_GetDeletedDate(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLog_GetFormatName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdImportLog_GetFormatName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLog_GetImportDate")]
+  public static extern IntPtr ILrdImportLog_GetImportDate(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLog_GetImportDestinationURI")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdImportLog_GetImportDestinationURI(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLog_GetImportType")]
+  public static extern int ILrdImportLog_GetImportType(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLog_GetName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdImportLog_GetName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaAssetVector_Add")]
+  public static extern void ILrdMediaAssetVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaAssetVector_getitem")]
+  public static extern IntPtr ILrdMediaAssetVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaAssetVector_size")]
+  public static extern uint ILrdMediaAssetVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaAsset_Open")]
+  public static extern IntPtr ILrdMediaAsset_Open(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaControllerChangeListener_OnChangeListener__SWIG_0")]
   public static extern void ILrdMediaControllerChangeListener_OnChangeListener__SWIG_0(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3);
 
@@ -2291,6 +2505,56 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceCommand_SetTarget__SWIG_1")]
   public static extern void ILrdMediaDeviceCommand_SetTarget__SWIG_1(HandleRef jarg1, HandleRef jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceManager_GetDeviceNode")]
+  public static extern IntPtr ILrdMediaDeviceManager_GetDeviceNode(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceManager_RefreshDevices")]
+  public static extern void ILrdMediaDeviceManager_RefreshDevices(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceManager_RegisterFavoriteNode")]
+  public static extern bool ILrdMediaDeviceManager_RegisterFavoriteNode(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceManager_UnregisterFavoriteNode")]
+  public static extern void ILrdMediaDeviceManager_UnregisterFavoriteNode(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNodeVector_Add")]
+  public static extern void ILrdMediaDeviceNodeVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNodeVector_getitem")]
+  public static extern IntPtr ILrdMediaDeviceNodeVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNodeVector_size")]
+  public static extern uint ILrdMediaDeviceNodeVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetCommand")]
+  public static extern IntPtr ILrdMediaDeviceNode_GetCommand(HandleRef jarg1, int jarg2, int jarg3);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetDisplayName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdMediaDeviceNode_GetDisplayName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetIcon")]
+  public static extern IntPtr ILrdMediaDeviceNode_GetIcon(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetURI")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdMediaDeviceNode_GetURI(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceOpenPlayerCommand_GetResult")]
+  public static extern IntPtr ILrdMediaDeviceOpenPlayerCommand_GetResult(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceOpenPlayerCommand_SWIGSmartPtrUpcast")]
+  public static extern IntPtr ILrdMediaDeviceOpenPlayerCommand_SWIGSmartPtrUpcast(IntPtr jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceRegisterCommand_GetRegisterInfoSetter")]
+  public static extern IntPtr ILrdMediaDeviceRegisterCommand_GetRegisterInfoSetter(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceRegisterCommand_SWIGSmartPtrUpcast")]
+  public static extern IntPtr ILrdMediaDeviceRegisterCommand_SWIGSmartPtrUpcast(IntPtr jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceTransferCommand_SWIGSmartPtrUpcast")]
+  public static extern IntPtr ILrdMediaDeviceTransferCommand_SWIGSmartPtrUpcast(IntPtr jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDevice_GetMediaDeviceType")]
   public static extern int ILrdMediaDevice_GetMediaDeviceType(HandleRef jarg1);
 
@@ -2300,6 +2564,24 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDevice_GetURI")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdMediaDevice_GetURI(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogDeleteCommand_CanExecute")]
+  public static extern bool ILrdMediaImportLogDeleteCommand_CanExecute(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogDeleteCommand_Cancel")]
+  public static extern void ILrdMediaImportLogDeleteCommand_Cancel(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogDeleteCommand_SetImportLogID")]
+  public static extern void ILrdMediaImportLogDeleteCommand_SetImportLogID(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogVerifyCommand_CanExecute")]
+  public static extern bool ILrdMediaImportLogVerifyCommand_CanExecute(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogVerifyCommand_Cancel")]
+  public static extern void ILrdMediaImportLogVerifyCommand_Cancel(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogVerifyCommand_SetImportLogID")]
+  public static extern void ILrdMediaImportLogVerifyCommand_SetImportLogID(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaPlayerEventListener_OnChangeAudioMonitoringCh")]
   public static extern void ILrdMediaPlayerEventListener_OnChangeAudioMonitoringCh(HandleRef jarg1);
@@ -2583,6 +2865,33 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaSource_IsSingleFile")]
   public static extern bool ILrdMediaSource_IsSingleFile(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaVector_Add")]
+  public static extern void ILrdMediaVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaVector_getitem")]
+  public static extern IntPtr ILrdMediaVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaVector_size")]
+  public static extern uint ILrdMediaVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMedia_GetFrameRate")]
+  public static extern IntPtr ILrdMedia_GetFrameRate(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMedia_GetMediaSource")]
+  public static extern IntPtr ILrdMedia_GetMediaSource(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMedia_GetMetadata")]
+  public static extern IntPtr ILrdMedia_GetMetadata(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMedia_GetMetadataIdList")]
+  public static extern IntPtr ILrdMedia_GetMetadataIdList(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMedia_GetThumbnailPix")]
+  public static extern IntPtr ILrdMedia_GetThumbnailPix(HandleRef jarg1, int jarg2, int jarg3, int jarg4, uint jarg5);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMedia_GetVideoInfo")]
+  public static extern IntPtr ILrdMedia_GetVideoInfo(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMetadataRebuildExecuter_Cancel")]
   public static extern void ILrdMetadataRebuildExecuter_Cancel(HandleRef jarg1);
 
@@ -2790,6 +3099,12 @@ class DaysCorePINVOKE {
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdRestoreOfflineInfo_GetRestoreToFilePath(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOfflineInfo_IsAlreadyExist")]
+  public static extern bool ILrdRestoreOfflineInfo_IsAlreadyExist(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOfflineInfo_IsNotCompleteryEqual")]
+  public static extern bool ILrdRestoreOfflineInfo_IsNotCompleteryEqual(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOffline_Cancel")]
   public static extern void ILrdRestoreOffline_Cancel(HandleRef jarg1);
 
@@ -2810,6 +3125,15 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOffline_SetRestoreFolder")]
   public static extern void ILrdRestoreOffline_SetRestoreFolder(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdSmartCatalogIDVector_Add")]
+  public static extern void ILrdSmartCatalogIDVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdSmartCatalogIDVector_getitem")]
+  public static extern IntPtr ILrdSmartCatalogIDVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdSmartCatalogIDVector_size")]
+  public static extern uint ILrdSmartCatalogIDVector_size(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStillSequcenceOperation_GetCountOfStillAsset")]
   public static extern uint ILrdStillSequcenceOperation_GetCountOfStillAsset(HandleRef jarg1);
@@ -3082,6 +3406,15 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardCommand_SplitClip")]
   public static extern IntPtr ILrdStoryboardCommand_SplitClip(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardPreCheckExecuter_Cancel")]
+  public static extern void ILrdStoryboardPreCheckExecuter_Cancel(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardPreCheckExecuter_Execute")]
+  public static extern int ILrdStoryboardPreCheckExecuter_Execute(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardPresetManager_GetCurrentStoryboardIndex")]
+  public static extern uint ILrdStoryboardPresetManager_GetCurrentStoryboardIndex(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_AcquireReadLock")]
   public static extern bool ILrdStoryboard_AcquireReadLock(HandleRef jarg1);
 
@@ -3100,14 +3433,35 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_Execute")]
   public static extern void ILrdStoryboard_Execute(HandleRef jarg1, HandleRef jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetClip")]
+  public static extern IntPtr ILrdStoryboard_GetClip(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetClipIDs")]
+  public static extern IntPtr ILrdStoryboard_GetClipIDs(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetComment")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdStoryboard_GetComment(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetCreateDate")]
   public static extern IntPtr ILrdStoryboard_GetCreateDate(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetDeleteNextCursorClips")]
   public static extern IntPtr ILrdStoryboard_GetDeleteNextCursorClips(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetDurationString")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdStoryboard_GetDurationString(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetIsDropFrame")]
+  public static extern bool ILrdStoryboard_GetIsDropFrame(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetLastWriteDate")]
   public static extern IntPtr ILrdStoryboard_GetLastWriteDate(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdStoryboard_GetName(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetRedoCommandType")]
   public static extern int ILrdStoryboard_GetRedoCommandType(HandleRef jarg1);
@@ -3117,6 +3471,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetUndoCommandType")]
   public static extern int ILrdStoryboard_GetUndoCommandType(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetVideoInfo")]
+  public static extern IntPtr ILrdStoryboard_GetVideoInfo(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_MAXCLIPCOUNT_get")]
   public static extern uint ILrdStoryboard_MAXCLIPCOUNT_get();
@@ -3157,6 +3514,43 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_UpdateAsset")]
   public static extern void ILrdStoryboard_UpdateAsset(HandleRef jarg1, HandleRef jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStringVector_Add")]
+  public static extern void ILrdStringVector_Add(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStringVector_getitem")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdStringVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStringVector_size")]
+  public static extern uint ILrdStringVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdTagIDVector_Add")]
+  public static extern void ILrdTagIDVector_Add(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdTagIDVector_getitem")]
+  public static extern IntPtr ILrdTagIDVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdTagIDVector_size")]
+  public static extern uint ILrdTagIDVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdTelemetryClient_TrackEvent")]
+  public static extern void ILrdTelemetryClient_TrackEvent(HandleRef jarg1, ILrdTelemetryClient.LrdTelemetryEventType jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdUserSetting_SetREDGPUModeFlagDecoder")]
+  public static extern void ILrdUserSetting_SetREDGPUModeFlagDecoder(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdUserSetting_SetTransferTargetFolder")]
+  public static extern void ILrdUserSetting_SetTransferTargetFolder(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdUserSetting_SetUseFFmpegImporter")]
+  public static extern void ILrdUserSetting_SetUseFFmpegImporter(HandleRef jarg1, bool jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdUserSetting_SetUseQSVHwDecoder")]
+  public static extern void ILrdUserSetting_SetUseQSVHwDecoder(HandleRef jarg1, bool jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdUserSetting_SetUseVideoRawHwDecoder")]
+  public static extern void ILrdUserSetting_SetUseVideoRawHwDecoder(HandleRef jarg1, bool jarg2);
+
   [DllImport("DaysCore", EntryPoint="CSharp_IsEdiusBundleEdition")]
   public static extern bool IsEdiusBundleEdition();
 
@@ -3186,6 +3580,36 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_IsUsingFloatingLicense")]
   public static extern bool IsUsingFloatingLicense();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdAlbumChangeTypeVector_Add")]
+  public static extern void LrdAlbumChangeTypeVector_Add(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdAlbumChangeTypeVector_getitem")]
+  public static extern int LrdAlbumChangeTypeVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdAlbumChangeTypeVector_size")]
+  public static extern uint LrdAlbumChangeTypeVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdAlbumID_id_get")]
+  public static extern ulong LrdAlbumID_id_get(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdAlbumID_id_set")]
+  public static extern void LrdAlbumID_id_set(HandleRef jarg1, ulong jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdAssetChangeTypeVector_Add")]
+  public static extern void LrdAssetChangeTypeVector_Add(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdAssetChangeTypeVector_getitem")]
+  public static extern int LrdAssetChangeTypeVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdAssetChangeTypeVector_size")]
+  public static extern uint LrdAssetChangeTypeVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdAssetID_id_get")]
+  public static extern ulong LrdAssetID_id_get(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdAssetID_id_set")]
+  public static extern void LrdAssetID_id_set(HandleRef jarg1, ulong jarg2);
 
   [DllImport("DaysCore", EntryPoint="CSharp_LrdAssetRegistrarMetadataForAssetStore_HaveValidItem")]
   public static extern bool LrdAssetRegistrarMetadataForAssetStore_HaveValidItem(HandleRef jarg1);
@@ -3325,6 +3749,18 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_LrdAudioGainLowerLimitEDIUS_get")]
   public static extern float LrdAudioGainLowerLimitEDIUS_get();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdBGMClipID_id_get")]
+  public static extern ulong LrdBGMClipID_id_get(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdBGMClipID_id_set")]
+  public static extern void LrdBGMClipID_id_set(HandleRef jarg1, ulong jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdClipID_id_get")]
+  public static extern ulong LrdClipID_id_get(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdClipID_id_set")]
+  public static extern void LrdClipID_id_set(HandleRef jarg1, ulong jarg2);
 
   [DllImport("DaysCore", EntryPoint="CSharp_LrdContentDBName")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
@@ -4380,6 +4816,15 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_new_IGarsavelStoryboardCriteria")]
   public static extern IntPtr new_IGarsavelStoryboardCriteria();
 
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdAlbumIDVector")]
+  public static extern IntPtr new_ILrdAlbumIDVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdAssetFileInfoVector")]
+  public static extern IntPtr new_ILrdAssetFileInfoVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdAssetIDVector")]
+  public static extern IntPtr new_ILrdAssetIDVector();
+
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdAssetPropertyVector__SWIG_0")]
   public static extern IntPtr new_ILrdAssetPropertyVector__SWIG_0();
 
@@ -4388,6 +4833,21 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdAssetPropertyVector__SWIG_2")]
   public static extern IntPtr new_ILrdAssetPropertyVector__SWIG_2(int jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdBGMClipIDVector")]
+  public static extern IntPtr new_ILrdBGMClipIDVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdClipIDVector")]
+  public static extern IntPtr new_ILrdClipIDVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdCtsFrameVector")]
+  public static extern IntPtr new_ILrdCtsFrameVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdImportLogIDVector")]
+  public static extern IntPtr new_ILrdImportLogIDVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMediaAssetVector")]
+  public static extern IntPtr new_ILrdMediaAssetVector();
 
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMediaControllerChangeListener")]
   public static extern IntPtr new_ILrdMediaControllerChangeListener();
@@ -4398,8 +4858,14 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMediaDeviceCommandProgressListener")]
   public static extern IntPtr new_ILrdMediaDeviceCommandProgressListener();
 
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMediaDeviceNodeVector")]
+  public static extern IntPtr new_ILrdMediaDeviceNodeVector();
+
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMediaPlayerEventListener")]
   public static extern IntPtr new_ILrdMediaPlayerEventListener();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMediaVector")]
+  public static extern IntPtr new_ILrdMediaVector();
 
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMetadataRebuildNotifier")]
   public static extern IntPtr new_ILrdMetadataRebuildNotifier();
@@ -4419,8 +4885,47 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdRegisterToAssetStoreResultsMap__SWIG_1")]
   public static extern IntPtr new_ILrdRegisterToAssetStoreResultsMap__SWIG_1(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdSmartCatalogIDVector")]
+  public static extern IntPtr new_ILrdSmartCatalogIDVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdStringVector")]
+  public static extern IntPtr new_ILrdStringVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdTagIDVector")]
+  public static extern IntPtr new_ILrdTagIDVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_LrdAlbumChangeTypeVector")]
+  public static extern IntPtr new_LrdAlbumChangeTypeVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_LrdAlbumID__SWIG_0")]
+  public static extern IntPtr new_LrdAlbumID__SWIG_0(ulong jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_LrdAlbumID__SWIG_1")]
+  public static extern IntPtr new_LrdAlbumID__SWIG_1();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_LrdAssetChangeTypeVector")]
+  public static extern IntPtr new_LrdAssetChangeTypeVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_LrdAssetID__SWIG_0")]
+  public static extern IntPtr new_LrdAssetID__SWIG_0(ulong jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_LrdAssetID__SWIG_1")]
+  public static extern IntPtr new_LrdAssetID__SWIG_1();
+
   [DllImport("DaysCore", EntryPoint="CSharp_new_LrdAssetRegistrarMetadataForAssetStore")]
   public static extern IntPtr new_LrdAssetRegistrarMetadataForAssetStore();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_LrdBGMClipID__SWIG_0")]
+  public static extern IntPtr new_LrdBGMClipID__SWIG_0(ulong jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_LrdBGMClipID__SWIG_1")]
+  public static extern IntPtr new_LrdBGMClipID__SWIG_1();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_LrdClipID__SWIG_0")]
+  public static extern IntPtr new_LrdClipID__SWIG_0(ulong jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_LrdClipID__SWIG_1")]
+  public static extern IntPtr new_LrdClipID__SWIG_1();
 
   [DllImport("DaysCore", EntryPoint="CSharp_new_LrdDisplayRemainingTime")]
   public static extern IntPtr new_LrdDisplayRemainingTime();

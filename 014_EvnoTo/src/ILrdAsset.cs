@@ -31,4 +31,49 @@ public class ILrdAsset : IDisposable {
     }
   }
 
+  public virtual ILrdAssetFileInfoVector GetAssetFileInfo() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdAsset_GetAssetFileInfo(swigCPtr);
+    ILrdAssetFileInfoVector ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetFileInfoVector(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual LrdAssetType GetAssetType() {
+    LrdAssetType ret = (LrdAssetType)DaysCorePINVOKE.ILrdAsset_GetAssetType(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual LrdAssetID GetID() {
+    LrdAssetID ret = new LrdAssetID(DaysCorePINVOKE.ILrdAsset_GetID(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetName() {
+    string ret = DaysCorePINVOKE.ILrdAsset_GetName(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual ILrdAssetTime GetShootDate() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdAsset_GetShootDate(swigCPtr);
+    ILrdAssetTime ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetTime(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetURI() {
+    string ret = DaysCorePINVOKE.ILrdAsset_GetURI(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual bool HaveGpxLocation() {
+    bool ret = DaysCorePINVOKE.ILrdAsset_HaveGpxLocation(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual void SetGpxCoordinate(double latitude, double longitude) {
+    DaysCorePINVOKE.ILrdAsset_SetGpxCoordinate(swigCPtr, latitude, longitude);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public enum PathType {
+    FILE_PATH
+  }
+
 }

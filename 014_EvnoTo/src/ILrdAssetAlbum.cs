@@ -31,4 +31,22 @@ public class ILrdAssetAlbum : IDisposable {
     }
   }
 
+  public virtual ILrdAssetIDVector AddAssets(ILrdAssetIDVector assetIDs) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdAssetAlbum_AddAssets(swigCPtr, ILrdAssetIDVector.getCPtr(assetIDs));
+    ILrdAssetIDVector ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetIDVector(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetName() {
+    string ret = DaysCorePINVOKE.ILrdAssetAlbum_GetName(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual ILrdAssetIDVector RemoveAssets(ILrdAssetIDVector assetIDs) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdAssetAlbum_RemoveAssets(swigCPtr, ILrdAssetIDVector.getCPtr(assetIDs));
+    ILrdAssetIDVector ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetIDVector(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -31,4 +31,11 @@ public class ILrdAssetCriteria : IDisposable {
     }
   }
 
+  public virtual ILrdAssetCriteria CreateCopy() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdAssetCriteria_CreateCopy(swigCPtr);
+    ILrdAssetCriteria ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetCriteria(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -31,4 +31,16 @@ public class ILrdAssetSmartCatalog : IDisposable {
     }
   }
 
+  public virtual ILrdAssetCriteria GetAssetCriteria() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdAssetSmartCatalog_GetAssetCriteria(swigCPtr);
+    ILrdAssetCriteria ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetCriteria(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetName() {
+    string ret = DaysCorePINVOKE.ILrdAssetSmartCatalog_GetName(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -31,4 +31,18 @@ public class ILrdAssetTag : IDisposable {
     }
   }
 
+  public virtual string GetCategoryName() {
+    string ret = DaysCorePINVOKE.ILrdAssetTag_GetCategoryName(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetValue() {
+    string ret = DaysCorePINVOKE.ILrdAssetTag_GetValue(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public enum LrdAssetTagRepresentTypeID {
+    Normal
+  }
+
 }

@@ -31,4 +31,35 @@ public class ILrdAssetTime : IDisposable {
     }
   }
 
+  public virtual int GetYear() {
+    int ret = DaysCorePINVOKE.ILrdAssetTime_GetYear(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual int GetMonth() {
+    int ret = DaysCorePINVOKE.ILrdAssetTime_GetMonth(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual int GetDay() {
+    int ret = DaysCorePINVOKE.ILrdAssetTime_GetDay(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual int GetHour() {
+    int ret = DaysCorePINVOKE.ILrdAssetTime_GetHour(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual int GetMinute() {
+    int ret = DaysCorePINVOKE.ILrdAssetTime_GetMinute(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual int GetSecond() {
+    int ret = DaysCorePINVOKE.ILrdAssetTime_GetSecond(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

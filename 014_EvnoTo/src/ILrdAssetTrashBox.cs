@@ -31,4 +31,9 @@ public class ILrdAssetTrashBox : IDisposable {
     }
   }
 
+  public virtual void DeleteTag(ILrdTagIDVector tagIDs) {
+    DaysCorePINVOKE.ILrdAssetTrashBox_DeleteTag(swigCPtr, ILrdTagIDVector.getCPtr(tagIDs));
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
 }

@@ -31,4 +31,20 @@ public class ILrdClip : IDisposable {
     }
   }
 
+  public virtual string GetAssetDurationString() {
+    string ret = DaysCorePINVOKE.ILrdClip_GetAssetDurationString(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetDurationString() {
+    string ret = DaysCorePINVOKE.ILrdClip_GetDurationString(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetSubClipDurationString() {
+    string ret = DaysCorePINVOKE.ILrdClip_GetSubClipDurationString(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -31,4 +31,34 @@ public class ILrdCopyExecuter : IDisposable {
     }
   }
 
+  public virtual void Cancel() {
+    DaysCorePINVOKE.ILrdCopyExecuter_Cancel(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public virtual ulong GetCopiedFileSize() {
+    ulong ret = DaysCorePINVOKE.ILrdCopyExecuter_GetCopiedFileSize(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetCurrentCopiedFileName() {
+    string ret = DaysCorePINVOKE.ILrdCopyExecuter_GetCurrentCopiedFileName(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual ulong GetFileSize() {
+    ulong ret = DaysCorePINVOKE.ILrdCopyExecuter_GetFileSize(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual uint GetNumberOfFile() {
+    uint ret = DaysCorePINVOKE.ILrdCopyExecuter_GetNumberOfFile(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual uint GetNumberOfProcessedFile() {
+    uint ret = DaysCorePINVOKE.ILrdCopyExecuter_GetNumberOfProcessedFile(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

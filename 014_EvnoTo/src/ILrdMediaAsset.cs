@@ -31,4 +31,11 @@ public class ILrdMediaAsset : IDisposable {
     }
   }
 
+  public virtual ILrdMediaSource Open() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdMediaAsset_Open(swigCPtr);
+    ILrdMediaSource ret = (cPtr == IntPtr.Zero) ? null : new ILrdMediaSource(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -31,4 +31,24 @@ public class ILrdMediaDeviceManager : IDisposable {
     }
   }
 
+  public virtual ILrdMediaDeviceNode GetDeviceNode(string uri) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdMediaDeviceManager_GetDeviceNode(swigCPtr, uri);
+    ILrdMediaDeviceNode ret = (cPtr == IntPtr.Zero) ? null : new ILrdMediaDeviceNode(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual void RefreshDevices() {
+    DaysCorePINVOKE.ILrdMediaDeviceManager_RefreshDevices(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public virtual bool RegisterFavoriteNode(string uri) {
+    bool ret = DaysCorePINVOKE.ILrdMediaDeviceManager_RegisterFavoriteNode(swigCPtr, uri);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual void UnregisterFavoriteNode(string uri) {
+    DaysCorePINVOKE.ILrdMediaDeviceManager_UnregisterFavoriteNode(swigCPtr, uri);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
 }

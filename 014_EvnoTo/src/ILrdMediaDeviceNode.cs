@@ -31,4 +31,26 @@ public class ILrdMediaDeviceNode : IDisposable {
     }
   }
 
+  public virtual ILrdMediaDeviceCommand GetCommand(LrdMediaDeviceCommandID id, LrdMediaDeviceCommandSource source) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdMediaDeviceNode_GetCommand(swigCPtr, (int)id, (int)source);
+    ILrdMediaDeviceCommand ret = (cPtr == IntPtr.Zero) ? null : new ILrdMediaDeviceCommand(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetDisplayName() {
+    string ret = DaysCorePINVOKE.ILrdMediaDeviceNode_GetDisplayName(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual IntPtr GetIcon() {
+    IntPtr ret = DaysCorePINVOKE.ILrdMediaDeviceNode_GetIcon(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetURI() {
+    string ret = DaysCorePINVOKE.ILrdMediaDeviceNode_GetURI(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

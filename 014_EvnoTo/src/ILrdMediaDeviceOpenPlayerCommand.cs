@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
 
-public class ILrdMediaDeviceOpenPlayerCommand : IDisposable {
+public class ILrdMediaDeviceOpenPlayerCommand : ILrdMediaDeviceCommand {
   private HandleRef swigCPtr;
-  protected bool swigCMemOwn;
+  private bool swigCMemOwnDerived;
 
-  internal ILrdMediaDeviceOpenPlayerCommand(IntPtr cPtr, bool cMemoryOwn) {
-    swigCMemOwn = cMemoryOwn;
+  internal ILrdMediaDeviceOpenPlayerCommand(IntPtr cPtr, bool cMemoryOwn) : base(DaysCorePINVOKE.ILrdMediaDeviceOpenPlayerCommand_SWIGSmartPtrUpcast(cPtr), true) {
+    swigCMemOwnDerived = cMemoryOwn;
     swigCPtr = new HandleRef(this, cPtr);
   }
 
@@ -18,17 +18,25 @@ public class ILrdMediaDeviceOpenPlayerCommand : IDisposable {
     Dispose();
   }
 
-  public virtual void Dispose() {
+  public override void Dispose() {
     lock(this) {
       if(swigCPtr.Handle != IntPtr.Zero) {
-        if (swigCMemOwn) {
-          swigCMemOwn = false;
+        if (swigCMemOwnDerived) {
+          swigCMemOwnDerived = false;
           DaysCorePINVOKE.delete_ILrdMediaDeviceOpenPlayerCommand(swigCPtr);
         }
         swigCPtr = new HandleRef(null, IntPtr.Zero);
       }
       GC.SuppressFinalize(this);
+      base.Dispose();
     }
+  }
+
+  public virtual ILrdMediaAsset GetResult() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdMediaDeviceOpenPlayerCommand_GetResult(swigCPtr);
+    ILrdMediaAsset ret = (cPtr == IntPtr.Zero) ? null : new ILrdMediaAsset(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
   }
 
 }

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
 
-public class ILrdMediaDeviceTransferCommand : IDisposable {
+public class ILrdMediaDeviceTransferCommand : ILrdMediaDeviceCommand {
   private HandleRef swigCPtr;
-  protected bool swigCMemOwn;
+  private bool swigCMemOwnDerived;
 
-  internal ILrdMediaDeviceTransferCommand(IntPtr cPtr, bool cMemoryOwn) {
-    swigCMemOwn = cMemoryOwn;
+  internal ILrdMediaDeviceTransferCommand(IntPtr cPtr, bool cMemoryOwn) : base(DaysCorePINVOKE.ILrdMediaDeviceTransferCommand_SWIGSmartPtrUpcast(cPtr), true) {
+    swigCMemOwnDerived = cMemoryOwn;
     swigCPtr = new HandleRef(this, cPtr);
   }
 
@@ -18,16 +18,17 @@ public class ILrdMediaDeviceTransferCommand : IDisposable {
     Dispose();
   }
 
-  public virtual void Dispose() {
+  public override void Dispose() {
     lock(this) {
       if(swigCPtr.Handle != IntPtr.Zero) {
-        if (swigCMemOwn) {
-          swigCMemOwn = false;
+        if (swigCMemOwnDerived) {
+          swigCMemOwnDerived = false;
           DaysCorePINVOKE.delete_ILrdMediaDeviceTransferCommand(swigCPtr);
         }
         swigCPtr = new HandleRef(null, IntPtr.Zero);
       }
       GC.SuppressFinalize(this);
+      base.Dispose();
     }
   }
 

@@ -31,4 +31,18 @@ public class ILrdMediaImportLogDeleteCommand : IDisposable {
     }
   }
 
+  public virtual bool CanExecute() {
+    bool ret = DaysCorePINVOKE.ILrdMediaImportLogDeleteCommand_CanExecute(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual void Cancel() {
+    DaysCorePINVOKE.ILrdMediaImportLogDeleteCommand_Cancel(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public virtual void SetImportLogID(ILrdContentDB db, LrdImportLogID id) {
+    DaysCorePINVOKE.ILrdMediaImportLogDeleteCommand_SetImportLogID(swigCPtr, ILrdContentDB.getCPtr(db), LrdImportLogID.getCPtr(id));
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
 }

@@ -48,4 +48,16 @@ public class ILrdRestoreOfflineInfo : IDisposable {
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
+
+  public virtual bool IsAlreadyExist() {
+    bool ret = DaysCorePINVOKE.ILrdRestoreOfflineInfo_IsAlreadyExist(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual bool IsNotCompleteryEqual() {
+    bool ret = DaysCorePINVOKE.ILrdRestoreOfflineInfo_IsNotCompleteryEqual(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

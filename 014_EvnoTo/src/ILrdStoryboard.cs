@@ -246,4 +246,44 @@ public class ILrdStoryboard : ILrdStoryboardInfoGetter {
   /// before ILrdStoryboard is first used.
   /// </summary>
   public readonly static uint MAXCLIPCOUNT = DaysCorePINVOKE.ILrdStoryboard_MAXCLIPCOUNT_get();
+
+  public virtual ILrdClip GetClip(LrdClipID clipID) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboard_GetClip(swigCPtr, LrdClipID.getCPtr(clipID));
+    ILrdClip ret = (cPtr == IntPtr.Zero) ? null : new ILrdClip(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual ILrdClipIDVector GetClipIDs() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboard_GetClipIDs(swigCPtr);
+    ILrdClipIDVector ret = (cPtr == IntPtr.Zero) ? null : new ILrdClipIDVector(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetComment() {
+    string ret = DaysCorePINVOKE.ILrdStoryboard_GetComment(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetDurationString() {
+    string ret = DaysCorePINVOKE.ILrdStoryboard_GetDurationString(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual bool GetIsDropFrame() {
+    bool ret = DaysCorePINVOKE.ILrdStoryboard_GetIsDropFrame(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetName() {
+    string ret = DaysCorePINVOKE.ILrdStoryboard_GetName(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual ICtsVideoInfo GetVideoInfo() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboard_GetVideoInfo(swigCPtr);
+    ICtsVideoInfo ret = (cPtr == IntPtr.Zero) ? null : new ICtsVideoInfo(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -31,4 +31,21 @@ public class ILrdStoryboardPreCheckExecuter : IDisposable {
     }
   }
 
+  public virtual void Cancel() {
+    DaysCorePINVOKE.ILrdStoryboardPreCheckExecuter_Cancel(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public virtual ILrdStoryboardPreCheckExecuter.LrdExportPreCheckState Execute() {
+    ILrdStoryboardPreCheckExecuter.LrdExportPreCheckState ret = (ILrdStoryboardPreCheckExecuter.LrdExportPreCheckState)DaysCorePINVOKE.ILrdStoryboardPreCheckExecuter_Execute(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public enum LrdExportPreCheckState {
+    NotInited,
+    Executing,
+    NotHasRender,
+    NotHasHDRSetting,
+    IncludesHDRNotHDRSetting
+  }
+
 }

@@ -31,4 +31,10 @@ public class ILrdStoryboardPresetManager : IDisposable {
     }
   }
 
+  public virtual uint GetCurrentStoryboardIndex() {
+    uint ret = DaysCorePINVOKE.ILrdStoryboardPresetManager_GetCurrentStoryboardIndex(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -31,4 +31,15 @@ public class ILrdTelemetryClient : IDisposable {
     }
   }
 
+  public virtual void TrackEvent(ILrdTelemetryClient.LrdTelemetryEventType type) {
+    DaysCorePINVOKE.ILrdTelemetryClient_TrackEvent(swigCPtr, type);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public enum LrdTelemetryEventType {
+    SystemPlugInUploaderGv_AmazonS3,
+    SystemPlugInUploaderGv_Framelight,
+    SystemPlugInUploaderGv_Vimeo,
+    SystemPlugInUploaderGv_YouTube
+  }
+
 }

@@ -31,4 +31,25 @@ public class ILrdUserSetting : IDisposable {
     }
   }
 
+  public virtual void SetREDGPUModeFlagDecoder(int mode) {
+    DaysCorePINVOKE.ILrdUserSetting_SetREDGPUModeFlagDecoder(swigCPtr, mode);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public virtual void SetTransferTargetFolder(string folder) {
+    DaysCorePINVOKE.ILrdUserSetting_SetTransferTargetFolder(swigCPtr, folder);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public virtual void SetUseFFmpegImporter(bool enable) {
+    DaysCorePINVOKE.ILrdUserSetting_SetUseFFmpegImporter(swigCPtr, enable);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public virtual void SetUseQSVHwDecoder(bool enable) {
+    DaysCorePINVOKE.ILrdUserSetting_SetUseQSVHwDecoder(swigCPtr, enable);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public virtual void SetUseVideoRawHwDecoder(bool enable) {
+    DaysCorePINVOKE.ILrdUserSetting_SetUseVideoRawHwDecoder(swigCPtr, enable);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
 }

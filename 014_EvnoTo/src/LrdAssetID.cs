@@ -31,4 +31,47 @@ public class LrdAssetID : IDisposable {
     }
   }
 
+  public ulong id { set { DaysCorePINVOKE.LrdAssetID_id_set(swigCPtr, value); } get { return DaysCorePINVOKE.LrdAssetID_id_get(swigCPtr); } }
+
+  public LrdAssetID(ulong _id) : this(DaysCorePINVOKE.new_LrdAssetID__SWIG_0(_id), true) {
+  }
+
+  public LrdAssetID() : this(DaysCorePINVOKE.new_LrdAssetID__SWIG_1(), true) {
+  }
+
+  public static bool operator==(LrdAssetID id1, LrdAssetID id2) {
+    if (object.ReferenceEquals(id1, id2))
+      return true;
+    if ((object)id1 == null || (object)id2 == null)
+      return false;
+    return id1.id == id2.id;
+  }
+
+  public static bool operator!=(LrdAssetID id1, LrdAssetID id2) {
+    return !(id1 == id2);
+  }
+
+  public static bool operator==(LrdAssetID id1, ulong id2) {
+    if ((object)id1 == null)
+      return false;
+    return id1.id == id2;
+  }
+
+  public static bool operator!=(LrdAssetID id1, ulong id2) {
+    return !(id1 == id2);
+  }
+
+  public override bool Equals(object obj) {
+    return Equals(obj as LrdAssetID);
+  }
+
+  public bool Equals(LrdAssetID obj) {
+    if (obj == (LrdAssetID)null) return false;
+    return id == obj.id;
+  }
+
+  public override int GetHashCode() {
+    return id.GetHashCode();
+  }
+
 }

@@ -559,9 +559,12 @@ namespace EvnoTo
     public enum CtsMatteType {
     }
 
+    /// <summary>
+    /// Little-endian FOURCC codes of the pix buffers: 'BGR3', 'BGRX' and 'BGRA'.
+    /// </summary>
     public enum CtsFOURCC {
-        CTS_VIDEOCODEC_RGB,
-        CTS_VIDEOCODEC_RGBA32,
-        CTS_VIDEOCODEC_RGBA32_PR,
+        CTS_VIDEOCODEC_RGB = 0x33524742,
+        CTS_VIDEOCODEC_RGBA32 = 0x58524742,
+        CTS_VIDEOCODEC_RGBA32_PR = 0x41524742,
     }
 }
