@@ -309,6 +309,15 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_CtsMetaDataDateTime__time_set")]
   public static extern void CtsMetaDataDateTime__time_set(HandleRef jarg1, uint jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_CtsMetaDataIdVector_Add")]
+  public static extern void CtsMetaDataIdVector_Add(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_CtsMetaDataIdVector_getitem")]
+  public static extern int CtsMetaDataIdVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_CtsMetaDataIdVector_size")]
+  public static extern uint CtsMetaDataIdVector_size(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_CtsMetaData_GetArrayDateTime")]
   public static extern IntPtr CtsMetaData_GetArrayDateTime(HandleRef jarg1);
 
@@ -1958,6 +1967,9 @@ class DaysCorePINVOKE {
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdClip_GetAssetDurationString(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetAssetID")]
+  public static extern IntPtr ILrdClip_GetAssetID(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetDurationString")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdClip_GetDurationString(HandleRef jarg1);
@@ -3105,6 +3117,15 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOfflineInfo_IsNotCompleteryEqual")]
   public static extern bool ILrdRestoreOfflineInfo_IsNotCompleteryEqual(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOfflineNotifier_ExecuteNotifier")]
+  public static extern void ILrdRestoreOfflineNotifier_ExecuteNotifier(HandleRef jarg1, HandleRef jarg2, uint jarg3, uint jarg4);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOfflineNotifier_SetRestoreNotifier")]
+  public static extern void ILrdRestoreOfflineNotifier_SetRestoreNotifier(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOfflineNotifier_director_connect")]
+  public static extern void ILrdRestoreOfflineNotifier_director_connect(HandleRef jarg1, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_0 delegate0, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_1 delegate1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOffline_Cancel")]
   public static extern void ILrdRestoreOffline_Cancel(HandleRef jarg1);
 
@@ -3195,6 +3216,12 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardBGM_GetVolumeMute")]
   public static extern bool ILrdStoryboardBGM_GetVolumeMute(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardCallbacks_OnSave")]
+  public static extern void ILrdStoryboardCallbacks_OnSave(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardCallbacks_director_connect")]
+  public static extern void ILrdStoryboardCallbacks_director_connect(HandleRef jarg1, ILrdStoryboardCallbacks.SwigDelegateILrdStoryboardCallbacks_0 delegate0);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardCommand_AddClip")]
   public static extern IntPtr ILrdStoryboardCommand_AddClip(HandleRef jarg1);
@@ -4798,6 +4825,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_new_CtsMetaDataDateTime")]
   public static extern IntPtr new_CtsMetaDataDateTime();
 
+  [DllImport("DaysCore", EntryPoint="CSharp_new_CtsMetaDataIdVector")]
+  public static extern IntPtr new_CtsMetaDataIdVector();
+
   [DllImport("DaysCore", EntryPoint="CSharp_new_GarsavelStoryboardCommandCreator")]
   public static extern IntPtr new_GarsavelStoryboardCommandCreator();
 
@@ -4885,8 +4915,14 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdRegisterToAssetStoreResultsMap__SWIG_1")]
   public static extern IntPtr new_ILrdRegisterToAssetStoreResultsMap__SWIG_1(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdRestoreOfflineNotifier")]
+  public static extern IntPtr new_ILrdRestoreOfflineNotifier();
+
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdSmartCatalogIDVector")]
   public static extern IntPtr new_ILrdSmartCatalogIDVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdStoryboardCallbacks")]
+  public static extern IntPtr new_ILrdStoryboardCallbacks();
 
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdStringVector")]
   public static extern IntPtr new_ILrdStringVector();

@@ -33,7 +33,7 @@ public class ILrdAlbumIDVector : IDisposable, IEnumerable, IEnumerable<LrdAlbumI
     }
   }
 
-  public ILrdAlbumIDVector(System.Collections.ICollection c) : this() {
+  public ILrdAlbumIDVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (LrdAlbumID element in c) {

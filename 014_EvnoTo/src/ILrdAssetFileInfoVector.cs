@@ -33,7 +33,7 @@ public class ILrdAssetFileInfoVector : IDisposable, IEnumerable, IEnumerable<ILr
     }
   }
 
-  public ILrdAssetFileInfoVector(System.Collections.ICollection c) : this() {
+  public ILrdAssetFileInfoVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (ILrdAssetFileInfo element in c) {

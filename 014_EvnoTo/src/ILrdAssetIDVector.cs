@@ -33,7 +33,7 @@ public class ILrdAssetIDVector : IDisposable, IEnumerable, IEnumerable<LrdAssetI
     }
   }
 
-  public ILrdAssetIDVector(System.Collections.ICollection c) : this() {
+  public ILrdAssetIDVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (LrdAssetID element in c) {

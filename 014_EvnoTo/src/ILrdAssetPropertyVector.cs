@@ -49,7 +49,7 @@ public class ILrdAssetPropertyVector : IDisposable, IEnumerable, IEnumerable<ILr
   /// anything is added. An element that is not an ILrdAssetProperty throws InvalidCastException
   /// part-way through, leaving the earlier elements added.
   /// </summary>
-  public ILrdAssetPropertyVector(System.Collections.ICollection c) : this() {
+  public ILrdAssetPropertyVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (ILrdAssetProperty element in c) {

@@ -33,7 +33,7 @@ public class ILrdBGMClipIDVector : IDisposable, IEnumerable, IEnumerable<LrdBGMC
     }
   }
 
-  public ILrdBGMClipIDVector(System.Collections.ICollection c) : this() {
+  public ILrdBGMClipIDVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (LrdBGMClipID element in c) {

@@ -47,4 +47,10 @@ public class ILrdClip : IDisposable {
     return ret;
   }
 
+  public virtual LrdAssetID GetAssetID() {
+    LrdAssetID ret = new LrdAssetID(DaysCorePINVOKE.ILrdClip_GetAssetID(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

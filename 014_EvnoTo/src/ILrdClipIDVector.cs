@@ -33,7 +33,7 @@ public class ILrdClipIDVector : IDisposable, IEnumerable, IEnumerable<LrdClipID>
     }
   }
 
-  public ILrdClipIDVector(System.Collections.ICollection c) : this() {
+  public ILrdClipIDVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (LrdClipID element in c) {

@@ -33,7 +33,7 @@ public class ILrdCtsFrameVector : IDisposable, IEnumerable, IEnumerable<int> {
     }
   }
 
-  public ILrdCtsFrameVector(System.Collections.ICollection c) : this() {
+  public ILrdCtsFrameVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (int element in c) {

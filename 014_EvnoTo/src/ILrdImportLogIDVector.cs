@@ -33,7 +33,7 @@ public class ILrdImportLogIDVector : IDisposable, IEnumerable, IEnumerable<LrdIm
     }
   }
 
-  public ILrdImportLogIDVector(System.Collections.ICollection c) : this() {
+  public ILrdImportLogIDVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (LrdImportLogID element in c) {

@@ -33,7 +33,7 @@ public class ILrdMediaAssetVector : IDisposable, IEnumerable, IEnumerable<ILrdMe
     }
   }
 
-  public ILrdMediaAssetVector(System.Collections.ICollection c) : this() {
+  public ILrdMediaAssetVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (ILrdMediaAsset element in c) {

@@ -33,7 +33,7 @@ public class ILrdMediaDeviceNodeVector : IDisposable, IEnumerable, IEnumerable<I
     }
   }
 
-  public ILrdMediaDeviceNodeVector(System.Collections.ICollection c) : this() {
+  public ILrdMediaDeviceNodeVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (ILrdMediaDeviceNode element in c) {

@@ -33,7 +33,7 @@ public class ILrdMediaVector : IDisposable, IEnumerable, IEnumerable<ILrdMedia> 
     }
   }
 
-  public ILrdMediaVector(System.Collections.ICollection c) : this() {
+  public ILrdMediaVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (ILrdMedia element in c) {

@@ -31,4 +31,48 @@ public class ILrdRestoreOfflineNotifier : IDisposable {
     }
   }
 
+  public virtual void ExecuteNotifier(LrdAssetID id, uint countOfExecutedItems, uint countOfTotalItems) {
+    DaysCorePINVOKE.ILrdRestoreOfflineNotifier_ExecuteNotifier(swigCPtr, LrdAssetID.getCPtr(id), countOfExecutedItems, countOfTotalItems);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  public virtual void SetRestoreNotifier(LrdAssetID id) {
+    DaysCorePINVOKE.ILrdRestoreOfflineNotifier_SetRestoreNotifier(swigCPtr, LrdAssetID.getCPtr(id));
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  public ILrdRestoreOfflineNotifier() : this(DaysCorePINVOKE.new_ILrdRestoreOfflineNotifier(), true) {
+    SwigDirectorConnect();
+  }
+
+  private void SwigDirectorConnect() {
+    if (SwigDerivedClassHasMethod("ExecuteNotifier", swigMethodTypes0))
+      swigDelegate0 = new SwigDelegateILrdRestoreOfflineNotifier_0(SwigDirectorExecuteNotifier);
+    if (SwigDerivedClassHasMethod("SetRestoreNotifier", swigMethodTypes1))
+      swigDelegate1 = new SwigDelegateILrdRestoreOfflineNotifier_1(SwigDirectorSetRestoreNotifier);
+    DaysCorePINVOKE.ILrdRestoreOfflineNotifier_director_connect(swigCPtr, swigDelegate0, swigDelegate1);
+  }
+
+  private bool SwigDerivedClassHasMethod(string methodName, Type[] methodTypes) {
+    System.Reflection.MethodInfo methodInfo = this.GetType().GetMethod(methodName, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, methodTypes, null);
+    bool hasDerivedMethod = methodInfo.DeclaringType.IsSubclassOf(typeof(ILrdRestoreOfflineNotifier));
+    return hasDerivedMethod;
+  }
+
+  private void SwigDirectorExecuteNotifier(IntPtr id, uint countOfExecutedItems, uint countOfTotalItems) {
+    ExecuteNotifier(new LrdAssetID(id, false), countOfExecutedItems, countOfTotalItems);
+  }
+
+  private void SwigDirectorSetRestoreNotifier(IntPtr id) {
+    SetRestoreNotifier(new LrdAssetID(id, false));
+  }
+
+  private SwigDelegateILrdRestoreOfflineNotifier_0 swigDelegate0;
+  private SwigDelegateILrdRestoreOfflineNotifier_1 swigDelegate1;
+
+  public delegate void SwigDelegateILrdRestoreOfflineNotifier_0(IntPtr id, uint countOfExecutedItems, uint countOfTotalItems);
+  public delegate void SwigDelegateILrdRestoreOfflineNotifier_1(IntPtr id);
+
+  private static Type[] swigMethodTypes0 = new Type[] { typeof(LrdAssetID), typeof(uint), typeof(uint) };
+  private static Type[] swigMethodTypes1 = new Type[] { typeof(LrdAssetID) };
 }

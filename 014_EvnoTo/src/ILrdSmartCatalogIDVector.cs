@@ -33,7 +33,7 @@ public class ILrdSmartCatalogIDVector : IDisposable, IEnumerable, IEnumerable<Lr
     }
   }
 
-  public ILrdSmartCatalogIDVector(System.Collections.ICollection c) : this() {
+  public ILrdSmartCatalogIDVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (LrdSmartCatalogID element in c) {

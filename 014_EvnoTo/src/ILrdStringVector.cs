@@ -33,7 +33,7 @@ public class ILrdStringVector : IDisposable, IEnumerable, IEnumerable<string> {
     }
   }
 
-  public ILrdStringVector(System.Collections.ICollection c) : this() {
+  public ILrdStringVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (string element in c) {

@@ -33,7 +33,7 @@ public class ILrdTagIDVector : IDisposable, IEnumerable, IEnumerable<GarsavelTag
     }
   }
 
-  public ILrdTagIDVector(System.Collections.ICollection c) : this() {
+  public ILrdTagIDVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (GarsavelTagID element in c) {

@@ -33,7 +33,7 @@ public class LrdAlbumChangeTypeVector : IDisposable, IEnumerable, IEnumerable<IL
     }
   }
 
-  public LrdAlbumChangeTypeVector(System.Collections.ICollection c) : this() {
+  public LrdAlbumChangeTypeVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (ILrdMediaControllerChangeListener.AlbumChangeType element in c) {

@@ -33,7 +33,7 @@ public class LrdAssetChangeTypeVector : IDisposable, IEnumerable, IEnumerable<IL
     }
   }
 
-  public LrdAssetChangeTypeVector(System.Collections.ICollection c) : this() {
+  public LrdAssetChangeTypeVector(System.Collections.IEnumerable c) : this() {
     if (c == null)
       throw new ArgumentNullException("c");
     foreach (ILrdMediaControllerChangeListener.AssetChangeType element in c) {

@@ -42,7 +42,7 @@ public class LrdKeyframeVector : IDisposable, IEnumerable
     /// Adds each element in order. An element that is not an LrdKeyframe makes the foreach cast
     /// throw InvalidCastException.
     /// </summary>
-    public LrdKeyframeVector(System.Collections.ICollection c) : this() {
+    public LrdKeyframeVector(System.Collections.IEnumerable c) : this() {
       if (c == null)
         throw new ArgumentNullException("c");
       foreach (LrdKeyframe element in c) {
