@@ -2362,12 +2362,18 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_Cancel")]
   public static extern void ILrdCopyExecuter_Cancel(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_Execute")]
+  public static extern IntPtr ILrdCopyExecuter_Execute(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_GetCopiedFileSize")]
   public static extern ulong ILrdCopyExecuter_GetCopiedFileSize(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_GetCurrentCopiedFileName")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdCopyExecuter_GetCurrentCopiedFileName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_GetEstimatedRemainingTime")]
+  public static extern uint ILrdCopyExecuter_GetEstimatedRemainingTime(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_GetFileSize")]
   public static extern ulong ILrdCopyExecuter_GetFileSize(HandleRef jarg1);
@@ -2377,6 +2383,18 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_GetNumberOfProcessedFile")]
   public static extern uint ILrdCopyExecuter_GetNumberOfProcessedFile(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_SetProgressUpdater")]
+  public static extern void ILrdCopyExecuter_SetProgressUpdater(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyNotifier_CopyFinished")]
+  public static extern void ILrdCopyNotifier_CopyFinished(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyNotifier_Update")]
+  public static extern void ILrdCopyNotifier_Update(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyNotifier_director_connect")]
+  public static extern void ILrdCopyNotifier_director_connect(HandleRef jarg1, ILrdCopyNotifier.SwigDelegateILrdCopyNotifier_0 delegate0, ILrdCopyNotifier.SwigDelegateILrdCopyNotifier_1 delegate1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdCtsFrameVector_Add")]
   public static extern void ILrdCtsFrameVector_Add(HandleRef jarg1, int jarg2);
@@ -2583,6 +2601,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogDeleteCommand_Cancel")]
   public static extern void ILrdMediaImportLogDeleteCommand_Cancel(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogDeleteCommand_Execute")]
+  public static extern bool ILrdMediaImportLogDeleteCommand_Execute(HandleRef jarg1, HandleRef jarg2);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogDeleteCommand_SetImportLogID")]
   public static extern void ILrdMediaImportLogDeleteCommand_SetImportLogID(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3);
 
@@ -2591,6 +2612,12 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogVerifyCommand_Cancel")]
   public static extern void ILrdMediaImportLogVerifyCommand_Cancel(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogVerifyCommand_Execute")]
+  public static extern bool ILrdMediaImportLogVerifyCommand_Execute(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogVerifyCommand_GetVerifyImportLogResult")]
+  public static extern IntPtr ILrdMediaImportLogVerifyCommand_GetVerifyImportLogResult(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaImportLogVerifyCommand_SetImportLogID")]
   public static extern void ILrdMediaImportLogVerifyCommand_SetImportLogID(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3);
@@ -3441,6 +3468,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardPresetManager_GetCurrentStoryboardIndex")]
   public static extern uint ILrdStoryboardPresetManager_GetCurrentStoryboardIndex(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardPresetManager_GetPresets")]
+  public static extern IntPtr ILrdStoryboardPresetManager_GetPresets(HandleRef jarg1, HandleRef jarg2);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_AcquireReadLock")]
   public static extern bool ILrdStoryboard_AcquireReadLock(HandleRef jarg1);
@@ -4459,8 +4489,14 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdContentDB")]
   public static extern void delete_ILrdContentDB(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdCopyExecuteResult")]
+  public static extern void delete_ILrdCopyExecuteResult(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdCopyExecuter")]
   public static extern void delete_ILrdCopyExecuter(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdCopyNotifier")]
+  public static extern void delete_ILrdCopyNotifier(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdCtsFrameVector")]
   public static extern void delete_ILrdCtsFrameVector(HandleRef jarg1);
@@ -4486,6 +4522,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdImportLogIDVector")]
   public static extern void delete_ILrdImportLogIDVector(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdImportLogVerifyResult")]
+  public static extern void delete_ILrdImportLogVerifyResult(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdMedia")]
   public static extern void delete_ILrdMedia(HandleRef jarg1);
 
@@ -4500,6 +4539,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdMediaCommand")]
   public static extern void delete_ILrdMediaCommand(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdMediaCommandProgressListener")]
+  public static extern void delete_ILrdMediaCommandProgressListener(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdMediaControllerChangeListener")]
   public static extern void delete_ILrdMediaControllerChangeListener(HandleRef jarg1);
@@ -4708,6 +4750,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdStoryboardPresetManager")]
   public static extern void delete_ILrdStoryboardPresetManager(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdStoryboardSequencePresetVector")]
+  public static extern void delete_ILrdStoryboardSequencePresetVector(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdStringVector")]
   public static extern void delete_ILrdStringVector(HandleRef jarg1);
 
@@ -4870,6 +4915,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdClipIDVector")]
   public static extern IntPtr new_ILrdClipIDVector();
 
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdCopyNotifier")]
+  public static extern IntPtr new_ILrdCopyNotifier();
+
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdCtsFrameVector")]
   public static extern IntPtr new_ILrdCtsFrameVector();
 
@@ -4878,6 +4926,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMediaAssetVector")]
   public static extern IntPtr new_ILrdMediaAssetVector();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMediaCommandProgressListener")]
+  public static extern IntPtr new_ILrdMediaCommandProgressListener();
 
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMediaControllerChangeListener")]
   public static extern IntPtr new_ILrdMediaControllerChangeListener();

@@ -61,4 +61,20 @@ public class ILrdCopyExecuter : IDisposable {
     return ret;
   }
 
+  public virtual ILrdCopyExecuteResult Execute() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdCopyExecuter_Execute(swigCPtr);
+    ILrdCopyExecuteResult ret = (cPtr == IntPtr.Zero) ? null : new ILrdCopyExecuteResult(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual void SetProgressUpdater(ILrdCopyNotifier notifier) {
+    DaysCorePINVOKE.ILrdCopyExecuter_SetProgressUpdater(swigCPtr, ILrdCopyNotifier.getCPtr(notifier));
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+  public virtual uint GetEstimatedRemainingTime() {
+    uint ret = DaysCorePINVOKE.ILrdCopyExecuter_GetEstimatedRemainingTime(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

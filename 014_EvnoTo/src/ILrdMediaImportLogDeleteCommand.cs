@@ -45,4 +45,10 @@ public class ILrdMediaImportLogDeleteCommand : IDisposable {
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
+  public virtual bool Execute(ILrdMediaCommandProgressListener listener) {
+    bool ret = DaysCorePINVOKE.ILrdMediaImportLogDeleteCommand_Execute(swigCPtr, ILrdMediaCommandProgressListener.getCPtr(listener));
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

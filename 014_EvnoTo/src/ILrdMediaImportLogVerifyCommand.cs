@@ -45,4 +45,16 @@ public class ILrdMediaImportLogVerifyCommand : IDisposable {
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
+  public virtual bool Execute(ILrdMediaCommandProgressListener listener) {
+    bool ret = DaysCorePINVOKE.ILrdMediaImportLogVerifyCommand_Execute(swigCPtr, ILrdMediaCommandProgressListener.getCPtr(listener));
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual ILrdImportLogVerifyResult GetVerifyImportLogResult() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdMediaImportLogVerifyCommand_GetVerifyImportLogResult(swigCPtr);
+    ILrdImportLogVerifyResult ret = (cPtr == IntPtr.Zero) ? null : new ILrdImportLogVerifyResult(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -37,4 +37,11 @@ public class ILrdStoryboardPresetManager : IDisposable {
     return ret;
   }
 
+  public virtual ILrdStoryboardSequencePresetVector GetPresets(ILrdStoryboard storyboard) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardPresetManager_GetPresets(swigCPtr, ILrdStoryboard.getCPtr(storyboard));
+    ILrdStoryboardSequencePresetVector ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardSequencePresetVector(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }
