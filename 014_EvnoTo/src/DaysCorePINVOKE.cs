@@ -2359,6 +2359,20 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdContentDB_SetSmartCatalogOrder")]
   public static extern void ILrdContentDB_SetSmartCatalogOrder(HandleRef jarg1, HandleRef jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuteResult_GetFromURI")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdCopyExecuteResult_GetFromURI(HandleRef jarg1, ulong jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuteResult_GetNumberOfFailedFile")]
+  public static extern ulong ILrdCopyExecuteResult_GetNumberOfFailedFile(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuteResult_GetNumberOfFile")]
+  public static extern ulong ILrdCopyExecuteResult_GetNumberOfFile(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuteResult_GetToURI")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdCopyExecuteResult_GetToURI(HandleRef jarg1, ulong jarg2);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdCopyExecuter_Cancel")]
   public static extern void ILrdCopyExecuter_Cancel(HandleRef jarg1);
 

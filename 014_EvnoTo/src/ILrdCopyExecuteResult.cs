@@ -31,4 +31,25 @@ public class ILrdCopyExecuteResult : IDisposable {
     }
   }
 
+  public virtual ulong GetNumberOfFile() {
+    ulong ret = DaysCorePINVOKE.ILrdCopyExecuteResult_GetNumberOfFile(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual ulong GetNumberOfFailedFile() {
+    ulong ret = DaysCorePINVOKE.ILrdCopyExecuteResult_GetNumberOfFailedFile(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetFromURI(ulong index) {
+    string ret = DaysCorePINVOKE.ILrdCopyExecuteResult_GetFromURI(swigCPtr, index);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetToURI(ulong index) {
+    string ret = DaysCorePINVOKE.ILrdCopyExecuteResult_GetToURI(swigCPtr, index);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }
