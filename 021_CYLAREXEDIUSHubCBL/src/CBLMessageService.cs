@@ -90,7 +90,7 @@ public class CBLMessageService : IMessageService, IMessageServicePurge, IDisposa
         // channel list and used as a database name.
         if (channel.Any(x => "\\/:,;*?\"<>|".Contains(x)))
         {
-            throw new EHubException(EHubError.BadRequest, "channel is not allowed: " + channel);
+            throw new EHubException(EHubError.InvalidArg, "channel is not allowed: " + channel);
         }
     }
 
@@ -136,16 +136,6 @@ public class CBLMessageService : IMessageService, IMessageServicePurge, IDisposa
         var channelObj = _GetChannel(channel);
 
         return channelObj.Publish(messages);
-    }
-
-    public Task Publish(string channel, string subject, RawJsonValue data, GenericObject metadata, CancellationToken cancellationToken = default)
-    {
-        return Publish(channel, [new PublishMessageRequest { subject = subject, data = data, metadata = metadata }], cancellationToken);
-    }
-
-    public Task Publish(string channel, PublishRequest messages, CancellationToken cancellationToken = default)
-    {
-        return Publish(channel, messages.Select(x => new PublishMessageRequest { subject = x.subject, data = x.data, metadata = x.metadata }).ToList(), cancellationToken);
     }
 
     public async Task<SubscribeResult> Subscribe(string channel, SubscribeRequest req, CancellationToken cancellationToken)
