@@ -1,4 +1,3 @@
-using EH.Models;
 
 namespace CYLAREX.EDIUS.Hub
 {
@@ -21,12 +20,12 @@ namespace CYLAREX.EDIUS.Hub
       public bool dirty;
     }
 
-    protected Repository.IAssetRepository assetRepo;
-    protected Repository.IBatchContext context;
+    protected AssetStore.IAssetRepository assetRepo;
+    protected AssetStore.IBatchContext context;
 
     protected Dictionary<string, ValueType> assetMap = new Dictionary<string, ValueType>();
 
-    public BulkOpeAssetMap(Repository.IAssetRepository assetRepo, Repository.IBatchContext context)
+    public BulkOpeAssetMap(AssetStore.IAssetRepository assetRepo, AssetStore.IBatchContext context)
     {
       this.assetRepo = assetRepo;
       this.context = context;
@@ -102,7 +101,7 @@ namespace CYLAREX.EDIUS.Hub
 
   public class AssociationBulkOpeAssetMap : BulkOpeAssetMap
   {
-    public AssociationBulkOpeAssetMap(Repository.IAssetRepository assetRepo, Repository.IBatchContext context)
+    public AssociationBulkOpeAssetMap(AssetStore.IAssetRepository assetRepo, AssetStore.IBatchContext context)
       : base(assetRepo, context)
     {
     }
@@ -128,7 +127,7 @@ namespace CYLAREX.EDIUS.Hub
 
       if (tmp.model == null)
       {
-        var subordinatedResult = context.FindSubDocument(CYLAREX.EDIUS.Hub.Repository.SubDocType.Association, associationId);
+        var subordinatedResult = context.FindSubDocument(CYLAREX.EDIUS.Hub.AssetStore.SubDocType.Association, associationId);
         if (subordinatedResult.SubDocIdx < 0)
         {
           throw new EHubException(EHubError.NotFound, "Association '" + associationId + "' is not found.");

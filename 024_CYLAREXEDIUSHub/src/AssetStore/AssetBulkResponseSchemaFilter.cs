@@ -25,7 +25,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     // The revision is set before SetupNewAsset so the sample body carries it
                     // alongside the setup fields.
                     asset.rev = res_idSrv.CreateNewAssetRevision();
-                    GetAssetModelService(res_idSrv).SetupNewAsset(asset, SampleDateTime);                    // SetupNewAsset
+                    GetAssetModelService(res_idSrv).SetupNewAsset(asset, SampleDateTime, AssetModelSetupFlags.None);                    // SetupNewAsset
                     return this.BuildDocResult(x.ope, asset.id, x.patch, asset);
                 });
                 var bulkResponse = new AssetBulkResponse

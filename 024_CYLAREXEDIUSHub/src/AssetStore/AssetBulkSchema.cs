@@ -1,4 +1,3 @@
-using EH.Common;
 using CYLAREX.EDIUS.Hub.Models;
 using Microsoft.OpenApi;
 using Swashbuckle.AspNetCore.Annotations;
@@ -7,7 +6,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Text.Json;
-using static CYLAREX.EDIUS.Hub.Models.Api;
 
 namespace CYLAREX.EDIUS.Hub.AssetStore {
     /// <summary>
@@ -30,7 +28,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
         /// <summary>
         /// Delete results never carry a document in the example, whatever is passed in.
         /// </summary>
-        public DocResult<T> BuildDocResult<T>(DocOperationType type, string id, bool? created, T doc) where T : class {
+        public DocResult<T> BuildDocResult<T>(DocOperationType type, string id, bool? created, T doc) where T : class, IIDHolder {
             return new DocResult<T> {
                 ope = type,
                 id = id,
@@ -46,18 +44,18 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
         public Asset BuildAssetInRequest(string name, int index) {
             return new Asset {
                 assetType = AssetType.Media,
-                metadata = new Metadata { properties = new List<MetadataProperty> { BuildMdProp("name", MetadataType.string_, name) } },
+                metadata = new Metadata { properties = new List<MetadataProperty> { BuildMdProp("name", MetadataType.String, name) } },
                 associations = new List<Association> {
-                            new Association{ type = AssociationType.Main, state = AssociationState.Online, uri = UriService.PathToUri($@"C:\VideoMedia{$"-{index}"}.mxf").ToString() },
-                            new Association{ type = AssociationType.Proxy, state = AssociationState.Online, uri = UriService.PathToUri($@"C:\VideoMedia{$"-{index}"}.mxf.proxy.mov").ToString() },
+                            new Association{ type = AssociationType.Original, state = AssociationState.Ready, uri = UriService.PathToUri($@"C:\VideoMedia{$"-{index}"}.mxf").ToString() },
+                            new Association{ type = AssociationType.Proxy, state = AssociationState.Ready, uri = UriService.PathToUri($@"C:\VideoMedia{$"-{index}"}.mxf.proxy.mov").ToString() },
                         },
             };
         }
 
         public Association BuildAssociationInRequest(int index) {
             return new Association { 
-                type = AssociationType.Main, 
-                state= AssociationState.Online, 
+                type = AssociationType.Original, 
+                state= AssociationState.Ready, 
                 uri = UriService.PathToUri($@"C:\VideoMedia{$"-{index}"}.mxf").ToString()
             };
         }
@@ -67,8 +65,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
                 clipType = ClipType.Media,
                 metadata = new Metadata {
                     properties = new List<MetadataProperty> {
-                        BuildMdProp("name", MetadataType.string_, name),
-                        BuildMdProp("color", MetadataType.string_, ColorName.green) } },
+                        BuildMdProp("name", MetadataType.String, name),
+                        BuildMdProp("color", MetadataType.String, ColorName.Green) } },
             };
         }
 
@@ -77,10 +75,10 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
         /// </summary>
         public Marker BuildMarkerInRequest(string name, int index) {
             return new Marker {
-                markerType = MarkerType.Comment,
-                range = BuildRange(100 * index),
+                markerType = MarkerType.Marker,
+                range = BuildRange(100 * index, null),
                 comment = name,
-                color = ColorName.green,
+                color = ColorName.Green,
             };
         }
 
@@ -89,7 +87,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
         /// One example operation per entry, in this order; the position is also the index passed to
         /// the ID service and the request builders.
         /// </summary>
-        protected (DocOperationType, bool?, string)[] assetBulkOpes = {
+        protected (DocOperationType ope, bool? patch, string schema)[] assetBulkOpes = {
             (DocOperationType.Get, null, "AssetBulkGet-1"),
             (DocOperationType.Delete, null, "AssetBulkDelete-1"),
             (DocOperationType.Create, null, "Bulk Asset-1"),
@@ -97,21 +95,21 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
             (DocOperationType.Patch, null, "Bulk Asset-3"),
         };
 
-        protected (DocOperationType, string)[] assocBulkOpes = {
+        protected (DocOperationType ope, string schema)[] assocBulkOpes = {
             (DocOperationType.Get, ""),
             (DocOperationType.Delete, ""),
             (DocOperationType.Create, ""),
             (DocOperationType.Update, ""),
         };
 
-        protected (DocOperationType, string)[] clipBulkOpes = {
+        protected (DocOperationType ope, string schema)[] clipBulkOpes = {
             (DocOperationType.Get, "clip-1"),
             (DocOperationType.Delete, "clip-2"),
             (DocOperationType.Create, "clip-3"),
             (DocOperationType.Update, "clip-4"),
         };
 
-        protected (DocOperationType, string)[] markerBulkOpes = {
+        protected (DocOperationType ope, string schema)[] markerBulkOpes = {
             (DocOperationType.Get, "marker-1"),
             (DocOperationType.Delete, "marker-2"),
             (DocOperationType.Create, "marker-3"),
@@ -129,6 +127,20 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
             ExampleIDService.Pool[] assetRevs;
             
             int index;
+
+            /// <summary>
+            /// The pools up to the given index, each holding the sample id the base service hands
+            /// out at that position.
+            /// </summary>
+            public AssetBulkExampleIDService(int index) {
+                this.index = index;
+                Pool[] pools(Func<string> next) => Enumerable.Range(0, index + 1).Select(_ => new Pool([next()])).ToArray();
+                assetIds = pools(base.CreateNewAssetID);
+                assocIds = pools(base.CreateNewAssociationID);
+                clipIds = pools(base.CreateNewClipID);
+                markerIds = pools(base.CreateNewMarkerID);
+                assetRevs = Enumerable.Range(0, index + 1).Select(i => new Pool([$"{i + 1}-{assetIds[i].pop()}"])).ToArray();
+            }
 
             public override string CreateNewAssetID() { return assetIds[index].pop(); }
             public override string CreateNewAssociationID() { return assocIds[index].pop(); }
@@ -167,7 +179,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
                         doc = BuildAssetInRequest(x.Item3, i);
                         // Update sends a full document whose identity is set up by the model
                         // service using the sample time.
-                        GetAssetModelService(idSrv).SetupNewAsset(doc, SampleDateTime);
+                        GetAssetModelService(idSrv).SetupNewAsset(doc, SampleDateTime, AssetModelSetupFlags.None);
 
                     } else if (x.Item1 == DocOperationType.Patch) {
                         id = idSrv.CreateNewAssetID();

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using CYLAREX.EDIUS.Hub.Models;
-using CYLAREX.EDIUS.Hub.Models.HistoryLog;
 using CYLAREX.EDIUS.Hub.Models.Search;
 using CYLAREX.EDIUS.Hub.Repository;
 
@@ -96,7 +95,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 	/// DocOperation&lt;T&gt; here is a separate generic type, distinct from the non-generic
 	/// DocOperation interface by arity.
 	/// </summary>
-	public interface BulkRequest<T>
+	public interface BulkRequest<T> where T : IIDHolder
 	{
 		IEnumerable<DocOperation<T>> GetDocOperations();
 	}
@@ -120,7 +119,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 		/// <summary>
 		/// Pass NoThrowNotFound to receive a result instead of an exception for a missing id.
 		/// </summary>
-		Task<DocumentResult<T>> GetDocumentAsync<T>(string docId, GetDocFlags flags, CancellationToken cancellation = default) where T : class, IDocument ;
+		Task<DocumentResult<T>> GetDocumentAsync<T>(string docId, GetDocFlags flags = GetDocFlags.None, CancellationToken cancellation = default) where T : class, IDocument ;
 		/// <summary>
 		/// Returns one result per requested id.
 		/// </summary>

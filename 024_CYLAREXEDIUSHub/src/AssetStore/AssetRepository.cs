@@ -1,3 +1,4 @@
+using CYLAREX.EDIUS.Hub.Repository;
 using CYLAREX.EDIUS.Hub.Models;
 using System;
 using System.Collections.Generic;
@@ -9,7 +10,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
     /// Disposing releases the underlying database document; the model itself holds nothing to
     /// release.
     /// </summary>
-    public class DocumentResult<T> : IDisposable where T : V2Common
+    public class DocumentResult<T> : IDisposable where T : IDocument
     {
         public IDbDocument? dbDoc { get; set; }
         public T? model { get; set; }

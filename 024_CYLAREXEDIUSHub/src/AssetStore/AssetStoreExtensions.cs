@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using EH.Common;
 using CYLAREX.EDIUS.Hub.Models;
 
 namespace CYLAREX.EDIUS.Hub.AssetStore {
@@ -18,7 +17,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
         /// Only the model is returned; the stored document handle is disposed before the method
         /// returns, so callers never hold it open.
         /// </summary>
-        public static T GetModel<T>(this IBatchContext context, string docId, GetDocFlags flags) where T : class, IDocument {
+        public static T GetModel<T>(this IBatchContext context, string docId, GetDocFlags flags = GetDocFlags.None) where T : class, IDocument {
             var res = context.GetDocument<T>(docId, flags);
             using (res.dbDoc) {
                 return res.model;
@@ -29,7 +28,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
         /// Async form of GetModel: the document handle is disposed once the awaited read completes,
         /// and only the model escapes.
         /// </summary>
-        public static async Task<T> GetModelAsync<T>(this IAssetRepository repo, string docId, GetDocFlags flags) where T : class, IDocument {
+        public static async Task<T> GetModelAsync<T>(this IAssetRepository repo, string docId, GetDocFlags flags = GetDocFlags.None) where T : class, IDocument {
             var res = await repo.GetDocumentAsync<T>(docId, flags).ConfigureAwait(false);
             using (res.dbDoc) {
                 return res.model;

@@ -22,7 +22,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     string? assetId = null;
                     // Any other operation type falls through and produces an entry with ope set
                     // but no id, doc or assetId.
-                    if (x.ope == DocOperationType.Read || x.ope == DocOperationType.Delete)
+                    if (x.ope == DocOperationType.Get || x.ope == DocOperationType.Delete)
                     {
                         id = res_idSrv.CreateNewAssociationID();
                     }

@@ -1,4 +1,3 @@
-using EH.Common;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Repository;
 using System.Collections.Generic;

@@ -9,7 +9,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
     /// One bulk operation. ope picks which of id, rev, patch and doc the server reads; for Update
     /// doc is the full document, and with a patch operation doc can be left out.
     /// </summary>
-    public class DocOperation<T> : DocOperation where T : V2Common
+    public class DocOperation<T> : DocOperation where T : IIDHolder
     {
         // Update操作的话doc要全量，op是patch的话doc不用指定了。
         public DocOperationType ope { get; set; }
@@ -86,7 +86,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
     /// Result of one bulk operation; the repository fields are kept server-side and never
     /// serialised or documented.
     /// </summary>
-    public class DocResult<T> : DocResult, DocOperation where T : V2Common
+    public class DocResult<T> : DocResult, DocOperation where T : IIDHolder
     {
         // <summary>
         // Bulkリクエストのひとつひとつの操作。

@@ -7,7 +7,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
     /// <summary>
     /// results holds one entry per requested operation.
     /// </summary>
-    public class BulkResponse<T> where T : V2Common
+    public class BulkResponse<T> where T : IIDHolder
     {
         public List<DocResult<T>>? results { get; set; }
     }

@@ -20,7 +20,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     string? assetId = null;
                     // Same split as the association request: ids for Read and Delete, a doc with
                     // assetId for Create, a set up doc for Update.
-                    if (x.ope == DocOperationType.Read || x.ope == DocOperationType.Delete)
+                    if (x.ope == DocOperationType.Get || x.ope == DocOperationType.Delete)
                     {
                         id = res_idSrv.CreateNewClipID();
                     }

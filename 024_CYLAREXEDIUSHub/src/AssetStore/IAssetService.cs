@@ -17,7 +17,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 		/// <summary>
 		/// The flag reports whether a new asset was created or existing matches were returned.
 		/// </summary>
-		Task<(List<Asset> Assets, bool Created)> FindOrCreate(QueryAssetsExpressionSet exp, Asset model, UpdateDocumentOptions updOpt);
+		Task<(List<Asset> resultAssets, bool created)> FindOrCreate(QueryAssetsExpressionSet exp, Asset model, UpdateDocumentOptions updOpt);
 		Task<AssetBulkResponse>	BulkOperation( AssetBulkRequest bulkReq, GetDocumentOptions getOpt, UpdateDocumentOptions updOpt );
 		/// <summary>
 		/// start and count are nullable, so paging is optional.

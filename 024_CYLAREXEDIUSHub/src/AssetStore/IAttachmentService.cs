@@ -18,7 +18,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 		/// <summary>
 		/// The tuple pairs a string with the content stream; the caller takes the stream.
 		/// </summary>
-		Task<(string, Stream)>					GetAttachmentContent(string attachmentId, CancellationToken cancellation = default);
+		Task<(string mimeType, Stream content)>					GetAttachmentContent(string attachmentId, CancellationToken cancellation = default);
 		Task<Attachment>						UpdateAttachment(Attachment attachment, UpdateDocumentOptions updOpt);
 		/// <summary>
 		/// Returns a result object instead of throwing away the outcome of the delete.

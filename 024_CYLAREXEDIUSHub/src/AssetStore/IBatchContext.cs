@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Threading;
-using EH.Util;
 
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
@@ -25,7 +24,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 		/// Same flag rules as the async repository: NoThrowNotFound suppresses the not-found
 		/// exception.
 		/// </summary>
-		DocumentResult<T>                                GetDocument<T>(string docId, GetDocFlags flags)  where T : class, IDocument ;
+		DocumentResult<T>                                GetDocument<T>(string docId, GetDocFlags flags = GetDocFlags.None)  where T : class, IDocument ;
 		List<DocumentResult<T>>                          GetDocuments<T>(IList<string> docIds, GetDocFlags flags)  where T : class, IDocument ;
 
 		/// <summary>
@@ -40,7 +39,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 		CheckAssetUpdateResult							 CheckAssetUpdate(CheckAssetUpdateRequest checkRequest, bool retrieveUri, CancellationToken cancellation = default);
 
 		List<string>                                     QueryIds<T>(QueryExpressionSet exp, int? start, int? count ) where T : class, IAssetDocument ;
-		List<T>                                          QueryModels<T>(QueryExpressionSet exp, int? start, int? count )  where T : class, IAssetDocument ;
+		List<T>                                          QueryModels<T>(QueryExpressionSet exp, int? start, int? count = null )  where T : class, IAssetDocument ;
 		CountResult                                      Count<T>(QueryExpressionSet exp)  where T : class, IAssetDocument;
 
 		/// <summary>
@@ -56,8 +55,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 
 		SubDocumentResult                                FindSubDocument(SubDocType subDocType, string subDocId);
 		List<Association>                                QueryAssociations(QueryFromAssociation exp, int? start, int? count );
-		List<Clip>                                       QueryClips(QueryFromClip exp, int? start, int? count );
-		List<Marker>                                     QueryMarkers(QueryFromMarker exp, int? start, int? count );
+		List<Clip>                                       QueryClips(QueryFromClip exp, int? start = null, int? count = null );
+		List<Marker>                                     QueryMarkers(QueryFromMarker exp, int? start = null, int? count = null );
 
 
 
@@ -71,7 +70,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 		/// </summary>
 		IDbOperationResult                               DeleteDocument<T>(IDbDocument dbDoc, T model, DeleteDocFlags flags)  where T : class, IDocument ;
 
-		(IDbOperationResult, T?)						 DeleteDocument<T>(string docId, DeleteDocFlags flags) where T : class, IDocument ;
+		(IDbOperationResult repoResult, T? doc)						 DeleteDocument<T>(string docId, DeleteDocFlags flags) where T : class, IDocument ;
 		/// <summary>
 		/// Each entry returns the operation result, the unique lookup key and the model, one per
 		/// expression set.

@@ -20,7 +20,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 		/// <summary>
 		/// The bool reports an extra outcome of the update alongside the saved model.
 		/// </summary>
-		Task<(T, bool)> UpdateDocument(T model, UpdateDocumentOptions updOpt);
+		Task<(T, bool created)> UpdateDocument(T model, UpdateDocumentOptions updOpt);
 		/// <summary>
 		/// docRev ties the patch to a specific revision of the document.
 		/// </summary>

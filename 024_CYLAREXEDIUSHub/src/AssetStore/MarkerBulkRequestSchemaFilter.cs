@@ -20,7 +20,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     string? associationId = null;
                     // Read and Delete send only the marker id; anything not matched below yields
                     // an entry with just ope.
-                    if (x.ope == DocOperationType.Read || x.ope == DocOperationType.Delete)
+                    if (x.ope == DocOperationType.Get || x.ope == DocOperationType.Delete)
                     {
                         id = res_idSrv.CreateNewMarkerID();
                     }

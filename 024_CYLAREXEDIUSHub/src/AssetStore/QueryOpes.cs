@@ -29,7 +29,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
         /// <summary>
         /// AssetType here filters the related assets, stored in the base class field.
         /// </summary>
-        public static QueryFromRelation Relation(string? relationUri, RelationType? relationType, AssetType? assetType)
+        public static QueryFromRelation Relation(string? relationUri, RelationType? relationType = null, AssetType? assetType = null)
             => new()
             {
                 RelationUri = relationUri.ToQueryOpeValue(),

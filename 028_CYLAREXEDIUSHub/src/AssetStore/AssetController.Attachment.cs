@@ -24,8 +24,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             CancellationToken cancellation)
         {
             UpdateDocumentOptions updOpt = new(
-                By: modified,
-            ct: cancellation);
+                modified: modified,
+            cancellation: cancellation);
 
             var newAttachment = await assetSvc.CreateAttachment(assetId, attachment, updOpt).ConfigureAwait(false);
 

@@ -113,11 +113,11 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 // The Location uses asset.id from the request body, not an id taken from
                 // result.assets. This URL therefore depends on the service setting the id on the
                 // body object it was given.
-                return Created(this.GetCreatedUrl(asset.id), result.assets);
+                return Created(this.GetCreatedUrl(asset.id), result.resultAssets);
             }
             else
             {
-                return Ok(result.assets);
+                return Ok(result.resultAssets);
             }
         }
 
@@ -186,14 +186,14 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             // silently writing a different asset.
             if (asset.id != assetId)
             {
-                throw new EHubException(EHubError.InvalidArgument, $"Asset id '{asset.id}' is not matched.");
+                throw new EHubException(EHubError.InvalidArg, $"Asset id '{asset.id}' is not matched.");
             }
 
             // Unlike create and bulk, PUT does not take preserveModified, so only the modified
             // override reaches the service.
             UpdateDocumentOptions updOpt = new(
-                By: modified,
-            ct: cancellation);
+                modified: modified,
+            cancellation: cancellation);
             // PUT can also create. The created flag selects 201 or 200 below.
             var (updAsset, created) = await assetSvc.UpdateDocument(asset, updOpt).ConfigureAwait(false);
 
@@ -224,8 +224,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             CancellationToken cancellation)
         {
             UpdateDocumentOptions updOpt = new(
-                By: modified,
-            ct: cancellation);
+                modified: modified,
+            cancellation: cancellation);
 
             // rev is optional in the query, and the null-forgiving operator only silences the
             // compiler. A null rev still reaches PatchDocument.
@@ -309,7 +309,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 AssociationType = associationType.ToQueryOpeValue<AssociationType>(),
                 FileId = fileId.ToQueryOpeValue(),
                 DiskId = diskId.ToQueryOpeValue(),
-                RelationUri = this.CorrectNull(relationUri, HttpContext, nameof(relationUri)).ToQueryOpeValue(),
+                RelationUri = relationUri.CorrectNull(HttpContext, nameof(relationUri)).ToQueryOpeValue(),
                 RelationType = relationType.ToQueryOpeValue<RelationType>(),
                 AssetType = assetType.ToQueryOpeValue<AssetType>()
             };
@@ -341,7 +341,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 AssociationType = associationType.ToQueryOpeValue<AssociationType>(),
                 FileId = fileId.ToQueryOpeValue(),
                 DiskId = diskId.ToQueryOpeValue(),
-                RelationUri = this.CorrectNull(relationUri, HttpContext, nameof(relationUri)).ToQueryOpeValue(),
+                RelationUri = relationUri.CorrectNull(HttpContext, nameof(relationUri)).ToQueryOpeValue(),
                 RelationType = relationType.ToQueryOpeValue<RelationType>(),
                 AssetType = assetType.ToQueryOpeValue<AssetType>()
             };

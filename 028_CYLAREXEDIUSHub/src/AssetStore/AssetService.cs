@@ -66,7 +66,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 			}
 			if (expList.Count == 0)
 			{
-				throw new EHubException(EHubError.BadArgument, "No query parameters");
+				throw new EHubException(EHubError.InvalidArg, "No query parameters");
 			}
 
 			modelSvc.SetupNewAsset(model, context.Modified, updOpt.ToAssetModelSetupFlags());
@@ -84,14 +84,14 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 				if (findResult.Count == 1 && findResult[0].repoResult.Modified && findResult[0].formerModel == null && findResult[0].model != null)
 				{
 					res.created = true;
-					var changes = findResult[0].model.GetChangeForDocument(ChangeOperation.Add, findResult[0].repoResult);
+					var changes = findResult[0].model.GetChangeForDocument(ChangeOperation.Create, findResult[0].repoResult);
 					PushChanges(changes);
 				}
 				else
 				{
 					foreach (var update in findResult.Where(x => x.repoResult.Modified))
 					{
-						var changes = update.model.GetChangeForDocument(ChangeOperation.Put, update.repoResult, update.formerModel);
+						var changes = update.model.GetChangeForDocument(ChangeOperation.Update, update.repoResult, update.formerModel);
 						PushChanges(changes);
 					}
 				}
@@ -120,15 +120,15 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 					switch (op.ope)
 					{
 					case DocOperationType.Get:
-						el.doc = context.GetModel<Asset>(op.id, GetDocFlags.NoAlias);
+						el.doc = context.GetModel<Asset>(op.id, GetDocFlags.IgnoreAlias);
 						break;
-					case DocOperationType.Post:
+					case DocOperationType.Create:
 						modelSvc.SetupNewAsset(op.doc, context.Modified, updOpt.ToAssetModelSetupFlags());
 						el.repoResult = context.CreateDocument(op.doc, updOpt.ToSaveDocFlags());
 						el.doc = op.doc;
 						el.id = op.doc.id;
 						break;
-					case DocOperationType.Put:
+					case DocOperationType.Update:
 						{
 							var (updateResult, changedAliases) = UpdateDocument(context, op.doc, updOpt, out var created);
 							el.created = created;
@@ -175,7 +175,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 
 							el.repoResult = updated.repoResult;
 							el.doc = dbDoc.model;
-							op.doc = updated.modified;
+							op.doc = updated.savedDoc;
 
 							List<DocumentService<Asset>.UpdateResult> changedAliases = null;
 							if (dbDoc.model.aliasIds != null)
@@ -183,7 +183,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 								// in this case just get former models of each aliases
 								changedAliases = dbDoc.model.aliasIds.Select(x => new DocumentService<Asset>.UpdateResult
 								{
-									formerModel = context.GetModel<Asset>(x, GetDocFlags.NoArray),
+									formerModel = context.GetModel<Asset>(x, GetDocFlags.IgnoreAlias),
 								}).ToList();
 							}
 							UpdateAliasInBulkResult(el, changedAliases);
@@ -195,7 +195,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 						el.repoResult = result.repoResult;
 						UpdateAliasInBulkResult(el, changedAliases_delete);
 						break;
-					case DocOperationType.QueryByAssociation:
+					case DocOperationType.Find:
 						{
 							var expression = QueryExpressionSet.Association(
 								op.associationUri, op.associationType, op.fileId, op.diskId);
@@ -289,7 +289,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 			IReadOnlyList<MetadataProperty> parentProps = null;
 			if (getOpt.MergeWithParent)
 			{
-				var parentAssoc = asset.associations?.Find(x => x.type == AssociationType.ProductLine);
+				var parentAssoc = asset.associations?.Find(x => x.type == AssociationType.Original);
 				// If MergeWithParent is set and there is no associations list or no ProductLine
 				// association, parentAssoc is null when FlattenProperties is called.
 				parentProps = parentAssoc.FlattenProperties().ToArray();
@@ -315,7 +315,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 				modelSvc.SetupExistingAsset(dbDoc.model, context.Modified);
 				var parentProps = GetParentMetadataProperties(dbDoc.model, getOpt);
 				var (updated, changeResult) = dbDoc.model.PatchMetadataProperties(context, dbDoc.model, dbDoc.dbDoc, parentProps, patchReq, out result);
-				var changes = dbDoc.model.GetChangeForDocument(ChangeOperation.Put, updated, changeResult);
+				var changes = dbDoc.model.GetChangeForDocument(ChangeOperation.Update, updated, changeResult);
 				PushChanges(changes);
 			}, getOpt.Cancellation).ConfigureAwait(false);
 
@@ -340,7 +340,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 				var (aliasIds, total) = context.SearchUnusedAliasIds(searchParams);
 				result = new AssetSearchResult
 				{
-					assets = context.GetModels<Asset>(aliasIds, GetDocFlags.NoArray),
+					assets = context.GetModels<Asset>(aliasIds, GetDocFlags.IgnoreAlias),
 					startAt = searchParams.startAt,
 					total = total,
 				};
@@ -360,7 +360,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 				foreach (var id in aliasIds)
 				{
 					var deleted = context.DeleteDocument<Asset>(id, DeleteDocFlags.None);
-					changes = deleted.doc.GetChangeForDocument(ChangeOperation.Delete, deleted.repoResult, previous: changes);
+					changes = deleted.doc.GetChangeForDocument(ChangeOperation.Delete, deleted.repoResult, changed: changes);
 					// Changes are pushed every time 100 or more have accumulated, and the rest
 					// after the loop.
 					if (changes.Count >= 100) {
@@ -386,13 +386,13 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 			// required.
 			if ((mergeRequest.assetIds?.Count ?? 0) < 2)
 			{
-				throw new EHubException(EHubError.BadArgument, "'assetIds' must have over 2 IDs");
+				throw new EHubException(EHubError.InvalidArg, "'assetIds' must have over 2 IDs");
 			}
 			if (mergeRequest.assetIds
 					.GroupBy(x => x)
 					.Any(x => x.Count() >= 2))
 			{
-				throw new EHubException(EHubError.BadArgument, "'assetIds' must have unique IDs");
+				throw new EHubException(EHubError.InvalidArg, "'assetIds' must have unique IDs");
 			}
 
 			Asset mergedResult = null;
@@ -411,18 +411,18 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 						{
 							foreach (var aliasId in docs.model.aliasIds)
 							{
-								existingAliases.Add(context.GetDocument<Asset>(aliasId, GetDocFlags.NoArray));
+								existingAliases.Add(context.GetDocument<Asset>(aliasId, GetDocFlags.IgnoreAlias));
 							}
 						}
 						return docs;
 					})
 					.ToList();
-				var supported = new[] { AssetType.Asset, AssetType.ProductLine };
+				var supported = new[] { AssetType.Media, AssetType.Project };
 				// Only Asset and ProductLine may be merged; a missing assetType counts as Unknown
 				// and is rejected.
 				if (aliasAssets.Append(mainAsset).Any(x => !supported.Contains(x.model.assetType.GetValueOrDefault(AssetType.Unknown))))
 				{
-					throw new EHubException(EHubError.AssetOpeError, "Unsupported AssetType");
+					throw new EHubException(EHubError.InvalidArg, "Unsupported AssetType");
 				}
 
 				var assetsToUpdate = existingAliases.Concat(aliasAssets).Append(mainAsset).ToArray();
@@ -430,7 +430,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 				// more than one merged asset, so no document is updated twice.
 				if (assetsToUpdate.Length != assetsToUpdate.Select(x => x.model.id).Distinct().Count())
 				{
-					throw new EHubException(EHubError.BadArgument, "Contains duplicate IDs");
+					throw new EHubException(EHubError.InvalidArg, "Contains duplicate IDs");
 				}
 
 				// update asset
@@ -460,7 +460,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 					});
 					if (containsSelfRef)
 					{
-						throw new EHubException(EHubError.AssetOpeError, "Self-referencing is not allowed");
+						throw new EHubException(EHubError.InvalidArg, "Self-referencing is not allowed");
 					}
 				}
 
@@ -481,7 +481,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 
 				mergedResult = mainAsset.model;
 				// Changes
-				var changes = ChangeExtensions.GetChangesForDocuments(updatedModles, ChangeOperation.Put, repoResults, null);
+				var changes = ChangeExtensions.GetChangesForDocuments(updatedModles, ChangeOperation.Update, repoResults, null);
 				PushChanges(changes);
 
 				var logMessage = new StringBuilder();
@@ -541,7 +541,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 						// For ProductLine, or the same uri, the newer association replaces main's.
 						// An association of the same type but a different uri is added alongside
 						// it.
-						if (assoc.type == AssociationType.ProductLine ||
+						if (assoc.type == AssociationType.Original ||
 							uriSvc.CompareUri(main.associations[i].uri, assoc.uri) == 0)
 						{
 							if (CompModified(main.associations[i], assoc) < 0)
@@ -612,7 +612,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 					{
 						// The same uri related with two different types cannot be reconciled, so
 						// the merge fails.
-						throw new EHubException(EHubError.RelationOpeError, $"Unexpected RelationType: {main.relations[i].type}, {rel.type}");
+						throw new EHubException(EHubError.InvalidArg, $"Unexpected RelationType: {main.relations[i].type}, {rel.type}");
 					}
 					if (CompModified(main.relations[i], rel) < 0)
 					{
@@ -683,14 +683,14 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 							var expression = SearchExtensions.ToSearchCombination(Operator.And, new Operation[]
 							{
 								SearchQuery(lastModified, lastAssetId),
-								SearchExtensions.ToSearchCondition(Operator.Null, "relation:from::type", true),
+								SearchExtensions.ToSearchCondition(Operator.Exists, "relation:from::type", false),
 								SearchExtensions.ToSearchCondition(Operator.In, SearchDataSchemaKey.AssetType, assetTypes),
 							});
 							if (hasRelation)
 							{
 								// When hasRelation is set, outgoing relations must also be absent,
 								// so assets that still reference others are kept.
-								expression.children.Add(SearchExtensions.ToSearchCondition(Operator.Null, "relation:to:*:type", true));
+								expression.children.Add(SearchExtensions.ToSearchCondition(Operator.Exists, "relation:to:*:type", false));
 							}
 							next = 0;
 							ids = context.SearchAssetIds(new ParameterSet
@@ -723,9 +723,9 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 									changes.AddRange(changesFromDeleter);
 									// Only ids listed in the Delete change are counted, so a
 									// deleter that deletes nothing adds zero.
-									totalDeleted += changesFromDeleter.Find(x => x.changeType == ChangeType.Delete)?.changeIds?.Count ?? 0;
+									totalDeleted += changesFromDeleter.Find(x => x.changeOperation == ChangeOperation.Delete)?.changeIds?.Count ?? 0;
 								}
-								catch (EHubException ex) when (ex.Error == EHubError.AssetOpeError || ex.Error == EHubError.NotFound)
+								catch (EHubException ex) when (ex.Error == EHubError.InvalidArg || ex.Error == EHubError.NotFound)
 								{
 									logger.LogTrace(ex, ex.Message);
 									continue;
@@ -747,9 +747,9 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 				var clnTombstones = await CleanupByType(
 										(context, id) => DeleteDocumentInBatch(context, id, DeleteDocFlags.None), false, new[] { AssetType.Unknown }, cancellation).ConfigureAwait(false);
 				var clnAssets = await CleanupByType(
-										(context, id) => DeleteDocumentInBatch(context, id, DeleteDocFlags.None), true, new[] { AssetType.Asset, AssetType.Product }, cancellation).ConfigureAwait(false);
+										(context, id) => DeleteDocumentInBatch(context, id, DeleteDocFlags.None), true, new[] { AssetType.Media, AssetType.Generator }, cancellation).ConfigureAwait(false);
 				var clnProjects = await CleanupByType(
-										(context, id) => projOperator.DeleteProject(context, id, DeleteDocFlags.Force), true, new[] { AssetType.ProductLine }, cancellation).ConfigureAwait(false);
+										(context, id) => projOperator.DeleteProject(context, id, DeleteDocFlags.None), true, new[] { AssetType.Project }, cancellation).ConfigureAwait(false);
 				var tombstones = 0;
 				await assetRepo.InBatchAsync(context =>
 				{

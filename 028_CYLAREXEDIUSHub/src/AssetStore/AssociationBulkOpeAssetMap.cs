@@ -39,7 +39,7 @@ public class AssociationBulkOpeAssetMap: BulkOpeAssetMap
 
             if (subDoc.SubDocIdx < 0)
             {
-                throw new EHubException(EHubError.DocumentNotFound, $"Association '{associationId}' is not found.");
+                throw new EHubException(EHubError.NotFound, $"Association '{associationId}' is not found.");
             }
 
             AddAsset(subDoc.DbDoc, subDoc.Asset);

@@ -68,7 +68,7 @@ public class AssociationController : ControllerBase
 	{
 		// The modified value is passed on unchanged. A null value leaves the choice of timestamp
 		// to the service.
-		var options = new UpdateDocumentOptions(modified, cancellationToken: cancellation);
+		var options = new UpdateDocumentOptions(modified, cancellation: cancellation);
 		var created = await this.assocSvc.CreateAssociation(assetId, association, options).ConfigureAwait(false);
 		// The Location header is built from the id the service assigned, not from any id sent in
 		// the body.
@@ -162,12 +162,12 @@ public class AssociationController : ControllerBase
 		// passes.
 		if (associationId != association.id)
 		{
-			throw new EHubException(EHubError.InvalidInput, $"Association id '{association.id}' is not matched.");
+			throw new EHubException(EHubError.InvalidArg, $"Association id '{association.id}' is not matched.");
 		}
 
 		// The revision check that leads to a Conflict response happens inside the service, not in
 		// this controller.
-		var options = new UpdateDocumentOptions(modified, cancellationToken: cancellation);
+		var options = new UpdateDocumentOptions(modified, cancellation: cancellation);
 		var updated = await this.assocSvc.UpdateAssociation(association, options).ConfigureAwait(false);
 		return Ok(updated);
 	}
@@ -201,7 +201,7 @@ public class AssociationController : ControllerBase
 		// The patch body is forwarded as a raw JsonElement. The rev query value is passed to the
 		// service together with it, and the service applies the document and compares the
 		// revision.
-		var options = new UpdateDocumentOptions(modified, cancellationToken: cancellation);
+		var options = new UpdateDocumentOptions(modified, cancellation: cancellation);
 		var updated = await this.assocSvc.PatchAssociation(associationId, rev, patch, options).ConfigureAwait(false);
 		return Ok(updated);
 	}
@@ -226,7 +226,7 @@ public class AssociationController : ControllerBase
 	{
 		// A successful delete returns 204 with no body. A missing or conflicting association is
 		// reported by the service's exception.
-		var options = new UpdateDocumentOptions(modified, cancellationToken: cancellation);
+		var options = new UpdateDocumentOptions(modified, cancellation: cancellation);
 		await this.assocSvc.DeleteAssociation(associationId, options).ConfigureAwait(false);
 		return NoContent();
 	}
@@ -336,7 +336,7 @@ public class AssociationController : ControllerBase
 		// Reads and writes within the bulk request share one cancellation token. Its options are
 		// built separately because the service takes read and update options apart.
 		var getOptions = new GetDocumentOptions(null, retrieveMetadataName, cancellation);
-		var updateOptions = new UpdateDocumentOptions(modified, cancellationToken: cancellation);
+		var updateOptions = new UpdateDocumentOptions(modified, cancellation: cancellation);
 		// The bulk request may be null, since the parameter is nullable. Handling of an empty or
 		// missing body is left to the service.
 		var result = await this.assocSvc.BulkOperation(bulkReq, getOptions, updateOptions).ConfigureAwait(false);
@@ -403,7 +403,7 @@ public class AssociationController : ControllerBase
 		[FromQuery, SwaggerParameter("Specifies the datetime to apply to 'modified' when updating assets.")] DateTime? modified,
 		[FromBody] Attachment attachment, CancellationToken cancellation)
 	{
-		var options = new UpdateDocumentOptions(modified, cancellationToken: cancellation);
+		var options = new UpdateDocumentOptions(modified, cancellation: cancellation);
 		// This uses the same explicit-interface cast as the metadata actions, this time to
 		// IAttachmentHolderService.
 		var created = await ((IAttachmentHolderService)this.assocSvc).CreateAttachment(associationId, attachment, options).ConfigureAwait(false);

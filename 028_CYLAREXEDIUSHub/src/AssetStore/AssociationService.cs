@@ -1,5 +1,3 @@
-using EH.Models.CBL.Pres;
-using EH.Models.Pres;
 using CYLAREX.EDIUS.Hub;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Repository;
@@ -35,19 +33,19 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 
         private SubDocumentResult _GetAssociation(IBatchContext context, string associationId)
         {
-            SubDocumentResult result = context.FindSubDocument(SubDocType.TypeAssociation, associationId);
+            SubDocumentResult result = context.FindSubDocument(SubDocType.Association, associationId);
             // A negative SubDocIdx means no asset holds an association with this id. It becomes a
             // NoSuchAssociation error instead of a failed index access later.
             if (result.SubDocIdx < 0)
-                throw new EHubException(EHubError.NoSuchAssociation, $"Association '{associationId}' is not found.");
+                throw new EHubException(EHubError.NotFound, $"Association '{associationId}' is not found.");
             return result;
         }
 
         private async Task<SubDocumentResult> _GetAssociationAsync(string associationId)
         {
-            SubDocumentResult result = await assetRepo.FindSubDocumentAsync(SubDocType.TypeAssociation, associationId).ConfigureAwait(false);
+            SubDocumentResult result = await assetRepo.FindSubDocumentAsync(SubDocType.Association, associationId).ConfigureAwait(false);
             if (result.SubDocIdx < 0)
-                throw new EHubException(EHubError.NoSuchAssociation, $"Association '{associationId}' is not found.");
+                throw new EHubException(EHubError.NotFound, $"Association '{associationId}' is not found.");
             return result;
         }
 
@@ -61,8 +59,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 result.model.associations ??= new List<Association>();
                 result.model.associations.Add(association);
                 IDbOperationResult repoResult = context.UpdateDocument(result.dbDoc, result.model).repoResult;
-                List<Change> changes = association.AddAssetInfo(result.model).GetChangeOne(ChangeOperation.CREATE, repoResult,
-                    key: association.id, value: null);
+                List<Change> changes = association.AddAssetInfo(result.model).GetChangeOne(ChangeOperation.Create, repoResult,
+                    id: association.id, formerModel: null);
                 PushChanges(changes);
             }, updOpt.Cancellation).ConfigureAwait(false);
             return association;
@@ -70,7 +68,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 
         public async Task<bool> ExistAssociation(string associationId)
         {
-            using SubDocumentResult result = await assetRepo.FindSubDocumentAsync(SubDocType.TypeAssociation, associationId).ConfigureAwait(false);
+            using SubDocumentResult result = await assetRepo.FindSubDocumentAsync(SubDocType.Association, associationId).ConfigureAwait(false);
             return result.SubDocIdx >= 0;
         }
 
@@ -98,8 +96,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 association.modified = context.Modified;
                 result.Asset.associations[result.SubDocIdx] = association;
                 IDbOperationResult repoResult = context.UpdateDocument(result.DbDoc, result.Asset).repoResult;
-                List<Change> changes = association.AddAssetInfo(result.Asset).GetChangeOne(ChangeOperation.UPDATE, repoResult,
-                    key: association.id, value: association0);
+                List<Change> changes = association.AddAssetInfo(result.Asset).GetChangeOne(ChangeOperation.Update, repoResult,
+                    id: association.id, formerModel: association0);
                 PushChanges(changes);
             }, updOpt.Cancellation).ConfigureAwait(false);
             return association;
@@ -121,8 +119,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 association.modified = context.Modified;
                 result.Asset.associations[result.SubDocIdx] = association;
                 IDbOperationResult repoResult = context.UpdateDocument(result.DbDoc, result.Asset).repoResult;
-                List<Change> changes = association.AddAssetInfo(result.Asset).GetChangeOne(ChangeOperation.UPDATE, repoResult,
-                    key: association.id, value: association0);
+                List<Change> changes = association.AddAssetInfo(result.Asset).GetChangeOne(ChangeOperation.Update, repoResult,
+                    id: association.id, formerModel: association0);
                 PushChanges(changes);
             }, updOpt.Cancellation).ConfigureAwait(false);
             return association;
@@ -138,8 +136,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 Association association = result.Asset.associations[result.SubDocIdx].AddAssetInfo(result.Asset);
                 result.Asset.associations.RemoveAt(result.SubDocIdx);
                 IDbOperationResult repoResult = context.UpdateDocument(result.DbDoc, result.Asset).repoResult;
-                List<Change> changes = association.GetChangeOne(ChangeOperation.DELETE, repoResult,
-                    key: association.id, value: null);
+                List<Change> changes = association.GetChangeOne(ChangeOperation.Delete, repoResult,
+                    id: association.id, formerModel: null);
                 PushChanges(changes);
             }, updOpt.Cancellation).ConfigureAwait(false);
         }
@@ -178,9 +176,9 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     DocResult<Association> opeRes = new() { ope = ope.ope, id = ope.id };
                     switch (ope.ope)
                     {
-                        case DocOperationType.GetDoc:
+                        case DocOperationType.Get:
                             {
-                                using SubDocumentResult res = context.FindSubDocument(SubDocType.TypeAssociation, ope.id);
+                                using SubDocumentResult res = context.FindSubDocument(SubDocType.Association, ope.id);
                                 // A missing association in GetDoc is not an error. The result is
                                 // returned with no doc.
                                 if (res.SubDocIdx >= 0)
@@ -192,7 +190,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                                 // A create needs an explicit owning asset id, because the
                                 // association is added to that asset.
                                 if (string.IsNullOrEmpty(ope.assetId))
-                                    throw new EHubException(EHubError.IllegalParameter, "assetId cannot be empty in Create operation.");
+                                    throw new EHubException(EHubError.InvalidArg, "assetId cannot be empty in Create operation.");
                                 var asset = assetMap.GetAsset(ope.assetId);
                                 modelSvc.SetupNewAssociation(ope.doc, asset, context.Modified);
                                 asset.associations ??= new List<Association>();
@@ -200,7 +198,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                                 opeRes.id = ope.doc.id;
                                 break;
                             }
-                        case DocOperationType.UpdateDoc:
+                        case DocOperationType.Update:
                             {
                                 var (asset, subDocIdx, _) = assetMap.GetAssociation(ope.doc.id, ope.rev);
                                 modelSvc.SetupExistingAssociation(ope.doc, asset, context.Modified);
@@ -215,7 +213,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                                 opeRes.id = ope.doc.id;
                                 break;
                             }
-                        case DocOperationType.PatchDoc:
+                        case DocOperationType.Patch:
                             {
                                 var (asset, subDocIdx, _) = assetMap.GetAssociation(ope.id, ope.rev);
                                 Association association = asset.associations[subDocIdx];
@@ -232,7 +230,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                                 asset.associations[subDocIdx] = association;
                                 break;
                             }
-                        case DocOperationType.DeleteDoc:
+                        case DocOperationType.Delete:
                             {
                                 var (asset, subDocIdx, _) = assetMap.GetAssociation(ope.id, ope.rev);
                                 // The asset id is kept on the operation because the association is
@@ -243,7 +241,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                                 asset.associations.RemoveAt(subDocIdx);
                                 break;
                             }
-                        case DocOperationType.QueryDocs:
+                        case DocOperationType.Find:
                             {
                                 QueryAssociationsExpressionSet exp = new()
                                 {
@@ -264,7 +262,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                         default:
                             // An unknown operation type aborts the whole batch, including
                             // operations already applied in memory.
-                            throw new EHubException(EHubError.IllegalParameter, $"Operation Type '{ope.ope}' is not supported.");
+                            throw new EHubException(EHubError.InvalidArg, $"Operation Type '{ope.ope}' is not supported.");
                     }
                     bulkRes.results.Add(opeRes);
                 }
@@ -284,8 +282,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     switch (ope.ope)
                     {
                         case DocOperationType.Create:
-                        case DocOperationType.UpdateDoc:
-                        case DocOperationType.PatchDoc:
+                        case DocOperationType.Update:
+                        case DocOperationType.Patch:
                             {
                                 // The lookup is by id, so for a Create it only finds the new
                                 // association because SetupNewAssociation has assigned its id and
@@ -297,7 +295,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                                 opeRes.repoResult = repoResult;
                                 break;
                             }
-                        case DocOperationType.DeleteDoc:
+                        case DocOperationType.Delete:
                             {
                                 var asset = assetMap.Find(ope.assetId);
                                 ope.doc.AddAssetInfo(asset);
@@ -329,7 +327,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             // Merging with parent metadata is not supported for associations. The call is rejected
             // before any lookup.
             if (getOpt.MergeWithParent)
-                throw new EHubException(EHubError.NotSupported);
+                throw new EHubException(EHubError.NotImplemented);
 
             using SubDocumentResult result = await _GetAssociationAsync(resId).ConfigureAwait(false);
             Association association = result.Asset.associations[result.SubDocIdx];
@@ -343,7 +341,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
         {
             // This is rejected before the batch opens, so nothing is read or written.
             if (getOpt.MergeWithParent)
-                throw new EHubException(EHubError.NotSupported);
+                throw new EHubException(EHubError.NotImplemented);
 
             MetadataPropArrayPatchResult result = null;
             await assetRepo.InBatchAsync(modified, (context) =>
@@ -356,8 +354,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 modelSvc.SetupExistingAssociation(association, value.Asset, context.Modified);
                 association.modified = context.Modified;
                 IDbOperationResult repoResult = association.PatchMetadataProperties(context, value.Asset, value.DbDoc, null, patchReq, out result).repoResult;
-                List<Change> changes = association.AddAssetInfo(value.Asset).GetChangeOne(ChangeOperation.UPDATE, repoResult,
-                    key: association.id, value: association0);
+                List<Change> changes = association.AddAssetInfo(value.Asset).GetChangeOne(ChangeOperation.Update, repoResult,
+                    id: association.id, formerModel: association0);
                 PushChanges(changes);
             }, getOpt.Cancellation).ConfigureAwait(false);
             mdNameResolver.GetNames(result.results, getOpt);

@@ -79,9 +79,9 @@ public class AttachmentController : ControllerBase
 		// attachment whose id differs from the route.
 		if(attachment.id != attachmentId)
 		{
-			throw new CYLAREX.EDIUS.Hub.EHubException(CYLAREX.EDIUS.Hub.EHubError.InvalidInput, $"Attachment id '{attachment.id}' is not matched.");
+			throw new CYLAREX.EDIUS.Hub.EHubException(CYLAREX.EDIUS.Hub.EHubError.InvalidArg, $"Attachment id '{attachment.id}' is not matched.");
 		}
-		var uOpts = new CYLAREX.EDIUS.Hub.Models.UpdateDocumentOptions(modified, cancellationToken: cancellation);
+		var uOpts = new UpdateDocumentOptions(modified, cancellation: cancellation);
 		var updated = await attachSvc.UpdateAttachment(attachment, uOpts).ConfigureAwait(false);
 		return Ok(updated);
 	}
@@ -99,7 +99,7 @@ public class AttachmentController : ControllerBase
 		CancellationToken cancellation)
 	{
 		// Unlike association delete, this returns 200 with a result object instead of 204.
-		var options = new UpdateDocumentOptions(modified, cancellationToken: cancellation);
+		var options = new UpdateDocumentOptions(modified, cancellation: cancellation);
 		var delResult = await attachSvc.DeleteAttachment(attachmentId, options)
 			.ConfigureAwait(false);
 		return Ok(delResult);

@@ -33,7 +33,7 @@ public class AttachmentService: ChangeNotifyHelper, IAttachmentService
 
         if (atth.SubDocIdx < 0)
         {
-            throw new EHubException(EHubError.DocumentNotFound, $"Attachment '{attachmentId}' is not found.");
+            throw new EHubException(EHubError.NotFound, $"Attachment '{attachmentId}' is not found.");
         }
 
         return atth;
@@ -49,7 +49,7 @@ public class AttachmentService: ChangeNotifyHelper, IAttachmentService
 
         if (atth.SubDocIdx < 0)
         {
-            throw new EHubException(EHubError.DocumentNotFound, $"Attachment '{attachmentId}' is not found.");
+            throw new EHubException(EHubError.NotFound, $"Attachment '{attachmentId}' is not found.");
         }
 
         var attachment = atth.AttachmentHolder.attachments![atth.SubDocIdx];
@@ -61,13 +61,13 @@ public class AttachmentService: ChangeNotifyHelper, IAttachmentService
     public async Task<(string mimeType, Stream content)> 
         GetAttachmentContent(string attachmentId, CancellationToken cancellation)
     {
-        using var atth = await assetRepo.FindSubDocumentAsync(SubDocType.AttachmentContent, attachmentId, cancellation)
+        using var atth = await assetRepo.FindSubDocumentAsync(SubDocType.AttachmentBlob, attachmentId, cancellation)
             .ConfigureAwait(false);
 
         // Content lookups are judged by the Attachment being null, not by SubDocIdx.
         if (atth.Attachment == null) 
         {
-            throw new EHubException(EHubError.DocumentNotFound, $"Attachment '{attachmentId}' is not found.");
+            throw new EHubException(EHubError.NotFound, $"Attachment '{attachmentId}' is not found.");
         }
         // A missing blob yields an empty stream rather than null, so callers can always read the
         // content.
@@ -89,7 +89,7 @@ public class AttachmentService: ChangeNotifyHelper, IAttachmentService
             {
                 if (atth.Asset.rev != attachment.assetRev)
                 {
-                    throw new EHubException(EHubError.DocumentRevisionNotMatched,
+                    throw new EHubException(EHubError.Conflict,
                         $"Revision '{attachment.assetRev}' is not matched.");
                 }
             }
@@ -111,7 +111,7 @@ public class AttachmentService: ChangeNotifyHelper, IAttachmentService
             }
 
             // All edits to the asset must be done before this write, or they are not persisted.
-            var (result, _, _) = context.UpdateDocument<Asset>(atth.DbDoc, atth.Asset);
+            var (result, _) = context.UpdateDocument<Asset>(atth.DbDoc, atth.Asset);
 
             // Notify changes
             attachment.content = null;
@@ -148,7 +148,7 @@ public class AttachmentService: ChangeNotifyHelper, IAttachmentService
                 atth.MetadataHolder.modified = context.Modified;
             }
 
-            var (opResult, _, _) = context.UpdateDocument<Asset>(atth.DbDoc, atth.Asset);
+            var (opResult, _) = context.UpdateDocument<Asset>(atth.DbDoc, atth.Asset);
 
             // Notify changes.
             var changes = attachment.AddAssetInfo(atth.Asset, atth.AttachmentHolder, atth.MetadataHolder)

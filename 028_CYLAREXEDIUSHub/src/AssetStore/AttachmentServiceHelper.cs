@@ -23,7 +23,7 @@ public class AttachmentServiceHelper: ChangeNotifyHelper
         // A duplicate id is reported as a revision conflict, not as a separate error.
         if (atth.attachments?.Exists(x => x.id == attachment.id) ?? false)
         {
-            throw new EHubException(EHubError.DocumentRevisionNotMatched,
+            throw new EHubException(EHubError.Conflict,
                 $"Attachment '{attachment.id}' already exists.");
         }
 
@@ -37,7 +37,7 @@ public class AttachmentServiceHelper: ChangeNotifyHelper
         atth.attachments ??= new();
         atth.attachments.Add(attachment);
 
-        var (result, _, _) = context.UpdateDocument<Asset>(dbDoc, asset);
+        var (result, _) = context.UpdateDocument<Asset>(dbDoc, asset);
 
         // Notify changes
         attachment.content = null;

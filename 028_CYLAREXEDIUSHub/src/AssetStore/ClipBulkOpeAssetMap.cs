@@ -1,11 +1,6 @@
-using AssetStore.Common;
-using EH.Common.DBAccess;
-using EH.Common.Logging;
-using EH.Models;
 using Microsoft.Extensions.Logging;
 
 namespace CYLAREX.EDIUS.Hub.AssetStore;
-using CYLAREX.EDIUS.Hub.Common;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Repository;
 using static CYLAREX.EDIUS.Hub.EHCommonModelsExtensions;
@@ -17,8 +12,8 @@ public class ClipBulkOpeAssetMap : BulkOpeAssetMap {
     }
 
     public
-    (Asset asset, int clipIdx, IDbOperationResult repoResult)
-    GetClip( string clipId, string? assetRev ) {
+    (Asset asset, int idx, IDbOperationResult opeResult)
+    GetClip( string clipId, string? assetRev = null ) {
         (Asset? model, IDbOperationResult repoResult) = (null, null!);
         // Loaded assets are searched first so a clip already held in memory is not loaded again;
         // the first asset containing the clip wins, and it is marked dirty so it gets written
@@ -32,10 +27,10 @@ public class ClipBulkOpeAssetMap : BulkOpeAssetMap {
         }
         if( model == null ) {
             // subdoc not found in assetMap, search the context
-            SubDocumentResult subdoc = context.FindSubDocument( SubDocType.CLIP, clipId );
+            SubDocumentResult subdoc = context.FindSubDocument( SubDocType.Clip, clipId );
             if( subdoc.SubDocIdx < 0 ) {
                 // should never happen! because the given subdocId comes from the subdoc's (asset.clips[...].id)
-                throw new EHubException( EHubError.ASSET_NOT_FOUND, $"Clip '{clipId}' is not found." );
+                throw new EHubException( EHubError.NotFound, $"Clip '{clipId}' is not found." );
             }
             // Loads the containing asset into assetMap, so later lookups for its clips are served
             // from memory.

@@ -46,7 +46,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             [FromBody] Clip clip,
             System.Threading.CancellationToken cancellation)
         {
-            var _clip = await this.clipSvc.CreateClip(assetId, clip, new UpdateDocumentOptions(by: modified, cancellation: cancellation)).ConfigureAwait(false);
+            var _clip = await this.clipSvc.CreateClip(assetId, clip, new UpdateDocumentOptions(modified: modified, cancellation: cancellation)).ConfigureAwait(false);
 
             // Location is derived from the created clip's id, so the service must return a clip
             // with its id set.
@@ -82,7 +82,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             [FromQuery][SwaggerParameter("Whether to retrieve name of MetadataProperty. (default: false)")] bool? retrieveMetadataName)
         {
             // No 404 is raised here, so a missing clip must be reported by the service.
-            var _clip = await this.clipSvc.GetClip(clipId, new GetDocumentOptions(retrieveMetadataName: retrieveMetadataName)).ConfigureAwait(false);
+            var _clip = await this.clipSvc.GetClip(clipId, new GetDocumentOptions(getMetadataName: retrieveMetadataName)).ConfigureAwait(false);
 
             return Ok(_clip);
         }
@@ -111,10 +111,10 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             // clip than the route; the clip is then never passed to the service.
             if (clipId != clip.id)
             {
-                throw new EHubException(EHubError.InvalidArgumentValue, $"Clip id '{clip.id}' is not matched.");
+                throw new EHubException(EHubError.InvalidArg, $"Clip id '{clip.id}' is not matched.");
             }
 
-            var _clip = await this.clipSvc.UpdateClip(clip, new UpdateDocumentOptions(by: modified, cancellation: cancellation)).ConfigureAwait(false);
+            var _clip = await this.clipSvc.UpdateClip(clip, new UpdateDocumentOptions(modified: modified, cancellation: cancellation)).ConfigureAwait(false);
 
             return Ok(_clip);
         }
@@ -138,7 +138,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
         {
             // The rev query value is passed through as given; any revision check and the 409
             // response are left to the service.
-            var _clip = await this.clipSvc.PatchClip(clipId, rev, patch, new UpdateDocumentOptions(by: modified, cancellation: cancellation)).ConfigureAwait(false);
+            var _clip = await this.clipSvc.PatchClip(clipId, rev, patch, new UpdateDocumentOptions(modified: modified, cancellation: cancellation)).ConfigureAwait(false);
 
             return Ok(_clip);
         }
@@ -155,7 +155,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             [FromQuery][SwaggerParameter("Specifies the datetime to apply to 'modified' when updating assets.")] DateTime? modified,
             System.Threading.CancellationToken cancellation)
         {
-            await this.clipSvc.DeleteClip(clipId, new UpdateDocumentOptions(by: modified, cancellation: cancellation)).ConfigureAwait(false);
+            await this.clipSvc.DeleteClip(clipId, new UpdateDocumentOptions(modified: modified, cancellation: cancellation)).ConfigureAwait(false);
 
             return NoContent();
         }
@@ -186,7 +186,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 
             // Passing startAt and maxResults through as nullable leaves their defaults to the
             // service.
-            var clips = await this.clipSvc.QueryClips(queries, startAt, maxResults, new GetDocumentOptions(retrieveMetadataName: retrieveMetadataName, cancellation: cancellation)).ConfigureAwait(false);
+            var clips = await this.clipSvc.QueryClips(queries, startAt, maxResults, new GetDocumentOptions(getMetadataName: retrieveMetadataName, cancellation: cancellation)).ConfigureAwait(false);
 
             return Ok(clips);
         }
@@ -231,8 +231,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             // Read and write options share one cancellation token, so cancelling the request stops
             // both sides of the bulk operation.
             var resp = await this.clipSvc.BulkOperation(bulkReq,
-                getOptions: new GetDocumentOptions(retrieveMetadataName: retrieveMetadataName, cancellation: cancellation),
-                updateOptions: new UpdateDocumentOptions(by: modified, cancellation: cancellation)).ConfigureAwait(false);
+                getOpt: new GetDocumentOptions(getMetadataName: retrieveMetadataName, cancellation: cancellation),
+                updOpt: new UpdateDocumentOptions(modified: modified, cancellation: cancellation)).ConfigureAwait(false);
 
             return Ok(resp);
         }
@@ -251,7 +251,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             // The metadata operations are reached by casting the clip service to
             // IMetadataHolderService, so whatever implements IClipService must also implement that
             // interface or this throws InvalidCastException.
-            var result = await ((IMetadataHolderService)this.clipSvc).GetMetadataProperties(clipId, new GetDocumentOptions(mergeWithParent: mergeWithParent, retrieveMetadataName: retrieveMetadataName)).ConfigureAwait(false);
+            var result = await ((IMetadataHolderService)this.clipSvc).GetMetadataProperties(clipId, new GetDocumentOptions(mergeWithParent: mergeWithParent, getMetadataName: retrieveMetadataName)).ConfigureAwait(false);
 
             return Ok(result);
         }
@@ -273,8 +273,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
         {
             // No cancellation token is given here, so a patch already under way continues even if
             // the client disconnects.
-            var result = await ((IMetadataHolderService)this.clipSvc).PatchMetadataProperties(clipId, patchReq,
-            getOptions: new GetDocumentOptions(mergeWithParent: mergeWithParent, retrieveMetadataName: retrieveMetadataName)).ConfigureAwait(false);
+            var result = await ((IMetadataHolderService)this.clipSvc).PatchMetadataProperties(clipId, patchReq, null,
+            getOpt: new GetDocumentOptions(mergeWithParent: mergeWithParent, getMetadataName: retrieveMetadataName)).ConfigureAwait(false);
 
             return Ok(result);
         }
@@ -336,7 +336,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 maxResults = searchReq.maxResults ?? 1,
             };
 
-            var result = await this.clipSvc.SearchClips(set, new GetDocumentOptions(mergeWithParent: mergeWithParent, retrieveMetadataName: retrieveMetadataName, cancellation: cancellation)).ConfigureAwait(false);
+            var result = await this.clipSvc.SearchClips(set, new GetDocumentOptions(mergeWithParent: mergeWithParent, getMetadataName: retrieveMetadataName, cancellation: cancellation)).ConfigureAwait(false);
 
             return Ok(result);
         }

@@ -45,7 +45,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 
                 // The change carries the asset info and the result of the update, so listeners see
                 // the stored state.
-                var changes =  clip.AddAssetInfo(assetRes.model).GetChangeOne(ChangeOperation.CREATE, opeResult, clip.id);
+                var changes =  clip.AddAssetInfo(assetRes.model).GetChangeOne(ChangeOperation.Create, opeResult, clip.id);
                 PushChanges(changes);
             }, updOpt.Cancellation).ConfigureAwait(false);
 
@@ -55,7 +55,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
         public async Task<bool> ExistClip(string clipId)
         {
             // A negative SubDocIdx means no clip with this id exists in any asset.
-            using var subDocRes = await assetRepo.FindSubDocumentAsync(SubDocType.CLIP, clipId).ConfigureAwait(false);
+            using var subDocRes = await assetRepo.FindSubDocumentAsync(SubDocType.Clip, clipId).ConfigureAwait(false);
             return subDocRes.SubDocIdx >= 0;
         }
 
@@ -65,18 +65,18 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
         /// </summary>
         SubDocumentResult _GetClip(IBatchContext context, string clipId)
         {
-            var subDocRes = context.FindSubDocument(SubDocType.CLIP, clipId);
+            var subDocRes = context.FindSubDocument(SubDocType.Clip, clipId);
             if (subDocRes.SubDocIdx < 0)
-                throw new EHubException(EHubError.NO_SUCH_DOCUMENT, $"Clip '{clipId}' is not found.");
+                throw new EHubException(EHubError.NotFound, $"Clip '{clipId}' is not found.");
 
             return subDocRes;
         }
 
         async Task<SubDocumentResult> _GetClipAsync(string clipId)
         {
-            var subDocRes = await assetRepo.FindSubDocumentAsync(SubDocType.CLIP, clipId).ConfigureAwait(false);
+            var subDocRes = await assetRepo.FindSubDocumentAsync(SubDocType.Clip, clipId).ConfigureAwait(false);
             if (subDocRes.SubDocIdx < 0)
-                throw new EHubException(EHubError.NO_SUCH_DOCUMENT, $"Clip '{clipId}' is not found.");
+                throw new EHubException(EHubError.NotFound, $"Clip '{clipId}' is not found.");
 
             return subDocRes;
         }
@@ -108,7 +108,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 resDoc.Asset.clips[resDoc.SubDocIdx] = clip;
                 (var opeResult, _) = context.UpdateDocument(resDoc.DbDoc, resDoc.Asset);
                 var changes = clip.AddAssetInfo(resDoc.Asset)
-                    .GetChangeOne(ChangeOperation.UPDATE, opeResult, clip.id, oldDoc: savedOldClip);
+                    .GetChangeOne(ChangeOperation.Update, opeResult, clip.id, formerModel: savedOldClip);
                 PushChanges(changes);
             }, updOpt.Cancellation).ConfigureAwait(false);
 
@@ -136,7 +136,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 resDoc.Asset.clips[resDoc.SubDocIdx] = result;
                 (var opeResult, _) = context.UpdateDocument(resDoc.DbDoc, resDoc.Asset);
                 var changes = result.AddAssetInfo(resDoc.Asset)
-                    .GetChangeOne(ChangeOperation.UPDATE, opeResult, result.id, oldDoc: savedOldClip);
+                    .GetChangeOne(ChangeOperation.Update, opeResult, result.id, formerModel: savedOldClip);
                 PushChanges(changes);
             }, updOpt.Cancellation).ConfigureAwait(false);
 
@@ -154,7 +154,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 // content.
                 resDoc.Asset.clips.RemoveAt(resDoc.SubDocIdx);
                 (var opeResult, _) = context.UpdateDocument(resDoc.DbDoc, resDoc.Asset);
-                var changes = savedOldClip.GetChangeOne(ChangeOperation.DELETE, opeResult, savedOldClip.id);
+                var changes = savedOldClip.GetChangeOne(ChangeOperation.Delete, opeResult, savedOldClip.id);
                 PushChanges(changes);
             }, updOpt.Cancellation).ConfigureAwait(false);
         }
@@ -191,9 +191,9 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 
                     switch (op.ope)
                     {
-                        case DocOperationType.READ:
+                        case DocOperationType.Get:
 
-                            using (var subDocRes = context.FindSubDocument(SubDocType.CLIP, op.id))
+                            using (var subDocRes = context.FindSubDocument(SubDocType.Clip, op.id))
                             {
                                 // A missing clip in a READ is not an error; the result keeps a
                                 // null doc.
@@ -203,8 +203,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                             }
                             break;
 
-                        case DocOperationType.CREATE:
-                            if (string.IsNullOrEmpty(op.assetId)) throw new EHubException(EHubError.PARAM_ERROR, "assetId cannot be empty in Create operation.");
+                        case DocOperationType.Create:
+                            if (string.IsNullOrEmpty(op.assetId)) throw new EHubException(EHubError.InvalidArg, "assetId cannot be empty in Create operation.");
                             var asset = assetMap.GetAsset(op.assetId, false);
                             modelSvc.SetupNewClip(op.doc, asset, context.Modified);
                             asset.clips ??= new List<Clip>();
@@ -212,7 +212,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                             opResult.id = op.doc.id;
                             break;
 
-                        case DocOperationType.UPDATE:
+                        case DocOperationType.Update:
                             var ar = assetMap.GetClip(op.doc.id, op.rev);
                             modelSvc.SetupExistingClip(op.doc, ar.asset, context.Modified);
                             op.doc.modified = context.Modified;
@@ -224,7 +224,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                             opResult.id = op.doc.id;
                             break;
 
-                        case DocOperationType.PATCH:
+                        case DocOperationType.Patch:
                             var ar2 = assetMap.GetClip(op.id, op.rev);
                             var clip = ar2.asset.clips[ar2.idx];
                             // A deep copy of the clip before patching is kept in op.doc as the old
@@ -246,7 +246,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                             ar2.asset.clips[ar2.idx] = clip;
                             break;
 
-                        case DocOperationType.DELETE:
+                        case DocOperationType.Delete:
                             var ar3 = assetMap.GetClip(op.id, op.rev);
                             // The owning asset id is recorded so that asset info can be added to
                             // the deleted clip after the write, when the clip is no longer in the
@@ -256,7 +256,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                             ar3.asset.clips.RemoveAt(ar3.idx);
                             break;
 
-                        case DocOperationType.QUERY:
+                        case DocOperationType.Find:
                             var exp = new QueryClipsExpressionSet()
                             {
                                 AssetId = op.assetId.ToQueryOpeValue(),
@@ -270,7 +270,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                             break;
 
                         default:
-                            throw new EHubException(EHubError.PARAM_ERROR, $"Operation Type '{op.ope}' is not supported.");
+                            throw new EHubException(EHubError.InvalidArg, $"Operation Type '{op.ope}' is not supported.");
                     }
 
                     ((List<DocResult<Clip>>)bulkRes.results).Add(opResult);
@@ -288,7 +288,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     var op = item.First;
                     var res = item.Second;
 
-                    if (op.ope is DocOperationType.CREATE or DocOperationType.UPDATE or DocOperationType.PATCH)
+                    if (op.ope is DocOperationType.Create or DocOperationType.Update or DocOperationType.Patch)
                     {
                         // Clips are read back after the write so that the returned doc and
                         // repoResult reflect the stored state.
@@ -296,7 +296,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                         res.doc = clipInAssets.asset.clips[clipInAssets.idx].AddAssetInfo(clipInAssets.asset);
                         res.repoResult = clipInAssets.opeResult;
                     }
-                    else if (op.ope == DocOperationType.DELETE)
+                    else if (op.ope == DocOperationType.Delete)
                     {
                         var asset = assetMap.Find(op.assetId);
                         op.doc.AddAssetInfo(asset);
@@ -371,11 +371,11 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 resource.modified = context.Modified;
 
                 var parentProperties = GetParentMetadataProperties(resource, resDoc.Asset, getOpt, asset =>
-                    context.GetModel<Asset>(asset, GetDocFlags.NORMAL));
+                    context.GetModel<Asset>(asset, GetDocFlags.None));
 
                 (var opeResult, _) = resource.PatchMetadataProperties(context, resDoc.Asset, resDoc.DbDoc, parentProperties, patchReq, out result);
                 var changes = resource.AddAssetInfo(resDoc.Asset)
-                    .GetChangeOne(ChangeOperation.UPDATE, opeResult, resource.id, oldDoc: oldDoc);
+                    .GetChangeOne(ChangeOperation.Update, opeResult, resource.id, formerModel: oldDoc);
                 PushChanges(changes);
 
             }, getOpt.Cancellation).ConfigureAwait(false);
@@ -423,7 +423,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
         {
             // A reorder needs at least one id, because the first id picks the asset.
             if (reorder.sourceIds.IsNullOrEmpty())
-                throw new EHubException(EHubError.PARAM_ERROR);
+                throw new EHubException(EHubError.InvalidArg);
 
             return assetRepo.InBatchAsync(context =>
             {
@@ -439,7 +439,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 // Each requested id is removed from the list as it is found, so a repeated or
                 // unknown id fails with PARAM_ERROR and the whole batch is left unwritten.
                 var requested = reorder.sourceIds
-                    .Select(id => subDocRes.Asset.clips.FindAndRemove(x => x.id == id) ?? throw new EHubException(EHubError.PARAM_ERROR, $"'{id}' not found"))
+                    .Select(id => subDocRes.Asset.clips.FindAndRemove(x => x.id == id) ?? throw new EHubException(EHubError.InvalidArg, $"'{id}' not found"))
                     .ToArray();
                 // With no destinationId the moved clips go to the end; otherwise they go before
                 // the destination, whose index is found after the moved clips were taken out.
@@ -450,7 +450,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 };
                 // A destinationId that is itself among the moved clips is no longer in the list at
                 // this point, so it is rejected here.
-                if (index < 0) throw new EHubException(EHubError.PARAM_ERROR, $"'{reorder.destinationId}' not found");
+                if (index < 0) throw new EHubException(EHubError.InvalidArg, $"'{reorder.destinationId}' not found");
 
                 subDocRes.Asset.clips.InsertRange(index, requested);
 

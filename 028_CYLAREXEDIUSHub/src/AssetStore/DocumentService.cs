@@ -69,7 +69,7 @@ public class DocumentService<T> : AttachmentServiceHelper, IDocumentService<T>, 
 protected void RetainProps(T toUpdate, T current)
 {
     toUpdate.created = current.created;
-    toUpdate.modified = current.modified;
+    ((IModifiedHolder)toUpdate).modified = ((IModifiedHolder)current).modified;
 
     toUpdate.owner = current.owner;
 
@@ -90,7 +90,7 @@ protected (UpdateResult, List<UpdateResult>) UpdateDocument (IBatchContext conte
     UpdateResult           ret          = new ();
     List<UpdateResult>     aliasResults = null;
 
-    using var current = context.GetDocument<T>(model.id, GetDocFlags.NotHistory);
+    using var current = context.GetDocument<T>(model.id, GetDocFlags.NoThrowNotFound);
 
     // With no stored document the update becomes a create, and created tells the caller which
     // change operation to publish.
@@ -110,7 +110,7 @@ protected (UpdateResult, List<UpdateResult>) UpdateDocument (IBatchContext conte
         // Alias entries hold only the alias's current model, read without history or attachments;
         // their repoResult stays null because this update does not write the aliases.
         if (model.aliasIds != null)
-            aliasResults   = model.aliasIds.Select(x => new UpdateResult {formerModel = context.GetModel<T>(x, GetDocFlags.NotHistAndAtt)}).ToList();
+            aliasResults   = model.aliasIds.Select(x => new UpdateResult {formerModel = context.GetModel<T>(x, GetDocFlags.NoThrowNotFound | GetDocFlags.IgnoreAlias)}).ToList();
     }
     return (ret, aliasResults);
 }
@@ -135,7 +135,7 @@ protected (T, UpdateResult, List<UpdateResult>) PatchDocument (IBatchContext con
     (ret.repoResult, ret.formerModel) = context.UpdateDocument(current.dbDoc, newModel);
 
     if (newModel.aliasIds != null)
-        aliasResults   = newModel.aliasIds.Select(x => new UpdateResult {formerModel = context.GetModel<T>(x, GetDocFlags.NotHistAndAtt)}).ToList();
+        aliasResults   = newModel.aliasIds.Select(x => new UpdateResult {formerModel = context.GetModel<T>(x, GetDocFlags.NoThrowNotFound | GetDocFlags.IgnoreAlias)}).ToList();
 
     return (newModel, ret, aliasResults);
 }
@@ -178,7 +178,7 @@ protected List<Change> DeleteDocumentInBatch(IBatchContext context, string docId
     var aliasChanges   = GetAliasChanges(ChangeOperation.Delete, aliasResults);
 
     var changes        = mainResult.formerModel.GetChangeForDocument(ChangeOperation.Delete, mainResult.repoResult,
-                            aliasChanges: aliasChanges);
+                            changed: aliasChanges);
     return changes;
 
 }
@@ -206,7 +206,7 @@ public async Task<T> CreateDocument (T model, UpdateDocumentOptions updOpt)
 public async Task<bool> ExistDocument (string docId)
 {
     // Reads without history only to test existence; a null model means the document is absent.
-    var exist = await assetRepo.GetModelAsync<T>(docId, GetDocFlags.NotHistory).ConfigureAwait(false);
+    var exist = await assetRepo.GetModelAsync<T>(docId, GetDocFlags.NoThrowNotFound).ConfigureAwait(false);
     return exist != null;
 }
 
@@ -227,7 +227,7 @@ public async Task<(T, bool created)> UpdateDocument (T model, UpdateDocumentOpti
     // An id is required because an update looks up the stored document by id to decide between
     // create and update.
     if (string.IsNullOrEmpty(model.id)) {
-        throw new EHubException(EHubError.MissingData, "'id' is missing.");
+        throw new EHubException(EHubError.InvalidArg, "'id' is missing.");
     }
 
     await assetRepo.InBatchAsync(updOpt.Modified, (context) =>
@@ -237,7 +237,7 @@ public async Task<(T, bool created)> UpdateDocument (T model, UpdateDocumentOpti
         var ope          = created ? ChangeOperation.Create : ChangeOperation.Update;
         var aliasChanges = GetAliasChanges(ope, aliasResults);
 
-        var changes      = model.GetChangeForDocument(ope, mainResult.repoResult, mainResult.formerModel, aliasChanges: aliasChanges);
+        var changes      = model.GetChangeForDocument(ope, mainResult.repoResult, mainResult.formerModel, changed: aliasChanges);
         PushChanges(changes);
     }, updOpt.Cancellation).ConfigureAwait(false);
 
@@ -257,7 +257,7 @@ public async Task<T> PatchDocument (string docId, string docRev, JsonElement pat
 
         var aliasChanges = GetAliasChanges(ChangeOperation.Update, aliasResults);
 
-        var changes      = retModel.GetChangeForDocument(ChangeOperation.Update, mainResult.repoResult, mainResult.formerModel, aliasChanges: aliasChanges);
+        var changes      = retModel.GetChangeForDocument(ChangeOperation.Update, mainResult.repoResult, mainResult.formerModel, changed: aliasChanges);
         PushChanges(changes);
     }, updOpt.Cancellation).ConfigureAwait(false);
 

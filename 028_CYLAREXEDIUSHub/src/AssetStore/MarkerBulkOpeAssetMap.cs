@@ -11,7 +11,7 @@ public class MarkerBulkOpeAssetMap: BulkOpeAssetMap
 	/// Cached assets are searched first; only a miss goes to the repository, and a miss there
 	/// throws NotFound.
 	/// </summary>
-	public (Asset asset, int position) GetAssociation(string associationId)
+	public (Asset asset, int idx) GetAssociation(string associationId)
 	{
 		// Look for in the asset map
 		foreach(var (assetId, vt) in this.assetMap)
@@ -41,7 +41,7 @@ public class MarkerBulkOpeAssetMap: BulkOpeAssetMap
 		return (repoResult.Asset, repoResult.SubDocIdx);
 	}
 
-	public (Asset asset, int position) GetClip(string clipId)
+	public (Asset asset, int idx) GetClip(string clipId)
 	{
 		// Look for in the asset map
 		foreach(var (assetId, vt) in this.assetMap)
@@ -70,7 +70,7 @@ public class MarkerBulkOpeAssetMap: BulkOpeAssetMap
 	/// Like the other lookups, but the owning asset's revision must equal assetRev or this throws,
 	/// even on a cache hit.
 	/// </summary>
-	public GetMarkerResult GetMarker(string markerId, string assetRev)
+	public GetMarkerResult GetMarker(string markerId, string assetRev = null)
 	{
 		GetMarkerResult? defaultReturn = null;
 

@@ -57,7 +57,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             {
                 // Reached only when all three ids are null or empty, so no marker is created
                 // without a parent.
-                throw new EHubException(EHubError.ParameterLack, "Either assetId, associationId, or clipId is need to be specified.");
+                throw new EHubException(EHubError.InvalidArg, "Either assetId, associationId, or clipId is need to be specified.");
             }
             // The Location header is built from the id the service assigned, so created.id is
             // assumed to be set after a successful create.
@@ -114,7 +114,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             }
             else if (markerId != marker.id)
             {
-                throw new EHubException(EHubError.ParameterLack, "Marker id '" + marker.id + "' is not matched.");
+                throw new EHubException(EHubError.InvalidArg, "Marker id '" + marker.id + "' is not matched.");
             }
             Marker retObj = await markerSvc.UpdateMarker(marker).ConfigureAwait(false);
             return Ok(retObj);
@@ -161,7 +161,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 }
                 else
                 {
-                    throw new EHubException(EHubError.ParameterLack, "Either assetId or clipId is need to be specified when mergeWithParent is true.");
+                    throw new EHubException(EHubError.InvalidArg, "Either assetId or clipId is need to be specified when mergeWithParent is true.");
                 }
             }
             else
@@ -175,7 +175,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 }
                 else
                 {
-                    throw new EHubException(EHubError.ParameterLack, "assetId or clipId is not allowed to be specified when mergeWithParent is false.");
+                    throw new EHubException(EHubError.InvalidArg, "assetId or clipId is not allowed to be specified when mergeWithParent is false.");
                 }
             }
             return NoContent();

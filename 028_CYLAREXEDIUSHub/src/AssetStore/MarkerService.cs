@@ -6,7 +6,6 @@ using Microsoft.Extensions.Logging;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Repository;
 using System.Text.Json;
-using CYLAREX.EDIUS.Hub.Utility;
 using static CYLAREX.EDIUS.Hub.AssetStoreConstants;
 using System.Diagnostics.CodeAnalysis;
 
@@ -105,7 +104,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     // A tombstone left by an earlier delete may be replaced by a new marker with
                     // the same id. Any other existing entry makes create fail.
                     if (markers[idx].deleted != true) // Override by deleted marker is OK.
-                        throw new EHubException(EHubError.MarkerAlreadyExist, $"Marker '{marker.id}' already exists.");
+                        throw new EHubException(EHubError.Conflict, $"Marker '{marker.id}' already exists.");
                 }
                 else
                 {
@@ -122,7 +121,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 // In create operation, existing marker should not be overridden
                 if (createNew && origMarker != null)
                 {
-                    throw new EHubException(EHubError.MarkerAlreadyExist, $"Marker '{marker.id}' already exists.");
+                    throw new EHubException(EHubError.Conflict, $"Marker '{marker.id}' already exists.");
                 }
 
                 // Appending here shadows the Original entry of the same id when one exists, so
@@ -191,7 +190,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     _UpdateMarker(assetRes.model, marker, true);
                     // The write goes through the batch context. The change is pushed inside the
                     // same batch, after the update, so it carries the database result.
-                    IDbOperationResult dbRes = context.UpdateDocument(assetRes.dbDoc, assetRes.model).result;
+                    IDbOperationResult dbRes = context.UpdateDocument(assetRes.dbDoc, assetRes.model).repoResult;
                     var changes = marker.AddAssetInfo(assetRes.model)
                         .GetChangeOne(ChangeOperation.Create, dbRes, marker.id);
                     PushChanges(changes);
@@ -219,7 +218,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     // parent asset document is then written back.
                     assoc.modified = context.Modified;
                     _UpdateMarker(assoc, marker, true);
-                    IDbOperationResult dbRes = context.UpdateDocument(res.DbDoc, res.Asset).result;
+                    IDbOperationResult dbRes = context.UpdateDocument(res.DbDoc, res.Asset).repoResult;
 
                     var changes = marker.AddAssetInfo(res.Asset, assoc)
                         .GetChangeOne(ChangeOperation.Create, dbRes, marker.id);
@@ -246,7 +245,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     var clip = cpRes.Asset.clips[cpRes.SubDocIdx];
                     clip.modified = context.Modified;
                     _UpdateMarker(clip, marker, true);
-                    IDbOperationResult dbRes = context.UpdateDocument(cpRes.DbDoc, cpRes.Asset).result;
+                    IDbOperationResult dbRes = context.UpdateDocument(cpRes.DbDoc, cpRes.Asset).repoResult;
 
                     var changes = marker.AddAssetInfo(cpRes.Asset, clip)
                         .GetChangeOne(ChangeOperation.Create, dbRes, marker.id);
@@ -300,7 +299,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     var mdh = markerRes.MetadataHolder;
                     mdh.modified = context.Modified;
                     Marker? origMarker = _UpdateMarker(mdh, marker, false);
-                    IDbOperationResult dbRes = context.UpdateDocument(markerRes.DbDoc, markerRes.Asset).result;
+                    IDbOperationResult dbRes = context.UpdateDocument(markerRes.DbDoc, markerRes.Asset).repoResult;
 
                     var changes = marker.AddAssetInfo(markerRes.Asset, mdh)
                         .GetChangeOne(ChangeOperation.Update, dbRes, marker.id,
@@ -334,7 +333,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     updatedMarker.modified = context.Modified;
                     mdh.modified = context.Modified;
                     Marker? origMarker = _UpdateMarker(mdh, updatedMarker, false);
-                    IDbOperationResult dbRes = context.UpdateDocument(markerRes.DbDoc, markerRes.Asset).result;
+                    IDbOperationResult dbRes = context.UpdateDocument(markerRes.DbDoc, markerRes.Asset).repoResult;
 
                     var changes = updatedMarker.AddAssetInfo(markerRes.Asset, mdh)
                         .GetChangeOne(ChangeOperation.Update, dbRes, updatedMarker.id,
@@ -363,7 +362,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                         .AddAssetInfo(markerRes.Asset, mdh);
                     mdh.modified = context.Modified;
                     _DeleteMarker(markerRes.MetadataHolder, markerId);
-                    IDbOperationResult dbRes = context.UpdateDocument(markerRes.DbDoc, markerRes.Asset).result;
+                    IDbOperationResult dbRes = context.UpdateDocument(markerRes.DbDoc, markerRes.Asset).repoResult;
 
                     var changes = orgMarker
                         .GetChangeOne(ChangeOperation.Delete, dbRes, orgMarker.id);
@@ -383,7 +382,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             {
                 if (asset.id != assetId)
                 {
-                    throw new EHubException(EHubError.InvalidParameters,
+                    throw new EHubException(EHubError.InvalidArg,
                             $"Marker '{markerId}' is in association '{assoc.id}' of asset '{asset.id}', not in '{assetId}'.");
                 }
                 
@@ -393,7 +392,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             {
                 if (a_.id != assetId)
                 {
-                    throw new EHubException(EHubError.InvalidParameters,
+                    throw new EHubException(EHubError.InvalidArg,
                             $"Marker '{markerId}' is in asset '{a_.id}', not in '{assetId}'.");
                 }
                 
@@ -401,12 +400,12 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             }
             else if (mdh is Clip clip)
             {
-                throw new EHubException(EHubError.InvalidParameters,
+                throw new EHubException(EHubError.InvalidArg,
                         $"Marker '{markerId}' is in clip '{clip.id}'.");
             }
             else
             {
-                throw new EHubException(EHubError.PanicError);
+                throw new EHubException(EHubError.Internal);
             }
         }
 
@@ -421,7 +420,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             {
                 if (asset.id != clip.sourceId)
                 {
-                    throw new EHubException(EHubError.InvalidParameters,
+                    throw new EHubException(EHubError.InvalidArg,
                             $"Marker '{markerId}' is in association '{assoc.id}' of asset '{asset.id}', not in '{clip.sourceId}'.");
                 }
                 
@@ -431,7 +430,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             {
                 if (a_.id != clip.sourceId)
                 {
-                    throw new EHubException(EHubError.InvalidParameters,
+                    throw new EHubException(EHubError.InvalidArg,
                             $"Marker '{markerId}' is in asset '{a_.id}', not in '{clip.sourceId}'.");
                 }
 
@@ -441,7 +440,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             {
                 if (clip_.id != clip.id)
                 {
-                    throw new EHubException(EHubError.InvalidParameters,
+                    throw new EHubException(EHubError.InvalidArg,
                             $"Marker '{markerId}' is in clip '{clip_.id}', not in '{clip.id}'.");
                 }
                 
@@ -449,7 +448,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             }
             else
             {
-                throw new EHubException(EHubError.PanicError);
+                throw new EHubException(EHubError.Internal);
             }
         }
 
@@ -464,7 +463,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                         .AddAssetInfo(markerRes.Asset, markerRes.Asset);
 
                     _DeleteMarkerInAsset(markerRes.Asset, mdh, assetId, markerId);
-                    IDbOperationResult dbRes = context.UpdateDocument(markerRes.DbDoc, markerRes.Asset).result;
+                    IDbOperationResult dbRes = context.UpdateDocument(markerRes.DbDoc, markerRes.Asset).repoResult;
 
                     var changes = orgMarker
                         .GetChangeOne(ChangeOperation.Delete, dbRes, orgMarker.id);
@@ -495,7 +494,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                     _DeleteMarkerInClip(clip, markerRes.Asset, mdh, markerId);
                     // Only the clip's asset document is written, because every branch of
                     // _DeleteMarkerInClip changes the clip, never the marker's owning asset.
-                    IDbOperationResult dbRes = context.UpdateDocument(clipRes.DbDoc, clipRes.Asset).result;
+                    IDbOperationResult dbRes = context.UpdateDocument(clipRes.DbDoc, clipRes.Asset).repoResult;
 
                     var changes = orgMarker
                         .GetChangeOne(ChangeOperation.Delete, dbRes, orgMarker.id);
@@ -521,7 +520,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 return Enumerable.Empty<Marker>();
             }
 
-            Association? assoc = asset.associations?.Find(x => x.type == AssociationType.Source);
+            Association? assoc = asset.associations?.Find(x => x.type == AssociationType.Original);
             return assoc
                     .FlattenMarkers()
                     .AddAssetInfo(asset, assoc)
@@ -637,7 +636,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             }
             else
             {
-                throw new EHubException(EHubError.InvalidParameters, "Either assetId, associationId, or clipId is need to be specified");
+                throw new EHubException(EHubError.InvalidArg, "Either assetId, associationId, or clipId is need to be specified");
             }
 
             // In count mode the list slot is null, and in list mode the count slot is 0. Paging is
@@ -711,7 +710,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                         {
                             // Single operations
 
-                            case DocOperationType.Read:
+                            case DocOperationType.Get:
                             {                            
                                 using (var mkrRes = context.FindSubDocument(SubDocType.Marker, ope.id))
                                 {
@@ -751,7 +750,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                                 }
                                 else
                                 {
-                                    throw new EHubException(EHubError.InvalidParameters,
+                                    throw new EHubException(EHubError.InvalidArg,
                                         $"Either assetId, associationId, or clipId is need to be specified in Create operation.");
                                 }
 
@@ -815,7 +814,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                                     }
                                     else
                                     {
-                                        throw new EHubException(EHubError.InvalidParameters,
+                                        throw new EHubException(EHubError.InvalidArg,
                                             $"Either assetId or clipId is need to be specified when mergeWithParent is true.");
                                     }
                                 }
@@ -828,7 +827,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                             break;
 
                             // Query
-                            case DocOperationType.Query:
+                            case DocOperationType.Find:
                             {
                                 QueryMarkersExpressionSet exp = new QueryMarkersExpressionSet()
                                 {
@@ -851,7 +850,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                             break;
 
                             default:
-                                throw new EHubException(EHubError.InvalidParameters,
+                                throw new EHubException(EHubError.InvalidArg,
                                     $"Operation Type '{ope.ope.ToString()}' is not supported.");
                         }
 
@@ -862,7 +861,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 
                     foreach (var asset in assetMap.GetDirtyValues())
                     {
-                        asset.repoResult = context.UpdateDocument(asset.dbDoc, asset.model).result;
+                        asset.repoResult = context.UpdateDocument(asset.dbDoc, asset.model).repoResult;
                     }
 
                     // Assign documents and repo results.

@@ -40,7 +40,7 @@ public class MetadataService : ChangeNotifyHelper, IMetadataService
 
             schema = context.PatchCustomMetadataSchemas(patchReq, isCustom);
 
-            List<Change>? changeList = schema.GetChanges(beforeSchema);
+            List<Change>? changeList = schema.GetChanges(beforeSchema, new List<Change>());
             this.PushChanges(changeList);
         }).ConfigureAwait(false);
 
@@ -93,7 +93,7 @@ public static class MetadataServiceExtensions
         {
             switch (ope.ope)
             {
-                case ArrayPatchOperation.Add:
+                case ArrayPatchOperation.Upsert:
                     mdh.Alternative ??= new Metadata();
                     mdh.Alternative.properties ??= new List<MetadataProperty>();
                     // Adding an existing key replaces that entry, so keys stay unique within

@@ -39,7 +39,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
               // Settings files are resolved from the executable's folder, because a Windows
               // service starts with a different working directory.
               config.SetBasePath(Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName));
-              config.SetSettingJson(serviceEnum.AssetStore);
+              config.SetSettingJson(serviceEnum.Asset);
               config.AddServerSettingsFile();
               config.AddHubServerConfig(args);
             })

@@ -47,9 +47,9 @@ public class ProjectChangeGenerator
                 return null;
             }
 
-            var tlseqIds = getIdsFromRelation(asset, RelationType.proj_const_timeline);
-            var binIds = getIdsFromRelation(asset, RelationType.proj_const_bin);
-            var smartbinIds = getIdsFromRelation(asset, RelationType.proj_const_smartbin);
+            var tlseqIds = getIdsFromRelation(asset, RelationType.TLSequence);
+            var binIds = getIdsFromRelation(asset, RelationType.ProjectBin);
+            var smartbinIds = getIdsFromRelation(asset, RelationType.ProjectSmartBin);
             // Ids found in related count as present, and the rest become missing ids that later
             // pushes fill in.
             var tlseqAssetIds = tlseqIds.Where(x => related.ContainsKey(x)).ToArray();
@@ -80,13 +80,13 @@ public class ProjectChangeGenerator
 
         switch (assetInfo.AssetType)
         {
-            case AssetType.project_editing:
-            case AssetType.project_deliverable:
+            case AssetType.Project:
+            case AssetType.ProjectTemplate:
                 {
                     var projInfo = GetProjectInfo(changeOpe, assetInfo);
                     // A deleted project is emitted at once without waiting for its timelines and
                     // bins.
-                    if (changeOpe == ChangeOperation.deleted)
+                    if (changeOpe == ChangeOperation.Delete)
                     {
                         projInfo.SetComplete();
                     }
@@ -105,13 +105,13 @@ public class ProjectChangeGenerator
                     }
                     break;
                 }
-            case AssetType.timelinesequence:
-            case AssetType.bin:
-            case AssetType.smartbin:
+            case AssetType.TLSequence:
+            case AssetType.Bin:
+            case AssetType.SmartBin:
                 {
                     // Deleted parts are held for a project that arrives later; other changes only
                     // fill projects already buffered.
-                    if (changeOpe == ChangeOperation.deleted)
+                    if (changeOpe == ChangeOperation.Delete)
                     {
                         assetBuf.Upsert(assetInfo);
                         assetBuf.Truncate(MaxAssetBufferCount);
@@ -126,17 +126,17 @@ public class ProjectChangeGenerator
                             {
                                 // Remove returns true only when the id was still missing, so a
                                 // repeated event adds the asset once.
-                                if (assetInfo.AssetType == AssetType.timelinesequence
+                                if (assetInfo.AssetType == AssetType.TLSequence
                                     && proj.tlseqMissingIds.Remove(assetInfo.Id))
                                 {
                                     proj.tlseqAssets.Add(asset);
                                 }
-                                if (assetInfo.AssetType == AssetType.bin
+                                if (assetInfo.AssetType == AssetType.Bin
                                     && proj.binMissingIds.Remove(assetInfo.Id))
                                 {
                                     proj.binAssets.Add(asset);
                                 }
-                                if (assetInfo.AssetType == AssetType.smartbin
+                                if (assetInfo.AssetType == AssetType.SmartBin
                                     && proj.smartBinMissingIds.Remove(assetInfo.Id))
                                 {
                                     proj.smartBinAssets.Add(asset);

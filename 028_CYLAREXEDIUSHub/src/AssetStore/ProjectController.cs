@@ -62,7 +62,7 @@ public class ProjectController : ControllerBase
         [FromQuery, SwaggerParameter("Whether to retrieve name of MetadataProperty. (default: false)")]
         bool? retrieveMetadataName)
     {
-        var options = new GetDocumentOptions(retrieveMetadataName: retrieveMetadataName);
+        var options = new GetDocumentOptions(getMetadataName: retrieveMetadataName);
         var project = await projSvc.GetProject(projectId, options).ConfigureAwait(false);
         return Ok(project);
     }
@@ -89,7 +89,7 @@ public class ProjectController : ControllerBase
         }
         if (projectId != project.id)
         {
-            throw new EHubException(EHubError.IllegalUri, $"Project id '{project.id}' is not matched.");
+            throw new EHubException(EHubError.InvalidArg, $"Project id '{project.id}' is not matched.");
         }
         var options = new UpdateDocumentOptions(modified, preserveModified, cancellation);
         var updated = await projSvc.UpdateProject(project, options).ConfigureAwait(false);
@@ -130,7 +130,7 @@ public class ProjectController : ControllerBase
             AssetType = assetType.ToQueryOpeValue<AssetType>(),
             AssociationUri = associationUri.ToQueryOpeValue(),
             AssociationType = associationType.ToQueryOpeValue<AssociationType>(),
-            RelationUri = this.CorrectNull(relationUri, HttpContext, nameof(relationUri)).ToQueryOpeValue(),
+            RelationUri = relationUri.CorrectNull(HttpContext, nameof(relationUri)).ToQueryOpeValue(),
             RelationType = relationType.ToQueryOpeValue<RelationType>(),
         };
         var options = new GetDocumentOptions(null, retrieveMetadataName, cancellation);
@@ -155,7 +155,7 @@ public class ProjectController : ControllerBase
             AssetType = assetType.ToQueryOpeValue<AssetType>(),
             AssociationUri = associationUri.ToQueryOpeValue(),
             AssociationType = associationType.ToQueryOpeValue<AssociationType>(),
-            RelationUri = this.CorrectNull(relationUri, HttpContext, nameof(relationUri)).ToQueryOpeValue(),
+            RelationUri = relationUri.CorrectNull(HttpContext, nameof(relationUri)).ToQueryOpeValue(),
             RelationType = relationType.ToQueryOpeValue<RelationType>(),
         };
         var result = await projSvc.CountProjects(expression).ConfigureAwait(false);

@@ -1,10 +1,7 @@
 using CYLAREX.EDIUS.Hub.Models;
-using CYLAREX.EDIUS.Hub.Common;
-using CYLAREX.EDIUS.Hub.ModelUtil;
 using CYLAREX.EDIUS.Hub.Repository;
 
 using System.Linq;
-using CYLAREX.EDIUS.Hub.ServiceUtil;
 using Microsoft.AspNetCore.Routing;
 
 namespace CYLAREX.EDIUS.Hub.AssetStore;
@@ -38,14 +35,14 @@ public class ProjectOperator : IProjectOperator {
         // Check if the data to post is really a project.
 
         if (!proj.model!.IsProject) {
-            throw new EHubException(EHubError.InvalidType, 
+            throw new EHubException(EHubError.InvalidArg, 
                     $"Assset '{projectId}' is not a project. ({proj.model.assetType})");
         }
 
         if (!string.IsNullOrEmpty(projectRev)) {
             // If projectRev is specified (for PUT & PATCH), check if the rev is match.
             if (projectRev != proj.model!.rev) {
-                throw new EHubException(EHubError.RevisionMismatch, 
+                throw new EHubException(EHubError.Conflict, 
                         $"Revision '{projectRev}' is not matched.");
             }
         }
@@ -67,7 +64,7 @@ public class ProjectOperator : IProjectOperator {
         // Find all related assets.
         //      All the assets should have a rev because assets can 
         //      be removed only if any referencing relation doesn't exist.
-        var docs = context.GetDocuments<Asset>(relIds, GetDocFlags.IdAndModel);
+        var docs = context.GetDocuments<Asset>(relIds, GetDocFlags.None);
 
         // Search all tlsequences with metadata
         var tlseqs = docs.Where(x => x?.model?.assetType == AssetType.TLSequence).ToList();
@@ -113,7 +110,7 @@ public class ProjectOperator : IProjectOperator {
         // The project's Parent relations are copied to every timeline and to root-level bins and
         // smart bins, so they sit under the same parent bins as the project.
         parentBin_relations = project.relations?.Where(
-                x => x.type == RelationType.Parent).ToList();
+                x => x.type == RelationType.ParentBin).ToList();
 
         if (parentBin_relations == null) {
             parentBin_relations = [];
@@ -122,7 +119,7 @@ public class ProjectOperator : IProjectOperator {
         var proj_asset = new Asset() {
             id = project.id, rev = project.rev, 
             projectId = project.id, 
-            assetType = project_is_source ? AssetType.ProjectSource : AssetType.Project, 
+            assetType = project_is_source ? AssetType.ProjectTemplate : AssetType.Project, 
             owner = project.owner, 
             metadata = project.metadata,
             associations = project.associations,
@@ -182,7 +179,7 @@ public class ProjectOperator : IProjectOperator {
                 id = tlseq.id, rev = tlseq.rev,
                 projectId = project.id, 
                 assetType = AssetType.TLSequence,
-                category = AssetCategory.ProjectLayout,
+                category = AssetCategory.TLSequence,
                 metadata = tlseq.metadata, 
                 clips = tlseq.clips,
                 associations = tlseq.associations,
@@ -195,7 +192,7 @@ public class ProjectOperator : IProjectOperator {
             // Associate the tlsequence to project with relation
             Relation relation = new() {
                 uri = uriSvc.AssetIdToUri(tlseq.id),
-                type = RelationType.Child,
+                type = RelationType.TLSequence,
                 modified = tlseq.created ?? project.modified,
             };
 
@@ -222,7 +219,7 @@ public class ProjectOperator : IProjectOperator {
             else {
                 relations.Add(new() {
                     uri = uriSvc.AssetIdToUri(bin.parentId),
-                    type = RelationType.Parent,
+                    type = RelationType.ParentBin,
                 });
             }
 
@@ -241,7 +238,7 @@ public class ProjectOperator : IProjectOperator {
             // Associate the bin to project with relation
             proj_asset.relations.Add(new() {
                 uri = uriSvc.AssetIdToUri(bin.id),
-                type = RelationType.Stored,
+                type = RelationType.ProjectBin,
                 modified = bin.created ?? project.modified,
             });
         });
@@ -258,7 +255,7 @@ public class ProjectOperator : IProjectOperator {
             else {
                 relations.Add(new() {
                     uri = uriSvc.AssetIdToUri(smartBin.parentId),
-                    type = RelationType.Parent,
+                    type = RelationType.ParentBin,
                 });
             }
 
@@ -269,7 +266,7 @@ public class ProjectOperator : IProjectOperator {
             metadata.properties ??= [];
             metadata.properties.Add(new() {
                 key = Asset.SmartBinParameterKey,
-                type = MetadataType.ClipSearchRequest,
+                type = MetadataType.SearchRequest,
                 value = smartBin.search?.ObjectToJsonElement()
             });
 
@@ -287,7 +284,7 @@ public class ProjectOperator : IProjectOperator {
             // Associate the smart bin to project with relation
             proj_asset.relations.Add(new() {
                 uri = uriSvc.AssetIdToUri(smartBin.id),
-                type = RelationType.SmartStored,
+                type = RelationType.ProjectSmartBin,
                 modified = smartBin.created ?? project.modified,
             });
         });
@@ -318,8 +315,8 @@ public class ProjectOperator : IProjectOperator {
 
         if (refIds.Length > 0) {
             // Still referred from somewhere else.
-            var referred = context.GetModel<Asset>(refIds[0], GetDocFlags.IdAndModel);
-            throw new EHubException(EHubError.Confliction, 
+            var referred = context.GetModel<Asset>(refIds[0], GetDocFlags.None);
+            throw new EHubException(EHubError.Conflict, 
                     $"Asset '{toDelete.Id}'({_DescribeAsset(toDelete.doc?.model)}) cannot be deleted" 
                     + $" bacause it's being referred from '{refIds[0]}'({_DescribeAsset(referred)})...");
         }
@@ -464,7 +461,7 @@ public class ProjectOperator : IProjectOperator {
                                 doc = new() { model = model }, repoResult = res
                     });
                 }
-                catch (EHubException ex) when (ex.Error == EHubError.Confliction) {
+                catch (EHubException ex) when (ex.Error == EHubError.Conflict) {
                     // Skip while it's still referred from elsewhere.
                 }
             }

@@ -35,11 +35,11 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
     {
         var assetIds = projOperator._ValidateProjectAsset(projectId, projectRev, proj).Select(x => x.id).ToArray();
 
-        var docs = await assetRepo.GetDocumentsAsync<Asset>(assetIds, GetDocFlags.Throws);
+        var docs = await assetRepo.GetDocumentsAsync<Asset>(assetIds, GetDocFlags.None);
         // The null-safe checks let any entry without a model fall out of all three lists.
-        var tlseqAssets = docs.Where(x => x?.model?.assetType == AssetType.tlsequence ? true : false).ToList();
-        var binAssets = docs.Where(x => x?.model?.assetType == AssetType.bin ? true : false).ToList();
-        var smartBinAssets = docs.Where(x => x?.model?.assetType == AssetType.smart_bin ? true : false).ToList();
+        var tlseqAssets = docs.Where(x => x?.model?.assetType == AssetType.TLSequence ? true : false).ToList();
+        var binAssets = docs.Where(x => x?.model?.assetType == AssetType.Bin ? true : false).ToList();
+        var smartBinAssets = docs.Where(x => x?.model?.assetType == AssetType.SmartBin ? true : false).ToList();
         return new(proj, tlseqAssets, binAssets, smartBinAssets);
     }
     private async Task<ProjectAssetDocSet> _GetProjectAssetsAsync(string projectId, string? projectRev = null)
@@ -57,7 +57,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
             var projAssets = projOperator._ConvertProjectToAssets(project);
             var allAssets = projAssets.CombineAssets().ToList();
             var allAssetIds = allAssets.Select(x => x.id).ToArray();
-            var allDocs = context.GetDocuments<Asset>(allAssetIds, GetDocFlags.Throws);
+            var allDocs = context.GetDocuments<Asset>(allAssetIds, GetDocFlags.None);
             using (var scopedDoc = new ScopedMultiDisposer(allDocs))
             {
 
@@ -73,13 +73,13 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
                     // overwritten only if they already belong to this project.
                     if (doc.dbDoc is not null)
                     {
-                        if (asset.assetType == AssetType.project)
+                        if (asset.assetType == AssetType.Project)
                         {
-                            throw new EHubException(EHubError.AlreadyExists_409, $"Project '{asset.id}' is already exists.");
+                            throw new EHubException(EHubError.Conflict, $"Project '{asset.id}' is already exists.");
                         }
                         if (doc.model.projectId != project.id)
                         {
-                            throw new EHubException(EHubError.AlreadyExists_409, $"Asset '{asset.id}' is already exists in another project '{doc.model.projectId}'.");
+                            throw new EHubException(EHubError.Conflict, $"Asset '{asset.id}' is already exists in another project '{doc.model.projectId}'.");
                         }
                         (dbOpeResult, _) = context.UpdateDocument<Asset>(doc.dbDoc, asset, updOpt.ToSaveDocFlags());
                     }
@@ -102,7 +102,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
     }
     public async Task<bool> ExistProject(string projectId)
     {
-        var proj = await assetRepo.GetModelAsync<Asset>(projectId, GetDocFlags.Throws).ConfigureAwait(false);
+        var proj = await assetRepo.GetModelAsync<Asset>(projectId, GetDocFlags.None).ConfigureAwait(false);
         // Missing documents and non-project assets both count as not existing.
         return (proj is not null && proj.IsProject) ? true : false;
     }
@@ -127,13 +127,13 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
             // Every stored element starts as a Remove item paired with its document. Zip pairs
             // them by position, so FlattenProjectElement and CombineElements must list elements in
             // the same order.
-            items.AddRange(currentProject.FlattenProjectElement().Zip(docset.CombineElements()).Select(x => new ProjectPatchItem { ope = ChangeOperation.Remove, doc = x.Second, value = x.First }));
+            items.AddRange(currentProject.FlattenProjectElement().Zip(docset.CombineElements()).Select(x => new ProjectPatchItem { ope = ChangeOperation.Delete, doc = x.Second, value = x.First }));
             using var scopedDoc = new ScopedMultiDisposer();
             foreach (var element in project.FlattenProjectElement())
             {
                 // A posted element whose id matches a pending Remove item turns that item into an
                 // update. Stored elements never matched stay as Remove and are deleted.
-                int index = items.FindIndex(it => it.ope == ChangeOperation.Remove && it.Id == element.id);
+                int index = items.FindIndex(it => it.ope == ChangeOperation.Delete && it.Id == element.id);
                 if (index >= 0) //Update
                 {
                     // Fields the caller left out are filled from the stored element, so leaving
@@ -156,12 +156,12 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
                 {
                     // An id not in this project may still exist as a document. It is reused only
                     // when it belongs to this project; otherwise the request fails with 409.
-                    var doc = context.GetDocument<Asset>(element.id, GetDocFlags.Throws);
+                    var doc = context.GetDocument<Asset>(element.id, GetDocFlags.NoThrowNotFound);
                     if (doc.dbDoc is not null)
                     {
                         if (doc.model.projectId != project.id)
                         {
-                            throw new EHubException(EHubError.AlreadyExists_409, $"Asset '{doc.model.id}' is already exists in another project '{doc.model.projectId}'.");
+                            throw new EHubException(EHubError.Conflict, $"Asset '{doc.model.id}' is already exists in another project '{doc.model.projectId}'.");
                         }
                         items.Add(new ProjectPatchItem { ope = ChangeOperation.Update, doc = doc, value = element });
                     }
@@ -196,7 +196,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
     {
         QueryExpressionSet assetQExp = exp.ToRepoQueryExpressionSet();
         // The search is limited to projects unless the caller already set an asset type filter.
-        assetQExp.AssetType ??= QueryExtensions.ToQueryOpeValue(AssetType.project);
+        assetQExp.AssetType ??= QueryExtensions.ToQueryOpeValue(AssetType.Project);
         var projIds = await assetRepo.QueryIdsAsync<Asset>(assetQExp, start, count, getOpt.Cancellation).ConfigureAwait(false);
         // Every matching project is loaded at once, and WhenAll keeps the order of projIds.
         var projs_ = projIds.Select(async id =>
@@ -212,8 +212,30 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
     public Task<CountResult> CountProjects(QueryProjectsExpressionSet exp)
     {
         QueryExpressionSet assetQExp = exp.ToRepoQueryExpressionSet();
-        assetQExp.AssetType ??= QueryExtensions.ToQueryOpeValue(AssetType.project);
+        assetQExp.AssetType ??= QueryExtensions.ToQueryOpeValue(AssetType.Project);
         return assetRepo.CountAsync<Asset>(assetQExp);
+    }
+    /// <summary>
+    /// Puts the element into the working project: it replaces the element with the same id (an
+    /// update of that element's asset), or it is added as a new element (a new asset).
+    /// </summary>
+    private ProjectPatchItem _OnUpsert<T>(T value, List<T> projectElements, List<DocumentResult<Asset>> assetDocs, DateTime modified, bool preserveModified)
+        where T : IProjectElement
+    {
+        if (!preserveModified || value.modified == null)
+            value.modified = modified;
+        int index = value.id == null ? -1 : projectElements.FindIndex(x => x.id == value.id);
+        if (index >= 0)
+        {
+            value.created ??= projectElements[index].created;
+            value.rev ??= projectElements[index].rev;
+            projectElements[index] = value;
+            return new ProjectPatchItem { value = value, ope = ChangeOperation.Update, doc = assetDocs.Find(x => x.model.id == value.id)! };
+        }
+        value.id ??= idSvc.CreateNewAssetID();
+        value.created ??= modified;
+        projectElements.Add(value);
+        return new ProjectPatchItem { value = value, ope = ChangeOperation.Create, doc = new() };
     }
     private static ProjectPatchItem? _OnDelete<T>(string id, List<T> projectElements, List<DocumentResult<Asset>> assetDocs)
         where T : IProjectElement
@@ -225,7 +247,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
         {
             var value = projectElements[index];
             projectElements.RemoveAt(index);
-            return new ProjectPatchItem { value = value, ope = ChangeOperation.Remove, doc = assetDocs.Find(x => x.model.id == value.id)! };
+            return new ProjectPatchItem { value = value, ope = ChangeOperation.Delete, doc = assetDocs.Find(x => x.model.id == value.id)! };
         }
         return null;
     }
@@ -254,7 +276,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
                 ProjectPatchItem? item = null;
                 switch (patch.ope)
                 {
-                    case ArrayPatchOperation.Create:
+                    case ArrayPatchOperation.Upsert:
                         if (patch.value?.tlsequence is not null)
                         {
                             item = _OnUpsert(patch.value.tlsequence, patchProject.tlsequences, tlseqAssets, context.Modified, updOpt.PreserveModified);
@@ -282,11 +304,11 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
                         }
                         else
                         {
-                            throw new EHubException(EHubError.InvalidRequest_400, "Invalid Delete operation.");
+                            throw new EHubException(EHubError.InvalidArg, "Invalid Delete operation.");
                         }
                         break;
 
-                    case ArrayPatchOperation.Delete:
+                    case ArrayPatchOperation.Remove:
                         if (patch.value?.tlsequence is not null)
                         {
                             item = _OnDelete(patch.value.tlsequence.id, patchProject.tlsequences, tlseqAssets);
@@ -301,7 +323,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
                         }
                         else
                         {
-                            throw new EHubException(EHubError.InvalidRequest_400, "Invalid Delete operation.");
+                            throw new EHubException(EHubError.InvalidArg, "Invalid Delete operation.");
                         }
                         break;
                 }
@@ -375,7 +397,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
                 var destBin__ = docset.bins.Find(x => x.model.id == ope.destinationBinId);
                 if (destBin__ is null)
                 {
-                    throw new EHubException(EHubError.NotFound_404);
+                    throw new EHubException(EHubError.NotFound);
                 }
                 var destBinPatchItem = _GetPatchItem_Bin(items, patchProject, destBin__);
                 var destBin_ = (destBinPatchItem.value as Bin)!;
@@ -386,7 +408,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
                     var (sourceBin__, clip__) = _FindClip(docset.bins, clipId);
                     if (sourceBin__ is null)
                     {
-                        throw new EHubException(EHubError.NotFound_404);
+                        throw new EHubException(EHubError.NotFound);
                     }
                     //Remove Clip
                     if (sourceBin__.model.id == destBin__.model.id)
@@ -400,7 +422,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
                     // because the same id was listed twice, the request fails with 400.
                     if (!sourceBin_.clips!.RemoveOne(x => x.id == clip__!.id))
                     {
-                        throw new EHubException(EHubError.InvalidRequest_400);
+                        throw new EHubException(EHubError.InvalidArg);
                     }
                     //Add Clip
                     destBin_.clips ??= new();
@@ -419,7 +441,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
             // Each move is reported as a Remove tagged with the source bin, then a Create tagged
             // with the destination bin. Only these clip changes are pushed; the bin changes from
             // _PatchItems are not.
-            clipMoveChanges = assetUpdatePairs.Select(x => x.movedClip.DeepClone().AddAssetInfo(items.Find(it => it.Id == x.sourceAsset.id)!.doc.model)).ToList().GetChangesForDocuments(ChangeOperation.Remove, null, null, clipMoveChanges);
+            clipMoveChanges = assetUpdatePairs.Select(x => x.movedClip.DeepClone().AddAssetInfo(items.Find(it => it.Id == x.sourceAsset.id)!.doc.model)).ToList().GetChangesForDocuments(ChangeOperation.Delete, null, null, clipMoveChanges);
             clipMoveChanges = assetUpdatePairs.Select(x => x.movedClip.DeepClone().AddAssetInfo(items.Find(it => it.Id == x.targetAsset.id)!.doc.model)).ToList().GetChangesForDocuments(ChangeOperation.Create, null, null, clipMoveChanges);
 
             PushChanges(clipMoveChanges);
@@ -434,7 +456,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
         checkRequest.id ??= projectId;
         if (checkRequest.id != projectId)
         {
-            throw new EHubException(EHubError.InvalidRequest_400, $"Project ID '{checkRequest.id}' is not matched.");
+            throw new EHubException(EHubError.InvalidArg, $"Project ID '{checkRequest.id}' is not matched.");
         }
         CheckProjectUpdateResult result = new()
         {
@@ -499,15 +521,15 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
                 {
                     continue;
                 }
-                if (info.type == RelationType.TlsequenceAsset)
+                if (info.type == RelationType.TLSequence)
                 {
                     result.tlsequences.Add(item.ToCheckProjectUpdateElement());
                 }
-                else if (info.type == RelationType.Bin)
+                else if (info.type == RelationType.ProjectBin)
                 {
                     result.bins.Add(item.ToCheckProjectUpdateElement());
                 }
-                else if (info.type == RelationType.SmartBin)
+                else if (info.type == RelationType.ProjectSmartBin)
                 {
                     result.smartBins.Add(item.ToCheckProjectUpdateElement());
                 }

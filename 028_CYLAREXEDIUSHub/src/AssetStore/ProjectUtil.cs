@@ -1,4 +1,3 @@
-using EH.Repository.CBL;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Repository;
 using System.Text.Json;
@@ -55,7 +54,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
 			this.logger = logger; this.uriSvc = uriSvc;
 		}
 		public static bool IsProjectRelationType(RelationType? type) {
-			return type == RelationType.transient || type == RelationType.copy || type == RelationType.tlsequence;
+			return type == RelationType.ProjectBin || type == RelationType.ProjectSmartBin || type == RelationType.TLSequence;
 		}
 		/// <summary>
 		/// Combine a project asset and its relatives into the project entity for the client.
@@ -77,7 +76,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
 			// of this project; owners that point at itself or at anything else are ignored, so a
 			// top-level folder gets a null parentId.
 			Func<Asset, string> getOwner = asset =>
-				asset.relations?.Where(x => x.type == RelationType.owner)
+				asset.relations?.Where(x => x.type == RelationType.ParentBin)
 					.Select(x => uriSvc.UriToAssetId(x.uri))
 					.Where(id => id != asset.id && bin_assets.Concat(smartBin_assets).Any(x => x.id == id))
 					.FirstOrDefault();
@@ -93,7 +92,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
 			foreach (var tlseq in tlseq_assets)
 				proj.tlsequences.Add(new TLSequence() {
 					id = tlseq.id, rev = tlseq.rev, metadata = tlseq.metadata, clips = tlseq.clips, associations = tlseq.associations,
-					relations = tlseq.relations?.Where(x => x.type != RelationType.owner).ToList(), attachments = tlseq.attachments,
+					relations = tlseq.relations?.Where(x => x.type != RelationType.ParentBin).ToList(), attachments = tlseq.attachments,
 					created = tlseq.created, modified = tlseq.modified,
 				});
 			foreach (var bin in bin_assets)

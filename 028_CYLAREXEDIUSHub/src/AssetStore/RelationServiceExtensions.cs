@@ -50,7 +50,7 @@ public static class RelationServiceExtensions
     {
         foreach (var patch in patches)
         {
-            if (patch.ope == ArrayPatchOperation.append)
+            if (patch.ope == ArrayPatchOperation.Insert_tail)
             {
                 // Delete on a null list is a no-op, but append needs a list to add to.
                 relh.relations ??= [];
@@ -67,7 +67,7 @@ public static class RelationServiceExtensions
                     relh.relations.Add(patch.value);
                 }
             }
-            else if (patch.ope == ArrayPatchOperation.delete)
+            else if (patch.ope == ArrayPatchOperation.Remove)
             {
                 relh.relations?.RemoveAll(x => x.uri == patch.value!.uri);
             }

@@ -1,7 +1,6 @@
-using CYLAREX.EDIUS.Hub.Authorization;
 using CYLAREX.EDIUS.Hub.CBL;
 using CYLAREX.EDIUS.Hub.ModelBinders;
-using CYLAREX.EDIUS.Hub.HTTPRequest;
+using static CYLAREX.EDIUS.Hub.HTTPRequest;
 using CYLAREX.EDIUS.Hub.Models;
 using System;
 using System.Collections.Generic;
@@ -67,7 +66,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             // authority passes.
             services.AddAuthentication().AddJwtBearer("Bearer", options =>
             {
-                options.Authority = EHServiceUtil.GetBaseUrl(serviceEnum.Auth, true);
+                options.Authority = EHServiceUtil.GetBaseUrl(serviceEnum.Identity, true);
                 options.TokenValidationParameters = new Microsoft.IdentityModel.Tokens.TokenValidationParameters()
                 {
                     ValidateAudience = false,
@@ -139,6 +138,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             // AssetStore
             services.AddSingleton<IDateTimeService, DateTimeService>();
             services.AddSingleton<IAssetSearchDataSchemaHelper, AssetSearchDataSchemaHelper>();
+            services.AddSingleton<ISearchDataSchemaHelper, Search.SearchDataSchemaHelper>();
             services.AddSingleton<IMetadataSchemaHelper, MetadataSchemaHelper>();
             services.AddSingleton<IHashService, HashService>();
 

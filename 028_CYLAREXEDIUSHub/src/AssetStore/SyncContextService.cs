@@ -88,7 +88,7 @@ public class SyncContextService : ISyncContextService {
                     var formModels = syncChg.FormerModels?.Select(x => x as Asset).ToList();
                     var models     = syncChg.Models?       .Select(x => x as Asset).ToList();
                     var dateNow    = DateTime.UtcNow;
-                    if (syncChg.Operation == ChangeOperation.AddNew || syncChg.Operation == ChangeOperation.Modify) {
+                    if (syncChg.Operation == ChangeOperation.Create || syncChg.Operation == ChangeOperation.Update) {
                         if (models.Count > 0 && models[0].modified.HasValue) {
                             // Delay is measured against the first model only; entries under two
                             // hours are logged, so stale documents from a first pull stay quiet.

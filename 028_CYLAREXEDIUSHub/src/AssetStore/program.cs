@@ -20,19 +20,19 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
   public class AssetStoreEventSource : EdiusHubEventSource {
     public static readonly AssetStoreEventSource Instance = new AssetStoreEventSource();
 
-    [Event(1, Level = EventLevel.Critical, Task = Tasks.LogTask, Keywords = LogKeywords.Diagnostics, Channel = EventChannel.Admin)]
+    [Event(1, Level = EventLevel.Critical, Task = EdiusHubEventSource.Task.AssetStore, Keywords = EdiusHubEventSource.Keywords.Diagnostic, Channel = EventChannel.Admin)]
     public new void WriteCritical(String message) { if (IsEnabled()) WriteEvent(1, message ?? string.Empty); }
 
-    [Event(2, Level = EventLevel.Error, Task = Tasks.LogTask, Keywords = LogKeywords.Diagnostics, Channel = EventChannel.Admin)]
+    [Event(2, Level = EventLevel.Error, Task = EdiusHubEventSource.Task.AssetStore, Keywords = EdiusHubEventSource.Keywords.Diagnostic, Channel = EventChannel.Admin)]
     public new void WriteError(String message) { if (IsEnabled()) WriteEvent(2, message ?? string.Empty); }
 
-    [Event(3, Level = EventLevel.Warning, Task = Tasks.LogTask, Keywords = LogKeywords.Diagnostics, Channel = EventChannel.Admin)]
+    [Event(3, Level = EventLevel.Warning, Task = EdiusHubEventSource.Task.AssetStore, Keywords = EdiusHubEventSource.Keywords.Diagnostic, Channel = EventChannel.Admin)]
     public new void WriteWarning(String message) { if (IsEnabled()) WriteEvent(3, message ?? string.Empty); }
 
-    [Event(4, Level = EventLevel.Informational, Task = Tasks.LogTask, Keywords = LogKeywords.Diagnostics, Channel = EventChannel.Admin)]
+    [Event(4, Level = EventLevel.Informational, Task = EdiusHubEventSource.Task.AssetStore, Keywords = EdiusHubEventSource.Keywords.Diagnostic, Channel = EventChannel.Admin)]
     public new void WriteInformational(String message) { if (IsEnabled()) WriteEvent(4, message ?? string.Empty); }
 
-    [Event(5, Level = EventLevel.Verbose, Task = Tasks.LogTask, Keywords = LogKeywords.Diagnostics, Channel = EventChannel.Admin)]
+    [Event(5, Level = EventLevel.Verbose, Task = EdiusHubEventSource.Task.AssetStore, Keywords = EdiusHubEventSource.Keywords.Diagnostic, Channel = EventChannel.Admin)]
     public new void WriteVerbose(String message) { if (IsEnabled()) WriteEvent(5, message ?? string.Empty); }
   }
 

@@ -1,4 +1,4 @@
-namespace CYLAREX.VALRINEX.Hub
+namespace CYLAREX.EDIUS.Hub
 {
     /// <summary>
     /// These defaults are all false, so each of these options stays off unless a caller turns it

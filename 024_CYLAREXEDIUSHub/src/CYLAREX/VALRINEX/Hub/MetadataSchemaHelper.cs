@@ -1,10 +1,10 @@
-using CYLAREX.VALRINEX.Hub.Models;
+using CYLAREX.EDIUS.Hub.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-namespace CYLAREX.VALRINEX.Hub
+namespace CYLAREX.EDIUS.Hub
 {
     public class MetadataSchemaHelper : IMetadataSchemaHelper
     {
@@ -85,16 +85,16 @@ namespace CYLAREX.VALRINEX.Hub
                             x.modified = now;
                         }
                     }
-                    else if (patch.ope == ArrayPatchOperation.Add)
+                    else if (patch.ope == ArrayPatchOperation.Upsert)
                     {
                         // A missing key or type fails the whole request. Patches applied before it
                         // have already changed the dictionary entries, but the schema list is not
                         // rebuilt.
                         if (string.IsNullOrWhiteSpace(patch.value.key) || !patch.value.type.HasValue)
-                            throw new EHubException(EHubError.Failed, $"Schema key or type cannot be empty.");
+                            throw new EHubException(EHubError.InvalidArg, $"Schema key or type cannot be empty.");
                         // check duplicate key
                         if (builtInSchemas.Find(x => x.key == patch.value.key) != null)
-                            throw new EHubException(EHubError.Failed, $"Schema key '{patch.value.key}' already exists in built-in schemas.");
+                            throw new EHubException(EHubError.InvalidArg, $"Schema key '{patch.value.key}' already exists in built-in schemas.");
 
                         patch.value.isCustom = true;
                         patch.value.deleted = null;
@@ -244,23 +244,23 @@ namespace CYLAREX.VALRINEX.Hub
         {
             var searchDataSchemaList = new List<SearchDataSchema>{
                 // association
-                new () { name="Association State", key=$"{prefix}:state", type=SearchDataType.Choice, choices = Enum.GetNames(typeof(AssociationState)).ToList() },
-                new () { name="Association URI", key=$"{prefix}:uri", type=SearchDataType.Choice, defaultExactMatch=true, isUri=true },
-                new () { name="Association URI scheme", key=$"{prefix}:uri:scheme", type=SearchDataType.Choice },
-                new () { name="Association URI host", key=$"{prefix}:uri:host", type=SearchDataType.Choice },
-                new () { name="Association URI path", key=$"{prefix}:uri:path", type=SearchDataType.Choice },
-                new () { name="Association URI path {index}th part", key=$"{prefix}:uri:path:{{index}}", type=SearchDataType.Choice },
-                new () { name="Association URI file name", key=$"{prefix}:uri:fileName", type=SearchDataType.Choice },
-                new () { name="Association URI file extension", key=$"{prefix}:uri:fileExt", type=SearchDataType.Choice },
+                new () { name="Association State", key=$"{prefix}:state", type=SearchDataType.String, choices = Enum.GetNames(typeof(AssociationState)).ToList() },
+                new () { name="Association URI", key=$"{prefix}:uri", type=SearchDataType.String, defaultExactMatch=true, isUri=true },
+                new () { name="Association URI scheme", key=$"{prefix}:uri:scheme", type=SearchDataType.String },
+                new () { name="Association URI host", key=$"{prefix}:uri:host", type=SearchDataType.String },
+                new () { name="Association URI path", key=$"{prefix}:uri:path", type=SearchDataType.String },
+                new () { name="Association URI path {index}th part", key=$"{prefix}:uri:path:{{index}}", type=SearchDataType.String },
+                new () { name="Association URI file name", key=$"{prefix}:uri:fileName", type=SearchDataType.String },
+                new () { name="Association URI file extension", key=$"{prefix}:uri:fileExt", type=SearchDataType.String },
 
-                new () { name="Association FileID", key=$"{prefix}:fileId", type=SearchDataType.Choice, defaultExactMatch=true },
-                new () { name="Association DiskID", key=$"{prefix}:diskId", type=SearchDataType.Choice, defaultExactMatch=true },
+                new () { name="Association FileID", key=$"{prefix}:fileId", type=SearchDataType.String, defaultExactMatch=true },
+                new () { name="Association DiskID", key=$"{prefix}:diskId", type=SearchDataType.String, defaultExactMatch=true },
                 new () { name="Association Has Video", key=$"{prefix}:hasVideo", type=SearchDataType.Boolean },
                 new () { name="Association Has Audio", key=$"{prefix}:hasAudio", type=SearchDataType.Boolean },
-                new () { name="Association Media Type", key=$"{prefix}:mediaType", type=SearchDataType.Choice, choices = Enum.GetNames(typeof(MediaType)).ToList() },
+                new () { name="Association Media Type", key=$"{prefix}:mediaType", type=SearchDataType.String, choices = Enum.GetNames(typeof(MediaType)).ToList() },
 
-                new () { name="Association Created Date", key=$"{prefix}:created", type=SearchDataType.Date },
-                new () { name="Association Modified Date", key=$"{prefix}:modified", type=SearchDataType.Date },
+                new () { name="Association Created Date", key=$"{prefix}:created", type=SearchDataType.DateTime },
+                new () { name="Association Modified Date", key=$"{prefix}:modified", type=SearchDataType.DateTime },
             };
             searchDataSchemaList.AddRange(_InitAttachmentSearchSchema(prefix, "association"));
             searchDataSchemaList.AddRange(allSchemas.SelectMany(x => _InitMetadataSearchSchema(prefix, x)));
@@ -269,7 +269,7 @@ namespace CYLAREX.VALRINEX.Hub
 
         private List<SearchDataSchema> _InitAttachmentSearchSchema(string prefix, string name) => new()
         {
-            new () { name=$"Total count of {name} attachments", key=$"{prefix}:attachment:{{attachmentType}}:count", type=SearchDataType.Number },
+            new () { name=$"Total count of {name} attachments", key=$"{prefix}:attachment:{{attachmentType}}:count", type=SearchDataType.Int32 },
             new () { name=$"Total content length of {name} attachments", key=$"{prefix}:attachment:{{attachmentType}}:totalContentLength", type=SearchDataType.Double },
         };
 
@@ -306,7 +306,7 @@ namespace CYLAREX.VALRINEX.Hub
             if (schema.type.HasValue)
             {
                 var searchDataType = schema.type.Value.SearchDataType();
-                if (searchDataType != SearchDataType.Unknown)
+                if (searchDataType != SearchDataType.Unsupported)
                 {
                     var key = $"{prefix}:metadata:{schema.key}";
                     var searchDataSchema = ToSearchDataSchema(schema, key, searchDataType);
@@ -320,7 +320,7 @@ namespace CYLAREX.VALRINEX.Hub
                             // The clone is assumed to carry a type, since the non-null assertion
                             // would throw otherwise.
                             var firstElementSearchDataType = searchSchemaForFirstElement.type!.Value.SearchDataType();
-                            if (firstElementSearchDataType != SearchDataType.Unknown)
+                            if (firstElementSearchDataType != SearchDataType.Unsupported)
                             {
                                 var searchDataSchemaForFirstElement = ToSearchDataSchema(searchSchemaForFirstElement, $"{key}:0", firstElementSearchDataType);
                                 searchSchemas.Add(searchDataSchemaForFirstElement);
