@@ -1,7 +1,4 @@
 using System.Text.Json;
-using EH.Common;
-using EH.Common.Jsonify;
-using EH.Common.Extensions;
 using Couchbase.Lite;
 using CYLAREX.EDIUS.Hub.Models;
 
@@ -16,7 +13,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
     {
         public SyncContextCBLConverter()
         {
-            SetModel = (dict, m, options) =>
+            SetModel = (dict, m, _, options) =>
             {
                 // The state enum goes through the enum-specific setter, and GetModel reads it back
                 // as SyncState.
