@@ -4,6 +4,7 @@ using System.Text.Encodings.Web;
 using EHServiceUtility;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
+using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.TestHost;
@@ -39,6 +40,7 @@ public sealed class AssetStoreFactory : WebApplicationFactory<CYLAREX.EDIUS.Hub.
         }));
         builder.ConfigureTestServices(services =>
         {
+            services.AddSingleton<IStartupFilter, LoopbackRemoteAddress>();
             services.Configure<AuthenticationOptions>(o =>
             {
                 foreach (var scheme in o.Schemes.Where(x => x.Name == "Bearer"))
@@ -68,6 +70,23 @@ public sealed class AssetStoreFactory : WebApplicationFactory<CYLAREX.EDIUS.Hub.
         base.Dispose(disposing);
         try { Directory.Delete(Root, true); } catch { }
     }
+}
+
+/// <summary>
+/// The in-memory server leaves the remote address empty; Kestrel always has one, and the request
+/// log of the exception middleware prints it.
+/// </summary>
+public class LoopbackRemoteAddress : IStartupFilter
+{
+    public Action<IApplicationBuilder> Configure(Action<IApplicationBuilder> next) => app =>
+    {
+        app.Use((context, nextMw) =>
+        {
+            context.Connection.RemoteIpAddress ??= IPAddress.Loopback;
+            return nextMw(context);
+        });
+        next(app);
+    };
 }
 
 public class TestAuthHandler : AuthenticationHandler<JwtBearerOptions>

@@ -21,9 +21,9 @@ public class AssetStoreTests
 
     static JsonObject NewAsset(string uri, string title) => new()
     {
-        ["assetType"] = "Original",
+        ["assetType"] = "Media",
         ["metadata"] = new JsonObject { ["properties"] = new JsonArray(new JsonObject { ["key"] = "title", ["type"] = "String", ["value"] = title }) },
-        ["associations"] = new JsonArray(new JsonObject { ["type"] = "Original", ["state"] = "Online", ["uri"] = uri }),
+        ["associations"] = new JsonArray(new JsonObject { ["type"] = "Original", ["state"] = "Ready", ["uri"] = uri }),
     };
 
     static async Task<JsonObject> Json(HttpResponseMessage res)
@@ -39,6 +39,12 @@ public class AssetStoreTests
         Assert.True(res.IsSuccessStatusCode, $"{(int)res.StatusCode}: {text}");
         return JsonNode.Parse(text)!;
     }
+
+    static JsonObject UriQuery(string uri) => new()
+    {
+        ["query"] = new JsonObject { ["eq"] = new JsonObject { ["association:Original:uri"] = uri } },
+        ["maxResults"] = 10,
+    };
 
     static StringContent Patch(string json) => new(json, Encoding.UTF8, "application/json-patch+json");
 
@@ -107,11 +113,11 @@ public class AssetStoreTests
     {
         var (client, asset) = await CreateAsset("clipped.mxf");
         var id = (string)asset["id"]!;
-        var clip = await Json(await client.PostAsJsonAsync(Base + $"clips?assetId={id}", new JsonObject { ["clipType"] = "Source", ["sourceId"] = id }));
+        var clip = await Json(await client.PostAsJsonAsync(Base + $"clips?assetId={id}", new JsonObject { ["clipType"] = "Media", ["sourceId"] = id }));
         var clipId = (string)clip["id"]!;
         Assert.Equal(id, (string)(await Json(await client.GetAsync(Base + $"clips/{clipId}")))["assetId"]!);
 
-        var marker = await Json(await client.PostAsJsonAsync(Base + $"markers?clipId={clipId}", new JsonObject { ["markerType"] = "Comment", ["comment"] = "look here" }));
+        var marker = await Json(await client.PostAsJsonAsync(Base + $"markers?clipId={clipId}", new JsonObject { ["markerType"] = "Marker", ["comment"] = "look here" }));
         var got = await Json(await client.GetAsync(Base + $"markers/{marker["id"]}"));
         Assert.Equal("look here", (string)got["comment"]!);
         Assert.Equal(clipId, (string)got["clipId"]!);
@@ -123,7 +129,7 @@ public class AssetStoreTests
         var (client, asset) = await CreateAsset("assoc.mxf");
         var id = (string)asset["id"]!;
         var assoc = await Json(await client.PostAsJsonAsync(Base + $"associations?assetId={id}",
-            new JsonObject { ["type"] = "Proxy", ["state"] = "Online", ["uri"] = Uri("assoc-proxy.mp4") }));
+            new JsonObject { ["type"] = "Proxy", ["state"] = "Ready", ["uri"] = Uri("assoc-proxy.mp4") }));
         var found = (await JsonAny(await client.GetAsync(Base + $"associations?associationUri={System.Uri.EscapeDataString(Uri("assoc-proxy.mp4"))}"))).AsArray();
         Assert.Equal((string)assoc["id"]!, (string)Assert.Single(found)!["id"]!);
     }
@@ -147,7 +153,7 @@ public class AssetStoreTests
         var (client, _) = await CreateAsset("grouped.mxf");
         var res = await Json(await client.PostAsJsonAsync(Base + "assets/_search/group",
             JsonNode.Parse("""{"groupBy":["asset:type"],"maxResults":10}""")));
-        var original = res["results"]!.AsArray().Single(x => (string)x!["value"]![0]! == "Original");
+        var original = res["results"]!.AsArray().Single(x => (string)x!["value"]![0]! == "Media");
         Assert.True((int)original!["count"]! >= 1);
     }
 
@@ -173,13 +179,15 @@ public class AssetStoreTests
         var (client, a) = await CreateAsset("twice.mxf");
         var b = await Json(await client.PostAsJsonAsync(Base + "assets", NewAsset(Uri("twice.mxf"), "twice")));
         var conflicts = await Json(await client.PostAsJsonAsync(Base + "assets/_search/uri-conflicts",
-            JsonNode.Parse($$"""{"query":{"eq":{"association:Original:uri":"{{Uri("twice.mxf")}}"}},"maxResults":10}""")));
+            UriQuery(Uri("twice.mxf"))));
         Assert.Equal(2, (int)Assert.Single(conflicts["results"]!.AsArray())!["count"]!);
 
-        var merged = await Json(await client.PostAsJsonAsync(Base + "assets/_merge", new JsonObject { ["assetIds"] = new JsonArray((string)a["id"]!, (string)b["id"]!) }));
-        Assert.Contains((string)b["id"]!, merged["aliasIds"]!.AsArray().Select(x => (string)x!));
+        await Json(await client.PostAsJsonAsync(Base + "assets/_merge", new JsonObject { ["assetIds"] = new JsonArray((string)a["id"]!, (string)b["id"]!) }));
+        var main = await Json(await client.GetAsync(Base + $"assets/{b["id"]}"));   // the alias stands for the main asset
+        Assert.Equal((string)a["id"]!, (string)main["id"]!);
+        Assert.Contains((string)b["id"]!, main["aliasIds"]!.AsArray().Select(x => (string)x!));
         var after = await Json(await client.PostAsJsonAsync(Base + "assets/_search/uri-conflicts",
-            JsonNode.Parse($$"""{"query":{"eq":{"association:Original:uri":"{{Uri("twice.mxf")}}"}},"maxResults":10}""")));
+            UriQuery(Uri("twice.mxf"))));
         Assert.Empty(after["results"]!.AsArray());
     }
 
@@ -215,6 +223,8 @@ public class AssetStoreTests
         var client = await factory.ReadyClient();
         var project = await Json(await client.PostAsJsonAsync(Base + "projects", new JsonObject
         {
+            ["id"] = Guid.NewGuid().ToString("N"),
+            ["rev"] = null,
             ["metadata"] = new JsonObject { ["properties"] = new JsonArray(new JsonObject { ["key"] = "title", ["type"] = "String", ["value"] = "proj" }) },
         }));
         var got = await Json(await client.GetAsync(Base + $"projects/{project["id"]}"));

@@ -21,7 +21,7 @@ namespace CYLAREX.EDIUS.Hub.Models
     [AssetStoreDocType(AssetStoreDocType.Asset)]
     [ChangeType(ChangeType.Asset)]
     [SwaggerSchemaFilter(typeof(AssetSchemaFilter))]
-    public class Asset : IAssetDocument, IMetadataHolder, IAssociationHolder, IClipHolder, IAttachmentHolder, IDeepEquatable<Asset>, IDeepCloneable<Asset>
+    public class Asset : IAssetDocument, IMetadataHolder, IAssociationHolder, IClipHolder, IAttachmentHolder, IRelationHolder, IDeepEquatable<Asset>, IDeepCloneable<Asset>
     {
         /// <summary>
         /// Compares every serialized field; collections of associations, clips, relations and

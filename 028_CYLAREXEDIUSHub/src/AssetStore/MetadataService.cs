@@ -157,6 +157,7 @@ public static class MetadataServiceExtensions
     {
         MetadataSchemaDocument ret = new MetadataSchemaDocument
         {
+            id = (doc1 ?? doc2)?.id!,
             schemas = new List<MetadataSchema>(),
             modified = DateTime.UtcNow,
         };

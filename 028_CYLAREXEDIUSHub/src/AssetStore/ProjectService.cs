@@ -35,7 +35,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
     {
         var assetIds = projOperator._ValidateProjectAsset(projectId, projectRev, proj).Select(x => x.id).ToArray();
 
-        var docs = await assetRepo.GetDocumentsAsync<Asset>(assetIds, GetDocFlags.None);
+        var docs = await assetRepo.GetDocumentsAsync<Asset>(assetIds, GetDocFlags.NoThrowNotFound);
         // The null-safe checks let any entry without a model fall out of all three lists.
         var tlseqAssets = docs.Where(x => x?.model?.assetType == AssetType.TLSequence ? true : false).ToList();
         var binAssets = docs.Where(x => x?.model?.assetType == AssetType.Bin ? true : false).ToList();
@@ -57,7 +57,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
             var projAssets = projOperator._ConvertProjectToAssets(project);
             var allAssets = projAssets.CombineAssets().ToList();
             var allAssetIds = allAssets.Select(x => x.id).ToArray();
-            var allDocs = context.GetDocuments<Asset>(allAssetIds, GetDocFlags.None);
+            var allDocs = context.GetDocuments<Asset>(allAssetIds, GetDocFlags.NoThrowNotFound);
             using (var scopedDoc = new ScopedMultiDisposer(allDocs))
             {
 
@@ -102,7 +102,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
     }
     public async Task<bool> ExistProject(string projectId)
     {
-        var proj = await assetRepo.GetModelAsync<Asset>(projectId, GetDocFlags.None).ConfigureAwait(false);
+        var proj = await assetRepo.GetModelAsync<Asset>(projectId, GetDocFlags.NoThrowNotFound).ConfigureAwait(false);
         // Missing documents and non-project assets both count as not existing.
         return (proj is not null && proj.IsProject) ? true : false;
     }
@@ -435,7 +435,7 @@ public partial class ProjectService : ChangeNotifyHelper, IProjectService
             var (updatedProject, changes) = projOperator._PatchItems(context, patchProject, items, currentProject, SaveDocFlags.None, DeleteDocFlags.None);
 
             //Results
-            result = items.Select(x => new Bin { id = x.Id!, rev = x.doc.model.rev, modified = x.doc.model.modified }).ToList();
+            result = items.Select(x => new Bin { id = x.Id!, rev = x.doc.model.rev, parentId = null!, modified = x.doc.model.modified }).ToList();
 
             List<Change> clipMoveChanges = new();
             // Each move is reported as a Remove tagged with the source bin, then a Create tagged

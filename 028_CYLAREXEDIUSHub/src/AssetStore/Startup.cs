@@ -15,7 +15,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
-using CYLAREX.EDIUS.Hub.CBL.Models;
 using Microsoft.IdentityModel.Tokens;
 using System.Net.Http;
 using System.IdentityModel.Tokens.Jwt;
@@ -45,8 +44,11 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             services.AddResponseCompression();
 
             services
-                .AddControllers(_ =>
+                .AddControllers(o =>
                 {
+                    // Query parameters and model members without '?' are optional to the
+                    // controllers (they test them for null); only [Required] ones are required.
+                    o.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true;
                 })
                 .AddJsonOptions(t =>
                 {
