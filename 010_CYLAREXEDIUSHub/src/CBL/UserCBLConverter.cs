@@ -15,7 +15,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
             SetModel = (dict, m, _, ctx) => 
             {
                 dict
-                    .SetEnum(IdentityDocType.User)
+                    .SetEnum("docType", IdentityDocType.User)
                     .SetOrRemove(CBLProperties.created, m.created)
                     .SetOrRemove(CBLProperties.modified, m.modified)
                     .SetOrRemove(CBLProperties.name, m.name)                        

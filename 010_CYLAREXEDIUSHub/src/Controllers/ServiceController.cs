@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 
 using Swashbuckle.AspNetCore.Annotations;
-using EH.Common;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Authorization;
 using OpenIddict.Abstractions;

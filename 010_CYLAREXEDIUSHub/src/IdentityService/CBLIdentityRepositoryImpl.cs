@@ -111,13 +111,13 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             where T : class, Hub.Models.IIdentityDocument
         {
             if (string.IsNullOrEmpty(docId))
-                throw new EHubException(EHubError.InvalidParameterValue);
+                throw new EHubException(EHubError.InvalidArg);
             var dbDoc = identityDB!.GetDocument(docId);
             if (dbDoc == null)
             {
                 if (allowNotFound)
                     return (null, null);
-                throw new EHubException(EHubError.IdentityUserNotFound, $"User id '{docId}' is not found.");
+                throw new EHubException(EHubError.NotFound, $"User id '{docId}' is not found.");
             }
             var model = dbDoc.CBLDocToModel<T>();
             var type = dbDoc.GetNullableEnum<Hub.Models.IdentityDocType>("docType");
@@ -125,7 +125,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             {
                 using (dbDoc)
                 {
-                    throw new EHubException(EHubError.WrongConversion);
+                    throw new EHubException(EHubError.InvalidArg);
                 }
             }
             return (dbDoc, model);
@@ -180,7 +180,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             where T : class, Hub.Models.IIdentityDocument
         {
             if (!string.IsNullOrEmpty(model.rev) && dbDoc.RevisionID != model.rev)
-                throw new EHubException(EHubError.IdentityUserConflict, $"Revision '{model.rev}' is not matched.");
+                throw new EHubException(EHubError.Conflict, $"Revision '{model.rev}' is not matched.");
             return _UpdateDocument(context, ctxModified, dbDoc, model);
         }
 
@@ -195,7 +195,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             using(dbDoc)
             {
                 if (!string.IsNullOrEmpty(docRev) && dbDoc!.RevisionID != docRev)
-                    throw new EHubException(EHubError.IdentityUserConflict, $"Revision '{docRev}' is not matched.");
+                    throw new EHubException(EHubError.Conflict, $"Revision '{docRev}' is not matched.");
 
                 var model = jsonPatchSvc.ApplyJsonPatch(formerModel!, patch);
                 (var operation, formerModel) = _UpdateDocument(context, ctxModified, dbDoc!, model);

@@ -1,9 +1,7 @@
 using Couchbase.Lite;
 using Couchbase.Lite.Logging;
 using Couchbase.Lite.Query;
-using EH.Common.CBL;
 using EHServiceUtility;
-using CYLAREX.EDIUS.Hub.Logger;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Repository;
 using Microsoft.AspNetCore.Identity;

@@ -20,31 +20,40 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
     {
         public static readonly IdentityServiceEventSource Instance = new();
 
-        [Event(1, Level = EventLevel.Critical, Channel = EventChannel.Admin, Keywords = Keywords.EHUB_Log_Diagnostics, Task = Tasks.Identity)]
+        public class EventID
+        {
+            public const int Critical = 1;
+            public const int Error = 2;
+            public const int Warning = 3;
+            public const int Informational = 4;
+            public const int Verbose = 5;
+        }
+
+        [Event(1, Level = EventLevel.Critical, Channel = EventChannel.Admin, Keywords = Keywords.Diagnostic, Task = Task.IdentityService)]
         public void WriteCritical(string message)
         {
             WriteEvent(EventID.Critical, message ?? "");
         }
 
-        [Event(2, Level = EventLevel.Error, Channel = EventChannel.Admin, Keywords = Keywords.EHUB_Log_Diagnostics, Task = Tasks.Identity)]
+        [Event(2, Level = EventLevel.Error, Channel = EventChannel.Admin, Keywords = Keywords.Diagnostic, Task = Task.IdentityService)]
         public void WriteError(string message)
         {
             WriteEvent(EventID.Error, message ?? "");
         }
 
-        [Event(3, Level = EventLevel.Warning, Channel = EventChannel.Admin, Keywords = Keywords.EHUB_Log_Diagnostics, Task = Tasks.Identity)]
+        [Event(3, Level = EventLevel.Warning, Channel = EventChannel.Admin, Keywords = Keywords.Diagnostic, Task = Task.IdentityService)]
         public void WriteWarning(string message)
         {
             WriteEvent(EventID.Warning, message ?? "");
         }
 
-        [Event(4, Level = EventLevel.Informational, Channel = EventChannel.Admin, Keywords = Keywords.EHUB_Log_Diagnostics, Task = Tasks.Identity)]
+        [Event(4, Level = EventLevel.Informational, Channel = EventChannel.Admin, Keywords = Keywords.Diagnostic, Task = Task.IdentityService)]
         public void WriteInformational(string message)
         {
             WriteEvent(EventID.Informational, message ?? "");
         }
 
-        [Event(5, Level = EventLevel.Verbose, Channel = EventChannel.Admin, Keywords = Keywords.EHUB_Log_Diagnostics, Task = Tasks.Identity)]
+        [Event(5, Level = EventLevel.Verbose, Channel = EventChannel.Admin, Keywords = Keywords.Diagnostic, Task = Task.IdentityService)]
         public void WriteVerbose(string message)
         {
             WriteEvent(EventID.Verbose, message ?? "");

@@ -1,4 +1,5 @@
 using CYLAREX.EDIUS.Hub.Models;
+using CYLAREX.EDIUS.Hub.Repository;
 using System;
 using System.Collections.Generic;
 using System.Text.Json;

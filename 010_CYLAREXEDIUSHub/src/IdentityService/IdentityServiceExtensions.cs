@@ -23,8 +23,8 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             // CBL
             services.AddCBLConfig(
                     serviceDataDirName: serviceDataDirName,
-                    currentDataVersions: DBSchemaVersionDefinition.IdentityService.CurrentDataVersions,
-                    noBackupVerions: DBSchemaVersionDefinition.IdentityService.NoBackupVerions
+                    versions: DBSchemaVersionDefinition.IdentityService.CurrentDataVersions,
+                    noBackupVersions: DBSchemaVersionDefinition.IdentityService.NoBackupVerions
                 )
                 .AddSingleton<ICBLFactory, CBLFactory>()
                 .AddTransient<IDBDataMigration, CBLDBDataMigration>()

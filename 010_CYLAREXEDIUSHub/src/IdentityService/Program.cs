@@ -1,5 +1,4 @@
 using EHServiceUtility;
-using CYLAREX.EDIUS.Hub.Logger;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -31,7 +30,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
                     // ref.
                     // https://learn.microsoft.com/ja-jp/dotnet/core/extensions/configuration-providers
                     config.SetBasePath(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName));
-                    config.SetSettingJson(serviceEnum.IdentityService, "appsettings.json");
+                    config.SetSettingJson(serviceEnum.Identity, "appsettings.json");
                     SettingsHelper.AddServerSettingsFile(config);
                     // Added last so the hub server values and command-line arguments override the
                     // JSON files read before them.

@@ -1,8 +1,5 @@
 using Couchbase.Lite;
-using EH.Services.Authentication;
 using CYLAREX.EDIUS.Hub.CBL;
-using CYLAREX.EDIUS.Hub.CBL.Models;
-using CYLAREX.EDIUS.Hub.Common;
 using CYLAREX.EDIUS.Hub.Models;
 using Microsoft.AspNetCore.Authentication.Negotiate;
 using Microsoft.AspNetCore.Builder;
@@ -123,7 +120,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             var msgBufferBaseUrl = Configuration.GetValue<string>("MessageServiceBaseUrl");
             // Falls back to the locally derived message service address only when the key is
             // absent from configuration.
-            if (msgBufferBaseUrl == null) msgBufferBaseUrl = EHServiceUtil.GetBaseUrl(serviceEnum.eMESSAGE, true);
+            if (msgBufferBaseUrl == null) msgBufferBaseUrl = EHServiceUtil.GetBaseUrl(serviceEnum.Message, true);
             services.AddMessageServiceClient(msgBufferBaseUrl);
             services.AddChangeNotification<IdentityChangeTag>("eh-identity-change");
             services.AddScoped<ISyncTargetService, SyncTargetService>();
@@ -236,12 +233,12 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
                            .UseDbContext<DbContext>();
 
                     // Enable Quartz.NET integration.
-                    options.UseQuartz();
+                    options.UseQuartz()
 
                     // Entries younger than two hours are kept by the pruning job even when they
                     // are already expired or revoked.
-                    options.SetMinimumAuthorizationLifespan(TimeSpan.FromHours(2));
-                    options.SetMinimumTokenLifespan(TimeSpan.FromHours(2));
+                           .SetMinimumAuthorizationLifespan(TimeSpan.FromHours(2))
+                           .SetMinimumTokenLifespan(TimeSpan.FromHours(2));
 
                     options.ReplaceApplicationManager(typeof(CustomApplicationManager<>));
                 })

@@ -33,7 +33,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
                 if (doc?.model == null) {
                     var user = new User() { id = id, name = name, created = context.Modified, modified = context.Modified };
                     var ret = context.CreateDocument(user);
-                    var changes = ChangeExtensions.GetChangeForDocument(user, ChangeOperation.insert, ret, null);
+                    var changes = ChangeExtensions.GetChangeForDocument(user, ChangeOperation.Create, ret, null);
                     _changeBuffer.Push(changes);
                 } else if (doc.model.name != name) {
                     // The original created time is kept and only modified moves to the batch time.
@@ -41,7 +41,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
                     // 退避しているとはいえ、直前に取得した量のモデルと違っているかもしれない。
                     // Model Operational Transformation (Model OT)
                     var ret = context.UpdateDocument(doc.dbDoc, user);
-                    var changes = ChangeExtensions.GetChangeForDocument(user, ChangeOperation.update, ret.Item1, ret.Item2);
+                    var changes = ChangeExtensions.GetChangeForDocument(user, ChangeOperation.Update, ret.Item1, ret.Item2);
                     _changeBuffer.Push(changes);
                 }
             });
@@ -64,20 +64,20 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
         {
             // The route id must match the body id, so a request cannot write one user under
             // another user's id.
-            if (id == null || model == null || id != model.id) { throw new EHubException(EHubError.BadRequest); }
+            if (id == null || model == null || id != model.id) { throw new EHubException(EHubError.InvalidArg); }
             await _repo.InBatchAsync(context => {
                 // トランザクションの中で取得しているので、同一性を保証できます。
                 using var doc = _repo.GetDocument<User>(id, true);
                 // Acts as an upsert: a missing user is created from the supplied model as given.
                 if (doc?.model == null) {
                     var ret = context.CreateDocument(model);
-                    var changes = ChangeExtensions.GetChangeForDocument(model, ChangeOperation.insert, ret, null);
+                    var changes = ChangeExtensions.GetChangeForDocument(model, ChangeOperation.Create, ret, null);
                     _changeBuffer.Push(changes);
                 } else {
                     // 退避しているとはいえ、直前に取得した量のモデルと違っているかもしれない。
                     // Model Operational Transformation (Model OT)
                     var ret = context.UpdateDocument(doc.dbDoc, model);
-                    var changes = ChangeExtensions.GetChangeForDocument(model, ChangeOperation.update, ret.Item1, ret.Item2);
+                    var changes = ChangeExtensions.GetChangeForDocument(model, ChangeOperation.Update, ret.Item1, ret.Item2);
                     _changeBuffer.Push(changes);
                 }
             });
@@ -98,7 +98,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
                 // Captured inside the batch because the lambda's result cannot be returned through
                 // InBatchAsync.
                 model = ret.Item3;
-                var changes = ChangeExtensions.GetChangeForDocument(ret.Item3, ChangeOperation.update, ret.Item1, ret.Item2);
+                var changes = ChangeExtensions.GetChangeForDocument(ret.Item3, ChangeOperation.Update, ret.Item1, ret.Item2);
                 _changeBuffer.Push(changes);
             });
             return model;
@@ -109,7 +109,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             await _repo.InBatchAsync(context => {
                 // トランザクションの中で取得しているので、同一性を保証できます。
                 var ret = context.DeleteDocument<User>(id);
-                var changes = ChangeExtensions.GetChangeForDocument(ret.Item2, ChangeOperation.delete, ret.Item1, null);
+                var changes = ChangeExtensions.GetChangeForDocument(ret.Item2, ChangeOperation.Delete, ret.Item1, null);
                 _changeBuffer.Push(changes);
             });
         }
@@ -132,7 +132,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
                 foreach (var operation in bulkReq.operations) {
                     var userResult = new DocResult<User>() { ope = operation.ope, id = operation.id };
                     switch (operation.ope) {
-                    case DocOperationType.find:
+                    case DocOperationType.Get:
                         var doc = _repo.GetDocument<User>(operation.id, true);
                         // Throws if the repository returns null for the document lookup.
                         using (doc.dbDoc) { userResult.doc = doc.model; }

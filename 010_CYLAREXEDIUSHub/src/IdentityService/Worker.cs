@@ -1,5 +1,4 @@
 using EHServiceUtility;
-using EHUtil;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Repository;
 using Microsoft.AspNetCore.Authorization;
@@ -108,7 +107,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
                 }, cancellationToken);
 
                 // Load OidcClients.json
-                string folder = EHServiceUtil.GetProgramDataServiceFolder(serviceEnum.identity);
+                string folder = EHServiceUtil.GetProgramDataServiceFolder(serviceEnum.Identity);
 
                 // A missing or unreadable file yields null, which simply skips this block.
                 var archive = LoadOidcClients(Path.Combine(folder, "OidcClients.json"));
