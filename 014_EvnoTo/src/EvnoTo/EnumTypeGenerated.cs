@@ -537,4 +537,34 @@ namespace EvnoTo
         LrdWhiteBalanceOption_Auto = 2,
         LrdWhiteBalanceOption_Manual = 4,
     }
+
+    public enum AssetCompareFlag {
+    }
+
+    public enum CtsBackgroundJobManagerCallbackType {
+    }
+
+    public enum CtsBackgroundJobManagerState {
+    }
+
+    public enum CtsBackgroundJobState {
+    }
+
+    public enum CtsBackgroundJobType {
+    }
+
+    public enum CtsField {
+    }
+
+    public enum CtsMatteType {
+    }
+
+    /// <summary>
+    /// Little-endian FOURCC codes of the pix buffers: 'BGR3', 'BGRX' and 'BGRA'.
+    /// </summary>
+    public enum CtsFOURCC {
+        CTS_VIDEOCODEC_RGB = 0x33524742,
+        CTS_VIDEOCODEC_RGBA32 = 0x58524742,
+        CTS_VIDEOCODEC_RGBA32_PR = 0x41524742,
+    }
 }
