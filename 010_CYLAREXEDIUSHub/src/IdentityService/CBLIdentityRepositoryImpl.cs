@@ -211,7 +211,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
         {
             if (dbDoc == null)
                 throw new ArgumentException();
-            context.Delete(dbDoc, model);
+            context.Delete(dbDoc, model, null);
             return new CBLRepoOperationResult(true, dbDoc.Sequence);
         }
 
