@@ -1,5 +1,4 @@
 using EHServiceUtility;
-using CYLAREX.EDIUS.Hub.Backend;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.ApiGateway;
 using Microsoft.Extensions.Hosting;
@@ -68,7 +67,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                     var lastNodeStatus = await nlb.StartWorkingWithNLB(queue, lastSetting, true, stoppingToken).ConfigureAwait(false);
                     // Primary server alignment with peers is done only when this node runs but NLB
                     // is not configured, because with NLB the cluster events handle it.
-                    if (lastNodeStatus == NlbUtil.Code.Running && !lastSetting.IsNLBEnabled())
+                    if (lastNodeStatus == NlbUtil.Code.Invalid && !lastSetting.IsNLBEnabled())
                     {
                         // If nlb.StartWorkingWithNLB throws an exception, this operation will not be executed.
                         await OnStartupWoNLB(lastSetting, stoppingToken).ConfigureAwait(false);
@@ -117,7 +116,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                             var current = item.node;
                             // Time-out polls carry no new state, so they neither trigger handling
                             // nor overwrite the last known node status.
-                            if (current.StatusCode != NlbUtil.Code.TimeOut)
+                            if (current.StatusCode != NlbUtil.Code.WLBS_TIMEOUT)
                             {
                                 // The previous status is passed before it is updated, so the
                                 // handler can act on the transition.

@@ -118,14 +118,14 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         {
             return
                 [
-                (EHServiceUtility.serviceEnum.RENDER, stat.localServices.renderService),
-                (EHServiceUtility.serviceEnum.ASSET, stat.localServices.assetStore),
-                (EHServiceUtility.serviceEnum.MESSAGE, stat.localServices.messageService),
-                (EHServiceUtility.serviceEnum.CONFIG, stat.localServices.configStore),
-                (EHServiceUtility.serviceEnum.APPLICATIONHOST, stat.localServices.applicationHost),
-                (EHServiceUtility.serviceEnum.IDENTITY, stat.localServices.identityService),
-                (EHServiceUtility.serviceEnum.ASSETADMIN, stat.localServices.assetAdminEngine),
-                (EHServiceUtility.serviceEnum.QUEUE, stat.localServices.queueService)
+                (EHServiceUtility.serviceEnum.Render, stat.localServices.renderService),
+                (EHServiceUtility.serviceEnum.Asset, stat.localServices.assetStore),
+                (EHServiceUtility.serviceEnum.Message, stat.localServices.messageService),
+                (EHServiceUtility.serviceEnum.Config, stat.localServices.configStore),
+                (EHServiceUtility.serviceEnum.Host, stat.localServices.applicationHost),
+                (EHServiceUtility.serviceEnum.Identity, stat.localServices.identityService),
+                (EHServiceUtility.serviceEnum.AssetAdminEngine, stat.localServices.assetAdminEngine),
+                (EHServiceUtility.serviceEnum.Queue, stat.localServices.queueService)
                 ];
         }
 
@@ -136,10 +136,10 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         {
             return
                 [
-                (EHServiceUtility.serviceEnum.RENDER, stat.localServices.renderService),
-                (EHServiceUtility.serviceEnum.ASSET, stat.localServices.assetStore),
-                (EHServiceUtility.serviceEnum.CONFIG, stat.localServices.configStore),
-                (EHServiceUtility.serviceEnum.IDENTITY, stat.localServices.identityService),
+                (EHServiceUtility.serviceEnum.Render, stat.localServices.renderService),
+                (EHServiceUtility.serviceEnum.Asset, stat.localServices.assetStore),
+                (EHServiceUtility.serviceEnum.Config, stat.localServices.configStore),
+                (EHServiceUtility.serviceEnum.Identity, stat.localServices.identityService),
                 ];
         }
     }

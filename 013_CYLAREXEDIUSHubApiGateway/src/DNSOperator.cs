@@ -67,7 +67,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                     var alive = false;
                     {
                         using (var timer = new OnetimeTimerAwaitable())
-                        using (var browseContext = dnsUtil.BrowseService(CommonAttribute.GetStringValue(ServiceNameEnum.CIS_HOST) + ".local", new()
+                        using (var browseContext = dnsUtil.BrowseService(CommonAttribute.GetStringValue(ServiceNameEnum.ApiGatewayServer) + ".local", new()
                         {
                             OnError = err => timer.SetDueTime(0),
                             OnBrowse = svc =>
@@ -133,11 +133,11 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
 
         private DnsUtil.RegisterContext RegisterService(string instanceName, string hostName)
         {
-            var port = EHServiceUtil.GetServicePortSetting(serviceEnum.APIGateway7, true);
-            var address = EHServiceUtil.GetServiceAddressSetting(serviceEnum.APIGateway7);
+            var port = EHServiceUtil.GetServicePortSetting(serviceEnum.Gateway, true);
+            var address = EHServiceUtil.GetServiceAddressSetting(serviceEnum.Gateway);
             // The service type follows the role: CIS_HOST on a server, CIS_CLIENT otherwise, both
             // under ".local".
-            var dns_name = instanceName + "." + CommonAttribute.GetStringValue(apigwHelper.IsRunningOnServer ? ServiceNameEnum.CIS_HOST : ServiceNameEnum.CIS_CLIENT) + ".local";
+            var dns_name = instanceName + "." + CommonAttribute.GetStringValue(apigwHelper.IsRunningOnServer ? ServiceNameEnum.ApiGatewayServer : ServiceNameEnum.ApiGateway) + ".local";
             var context = dnsUtil.RegisterService(dns_name, hostName, address, port);
 
             return context;

@@ -19,8 +19,8 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             var dict = new Dictionary<string, (string, string)>();
             try
             {
-                string ProgramDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                string EdiusFolderInEhFolder = Path.Combine(ProgramDataFolder, EHServiceUtility.EHServiceUtil.gvString, EHServiceUtility.EHServiceUtil.hubString, EHServiceUtility.CommonAttribute.GetStringValue(EHServiceUtility.serviceEnum.ApiGateway)); ;
+                string ProgramDataFolder = EHServiceUtility.EHServiceUtil.ProgramDataFolder;
+                string EdiusFolderInEhFolder = Path.Combine(ProgramDataFolder, EHServiceUtility.EHServiceUtil.gvString, EHServiceUtility.EHServiceUtil.hubString, EHServiceUtility.CommonAttribute.GetStringValue(EHServiceUtility.serviceEnum.Gateway)); ;
                 var strJsonFileInAppData = Path.Combine(EdiusFolderInEhFolder, "ocelot.json");
                 using (StreamReader sr = new StreamReader(strJsonFileInAppData, System.Text.Encoding.UTF8))
                 {

@@ -21,8 +21,8 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             var fileName = "ocelot.json";
             try
             {
-                string ProgramDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                string EdiusFolderInEhFolder = Path.Combine(ProgramDataFolder, EHServiceUtility.EHServiceUtil.gvString, EHServiceUtility.EHServiceUtil.hubString, EHServiceUtility.CommonAttribute.GetStringValue(EHServiceUtility.serviceEnum.ApiGateway)); ;
+                string ProgramDataFolder = EHServiceUtility.EHServiceUtil.ProgramDataFolder;
+                string EdiusFolderInEhFolder = Path.Combine(ProgramDataFolder, EHServiceUtility.EHServiceUtil.gvString, EHServiceUtility.EHServiceUtil.hubString, EHServiceUtility.CommonAttribute.GetStringValue(EHServiceUtility.serviceEnum.Gateway)); ;
                 var exeDirectory = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
                 var strJsonFileInExeDir = Path.Combine(exeDirectory, fileName);
                 var strJsonFileInAppData = Path.Combine(EdiusFolderInEhFolder, fileName);

@@ -47,8 +47,8 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                     useExternHost = true;
                 }
 
-                ushort httpPort = EHServiceUtil.GetServicePortSetting(serviceEnum.EHApiGatewayService);
-                ushort httpsPort = EHServiceUtil.GetServicePortSetting(serviceEnum.EHApiGatewayService, true);
+                ushort httpPort = EHServiceUtil.GetServicePortSetting(serviceEnum.Gateway);
+                ushort httpsPort = EHServiceUtil.GetServicePortSetting(serviceEnum.Gateway, true);
 
                 // open from api-gateway with localhost
                 var uri = $"http://localhost:{httpPort}/edius-hub/apigw/v1/configuration";
@@ -142,7 +142,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 }
                 // The gateway is not one of its own routes, so its ports come from its settings
                 // file instead.
-                serview[serviceEnum.EHApiGatewayService.GetStringValue()] = new JObject()
+                serview[serviceEnum.Gateway.GetStringValue()] = new JObject()
                 {
                     { "Http", httpPort },
                     { "Https", httpsPort }
@@ -180,7 +180,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                                 svrlist.Add($"{EHServiceUtil.IpIntToString(ip)}:{port}");
                             }
                         });
-                        serviceJObj[serviceEnum.EHApiGatewayService.GetStringValue()] = svrlist;
+                        serviceJObj[serviceEnum.Gateway.GetStringValue()] = svrlist;
                         jo["ServerService"] = serviceJObj;
                     }
                     catch { }
@@ -211,18 +211,18 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             // other service gets its Http endpoint changed. The restart only runs when the
             // settings file exists and its port was rewritten; otherwise the response is an empty
             // JSON object.
-            if (SetServicePortSetting(service, port.port, service == serviceEnum.EHRenderService || service == serviceEnum.EHIdentityService))
+            if (SetServicePortSetting(service, port.port, service == serviceEnum.Render || service == serviceEnum.Identity))
             {
                 var serviceNames = new Dictionary<serviceEnum, string>()
                 {
-                    { serviceEnum.EHmessageService, "EHmessageService" },
-                    { serviceEnum.EHAssetStore, "EHAssetStore" },
-                    { serviceEnum.EHConfigStore, "EHConfigStore" },
-                    { serviceEnum.EHApplicationHost, "EHApplicationHost" },
-                    { serviceEnum.EHIdentityService, "EHIdentityService" },
-                    { serviceEnum.EHRenderService, "EHRenderService" },
-                    { serviceEnum.EHApiGatewayService, "EHApiGatewayService" },
-                    { serviceEnum.EHQueueService, "EHQueueService" }
+                    { serviceEnum.Message, "EHmessageService" },
+                    { serviceEnum.Asset, "EHAssetStore" },
+                    { serviceEnum.Config, "EHConfigStore" },
+                    { serviceEnum.Host, "EHApplicationHost" },
+                    { serviceEnum.Identity, "EHIdentityService" },
+                    { serviceEnum.Render, "EHRenderService" },
+                    { serviceEnum.Gateway, "EHApiGatewayService" },
+                    { serviceEnum.Queue, "EHQueueService" }
                 };
 
                 try
@@ -231,7 +231,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                     // The in-memory route configuration is refreshed only for downstream services,
                     // so the gateway's routes pick up the new port. The gateway's own port is read
                     // from its settings when it starts.
-                    if (service != serviceEnum.EHApiGatewayService)
+                    if (service != serviceEnum.Gateway)
                     {
                         ModifyJson.OverwriteMemoryConfig();
                     }
@@ -264,7 +264,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
 
         public static void RestartService(string serviceName)
         {
-            var commP = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            var commP = EHServiceUtil.ProgramDataFolder;
 
             string descPath = Path.Combine(commP, EHServiceUtil.gvString, EHServiceUtil.hubString);
             var restartPath = Path.Combine(descPath, "restart.ps1");

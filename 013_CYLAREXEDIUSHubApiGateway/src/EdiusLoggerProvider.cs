@@ -31,33 +31,35 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
     public class ApiGatewayEventSource : EdiusHubEventSource
     {
         public static readonly ApiGatewayEventSource Instance = new ApiGatewayEventSource();
+        /// <summary>Event ids of the five levels, numbered as the other services' event sources number them.</summary>
+        public enum EventId { Critical = 1, Error, Warning, Information, Verbose }
         [Event((int)EventId.Critical,
-            Level = EventLevel.Critical, Channel = EventChannel.Admin, Task = Tasks.Logging, Keywords = Keywords.Diagnostics)]
+            Level = EventLevel.Critical, Channel = EventChannel.Admin, Task = Task.ApiGateway, Keywords = Keywords.Diagnostic)]
         public void WriteCritical(string message)
         {
             // Null messages are written as empty strings.
             WriteEvent((int)EventId.Critical, message ?? "");
         }
         [Event((int)EventId.Error,
-            Level = EventLevel.Error, Channel = EventChannel.Admin, Task = Tasks.Logging, Keywords = Keywords.Diagnostics)]
+            Level = EventLevel.Error, Channel = EventChannel.Admin, Task = Task.ApiGateway, Keywords = Keywords.Diagnostic)]
         public void WriteError(string message)
         {
             WriteEvent((int)EventId.Error, message ?? "");
         }
         [Event((int)EventId.Warning,
-            Level = EventLevel.Warning, Channel = EventChannel.Admin, Task = Tasks.Logging, Keywords = Keywords.Diagnostics)]
+            Level = EventLevel.Warning, Channel = EventChannel.Admin, Task = Task.ApiGateway, Keywords = Keywords.Diagnostic)]
         public void WriteWarning(string message)
         {
             WriteEvent((int)EventId.Warning, message ?? "");
         }
         [Event((int)EventId.Information,
-            Level = EventLevel.Informational, Channel = EventChannel.Admin, Task = Tasks.Logging, Keywords = Keywords.Diagnostics)]
+            Level = EventLevel.Informational, Channel = EventChannel.Admin, Task = Task.ApiGateway, Keywords = Keywords.Diagnostic)]
         public void WriteInformational(string message)
         {
             WriteEvent((int)EventId.Information, message ?? "");
         }
         [Event((int)EventId.Verbose,
-            Level = EventLevel.Verbose, Channel = EventChannel.Admin, Task = Tasks.Logging, Keywords = Keywords.Diagnostics)]
+            Level = EventLevel.Verbose, Channel = EventChannel.Admin, Task = Task.ApiGateway, Keywords = Keywords.Diagnostic)]
         public void WriteVerbose(string message)
         {
             WriteEvent((int)EventId.Verbose, message ?? "");

@@ -15,12 +15,12 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         {
             if (!ModifyJson.isServer)
             {
-                throw new EHubException(EHubError.NotSupported, "This host is not hub server.");
+                throw new EHubException(EHubError.NotImplemented, "This host is not hub server.");
             }
 
             if (Program.licenseSettings == null)
             {
-                throw new EHubException(EHubError.SomethingHasFailed);
+                throw new EHubException(EHubError.Internal);
             }
 
             // Work on a copy so the host fallback below never writes the request's host into the

@@ -1,4 +1,3 @@
-using EH.Common;
 using EHServiceUtility;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
@@ -21,16 +20,16 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         public static bool isServer = false;
         private static Dictionary<string, EHServiceUtility.serviceEnum> seachItem = new Dictionary<string, EHServiceUtility.serviceEnum>()
         {
-            { "edius-hub/render", EHServiceUtility.serviceEnum.serviceRenderer},
-            { "edius-hub/asset", EHServiceUtility.serviceEnum.serviceAsset},
-            { "edius-hub/message", EHServiceUtility.serviceEnum.serviceMessageLog},
-            { "edius-hub/config", EHServiceUtility.serviceEnum.serviceConfigurator},
-            { "/edius/", EHServiceUtility.serviceEnum.EHInnerAPI},
-            { "/connect/", EHServiceUtility.serviceEnum.serviceIdentity},
-            { "well-known/openid", EHServiceUtility.serviceEnum.serviceIdentity},
-            { "well-known/jwks", EHServiceUtility.serviceEnum.serviceIdentity},
-            { "edius-hub/identity", EHServiceUtility.serviceEnum.serviceIdentity},
-            { "edius-hub/queue", EHServiceUtility.serviceEnum.serviceQueueMngr}
+            { "edius-hub/render", EHServiceUtility.serviceEnum.Render},
+            { "edius-hub/asset", EHServiceUtility.serviceEnum.Asset},
+            { "edius-hub/message", EHServiceUtility.serviceEnum.Message},
+            { "edius-hub/config", EHServiceUtility.serviceEnum.Config},
+            { "/edius/", EHServiceUtility.serviceEnum.Host},
+            { "/connect/", EHServiceUtility.serviceEnum.Identity},
+            { "well-known/openid", EHServiceUtility.serviceEnum.Identity},
+            { "well-known/jwks", EHServiceUtility.serviceEnum.Identity},
+            { "edius-hub/identity", EHServiceUtility.serviceEnum.Identity},
+            { "edius-hub/queue", EHServiceUtility.serviceEnum.Queue}
         };
         /// <summary>
         /// The lock covers only the synchronous start of these async void methods. Work after their
@@ -119,7 +118,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 var key = seachItem.FirstOrDefault(p => template.Contains(p.Key));
                 serviceAddress = EHServiceUtil.GetServiceAddressSetting(key.Value);
                 // The flag passed is true only for the identity and renderer services.
-                servicePort = EHServiceUtil.GetServicePortSetting(key.Value, key.Value == serviceEnum.serviceIdentity || key.Value == serviceEnum.serviceRenderer);
+                servicePort = EHServiceUtil.GetServicePortSetting(key.Value, key.Value == serviceEnum.Identity || key.Value == serviceEnum.Render);
             }
             return (serviceAddress, servicePort);
         }
@@ -131,7 +130,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         public static async void OverwriteMemoryConfig()
         {
             var isRecieveSuccess = false;
-            var recieveUrl = $"http://localhost:{EHServiceUtil.GetServicePortSetting(serviceEnum.serviceApiGw, false)}/edius-hub/apigw/v1/configuration";
+            var recieveUrl = $"http://localhost:{EHServiceUtil.GetServicePortSetting(serviceEnum.Gateway, false)}/edius-hub/apigw/v1/configuration";
             try
             {
                 await Task.Delay(2000);

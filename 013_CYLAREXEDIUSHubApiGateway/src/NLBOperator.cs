@@ -1,7 +1,7 @@
 namespace CYLAREX.EDIUS.Hub.ApiGateway {
     using Newtonsoft.Json.Linq;
 
-    using NlbUtil;
+    using static CYLAREX.EDIUS.Hub.NlbUtil;
 
     using System;
     using System.Diagnostics;
@@ -60,7 +60,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway {
 
             try {
                 if (!isNodeStatusRetrieved) {
-                    var nodes = nlbUtil.GetNodes(clusterIPAddress: sttg.microsoftNLB.clusterIPAddress);
+                    var nodes = nlbUtil.GetNodes(null, sttg.microsoftNLB.clusterIPAddress, null);
 
                     var thisNode = nodes.Find(x => string.Compare(x.ComputerName, apigwHelper.MachineName, true) == 0);
 
@@ -75,7 +75,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway {
                         do {
                             await Task.Delay(1000, stoppingToken).ConfigureAwait(false);
 
-                            nodes = nlbUtil.GetNodes(clusterIPAddress: sttg.microsoftNLB.clusterIPAddress);
+                            nodes = nlbUtil.GetNodes(null, sttg.microsoftNLB.clusterIPAddress, null);
 
                             thisNode = nodes.Find(x => string.Compare(x.ComputerName, apigwHelper.MachineName, true) == 0);
 
@@ -171,7 +171,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway {
         internal Task OnNLBNodeChanged(Node node, NlbUtil.Code lastNodeStatus, HubServerSettings sttg, CancellationToken stoppingToken) {
             // LocalQueryFailure can appear briefly after an NLB operation and does not reflect a
             // real state change.
-            if (node.StatusCode == NlbUtil.Code.LocalQueryFailure) {
+            if (node.StatusCode == NlbUtil.Code.WLBS_IO_ERROR) {
                 // NLB操作をしたときに、インスタンスへのポート割り当て中とかで失敗していることがあるので、何もしない。
 
                 return Task.CompletedTask;
@@ -197,7 +197,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway {
         }
 
         private static bool IsDefaultNode(NlbUtil.Code code) {
-            return code == NlbUtil.Code.Active;    // Active
+            return code == NlbUtil.Code.WLBS_DEFAULT;    // Active
         }
 
         private async Task<HubServer?> GetActualPrimeryServer(NlbUtil.NodeList nodes, HubServerSettings sttg, CancellationToken stoppingToken) {
@@ -289,7 +289,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway {
             var nodes = nlbUtil.GetNodes(null, sttg.microsoftNLB.clusterIPAddress, apigwHelper.MachineName);
 
             // 起動完了待ち。
-            if (nodes.Count > 0 && nodes[0].StatusCode == NlbUtil.Code.StartedAndConverging) {
+            if (nodes.Count > 0 && nodes[0].StatusCode == NlbUtil.Code.WLBS_CONVERGING) {
                 logger.LogInformation("NLB node controller: Wait while converging");
 
                 // There is no timeout here. The wait lasts while the node keeps converging or
@@ -300,7 +300,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway {
                     nodes.Dispose();
 
                     nodes = nlbUtil.GetNodes(null, sttg.microsoftNLB.clusterIPAddress, apigwHelper.MachineName);
-                } while (nodes.Count > 0 && nodes[0].StatusCode == NlbUtil.Code.StartedAndConverging);
+                } while (nodes.Count > 0 && nodes[0].StatusCode == NlbUtil.Code.WLBS_CONVERGING);
 
                 logger.LogInformation("NLB node controller: Converging ended");
             }
@@ -316,41 +316,41 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway {
 
                 // This value stays Successful when no Start or Stop is needed, so only a failed
                 // control call is logged as an error.
-                var control = NlbUtil.Code.Successful;
+                var control = NlbUtil.Code.WLBS_OK;
 
                 // The primary starts its node only from StartableAndConverged. Active and Stopped
                 // are accepted as they are.
                 if (sttg.IsRunningOnPrimaryServer(apigwHelper.MachineName)) {
-                    if (node.StatusCode == NlbUtil.Code.StartableAndConverged) {
+                    if (node.StatusCode == NlbUtil.Code.WLBS_CONVERGED) {
                         logger.LogTrace("NLB node controller: Starting");
 
                         // ノードStart
                         control = nlbUtil.Control(node, "Start");
 
-                        if (control == NlbUtil.Code.Successful) {
+                        if (control == NlbUtil.Code.WLBS_OK) {
                             logger.LogInformation("NLB node controller: Started");
                         }
-                    } else if (node.StatusCode != NlbUtil.Code.Active && node.StatusCode != NlbUtil.Code.Stopped) {
+                    } else if (node.StatusCode != NlbUtil.Code.WLBS_DEFAULT && node.StatusCode != NlbUtil.Code.WLBS_STOPPED) {
                         logger.LogWarning($"NLB node controller: Unexpected status: {node.StatusCode}");
                     }
                 } else {
                     // A non-primary stops its node when it is Active or Stopped.
                     // StartableAndConverged is the expected resting state.
-                    if (node.StatusCode == NlbUtil.Code.Active || node.StatusCode == NlbUtil.Code.Stopped) {
+                    if (node.StatusCode == NlbUtil.Code.WLBS_DEFAULT || node.StatusCode == NlbUtil.Code.WLBS_STOPPED) {
                         logger.LogTrace("NLB node controller: Stopping");
 
                         // ノードSTOP
                         control = nlbUtil.Control(node, "Stop");
 
-                        if (control == NlbUtil.Code.Successful) {
+                        if (control == NlbUtil.Code.WLBS_OK) {
                             logger.LogInformation("NLB node controller: Stopped");
                         }
-                    } else if (node.StatusCode != NlbUtil.Code.StartableAndConverged) {
+                    } else if (node.StatusCode != NlbUtil.Code.WLBS_CONVERGED) {
                         logger.LogWarning($"NLB node controller: Unexpected status: {node.StatusCode}");
                     }
                 }
 
-                if (control != NlbUtil.Code.Successful) {
+                if (control != NlbUtil.Code.WLBS_OK) {
                     logger.LogError($"NLB node controller: Failed to control NLB node: {control}");
                 }
             }

@@ -22,7 +22,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         /// Only set in server mode; stay null otherwise or when their file cannot be parsed.
         /// </summary>
         public static LicenseSettings licenseSettings;
-        public static SyncSettings syncGatewaySettings;
+        public static Models.ApiGateway.SyncSettings syncGatewaySettings;
         public static void Main(string[] args)
         {
             ModifyJson.isServer = false;
@@ -56,7 +56,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                     {
                         var outputExecPath = Path.GetDirectoryName(AppContext.BaseDirectory);
                         config.SetBasePath(outputExecPath);
-                        config.SetSettingJson(serviceEnum.ApiGateway, "appsettings.json");
+                        config.SetSettingJson(serviceEnum.Gateway, "appsettings.json");
                         // Shares ModifyJson.lockObj so copying or upgrading ocelot.json does not
                         // overlap a ModifyJson rewrite.
                         lock (ModifyJson.lockObj)
@@ -127,13 +127,13 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         /// Same pattern as LoadLicenseSettings for syncsettings.json in the SyncGateway data
         /// folder.
         /// </summary>
-        private static SyncSettings LoadSyncGatewaySettings()
+        private static Models.ApiGateway.SyncSettings LoadSyncGatewaySettings()
         {
             var syncGatewayDataFolder = EHServiceUtil.GetProgramDataServiceFolder(serviceEnum.SyncGateway.GetStringValue());
             var syncGatewaySettingsFile = Path.Combine(syncGatewayDataFolder, "syncsettings.json");
             if (!File.Exists(syncGatewaySettingsFile))
             {
-                var defaultSS = new SyncSettings
+                var defaultSS = new Models.ApiGateway.SyncSettings
                 {
                     version = 20211213,
                     syncGateway = new ServerSettings()
@@ -159,7 +159,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 {
                     data = sr.ReadToEnd();
                 }
-                return JsonSerializer.Deserialize<SyncSettings>(data);
+                return JsonSerializer.Deserialize<Models.ApiGateway.SyncSettings>(data);
             }
             catch
             {

@@ -1,5 +1,4 @@
 using CYLAREX.EDIUS.Hub.Models;
-using CYLAREX.MDC.Standard.Extensions;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using System.Net.Mime;
@@ -35,7 +34,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         {
             if (!apigwHelper.IsRunningOnServer)
             {
-                throw new EHubException(EHubError.NotSupported, "This host is not hub server.");
+                throw new EHubException(EHubError.NotImplemented, "This host is not hub server.");
             }
 
             var ignoreSystemStartup = optApigwSttg.CurrentValue.GetIgnoreServerDownAtSystemStartup();

@@ -1,5 +1,4 @@
 using CYLAREX.EDIUS.Hub.Models;
-using CYLAREX.MDC.Standard.Extensions;
 using Microsoft.AspNetCore.Mvc;
 using System.Net.Mime;
 using System.Text.Json;
@@ -38,7 +37,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         {
             if (!apigwHelper.IsRunningOnServer)
             {
-                throw new EHubException(EHubError.NotSupported, "This host is not hub server.");
+                throw new EHubException(EHubError.NotImplemented, "This host is not hub server.");
             }
 
             var svrSttg = await GetServerSettings(since, timeout, cancellation);
@@ -93,7 +92,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         {
             if (!apigwHelper.IsRunningOnServer)
             {
-                throw new EHubException(EHubError.NotSupported, "This host is not hub server.");
+                throw new EHubException(EHubError.NotImplemented, "This host is not hub server.");
             }
 
             var svrSttg = await PatchServerSettings(patch, CancellationToken.None);
@@ -112,7 +111,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 // Explicit null is rejected; an empty string instead clears the primary server.
                 if (patch.primaryServerId.ValueKind == JsonValueKind.Null)
                 {
-                    throw new EHubException(EHubError.InvalidInputFormat);
+                    throw new EHubException(EHubError.InvalidArg);
                 }
 
                 var patch_primaryServerId = patch.primaryServerId.GetString();
@@ -120,7 +119,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 // A non-empty id must name one of the configured servers.
                 if (!string.IsNullOrEmpty(patch_primaryServerId) && svrSttg.FindByServerId(patch_primaryServerId) == null)
                 {
-                    throw new EHubException(EHubError.InvalidInputFormat, $"primaryServerId '{patch_primaryServerId}' is not found in 'servers'.");
+                    throw new EHubException(EHubError.InvalidArg, $"primaryServerId '{patch_primaryServerId}' is not found in 'servers'.");
                 }
 
                 if (patch_primaryServerId != svrSttg.primaryServerId)
@@ -199,7 +198,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 }
                 catch (Exception ex)
                 {
-                    throw new EHubException(EHubError.SomethingHasFailed, "Failed to transfer server settings to other servers", ex);
+                    throw new EHubException(EHubError.Internal, "Failed to transfer server settings to other servers", ex);
                 }
             }
         }

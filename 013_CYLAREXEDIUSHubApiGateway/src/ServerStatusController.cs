@@ -10,7 +10,6 @@ using Microsoft.Extensions.Logging;
 using System.ComponentModel.DataAnnotations;
 using Swashbuckle.AspNetCore.Annotations;
 
-using CYLAREX.MO.Settings.Models;
 using CYLAREX.EDIUS.Hub.Models;
 
 namespace CYLAREX.EDIUS.Hub.ApiGateway
@@ -46,7 +45,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         {
             // Only the hub server keeps a status; other hosts reject the request.
             if (!apigwHelper.IsRunningOnServer)
-                throw new EHubException(EHubError.E_NOT_IMPLEMENTED, "This host is not hub server.");
+                throw new EHubException(EHubError.NotImplemented, "This host is not hub server.");
 
             var r = await GetServerStatus(since, timeout, cancellation);
             return Ok(r);
@@ -105,7 +104,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             [FromBody] HubServerStatusPatch patch)
         {
             if (!apigwHelper.IsRunningOnServer)
-                throw new EHubException(EHubError.E_NOT_IMPLEMENTED, "This host is not hub server.");
+                throw new EHubException(EHubError.NotImplemented, "This host is not hub server.");
 
             var r = await PatchServerStatus(patch, CancellationToken.None);
             return Ok(r);

@@ -72,9 +72,9 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 }
 
                 stat.localServices.identityService.url = new UriBuilder(stat.localServices.identityService.url) {
-                    Port = (int)EHServiceUtil.GetServicePortSetting(serviceEnum.identity, true),
+                    Port = (int)EHServiceUtil.GetServicePortSetting(serviceEnum.Identity, true),
                 }.ToString();
-                stat.localServices.apiGateway.url = EHServiceUtil.GetBaseUrl(serviceEnum.gateway, true);
+                stat.localServices.apiGateway.url = EHServiceUtil.GetBaseUrl(serviceEnum.Gateway, true);
                 stat.localServices.apiGateway.available = HubTimedValue<bool?>.Create(true);
 
                 stat.healthCheckInterval = 3000;

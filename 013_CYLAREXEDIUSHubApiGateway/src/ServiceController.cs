@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using EHApiStartup;
 
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Authorization;
@@ -56,8 +55,8 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                     NotLocalOrRemote = true;
                 }
 
-                var httpPort_Debug = EHServiceUtil.GetServicePortSetting(serviceEnum.eHubApiGateway_debug, false);
-                var httpsPort_Debug = EHServiceUtil.GetServicePortSetting(serviceEnum.eHubApiGateway_debug, true);
+                var httpPort_Debug = EHServiceUtil.GetServicePortSetting(serviceEnum.Gateway, false);
+                var httpsPort_Debug = EHServiceUtil.GetServicePortSetting(serviceEnum.Gateway, true);
                 // Routes are read back from this gateway's own configuration endpoint on the debug
                 // HTTP port.
                 string url = $"http://localhost:{httpPort_Debug}/edius-hub/apigw/v1/configuration";
@@ -134,7 +133,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             }
             // Any failure in reading configuration ends as an internal server error rather than a
             // partial list.
-            throw new EHubException(EHubError.INTERNAL_SERVER_ERROR);
+            throw new EHubException(EHubError.Internal);
         }
     }
     public class ServiceInfo

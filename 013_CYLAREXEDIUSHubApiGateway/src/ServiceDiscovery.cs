@@ -43,10 +43,10 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             try
             {
                 var port = EHServiceUtil.GetServicePortSetting(
-                    serviceEnum.ApiGateway,
+                    serviceEnum.Gateway,
                     true);
-                var addressInt = EHServiceUtil.GetServiceAddressSetting(serviceEnum.ApiGateway);
-                ServiceDiscoveryHelper.RegisterDNSService(ModifyJson.isServer ? ServiceNameEnum.ApiGateway_Server : ServiceNameEnum.ApiGateway_Local,
+                var addressInt = EHServiceUtil.GetServiceAddressSetting(serviceEnum.Gateway);
+                ServiceDiscoveryHelper.RegisterDNSService(ModifyJson.isServer ? ServiceNameEnum.ApiGatewayServer : ServiceNameEnum.ApiGateway,
                     addressInt, port, appLifetime);
             }
             catch

@@ -1,5 +1,4 @@
 using CYLAREX.EDIUS.Hub.Models;
-using EH.Common;
 using EHServiceUtility;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Cors.Infrastructure;
@@ -89,7 +88,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             services.AddAuthentication("Bearer")
                 .AddJwtBearer("Bearer", options =>
                 {
-                    options.Authority = EHServiceUtility.EHServiceUtil.GetBaseUrl(EHServiceUtility.serviceEnum.UserAgentAuth, true);
+                    options.Authority = EHServiceUtility.EHServiceUtil.GetBaseUrl(EHServiceUtility.serviceEnum.Identity, true);
                     options.TokenValidationParameters = new TokenValidationParameters
                     {
                         AudienceValidator = AudienceValidatorDelegate,

@@ -10,15 +10,15 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
     public class SyncController : ControllerBase
     {
         [HttpGet]
-        [ProducesResponseType(typeof(SyncSettings), (int)HttpStatusCode.OK)]
+        [ProducesResponseType(typeof(Models.ApiGateway.SyncSettings), (int)HttpStatusCode.OK)]
         [ApiExplorerSettings(IgnoreApi = true)]
         public async Task<IActionResult> Get()
         {
             if (!ModifyJson.isServer)
-                throw new EHubException(EHubError.E_NOT_IMPLEMENTED, "This host is not hub server.");
+                throw new EHubException(EHubError.NotImplemented, "This host is not hub server.");
 
             if (Program.syncGatewaySettings == null)
-                throw new EHubException(EHubError.INTERNAL_SERVER_ERROR);
+                throw new EHubException(EHubError.Internal);
 
             // A copy is changed so the shared settings keep an empty address for later requests.
             var syncSetting = Program.syncGatewaySettings.Duplicate();

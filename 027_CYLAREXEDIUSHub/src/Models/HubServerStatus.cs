@@ -1,3 +1,5 @@
+// Written without nullable context: absent patch members stay null (not required by model binding).
+#nullable disable
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
