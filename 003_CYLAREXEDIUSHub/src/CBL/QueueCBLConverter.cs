@@ -17,7 +17,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
 		public QueueCBLConverter()
 		{
 			((CBLConverter<Queue>)this).SetModel = (dict, m, _, ctx) => dict
-				.SetEnum("docType", QueueDocType.QUEUE)
+				.SetEnum("docType", QueueDocType.Queue)
 				.SetOrRemove(nameof(m.name), m?.name)
 				.SetOrRemove(nameof(m.created), m?.created)
 				.SetOrRemove(nameof(m.modified), m?.modified)

@@ -16,7 +16,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
 		public QueueJobCBLConverter()
 		{
 			((CBLConverter<QueueJob>)this).SetModel = (dict, m, _, ctx) => dict
-				.SetEnum("docType", QueueDocType.JOB)
+				.SetEnum("docType", QueueDocType.QueueJob)
 				.SetOrRemove(nameof(m.name), m?.name)
 				.SetOrRemove(nameof(m.created), m?.created)
 				.SetOrRemove(nameof(m.modified), m?.modified)

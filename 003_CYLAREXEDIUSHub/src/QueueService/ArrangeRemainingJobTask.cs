@@ -1,4 +1,3 @@
-using EH.Models;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
 using Microsoft.Extensions.Logging;
@@ -82,12 +81,12 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                         ope = Operator.Or,
                         children = new List<Operation>
                         {
-                            new Condition{ ope = Operator.Equal,
+                            new Condition{ ope = Operator.Eq,
                                 name = nameof(QueueJob.state),
-                                value = ((QueueJobState)QueueJobState.pending).ObjectToJsonElement() },
-                            new Condition { ope = Operator.Equal,
+                                value = ((QueueJobState)QueueJobState.Waiting).ObjectToJsonElement() },
+                            new Condition { ope = Operator.Eq,
                                 name = nameof(QueueJob.state),
-                                value = ((QueueJobState)QueueJobState.running).ObjectToJsonElement() },
+                                value = ((QueueJobState)QueueJobState.InProgress).ObjectToJsonElement() },
                         },
                     },
                 },

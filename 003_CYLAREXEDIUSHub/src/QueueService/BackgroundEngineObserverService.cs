@@ -1,4 +1,3 @@
-using EH.Models;
 using CYLAREX.EDIUS.Hub.Models;
 using Microsoft.Extensions.Logging;
 using System;

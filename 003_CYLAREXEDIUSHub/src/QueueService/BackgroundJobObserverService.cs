@@ -1,4 +1,3 @@
-using EH.Models;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
 using Microsoft.Extensions.Hosting;
@@ -105,8 +104,8 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                                     ope = Operator.Or,
                                     children = new List<Operation>
                                     {
-                                        new Condition{ ope = Operator.Before, name = nameof(QueueJob.modified), value = sweepDateTime.ObjectToJsonElement()},
-                                        new Condition{ ope = Operator.Before, name = nameof(QueueJob.finished), value = sweepDateTime.ObjectToJsonElement()},
+                                        new Condition{ ope = Operator.Lt, name = nameof(QueueJob.modified), value = sweepDateTime.ObjectToJsonElement()},
+                                        new Condition{ ope = Operator.Lt, name = nameof(QueueJob.finished), value = sweepDateTime.ObjectToJsonElement()},
                                     }
                                 },
                                 new Combination
@@ -114,9 +113,9 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                                     ope = Operator.Or,
                                     children = new List<Operation>
                                     {
-                                        new Condition{ ope = Operator.Equal, name = nameof(QueueJob.state), value = (QueueJobState.success).ObjectToJsonElement()},
-                                        new Condition{ ope = Operator.Equal, name = nameof(QueueJob.state), value = (QueueJobState.failed).ObjectToJsonElement()},
-                                        new Condition{ ope = Operator.Equal, name = nameof(QueueJob.state), value = (QueueJobState.cancelled).ObjectToJsonElement()},
+                                        new Condition{ ope = Operator.Eq, name = nameof(QueueJob.state), value = (QueueJobState.Finished).ObjectToJsonElement()},
+                                        new Condition{ ope = Operator.Eq, name = nameof(QueueJob.state), value = (QueueJobState.Error).ObjectToJsonElement()},
+                                        new Condition{ ope = Operator.Eq, name = nameof(QueueJob.state), value = (QueueJobState.Cancelled).ObjectToJsonElement()},
                                     }
                                 },
                             }

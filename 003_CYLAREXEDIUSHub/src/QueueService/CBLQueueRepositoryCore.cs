@@ -11,6 +11,7 @@ using Microsoft.Extensions.Logging;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
 using CYLAREX.EDIUS.Hub.CBL;
+using CYLAREX.EDIUS.Hub.Repository;
 using CYLAREX.EDIUS.Hub.CBL.Query;
 using CYLAREX.EDIUS.Hub.CBL.Search;
 using Microsoft.AspNetCore.Http;
@@ -146,7 +147,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             if (string.IsNullOrEmpty(docId))
             {
                 // Parameter for docId is null or empty.
-                throw new EHubException(EHubError.InvalidParameter);
+                throw new EHubException(EHubError.InvalidArg);
             }
 
             var doc = _queueDB.GetDocument(docId);
@@ -159,7 +160,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                     return (null, null);
                 }
                 // NotFound is not allowed.
-                throw new EHubException(EHubError.DocumentNotFound);
+                throw new EHubException(EHubError.NotFound);
             }
 
             var m = doc.CBLDocToModel<T>();
@@ -243,7 +244,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             // DocumentNotFound first instead.
             if (dbDoc == null) throw new ArgumentException();
 
-            context.Delete(dbDoc, model);
+            context.Delete(dbDoc, model, null);
 
             return new CBLRepoOperationResult(true, dbDoc.Sequence);
         }
@@ -269,7 +270,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                 {
                     // A mismatched revision is reported as ResourceExists, which callers see as a
                     // conflict.
-                    throw new EHubException(EHubError.ResourceExists, $"Revision '{model.rev}' is not matched.");
+                    throw new EHubException(EHubError.Conflict, $"Revision '{model.rev}' is not matched.");
                 }
             }
 
@@ -326,7 +327,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                     // Revision is specified.
                     if (doc.RevisionID != docRev)
                     {
-                        throw new EHubException(EHubError.ResourceExists, $"Revision '{docRev}' is not matched.");
+                        throw new EHubException(EHubError.Conflict, $"Revision '{docRev}' is not matched.");
                     }
                 }
 
@@ -358,7 +359,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             // stored document.
             if (model.id != immutableId || model.id == null)
             {
-                throw new EHubException(EHubError.InvalidParameter);
+                throw new EHubException(EHubError.InvalidArg);
             }
 
             return model;
@@ -380,7 +381,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             // Documents are loaded lazily per returned id with NotFound disallowed, so a document
             // removed between the id query and enumeration throws DocumentNotFound during
             // iteration.
-            var docs = view.QueryDocIds(query, ordering, startAt: searchParams?.startAt, limit: searchParams?.maxResults)
+            var docs = view.QueryDocIds(query, ordering, null, searchParams?.startAt, searchParams?.maxResults)
                 .Select(x => GetDocument<T>(x, false));
             // The count uses the same filter without startAt or maxResults, so it is the total
             // number of matches, not the page size.

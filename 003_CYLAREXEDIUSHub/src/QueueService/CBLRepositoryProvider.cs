@@ -184,7 +184,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             var view = _factory.CreateView(db,
                 queue.name,
                 locCfg,
-                CBLMapView.Option.DefaultEmittor,
+                CBLMapView.Option.None,
                 queue.schemaVersion.ToString(),
                 indexes,
                 (obj, _, viewOpe) => // 1 object -> n pieces
@@ -239,7 +239,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                 {
                     var e = pi.GetValue(obj);
                     if (e is QueueJobState eof)
-                        muDoc.SetOrRemoveEnum(prefix + pi.Name, eof);
+                        muDoc.SetOrRemoveEnum<QueueJobState>(prefix + pi.Name, eof);
                     continue;
                 }
 
@@ -296,7 +296,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                                 // A number with no schema type is read as a 32-bit signed integer.
                                 // A value that does not fit, or has a fraction, makes GetInt32
                                 // throw.
-                                QueueJobDataType dataType = dataTypeOrNull ?? QueueJobDataType.SInteger;
+                                QueueJobDataType dataType = dataTypeOrNull ?? QueueJobDataType.Int32;
                                 SetNumber(muDoc, dataType, prefix + pi.Name + "/" + key, element.Value);
                             }
                             else if (element.Value.ValueKind is JsonValueKind.True or JsonValueKind.False)
@@ -326,7 +326,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                                         // The schema lookup key joins the object and member names
                                         // with ".". For example, "meta.size".
                                         var dataTypeOrNull = GetDataType(schemas, objkey + "." + key);
-                                        QueueJobDataType dataType = dataTypeOrNull ?? QueueJobDataType.SInteger;
+                                        QueueJobDataType dataType = dataTypeOrNull ?? QueueJobDataType.Int32;
                                         SetNumber(muDoc, dataType, prefix + pi.Name + "/" + objkey + "/" + key, conkey.Value);
                                     }
                                     else if (conkey.Value.ValueKind is JsonValueKind.True or JsonValueKind.False)
@@ -361,21 +361,21 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             // A data type with no case here writes nothing for the field.
             switch (type)
             {
-                case QueueJobDataType.SInteger:
+                case QueueJobDataType.Int32:
                     val = jsonValue.GetInt32();
                     muDoc.SetInt(key, val);
                     break;
-                case QueueJobDataType.UInteger:
+                case QueueJobDataType.UInt32:
                     uVal = jsonValue.GetUInt32();
                     // An unsigned 32-bit value is stored as a long, because its upper range does
                     // not fit in an int.
                     muDoc.SetLong(key, uVal);
                     break;
-                case QueueJobDataType.Long:
+                case QueueJobDataType.Int64:
                     i64Val = jsonValue.GetInt64();
                     muDoc.SetLong(key, i64Val);
                     break;
-                case QueueJobDataType.ULong:
+                case QueueJobDataType.UInt64:
                     u64Val = jsonValue.GetUInt64();
                     // An unsigned 64-bit value can exceed long.MaxValue, so it goes through
                     // StoreAndIndex instead of SetLong.

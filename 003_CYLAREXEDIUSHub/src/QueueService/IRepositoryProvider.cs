@@ -1,4 +1,3 @@
-using EH.Common.CBL;
 using CYLAREX.EDIUS.Hub.Models;
 
 namespace CYLAREX.EDIUS.Hub.QueueService

@@ -70,7 +70,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                         {
                             await _queueService.DeleteQueue(queue.name);
                         }
-                        catch (EHubException ex) when (ex.Error == EHubError.QueueNotFound)
+                        catch (EHubException ex) when (ex.Error == EHubError.NotFound)
                         {
                             _logger.LogWarning("[Queue Migration Process]"
                                 + "\r\nNot found target queue. Continue to migration process."
@@ -79,7 +79,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                         await _queueService.PostQueue(queue);
                     }
                 }
-                catch (EHubException ex) when (ex.Error != EHubError.QueueAlreadyExists)
+                catch (EHubException ex) when (ex.Error != EHubError.Conflict)
                 {
                     throw;
                 }

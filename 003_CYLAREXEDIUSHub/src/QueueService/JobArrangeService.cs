@@ -17,7 +17,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             }
             job.created ??= dateTimeService.UtcNow;
 
-            job.logs = new List<QueueJobLog>() { new QueueJobLog() { state = QueueJobState.Registered, message = GetStateMessage(QueueJobState.Registered) } };
+            job.logs = new List<QueueJobLog>() { new QueueJobLog() { state = QueueJobState.Waiting, message = GetStateMessage(QueueJobState.Waiting) } };
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             {
                 // Cancelling a job that was never queued skips straight to Cancelled, since no
                 // worker holds it to finish the cancel.
-                if (job.state == QueueJobState.Registered && updateJob.state == QueueJobState.Cancelling)
+                if (job.state == QueueJobState.Waiting && updateJob.state == QueueJobState.Cancelling)
                 {
                     job.state = QueueJobState.Cancelled;
                     job.logs ??= new List<QueueJobLog>();
@@ -139,7 +139,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
 
             if (missingFields.Any())
             {
-                throw new EHubException(EHubError.InvalidInput, "Required fields were missing in the contents.\r\nMissing fields:\r\n" + missingFields.Aggregate((r, c) => r + "\r\n" + c));
+                throw new EHubException(EHubError.InvalidArg, "Required fields were missing in the contents.\r\nMissing fields:\r\n" + missingFields.Aggregate((r, c) => r + "\r\n" + c));
             }
         }
 
@@ -151,14 +151,14 @@ namespace CYLAREX.EDIUS.Hub.QueueService
         {
             switch (prevState)
             {
-                case QueueJobState.Registered:
-                    return newState == QueueJobState.Queued || newState == QueueJobState.Cancelling || newState == QueueJobState.Cancelled;
-                case QueueJobState.Queued:
+                case QueueJobState.Waiting:
+                    return newState == QueueJobState.InProgress || newState == QueueJobState.Cancelling || newState == QueueJobState.Cancelled;
+                case QueueJobState.InProgress:
                     // Queued may go back to Registered, which lets a stuck job be re-queued after
                     // a revert.
-                    return newState == QueueJobState.Failed || newState == QueueJobState.Completed || newState == QueueJobState.Cancelling || newState == QueueJobState.Registered;
+                    return newState == QueueJobState.Error || newState == QueueJobState.Finished || newState == QueueJobState.Cancelling || newState == QueueJobState.Waiting;
                 case QueueJobState.Cancelling:
-                    return newState == QueueJobState.Cancelled || newState == QueueJobState.Completed || newState == QueueJobState.Failed;
+                    return newState == QueueJobState.Cancelled || newState == QueueJobState.Finished || newState == QueueJobState.Error;
                 default:
                     return false;
             }
@@ -184,7 +184,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                     // Any other stuck state returns to Registered with progress reset to 0/1.
                     work = new UpdateJob()
                     {
-                        state = QueueJobState.Registered,
+                        state = QueueJobState.Waiting,
                         progress = new Fraction() { denominator = 1, numerator = 0 },
                         message = $"Revert job because job was stuck.",
                     };
@@ -201,17 +201,17 @@ namespace CYLAREX.EDIUS.Hub.QueueService
         {
             switch (value)
             {
-                case QueueJobState.Registered:
+                case QueueJobState.Waiting:
                     return "Registered";
-                case QueueJobState.Queued:
+                case QueueJobState.InProgress:
                     return "Start Process";
                 case QueueJobState.Cancelling:
                     return "Cancelling Process";
-                case QueueJobState.Completed:
+                case QueueJobState.Finished:
                     return "Finish Process";
                 case QueueJobState.Cancelled:
                     return "Finish Cancelling Process";
-                case QueueJobState.Failed:
+                case QueueJobState.Error:
                     return "Failed Process";
                 // Null here makes the log message null for unlisted states.
                 default:

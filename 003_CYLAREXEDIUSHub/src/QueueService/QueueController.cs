@@ -1,5 +1,4 @@
 using CYLAREX.EDIUS.Hub.Models;
-using CYLAREX.EDIUS.Hub.Utils;
 using Microsoft.AspNetCore.Mvc;
 using Swashbuckle.AspNetCore.Annotations;
 using System.ComponentModel.DataAnnotations;

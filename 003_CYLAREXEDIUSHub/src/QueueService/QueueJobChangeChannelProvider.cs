@@ -1,4 +1,3 @@
-using EH.Common.CBL;
 using CYLAREX.EDIUS.Hub.Models;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Filters;

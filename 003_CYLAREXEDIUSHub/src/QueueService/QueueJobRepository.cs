@@ -1,5 +1,4 @@
 using CYLAREX.EDIUS.Hub.CBL;
-using CYLAREX.EDIUS.Hub.CBL.Custom;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
 using Microsoft.Extensions.Logging;

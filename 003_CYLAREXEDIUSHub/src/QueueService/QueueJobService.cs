@@ -5,6 +5,7 @@ using CYLAREX.EDIUS.Hub.CBL;
 using CYLAREX.EDIUS.Hub.CBL.Query;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
+using CYLAREX.EDIUS.Hub.Repository;
 
 namespace CYLAREX.EDIUS.Hub.QueueService;
 
@@ -83,7 +84,7 @@ public class QueueJobService : IQueueJobService
             // Without paging values this returns the first 50 jobs, oldest created first.
             var searchParams = new ParameterSet
             {
-                orderBy = new List<OrderBy> { new OrderBy { key = "created", direction = Direction.ASC } },
+                orderBy = new List<OrderBy> { new OrderBy { key = "created", direction = Direction.Asc } },
                 startAt = startAt ?? 0,
                 maxResults = maxResults ?? 50,
             };
@@ -127,7 +128,7 @@ public class QueueJobService : IQueueJobService
                     if (_jobArrangeService.VerifyStateTransition(updateJob.state.Value, preJob.state) is false)
                     {
                         var message = $"Failed to update job. Because cannot change job's status.\r\nQueue name: {queueName}\r\nJob id: {id}\r\nJob status:{preJob.state} -> {updateJob.state.Value}";
-                        throw new EHubException(EHubError.ConflictError, message);
+                        throw new EHubException(EHubError.Conflict, message);
                     }
                 }
 
@@ -204,14 +205,14 @@ public class QueueJobService : IQueueJobService
                 {
                     query = new Condition
                     {
-                        ope = Operator.EQ,
+                        ope = Operator.Eq,
                         name = "state",
-                        value = QueueJobState.Ready.ObjectToJsonElement()
+                        value = QueueJobState.Waiting.ObjectToJsonElement()
                     },
 
                     orderBy = new List<OrderBy>
                     {
-                        new OrderBy{ key = "created", direction = Direction.ASC }
+                        new OrderBy{ key = "created", direction = Direction.Asc }
                     },
                     maxResults = maxCount,
                 };
@@ -237,7 +238,7 @@ public class QueueJobService : IQueueJobService
                         x.model.processBy = engine;
                         // Ready jobs are picked oldest first and marked Processing in the same
                         // batch that found them.
-                        _jobArrangeService.UpdateJob(x.model, new UpdateJob { state = QueueJobState.Processing }, _dateTimeService);
+                        _jobArrangeService.UpdateJob(x.model, new UpdateJob { state = QueueJobState.InProgress }, _dateTimeService);
 
                         // update db
                         var (dbOpRes, newJob) = context.UpdateDocument<QueueJob>(x.doc, x.model);
@@ -266,7 +267,7 @@ public class QueueJobService : IQueueJobService
             var dbProvider = GetRepository(queueName, "request") as IDBProvider;
             if (dbProvider == null)
             {
-                throw new EHubException(EHubError.NotFoundError, "Failed to request job. Because could not solve DB provider instance.");
+                throw new EHubException(EHubError.NotFound, "Failed to request job. Because could not solve DB provider instance.");
             }
 
             using (var autoEvent = new AutoResetEvent(false))
@@ -285,7 +286,7 @@ public class QueueJobService : IQueueJobService
                 {
                     var started_at = _dateTimeService.UtcNow;
                     // The query matches the stored state against the enum's name as a string.
-                    var target = QueueJobState.Ready.ToString();
+                    var target = QueueJobState.Waiting.ToString();
 
                     while (true)
                     {
@@ -338,7 +339,7 @@ public class QueueJobService : IQueueJobService
                             job.processBy = engine;
                             // Each claimed job goes to Processing under the requesting engine,
                             // like the no-wait path.
-                            _jobArrangeService.UpdateJob(job, new UpdateJob { state = QueueJobState.Processing }, _dateTimeService);
+                            _jobArrangeService.UpdateJob(job, new UpdateJob { state = QueueJobState.InProgress }, _dateTimeService);
 
                             // update db
                             var (dbOpRes, newJob) = context.UpdateDocument<QueueJob>(doc, job);
@@ -414,7 +415,7 @@ public class QueueJobService : IQueueJobService
     public async Task<QueueJob> NotifyJob(string queueName, string id)
     {
         // make engine update synchronous for task notification.
-        await _engineHolder.UpdateJobAsync(UpdateOperation.Notify, id, null, queueName);
+        await _engineHolder.UpdateJobAsync(UpdateOperation.Update, id, null, queueName);
         QueueJob? retJob = null;
 
         await GetRepository(queueName, "notify").InBatchItem(context =>
@@ -439,7 +440,7 @@ public class QueueJobService : IQueueJobService
         var repo = _repositoryProvider.GetRepositoryService(queueName);
         // A missing queue is reported as NotFound, with the operation name in the message.
         if (repo is null)
-            throw new EHubException(EHubError.NotFoundError, $"Failed to {Operaion} job. Because queue is not found.\r\nQueue name: {queueName}");
+            throw new EHubException(EHubError.NotFound, $"Failed to {Operaion} job. Because queue is not found.\r\nQueue name: {queueName}");
         return repo;
     }
 
@@ -452,7 +453,7 @@ public class QueueJobService : IQueueJobService
         if (dbDoc is null || model is null)
         {
             var message = $"Failed to {operation} job. Because it was not found job.\r\nQueue name: {queueName}\r\nJob id: {id}";
-            throw new EHubException(EHubError.NotFoundError, message);
+            throw new EHubException(EHubError.NotFound, message);
         }
 
         return (dbDoc, model);

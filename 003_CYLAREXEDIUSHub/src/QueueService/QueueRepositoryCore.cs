@@ -46,7 +46,7 @@ public class QueueJobRepositoryCore (ILogger logger, CBLDatabase database, IDate
     {
         if (string.IsNullOrEmpty(docId))
         {
-            throw new EHubException(EHubError.DocumentIdIsEmpty);
+            throw new EHubException(EHubError.InvalidArg);
         }
 
         var dbDoc = _database.GetDocument(docId);
@@ -59,7 +59,7 @@ public class QueueJobRepositoryCore (ILogger logger, CBLDatabase database, IDate
             }
             else 
             {
-                throw new EHubException(EHubError.NotExistDocument);
+                throw new EHubException(EHubError.NotFound);
             }
         }
 
@@ -121,7 +121,7 @@ public class QueueJobRepositoryCore (ILogger logger, CBLDatabase database, IDate
             throw new ArgumentException();
         }
 
-        context.Delete(dbDoc, model);
+        context.Delete(dbDoc, model, null);
 
         var result = new CBLRepoOperationResult(true, dbDoc.Sequence);
         return result;
@@ -134,7 +134,7 @@ public class QueueJobRepositoryCore (ILogger logger, CBLDatabase database, IDate
         // the current revision.
         if (!string.IsNullOrEmpty(model.rev) && dbDoc.RevisionID != model.rev)
         {
-            throw new EHubException(EHubError.Code409_ConflictWithRevision, $"Revision '{model.rev}' is not matched.");
+            throw new EHubException(EHubError.Conflict, $"Revision '{model.rev}' is not matched.");
         }
 
         return _UpdateDocument(context, ctxModified, dbDoc, model);
@@ -178,7 +178,7 @@ public class QueueJobRepositoryCore (ILogger logger, CBLDatabase database, IDate
 
         if (!string.IsNullOrEmpty(docRev) && dbDoc!.RevisionID != docRev)
         {
-            throw new EHubException(EHubError.Code409_ConflictWithRevision, $"Revision '{docRev}' is not matched.");
+            throw new EHubException(EHubError.Conflict, $"Revision '{docRev}' is not matched.");
         }
 
         // ApplyPatch mutates origin in place, so origin and model are the same object afterwards.
@@ -200,7 +200,7 @@ public class QueueJobRepositoryCore (ILogger logger, CBLDatabase database, IDate
         // another key.
         if (model.id != orgDocId || model.id == null)
         {
-            throw new EHubException(EHubError.DocumentIdIsEmpty);
+            throw new EHubException(EHubError.InvalidArg);
         }
 
         return model;
@@ -216,8 +216,8 @@ public class QueueJobRepositoryCore (ILogger logger, CBLDatabase database, IDate
         var ordering = searchParams?.orderBy?.ToOrdering(searchInfoProvider);
         // The query is lazy: every enumeration loads each document again and throws if one was
         // deleted in the meantime. The caller owns and disposes the wrapped documents.
-        var docs = view.QueryDocIds(expression, ordering, startAt: searchParams?.startAt,
-            maxResults: searchParams?.maxResults)
+        var docs = view.QueryDocIds(expression, ordering, null, searchParams?.startAt,
+            searchParams?.maxResults)
             .Select(x => GetDocument<T>(x, false));
         // total counts every match without paging, so it can exceed the number of returned rows.
         var total = view.CountRows(expression);

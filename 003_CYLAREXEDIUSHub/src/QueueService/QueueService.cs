@@ -35,7 +35,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService {
         {
             var condition = new ParameterSet {
                 query = new Condition {
-                    ope = Operator.Equals,
+                    ope = Operator.Eq,
                     name = "name",
                     value = queueName.CBLObjectToJsonElement()
                 },
@@ -64,7 +64,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService {
                     var changes = queueReturn.MakeRemoveChangeFrom(opResult);
 
                     _repositoryProvider.RemoveRepository(queue.name);
-                    _engineHolder.UpdateQueue(UpdateOperation.Delete, queue.name);
+                    _engineHolder.UpdateQueue(UpdateOperation.Remove, queue.name);
                     _changeBuffer?.Push(changes);
                 }
                 catch (Exception e) {
@@ -153,7 +153,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService {
         /// <returns>作成したキューのId情報が設定されたQueue</returns>
         public async Task<Queue?> PostQueue(Queue queue) {
             if (!Validation(queue.name)) {
-                throw new EHubException(EHubError.Validation, "Failed to create queue. Because queue name is contained characters that cannot be used. : " +
+                throw new EHubException(EHubError.InvalidArg, "Failed to create queue. Because queue name is contained characters that cannot be used. : " +
                                         queue.name);
             }
 

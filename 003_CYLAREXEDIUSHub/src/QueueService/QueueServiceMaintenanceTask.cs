@@ -39,7 +39,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             stoppingToken.ThrowIfCancellationRequested();
             maintStatus.UpdateStatus("Migrating data.");
             // Migration runs before any repository is opened so later steps see the migrated data.
-            _dbMigration.Migrate();
+            _dbMigration.Migrate(DBDataMigrationFlags.None);
             // ログファイル書きだしを有効にする
             _dbConfig.EnableFileLogging(true);
 

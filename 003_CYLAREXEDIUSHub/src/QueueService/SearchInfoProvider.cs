@@ -59,7 +59,7 @@ internal class SearchInfoProvider(List<QueueSchema> schemas) : ISearchInfoProvid
                 {
                     isSortable = true,
                     key = key,
-                    type = SearchDataType.Date,
+                    type = SearchDataType.DateTime,
                 };
             // Unknown keys outside "contents." return null and are left to the caller; unknown
             // "contents." keys throw instead.
@@ -91,7 +91,7 @@ internal class SearchInfoProvider(List<QueueSchema> schemas) : ISearchInfoProvid
 
         if (curSchema == null)
         {
-            throw new EHubException(EHubError.InvalidQueueWorker);
+            throw new EHubException(EHubError.InvalidArg);
         }
 
         return new SearchDataSchema()
@@ -107,16 +107,16 @@ internal class SearchInfoProvider(List<QueueSchema> schemas) : ISearchInfoProvid
     private bool IsExactMatchSelectable(QueueJobDataType type)
     {
         // Only Byte fields offer an exact-match choice.
-        return type == QueueJobDataType.Byte;
+        return type == QueueJobDataType.String;
     }
 
     private bool IsSortable(QueueJobDataType type)
     {
         return type switch
         {
-            QueueJobDataType.Document => false,
-            QueueJobDataType.Array => false,
-            QueueJobDataType.Timestamp => false,
+            QueueJobDataType.Object => false,
+            QueueJobDataType.ObjectArray => false,
+            QueueJobDataType.DateTime => false,
             _ => true
         };
     }
@@ -124,7 +124,7 @@ internal class SearchInfoProvider(List<QueueSchema> schemas) : ISearchInfoProvid
     {
         // Timestamp and Array map to the enum default. Every other type name must also exist in
         // SearchDataType, or Enum.Parse throws.
-        if (type == QueueJobDataType.Timestamp || type == QueueJobDataType.Array)
+        if (type == QueueJobDataType.DateTime || type == QueueJobDataType.ObjectArray)
         {
             return default;
         }

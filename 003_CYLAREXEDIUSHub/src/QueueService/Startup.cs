@@ -1,9 +1,6 @@
 using Couchbase.Lite;
-using EH.Common.CBL;
 using EHServiceUtility;
 using CYLAREX.EDIUS.Hub.CBL;
-using CYLAREX.EDIUS.Hub.Client;
-using CYLAREX.EDIUS.Hub.ConfigMaintenance;
 using CYLAREX.EDIUS.Hub.Models;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.IdentityModel.Tokens;
@@ -108,7 +105,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService {
 
             services.AddAuthentication()
                     .AddJwtBearer("Bearer", options => {
-                        options.Authority = EHServiceUtil.GetBaseUrl(serviceEnum.Docs, true);
+                        options.Authority = EHServiceUtil.GetBaseUrl(serviceEnum.Identity, true);
                         options.TokenValidationParameters = new TokenValidationParameters {
                             ValidateAudience = false,
                             ValidateIssuer = false

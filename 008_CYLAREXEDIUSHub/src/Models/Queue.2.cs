@@ -23,6 +23,8 @@ namespace CYLAREX.EDIUS.Hub.Models
     /// </summary>
     public enum QueueJobDataType
     {
-        Int32, Int64, UInt32, UInt64, String, Boolean, Double, DateTime, Object, ObjectArray
+        Int32, Int64, UInt32, UInt64, String, Boolean, Double, DateTime, Object, ObjectArray,
+        // read by part 003 (a field whose sub-properties are never indexed)
+        BinaryAttachment
     }
 }
