@@ -31,4 +31,17 @@ public class ILrdStoryboardPresetManager : IDisposable {
     }
   }
 
+  public virtual uint GetCurrentStoryboardIndex() {
+    uint ret = DaysCorePINVOKE.ILrdStoryboardPresetManager_GetCurrentStoryboardIndex(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual ILrdStoryboardSequencePresetVector GetPresets(ILrdStoryboard storyboard) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboardPresetManager_GetPresets(swigCPtr, ILrdStoryboard.getCPtr(storyboard));
+    ILrdStoryboardSequencePresetVector ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardSequencePresetVector(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }
