@@ -14,7 +14,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
     /// Thin wrapper that hands every call to QueueJobRepositoryCore, which owns the database handle
     /// for one queue.
     /// </summary>
-    public class QueueJobRepository : IQueueJobRepository
+    public class QueueJobRepository : IQueueJobRepository, IDBProvider
     {
         protected QueueJobRepositoryCore _core;
         private readonly ILogger _logger;

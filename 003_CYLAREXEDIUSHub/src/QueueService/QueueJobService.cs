@@ -55,7 +55,7 @@ public class QueueJobService : IQueueJobService
             _changeBuffer.Push(chgLst);
 
             // notify to watch thread.
-            _engineHolder.UpdateJob(UpdateOperation.Update, id, null, queueName);
+            _engineHolder.UpdateJob(UpdateOperation.Remove, id, null, queueName);
         });
     }
 
@@ -152,7 +152,7 @@ public class QueueJobService : IQueueJobService
 
                 // notify to watch thread when status has been expired
                 if (preJob.state.IsCompleted() || preJob.state.IsReverted(beforeState))
-                    _engineHolder.UpdateJob(UpdateOperation.Update, preJob.id, null, queueName);
+                    _engineHolder.UpdateJob(UpdateOperation.Remove, preJob.id, null, queueName);
             }
         });
 
