@@ -64,7 +64,7 @@ public interface ICBLBatchContext
     /// is called with the saved document.
     /// </summary>
     void Save(MutableDocument document, dynamic formerModel, dynamic model, Action<MutableDocument> onSaved, dynamic context = null);
-    void Delete(Document document, dynamic formerModel, Action<Document> onDeleted, dynamic context = null);
+    void Delete(Document document, dynamic formerModel, Action<Document> onDeleted = null, dynamic context = null);
     /// <summary>
     /// Kept apart from Delete: purge removes the document instead of recording a deletion.
     /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
-using EH.Common.Extensions;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Repository;
 
@@ -22,10 +21,10 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                 {
                     switch (docResult.model.configurationType)
                     {
-                        case ConfigurationType.GLOBAL:
+                        case ConfigurationType.User:
                             if (docResult.model.user != user)
                             {
-                                throw new EHubException(EHubError.INVALID_CONFIGURATION_OPERATION);
+                                throw new EHubException(EHubError.NotAllowed);
                             }
 
                             break;
@@ -40,7 +39,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                     var existingKey = docResult.model.keys?.Find(x => (x.key == model.key));
                     if (existingKey != null)
                     {
-                        throw new EHubException(EHubError.CONFIG_KEY_ALREADY_EXISTS);
+                        throw new EHubException(EHubError.Conflict);
                     }
 
                     docResult.model.keys ??= new();
@@ -62,10 +61,10 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                 {
                     switch (docResult.model.configurationType)
                     {
-                        case ConfigurationType.GLOBAL:
+                        case ConfigurationType.User:
                             if (docResult.model.user != user)
                             {
-                                throw new EHubException(EHubError.INVALID_CONFIGURATION_OPERATION);
+                                throw new EHubException(EHubError.NotAllowed);
                             }
 
                             break;
@@ -73,11 +72,11 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                     // An empty or null rev skips the revision check; otherwise it has to equal the
                     // stored rev exactly.
                     if (!string.IsNullOrEmpty(patchReq.rev) && docResult.model.rev != patchReq.rev) {
-                        throw new EHubException(EHubError.REVISION_CONFLICT, $"Revision '{patchReq.rev}' is not matched.");
+                        throw new EHubException(EHubError.Conflict, $"Revision '{patchReq.rev}' is not matched.");
                     }
                     // A null or empty patch list is rejected before anything changes.
                     if (patchReq.patches == null || patchReq.patches.Count == 0) {
-                        throw new EHubException(EHubError.CONFIG_KEY_ALREADY_EXISTS);
+                        throw new EHubException(EHubError.Conflict);
                     }
 
                     // Patches are applied in order, so a later patch for the same key wins. UPDATE
@@ -85,7 +84,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                     // with that name and does nothing when there is none. Other operation values
                     // are ignored.
                     foreach (var patch in patchReq.patches) {
-                        if (patch.ope == ArrayPatchOperation.UPDATE) {
+                        if (patch.ope == ArrayPatchOperation.Upsert) {
                             docResult.model.keys ??= new();
                             var index = docResult.model.keys.FindIndex(x => (x.key == patch.value.key));
                             if (index >= 0) {
@@ -93,7 +92,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                             } else {
                                 docResult.model.keys.Add(patch.value);
                             }
-                        } else if (patch.ope == ArrayPatchOperation.REMOVE) {
+                        } else if (patch.ope == ArrayPatchOperation.Remove) {
                             docResult.model.keys?.RemoveAll(x => (x.key == patch.value.key));
                         }
                     }
@@ -108,7 +107,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                         results = docResult.model.keys,
                     };
 
-                    var changes = docResult.model.GetChangeForDocument(ChangeOperation.UPDATE, saveResult.dbOperationResult, saveResult.formerModel);
+                    var changes = docResult.model.GetChangeForDocument(ChangeOperation.Update, saveResult.dbOperationResult, saveResult.formerModel);
                     _changeBuffer.Push(changes);
                 }
             }).ConfigureAwait(false);
@@ -173,10 +172,10 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                 {
                     switch (docResult.model.configurationType)
                     {
-                        case ConfigurationType.GLOBAL:
+                        case ConfigurationType.User:
                             if (docResult.model.user != user)
                             {
-                                throw new EHubException(EHubError.INVALID_CONFIGURATION_OPERATION);
+                                throw new EHubException(EHubError.NotAllowed);
                             }
 
                             break;
@@ -243,7 +242,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             // Only one key was asked for, so the first result is its outcome.
             if (!results.First().Item2)
             {
-                throw new EHubException(EHubError.CONFIG_KEY_NOT_FOUND);
+                throw new EHubException(EHubError.NotFound);
             }
         }
 
@@ -281,7 +280,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                             id = ope.id,
                         };
                         switch (ope.ope) {
-                        case DocOperationType.CREATE: {
+                        case DocOperationType.Create: {
                                 // Here ope.id is the key name, while id is the document. Each
                                 // revision check compares against the rev as loaded, because the
                                 // documents are not saved until after the loop.
@@ -295,10 +294,10 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                                 }
                             }
                             break;
-                        case DocOperationType.READ:
+                        case DocOperationType.Get:
                             r.doc = GetKey(user, id, ope.id);
                             break;
-                        case DocOperationType.UPDATE: {
+                        case DocOperationType.Update: {
                                 var (config, i) = configMap.GetKey(user, id, ope.id, ope.rev);
                                 // UPDATE stores a new key holding only the name and value from the
                                 // request. Other fields of ope.doc are dropped, and the model
@@ -317,7 +316,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                                 ope.doc = model;
                             }
                             break;
-                        case DocOperationType.DELETE: {
+                        case DocOperationType.Delete: {
                                 var (config, i) = configMap.GetKey(user, id, ope.id, ope.rev);
                                 // Deleting a missing key is silent.
                                 if (i >= 0) {
@@ -328,7 +327,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                             break;
                         // Any other operation throws, and the whole batch is abandoned.
                         default:
-                            throw new EHubException(EHubError.INVALID_CONFIGURATION_OPERATION);
+                            throw new EHubException(EHubError.NotAllowed);
                         }
                         bulkRes.results.Add(r);
                     }
@@ -344,7 +343,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                     // same order, so each result lines up with its operation.
                     foreach (var (ope, r) in bulkReq.operations.Zip(bulkRes.results)) {
                         switch (ope.ope) {
-                        case DocOperationType.CREATE: {
+                        case DocOperationType.Create: {
                                 // A null rev skips the revision check, which already ran in the
                                 // first pass.
                                 var (config, i) = configMap.GetKey(user, id, ope.id, null);
@@ -352,13 +351,13 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                                 r.repoResult = null;
                             }
                             break;
-                        case DocOperationType.UPDATE: {
+                        case DocOperationType.Update: {
                                 var (config, i) = configMap.GetKey(user, id, ope.id, null);
                                 r.doc = config.keys[i];
                                 r.repoResult = null;
                             }
                             break;
-                        case DocOperationType.DELETE:
+                        case DocOperationType.Delete:
                             break;
                         default:
                             break;
@@ -405,8 +404,8 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                 var model = this[id].model;
                 // The owner check runs on every lookup, not only when the document is first
                 // loaded.
-                if (model.configurationType == ConfigurationType.GLOBAL && model.user != user) {
-                    throw new EHubException(EHubError.INVALID_CONFIGURATION_OPERATION);
+                if (model.configurationType == ConfigurationType.User && model.user != user) {
+                    throw new EHubException(EHubError.NotAllowed);
                 }
                 return model;
             }
@@ -422,7 +421,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             {
                 var config = GetConfiguration(user, id);
                 if (!string.IsNullOrEmpty(configRev) && configRev != config.rev) {
-                    throw new EHubException(EHubError.REVISION_CONFLICT, $"Revision '{configRev}' is not matched.");
+                    throw new EHubException(EHubError.Conflict, $"Revision '{configRev}' is not matched.");
                 }
                 // -1 when the key list is null or no entry has that exact name.
                 var i = config.keys != null ? config.keys.FindIndex(x => x.key == key) : -1;

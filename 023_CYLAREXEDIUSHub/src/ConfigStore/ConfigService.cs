@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
-using EH.Common.ModelExtension;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Repository;
-using ConfigStore.Common;
-using EH.Common.Extensions;
 
 namespace CYLAREX.EDIUS.Hub.ConfigStore
 {
@@ -77,7 +74,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             MakeupAfterGet(model);
             // A create has no former model, so only the repository result is used to build the
             // change list.
-            var changes = model.GetChangeForDocument(ChangeOperation.CREATE, repoResult, null, null, null, null);
+            var changes = model.GetChangeForDocument(ChangeOperation.Create, repoResult, null, null, null, null);
             return (model, changes);
         }
 
@@ -111,9 +108,9 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             {
                 switch (doc.model.configurationType)
                 {
-                    case ConfigurationType.GLOBAL:
+                    case ConfigurationType.User:
                         if (doc.model.user != user) {
-                            throw new EHubException(EHubError.INVALID_CONFIGURATION_OPERATION); }
+                            throw new EHubException(EHubError.NotAllowed); }
                         break;
                 }
 
@@ -157,9 +154,9 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                 // any user.
                 switch (docResult.model.configurationType)
                 {
-                    case ConfigurationType.GLOBAL:
+                    case ConfigurationType.User:
                         if (docResult.model.user != user) {
-                            throw new EHubException(EHubError.INVALID_CONFIGURATION_OPERATION); }
+                            throw new EHubException(EHubError.NotAllowed); }
                         break;
                 }
 
@@ -173,7 +170,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
 
                 // The former model from the save goes into the change so subscribers get both the
                 // old and the new state.
-                var changes = model.GetChangeForDocument(ChangeOperation.UPDATE, saveResult.dbOperationResult, saveResult.formerModel);
+                var changes = model.GetChangeForDocument(ChangeOperation.Update, saveResult.dbOperationResult, saveResult.formerModel);
 
                 return (model, changes);
             }
@@ -203,7 +200,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                 // used.
                 _GetConfiguration(user, id, false);
                 (repoResult, formerModel, model) = context.PatchDocument<ConfigurationResource>(id, rev, patch);
-                var changes = model.GetChangeForDocument(ChangeOperation.UPDATE, repoResult, formerModel);
+                var changes = model.GetChangeForDocument(ChangeOperation.Update, repoResult, formerModel);
                 _changeBuffer.Push(changes);
             }).ConfigureAwait(false);
             // Runs after the batch has finished, on the model the patch returned.
@@ -221,15 +218,15 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             {
                 switch (docResult.model.configurationType)
                 {
-                    case ConfigurationType.GLOBAL:
+                    case ConfigurationType.User:
                         if (docResult.model.user != user) {
-                            throw new EHubException(EHubError.INVALID_CONFIGURATION_OPERATION);
+                            throw new EHubException(EHubError.NotAllowed);
                         }
                         break;
                 }
 
                 var (repoResult, deletedModel) = context.DeleteDocument<ConfigurationResource>(id);
-                var changes = deletedModel.GetChangeForDocument(ChangeOperation.DELETE, repoResult, null);
+                var changes = deletedModel.GetChangeForDocument(ChangeOperation.Delete, repoResult, null);
                 return changes;
             }
         }
@@ -265,7 +262,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                     };
                     // CreateConfiguration, GetConfiguration, UpdateConfiguration, DeleteConfiguration
                     switch (ope.ope) {
-                    case DocOperationType.CREATE: {
+                    case DocOperationType.Create: {
                             var (newModel, _changes) = _CreateConfiguration(user, ope.doc, context);
                             r.doc = newModel;
                             // The id is taken from the created model, so the result reports the id
@@ -274,10 +271,10 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                             changes.AddRange(_changes);
                         }
                         break;
-                    case DocOperationType.READ:
+                    case DocOperationType.Get:
                         r.doc = _GetConfiguration(user, ope.id, false);
                         break;
-                    case DocOperationType.UPDATE: {
+                    case DocOperationType.Update: {
                             var (newModel, _changes) = _UpdateConfiguration(user, ope.id, ope.doc, context);
                             r.doc = newModel;
                             r.id = r.doc.id;
@@ -286,12 +283,12 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                         break;
                     // A delete result carries only the operation and the request id; doc stays
                     // unset.
-                    case DocOperationType.DELETE: {
+                    case DocOperationType.Delete: {
                             var _changes = _DeleteConfiguration(user, ope.id, context);
                             changes.AddRange(_changes);
                         }
                         break;
-                    case DocOperationType.SEARCH:
+                    case DocOperationType.Find:
                         r.docs = _GetConfigurations(user, ope.configurationType, ope.classId, ope.workspace).ToList();
                         // ids lists the same documents as docs, in the same order.
                         r.ids = r.docs.Select(x => x.id).ToList();

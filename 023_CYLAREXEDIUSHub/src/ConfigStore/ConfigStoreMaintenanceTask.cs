@@ -79,8 +79,8 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
         public async Task ExecuteAsync(IMaintenanceStatus maintStatus, CancellationToken stoppingToken)
         {
             // We are currently keeping a subdirectory under runtimes for applications data storage (SQLite dbs, for instance)
-            string oldDataPath = System.IO.Path.Combine(EHServerSideUtil.OldSettingsDir(EHServiceUtility.serviceEnum.ConfigStore), "data");
-            string dataPath = System.IO.Path.Combine(EHServiceUtility.SettingsHelper.SettingsDir(EHServiceUtility.serviceEnum.ConfigStore), "data");
+            string oldDataPath = System.IO.Path.Combine(EHServerSideUtil.OldSettingsDir(EHServiceUtility.serviceEnum.Config), "data");
+            string dataPath = System.IO.Path.Combine(EHServiceUtility.SettingsHelper.SettingsDir(EHServiceUtility.serviceEnum.Config), "data");
 
             if (!Directory.Exists(dataPath) && Directory.Exists(oldDataPath))
             {

@@ -43,7 +43,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             var user = User.FindFirst("sub")?.Value;
             if(String.IsNullOrEmpty(user))
             {
-                throw new EHubException(EHubError.InvalidCredentials);
+                throw new EHubException(EHubError.Unauthorized);
             }
             return user;
         }

@@ -39,7 +39,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                             config.SetBasePath(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName));
 
                             // Settings JSON file (and optional overide file)
-                            config.SetSettingJson(EHServiceUtility.serviceEnum.ConfigStore, "appsettings.json");
+                            config.SetSettingJson(EHServiceUtility.serviceEnum.Config, "appsettings.json");
 
                             // Add server settings (https://stackoverflow.com/a/50599547)
                             EHServiceUtility.SettingsHelper.AddServerSettingsFile(config);

@@ -70,7 +70,7 @@ public class Startup
         services.AddSingleton<IChangeBuffer>(x => x.GetService<IChangeBuffer<ConfigChangeTag>>());
 
         // MessageServiceClient
-        var messageServiceBaseUrl = Configuration.GetValue<string>("MessageServiceBaseUrl") ?? EHServiceUtil.GetBaseUrl(serviceEnum.EhMessageService, true);
+        var messageServiceBaseUrl = Configuration.GetValue<string>("MessageServiceBaseUrl") ?? EHServiceUtil.GetBaseUrl(serviceEnum.Message, true);
         services.AddMessageServiceClient(messageServiceBaseUrl);
         // ChangeNotifier
         services.AddChangeNotification<ConfigChangeTag>("eh-config-change");
@@ -84,7 +84,7 @@ public class Startup
             .AddJwtBearer("Bearer", options =>
             {
                 // Signing keys are fetched from this authority over the backchannel handler below.
-                options.Authority = EHServiceUtil.GetBaseUrl(serviceEnum.EhSso, true);
+                options.Authority = EHServiceUtil.GetBaseUrl(serviceEnum.Identity, true);
                 // Audience and issuer are not checked; signature and lifetime validation still use
                 // the defaults.
                 options.TokenValidationParameters = new TokenValidationParameters

@@ -113,7 +113,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                 {
                     ResourceOperation(DocOperationType.Create, null, Configuration((string)null, "class1", "default", true)),
                     ResourceOperation(DocOperationType.Get, id, null),
-                    ResourceOperation(DocOperationType.Find, null, null, ConfigurationType.Personal, "class1", "default"),
+                    ResourceOperation(DocOperationType.Find, null, null, ConfigurationType.User, "class1", "default"),
                     ResourceOperation(DocOperationType.Update, id, Configuration("user1", "class1", "default", false)),
                     ResourceOperation(DocOperationType.Delete, id, null),
                 },

@@ -4,6 +4,7 @@ using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Repository;
 using Swashbuckle.AspNetCore.Annotations;
 using Swashbuckle.AspNetCore.SwaggerGen;
+using SwaggerIgnoreAttribute = Swashbuckle.AspNetCore.Annotations.SwaggerIgnoreAttribute;
 
 namespace CYLAREX.EDIUS.Hub.ConfigStore
 {

@@ -40,7 +40,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
         /// </summary>
         List<string> QueryIds<T>(QueryExpression exp, int? start, int? count) where T : class, IConfigDocument;
         Task<List<string>> QueryIdsAsync<T>(QueryExpression exp, int? start, int? count) where T : class, IConfigDocument;
-        List<T> QueryModels<T>(QueryExpression exp, int? start, int? count) where T : class, IConfigDocument;
+        List<T> QueryModels<T>(QueryExpression exp, int? start = null, int? count = null) where T : class, IConfigDocument;
         Task<List<T>> QueryModelsAsync<T>(QueryExpression exp, int? start, int? count) where T : class, IConfigDocument;
 
         #region SyncContext, SyncTarget
@@ -63,10 +63,10 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
         DateTime Modified { get; set; }
 
         IDbOperationResult CreateDocument<T>(T model) where T : class, IConfigDocument;
-        (IDbOperationResult Result, T Model) UpdateDocument<T>(IDbDocument dbDoc, T model) where T: class, IConfigDocument;
-        (IDbOperationResult Result, T Model, T ModifiedModel) PatchDocument<T>(string docId, string docRev, System.Text.Json.JsonElement patch) where T: class, IConfigDocument;
+        (IDbOperationResult dbOperationResult, T formerModel) UpdateDocument<T>(IDbDocument dbDoc, T model) where T: class, IConfigDocument;
+        (IDbOperationResult result, T oldModel, T newModel) PatchDocument<T>(string docId, string docRev, System.Text.Json.JsonElement patch) where T: class, IConfigDocument;
         IDbOperationResult DeleteDocument<T>(IDbDocument dbDoc, T model) where T : class, IConfigDocument;
-        (IDbOperationResult Result, T Model) DeleteDocument<T>(string docId) where T : class, IConfigDocument;
+        (IDbOperationResult result, T model) DeleteDocument<T>(string docId) where T : class, IConfigDocument;
     }
 
     public interface IModelService

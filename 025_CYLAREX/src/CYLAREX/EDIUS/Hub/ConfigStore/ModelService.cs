@@ -47,32 +47,32 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             // New configurations must not bring an id; it is derived below from user, class and
             // workspace.
             if (config.id != null)
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
             if (config.configurationType == null)
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
             // A personal configuration may name only the calling user; shared ones must name no
             // user.
-            if (config.configurationType == ConfigurationType.Personal)
+            if (config.configurationType == ConfigurationType.User)
             {
                 if (config.user != null && config.user != user)
-                    throw new EHubException(EHubError.InvalidRequest);
+                    throw new EHubException(EHubError.InvalidArg);
             }
-            else if (config.configurationType == ConfigurationType.Shared)
+            else if (config.configurationType == ConfigurationType.System)
             {
                 if (config.user != null)
-                    throw new EHubException(EHubError.InvalidRequest);
+                    throw new EHubException(EHubError.InvalidArg);
             }
 
             if (string.IsNullOrEmpty(config.workspace))
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
             if (string.IsNullOrEmpty(config.classId))
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
 
             // Created and modified start equal on a new record.
             config.modified = config.created = created;
             // Shared configurations are stored without a user; personal ones always get the
             // caller, even if the request left user null.
-            config.user     = config.configurationType == ConfigurationType.Shared ? null : user;
+            config.user     = config.configurationType == ConfigurationType.System ? null : user;
 
             // The id is derived only after user is settled, so the same user, class and workspace
             // always yield the same id.
@@ -98,38 +98,38 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             model.keys?.ForEach(item => { MakeupKey(item, null); });
 
             if (string.IsNullOrEmpty(model.id))
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
             if (model.configurationType == null)
-                throw new EHubException(EHubError.InvalidRequest);
-            if (model.configurationType == ConfigurationType.Personal)
+                throw new EHubException(EHubError.InvalidArg);
+            if (model.configurationType == ConfigurationType.User)
             {
                 if (string.IsNullOrEmpty(model.user))
-                    throw new EHubException(EHubError.InvalidRequest);
+                    throw new EHubException(EHubError.InvalidArg);
             }
-            else if (model.configurationType == ConfigurationType.Shared)
+            else if (model.configurationType == ConfigurationType.System)
             {
                 if (model.user != null)
-                    throw new EHubException(EHubError.InvalidRequest);
+                    throw new EHubException(EHubError.InvalidArg);
             }
             if (string.IsNullOrEmpty(model.classId))
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
             if (string.IsNullOrEmpty(model.workspace))
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
 
             // Identity fields must match the stored record; an update cannot move a record to
             // another id, type, user, class or workspace.
             if (sourceModel != null)
             {
                 if (model.id != sourceModel.id)
-                    throw new EHubException(EHubError.InvalidRequest);
+                    throw new EHubException(EHubError.InvalidArg);
                 if (model.configurationType != sourceModel.configurationType)
-                    throw new EHubException(EHubError.InvalidRequest);
+                    throw new EHubException(EHubError.InvalidArg);
                 if (model.user != sourceModel.user)
-                    throw new EHubException(EHubError.InvalidRequest);
+                    throw new EHubException(EHubError.InvalidArg);
                 if (model.classId != sourceModel.classId)
-                    throw new EHubException(EHubError.InvalidRequest);
+                    throw new EHubException(EHubError.InvalidArg);
                 if (model.workspace != sourceModel.workspace)
-                    throw new EHubException(EHubError.InvalidRequest);
+                    throw new EHubException(EHubError.InvalidArg);
             }
         }
         #endregion
@@ -139,10 +139,10 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
         private void SetupNewKey(ConfigurationKey model)
         {
             if (string.IsNullOrEmpty(model.key))
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
             // Only a key explicitly marked inherited is rejected; null counts as not inherited.
             if (model.inherited.HasValue && model.inherited.Value)
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
         }
 
         private void MakeupKey(ConfigurationKey model, ConfigurationKey sourceModel)
@@ -150,15 +150,15 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             // An update may leave the key name out and take it from the stored key.
             model.key ??= sourceModel?.key;
             if (string.IsNullOrEmpty(model.key))
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
             if (model.inherited.HasValue && model.inherited.Value)
-                throw new EHubException(EHubError.InvalidRequest);
+                throw new EHubException(EHubError.InvalidArg);
 
             // Renaming a key through an update is rejected.
             if (sourceModel != null)
             {
                 if (model.key != sourceModel.key)
-                    throw new EHubException(EHubError.InvalidRequest);
+                    throw new EHubException(EHubError.InvalidArg);
             }
         }
         #endregion

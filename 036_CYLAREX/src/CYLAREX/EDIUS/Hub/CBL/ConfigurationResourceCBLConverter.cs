@@ -16,7 +16,7 @@ public class ConfigurationResourceCBLConverter : IIDRevHolderCBLConverter<Config
             // docType is always written so ConvertToModel and the type check in GetDocument can
             // recognise the record.
             dict
-            .SetEnum("docType", ConfigDocType.ConfigurationResource)
+            .SetEnum("docType", ConfigDocType.Config)
             .SetOrRemove("user", m.user)
             .SetOrRemove("created", m.created)
             .SetOrRemove("modified", m.modified)

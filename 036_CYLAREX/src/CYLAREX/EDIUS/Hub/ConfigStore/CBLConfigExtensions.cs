@@ -1,6 +1,5 @@
 using CYLAREX.EDIUS.Hub.CBL;
 using CYLAREX.EDIUS.Hub.Models;
-using CYLAREX.EDIUS.Hub.Utilities;
 using Microsoft.Extensions.DependencyInjection;
 using System;
 

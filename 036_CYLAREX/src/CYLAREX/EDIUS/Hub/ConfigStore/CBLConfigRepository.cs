@@ -67,7 +67,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             var result = impl.GetDocument<T>(docId, allowNotFound);
             // A missing document yields a null handle instead of an empty wrapper, so callers can
             // test for null.
-            CBLRepoDocument doc = result.dbDoc != null ? new CBLRepoDocument(result.dbDoc) : null;
+            CBLRepoDocument doc = result.cblDocument != null ? new CBLRepoDocument(result.cblDocument) : null;
 
             return new DocumentResult<T>() { dbDoc = doc, model = result.model };
         }

@@ -1,4 +1,3 @@
-using EH.Common.CBL;
 using Couchbase.Lite;
 using Couchbase.Lite.Query;
 using CYLAREX.EDIUS.Hub.CBL;
@@ -80,7 +79,7 @@ public class CBLConfigRepositoryImpl : IDisposable
         {
             try
             {
-                if (doc.GetNullableEnum<ConfigDocType>("docType") == ConfigDocType.ConfigurationResource)
+                if (doc.GetNullableEnum<ConfigDocType>("docType") == ConfigDocType.Config)
                 {
                     return doc.CBLDocToModel<ConfigurationResource>();
                 }
@@ -123,14 +122,14 @@ public class CBLConfigRepositoryImpl : IDisposable
     public (Document? cblDocument, T? model) GetDocument<T>(string docId, bool allowNotFound) where T : class, IConfigDocument
     {
         if (string.IsNullOrEmpty(docId))
-            throw new EHubException(EHubError.ConfigStore_DocumentIdRequired);
+            throw new EHubException(EHubError.InvalidArg);
 
         var dbDoc = configDB.GetDocument(docId);
         if (dbDoc == null)
         {
             if (allowNotFound == true)
                 return (null, null);
-            throw new EHubException(EHubError.ConfigStore_DocumentNotFound, $"Configuration id '{docId}' is not found.");
+            throw new EHubException(EHubError.NotFound, $"Configuration id '{docId}' is not found.");
         }
 
         var model = dbDoc.CBLDocToModel<T>();
@@ -142,7 +141,7 @@ public class CBLConfigRepositoryImpl : IDisposable
             // The document is disposed before throwing because the caller never receives it.
             using (dbDoc)
             {
-                throw new EHubException(EHubError.ConfigStore_DocumentTypeMismatch);
+                throw new EHubException(EHubError.InvalidArg);
             }
         }
 
@@ -184,19 +183,19 @@ public class CBLConfigRepositoryImpl : IDisposable
         return (new CBLRepoOperationResult(true, muDoc.Sequence), formerModel);
     }
 
-    public (CBLRepoOperationResult, T?) UpdateDocument<T>(ICBLBatchContext context, DateTime ctxModified, Document dbDoc, T model) where T : class, IConfigDocument
+    public (CBLRepoOperationResult result, T? model) UpdateDocument<T>(ICBLBatchContext context, DateTime ctxModified, Document dbDoc, T model) where T : class, IConfigDocument
     {
         var rev = model.rev;
         // An empty or missing model revision skips the check, so such an update overwrites
         // whatever is stored.
         if (!string.IsNullOrEmpty(rev) && dbDoc.RevisionID != rev)
         {
-            throw new EHubException(EHubError.ConfigStore_DocumentRevisionNotMatched, $"Revision '{rev}' is not matched.");
+            throw new EHubException(EHubError.Conflict, $"Revision '{rev}' is not matched.");
         }
         return _UpdateDocument(context, ctxModified, dbDoc, model);
     }
 
-    public (CBLRepoOperationResult, T?, T) PatchDocument<T>(ICBLBatchContext context, DateTime ctxModified, string docId, string? docRev, System.Text.Json.JsonElement patch) where T : class, IConfigDocument
+    public (CBLRepoOperationResult result, T? oldModel, T newModel) PatchDocument<T>(ICBLBatchContext context, DateTime ctxModified, string docId, string? docRev, System.Text.Json.JsonElement patch) where T : class, IConfigDocument
     {
         var (dbDoc, model) = GetDocument<T>(docId, false);
         // The fetched document stays open through the patch and update and is disposed afterwards.
@@ -204,7 +203,7 @@ public class CBLConfigRepositoryImpl : IDisposable
         {
             if (!string.IsNullOrEmpty(docRev) && dbDoc.RevisionID != docRev)
             {
-                throw new EHubException(EHubError.ConfigStore_DocumentRevisionNotMatched, $"Revision '{docRev}' is not matched.");
+                throw new EHubException(EHubError.Conflict, $"Revision '{docRev}' is not matched.");
             }
             // The patch is applied to the stored model; the caller gets the previous model and the
             // patched one.
@@ -222,7 +221,7 @@ public class CBLConfigRepositoryImpl : IDisposable
         return new CBLRepoOperationResult(true, dbDoc.Sequence);
     }
 
-    public (CBLRepoOperationResult res, T? model) DeleteDocument<T>(ICBLBatchContext context, string docId) where T : class, IConfigDocument
+    public (CBLRepoOperationResult result, T? model) DeleteDocument<T>(ICBLBatchContext context, string docId) where T : class, IConfigDocument
     {
         var (dbDoc, model) = GetDocument<T>(docId, false);
         using (dbDoc!)
@@ -325,7 +324,7 @@ public class CBLConfigRepositoryImpl : IDisposable
         {
             var query = QueryBuilder
               .Select(
-                Query.Select.Count
+                CBL.Query.Select.Count
               )
               .From(configDB!.Source)
               .Where(exp);

@@ -105,7 +105,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             return impl.CreateDocument<T>(context, Modified, model);
         }
 
-        public (IDbOperationResult result, T model) UpdateDocument<T>(IDbDocument dbDoc_, T model)
+        public (IDbOperationResult dbOperationResult, T formerModel) UpdateDocument<T>(IDbDocument dbDoc_, T model)
             where T : class, IConfigDocument
         {
             // A document not produced by this store becomes null here and is passed on as such.
