@@ -7,6 +7,6 @@ namespace CYLAREX.EDIUS.Hub
         /// <summary>
         /// The callback is optional and receives a string and two DBSchemaVersions.
         /// </summary>
-        DBDataMigrationResult Migrate(DBDataMigrationFlags flags, Action<string, DBSchemaVersions, DBSchemaVersions> doMigration = null);
+        DBDataMigrationResult Migrate(DBDataMigrationFlags flags = DBDataMigrationFlags.None, Action<string, DBSchemaVersions, DBSchemaVersions> doMigration = null);
     }
 }

@@ -1,4 +1,3 @@
-using EH.Models;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;

@@ -13,5 +13,14 @@ namespace CYLAREX.EDIUS.Hub
                 + Regex.Escape(pattern).Replace(@"\*", ".*").Replace(@"\?", ".")
                 + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline).IsMatch(str);
         }
+
+        /// <summary>
+        /// Property name as the stored documents spell it: first letter lower case ("State" to
+        /// "state").
+        /// </summary>
+        public static string ToCamelCase(this string str)
+        {
+            return string.IsNullOrEmpty(str) ? str : char.ToLowerInvariant(str[0]) + str.Substring(1);
+        }
     }
 }

@@ -1,6 +1,4 @@
-using Atlas.Common.Utility;
 using Couchbase.Lite;
-using CYLAREX.EDIUS.Hub.Common;
 using CYLAREX.EDIUS.Hub.Models;
 
 namespace CYLAREX.EDIUS.Hub.CBL

@@ -17,7 +17,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
             // The SetOrRemove calls are expected to drop a key when its value is null, so a write
             // reflects the model's current nulls.
             SetModel = (dict, m, _, ctx) => dict
-                    .SetEnum("docType", RenderServiceDocType.RenderJob)
+                    .SetEnum("docType", RenderServiceDocType.Job)
                     .SetOrRemove("jobName", m?.jobName)
                     .SetJsonElement("labels", m?.labels)
                     .SetOrRemove("priority", (int)m?.priority)

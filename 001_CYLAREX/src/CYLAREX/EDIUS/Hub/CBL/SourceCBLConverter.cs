@@ -2,6 +2,8 @@ using System;
 using Couchbase.Lite;
 using CYLAREX.EDIUS.Hub.Models;
 
+using Range = CYLAREX.EDIUS.Hub.Models.Range;
+
 namespace CYLAREX.EDIUS.Hub.CBL
 {
     public class SourceCBLConverter : CBLConverter<Source>

@@ -1,6 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using CYLAREX.EDIUS.Hub.Common;
-using CYLAREX.EDIUS.Hub.Login;
 using CYLAREX.EDIUS.Hub.Models;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;

@@ -1,6 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using CYLAREX.EDIUS.Hub.Common;
-using CYLAREX.EDIUS.Hub.Login;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
 using Microsoft.AspNetCore.Http;

@@ -1,4 +1,3 @@
-using JsonDiffPatch;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;

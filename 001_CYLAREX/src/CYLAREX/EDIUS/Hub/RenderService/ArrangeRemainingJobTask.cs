@@ -44,7 +44,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 query = new Combination // jobs that remain and has to be changed Waiting
                 {
-                    ope = Operator.or,
+                    ope = Operator.Or,
                     children = new List<Operation>()
                     {
                         GetTimeoutJobs(_systemContextProvider.IsRunningOnHubServerOrRunningOnFramelightX()), // timeout jobs
@@ -66,7 +66,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                 // The patch is built from the old state, so it must be read before anything
                 // changes it.
                 var patch = _jobArrangeService.RevertJobStateFrom(oldState);
-                if (job.state == State.Sleeped)
+                if (job.state == State.Pause)
                 {
                     if (job.sleeped == true)
                     {
@@ -104,7 +104,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                 {
                     new Condition 
                     {
-                        ope = Operator.equals,
+                        ope = Operator.Eq,
                         name = nameof(Job.remote),
                         value = true.ObjectToJsonElement()
                     }
@@ -118,13 +118,13 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                 {
                     new Condition
                     {
-                        ope = Operator.equals,
+                        ope = Operator.Eq,
                         name = nameof(Job.remote),
                         value = false.ObjectToJsonElement()
                     },
                     new Condition
                     {
-                        ope = Operator.not_exists,
+                        ope = Operator.Exists,
                         name = nameof(Job.remote),
                         value = false.ObjectToJsonElement()
                     }
@@ -140,55 +140,55 @@ namespace CYLAREX.EDIUS.Hub.RenderService
         {
             var searchRemainingJobs = new Combination // jobs that remain and has to be changed Waiting
             {
-                ope = Operator.and,
+                ope = Operator.And,
                 children = new List<Operation>()
                 {
                     new Combination // five minutes passed from last time state modified, may remain in these state by terminal rebooting, Service going down.
                     {
-                        ope = Operator.or,
+                        ope = Operator.Or,
                         children = new List<Operation>()
                         {
                             new Condition
                             {
-                                ope = Operator.equals,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state),
-                                value = State.Rendering.ObjectToJsonElement()
+                                value = State.InProgress.ObjectToJsonElement()
                             },
                             new Condition
                             {
-                                ope = Operator.equals,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state),
-                                value = State.Composing.ObjectToJsonElement()
+                                value = State.Finishing.ObjectToJsonElement()
                             },
                             new Condition
                             {
-                                ope = Operator.equals,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state),
-                                value = State.Sleeped.ObjectToJsonElement()
+                                value = State.Pause.ObjectToJsonElement()
                             },
                             new Condition
                             {
-                                ope = Operator.equals,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state),
-                                value = State.Pickuping.ObjectToJsonElement()
+                                value = State.Loading.ObjectToJsonElement()
                             },
                             new Condition
                             {
-                                ope = Operator.equals,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state),
-                                value = State.Transferring.ObjectToJsonElement()
+                                value = State.Finishing.ObjectToJsonElement()
                             }
                         }
                     },
                     new Condition
                     {
-                        ope = Operator.lesser_than,
+                        ope = Operator.Lt,
                         name = nameof(Job.modified),
                         value = DateTime.UtcNow.Subtract(TimeSpan.FromMinutes(5)).ObjectToJsonElement()
                     },
                     new Combination // remote shared folder
                     {
-                        ope = Operator.or,
+                        ope = Operator.Or,
                         children = GetRemoteCondition(isHubServer)
                     }
                 }
@@ -202,18 +202,18 @@ namespace CYLAREX.EDIUS.Hub.RenderService
         {
             var searchSleepedJobs = new Combination // jobs that remain and has to be changed Waiting
             {
-                ope = Operator.and,
+                ope = Operator.And,
                 children = new List<Operation>()
                 {
                     new Condition
                     {
-                        ope = Operator.equals,
+                        ope = Operator.Eq,
                         name = nameof(Job.state),
-                        value = State.Sleeped.ObjectToJsonElement()
+                        value = State.Pause.ObjectToJsonElement()
                     },
                     new Condition
                     {
-                        ope = Operator.equals,
+                        ope = Operator.Eq,
                         name = nameof(Job.sleeped),
                         value = true.ObjectToJsonElement()
                     }

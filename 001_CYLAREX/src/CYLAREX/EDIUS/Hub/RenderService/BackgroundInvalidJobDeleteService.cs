@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
-using CYLAREX.Job.Extensions;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
@@ -37,7 +36,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
         protected override ValueTask OnStopRequestedAsync(CancellationToken stoppingToken)
         {
             //BackgroundServiceに対してcancelするだけでは、PopAsyncメソッドで待機中の処理は終了しない
-            _invalidJobQueue.Push(null, forceStop: true);
+            _invalidJobQueue.Push(null, isEnd: true);
             return ValueTask.CompletedTask;
         }
 

@@ -1,8 +1,5 @@
-using CYLAREX.EDIUS.Exec.Models.Job;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
-using CYLAREX.Job.Extensions;
-using HP.Render.Service;
 using Microsoft.AspNetCore.JsonPatch;
 using Microsoft.AspNetCore.JsonPatch.Operations;
 using Microsoft.Extensions.Logging;
@@ -199,7 +196,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                                             else
                                             {
                                                 //ジョブが完了してるのにエンジンの一覧に残ってる
-                                                engineHolder.UpdateJob(UpdateOperation.UpdateJobState, cx.jobId, eng.name, cx.queueName);
+                                                engineHolder.UpdateJob(UpdateOperation.Remove, cx.jobId, eng.name, cx.queueName);
                                                 message += $" job: {job!.id} jobName: {job.jobName} status: {job.state} removed from engine: {eng.name}";
                                                 bLogging = true;
                                             }
@@ -233,7 +230,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                                     {
                                         //停止処理中にする
                                         var update = new JsonPatchDocument<Models.Job>();
-                                        update.Replace(j => j.state, State.Stopping);
+                                        update.Replace(j => j.state, State.Cancelling);
                                         await jobService.PatchJob(job.id, update);
                                         message2 += $"job: {job!.id} jobName: {job.jobName} status: {job.state} created: {job.created?.ToString("yyyy/MM/dd HH:mm:ss") ?? null} modified: {job.modified?.ToString("yyyy/MM/dd HH:mm:ss") ?? null}";
                                     }
@@ -256,13 +253,13 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 query = new CYLAREX.EDIUS.Hub.Models.Search.Combination()
                 {
-                    ope = Operator.OR,
+                    ope = Operator.Or,
                     children = new List<CYLAREX.EDIUS.Hub.Models.Search.Operation>() {
-                        new CYLAREX.EDIUS.Hub.Models.Search.Condition {ope = Operator.EQ,name="state", value = State.Processing.ObjectToJsonElement()},
-                        new CYLAREX.EDIUS.Hub.Models.Search.Condition {ope = Operator.EQ,name="state", value = State.ProcessingStop1.ObjectToJsonElement()},
-                        new CYLAREX.EDIUS.Hub.Models.Search.Condition {ope = Operator.EQ,name="state", value = State.ProcessingStop0.ObjectToJsonElement()},
-                        new CYLAREX.EDIUS.Hub.Models.Search.Condition {ope = Operator.EQ,name="state", value = State.Unknown.ObjectToJsonElement()},
-                        new CYLAREX.EDIUS.Hub.Models.Search.Condition {ope = Operator.EQ,name="state", value = State.Unknown2.ObjectToJsonElement()}
+                        new CYLAREX.EDIUS.Hub.Models.Search.Condition {ope = Operator.Eq,name="state", value = State.Loading.ObjectToJsonElement()},
+                        new CYLAREX.EDIUS.Hub.Models.Search.Condition {ope = Operator.Eq,name="state", value = State.InProgress.ObjectToJsonElement()},
+                        new CYLAREX.EDIUS.Hub.Models.Search.Condition {ope = Operator.Eq,name="state", value = State.Finishing.ObjectToJsonElement()},
+                        new CYLAREX.EDIUS.Hub.Models.Search.Condition {ope = Operator.Eq,name="state", value = State.Resuming.ObjectToJsonElement()},
+                        new CYLAREX.EDIUS.Hub.Models.Search.Condition {ope = Operator.Eq,name="state", value = State.Pause.ObjectToJsonElement()}
                     }
                 }
             };

@@ -6,11 +6,7 @@ using CYLAREX.EDIUS.Hub.Repository;
 using CYLAREX.EDIUS.Hub.Models.Search;
 using System.Text.Json;
 
-using CYLAREX.EDIUS.Hub.Models.Logging;
 using static CYLAREX.EDIUS.Hub.Models.SearchFilterConvertExtension;
-using CYLAREX.EDIUS.Hub.Models.Extensions;
-using CYLAREX.EDIUS.Hub.Submit.Logging;
-using EH.Common.CBL;
 
 namespace CYLAREX.EDIUS.Hub.RenderService
 {
@@ -98,13 +94,13 @@ namespace CYLAREX.EDIUS.Hub.RenderService
 
                     if (document == null || job == null)
                     {
-                        throw new EHubException(EHubError.DBOperationFailedBecauseNotFound, $"Failed to cancel job. Because there is no specified job.\r\nJob id: {id}");
+                        throw new EHubException(EHubError.NotFound, $"Failed to cancel job. Because there is no specified job.\r\nJob id: {id}");
                     }
 
                     //Check job exec cancel is possible
                     if (!_jobArranger.CanCancelJob(job))
                     {
-                        throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to cancel job.\r\nJob id: {id}");
+                        throw new EHubException(EHubError.NotAllowed, $"Failed to cancel job.\r\nJob id: {id}");
                     }
 
                     //CancelJob
@@ -116,7 +112,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     //VerifyStateTransition
                     if (!_jobArranger.VerifyStateTransitionAndAddLog(job, prevState, job.state))
                     {
-                        throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to cancel job.\r\nJob id: {id}\r\nPrevious state: {prevState}\r\nCurrent State: {job.state}");
+                        throw new EHubException(EHubError.NotAllowed, $"Failed to cancel job.\r\nJob id: {id}\r\nPrevious state: {prevState}\r\nCurrent State: {job.state}");
                     }
 
                     //ArrangeSegments
@@ -168,13 +164,13 @@ namespace CYLAREX.EDIUS.Hub.RenderService
 
                         if (job == null || document == null)
                         {
-                            throw new EHubException(EHubError.DBOperationFailedBecauseNotFound, $"Failed to cancel job. Because there is no specified job.\r\nJob id: {id}");
+                            throw new EHubException(EHubError.NotFound, $"Failed to cancel job. Because there is no specified job.\r\nJob id: {id}");
                         }
 
                         //Check job exec cancel is possible
                         if (!_jobArranger.CanCancelJob(job))
                         {
-                            throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to cancel job.\r\nJob id: {id}");
+                            throw new EHubException(EHubError.NotAllowed, $"Failed to cancel job.\r\nJob id: {id}");
                         }
 
                         //CancelJob
@@ -184,7 +180,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                         //VerifyStateTransition
                         if (!_jobArranger.VerifyStateTransitionAndAddLog(job, prevState, job.state))
                         {
-                            throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to cancel job.\r\nJob id: {id}\r\nprevious state: {prevState}\r\nCurrent State: {job.state}");
+                            throw new EHubException(EHubError.NotAllowed, $"Failed to cancel job.\r\nJob id: {id}\r\nprevious state: {prevState}\r\nCurrent State: {job.state}");
                         }
 
                         //ArrangeSegments
@@ -226,7 +222,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
 
                     if (document == null || job == null)
                     {
-                        throw new EHubException(EHubError.DBOperationFailedBecauseNotFound, $"Failed to delete job. Because there is no specified job.\r\nJob id: {id}");
+                        throw new EHubException(EHubError.NotFound, $"Failed to delete job. Because there is no specified job.\r\nJob id: {id}");
                     }
 
                     // The document is deleted before the engine and invalid-job holders are
@@ -323,7 +319,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     // is written.
                     if (job == null)
                     {
-                        throw new EHubException(EHubError.DBOperationFailedBecauseNotFound, $"Failed to notify job. Because there is no specified job.\r\nJob id: {id}");
+                        throw new EHubException(EHubError.NotFound, $"Failed to notify job. Because there is no specified job.\r\nJob id: {id}");
                     }
                     engineName = job.processBy;
                 }
@@ -339,7 +335,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
 
             // The engine holder is notified after the batch ends. The job may have changed between
             // the check and this call.
-            await _engineHolder.UpdateJobAsync(UpdateOperation.Add, id, engineName);
+            await _engineHolder.UpdateJobAsync(UpdateOperation.Update, id, engineName);
             NotifyResponse notifyResponse = new NotifyResponse();
             // The time is taken in UTC when the response is built, not when the job was stored.
             notifyResponse.LastUpdateTime = DateTime.UtcNow;
@@ -355,7 +351,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     var (document, job) = context.GetDocument(id);
                     if (document == null || job == null)
                     {
-                        throw new EHubException(EHubError.DBOperationFailedBecauseNotFound, $"Failed to patch job. Because there is no specified job.\r\nJob id: {id}");
+                        throw new EHubException(EHubError.NotFound, $"Failed to patch job. Because there is no specified job.\r\nJob id: {id}");
                     }
                     var prevState = job.state;
                     // A null remote counts as false. A patch that sets it from null to false
@@ -376,27 +372,27 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     if (bPatchError || !_jobArranger.ValidationJobParameter(job))
                     {
                         var patchJson = JsonSerializer.Serialize(patch, GetLoggingJsonSerializerOption());
-                        throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to patch job. Because this operation was invalid.\r\nJob id: {id}\r\nPatch: {patchJson}");
+                        throw new EHubException(EHubError.NotAllowed, $"Failed to patch job. Because this operation was invalid.\r\nJob id: {id}\r\nPatch: {patchJson}");
                     }
 
                     //CanChangeJobState
                     //Exception if it does not meet the state transition conditions.
                     if (job.state != prevState && !_jobArranger.CanChangeJobState(context, job, prevState, _systemContextProvider.IsRunningOnHubServerOrRunningOnFramelightX()))
                     {
-                        throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to patch job. Because the job's state could not be changed.\r\nJob id: {id}\r\nPrevious state: {prevState}\r\nCurrent state: {job.state}");
+                        throw new EHubException(EHubError.NotAllowed, $"Failed to patch job. Because the job's state could not be changed.\r\nJob id: {id}\r\nPrevious state: {prevState}\r\nCurrent state: {job.state}");
                     }
 
                     //CanChangeremote
                     //Exception if it does not meet the remote conditions.
                     if (job.remote.GetValueOrDefault() != prevRemote)
                     {
-                        throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to patch job. Because remote parameter could not be changed.\r\nJob id: {id}");
+                        throw new EHubException(EHubError.NotAllowed, $"Failed to patch job. Because remote parameter could not be changed.\r\nJob id: {id}");
                     }
 
                     //statetransition
                     if (job.state != prevState && !_jobArranger.VerifyStateTransitionAndAddLog(job, prevState, job.state))
                     {
-                        throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to patch job. Because the job's state could not be changed.\r\nJob id: {id}\r\nprevious state: {prevState}\r\nCurrent State: {job.state}");
+                        throw new EHubException(EHubError.NotAllowed, $"Failed to patch job. Because the job's state could not be changed.\r\nJob id: {id}\r\nprevious state: {prevState}\r\nCurrent State: {job.state}");
                     }
 
                     // Arrange segment.
@@ -529,7 +525,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
 
                     if (document == null || currentJob == null)
                     {
-                        throw new EHubException(EHubError.DBOperationFailedBecauseNotFound, $"Failed to put job. Because there is no specified job.\r\nJob id: {id}");
+                        throw new EHubException(EHubError.NotFound, $"Failed to put job. Because there is no specified job.\r\nJob id: {id}");
                     }
                     // Only the state is taken from the stored job. The whole incoming job is what
                     // gets written, and its remote flag is not checked against the stored one.
@@ -539,13 +535,13 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     //Exception if it does not meet the state transition conditions.
                     if (job.state != prevState && !_jobArranger.CanChangeJobState(context, job, prevState, _systemContextProvider.IsRunningOnHubServerOrRunningOnFramelightX()))
                     {
-                        throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to put job. Because the job's state could not be changed.\r\nJob id: {id}\r\nPrevious state: {prevState}\r\nCurrent state: {job.state}");
+                        throw new EHubException(EHubError.NotAllowed, $"Failed to put job. Because the job's state could not be changed.\r\nJob id: {id}\r\nPrevious state: {prevState}\r\nCurrent state: {job.state}");
                     }
 
                     //statetransition
                     if (job.state != prevState && !_jobArranger.VerifyStateTransitionAndAddLog(job, prevState, job.state))
                     {
-                        throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to put job. Because the job's state could not be changed.\r\nJob id: {id}\r\nPrevious state: {prevState}\r\nCurrent State: {job.state}");
+                        throw new EHubException(EHubError.NotAllowed, $"Failed to put job. Because the job's state could not be changed.\r\nJob id: {id}\r\nPrevious state: {prevState}\r\nCurrent State: {job.state}");
                     }
                     // Arrange segments.
                     _jobArranger.ArrangeSegments(job, prevState, job.state);
@@ -593,7 +589,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     if (!_systemContextProvider.IsRunningOnHubServerOrRunningOnFramelightX())
                     {
                         // Need not to request job.
-                        IEnumerable<Sleep> sleeps = _sleepRepository.QueryItems();
+                        IEnumerable<Sleep> sleeps = _sleepRepository.QueryItems(null, null, null, null);
                         // Off the hub server, any sleep entry stops job dispatch entirely. retJobs
                         // stays null and nothing is pushed to the change buffer.
                         if (sleeps != null && sleeps.Any()) return;
@@ -614,7 +610,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     {
                         query = new Combination
                         {
-                            ope = Operator.and,
+                            ope = Operator.And,
                             children = MakeRequestCondition(engine, channel, filter, _systemContextProvider.IsRunningOnHubServerOrRunningOnFramelightX(), _invalidJobHolder.GetList()),
                         },
                         orderBy = new List<OrderBy> {
@@ -631,7 +627,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     // Queued jobs are taken first, in the search order (priority descending, then
                     // created ascending), and capped at take. The query also matches Wait jobs,
                     // which are only used to fill the remaining slots.
-                    var requestJobs = jobs.FindAll(x => x.state == State.Queued).Take(take);
+                    var requestJobs = jobs.FindAll(x => x.state == State.Waiting).Take(take);
                     // requestJobs is a deferred query over jobs, so Count() re-runs FindAll and
                     // Take each time. The next step changes jobs, and after that the same query
                     // would see a different list.
@@ -652,12 +648,12 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                         var prevState = job.state;
                         // Every job handed out goes to Processing and is bound to the requesting
                         // engine, whatever its state was before (Queued or Wait).
-                        job.state = State.Processing;
+                        job.state = State.Loading;
                         job.processBy = engine;
 
                         if (!_jobArranger.VerifyStateTransitionAndAddLog(job, prevState, job.state))
                         {
-                            throw new EHubException(EHubError.ModelInvalidOperation, $"Failed to request job. Because the job's state could not be changed.\r\nJob id: {id}\r\nPrevious state: {prevState}\r\nCurrent State: {job.state}");
+                            throw new EHubException(EHubError.NotAllowed, $"Failed to request job. Because the job's state could not be changed.\r\nJob id: {id}\r\nPrevious state: {prevState}\r\nCurrent State: {job.state}");
                         }
 
                         var (jobDBOperationResult, upadtedJob) = context.UpdateDocument(document, job);
@@ -717,34 +713,34 @@ namespace CYLAREX.EDIUS.Hub.RenderService
         {
             var jobCondition = new Combination
             {
-                ope = Operator.and,
+                ope = Operator.And,
                 children = new List<Operation> {
                     new Combination {
-                        ope = Operator.or,
+                        ope = Operator.Or,
                         children = new List<Operation> {
                             new Condition
                             {
-                                ope = Operator.eq,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state).ToCamelCase(),
-                                value = State.Processing.ObjectToJsonElement()
+                                value = State.Loading.ObjectToJsonElement()
                             },
                             new Condition
                             {
-                                ope = Operator.eq,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state).ToCamelCase(),
-                                value = State.Rendering.ObjectToJsonElement()
+                                value = State.InProgress.ObjectToJsonElement()
                             },
                             new Condition
                             {
-                                ope = Operator.eq,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state).ToCamelCase(),
-                                value = State.Merging.ObjectToJsonElement()
+                                value = State.Finishing.ObjectToJsonElement()
                             },
                             new Condition
                             {
-                                ope = Operator.eq,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state).ToCamelCase(),
-                                value = State.Transferring.ObjectToJsonElement()
+                                value = State.Finishing.ObjectToJsonElement()
                             }
                         }
                     },
@@ -755,17 +751,17 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 jobCondition.children.Add(new Combination
                 {
-                    ope = Operator.or,
+                    ope = Operator.Or,
                     children = new List<Operation> {
                         new Condition
                         {
-                            ope = Operator.eq,
+                            ope = Operator.Eq,
                             name = nameof(Job.remote).ToCamelCase(),
                             value = false.ObjectToJsonElement()
                         },
                         new Condition
                         {
-                            ope = Operator.missing,
+                            ope = Operator.Exists,
                             name = nameof(Job.remote).ToCamelCase(),
                             value = false.ObjectToJsonElement()
                         }
@@ -792,7 +788,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 return new Condition
                 {
-                    ope = Operator.eq,
+                    ope = Operator.Eq,
                     name = nameof(Job.channel).ToCamelCase(),
                     value = Channel.User.ToString().ObjectToJsonElement()
                 };
@@ -801,7 +797,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 return new Condition
                 {
-                    ope = Operator.eq,
+                    ope = Operator.Eq,
                     name = nameof(Job.channel).ToCamelCase(),
                     value = Channel.System.ToString().ObjectToJsonElement()
                 };
@@ -809,7 +805,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             else
             {
                 // Any other channel fails the whole request or count with ModelInvalidOperation.
-                throw new EHubException(EHubError.ModelInvalidOperation, $"Does not support channel other than User and System");
+                throw new EHubException(EHubError.NotAllowed, $"Does not support channel other than User and System");
             }
         }
 
@@ -820,7 +816,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
         {
             var condition = new Condition()
             {
-                ope = Operator.ne,
+                ope = Operator.Ne,
                 name = nameof(Job.state).ToCamelCase(),
                 value = State.Pending.ObjectToJsonElement()
             };
@@ -833,7 +829,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
 
             var combination = new Combination()
             {
-                ope = Operator.and,
+                ope = Operator.And,
                 children = new List<Operation>() { operation, condition }
             };
             return combination;
@@ -856,21 +852,21 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     searchOperation.ToSearchOperation(),
                     new Combination()
                     {
-                        ope = Operator.or,
+                        ope = Operator.Or,
                         children = new List<Operation>() {
                             new Combination
                             {
-                                ope = Operator.and,
+                                ope = Operator.And,
                                 children = new List<Operation> {
                                     new Condition
                                     {
-                                        ope = Operator.eq,
+                                        ope = Operator.Eq,
                                         name = nameof(Job.state).ToCamelCase(),
-                                        value = State.Queued.ObjectToJsonElement()
+                                        value = State.Waiting.ObjectToJsonElement()
                                     },
                                     new Condition
                                     {
-                                        ope = Operator.eq,
+                                        ope = Operator.Eq,
                                         name = nameof(Job.processBy).ToCamelCase(),
                                         value = engine.ObjectToJsonElement()
                                     }
@@ -878,9 +874,9 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                             },
                             new Condition
                             {
-                                ope = Operator.eq,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state).ToCamelCase(),
-                                value = State.Wait.ObjectToJsonElement()
+                                value = State.Waiting.ObjectToJsonElement()
                             }
                         }
                     }
@@ -891,21 +887,21 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                 condition = new List<Operation>() {
                     new Combination()
                     {
-                        ope = Operator.or,
+                        ope = Operator.Or,
                         children = new List<Operation>() {
                             new Combination
                             {
-                                ope = Operator.and,
+                                ope = Operator.And,
                                 children = new List<Operation> {
                                     new Condition
                                     {
-                                        ope = Operator.eq,
+                                        ope = Operator.Eq,
                                         name = nameof(Job.state).ToCamelCase(),
-                                        value = State.Queued.ObjectToJsonElement()
+                                        value = State.Waiting.ObjectToJsonElement()
                                     },
                                     new Condition
                                     {
-                                        ope = Operator.eq,
+                                        ope = Operator.Eq,
                                         name = nameof(Job.processBy).ToCamelCase(),
                                         value = engine.ObjectToJsonElement()
                                     }
@@ -913,9 +909,9 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                             },
                             new Condition
                             {
-                                ope = Operator.eq,
+                                ope = Operator.Eq,
                                 name = nameof(Job.state).ToCamelCase(),
-                                value = State.Wait.ObjectToJsonElement()
+                                value = State.Waiting.ObjectToJsonElement()
                             }
                         }
                     }
@@ -928,7 +924,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 condition.Add(new Condition
                 {
-                    ope = Operator.eq,
+                    ope = Operator.Eq,
                     name = nameof(Job.remote).ToCamelCase(),
                     value = true.ObjectToJsonElement()
                 });
@@ -937,17 +933,17 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 condition.Add(new Combination
                 {
-                    ope = Operator.or,
+                    ope = Operator.Or,
                     children = new List<Operation> {
                         new Condition
                         {
-                            ope = Operator.eq,
+                            ope = Operator.Eq,
                             name = nameof(Job.remote).ToCamelCase(),
                             value = false.ObjectToJsonElement()
                         },
                         new Condition
                         {
-                            ope = Operator.missing,
+                            ope = Operator.Exists,
                             name = nameof(Job.remote).ToCamelCase(),
                             value = false.ObjectToJsonElement()
                         }
@@ -961,11 +957,11 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                 condition.Add(
                     new Unary
                     {
-                        ope = Operator.not,
+                        ope = Operator.Not,
                         child =
                             new Condition
                             {
-                                ope = Operator.include,
+                                ope = Operator.In,
                                 name = nameof(Job.id).ToCamelCase(),
                                 value = execludes.ObjectToJsonElement()
                             }

@@ -16,8 +16,8 @@ using static CYLAREX.EDIUS.Hub.CBL.Search.CBLSearchExtensions;
 using CYLAREX.EDIUS.Hub.CBL;
 using CYLAREX.EDIUS.Hub.CBL.Query;
 using CYLAREX.EDIUS.Hub.Models;
-using CYLAREX.EDIUS.Hub.Models.Exceptions;
 using CYLAREX.EDIUS.Hub.Models.Search;
+using Result = CYLAREX.EDIUS.Hub.Models.Result;
 
 namespace CYLAREX.EDIUS.Hub.RenderService;
 
@@ -81,7 +81,7 @@ public class CBLRenderServiceRepositoryCore {
         _CreateViews();
 
         // Recover view rows
-        _renderDB.RecoverView();
+        _renderDB.RecoverView(null, CancellationToken.None);
 
         // Initialize Sync Service
         syncService.Initialize(_renderDB, syncDocIdPrefix, syncTargetDbName);
@@ -133,7 +133,7 @@ public class CBLRenderServiceRepositoryCore {
         // The view's version key is a hash of the concatenated index keys, so adding, removing or
         // reordering a key in MakeModelIndex yields a new hash and the view is rebuilt rather than
         // reused with stale rows.
-        var view = _factory.CreateView(_renderDB, "Job", _locCfg, CBLMapView.Option.Passive, _hashSvc.GetHash(keys.Aggregate((n, emit) => emit + n), 18), indexList, (o, _, viewOpe) => {
+        var view = _factory.CreateView(_renderDB, "Job", _locCfg, CBLMapView.Option.None, _hashSvc.GetHash(keys.Aggregate((n, emit) => emit + n), 18), indexList, (o, _, viewOpe) => {
             // Each model gets one view row under its own id, tagged with _type so queries can
             // filter to a single kind; ExportPreset and ProjectTemplate are declared but never
             // written here.
@@ -204,7 +204,7 @@ public class CBLRenderServiceRepositoryCore {
                 else if (property.PropertyType == typeof(State)) {
                     switch (property.GetValue(obj)) {
                         case State value:
-                            muDoc.SetOrRemoveEnum(prefix + property.Name, value);
+                            muDoc.SetOrRemoveEnum<State>(prefix + property.Name, value);
                             break;
                     }
                 }
@@ -292,7 +292,7 @@ public class CBLRenderServiceRepositoryCore {
                 else if (property.PropertyType == typeof(UnfinishedJobBehavior)) {
                     switch (property.GetValue(obj)) {
                         case UnfinishedJobBehavior value:
-                            muDoc.SetOrRemoveEnum(prefix + property.Name, value);
+                            muDoc.SetOrRemoveEnum<UnfinishedJobBehavior>(prefix + property.Name, value);
                             break;
                     }
                 }
@@ -352,13 +352,13 @@ public class CBLRenderServiceRepositoryCore {
     /// </summary>
     public (Document?, T) GetDocument<T>(string docId, bool allowNotFound) where T : RenderServiceDocument {
         if (string.IsNullOrEmpty(docId)) {
-            throw new EHubException(EHubError.InvalidParameter);
+            throw new EHubException(EHubError.InvalidArg);
         }
         var doc = _renderDB!.GetDocument(docId);
         if (doc == null) {
             return allowNotFound
                 ? (null, null!)
-                : throw new EHubException(EHubError.DocumentNotFound);
+                : throw new EHubException(EHubError.NotFound);
         }
         var model = doc.CBLDocToModel<T>();
         var docType = doc.GetNullableEnum<RenderServiceDocType>("docType");
@@ -367,7 +367,7 @@ public class CBLRenderServiceRepositoryCore {
         // internal error, and the document is disposed before the throw.
         if (docType != expect) {
             using (doc) {
-                throw new EHubException(EHubError.InternalError);
+                throw new EHubException(EHubError.Internal);
             }
         }
         return (doc, model);
@@ -413,7 +413,7 @@ public class CBLRenderServiceRepositoryCore {
         if (dbDoc == null) {
             throw new ArgumentException();
         }
-        context.Delete(dbDoc, model);
+        context.Delete(dbDoc, model, null);
         return new CBLRepoOperationResult(true, dbDoc.Sequence);
     }
 
@@ -423,7 +423,7 @@ public class CBLRenderServiceRepositoryCore {
         // overwrites whatever revision is stored.
         if (!string.IsNullOrEmpty(model.rev) && dbDoc!.RevisionID != model.rev) {
             throw new EHubException(
-                    EHubError.ChangeWithoutLatestDocVersion,
+                    EHubError.Conflict,
                     $"Revision '{model.rev}' is not matched.");
         }
         return _UpdateDocument(context, ctxModified, dbDoc!, model);
@@ -460,7 +460,7 @@ public class CBLRenderServiceRepositoryCore {
             // revision is current.
             if (!string.IsNullOrEmpty(docRev) && doc!.RevisionID != docRev) {
                 throw new EHubException(
-                        EHubError.ChangeWithoutLatestDocVersion,
+                        EHubError.Conflict,
                         $"Revision '{docRev}' is not matched.");
             }
             T changedModel = ApplyPatch(model, patch);
@@ -479,7 +479,7 @@ public class CBLRenderServiceRepositoryCore {
         var formerId = model.id;
         patch.ApplyTo(model);
         if (model.id != formerId || model.id == null) {
-            throw new EHubException(EHubError.InvalidParameter);
+            throw new EHubException(EHubError.InvalidArg);
         }
         return model;
     }
@@ -569,32 +569,32 @@ public class CBLRenderServiceRepositoryCore {
                         defaultExactMatch = false,
                         isSortable = true,
                         key = key,
-                        type = SearchDataType.Text,
+                        type = SearchDataType.String,
                     };
                 case "priority":
                     return new SearchDataSchema() {
                         isSortable = true,
                         key = key,
-                        type = SearchDataType.Text,
+                        type = SearchDataType.String,
                         choices = Enum.GetNames(typeof(Priority)).ToList(),
                     };
                 case "state":
                     return new SearchDataSchema() {
                         isSortable = true,
                         key = key,
-                        type = SearchDataType.Text,
+                        type = SearchDataType.String,
                         choices = Enum.GetNames(typeof(State)).ToList(),
                     };
                 case "progress":
                     return new SearchDataSchema() {
                         isSortable = true,
                         key = key,
-                        type = SearchDataType.Float,
+                        type = SearchDataType.Double,
                     };
                 case "result.code":
                     return new SearchDataSchema() {
                         key = key,
-                        type = SearchDataType.Integer,
+                        type = SearchDataType.Int32,
                     };
                 case "endTime":
                 case "created":
@@ -618,7 +618,7 @@ public class CBLRenderServiceRepositoryCore {
                     return new SearchDataSchema() {
                         isSortable = true,
                         key = key,
-                        type = SearchDataType.Text,
+                        type = SearchDataType.String,
                         choices = Enum.GetNames(typeof(ActionIfDestinationExists)).ToList(),
                     };
                 default:
@@ -630,7 +630,7 @@ public class CBLRenderServiceRepositoryCore {
                             defaultExactMatch = false,
                             isSortable = true,
                             key = key,
-                            type = SearchDataType.Text,
+                            type = SearchDataType.String,
                         };
                     }
                     break;

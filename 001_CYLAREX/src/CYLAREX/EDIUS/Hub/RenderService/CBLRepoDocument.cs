@@ -1,18 +1,9 @@
 using Couchbase.Lite;
 using Couchbase.Lite.Sync;
-using EHRenderServiceCommon.SearchModel;
 using CYLAREX.EDIUS.Hub.CBL;
-using CYLAREX.EDIUS.Hub.Contracts.V2;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
-using CYLAREX.EDIUS.Hub.Primitives.Enums;
-using CYLAREX.EDIUS.Hub.Primitives.Extensions;
 using CYLAREX.EDIUS.Hub.Repository;
-using CYLAREX.EDIUS.Hub.Repository.Operations;
-using CYLAREX.EDIUS.Hub.Repository.Provider;
-using CYLAREX.EDIUS.Hub.Services;
-using CYLAREX.EDIUS.Hub.SYstem;
-using CYLAREX.EDIUS.Hub.Models.SYstem;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
@@ -24,7 +15,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
-using static Couchbase.Lite.Query.QueryModel;
 using Expression = System.Linq.Expressions.Expression;
 
 namespace CYLAREX.EDIUS.Hub.RenderService
@@ -141,16 +131,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 // The second argument is passed as true; only the model part of the returned pair
                 // is handed to the caller.
-                return _impl.GetDocument<T>(id, true).d;
-            });
-            return ret;
-        }
-
-        public async Task<IEnumerable<T>> QueryItems(int? startAt, int? maxResults, Expression<Func<T, bool>>? expFilter = null, Expression<Func<T, object>>? expOrder = null, bool bDecending = false)
-        {
-            var ret = await Task.Run(() =>
-            {
-                return _impl.QueryModels<T>(startAt, maxResults, expFilter, expOrder, bDecending);
+                return _impl.GetDocument<T>(id, true).Item2;
             });
             return ret;
         }

@@ -36,11 +36,11 @@ namespace CYLAREX.EDIUS.Hub.RenderService
         /// </summary>
         IJobDBOperationResult CreateDocument(T model);
         (IJobDBOperationResult, T) UpdateDocument(IDbDocument dbDoc, T model);
-        (IJobDBOperationResult, T, T) PatchDocument(string docId, string docRev, JsonPatchDocument<T> patch);
+        (IJobDBOperationResult, T oldModel, T newModel) PatchDocument(string docId, string docRev, JsonPatchDocument<T> patch);
         IJobDBOperationResult DeleteDocument(IDbDocument dbDoc, T model);
         (IJobDBOperationResult, T) DeleteDocument(string docId);
-        (IDbDocument, T) GetDocument(string docid);
-        (IEnumerable<(IDbDocument, T)>, int) SearchDocument(ParameterSet searchParams);
+        (IDbDocument Document, T Model) GetDocument(string docid);
+        (IEnumerable<(IDbDocument Document, T Model)>, int) SearchDocument(ParameterSet searchParams);
         int CountDocument(ParameterSet searchParams);
     }
 }

@@ -82,12 +82,12 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             // Only jobs that have not reached a final or cancelling state can be cancelled.
             switch (job.state)
             {
-                case State.Queueing: //Queueing
-                case State.Ready: //Ready
-                case State.Render: //Render
-                case State.Paused: //Paused
+                case State.Waiting: //Queueing
+                case State.Loading: //Ready
+                case State.InProgress: //Render
+                case State.Pause: //Paused
                 case State.Resuming: //Resuming
-                case State.TimerWaiting: //TimerWaiting
+                case State.Pending: //TimerWaiting
                     return true;
                 default:
                     return false;
@@ -102,7 +102,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
         {
             // These states may already have a worker on the job, so they go through Cancelling;
             // Queueing, Resuming and TimerWaiting go straight to Cancelled.
-            if (job.state == State.Ready || job.state == State.Render || job.state == State.Paused) //Ready, render or paused
+            if (job.state == State.Loading || job.state == State.InProgress || job.state == State.Pause) //Ready, render or paused
                 job.state = State.Cancelling;
             else
                 job.state = State.Cancelled;
@@ -122,9 +122,9 @@ namespace CYLAREX.EDIUS.Hub.RenderService
 
             // A timer-waiting job keeps its state; every other incoming state is reset to
             // Queueing.
-            if (job.state != State.TimerWaiting) //Waiting
+            if (job.state != State.Pending) //Waiting
             {
-                job.state = State.Queueing;
+                job.state = State.Waiting;
             }
 
             if (job.destinations != null && job.destinations.Any())
@@ -149,9 +149,9 @@ namespace CYLAREX.EDIUS.Hub.RenderService
 
                     // Segments follow the same rule as the job: timer-waiting is kept, anything
                     // else becomes Queueing.
-                    if (seg.state != State.TimerWaiting)
+                    if (seg.state != State.Pending)
                     {
-                        seg.state = State.Queueing;
+                        seg.state = State.Waiting;
                     }
                 }
             }
@@ -190,26 +190,26 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 // A sleeping job coming out of Paused may not go straight back into an active
                 // state.
-                if (job.sleeped.Value == true && prevState == State.Paused)
+                if (job.sleeped.Value == true && prevState == State.Pause)
                 {
                     if (job.state == State.Resuming
-                        || job.state == State.Queueing
-                        || job.state == State.Ready
-                        || job.state == State.Render)
+                        || job.state == State.Waiting
+                        || job.state == State.Loading
+                        || job.state == State.InProgress)
                         return false; //Error: There is no pause information in the incoming job or segment.
                 }
             }
 
             // From Paused the only allowed targets are Finishing, Finished, Failure, Queueing and
             // Resuming.
-            if (prevState == State.Paused && job.state != State.Finishing && job.state != State.Finished 
-                && job.state != State.Failure && job.state != State.Queueing && job.state != State.Resuming)
+            if (prevState == State.Pause && job.state != State.Finishing && job.state != State.Finished 
+                && job.state != State.Error && job.state != State.Waiting && job.state != State.Resuming)
             {
                 return false; //Error: There is no pause information in the incoming job or segment.
             }
 
             // The hub server skips this check, and with it the Resuming check in the else branch.
-            if (job.state == State.Paused && !isHubServer)
+            if (job.state == State.Pause && !isHubServer)
             {
                 // Determine if a Pause condition has occurred.
                 var channel = job.channel;
@@ -223,8 +223,8 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                         ope = Operator.And,
                         children = new List<Operation>()
                         {
-                            new Condition { name = "state", ope = Operator.Equal, value = LOGMESSAGE_JOBPAUSE.ObjectToJsonElement()},
-                            new Condition { name = "channel", ope = Operator.Equal, value = channel.ObjectToJsonElement()},
+                            new Condition { name = "state", ope = Operator.Eq, value = LOGMESSAGE_JOBPAUSE.ObjectToJsonElement()},
+                            new Condition { name = "channel", ope = Operator.Eq, value = channel.ObjectToJsonElement()},
                         }
                     }
                 };
@@ -240,7 +240,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 // Finished, failed and cancelled jobs cannot be resumed; they must be queued again
                 // instead.
-                if (prevState == State.Finished || prevState == State.Failure || prevState == State.Cancelled)
+                if (prevState == State.Finished || prevState == State.Error || prevState == State.Cancelled)
                 {
                     if (job.state == State.Resuming)
                     {
@@ -262,7 +262,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             job.logs = new List<Log>();
             job.created = DateTime.UtcNow; //Job creation date
 
-            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_JOBREGISTRATION, dateTime = job.created});
+            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_JOBREGISTRATION, dateTime = job.created});
             return true;
         }
 
@@ -288,7 +288,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                 // entry carries no result message.
                 if (current == State.Finished && progress < 1.0)
                 {
-                    job.state = State.Failure;
+                    job.state = State.Error;
                     job.logs.Add(new Log { category = LogCategory.Error, content = LOGMESSAGE_FAILURE, dateTime = nowDateTime});
                     return true;
                 }
@@ -298,7 +298,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     // "Success" log.
                     var log = current != State.Finished? //Determine success or failure
                         new Log { category = LogCategory.Error, content = LOGMESSAGE_FAILURE, dateTime = nowDateTime}
-                        : new Log { category = LogCategory.Notification, content = LOGMESSAGE_SUCCESS, dateTime = nowDateTime};
+                        : new Log { category = LogCategory.Success, content = LOGMESSAGE_SUCCESS, dateTime = nowDateTime};
 
                     // update result message
                     if (job.result?.message != null)
@@ -313,7 +313,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             Func<bool> cancel = () =>
             {
                 job.endTime = nowDateTime;
-                job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_CANCEL, dateTime = nowDateTime});
+                job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_CANCEL, dateTime = nowDateTime});
                 return true;
             };
 
@@ -321,7 +321,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             Func<bool> cancelling = () =>
             {
                 job.endTime = nowDateTime;
-                job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_CANCELLING, dateTime = nowDateTime});
+                job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_CANCELLING, dateTime = nowDateTime});
                 return true;
             };
 
@@ -331,19 +331,19 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 job.state = State.Cancelled;
                 job.endTime = nowDateTime;
-                job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_CANCEL, dateTime = nowDateTime});
+                job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_CANCEL, dateTime = nowDateTime});
                 return true;
             };
 
             //Job startTime setting
-            if (original != State.Ready && current == State.Ready)
+            if (original != State.Loading && current == State.Loading)
             {
                 job.startTime = nowDateTime;
             }
 
             //Job endTime setting
-            if (original != State.Finished && original != State.Cancelled && original != State.Failure &&
-                (current == State.Finished || current == State.Cancelled || current == State.Failure))
+            if (original != State.Finished && original != State.Cancelled && original != State.Error &&
+                (current == State.Finished || current == State.Cancelled || current == State.Error))
             {
                 job.endTime = nowDateTime;
             }
@@ -358,23 +358,23 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             // callers must not rely on job staying unchanged when false is returned.
             switch (original)
             {
-                case State.TimerWaiting:
+                case State.Pending:
                     // Leaving the timer wait adds no log entry.
-                    if (current == State.Queueing)
+                    if (current == State.Waiting)
                         return true;
                     break;
-                case State.Queueing:
-                    if (current == State.Ready)
+                case State.Waiting:
+                    if (current == State.Loading)
                         return true;
                     else if (current == State.Cancelling)
                         return warning();
                     else if (current == State.Cancelled)
                         return cancel();
                     break;
-                case State.Ready: //Ready
+                case State.Loading: //Ready
                     switch (current)
                     {
-                        case State.Queueing: //Queueing
+                        case State.Waiting: //Queueing
                             // Going back to Queueing is logged as a time-out and clears progress
                             // to 0/1, the times and the worker so the job can be picked up again.
                             job.progress.numerator = 0;
@@ -384,30 +384,30 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                             job.processBy = "";
                             job.logs.Add(new Log { category = LogCategory.Error, content = LOGMESSAGE_TIMEOUT, dateTime = nowDateTime});
                             return true;
-                        case State.Render: //Render
-                            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_STARTRENDERING, dateTime = nowDateTime});
+                        case State.InProgress: //Render
+                            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_STARTRENDERING, dateTime = nowDateTime});
                             return true;
                         case State.Finishing: //Finishing
-                            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_STARTFINISHING, dateTime = nowDateTime});
+                            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_STARTFINISHING, dateTime = nowDateTime});
                             return true;
-                        case State.Failure: //Failure
+                        case State.Error: //Failure
                         case State.Finished: //Finished
                             return failure();
                         case State.Cancelling: //Cancelling
                             return cancelling();
                         case State.Cancelled: //Cancelled
                             return cancel();
-                        case State.Paused:
-                            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_JOBPAUSE, dateTime = nowDateTime});
+                        case State.Pause:
+                            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_JOBPAUSE, dateTime = nowDateTime});
                             return true;
                         default:
                             break;
                     }
                     break;
-                case State.Render: //Render
+                case State.InProgress: //Render
                     switch (current)
                     {
-                        case State.Queueing:
+                        case State.Waiting:
                             job.progress.numerator = 0;
                             job.progress.denominator = 1;
                             job.startTime = null;
@@ -416,17 +416,17 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                             job.logs.Add(new Log { category = LogCategory.Error, content = LOGMESSAGE_TIMEOUT, dateTime = nowDateTime});
                             return true;
                         case State.Finishing: //Finishing
-                            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_STARTFINISHING, dateTime = nowDateTime});
+                            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_STARTFINISHING, dateTime = nowDateTime});
                             return true;
-                        case State.Failure: //Failure
+                        case State.Error: //Failure
                         case State.Finished: //Finished
                             return failure();
                         case State.Cancelled: //Cancelled
                             return cancel();
                         case State.Cancelling: //Cancelling
                             return cancelling();
-                        case State.Paused: //Pause
-                            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_JOBPAUSE, dateTime = nowDateTime});
+                        case State.Pause: //Pause
+                            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_JOBPAUSE, dateTime = nowDateTime});
                             return true;
                         default:
                             break;
@@ -434,18 +434,18 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     break;
                 case State.Finished: //Finished
                 case State.Cancelled: //Cancelled
-                case State.Failure: //Failure
+                case State.Error: //Failure
                     switch (current)
                     {
                         // Re-registration also resets created, so the job counts as newly queued.
-                        case State.Queueing:
+                        case State.Waiting:
                             job.progress.numerator = 0;
                             job.progress.denominator = 1;
                             job.startTime = null;
                             job.endTime = null;
                             job.processBy = "";
                             job.created = nowDateTime;
-                            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_JOBREREGISTRATION, dateTime = nowDateTime});
+                            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_JOBREREGISTRATION, dateTime = nowDateTime});
                             return true;
                         // Cancelled to Cancelled is allowed and logs Cancel again, though endTime
                         // stays because the final-state check above does not fire.
@@ -460,7 +460,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     {
                         case State.Cancelled: //Cancelled
                             return cancel();
-                        case State.Failure: //Failure
+                        case State.Error: //Failure
                             // Cancelling that ends in Failure means the job was found invalid.
                             job.logs.Add(new Log { category = LogCategory.Error, content = $"Failure : Determined invalid job.", dateTime = nowDateTime});
                             return true;
@@ -473,7 +473,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     {
                         case State.Finished: //Finished
                             return failure();
-                        case State.Failure: //Failure
+                        case State.Error: //Failure
                             // With no result the text ends in "Failure : " with nothing after it.
                             job.logs.Add(new Log { category = LogCategory.Error, content = "Failure : " + job.result?.message, dateTime = nowDateTime});
                             return true;
@@ -481,10 +481,10 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                             break;
                     }
                     break;
-                case State.Paused: //Pause
+                case State.Pause: //Pause
                     switch (current)
                     {
-                        case State.Queueing: //Queueing
+                        case State.Waiting: //Queueing
                             job.progress.numerator = 0;
                             job.progress.denominator = 1;
                             job.startTime = null;
@@ -493,9 +493,9 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                             job.logs.Add(new Log { category = LogCategory.Error, content = LOGMESSAGE_TIMEOUT, dateTime = nowDateTime});
                             return true;
                         case State.Finishing: //Finishing
-                            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_STARTFINISHING, dateTime = nowDateTime});
+                            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_STARTFINISHING, dateTime = nowDateTime});
                             return true;
-                        case State.Failure: //Failure
+                        case State.Error: //Failure
                             job.logs.Add(new Log { category = LogCategory.Error, content = "Failure : " + job.result?.message, dateTime = nowDateTime});
                             return true;
                         case State.Finished: //Finished
@@ -505,7 +505,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                         case State.Cancelling: //Cancelling
                             return cancelling();
                         case State.Resuming: //Resuming
-                            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_JOBRESUMPTION, dateTime = nowDateTime});
+                            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_JOBRESUMPTION, dateTime = nowDateTime});
                             return true;
                         default:
                             break;
@@ -515,18 +515,18 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                     switch (current)
                     {
                         case State.Finishing: //Finishing
-                            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_STARTFINISHING, dateTime = nowDateTime});
+                            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_STARTFINISHING, dateTime = nowDateTime});
                             return true;
-                        case State.Failure: //Failure
+                        case State.Error: //Failure
                             job.logs.Add(new Log { category = LogCategory.Error, content = "Failure : " + job.result?.message, dateTime = nowDateTime});
                             return true;
                         case State.Finished: //Finished
                             return failure();
-                        case State.Ready: //Ready
+                        case State.Loading: //Ready
                             // Resuming to Ready adds no log entry.
                             return true;
-                        case State.Render:
-                            job.logs.Add(new Log { category = LogCategory.Notification, content = LOGMESSAGE_STARTRENDERING, dateTime = nowDateTime});
+                        case State.InProgress:
+                            job.logs.Add(new Log { category = LogCategory.Success, content = LOGMESSAGE_STARTRENDERING, dateTime = nowDateTime});
                             return true;
                         case State.Cancelling:
                             return cancelling();
@@ -573,7 +573,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 if (job.segments != null && job.segments.Any())
                     job.segments.ForEach( x => {
-                        if (x.state != State.Finished && x.state != State.Cancelled && x.state != State.Failure)
+                        if (x.state != State.Finished && x.state != State.Cancelled && x.state != State.Error)
                             x.state = State.Cancelled;
                     });
             }
@@ -595,9 +595,9 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                 case State.Cancelling:
                     return patch.Replace(x => x.state, State.Cancelled);
                 case State.Finishing:
-                    return patch.Replace(x => x.state, State.Failure);
+                    return patch.Replace(x => x.state, State.Error);
                 default:
-                    return patch.Replace(x => x.state, State.Queueing);
+                    return patch.Replace(x => x.state, State.Waiting);
             }
         }
     }

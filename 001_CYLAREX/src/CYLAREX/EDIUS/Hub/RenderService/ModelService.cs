@@ -1,17 +1,7 @@
-using EH.Common;
-using EH.Common.CBL;
-using EH.Common.Cluster;
-using EH.Common.Rendering;
-using EH.Models;
-using EH.Plugins.API;
-using EHRenderService.Cluster;
-using EHRenderService.Controllers.Path;
 using EHRenderWatchLib;
 using CYLAREX.EDIUS;
-using CYLAREX.EDIUS.Cloud.Private.Common.Message;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
-using CYLAREX.EDIUS.Hub.RenderService.Core;
 using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.JsonPatch;
 using Microsoft.AspNetCore.Mvc;
@@ -24,7 +14,6 @@ using System.Runtime.Serialization.Json;
 using System.Runtime.Versioning;
 using System.Security.Cryptography;
 using System.Text.Json;
-using static CYLAREX.EDIUS.Hub.RenderService.JobStateExtensions;
 
 namespace CYLAREX.EDIUS.Hub.RenderService;
 
@@ -83,7 +72,7 @@ public class ModelService<T> : IModelService<T>
 
             if (document is null)
             {
-                throw new EHubException(EHubError.ModelNotFound, $"Failed to put item. Because there is no specified item.\r\nitem id: {id}");
+                throw new EHubException(EHubError.NotFound, $"Failed to put item. Because there is no specified item.\r\nitem id: {id}");
             }
 
             context.UpdateDocument(document, newModel);
@@ -129,7 +118,7 @@ public class ModelService<T> : IModelService<T>
 
             if (document is null || job is null)
             {
-                throw new EHubException(EHubError.ModelNotFound, $"Failed to patch item. Because there is no specified item.\r\nitem id: {id}");
+                throw new EHubException(EHubError.NotFound, $"Failed to patch item. Because there is no specified item.\r\nitem id: {id}");
             }
 
             // The flag keeps only the last reported error's state; a later error with an empty
@@ -145,7 +134,7 @@ public class ModelService<T> : IModelService<T>
                 var options = new JsonSerializerOptions();
                 // The logging converter is used only to render the patch into the error message.
                 var strPatch = System.Text.Json.JsonSerializer.Serialize(patch, options.AddLoggingJobConverter());
-                throw new EHubException(EHubError.BadOperation, $"Failed to patch item. Because this operation was invalid.\r\nitem id: {id}\r\nPatch: {strPatch}");
+                throw new EHubException(EHubError.NotAllowed, $"Failed to patch item. Because this operation was invalid.\r\nitem id: {id}\r\nPatch: {strPatch}");
             }
 
             // Written back only when no patch error was reported.

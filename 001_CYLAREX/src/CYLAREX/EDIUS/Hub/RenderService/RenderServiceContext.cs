@@ -1,17 +1,7 @@
-using EH.Common;
-using EH.Common.CBL;
-using EH.Common.Cluster;
-using EH.Common.Rendering;
-using EH.Models;
-using EH.Plugins.API;
-using EHRenderService.Cluster;
-using EHRenderService.Controllers.Path;
 using EHRenderWatchLib;
 using CYLAREX.EDIUS;
-using CYLAREX.EDIUS.Cloud.Private.Common.Message;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
-using CYLAREX.EDIUS.Hub.RenderService.Core;
 using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.JsonPatch;
 using Microsoft.AspNetCore.Mvc;
@@ -25,7 +15,6 @@ using System.Runtime.Serialization.Json;
 using System.Runtime.Versioning;
 using System.Security.Cryptography;
 using System.Text.Json;
-using static CYLAREX.EDIUS.Hub.RenderService.JobStateExtensions;
 
 namespace CYLAREX.EDIUS.Hub.RenderService;
 

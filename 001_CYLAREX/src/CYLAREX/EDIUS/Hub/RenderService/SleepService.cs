@@ -1,17 +1,7 @@
-using EH.Common;
-using EH.Common.CBL;
-using EH.Common.Cluster;
-using EH.Common.Rendering;
-using EH.Models;
-using EH.Plugins.API;
-using EHRenderService.Cluster;
-using EHRenderService.Controllers.Path;
 using EHRenderWatchLib;
 using CYLAREX.EDIUS;
-using CYLAREX.EDIUS.Cloud.Private.Common.Message;
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
-using CYLAREX.EDIUS.Hub.RenderService.Core;
 using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.JsonPatch;
 using Microsoft.AspNetCore.Mvc;
@@ -24,7 +14,6 @@ using System.Runtime.Serialization.Json;
 using System.Runtime.Versioning;
 using System.Security.Cryptography;
 using System.Text.Json;
-using static CYLAREX.EDIUS.Hub.RenderService.JobStateExtensions;
 
 namespace CYLAREX.EDIUS.Hub.RenderService;
 
@@ -56,7 +45,7 @@ public class SleepService : ISleepService
             var sleep = _sleepRepositoryService.GetItem(id);
             if (sleep == null)
             {
-                throw new EHubException(EHubError.ModelNotFound);
+                throw new EHubException(EHubError.NotFound);
             }
             return sleep;
         });
@@ -75,7 +64,7 @@ public class SleepService : ISleepService
         // Pause requests are rejected on the hub server or FrameLight X.
         if (_systemContextProvider.IsRunningOnHubServerOrRunningOnFramelightX())
         {
-            throw new EHubException(EHubError.NotHubServerJob);
+            throw new EHubException(EHubError.NotAllowed);
         }
 
         await _jobRepositoryService.InBatchItem((context) =>
@@ -108,13 +97,13 @@ public class SleepService : ISleepService
                     var originalState = job.state;
                     // sleeped marks the job so that deleting the last pause request can find it
                     // again.
-                    job.state = State.Sleep;
+                    job.state = State.Pause;
                     job.sleeped = true;
                     var (jobDBRet, after) = context.UpdateDocument(document, job);
 
                     lstChanges.AddRange(job.MakeChangeFrom(after, jobDBRet));
 
-                    lstStateChanged.Add((job.id, originalState, State.Sleep));
+                    lstStateChanged.Add((job.id, originalState, State.Pause));
                 }
 
                 // The request is stored only after the jobs are updated, so waiters woken by
@@ -144,7 +133,7 @@ public class SleepService : ISleepService
         {
             if (!_sleepRepositoryService.ExtendItem(id))
             {
-                throw new EHubException(EHubError.ModelNotFound);
+                throw new EHubException(EHubError.NotFound);
             }
         });
     }
@@ -153,7 +142,7 @@ public class SleepService : ISleepService
     {
         if (!_sleepRepositoryService.DeleteItem(id))
         {
-            throw new EHubException(EHubError.ModelNotFound);
+            throw new EHubException(EHubError.NotFound);
         }
 
         var sleeps = await _sleepRepositoryService.QueryItemsAsync(null, null, null, null);
@@ -179,10 +168,10 @@ public class SleepService : ISleepService
                     {
                         // Only jobs still in Sleep move to Paused; sleeped is cleared on every
                         // matched job whatever its state.
-                        if (job.state == State.Sleep)
+                        if (job.state == State.Pause)
                         {
-                            job.state = State.Paused;
-                            lstStateChanged.Add((job.id, State.Sleep, State.Paused));
+                            job.state = State.Pause;
+                            lstStateChanged.Add((job.id, State.Pause, State.Pause));
                         }
                         job.sleeped = null;
                         var (jobDBRet, after) = context.UpdateDocument(document, job);
@@ -225,9 +214,9 @@ public class SleepService : ISleepService
                         ope = Operator.Or,
                         children =
                         [
-                            new Condition{ope = Operator.Equal, name = nameof(Job.state), value = State.Preparing.ObjectToJsonElement()},
-                            new Condition{ope = Operator.Equal, name = nameof(Job.state), value = State.Rendering.ObjectToJsonElement()},
-                            new Condition{ope = Operator.Equal, name = nameof(Job.state), value = State.Paused.ObjectToJsonElement()},
+                            new Condition{ope = Operator.Eq, name = nameof(Job.state), value = State.Loading.ObjectToJsonElement()},
+                            new Condition{ope = Operator.Eq, name = nameof(Job.state), value = State.InProgress.ObjectToJsonElement()},
+                            new Condition{ope = Operator.Eq, name = nameof(Job.state), value = State.Pause.ObjectToJsonElement()},
                         ]
                     },
                     new Combination()
@@ -235,8 +224,8 @@ public class SleepService : ISleepService
                         ope = Operator.Or,
                         children =
                         [
-                            new Condition{ope = Operator.Equal, name = nameof(Job.remote), value = false.ObjectToJsonElement()},
-                            new Condition{ope = Operator.NotEqual, name = nameof(Job.remote), value = false.ObjectToJsonElement()},
+                            new Condition{ope = Operator.Eq, name = nameof(Job.remote), value = false.ObjectToJsonElement()},
+                            new Condition{ope = Operator.Ne, name = nameof(Job.remote), value = false.ObjectToJsonElement()},
                         ]
                     },
                 ]
@@ -254,7 +243,7 @@ public class SleepService : ISleepService
     {
         var parameterSet = new ParameterSet
         {
-            query = new Condition { ope = Operator.Equal, name = nameof(Job.sleeped), value = true.ObjectToJsonElement() },
+            query = new Condition { ope = Operator.Eq, name = nameof(Job.sleeped), value = true.ObjectToJsonElement() },
             startAt = 0
         };
         return parameterSet;

@@ -147,7 +147,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
             {
                 // Service errors are mapped to HTTP results: Invalid becomes 400 and NotFound
                 // becomes 404. Any other hub error is rethrown unchanged.
-                if (hubEx.Error == EHubError.Invalid)
+                if (hubEx.Error == EHubError.InvalidArg)
                 {
                     return BadRequest();
                 }

@@ -16,6 +16,18 @@ public static class MakeChangeExtension
     }
 
     /// <summary>
+    /// Change of a saved document: Create when there is no former model, else Update with the JSON
+    /// Pointer paths that differ from the former model.
+    /// </summary>
+    public static List<Change>? MakeChangeFrom<T>(this T model, T? former, IDbOperationResult result, string? queueName = null) where T : class, IDocument, IIDHolder
+    {
+        if (former == null)
+            return model.GetChangeForDocument<T>(ChangeOperation.Create, result, queueName: queueName);
+
+        return model.GetChangeForDocument<T>(ChangeOperation.Update, result, former, paths: model.GetJsonPointers(former), queueName: queueName);
+    }
+
+    /// <summary>
     /// Lists JSON Pointer paths that differ from before to after, leaving out "/rev" so a revision
     /// bump alone yields an empty list.
     /// </summary>

@@ -34,7 +34,7 @@ namespace CYLAREX.EDIUS.Hub.RenderServiceHost
 
                         // Order matters: sources added later override earlier keys, so server
                         // settings and then command-line options win over appsettings.json.
-                        config.SetSettingJson(serviceEnum.HubRenderServer, "appsettings.json");
+                        config.SetSettingJson(serviceEnum.Render, "appsettings.json");
                         SettingsHelper.AddServerSettingsFile(config);
                         config.AddHubServerConfig(args);
                     })
