@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using System;
 using System.Diagnostics;
 using System.Linq;
-using Grass.Valley.EDIUS.EHServerSideUtility;
 
 namespace CYLAREX.EDIUS.Hub.ApplicationHost
 {

@@ -1,4 +1,3 @@
-using Grass.Valley.EDIUS.EHServerSideUtility;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
@@ -61,7 +60,7 @@ namespace CYLAREX.EDIUS.Hub.ApplicationHost
             {
                 // FileShare.ReadWrite lets this open a file the logger still holds open for
                 // writing.
-                using (FileStream fs = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream fs = System.IO.File.Open(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 using (StreamReader sr = new StreamReader(fs))
                 {
                     while(true)

@@ -1,6 +1,5 @@
 using AssemblyDefinition;
 using EHServiceUtility;
-using Grass.Valley.EDIUS.EHServerSideUtility;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Configuration;
@@ -49,7 +48,7 @@ namespace CYLAREX.EDIUS.Hub.ApplicationHost
                              // folder.
                              string exePath = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
                              config.SetBasePath(exePath);
-                             config.SetSettingJson(serviceEnum.ChorusApplicationHostingHttps, "appsettings.json");
+                             config.SetSettingJson(serviceEnum.Host, "appsettings.json");
                          });
                          webBuilder.UseStartup<Startup>();
                      })
@@ -57,9 +56,9 @@ namespace CYLAREX.EDIUS.Hub.ApplicationHost
             {
                 try
                 {
-                    string folderCommonAppData = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                    string folderCommonAppData = EHServiceUtil.ProgramDataFolder;
 
-                    string eh_folder = System.IO.Path.Combine(folderCommonAppData, EHServiceUtil.gvString, EHServiceUtil.hubString, CommonAttribute.GetStringValue(serviceEnum.ChorusApplicationHostingHttps));
+                    string eh_folder = System.IO.Path.Combine(folderCommonAppData, EHServiceUtil.gvString, EHServiceUtil.hubString, CommonAttribute.GetStringValue(serviceEnum.Host));
                     string eh_file = System.IO.Path.Combine(eh_folder, "webapp.txt");
                     // One sender is created and captured by the observer below, so every log event
                     // is forwarded through it.

@@ -46,7 +46,7 @@ namespace CYLAREX.EDIUS.Hub.ApplicationHost
             {
                 // The port is looked up on every send, so a changed port setting is picked up
                 // without a restart.
-                var portNo = EHServiceUtil.GetServicePortSetting(serviceEnum.ChorusHubMessage);
+                var portNo = EHServiceUtil.GetServicePortSetting(serviceEnum.Message);
                 var msgUrl = string.Format(msgEndPoint, 
                                            portNo.ToString(), 
                                            "eh-logging",
