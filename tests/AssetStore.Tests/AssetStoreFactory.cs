@@ -27,7 +27,8 @@ public sealed class AssetStoreFactory : WebApplicationFactory<CYLAREX.EDIUS.Hub.
 
     public AssetStoreFactory()
     {
-        Directory.CreateDirectory(Root);
+        Directory.CreateDirectory(Path.Combine(Root, "webclient"));
+        File.WriteAllText(Path.Combine(Root, "webclient", "index.html"), "<p>asset web client</p>");
         EHServiceUtil.ProgramDataFolder = Path.Combine(Root, "ProgramData");
     }
 
@@ -37,6 +38,7 @@ public sealed class AssetStoreFactory : WebApplicationFactory<CYLAREX.EDIUS.Hub.
         {
             ["Couchbase.Lite:DBLocation"] = Path.Combine(Root, "data"),
             ["messageServiceBaseUrl"] = "http://127.0.0.1:9/edius-hub/message/v1",
+            ["FileServerRoot"] = Path.Combine(Root, "webclient"),
         }));
         builder.ConfigureTestServices(services =>
         {

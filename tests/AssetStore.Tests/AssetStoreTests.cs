@@ -71,6 +71,7 @@ public class AssetStoreTests
         var patched = await Json(await client.PatchAsync(Base + $"assets/{id}?rev={replaced["rev"]}",
             Patch("""[{"op":"replace","path":"/category","value":"Audio"}]""")));
         Assert.Equal("Audio", (string)patched["category"]!);
+        Assert.NotEqual((string)replaced["modified"]!, (string)patched["modified"]!);
 
         Assert.Equal(HttpStatusCode.NoContent, (await client.DeleteAsync(Base + $"assets/{id}")).StatusCode);
         Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync(Base + $"assets/{id}")).StatusCode);
@@ -232,10 +233,19 @@ public class AssetStoreTests
     }
 
     [Fact]
-    public async Task Service_reports_health_and_sync_targets()
+    public async Task Service_reports_health_status_and_sync_state()
     {
         var client = await factory.ReadyClient();
         Assert.Equal(HttpStatusCode.OK, (await client.GetAsync(Base + "service/healthcheck")).StatusCode);
         Assert.Equal(HttpStatusCode.OK, (await client.GetAsync(Base + "syncTargets")).StatusCode);
+        Assert.Equal("Ready", (string)(await Json(await client.GetAsync(Base + "service")))["state"]!);
+        Assert.Empty((await JsonAny(await client.GetAsync(Base + "syncContexts"))).AsArray());
+    }
+
+    [Fact]
+    public async Task Web_client_folder_is_served()
+    {
+        var client = await factory.ReadyClient();
+        Assert.Contains("asset web client", await client.GetStringAsync(Base + "webclient/"));
     }
 }

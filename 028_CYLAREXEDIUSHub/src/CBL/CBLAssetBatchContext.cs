@@ -101,6 +101,17 @@ namespace CYLAREX.EDIUS.Hub.CBL
 
         public List<Marker> QueryMarkers(QueryFromMarker exp, int? start = null, int? count = null) => repo._QueryMarkers(exp, start, count);
 
+        /// <summary>
+        /// A saved document takes the batch time as its modified time, unless PreserveModified keeps
+        /// the one it carries.
+        /// </summary>
+        void _Stamp<T>(T model, SaveDocFlags flags) where T : class, IDocument
+        {
+            if (!flags.HasFlag(SaveDocFlags.PreserveModified) || model.modified == null)
+                model.modified = Modified;
+            model.created ??= Modified;
+        }
+
         CBLAssetRepoOperationResult _Save<T>(T model, T? former, Document? current) where T : class, IDocument
         {
             using var muDoc = repo._ToDocument(model, former, current);
@@ -126,6 +137,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
                 if (existing != null)
                     throw new EHubException(EHubError.Conflict, $"Document '{id}' already exists.");
             }
+            _Stamp(model, flags);
             return _Save<T>(model, null, null);
         }
 
@@ -136,8 +148,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
             if (!string.IsNullOrEmpty(rev) && rev != doc.RevisionID)
                 throw new EHubException(EHubError.Conflict, $"Revision '{rev}' is not matched.");
             var former = repo._ToModel<T>(doc);
-            if (flags.HasFlag(SaveDocFlags.PreserveModified) && model is IModifiedHolder m && former is IModifiedHolder f && m.modified == null)
-                m.modified = f.modified;
+            _Stamp(model, flags);
             var result = _Save(model, former, doc);
             return (result, former);
         }
