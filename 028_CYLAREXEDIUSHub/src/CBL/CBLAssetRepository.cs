@@ -636,7 +636,8 @@ namespace CYLAREX.EDIUS.Hub.CBL
                 SubDocType.Marker => CBLAssetSearchIndex.MarkerIds,
                 _ => CBLAssetSearchIndex.AttachmentIds,
             };
-            var where = _DocTypeIs(nameof(AssetStoreDocType.Asset)).And(
+            // An alias keeps the sub-documents it had before the merge; the main asset holds them now.
+            var where = _DocTypeIs(nameof(AssetStoreDocType.Asset)).And(Expression.Property("aliasOf").IsNotValued()).And(
                 ArrayFunction.Contains(Expression.Property(CBLAssetSearchIndex.DocKey(indexKey)), Expression.String(subDocId)));
             var assetId = _QueryIdsWhere(where, 0, 1).FirstOrDefault();
             if (assetId == null)
