@@ -1,7 +1,6 @@
-using CYLAREX.EDIUS.Hub.Authorization;
 using CYLAREX.EDIUS.Hub.CBL;
 using CYLAREX.EDIUS.Hub.ModelBinders;
-using CYLAREX.EDIUS.Hub.HTTPRequest;
+using static CYLAREX.EDIUS.Hub.HTTPRequest;
 using CYLAREX.EDIUS.Hub.Models;
 using System;
 using System.Collections.Generic;
@@ -16,7 +15,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
-using CYLAREX.EDIUS.Hub.CBL.Models;
 using Microsoft.IdentityModel.Tokens;
 using System.Net.Http;
 using System.IdentityModel.Tokens.Jwt;
@@ -46,8 +44,11 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             services.AddResponseCompression();
 
             services
-                .AddControllers(_ =>
+                .AddControllers(o =>
                 {
+                    // Query parameters and model members without '?' are optional to the
+                    // controllers (they test them for null); only [Required] ones are required.
+                    o.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true;
                 })
                 .AddJsonOptions(t =>
                 {
@@ -67,7 +68,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             // authority passes.
             services.AddAuthentication().AddJwtBearer("Bearer", options =>
             {
-                options.Authority = EHServiceUtil.GetBaseUrl(serviceEnum.Auth, true);
+                options.Authority = EHServiceUtil.GetBaseUrl(serviceEnum.Identity, true);
                 options.TokenValidationParameters = new Microsoft.IdentityModel.Tokens.TokenValidationParameters()
                 {
                     ValidateAudience = false,
@@ -139,6 +140,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             // AssetStore
             services.AddSingleton<IDateTimeService, DateTimeService>();
             services.AddSingleton<IAssetSearchDataSchemaHelper, AssetSearchDataSchemaHelper>();
+            services.AddSingleton<ISearchDataSchemaHelper, Search.SearchDataSchemaHelper>();
             services.AddSingleton<IMetadataSchemaHelper, MetadataSchemaHelper>();
             services.AddSingleton<IHashService, HashService>();
 
