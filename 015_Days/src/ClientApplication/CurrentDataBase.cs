@@ -1,7 +1,5 @@
 using Days.LrdUtility;
 
-using static Days.ImageDataBaseClass;
-using static Days.FormatModuleClass;
 // debug
 
 namespace Days.ClientApplication{

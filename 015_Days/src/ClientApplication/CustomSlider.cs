@@ -1,5 +1,4 @@
 using EvnoTo;
-using LrdGlobalData;
 using System.Drawing.Drawing2D;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -1,4 +1,3 @@
-using System.Windows.Interactivity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

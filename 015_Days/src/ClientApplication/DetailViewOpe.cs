@@ -1,8 +1,6 @@
-using LrdCommon;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
-using GalsaVia.CommanClass;
 using Days.LrdUtility;
 using Reactive.Bindings;
 using System;

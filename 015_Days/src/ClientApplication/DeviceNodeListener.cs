@@ -3,7 +3,6 @@ using System.Windows.Threading;
 using Days.JalveRio;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
-using Days.LrdPlugInManager;
 using Days.LrdUtility;
 using Days.Tools;
 

@@ -13,7 +13,6 @@ using System.ComponentModel;
 using System.Reactive.Linq;
 using System.Windows.Markup;
 using System.Windows.Media.Effects;
-using Days.LrdImageClass;
 
 namespace Days.ClientApplication
 {

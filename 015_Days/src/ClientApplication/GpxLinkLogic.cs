@@ -1,4 +1,3 @@
-using Gpx;
 using Reactive.Bindings;
 using System;
 using System.Collections.Concurrent;

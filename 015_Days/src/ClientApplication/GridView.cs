@@ -1,22 +1,10 @@
 using System.Windows;
 using System.Windows.Forms;
-using Days.CommonControl;
-using Days.GlobalData;
 using System.Security.Cryptography;
-using Days.SQL;
 using Days.ClientApplication;
-using Days.Constant;
-using Days.PlugIn;
-using Days.ProjectData;
-using DotNetProjects.Input.Toolkit;
-using LrdImageClass;
 using System.Windows.Interop;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using System.ComponentModel.Composition.Hosting;
-using System.ComponentModel.Composition;
-using Days.ClientApplication.Shortcut;
 using System.ServiceModel;
-using Days.WOPIFrame;
 
 namespace Days.ClientApplication
 {

@@ -1,4 +1,3 @@
-using Days.Commnad;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.LrdUtility;

@@ -21,13 +21,13 @@ namespace Days.ClientApplication
 
 		private Rect previousArea;
 
-		private LrdVirtualizingTilePanelEx wp;
+		private GarsavelVirtualizingTilePanelEx wp;
 
 		private ListBox listbox;
 
         private double offset;
 
-		public ItemsControlSelector(ItemsControl itemsControl, LrdVirtualizingTilePanelEx wp, ListBox box)
+		public ItemsControlSelector(ItemsControl itemsControl, GarsavelVirtualizingTilePanelEx wp, ListBox box)
 		{
             this.itemsControl = itemsControl;
 			this.wp = wp;

@@ -52,9 +52,9 @@ namespace Days.ClientApplication
         private ScrollContentPresenter scrollContent;
         private Point startPos;
         private Point endPos;
-        private LrdVirtualizingTilePanelEx wp;
+        private GarsavelVirtualizingTilePanelEx wp;
 
-        public ItemsSelectBox(ListBox box, LrdVirtualizingTilePanelEx _wp)
+        public ItemsSelectBox(ListBox box, GarsavelVirtualizingTilePanelEx _wp)
         {
             this.listBox = box;
             this.wp = _wp;

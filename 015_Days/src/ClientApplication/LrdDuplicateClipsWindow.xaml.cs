@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
-using Days.LrdDialogClass;
 using Days.JalveRio;
 using Days.LrdConstant;
 using System.Windows.Threading;

@@ -1,5 +1,3 @@
-using Days.ClientApplication.ViewModel.GpxResult;
-using Days.Controls;
 using Days.JalveRio;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;

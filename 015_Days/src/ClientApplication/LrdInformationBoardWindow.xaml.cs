@@ -22,7 +22,6 @@ using System.Windows.Threading;
 using Vanara.PInvoke;
 using Application = System.Windows.Application;
 using Clipboard = System.Windows.Forms.Clipboard;
-using IComboBox = LrdImageData.IComboBox;
 
 namespace Days.ClientApplication
 {

@@ -10,7 +10,6 @@ using System.Windows.Interop;
 using Reactive.Bindings;
 
 using Days.LrdGlobalDataName;
-using Days.LrdGlobalDataName.LrdSerialize;
 
 using Days.JalveRio;
 

@@ -1,4 +1,3 @@
-using EHServiceUtil;
 using System;
 using System.Collections.Generic;
 using System.Data;

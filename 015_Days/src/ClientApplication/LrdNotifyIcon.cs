@@ -7,8 +7,6 @@ using System.Reflection;
 using Days.Properties;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
-using Days.LrdImageFile;
-using Days.ApplicationManager;
 
 namespace Days.ClientApplication
 {

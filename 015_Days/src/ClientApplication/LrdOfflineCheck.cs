@@ -1,6 +1,5 @@
 using Days.LrdGlobalDataName;
 using Days.Properties;
-using Days.StoryboardData;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -15,17 +15,12 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using DaysCoreDotNet;
 using Days.ClientApplication;
-using Days.ClientApplication.ViewModel;
-using Days.ClientApplication.ViewModel.LrdPreviewForVideoVm;
 using Days.JalveRio;
 
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
-using Days.LrdScrollingMessage;
 using Days.LrdUtility;
-using Days.ModelDialog;
-using Days.PreviewPopup;
 using Days.QueuedCommand;
 using Days.Tools;
 using static Days.Tools.VirtualTreeTools;   // FindVisualParent<TParent>

@@ -21,16 +21,12 @@ using System.Windows.Media.Animation;
 using System.Security.Cryptography;
 using File = System.IO.File;
 using static Days.ClientApplication.MainWindow;
-using Days.GateWayService;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using System.ServiceModel;
 using System.ComponentModel.DataAnnotations;
 using System.Security.Policy;
-using System.Web.Script.Serialization;
 using Days.LrdConstant;
-using Days.LrdImageClass;
-using LrdPlugInManager;
 
 using Days.JalveRio;
 

@@ -4,7 +4,6 @@ using Days.LrdGlobalDataName;
 using Days.LrdUtility;
 using Days.Properties;
 using Days.Tools;
-using LrdCore.Logging;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Reactive.Bindings;

@@ -1,6 +1,5 @@
 using Days.JalveRio;
 using Days.LrdConstant;
-using Days.LrdConstant.Resource;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;
 using System;

@@ -1,9 +1,5 @@
 using Days.LrdConstant;
 using Days.LrdImageItem;
-using Days.LrdImageList;
-using Days.LrdImageNullItem;
-using Days.LrdWindow;
-using LrdThumbnailTrimSlider;
 using GalsaVia;
 using Reactive.Bindings;
 using System;
@@ -19,8 +15,6 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using Days.Properties;
 using System.ServiceModel;
-using System.ServiceModel.Channels;
-using System.Runtime.InteropServices.WindowsRuntime;
 using System.Runtime.CompilerServices;
 using Windows.Storage.Streams;
 using Windows.Graphics.Display;

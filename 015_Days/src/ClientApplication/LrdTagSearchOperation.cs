@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Reflection;
 using Days.ClientApplication;
-using Days.CommonUtilityName;
-using Days.ConstantName;
 using Days.LrdGlobalDataName;
 
 namespace Days.ClientApplication

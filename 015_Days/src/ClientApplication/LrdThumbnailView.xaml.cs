@@ -1,4 +1,3 @@
-using LrdCommon;
 using Days.JalveRio;
 using EvnoTo;
 using Days.LrdImageItem;
@@ -17,7 +16,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 using System.Windows.Media.Effects;
-using LrdPlugInManager;
 using Reactive.Bindings;
 using Days.LrdGlobalDataName;
 using System.Threading.Tasks;
@@ -48,7 +46,7 @@ namespace Days.ClientApplication
         private Days.LrdGlobalDataName.LrdGlobalData GD = Days.LrdGlobalDataName.LrdGlobalData.GetInstance();
         private MainWindow main = null;
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged = null;
-        private LrdVirtualizingTilePanelEx _panel = null;
+        private GarsavelVirtualizingTilePanelEx _panel = null;
         private System.Windows.Controls.ScrollViewer _scrollViewer = null;
         private double _prevZoom = 0.0;
         private double _prevViewportWidth = 0.0;
@@ -220,7 +218,7 @@ namespace Days.ClientApplication
         /// </summary>
         public bool ScrollIntoView(ImageFile ifile, bool bSelect)
         {
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             if (panel == null) return false;
 
             Rect rect = panel.GetItemRect(ifile);
@@ -261,7 +259,7 @@ namespace Days.ClientApplication
         /// <returns></returns>
         private bool ScrollToAsset(ulong assetID, double offset = 0.0, bool bSelect = false)
         {
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             if (panel != null && ViewModel.ImageLists != null)
             {
                 ImageFile ifile = null;
@@ -292,7 +290,7 @@ namespace Days.ClientApplication
         /// <returns></returns>
         public List<ListBoxItem> GetViewedList()
         {
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             if (panel != null && panel.VisualItems != null)
                 return panel.VisualItems.Cast<ListBoxItem>().ToList();
             else
@@ -337,12 +335,12 @@ namespace Days.ClientApplication
         /// Panel取得
         /// </summary>
         /// <returns></returns>
-        private LrdVirtualizingTilePanelEx GetPanel()
+        private GarsavelVirtualizingTilePanelEx GetPanel()
         {
             // The panel is cached once found and searched again on each call while it is still
             // missing.
             if (_panel == null)
-                _panel = Days.Tools.VirtualTreeTools.FindVisualChild<LrdVirtualizingTilePanelEx>(ThumbnailListbox);
+                _panel = Days.Tools.VirtualTreeTools.FindVisualChild<GarsavelVirtualizingTilePanelEx>(ThumbnailListbox);
             return _panel;
         }
 
@@ -387,7 +385,7 @@ namespace Days.ClientApplication
             //  1)前^の画像栅筏毪欷违Δ坤Г啤现肖丹欷饯匹毪悉胜长工毪取
             //  2)メ[カ[情醯盲幛浚㄂[ョンAPI)が同いトが连工毪取
             //
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             ScaleTransform transform = panel != null ? panel.LayoutTransform as ScaleTransform : null;
             // This is 0.0 when the panel has no ScaleTransform. _prevZoom then stays 0.0, so every
             // vertical scroll resets the anchor.
@@ -577,7 +575,7 @@ namespace Days.ClientApplication
                     catch (System.ArgumentException) { return; }
                 });
             }
-            LrdVirtualizingTilePanelEx wrap = GetPanel();
+            GarsavelVirtualizingTilePanelEx wrap = GetPanel();
             System.Windows.Controls.UIElementCollection vlist = wrap?.VisualItems;
 
             // 表示データの先^位置が同耀丹工毪取I理しない
@@ -623,7 +621,7 @@ namespace Days.ClientApplication
         /// <param name="e"></param>
         private void View_unloaded(object sender, RoutedEventArgs e)
         {
-            LrdVirtualizingTilePanelEx? panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx? panel = GetPanel();
             // View_loaded hooks this again, so without unhooking here each reload would add one
             // more handler.
             if (panel != null) panel.UpdateContainEvent -= TilePanel_Update;
@@ -660,7 +658,7 @@ namespace Days.ClientApplication
                 LoadedThumbNailWindow();
 
             //新しく表示するサムネイルをみる
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             if (panel != null) panel.UpdateContainEvent += TilePanel_Update;
 
             List<RepeatButton> list = new List<RepeatButton>();

@@ -11,7 +11,6 @@ using Days.LrdConstant;
 using Days.JalveRio;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
-using Days.LrdPlugInManager;
 using Days.ClientApplication;
 using Days.Tools;
 using Days.LrdUtility;
@@ -131,7 +130,7 @@ namespace Days.ClientApplication
                     // 選択項目が削除された以外でIndex == -1の場合には、選択項目がなくなるため、prevIndexのアイテムを選択状態にする
                     if (listBox.Items.Count > 0 && !listBox.Items.Contains(e.RemovedItems[0]))
                     {
-                        LrdVirtualizingTilePanelEx panel = GetPanel(listBox);
+                        GarsavelVirtualizingTilePanelEx panel = GetPanel(listBox);
                         if (panel != null)
                         {
                             bool succeeded = false;
@@ -160,9 +159,9 @@ namespace Days.ClientApplication
             catch (ArgumentOutOfRangeException) { }
         }
 
-        private LrdVirtualizingTilePanelEx GetPanel(ListBox box)
+        private GarsavelVirtualizingTilePanelEx GetPanel(ListBox box)
         {
-            return VirtualTreeTools.FindVisualChild<LrdVirtualizingTilePanelEx>(box);
+            return VirtualTreeTools.FindVisualChild<GarsavelVirtualizingTilePanelEx>(box);
         }
 
         /// <summary>
@@ -310,7 +309,7 @@ namespace Days.ClientApplication
         /// Saves this view's anchor and publishes the selected item as the common anchor for the
         /// main window.
         /// </summary>
-        protected void UpdateAnchorItem(ListBox box, ScrollViewer view, LrdVirtualizingTilePanelEx panel)
+        protected void UpdateAnchorItem(ListBox box, ScrollViewer view, GarsavelVirtualizingTilePanelEx panel)
         {
             AnchorItemInfo ai = SearchAnchorItemInfo(box, view, panel);
             SetAnchorItem(ai.GetAnchorItem());
@@ -323,7 +322,7 @@ namespace Days.ClientApplication
         /// The anchor is the first visual item that is fully visible and has a nonzero id. The
         /// selected item replaces it when the selected item is at least 80% visible.
         /// </summary>
-        protected AnchorItemInfo SearchAnchorItemInfo(ListBox box, ScrollViewer view, LrdVirtualizingTilePanelEx panel)
+        protected AnchorItemInfo SearchAnchorItemInfo(ListBox box, ScrollViewer view, GarsavelVirtualizingTilePanelEx panel)
         {
             AnchorItemInfo info = new AnchorItemInfo();
             if (box == null || view == null) return info;
@@ -377,7 +376,7 @@ namespace Days.ClientApplication
         /// Returns the fraction of the item's height that lies inside the viewer, from 0 to 1.
         /// rcItem receives the item's bounds in viewer coordinates, or Empty on early exit.
         /// </summary>
-        protected double GetItemVisibleRate(int idx, ScrollViewer view, LrdVirtualizingTilePanelEx panel, ref Rect rcItem)
+        protected double GetItemVisibleRate(int idx, ScrollViewer view, GarsavelVirtualizingTilePanelEx panel, ref Rect rcItem)
         {
             rcItem = System.Windows.Rect.Empty;
             if (view == null) return 0.0;
@@ -489,7 +488,7 @@ namespace Days.ClientApplication
         /// </summary>
         protected override void Invoke(object obj)
         {
-            LrdVirtualizingTilePanelEx panel = VirtualTreeTools.FindVisualChild<LrdVirtualizingTilePanelEx>(this.AssociatedObject);
+            GarsavelVirtualizingTilePanelEx panel = VirtualTreeTools.FindVisualChild<GarsavelVirtualizingTilePanelEx>(this.AssociatedObject);
             if (panel == null) return;
 
             Rect rc = panel.GetItemRect((object)ScrollImageFile);

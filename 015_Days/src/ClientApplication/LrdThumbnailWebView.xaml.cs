@@ -9,7 +9,6 @@ using Newtonsoft.Json.Linq;
 using Days.LrdConstant;
 using Days.JalveRio;
 using Days.LrdGlobalDataName;
-using Days.LrdPlugInManager;
 
 namespace Days.ClientApplication
 {

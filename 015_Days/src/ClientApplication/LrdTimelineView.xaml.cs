@@ -31,7 +31,7 @@ namespace Days.ClientApplication
         ItemsSelectBox listb;
         DateTime InitDate;
         ScrollViewer _scrollViewer;
-        LrdVirtualizingTilePanelEx _panel;
+        GarsavelVirtualizingTilePanelEx _panel;
 
         int FirstHash = 0;
         double _prevZoom = 0;
@@ -45,11 +45,11 @@ namespace Days.ClientApplication
             }
             return _scrollViewer;
         }
-        LrdVirtualizingTilePanelEx GetPanel()
+        GarsavelVirtualizingTilePanelEx GetPanel()
         {
             if (_panel == null)
             {
-                _panel = VirtualTreeTools.FindVisualChild<LrdVirtualizingTilePanelEx>(TimelineListbox);
+                _panel = VirtualTreeTools.FindVisualChild<GarsavelVirtualizingTilePanelEx>(TimelineListbox);
             }
             return _panel;
         }
@@ -335,7 +335,7 @@ namespace Days.ClientApplication
         /// </summary>
         public List<ListBoxItem> GetViewedList()
         {
-            LrdVirtualizingTilePanelEx panel = GetPanel();
+            GarsavelVirtualizingTilePanelEx panel = GetPanel();
             if (panel != null && panel.VisualItems != null)
             {
                 return panel.VisualItems.Cast<ListBoxItem>().ToList();
@@ -993,7 +993,7 @@ namespace Days.ClientApplication
                 }
                 if (panel != null)
                 {
-                    panel.UpdateContainEvent += new LrdVirtualizingTilePanelEx.UpdateContainEventHandler(TilePanel_Update);
+                    panel.UpdateContainEvent += new GarsavelVirtualizingTilePanelEx.UpdateContainEventHandler(TilePanel_Update);
                     panel.GetObjectTag += TilePanel_GetObjectTag;
                     panel.CanSelectObject += TilePanel_CanSelectObject;
                 }
@@ -1008,7 +1008,7 @@ namespace Days.ClientApplication
                 }
                 if (panel != null)
                 {
-                    panel.UpdateContainEvent -= new LrdVirtualizingTilePanelEx.UpdateContainEventHandler(TilePanel_Update);
+                    panel.UpdateContainEvent -= new GarsavelVirtualizingTilePanelEx.UpdateContainEventHandler(TilePanel_Update);
                     panel.GetObjectTag -= TilePanel_GetObjectTag;
                     panel.CanSelectObject -= TilePanel_CanSelectObject;
                 }
@@ -1091,7 +1091,7 @@ namespace Days.ClientApplication
             if (text == null)
             {
                 // スクロールバーのDateTipヘッダのテキストを、表示中のIFの内容にあわせて更新する
-                LrdVirtualizingTilePanelEx panel = GetPanel();
+                GarsavelVirtualizingTilePanelEx panel = GetPanel();
                 if (panel != null && panel.VisualItems != null)
                 {
                     DateTime dt = default(DateTime);

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.JalveRio;
-using Days.LrdGlobalTools;
 using Days.LrdImageItem;
 using System.Windows.Input;
 

@@ -1,11 +1,8 @@
-using DeclsTable;
-using LrdGlobalData;
 using System.Windows;
 using System.Windows.Controls;
 using Control = System.Windows.Controls.Control;
 
 // 전역 변수와 이름이 겹치는 문제를 방지
-using static Days.ClientApplication.GlobalVariables;
 
 namespace Days.ClientApplication
 {

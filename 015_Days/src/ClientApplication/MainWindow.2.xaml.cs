@@ -12,10 +12,8 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Days.LrdImageItem;
-using Days.ClientInternalIF;
 using Days.LrdConstant;
 using Days.Tools;
-using Days.Client.Tools;
 using Days.LrdUtility;
 
 namespace Days.ClientApplication

@@ -11,23 +11,15 @@ using System.Runtime.InteropServices;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-using LrdMXFFileIO;
 using Days.LrdGlobalDataName;
 using Days.QueuedCommand;
 using Days.LrdUtility;
 using Days.LrdPageTransitions;
-using Days.LrdPageTransitions.Controls;
-using Days.LrdThreadQueue;
 
 using Days.QueuedCommand;
-using static Days.LrdGlobalDataName.GlobalDataNameModule;
 using Days.Properties;
-using LrdGlobalData;
-using LrdImageEdit;
-using CommonControl;
 using System.Windows.Controls.Primitives;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using Days.LrdImageConstant;
 using Days.LrdConstant;
 using Days.LrdImageItem;
 using Microsoft.Web.WebView2.Wpf;

@@ -1,15 +1,11 @@
 using System.Diagnostics;
 using System.Windows.Markup;
-using DaysCore;
 using Days.GetFunction;
 using Days.Tools;
-using LrdBind.LrdTool.Command;
-using Days.UnLockerPage;
 using static System.Net.Mime.MediaTypeNames;
 using StackPanel = System.Windows.Controls.StackPanel;
 using DataObject = System.Windows.DataObject;
 using Application = System.Windows.Application;
-using Kernel32 = Vanara.PInvoke.Kernel32;
 using ProcessModule = System.Diagnostics.ProcessModule;
 using VisualTreeHelper = System.Windows.Media.VisualTreeHelper;
 using Vanara.PInvoke;
@@ -19,15 +15,8 @@ using Vanara.PInvoke;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;
-using Days.LrdResource.uc;
 using Days.JalveRio;
-using Days.LrdCommon;
 using Days.LrdImageItem;
-using Days.LrdResource.Animation;
-using Days.LrdSideBar;
-using Days.LrdLabel;
-using Days.LrdGhoastWindow;
-using Days.ClipSceneControl;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -36,9 +25,6 @@ using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Reactive;
 using Microsoft.Xaml.Behaviors;
-using LrdBind.LrdTool.Command.Std;
-using Days.LrdResource.AlbumMake.page;
-using Microsoft.Windows.Shell;
 #endregion
 
 #region    外部
@@ -59,19 +45,12 @@ using System.Windows.Threading;
 using System.Security.AccessControl;
 using System.Security.Principal;
 
-using EHServiceUtil;
 
 
-using LrdBind.LrdTool;
-using LrdBind.LrdTool.Command.Shared;
 
-using Days.LrdEventLogger;
 
-using Days.ClientApplication.Page.ScenePicker.Undo;
-using Days.ClientApplication.Page.MarkerEditor.Undo;
 
 #endregion
-using Days.LrdResource;
 
 using Microsoft.Win32;
 

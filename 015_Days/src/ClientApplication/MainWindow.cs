@@ -1,6 +1,4 @@
-using Days.Commnad;
 using Days.JalveRio;
-using Days.JalveRio.FolderTreeViewModel;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;

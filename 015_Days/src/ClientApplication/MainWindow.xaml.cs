@@ -1,25 +1,10 @@
-using Days.ClientApplication.windows;
-using Days.Commnad;
-using Days.ImageDataBase;
-using Days.ImageDataBase.ORM.Entity.Firebird5;
-using Days.ImageDataBase.ORM.Metadata;
-using Days.ImageDataBase.Utility;
-using Days.ImageLoader.cli;
 using Days.JalveRio;
-using Days.JalveRio.FolderTreeViewModel;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
-using Days.LrdGuid;
 using Days.LrdImageItem;
 using Days.LrdUtility;
-using Days.LrddbGuid;
 using Days.QueuedCommand;
-using Days.SwitchViewerCommonControl;
-using Days.SwitchViewerCommonControl.Sql;
 using Days.Tools;
-using PresentationMouse;
-using Rd.Extension.ComponentModel;
-using Rd.Extension.Generic;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -38,8 +23,6 @@ using System.Windows.Input;
 using System.Windows.Shell;
 using Vanara.Extensions;
 using Windows.Foundation.Diagnostics;
-using Days.Core.Numerics;
-using Days.Core.Windows;
 
 namespace Days.ClientApplication
 {

@@ -1,4 +1,3 @@
-using LrdCommon;
 using Days.LrdGlobalDataName;
 using GalsaVia;
 using Days.LrdUtility;

@@ -1,10 +1,8 @@
 using Days.LrdGlobalDataName;
-using Days.LrdThumnailViewName;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Days.LrdImage;
 using Days.LrdConstant;
 using System.Collections.ObjectModel;
 using System.Collections;
@@ -12,7 +10,6 @@ using Reactive.Bindings;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using Days.LrdUtility;
-using Days.LrdOutputOperation;
 
 namespace Days.ClientApplication
 {

@@ -7,7 +7,6 @@ using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.ClientApplication;
 using Days.JalveRio;
-using Days.LrdDialogClass;
 using Days.LrdConstant;
 using Days.Properties;
 

@@ -1,20 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
-using Days.Commnad;
-using Days.ImageThumbnail;
 using Days.JalveRio;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.LrdUtility;
-using Days.Player;
 using Days.Tools;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Days.Setting;
 
 namespace Days.ClientApplication
 {

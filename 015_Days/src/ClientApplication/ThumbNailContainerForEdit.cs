@@ -8,7 +8,6 @@ using System.Windows.Media.Animation;
 using Days.Tools;
 using Days.LrdUtility;
 using Days.LrdGlobalDataName;
-using Days.LrdGlobalDefine;
 using System.Diagnostics;
 using System.IO;
 using System.Collections.ObjectModel;

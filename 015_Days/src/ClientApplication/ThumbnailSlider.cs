@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using Days.FrameworkDays;
 using Days.GetFunction;
 using Days.Properties;
 using Days.Tools;

@@ -11,29 +11,16 @@ using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using System.Diagnostics.CodeAnalysis;
 
-using Days.DecoupledExtensions;
 
 using Days.Tools;
-using Days.DicomUtil;
 
-using Days.UI;
 
 using Days.LrdConstant;
 using Days.LrdUtility;
-using Days.GalsaVia;
-using Days.LrdData;
-using Days.LrdContentDB;
-using Days.LrdExport;
 using JalveRio;
 
-using Days.LrdCalcengine;
-using Days.LrdDataCorrelation;
 using Days.LrdImageItem;
-using Days.LrdModel;
-using Days.LrdFileIO;
 using System.Windows.Controls;
-using Days.Module.MetadataConfig;
-using static Days.ClientApplication.ShellIntegration;
 using System.Security.Cryptography;
 using System.Security.Principal;
 using System.Reflection;

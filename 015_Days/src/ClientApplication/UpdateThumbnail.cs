@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 
-using Days.Thumbnail;
 using Days.Tools;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;

@@ -1,4 +1,3 @@
-using Days.EHAPIService;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

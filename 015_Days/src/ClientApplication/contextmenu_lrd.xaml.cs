@@ -12,7 +12,6 @@ using System.Windows.Media.Animation;
 
 using Days.QueuedCommand;
 using Days.LrdConstant;
-using Days.JalveRio.FolderTreeViewModel;
 using Days.LrdGlobalDataName;
 using Days.Properties;
 

@@ -1,6 +1,4 @@
 using Days.LrdUtility;
-using Days.UIFramework;
-using LrdGlobalData;
 using Microsoft.Xaml.Behaviors;
 using System;
 using System.Windows;

@@ -13,15 +13,11 @@ using Days.LrdUtility;
 using Days.LrdConstant;
 using Days.Tools;
 using System.Collections.Generic;
-using Days.WpfXltTrim;
 using System.Threading.Tasks;
 using Days.LrdImageItem;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Windows.Interactivity;
 using System.Threading;
-using Days.LrdBaseVm;
-using Days.LrdPreference;
 
 namespace Days.ClientApplication {
     /// <summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Media.Imaging;
 
 using Days.LrdGlobalDataName;
-using Days.LrdLogManager;
 
 namespace Days.Converter
 {

@@ -12,9 +12,6 @@ namespace Days.Converter
     using System.Windows.Threading;
     using System.Globalization;
 
-    using Days.ImagePlugIn;
-    using Days.ViewModel;
-    using JalveRio.Style.UIFramework;
     using LrdGlobalDataName;
 
     /// <summary>

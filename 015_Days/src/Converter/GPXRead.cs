@@ -7,9 +7,6 @@ namespace Days.Converter
     using System.Windows.Media.Animation;
     using System.Windows.Threading;
 
-    using Days.ImagePlugIn;
-    using Days.ViewModel;
-    using JalveRio.Style.UIFramework;
     using LrdGlobalDataName;
 
     /// <summary>

@@ -5,9 +5,7 @@ using System.Linq;
 using Days.ClientApplication;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
-using Days.LrdLogManager;
 using Days.LrdUtility;
-using Days.UiManager;
 
 namespace Days.QueuedCommand
 {

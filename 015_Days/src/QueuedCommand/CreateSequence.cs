@@ -5,7 +5,6 @@ using Days.ClientApplication;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;
-using Days.UiManager;
 
 namespace Days.QueuedCommand
 {

@@ -5,7 +5,6 @@ using Days.Properties;
 using System;
 using System.Windows;
 using static GalsaVia.LrdIconResources;
-using Try = Days.LrdUtility.Try;
 
 namespace Days.QueuedCommand
 {

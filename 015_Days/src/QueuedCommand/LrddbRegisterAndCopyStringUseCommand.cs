@@ -1,29 +1,13 @@
 using Days;
-using Days.LrdMemoryDB;
 using Days.QueuedCommand;
 using Days.ClientApplication;
 using Days.LrdUtility;
-using Days.JalveRio.FolderTreeViewModel;
-using Days.LrdExtensionMethod;
-using Days.LrdCategory;
 using Days.LrdConstant;
-using Days.LrdCategory.LrdCategory;
-using Days.LrdCategory.LrdCategoryMgr;
 using Properties = Days.Properties;
-using Days.LrdUtility.DirectoryUtil;
-using Days.LrdUtility.FileUtil;
-using Days.LrdUtility.NereidUtil;
-using Days.LrdUtility.VectorUtil;
-using Days.LrdUtility.ImageUtil;
-using Days.LrdUtility.ThreadUtility;
-using Days.LrdUtility.TImeUtil;
 using Days.JalveRio;
 using Days.LrdImageItem;
 using Days.LrdGlobalDataName;
-using Days.LrdUtility.ContentDBValidator;
-using Days.LrdMainForm;
 using static Days.QueuedCommand.LrddbRegisterFileCommand;
-using static Days.LrdConstant.LrdConstant;
 
 namespace Days.QueuedCommand
 {

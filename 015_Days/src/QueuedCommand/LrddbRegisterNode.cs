@@ -1,6 +1,5 @@
 using System;
 using Days.ClientApplication;
-using Days.JalveRio.FolderTreeViewModel;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.LrdUtility;

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Input;
+
+namespace Days.ClientApplication
+{
+    // Delegates that the client's files name and nothing declared: written from their callers.
+    // The queued operations raise their UI events with (sender, args), (sender) or no argument.
+    public delegate void UIBeginHandler(object sender = null, EventArgs e = null);
+    public delegate void UIUpdateHandler(object sender = null, EventArgs e = null);
+    public delegate void UIEndHander(object sender = null, EventArgs e = null);
+    public delegate void UIUpdateHandler2(object sender);
+
+    public delegate void ValueChnagedHandler(object sender, RoutedPropertyChangedEventArgs<double> e);
+    public delegate void SetTheNumberOfPageHandler(int number);
+    public delegate void UpdatePriverHandle(global::ILrdMediaPlayer player = null);
+    public delegate bool ProcessingKeyEventWithExternal(object sender, KeyEventArgs e);
+    public delegate void UpdateUpload();
+    public delegate void UpdateTagHandler(LrdTagID tid);
+    public delegate void UpdateAssetTagHandler(LrdAssetID aid);
+    public delegate void SetFullScreenPositionHandler(object pos, bool b);
+    public delegate void SelectionScreenHandler(string? sel);
+    public delegate void GPXAddMapToPropertyHandler(List<GpxLinkResult> saveList);
+    public delegate void DropItemHandler(object sender, DragEventArgs e);
+    public delegate void UpdateViewSettingHandler();
+    public delegate void UpdatePreviewHandler();
+    public delegate void SetPositionUpdateFlagHander(bool b);
+    public delegate void RemoveImageFileHandler(List<LrdImageItem.ImageFile> files);
+    public delegate void LoadedThumbNailWindowHnadler();
+    public delegate void KeyDownThumnailHandler(LrdImageItem.ImageFile item);
+    public delegate void DoubleClickHandler(object sender, MouseButtonEventArgs e);
+    public delegate void ClipCurrentPosChangeForSliderChange(ulong index, ulong pos);
+    public delegate void ClickedThumbnail(object sender, System.Windows.Controls.SelectionChangedEventArgs e);
+
+    /// <summary>
+    /// A job run on the operation queue (LrdOperationTask): Do runs it with its argument, Cancel
+    /// stops it; the name and path identify it in the job list.
+    /// </summary>
+    public interface ILrdOperation
+    {
+        void Do(object argument);
+        void Cancel();
+        void SetOperaionName(string str);
+        string GetOperationName();
+        string GetOperationPath();
+        bool IsCancel();
+        void SetObject(object obj);
+        object GetObject();
+    }
+}

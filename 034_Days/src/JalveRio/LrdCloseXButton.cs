@@ -1,0 +1,32 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Days.JalveRio
+{
+	/// <summary>
+	/// The "x" button in the title row of the client's windows (written from its callers in part 015:
+	/// x:Name, layout and the CloseClick event, handled in code or by an i:EventTrigger).
+	/// </summary>
+	public class LrdCloseXButton : Button
+	{
+		public static readonly RoutedEvent CloseClickEvent = EventManager.RegisterRoutedEvent(
+			nameof(CloseClick), RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(LrdCloseXButton));
+
+		public event RoutedEventHandler CloseClick
+		{
+			add { AddHandler(CloseClickEvent, value); }
+			remove { RemoveHandler(CloseClickEvent, value); }
+		}
+
+		public LrdCloseXButton()
+		{
+			Content = "\u2715";
+		}
+
+		protected override void OnClick()
+		{
+			base.OnClick();
+			RaiseEvent(new RoutedEventArgs(CloseClickEvent, this));
+		}
+	}
+}
