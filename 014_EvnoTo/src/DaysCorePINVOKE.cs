@@ -1894,6 +1894,9 @@ class DaysCorePINVOKE {
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdAssetTag_GetCategoryName(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTag_GetID")]
+  public static extern IntPtr ILrdAssetTag_GetID(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTag_GetValue")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdAssetTag_GetValue(HandleRef jarg1);
@@ -3603,6 +3606,29 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdTagIDVector_size")]
   public static extern uint ILrdTagIDVector_size(HandleRef jarg1);
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardSequencePreset_GetVideoFormat")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdStoryboardSequencePreset_GetVideoFormat(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardSequencePreset_GetItemName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdStoryboardSequencePreset_GetItemName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardSequencePreset_IsEnableTCMode")]
+  public static extern bool ILrdStoryboardSequencePreset_IsEnableTCMode(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardSequencePreset_GetSequenceSetting")]
+  public static extern IntPtr ILrdStoryboardSequencePreset_GetSequenceSetting(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardSequencePresetVector_getitem")]
+  public static extern IntPtr ILrdStoryboardSequencePresetVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardSequencePresetVector_size")]
+  public static extern uint ILrdStoryboardSequencePresetVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_IGarsavelStoryboardIDVector_Add")]
+  public static extern void IGarsavelStoryboardIDVector_Add(HandleRef jarg1, HandleRef jarg2);
+
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdTelemetryClient_TrackEvent")]
   public static extern void ILrdTelemetryClient_TrackEvent(HandleRef jarg1, ILrdTelemetryClient.LrdTelemetryEventType jarg2);
@@ -4766,6 +4792,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdStoryboardSequencePresetVector")]
   public static extern void delete_ILrdStoryboardSequencePresetVector(HandleRef jarg1);
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdStoryboardSequencePreset")]
+  public static extern void delete_ILrdStoryboardSequencePreset(HandleRef jarg1);
+
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdStringVector")]
   public static extern void delete_ILrdStringVector(HandleRef jarg1);
@@ -4994,6 +5023,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdTagIDVector")]
   public static extern IntPtr new_ILrdTagIDVector();
+  [DllImport("DaysCore", EntryPoint="CSharp_new_IGarsavelStoryboardIDVector")]
+  public static extern IntPtr new_IGarsavelStoryboardIDVector();
+
 
   [DllImport("DaysCore", EntryPoint="CSharp_new_LrdAlbumChangeTypeVector")]
   public static extern IntPtr new_LrdAlbumChangeTypeVector();

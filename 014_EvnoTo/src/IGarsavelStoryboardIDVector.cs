@@ -31,4 +31,12 @@ public class IGarsavelStoryboardIDVector : IDisposable {
     }
   }
 
+  public void Add(GarsavelStoryboardID x) {
+    DaysCorePINVOKE.IGarsavelStoryboardIDVector_Add(swigCPtr, GarsavelStoryboardID.getCPtr(x));
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  public IGarsavelStoryboardIDVector() : this(DaysCorePINVOKE.new_IGarsavelStoryboardIDVector(), true) {
+  }
+
 }

@@ -36,6 +36,13 @@ public class ILrdAssetTag : IDisposable {
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
+
+  public virtual GarsavelTagID GetID() {
+    GarsavelTagID ret = new GarsavelTagID(DaysCorePINVOKE.ILrdAssetTag_GetID(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
   public virtual string GetValue() {
     string ret = DaysCorePINVOKE.ILrdAssetTag_GetValue(swigCPtr);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();

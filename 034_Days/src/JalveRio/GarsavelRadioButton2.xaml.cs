@@ -1,4 +1,3 @@
-using GarsavelControl;
 using System;
 using System.ComponentModel;
 using System.Drawing.Printing;

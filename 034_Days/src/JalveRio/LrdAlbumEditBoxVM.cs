@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
 using Days.LrdConstant;
-using Days.LrdCommonModule;
 using Days.Tools;
 
 using System.Windows.Media.Imaging;

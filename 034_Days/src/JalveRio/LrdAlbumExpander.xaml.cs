@@ -33,7 +33,7 @@ namespace Days.JalveRio
             this.DragOver += vm.DragOver_Expander;
             // Answers drag-over position requests broadcast by name, so any sender can ask this
             // control for a screen point.
-            NotificationMessage.Instance.addRegister(NotifyMessageEnum.DragOver.ToString(), this.GetControlPostion);
+            NotificationMessage.Instance.addRegister(NotifyMessageEnum.Notify_GetPosition.ToString(), this.GetControlPostion);
 
         }
 

@@ -27,7 +27,7 @@ namespace Days.JalveRio
 		public delegate void                                   ChangeItemOrderBridge(ILrdAlbumIDVector List);
 		public delegate void ChangeSmartItemOrderBridge(ILrdSmartCatalogIDVector List);
 
-		public delegate void ChangeStoryboardItemOrderBridge(ILrdStoryboardIDVector List);
+		public delegate void ChangeStoryboardItemOrderBridge(IGarsavelStoryboardIDVector List);
 
 		public bool IsExpanded
 		{
@@ -277,7 +277,7 @@ namespace Days.JalveRio
 						return;
 					}
 				}
-				else if (((LrdAlbumEditBoxVm)e.Data.GetData(typeof(LrdAlbumEditBoxVm))).Tag.Value as LrdStoryboardID != null)
+				else if (((LrdAlbumEditBoxVm)e.Data.GetData(typeof(LrdAlbumEditBoxVm))).Tag.Value as GarsavelStoryboardID != null)
 				{
 					if (!ObjectForStoryboard)
 					{
@@ -293,7 +293,7 @@ namespace Days.JalveRio
 				// The handler is expected to write the cursor position back synchronously through
 				// the callback; if nobody answers, DropPoint stays at (0,0) and the item moves to
 				// the top.
-				NotificationMessage.Instance.Send(NotifyMessageEnum.GetMousePosition.ToString(), new LrdMessageEventArgs(new Message(e)
+				NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_GetPosition.ToString(), new LrdMessageEventArgs(new Message(e)
 					, new Action<object>((ret) =>
 					{
 						DropPoint = (Point)ret;
@@ -308,7 +308,7 @@ namespace Days.JalveRio
 					try
 					{
 						Point pos = new Point();
-						NotificationMessage.Instance.Send(NotifyMessageEnum.GetMousePositionFromObject.ToString(), new LrdMessageEventArgs(new Message(vm.Tag.Value)
+						NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_GetControlPosition.ToString(), new LrdMessageEventArgs(new Message(vm.Tag.Value)
 							, new Action<object>((ret) =>
 							{
 								pos = (Point)ret;
@@ -372,11 +372,11 @@ namespace Days.JalveRio
 
 				if (ChangeStoryboardItemOrder != null)
 				{
-					using (var vids = new ILrdStoryboardIDVector())
+					using (var vids = new IGarsavelStoryboardIDVector())
 					{
 						foreach (LrdAlbumEditBoxVm vm in idList)
 						{
-							vids.Add((LrdStoryboardID)vm.Tag.Value);
+							vids.Add((GarsavelStoryboardID)vm.Tag.Value);
 						}
 						ChangeStoryboardItemOrder(vids);
 					}
@@ -447,7 +447,7 @@ namespace Days.JalveRio
 				}
 				else if(ObjectForStoryboard)
 				{
-					if ((item.Tag.Value as LrdStoryboardID)?.id == id)
+					if ((item.Tag.Value as GarsavelStoryboardID)?.id == id)
 					{
 						idList.Remove(item);
 						break;
@@ -462,9 +462,9 @@ namespace Days.JalveRio
 			// type name does not match these cases; any unmatched type returns 0.
 			switch (obj.GetType().ToString())
 			{
-				case "LrdStoryboardID":
+				case "GarsavelStoryboardID":
 					{
-						var d = obj as LrdStoryboardID;
+						var d = obj as GarsavelStoryboardID;
 						return d.id;
 					}
 				case "LrdAssetID":

@@ -41,8 +41,8 @@ namespace Days.JalveRio
 			{
 				// The entry may be absent or of another type. A null check plus the empty catch
 				// leave the button without refresh instead of failing the load.
-				if (GD[LrdGlobalConst.カラー変更イベント] != null)
-					(GD[LrdGlobalConst.カラー変更イベント] as ColorChangeClass).ChangeColorDelegate += new ColorChangeClass.ChangeColorHandler(UpdateTargetButton);
+				if (GD[LrdGlobalConst.ColorChangeDelegate] != null)
+					(GD[LrdGlobalConst.ColorChangeDelegate] as ColorChangeClass).ChangeColorDelegate += new ColorChangeClass.ChangeColorHandler(UpdateTargetButton);
 			}
 			catch
 			{
@@ -85,8 +85,8 @@ namespace Days.JalveRio
 				// A new delegate on the same method and instance compares equal, so this removes
 				// the one added on load. That lets the global event stop referencing an unloaded
 				// button.
-				if (GD[LrdGlobalConst.カラー変更イベント] != null)
-					(GD[LrdGlobalConst.カラー変更イベント] as ColorChangeClass).ChangeColorDelegate -= new ColorChangeClass.ChangeColorHandler(UpdateTargetButton);
+				if (GD[LrdGlobalConst.ColorChangeDelegate] != null)
+					(GD[LrdGlobalConst.ColorChangeDelegate] as ColorChangeClass).ChangeColorDelegate -= new ColorChangeClass.ChangeColorHandler(UpdateTargetButton);
 			}
 			catch
 			{

@@ -1,5 +1,6 @@
 using Days.LrdGlobalDataName;
 using Days.Tools;
+using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows;
@@ -27,6 +28,11 @@ namespace Days.JalveRio
         private static LimitedConcurrencyLevelTaskScheduler proptsche = new LimitedConcurrencyLevelTaskScheduler(1);
         private TaskFactory propfactory = new TaskFactory(proptsche);
         private LrdGlobalData GD = LrdGlobalData.GetInstance();
+
+        /// <summary>
+        /// Background music clips of the storyboard shown in the panel.
+        /// </summary>
+        public ObservableCollection<StoryboardBGMClipData> BGMList { get; } = new ObservableCollection<StoryboardBGMClipData>();
 
         public LrdPropertiesMain(CultureInfo culture)
         {

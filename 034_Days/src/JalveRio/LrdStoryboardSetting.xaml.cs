@@ -1,8 +1,5 @@
-using Days.LrdApp;
 using Days.LrdConstant;
-using Days.LrdGlobalData;
 using Days.LrdGlobalDataName;
-using Days.LrdPlugInManager;
 using Days.Tools;
 using System;
 using System.Linq;
@@ -165,7 +162,7 @@ namespace Days.JalveRio
                     default:
                         break;
                 }
-                var exe = GD[LrdGlobalConst.taskExecuter] as TaskFactory;
+                var exe = GD[LrdGlobalConst.storyboardTaskFactory] as TaskFactory;
                 {
                     // A different preset applies the full sequence setting along with the timecode
                     // choice. Keeping the same preset changes only the timecode mode, and only
@@ -177,8 +174,8 @@ namespace Days.JalveRio
                             {
                                 // The setting and drop flag are passed as the task state rather
                                 // than captured from the handler.
-                                var pair = arg as Tuple<ILrdStoryboardSequenceSetting, bool>;
-                                using (var cmd = LrdStoryboardCommandCreator.SetSequenceSetting(pair.Item1, pair.Item2))
+                                var pair = arg as Tuple<IGarsavelStoryboardSequenceSetting, bool>;
+                                using (var cmd = GarsavelStoryboardCommandCreator.SetSequenceSetting(pair.Item1, pair.Item2))
                                 {
                                     story.Execute(cmd);
                                 }
@@ -186,13 +183,13 @@ namespace Days.JalveRio
                                 // Stored as width "x" height, e.g. a 1920 by 1080 frame gives
                                 // "1920x1080".
                                 data.StoryboardPresetFrameSize = "" + info.GetFrameSize().cx + "x" + info.GetFrameSize().cy;
-                            }, new Tuple<ILrdStoryboardSequenceSetting, bool>(template, isDrop)), "");
+                            }, new Tuple<IGarsavelStoryboardSequenceSetting, bool>(template, isDrop)), "");
                     }
                     else if(isDrop!=this.isDrop)
                     {
                         await GD.TaskStart(exe.StartNew((arg) =>
                         {
-                            using (var cmd = LrdStoryboardCommandCreator.SetTCMode((bool)arg))
+                            using (var cmd = GarsavelStoryboardCommandCreator.SetTCMode((bool)arg))
                             {
                                 story.Execute(cmd);
                             }

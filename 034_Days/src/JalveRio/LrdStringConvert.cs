@@ -48,11 +48,11 @@ namespace Days.JalveRio
 			string result = string.Empty;
 			switch (id)
 			{
-				case CtsMetaDataId.CtsMetaDataId_Maker:		result = "CtsMetaDataId_323";
+				case CtsMetaDataId.CtsMetaDataId_DeviceMakerName:		result = "CtsMetaDataId_323";
 					break;
-				case CtsMetaDataId.CtsMetaDataId_Model:		result = "CtsMetaDataId_324";
+				case CtsMetaDataId.CtsMetaDataId_DeviceModelName:		result = "CtsMetaDataId_324";
 					break;
-				case CtsMetaDataId.CtsMetaDataId_Artist:	result = "CtsMetaDataId_308";
+				case CtsMetaDataId.CtsMetaDataId_Creator:	result = "CtsMetaDataId_308";
 					break;
 			}
 			return result;

@@ -98,7 +98,7 @@ namespace Days.JalveRio
             ILrdContentDB db = GD.DB;
             ILrdTagIDVector tag_id_vector = db.GetTagIDs();
             List<string> searchItems = new List<string>();
-            foreach (LrdTagID i in tag_id_vector)
+            foreach (GarsavelTagID i in tag_id_vector)
             {
                 try
                 {
@@ -495,7 +495,7 @@ namespace Days.JalveRio
                 ILrdContentDB db = GD.DB;
                 ILrdTagIDVector tag_id_vector = db.GetTagIDs();
                 List<string> searchItems = new List<string>();
-                foreach (LrdTagID i in tag_id_vector)
+                foreach (GarsavelTagID i in tag_id_vector)
                 {
                     try
                     {

@@ -438,13 +438,13 @@ namespace Days.JalveRio
         public System.Windows.Controls.TreeViewItem GetDeviceNode(LrdConstant.LrdTreeNode nodeType)
         {
             IEnumerable<FolderTreeViewModel.TreeNode> items = null;
-            if (nodeType == LrdConstant.LrdTreeNode.nodeRemoveableDevice)
+            if (nodeType == LrdConstant.LrdTreeNode.device)
             {
                 // Root nodes are found by comparing their label with the localized resource
                 // string, so the labels must stay equal to these resources.
                 items = this.TreeView.Items.OfType<FolderTreeViewModel.TreeNode>().Where(p => p.Label == (global::JalveRio.Properties.Resources.RES_v03_strRemoveableDevice));
             }
-            else if (nodeType == LrdConstant.LrdTreeNode.nodeFolderTree)
+            else if (nodeType == LrdConstant.LrdTreeNode.favorite)
             {
                 items = this.TreeView.Items.OfType<FolderTreeViewModel.TreeNode>().Where(p => p.Label == (global::JalveRio.Properties.Resources.RES_v03_strFavoriteFolder)); // フォルダツリーノード
             }
@@ -739,7 +739,7 @@ namespace Days.JalveRio
             // コンピュータノードを解放
             try
             {
-                var computerNode = GetDeviceNode(LrdConstant.LrdTreeNode.nodeComputer);
+                var computerNode = GetDeviceNode(LrdConstant.LrdTreeNode.computer);
                 // GetDeviceNode returns null when the computer container has not been generated;
                 // the NullReferenceException this causes is caught, and nothing is released.
                 ClearSelection(computerNode.Items,  computerNode.ItemContainerGenerator);
@@ -829,7 +829,7 @@ namespace Days.JalveRio
             list.ForEach( p => p.Dispose() );
 
             // ノードを作り直し
-            var deviceManager = GD[LrdConstant.LrdGlobalConst.EPT_GD_HAL_DeviceManager] as ILrdMediaDeviceManager;
+            var deviceManager = GD[LrdConstant.LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
             if (deviceManager != null)
             {
                 var newNode = deviceManager.GetDeviceNode(URL);

@@ -22,7 +22,7 @@ namespace Days.JalveRio
         {
             InitializeComponent();
 
-            GenericPageDlg generic = LrdGlobalData.GetInstance()[LrdGlobalConst.kGenericPageDlg] as GenericPageDlg;
+            GenericPageDlg generic = LrdGlobalData.GetInstance()[LrdGlobalConst.GenericPage] as GenericPageDlg;
             // ThemeIndex 1 is taken as dark. It is read once, so a later theme switch is not seen.
             if (generic.ThemeIndex == 1)
                 bDark = true;

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
-using LrdConstant;
 using System.Reactive.Linq;
 using System.Collections.Concurrent;
 using System.Windows.Controls.Primitives;
@@ -14,8 +13,6 @@ using System.Windows.Input;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;
 using Days.Tools;
-using Days.LDCORE.CircularProgressBar;
-using Days.LrdColorTool;
 
 namespace Days.JalveRio
 {
@@ -41,11 +38,11 @@ namespace Days.JalveRio
             // returns null, and nothing changes.
             CtsMetaDataId dataid = 0;
             if (EditMaker.Equals(sender))
-                dataid = CtsMetaDataId.kCTSKeyImageMakeId;
+                dataid = CtsMetaDataId.CtsMetaDataId_DeviceMakerName;
             else if ( EditModel.Equals(sender))
-                dataid = CtsMetaDataId.kCTSKeyImageModelId;
+                dataid = CtsMetaDataId.CtsMetaDataId_DeviceModelName;
             else if (EditCreator.Equals(sender))
-                dataid = CtsMetaDataId.kCTSKeyCiCreatorId;
+                dataid = CtsMetaDataId.CtsMetaDataId_Creator;
             var prop = GetPropData(dataid);
             if (prop != null)
                 prop.IsChangedValueNotify = notify;
@@ -70,11 +67,11 @@ namespace Days.JalveRio
             updatecombo.ItemsSource = new List<string>();
             CtsMetaDataId dataid = 0;
             if (EditMaker.Equals(sender))
-                dataid = CtsMetaDataId.kCTSKeyImageMakeId;
+                dataid = CtsMetaDataId.CtsMetaDataId_DeviceMakerName;
             else if (EditModel.Equals(sender))
-                dataid = CtsMetaDataId.kCTSKeyImageModelId;
+                dataid = CtsMetaDataId.CtsMetaDataId_DeviceModelName;
             else if (EditCreator.Equals(sender))
-                dataid = CtsMetaDataId.kCTSKeyCiCreatorId;
+                dataid = CtsMetaDataId.CtsMetaDataId_Creator;
             if ( SetAutoCompleteItemsSource != null)
                 SetAutoCompleteItemsSource( updatecombo.AutoCompleteBox, dataid);
         }
@@ -274,7 +271,7 @@ namespace Days.JalveRio
                 catch (System.Windows.Markup.XamlParseException)
                 {
                 }
-                var tagid = label.Tag as LrdTagID;
+                var tagid = label.Tag as GarsavelTagID;
                 if (tagid != null)
                 {
                     var db = GD.DB;
@@ -336,7 +333,7 @@ namespace Days.JalveRio
                     var ttag = tag.GetValue();
 
                     var label = new LrdTagLabel(tag.GetValue(), TagWrapPanel);
-                    label.Tag = new LrdTagID(tid);
+                    label.Tag = new GarsavelTagID(tid);
                     label.EndOfTextChange =  EndOfTagTextChange;
                     //非共同的tag 設定虛線
                     if (vtags.Equals(tags))
@@ -349,7 +346,7 @@ namespace Days.JalveRio
             // Rebuilding the panel restores the unchanged state; UndoButton_Click_Tag relies on
             // this to discard edits.
             propTag.IsChangedValue = false;
-            LoadingTag.Finish(true);
+            LoadingTag.Finish();
         }
         //取得更新的結果 
 
@@ -376,7 +373,7 @@ namespace Days.JalveRio
                     var label = child as LrdTagLabel;
                     if (label == null)
                         continue;
-                    var tagid = label.Tag as LrdTagID;
+                    var tagid = label.Tag as GarsavelTagID;
                     //NEW的Tag
                     if (tagid == null)
                     {
@@ -401,7 +398,7 @@ namespace Days.JalveRio
 
                 //把剩餘的加入列表
                 foreach (var id in AllRemove)
-                    result.Add(new LrdTagLabel() { Tag = new LrdTagID( id ) });
+                    result.Add(new LrdTagLabel() { Tag = new GarsavelTagID( id ) });
             }
             return result;
         }
@@ -444,7 +441,7 @@ namespace Days.JalveRio
         }
 
         //取得Tag名稱
-        private string GetTagString(ILrdContentDB db, LrdTagID id)
+        private string GetTagString(ILrdContentDB db, GarsavelTagID id)
         {
             var result = "";
             // An id of 0 is not looked up and yields "".
@@ -469,23 +466,23 @@ namespace Days.JalveRio
 
             switch (id)
             {
-              case CtsMetaDataId.kCTSKeyImageMakeId:
+              case CtsMetaDataId.CtsMetaDataId_DeviceMakerName:
                     propMaker.InitValue = val;
                     propMaker.IsMultipleValue = IsMultipleValue;
                     EditMaker.ComboList = list;
-                    LoadingMaker.Finish(true);
+                    LoadingMaker.Finish();
                     break;
-                case CtsMetaDataId.kCTSKeyImageModelId:
+                case CtsMetaDataId.CtsMetaDataId_DeviceModelName:
                     propModel.InitValue = val;
                     propModel.IsMultipleValue = IsMultipleValue;
                     EditModel.ComboList = list;
-                    LoadingModel.Finish(true);
+                    LoadingModel.Finish();
                     break;
-                case CtsMetaDataId.kCTSKeyCiCreatorId:
+                case CtsMetaDataId.CtsMetaDataId_Creator:
                     propCreator.InitValue = val;
                     propCreator.IsMultipleValue = IsMultipleValue;
                     EditCreator.ComboList = list;
-                    LoadingCreator.Finish(true);
+                    LoadingCreator.Finish();
                     break;
             }
         }
@@ -532,11 +529,11 @@ namespace Days.JalveRio
         {
             switch (id)
             {
-                case CtsMetaDataId.kCTSKeyImageMakeId:
+                case CtsMetaDataId.CtsMetaDataId_DeviceMakerName:
                     return this.propMaker;
-                case CtsMetaDataId.kCTSKeyImageModelId:
+                case CtsMetaDataId.CtsMetaDataId_DeviceModelName:
                     return this.propModel;
-                case CtsMetaDataId.kCTSKeyCiCreatorId:
+                case CtsMetaDataId.CtsMetaDataId_Creator:
                     return this.propCreator;
             }
             return null;
@@ -559,14 +556,14 @@ namespace Days.JalveRio
         public void ShowLoading(Boolean bShow)
         {
             // One switch covers every field's indicator, including tag and colour space.
-            var lst = new LrdLoadingSmallGif[] { LoadingMaker,
+            var lst = new GarsavelLoadingGif[] { LoadingMaker,
                 LoadingModel,LoadingCreator,LoadingTag, LoadingColorSpace};
             foreach (var loading in lst)
             {
                 if (bShow)
-                    loading.Begin(true);
+                    loading.Begin();
                 else
-                    loading.Finish(true);
+                    loading.Finish();
             }
         }
         #region Undo button
@@ -596,7 +593,7 @@ namespace Days.JalveRio
         
         private void FinishColorSpaceLoadeingCircle()
         {
-            LoadingColorSpace.Finish(true);
+            LoadingColorSpace.Finish();
         }
 
         #endregion

@@ -162,13 +162,13 @@ namespace Days.JalveRio
      
 
         /// <summary>
-        /// Queues cc on the application dispatcher so it runs after the current load pass. Loaded
-        /// can fire each time the control re-enters the visual tree, queuing cc again. Requires
+        /// Queues the colour refresh (ChangeColor) on the application dispatcher so it runs after the current load pass. Loaded
+        /// can fire each time the control re-enters the visual tree, queuing it again. Requires
         /// Application.Current.
         /// </summary>
         private void MenuItem2_Loaded(object sender, RoutedEventArgs e)
         {
-            Application.Current.Dispatcher.BeginInvoke(new Action(cc));
+            Application.Current.Dispatcher.BeginInvoke(new Action(() => ChangeColor(this)));
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using static LrdGlobalData.Global;
 
 namespace Days.JalveRio
 {

@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Threading.Tasks;
 
 namespace Days.LrdGlobalDataName
 {
@@ -33,6 +34,48 @@ namespace Days.LrdGlobalDataName
             {
                 values[key] = value;
             }
+        }
+
+        /// <summary>
+        /// The content database the client works on.
+        /// </summary>
+        public ILrdContentDB DB { get; set; }
+
+        /// <summary>
+        /// Background tasks handed to TaskStart that have not ended yet, with their names.
+        /// </summary>
+        public ConcurrentDictionary<Task, string> RunningTasks { get; } = new ConcurrentDictionary<Task, string>();
+
+        /// <summary>
+        /// Keeps the (started) task in RunningTasks until it ends. The result is true when the
+        /// task failed or was cancelled (its exception is not rethrown).
+        /// </summary>
+        public async Task<bool> TaskStart(Task task, string name = "")
+        {
+            RunningTasks[task] = name;
+            try
+            {
+                await task.ConfigureAwait(false);
+                return false;
+            }
+            catch (Exception)
+            {
+                return true;
+            }
+            finally
+            {
+                RunningTasks.TryRemove(task, out _);
+            }
+        }
+
+        /// <summary>
+        /// As TaskStart(Task): Item1 is true when the task failed or was cancelled, Item2 is its
+        /// result (default when it failed).
+        /// </summary>
+        public async Task<Tuple<bool, T>> TaskStart<T>(Task<T> task, string name = "")
+        {
+            bool failed = await TaskStart((Task)task, name).ConfigureAwait(false);
+            return Tuple.Create(failed, failed ? default(T) : task.Result);
         }
 
         public bool Contaions(object key)

@@ -54,7 +54,7 @@ namespace Days.LrdGlobalDataName
     }
 
     /// <summary>
-    /// Win32 calls of the client (user32, shcore, shlwapi).
+    /// Win32 calls of the client (user32, shcore, shlwapi, imm32).
     /// </summary>
     public static class LrdNative
     {
@@ -80,5 +80,14 @@ namespace Days.LrdGlobalDataName
 
         [DllImport("shlwapi.dll", CharSet = CharSet.Unicode)]
         public static extern int StrFormatByteSizeEx(ulong ull, SFBS_FLAGS flags, StringBuilder pszBuf, uint cchBuf);
+
+        [DllImport("imm32.dll")]
+        public static extern int ImmGetContext(IntPtr hWnd);
+
+        [DllImport("imm32.dll")]
+        public static extern int ImmGetOpenStatus(int hIMC);
+
+        [DllImport("imm32.dll")]
+        public static extern bool ImmReleaseContext(IntPtr hWnd, int hIMC);
     }
 }
