@@ -17,7 +17,7 @@ namespace Days.ClientApplication
     public delegate void UpdatePriverHandle(global::ILrdMediaPlayer player = null);
     public delegate bool ProcessingKeyEventWithExternal(object sender, KeyEventArgs e);
     public delegate void UpdateUpload();
-    public delegate void UpdateTagHandler(LrdTagID tid);
+    public delegate void UpdateTagHandler(GarsavelTagID tid);
     public delegate void UpdateAssetTagHandler(LrdAssetID aid);
     public delegate void SetFullScreenPositionHandler(object pos, bool b);
     public delegate void SelectionScreenHandler(string? sel);

@@ -485,7 +485,7 @@ namespace Days.ClientApplication
 
                  asset.SetGpxCoordinate((double)lat, (double)lon);
 
-                 LrdTagID? tag = null;
+                 GarsavelTagID? tag = null;
                  var fipath = itm.filePath;
                  if(!string.IsNullOrEmpty(fipath))
                  {

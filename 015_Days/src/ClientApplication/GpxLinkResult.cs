@@ -37,7 +37,7 @@ namespace Days.ClientApplication
 
 
     public string filePath = null;
-    public LrdTagID? newTagID = null;
+    public GarsavelTagID? newTagID = null;
     public Days.LrdImageItem.ImageFile imageAsset
     {
       get { return (Days.LrdImageItem.ImageFile)this.GetValue(imageAssetProperty); }

@@ -106,12 +106,12 @@ namespace Days.ClientApplication
                 this.tsk_s = GD.TaskStart(tf?.StartNew(new Action<object>(a =>
                 {
                     string text = (string)a;
-                    var _media = GD[LrdGlobalConst.CoreMediaControler] as ILrdMediaController;
+                    var _media = GD[LrdGlobalConst.CoreMediaControler] as IGarsavelMediaController;
                     if (_media == null) return;
-                    using (ILrdStoryboardCriteriaCreator _creator = _media.GetStoryboardCriteriaCreator())
-                    using (ILrdStoryboardCriteria dateCriteria = _creator.BetweenLastWriteDate((int)Start.Year, (int)Start.Month, (int)Start.Day, (int)End.Year, (int)End.Month, (int)End.Day))
-                    using (ILrdStoryboardCriteria txt = _creator.Text(text))
-                    using (ILrdStoryboardCriteria and = _creator.And(dateCriteria, txt))
+                    using (IGarsavelStoryboardCriteriaCreator _creator = _media.GetStoryboardCriteriaCreator())
+                    using (IGarsavelStoryboardCriteria dateCriteria = _creator.BetweenLastWriteDate((int)Start.Year, (int)Start.Month, (int)Start.Day, (int)End.Year, (int)End.Month, (int)End.Day))
+                    using (IGarsavelStoryboardCriteria txt = _creator.Text(text))
+                    using (IGarsavelStoryboardCriteria and = _creator.And(dateCriteria, txt))
                     using (ILrdStoryboardIDVector _searchedList = _media.GetStoryboardIDs(and))
                     {
                         // This clears again inside the task, so rows from the cancelled search

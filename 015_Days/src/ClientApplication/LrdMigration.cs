@@ -136,8 +136,8 @@ namespace Days.ClientApplication
         //コンテンツデータベース
         private ILrdContentDB db = null;
         //マイグレーション実行クラス
-        private ILrdLansadexDBtoAssetStoreMigrationExecutor? migration = null;
-        private ILrdLansadexDBtoAssetStoreMigrationPreExecutor? preMigration = null;
+        private IGarsavelLansadexDBtoAssetStoreMigrationExecutor? migration = null;
+        private IGarsavelLansadexDBtoAssetStoreMigrationPreExecutor? preMigration = null;
 
 
         private bool disposed = false;

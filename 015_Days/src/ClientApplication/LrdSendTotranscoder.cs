@@ -42,7 +42,7 @@ namespace Days.ClientApplication {
         private string _exporterFileName;
 
         public System.Action CloseAction;
-        public LrdStoryboardID storyboardID;
+        public GarsavelStoryboardID storyboardID;
         public List<Tuple<bool, string, string>> pathListXre;
 
         public List<(bool, string)> pathList;
@@ -116,7 +116,7 @@ namespace Days.ClientApplication {
                             }
                             else {
                                 if (storyboardID != null) {
-                                    var controller = GD[LrdGlobalConst.LD_LANSADEX_MEDIA_CONTROLLER] as ILrdMediaController;
+                                    var controller = GD[LrdGlobalConst.LD_LANSADEX_MEDIA_CONTROLLER] as IGarsavelMediaController;
                                     if (controller == null) return;
                                     using (var storyboard = controller.GetStoryboard(storyboardID)) {
                                         exporterFileName = Path.GetFileNameWithoutExtension(storyboard.GetName());
@@ -236,7 +236,7 @@ namespace Days.ClientApplication {
                     var imported = dic[LrdCopyParamType.TR_IMPORT_CLIP_OUTPUT_ASSET_ID_VALUE_VECTOR_ADDED_CALL] as ILrdAssetIDVector;
                     imported.ForEach(p => ids.Add(p.id));
                 }
-                var creator = GD[LrdGlobalConst.LD_LANSADEX_MEDIA_CONTROLLER] as ILrdMediaController;
+                var creator = GD[LrdGlobalConst.LD_LANSADEX_MEDIA_CONTROLLER] as IGarsavelMediaController;
                 using (var id = new LrdAssetID(ids[0])) {
                     storyboardID = creator.CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetID("storyboard", id)?.GetID();
                     if (DebugHandle?.Invoke(null) ?? false) {
@@ -259,7 +259,7 @@ namespace Days.ClientApplication {
 
         private void CreateXMLFileFromStoryboard(string exportedFileName, bool isRemove, ILrdAssetIDVector newAssetIDs = null) {
             if (storyboardID == null) {
-                storyboardID = GD[LrdGlobalConst.GD_LRD_STORYBOARD_ID] as LrdStoryboardID;
+                storyboardID = GD[LrdGlobalConst.GD_LRD_STORYBOARD_ID] as GarsavelStoryboardID;
             }
             if (storyboardID == null || storyboardID.id == 0) return;
             string _DebugPath = LrdFileOperation.GetUserTempPath();
@@ -269,7 +269,7 @@ namespace Days.ClientApplication {
                 Directory.CreateDirectory(_DebugPath);
             }
 
-            var ct = new ExportFCPXMLForStoryboard(exportedFileName, new LrdStoryboardID(storyboardID.id), false, dstFilePath, GD.DB, false, isRemove);
+            var ct = new ExportFCPXMLForStoryboard(exportedFileName, new GarsavelStoryboardID(storyboardID.id), false, dstFilePath, GD.DB, false, isRemove);
             ct.UIEnd += OutputXMLForStoryboard_EndProcess;
             Dictionary<LrdCopyParamType, object> pDict = new Dictionary<LrdCopyParamType, object>();
             pDict[LrdCopyParamType.TR_DATA_EXPORT_FILE_PATH] = dstFilePath;
@@ -297,8 +297,8 @@ namespace Days.ClientApplication {
                         newVec = dic[LrdCopyParamType.TR_IMPORT_CLIP_OUTPUT_ASSET_ID_VALUE_VECTOR] as ILrdAssetIDVector;
                     }
                     //削除モードの場合、一時保存用のストーリーボードを削除
-                    LrdStoryboardID sbID = dic[LrdCopyParamType.TR_STORYBOARD_ID_FOR_REGIST] as LrdStoryboardID;
-                    var mediaController = GD[LrdGlobalConst.LD_LANSADEX_MEDIA_CONTROLLER] as ILrdMediaController;
+                    GarsavelStoryboardID sbID = dic[LrdCopyParamType.TR_STORYBOARD_ID_FOR_REGIST] as GarsavelStoryboardID;
+                    var mediaController = GD[LrdGlobalConst.LD_LANSADEX_MEDIA_CONTROLLER] as IGarsavelMediaController;
                     if (sbID != null && sbID.id != 0 && mediaController != null) {
                         using (var storyboard = mediaController.GetStoryboard(sbID)) {
                             using (ILrdClipIDVector clipIDVec = storyboard.GetClipIDs())
@@ -421,7 +421,7 @@ namespace Days.ClientApplication {
             var res = await client.PostJobAsync(jobX, CancellationToken.None);
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action<Tuple<XRETranscoderSDK.Client, Job,bool,string>>(async (_tuple) => {
                 try {
-                    using (LrdStoryboardID storyID = storyboardID != null ? new LrdStoryboardID(storyboardID.id) : null) {
+                    using (GarsavelStoryboardID storyID = storyboardID != null ? new GarsavelStoryboardID(storyboardID.id) : null) {
                         var (jobClient, job, _isxml,_xmlPath) = _tuple;
                         if (await JobWaitAsync(jobClient, job.JobId.Value)) {
                             if (storyID != null)

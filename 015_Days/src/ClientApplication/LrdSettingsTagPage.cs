@@ -77,7 +77,7 @@ namespace Days.ClientApplication
                 for (int idx = selectedItems.Count; idx > 0; idx--)
                 {
                     var item = selectedItems[0] as LrdEditBox;
-                    tlist.Add((LrdTagID)item.Tag);
+                    tlist.Add((GarsavelTagID)item.Tag);
                     this.TagList.Items.Remove(item);
                 }
 
@@ -90,7 +90,7 @@ namespace Days.ClientApplication
                     // ID, after the rows have been removed from the list.
                     System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action<ILrdTagIDVector>((tlist) =>
                     {
-                        foreach (LrdTagID tid in tlist)
+                        foreach (GarsavelTagID tid in tlist)
                         {
                             UpdateTag.Invoke(tid);
                         }
@@ -143,7 +143,7 @@ namespace Days.ClientApplication
             {
                 try
                 {
-                    if (arg is not Tuple<LrdEditBox, LrdTagID, string, string> tup)
+                    if (arg is not Tuple<LrdEditBox, GarsavelTagID, string, string> tup)
                         return;
 
                     string newstring = tup.Item3;
@@ -178,7 +178,7 @@ namespace Days.ClientApplication
                     }
 
                     // データベース更新処理が終了次第Viewを更新する
-                    System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action<LrdTagID>((t) =>
+                    System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action<GarsavelTagID>((t) =>
                     {
                         if (UpdateTag != null)
                             UpdateTag.Invoke(t);
@@ -197,7 +197,7 @@ namespace Days.ClientApplication
                 {
                     return;
                 }
-            }, new Tuple<LrdEditBox, LrdTagID, string, string>((LrdEditBox)item.Tag, (LrdTagID)((LrdEditBox)item.Tag).Tag, item.Text, ((LrdEditBox)item.Tag).AlbumName)));
+            }, new Tuple<LrdEditBox, GarsavelTagID, string, string>((LrdEditBox)item.Tag, (GarsavelTagID)((LrdEditBox)item.Tag).Tag, item.Text, ((LrdEditBox)item.Tag).AlbumName)));
         }
 
         private void Tag_unloaded(object sender, RoutedEventArgs e)
@@ -208,7 +208,7 @@ namespace Days.ClientApplication
             {
                 if (item is not LrdEditBox tagLdlr)
                     continue;
-                if (tagLdlr.Tag is LrdTagID ID)
+                if (tagLdlr.Tag is GarsavelTagID ID)
                     ID.Dispose();
             }
         }

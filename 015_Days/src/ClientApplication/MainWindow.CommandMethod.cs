@@ -411,7 +411,7 @@ namespace Days.ClientApplication
                 this.MWVM.UpdateZebra();
             });
         }
-        private void updateTagForDetailView(LrdTagID tid_)
+        private void updateTagForDetailView(GarsavelTagID tid_)
         {
         }
 

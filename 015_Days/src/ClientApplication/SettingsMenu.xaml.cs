@@ -294,7 +294,7 @@ namespace Days.ClientApplication
         }
 
 
-        private void UpdateTag2(LrdTagID tid)
+        private void UpdateTag2(GarsavelTagID tid)
         {
             if (UpdateTag != null) UpdateTag(tid);
         }

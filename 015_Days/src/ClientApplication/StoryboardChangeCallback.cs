@@ -46,14 +46,14 @@ namespace Days.ClientApplication
                     return;
                 }
 
-                var mc = GD[LrdGlobalConst.media_controller] as ILrdMediaController;
+                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
                 if (mc == null) return;
 
                 // 変更されたストーリーのクリップ数を再計算させてUIを更新
                 window.MWVM.up.SetNubmerOfClipsFromStoryboardID(arg);
 
                 // ここから、もう一度、たぶんストーリーの情報を取りに行って、UIを埋めるイベントを発生させる(これ、再取得処理を発生させているので、うぜえ)
-                using (var id_ex = new LrdStoryboardID(arg))
+                using (var id_ex = new GarsavelStoryboardID(arg))
                 {
                     using (var story = mc.GetStoryboard(id_ex))
                     {
@@ -85,10 +85,10 @@ namespace Days.ClientApplication
 
                 var imgs = new List<ImageFile>();
 
-                var mc = GD[LrdGlobalConst.media_controller] as ILrdMediaController;
+                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
                 if (mc == null) return;
 
-                using (var id_ex = new LrdStoryboardID(storyid))
+                using (var id_ex = new GarsavelStoryboardID(storyid))
                 {
                     using (var story = mc.GetStoryboard(id_ex))
                     {
@@ -557,10 +557,10 @@ namespace Days.ClientApplication
                 if (sid == 0)
                     return;
 
-                var mc = GD[LrdGlobalConst.media_controller] as ILrdMediaController;
+                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
                 if (mc == null) return;
 
-                using (var id_ex = new LrdStoryboardID(sid))
+                using (var id_ex = new GarsavelStoryboardID(sid))
                 {
                     var story = mc.GetStoryboard(id_ex);
                     try
@@ -649,13 +649,13 @@ namespace Days.ClientApplication
                 if (storyid == 0)
                     return;
 
-                var mc = GD[LrdGlobalConst.media_controller] as ILrdMediaController;
+                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
                 // An empty id array ends the handler, so no info refresh happens either.
                 if (mc == null || ids.Count() == 0) return;
 
                 var posID = insertpos;
 
-                using (var id_ex = new LrdStoryboardID(storyid))
+                using (var id_ex = new GarsavelStoryboardID(storyid))
                 {
                     var story = mc.GetStoryboard(id_ex);
                     try
@@ -765,10 +765,10 @@ namespace Days.ClientApplication
                     }
                     catch { }
                 }));
-                var mc = GD[LrdGlobalConst.media_controller] as ILrdMediaController;
+                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
                 using (var preManger = DaysCore.CreatePresetManager())
                 {
-                    using (var sid = new LrdStoryboardID(storyid))
+                    using (var sid = new GarsavelStoryboardID(storyid))
                     {
                         using (var st = mc.GetStoryboard(sid))
                         {
@@ -836,7 +836,7 @@ namespace Days.ClientApplication
             }
 
         }
-        public override async void OnExecuteCommand(LrdStoryboardID sid, ILrdStoryboardCommand pCommand, CallbackType callbackType)
+        public override async void OnExecuteCommand(GarsavelStoryboardID sid, ILrdStoryboardCommand pCommand, CallbackType callbackType)
         {
             try
             {
@@ -1322,10 +1322,10 @@ namespace Days.ClientApplication
                         {
                             try
                             {
-                                var mc = GD[LrdGlobalConst.media_controller] as ILrdMediaController;
+                                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
                                 if (mc == null) return;
 
-                                using (var sb = new LrdStoryboardID(storyID))
+                                using (var sb = new GarsavelStoryboardID(storyID))
                                 {
                                     using (var sc = mc.GetStoryboard(sb))
                                     {
@@ -1636,7 +1636,7 @@ namespace Days.ClientApplication
         /// <summary>
         /// Refreshes the thumbnails, sliders and durations of the first changed clip.
         /// </summary>
-        public override void OnChangeAsset(LrdStoryboardID sid, ILrdClipIDVector clipIDs)
+        public override void OnChangeAsset(GarsavelStoryboardID sid, ILrdClipIDVector clipIDs)
         {
             // Only the first clip id in the vector is used. An empty vector does nothing.
             if (clipIDs.Count == 0) return;
@@ -1695,8 +1695,8 @@ namespace Days.ClientApplication
                 }), clip_id);
 
 
-                var mc = GD[LrdGlobalConst.media_controller] as ILrdMediaController;
-                using (var id_ex = new LrdStoryboardID(sid.id))
+                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
+                using (var id_ex = new GarsavelStoryboardID(sid.id))
                 {
                     using (var story = mc.GetStoryboard(id_ex))
                     {

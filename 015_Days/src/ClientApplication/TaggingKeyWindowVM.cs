@@ -376,7 +376,7 @@ namespace Days.ClientApplication
                     // longer exists in the database is created here with no assets before being
                     // applied.
                     var uid = FindTagID((tid as LrdTagLabelVm).TagText.Value);
-                    using var o = new LrdTagID(uid);
+                    using var o = new GarsavelTagID(uid);
                     tagVec.Add(o);
                 }
 

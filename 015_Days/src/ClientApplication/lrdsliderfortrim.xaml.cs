@@ -374,10 +374,10 @@ namespace Days.ClientApplication {
                     var tmpSBID = objsets.Item1;
                     var tmpClipID = objsets.Item2;
                     var edit = objsets.Item3;
-                    var data = GD[(LrdGlobalConst)LrdUIConst.kLrdGD_MediaController] as ILrdMediaController;
+                    var data = GD[(LrdGlobalConst)LrdUIConst.kLrdGD_MediaController] as IGarsavelMediaController;
 
                     if (tmpSBID == 0) return;
-                    using (var sid = new LrdStoryboardID(tmpSBID)) {
+                    using (var sid = new GarsavelStoryboardID(tmpSBID)) {
                         var rstrg = data.GetStoryboard(sid);
                         if (rstrg == null) return;
 

@@ -25,7 +25,7 @@ namespace Days.QueuedCommand
 
         private ILrdContentDB db;
         private bool IsCopyAsset;
-        private LrdStoryboardID storyID = null;
+        private GarsavelStoryboardID storyID = null;
         private bool IsExeCancel;
         /// <summary>
         /// Guards exe, which Do disposes on the worker while progress callbacks read it.
@@ -48,7 +48,7 @@ namespace Days.QueuedCommand
 
         public ExportFCPXMLForStoryboard(
             string str,
-            LrdStoryboardID id,
+            GarsavelStoryboardID id,
             Boolean IsCopy,
             String outPath,
             ILrdContentDB d,
@@ -83,7 +83,7 @@ namespace Days.QueuedCommand
             bool errFlag = false;
             try
             {
-                var controller = GD[LrdGlobalConst.MEDIA_CONTROLLER] as ILrdMediaController;
+                var controller = GD[LrdGlobalConst.MEDIA_CONTROLLER] as IGarsavelMediaController;
                 if (controller == null)
                 {
                     // With no media controller, Do returns before UIBegin, so neither begin nor

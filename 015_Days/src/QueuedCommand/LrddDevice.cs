@@ -378,7 +378,7 @@ namespace Days.QueuedCommand
 
         private string stored_path = string.Empty;
         private string opeName = string.Empty;
-        private ILrdMediaDeviceBulkImportAndRegisterToAssetStoreCommand tcmd = null;
+        private IGarsavelMediaDeviceBulkImportAndRegisterToAssetStoreCommand tcmd = null;
         private object lockObj = new object();
         private object UserInfo = null;
         private ILrdContentDB db = null;

@@ -26,7 +26,7 @@ namespace Days.QueuedCommand
 		private LrdGlobalData GD = LrdGlobalData.GetInstance();
 		private string stored_path = string.Empty;
 		private string opeName = string.Empty;
-		private ILrdMediaDeviceTransferAndRegisterToAssetStoreCommand tcmd = null;
+		private IGarsavelMediaDeviceTransferAndRegisterToAssetStoreCommand tcmd = null;
 		private object lockObj = new object();
 		private object UserInfo = null;
 		private bool bCancel = false;

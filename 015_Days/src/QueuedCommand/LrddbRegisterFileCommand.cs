@@ -24,7 +24,7 @@ namespace Days.QueuedCommand
 		private LrdGlobalData GD = LrdGlobalData.GetInstance();
 		private string opeName = string.Empty;
 		private object lockObj = new object();
-		private ILrdMediaDeviceRegisterToAssetStoreCommand? rcmd = null;
+		private IGarsavelMediaDeviceRegisterToAssetStoreCommand? rcmd = null;
 		private object? UserInfo = null;
 		private ILrdContentDB? db = null;
 		private TreeNode? node = null;

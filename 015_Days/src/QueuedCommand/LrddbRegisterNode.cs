@@ -19,7 +19,7 @@ namespace Days.QueuedCommand
 
         Days.LrdGlobalDataName.LrdGlobalData GD = Days.LrdGlobalDataName.LrdGlobalData.GetInstance();
         string opeName = string.Empty;
-        ILrdMediaDeviceRegisterToAssetStoreCommand rcmd = null;
+        IGarsavelMediaDeviceRegisterToAssetStoreCommand rcmd = null;
         object UserInfo = null;
         object lockObj = new object();
         bool bCancel = false;
