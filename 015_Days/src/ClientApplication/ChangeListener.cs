@@ -8,6 +8,7 @@ using Days.JalveRio;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.Tools;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.ClientApplication
 {

@@ -5,6 +5,7 @@ using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdUtility;
 using Days.Tools;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.ClientApplication
 {

@@ -1,7 +1,5 @@
 using System.Text;
 using Microsoft.Win32;
-using Microsoft.WindowsAPICodePack.Shell;
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 
 namespace Days.ClientApplication
 {

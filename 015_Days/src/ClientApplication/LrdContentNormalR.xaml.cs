@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.ClientApplication
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Runtime.CompilerServices;
 using Days.LrdGlobalDataName;
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 using Days.Tools;
 using System.Windows.Controls;
 using Days.LrdImageItem;

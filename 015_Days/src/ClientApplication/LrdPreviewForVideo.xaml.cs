@@ -24,6 +24,7 @@ using Days.LrdUtility;
 using Days.QueuedCommand;
 using Days.Tools;
 using static Days.Tools.VirtualTreeTools;   // FindVisualParent<TParent>
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.ClientApplication
 {

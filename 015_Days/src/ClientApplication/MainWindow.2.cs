@@ -26,7 +26,6 @@ using Days.Properties;
 using Days.QueuedCommand;
 using GalsaVia;
 using Microsoft.Web.WebView2.Core;
-using Microsoft.WindowsAPICodePack.Shell;
 using static Days.JalveRio.FolderTreeViewModel;
 using static System.Windows.Forms.Cursor;
 using static System.Runtime.InteropServices.RuntimeInformation;

@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.ClientApplication
 {

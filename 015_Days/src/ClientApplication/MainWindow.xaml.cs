@@ -23,6 +23,7 @@ using System.Windows.Input;
 using System.Windows.Shell;
 using Vanara.Extensions;
 using Windows.Foundation.Diagnostics;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.ClientApplication
 {

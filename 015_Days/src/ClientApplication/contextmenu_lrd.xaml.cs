@@ -14,6 +14,7 @@ using Days.QueuedCommand;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.Properties;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.ClientApplication
 {

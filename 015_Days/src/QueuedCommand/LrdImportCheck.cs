@@ -5,6 +5,7 @@ using System.Linq;
 using Days.LrdGlobalDataName;
 using Days.LrdConstant;
 using System.Windows;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.QueuedCommand
 {

@@ -5,6 +5,7 @@ using Days.Properties;
 using System;
 using System.Windows;
 using static GalsaVia.LrdIconResources;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.QueuedCommand
 {

@@ -8,6 +8,7 @@ using Days.JalveRio;
 using Days.LrdImageItem;
 using Days.LrdGlobalDataName;
 using static Days.QueuedCommand.LrddbRegisterFileCommand;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.QueuedCommand
 {

@@ -7,6 +7,7 @@ using Properties = Days.Properties;
 using Days.JalveRio;
 using Days.LrdImageItem;
 using Days.LrdGlobalDataName;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.QueuedCommand
 {

@@ -4,6 +4,7 @@ using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.LrdUtility;
 using Days.Properties;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.QueuedCommand
 {

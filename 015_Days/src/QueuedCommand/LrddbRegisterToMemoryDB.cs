@@ -5,6 +5,7 @@ using Days.JalveRio;
 using Days.LrdGlobalDataName;
 using Days.LrdConstant;
 using Properties = Days.Properties;
+using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.QueuedCommand
 {
