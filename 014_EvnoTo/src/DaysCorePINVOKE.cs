@@ -2494,6 +2494,18 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceBulkImportCommand_SetVerification")]
   public static extern void ILrdMediaDeviceBulkImportCommand_SetVerification(HandleRef jarg1, bool jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNodeChangeListener_OnChangeListener")]
+  public static extern void ILrdMediaDeviceNodeChangeListener_OnChangeListener(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNodeChangeListener_director_connect")]
+  public static extern void ILrdMediaDeviceNodeChangeListener_director_connect(HandleRef jarg1, ILrdMediaDeviceNodeChangeListener.SwigDelegateILrdMediaDeviceNodeChangeListener_0 delegate0);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdMediaDeviceNodeChangeListener")]
+  public static extern void delete_ILrdMediaDeviceNodeChangeListener(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdMediaDeviceNodeChangeListener")]
+  public static extern IntPtr new_ILrdMediaDeviceNodeChangeListener();
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceChangeListener_OnChangeListener")]
   public static extern void ILrdMediaDeviceChangeListener_OnChangeListener(HandleRef jarg1, int jarg2, [MarshalAs(UnmanagedType.LPWStr)]string jarg3);
 

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Days.JalveRio;
+using Microsoft.Xaml.Behaviors;
 
 namespace Days.ClientApplication
 {

@@ -329,7 +329,7 @@ namespace Days.ClientApplication
         /// <summary>
         /// Saves go through a single-task scheduler, so two saves never run at the same time.
         /// </summary>
-        private static LrdImageItem.LimitedConcurrencyLevelTaskScheduler saveTaskSchedule = new LrdImageItem.LimitedConcurrencyLevelTaskScheduler(1);
+        private static Tools.LimitedConcurrencyLevelTaskScheduler saveTaskSchedule = new Tools.LimitedConcurrencyLevelTaskScheduler(1);
         private static TaskFactory saveFactory = new TaskFactory(saveTaskSchedule);
         private static LrdSerialize serial = new LrdSerialize();
 

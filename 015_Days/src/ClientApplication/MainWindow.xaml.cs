@@ -22,7 +22,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shell;
 using Vanara.Extensions;
-using Windows.Foundation.Diagnostics;
 using static Days.JalveRio.FolderTreeViewModel;
 
 namespace Days.ClientApplication
