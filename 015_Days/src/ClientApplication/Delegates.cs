@@ -34,6 +34,34 @@ namespace Days.ClientApplication
     public delegate void ClickedThumbnail(object sender, System.Windows.Controls.SelectionChangedEventArgs e);
 
     /// <summary>
+    /// What changed on a marker or an in/out point of the preview slider.
+    /// </summary>
+    public enum ChangeType
+    {
+        New,
+        Update,
+        Delete,
+        FocusUpdate,
+        InPoint,
+        OutPoint,
+    }
+
+    /// <summary>
+    /// A view that lists assets (thumbnail, detail and timeline views): its list control, its item
+    /// containers in view, its photo list and the ids of its selected assets.
+    /// </summary>
+    public interface ISelectedAssetList<TItem, TList>
+        where TItem : System.Windows.Controls.ListBoxItem
+        where TList : System.Windows.Controls.ListBox
+    {
+        TList GetListControl();
+        List<TItem> GetViewedList();
+        LrdImageItem.PhotoList GetPhotoList();
+        IEnumerable<ulong> GetSelectedList();
+        void SwitchSelectionChangedHandler(bool bOnOff);
+    }
+
+    /// <summary>
     /// A job run on the operation queue (LrdOperationTask): Do runs it with its argument, Cancel
     /// stops it; the name and path identify it in the job list.
     /// </summary>
