@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 
@@ -75,5 +76,41 @@ namespace Days.ClientApplication
         bool IsCancel();
         void SetObject(object obj);
         object GetObject();
+    }
+
+    // Interfaces that the client's classes declare and that no caller uses as a type: named here,
+    // with no members, since nothing calls through them.
+    public interface IThumbnailView { }
+    public interface IPreviewForXXX { }
+    public interface ILrdPreviewForVideoVm { }
+    public interface ILrdMessgeService { }
+    public interface ILrdOperationCopyHandler { }
+
+    /// <summary>
+    /// Sort orders beyond the core's LrdAssetOrderSetting; nothing names a member of it.
+    /// </summary>
+    public enum LrdAssetOrderSettingAdditionalEnum { }
+
+    /// <summary>
+    /// The days of the month shown by the search calendar.
+    /// </summary>
+    public class DateList : ObservableCollection<DateTime> { }
+
+    /// <summary>
+    /// The devices whose import is running; the main window takes a device off when its import
+    /// ends or is cancelled (null takes all off).
+    /// </summary>
+    public class ImportingOperation
+    {
+        private readonly List<ILrdMediaDeviceNode> importing = new List<ILrdMediaDeviceNode>();
+
+        public void UnregisterImporting(ILrdMediaDeviceNode dev)
+        {
+            lock (importing)
+            {
+                if (dev == null) importing.Clear();
+                else importing.Remove(dev);
+            }
+        }
     }
 }
