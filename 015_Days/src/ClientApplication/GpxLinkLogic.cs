@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Serialization;
+using Gpx;
 using System.Windows.Media.Animation;
 namespace Days.ClientApplication
 {

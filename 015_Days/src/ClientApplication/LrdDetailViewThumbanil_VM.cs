@@ -856,15 +856,15 @@ namespace Days.ClientApplication
                 if (value == null) return "";
 
                 MediaType type = (MediaType)value;
-                if (type == MediaType.MediaType_Still)
+                if (type == MediaType.STILL_IMAGE)
                 {
                     return Resources.RES_v02_strPhoto;
                 }
-                else if (type == MediaType.MediaType_Media)
+                else if (type == MediaType.VIDEO)
                 {
                     return Resources.RES_v02_strMovie;
                 }
-                else if (type == MediaType.MediaType_Audio)
+                else if (type == MediaType.AUDIO)
                 {
                     return Resources.RES_v03_strAudio;
                 }

@@ -690,15 +690,15 @@ namespace Days.ClientApplication
                     // Only Image, Video and Audio have labels; null and any other media type show
                     // an empty string.
                     var type = (MediaType)value;
-                    if (type == MediaType.Image)
+                    if (type == MediaType.STILL_IMAGE)
                     {
                         return Resources.RES_v02_strPhoto;
                     }
-                    else if (type == MediaType.Video)
+                    else if (type == MediaType.VIDEO)
                     {
                         return Resources.RES_v02_strMovie;
                     }
-                    else if (type == MediaType.Audio)
+                    else if (type == MediaType.AUDIO)
                     {
                         return Resources.RES_v03_strAudio;
                     }

@@ -172,7 +172,7 @@ namespace Days.ClientApplication
             if (this.DataContext is LrdImageItem.ImageFile imageFile)
                 return imageFile.mediaType;
             else
-                return LrdImageItem.MediaType.IMAGE;
+                return LrdImageItem.MediaType.STILL_IMAGE;
         }
 
         private void RegisterEvent(bool bregister)

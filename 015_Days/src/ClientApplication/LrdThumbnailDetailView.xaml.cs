@@ -1793,15 +1793,15 @@ namespace Days.ClientApplication
                     return "";
 
                 MediaType i = (MediaType)value;
-                if (i == MediaType.Photo)
+                if (i == MediaType.STILL_IMAGE)
                 {
                     return Properties.Resources.RES_v02_strPhoto;
                 }
-                else if (i == MediaType.Movie)
+                else if (i == MediaType.VIDEO)
                 {
                     return Properties.Resources.RES_v02_strMovie;
                 }
-                else if (i == MediaType.Audio)
+                else if (i == MediaType.AUDIO)
                 {
                     return Properties.Resources.RES_v03_strAudio;
                 }

@@ -138,7 +138,7 @@ namespace Days.ClientApplication
                 currentItem.UpdateUI = true;
                 // A movie in preview reopens the player. An image in full-screen only has its zoom
                 // limits refreshed.
-                if (currentItem.mediaType == MediaType.MOVIE)
+                if (currentItem.mediaType == MediaType.VIDEO)
                 {
                     // for player
                     MWVM.OpenPlayerOnceCalling = false;
@@ -583,7 +583,7 @@ namespace Days.ClientApplication
 
                 var selectedItems = items.OfType<Days.LrdImageItem.ImageFile>().Where(p=>p.Guid != null).ToList();
                 // A selection that contains any movie ends the drag before it begins.
-                if (IsContainMediaType(selectedItems.ToList(), MediaType.MOVIE) == true)
+                if (IsContainMediaType(selectedItems.ToList(), MediaType.VIDEO) == true)
                 {//Not supported Yet
                     this.bDragStarted = false;
                     return;

@@ -358,7 +358,7 @@ namespace Days.ClientApplication
                     {
                         // Only movie items that are currently displayed are reset and queued again
                         // for thumbnails right away, so what the user sees updates first.
-                        var list = GetViewdImageFile().Where(p => p != null && p.mediaType == MediaType.MOVIE);
+                        var list = GetViewdImageFile().Where(p => p != null && p.mediaType == MediaType.VIDEO);
 
                         if (list != null && list.Count() > 0)
                         {
@@ -386,7 +386,7 @@ namespace Days.ClientApplication
                             {
                                 if (null == GD.PL) return;
 
-                                GD.PL.AsParallel().Where(p => p != null && p.mediaType == MediaType.MOVIE && !ilist.Contains(p)).ForAll((item) =>
+                                GD.PL.AsParallel().Where(p => p != null && p.mediaType == MediaType.VIDEO && !ilist.Contains(p)).ForAll((item) =>
                                 {
                                     if (item != null)
                                         item.ResetBitmapThumbanil();

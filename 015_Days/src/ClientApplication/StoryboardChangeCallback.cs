@@ -799,7 +799,7 @@ namespace Days.ClientApplication
                                 // change in the meantime. Video entries are skipped.
                                 foreach (var p in GD.PL.ToArray())
                                 {
-                                    if (p.mediaType == MediaType.Video)
+                                    if (p.mediaType == MediaType.VIDEO)
                                         continue;
 
                                     using (var cid = new LrdClipID(p.editItem.IntID_anythread))

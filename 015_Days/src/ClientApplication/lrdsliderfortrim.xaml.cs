@@ -603,7 +603,7 @@ namespace Days.ClientApplication {
             DependencyProperty.Register("SBID", typeof(ulong), typeof(ThumbnailTrimSlider));
 
         public static readonly DependencyProperty IsDraggingProperty = DependencyProperty.Register("IsDragging", typeof(bool), typeof(ThumbnailTrimSlider), new UIPropertyMetadata(false));
-        public static readonly DependencyProperty clipMediaTypeProperty = DependencyProperty.Register("clipMediaType", typeof(MediaType), typeof(ThumbnailTrimSlider), new UIPropertyMetadata(MediaType.Movie));
+        public static readonly DependencyProperty clipMediaTypeProperty = DependencyProperty.Register("clipMediaType", typeof(MediaType), typeof(ThumbnailTrimSlider), new UIPropertyMetadata(MediaType.VIDEO));
         public static readonly DependencyProperty IsCurrentClipProperty = DependencyProperty.Register("IsCurrentClip", typeof(bool), typeof(ThumbnailTrimSlider), new UIPropertyMetadata(false));
         public static readonly DependencyProperty IsSubClipProperty = DependencyProperty.Register("IsSubClip", typeof(bool), typeof(ThumbnailTrimSlider), new UIPropertyMetadata(false));
         public static readonly DependencyProperty IsClipSettingProperty =
