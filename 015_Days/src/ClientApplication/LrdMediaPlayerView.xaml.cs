@@ -12,7 +12,7 @@ namespace Days.ClientApplication
     /// <summary>
     /// LrdMediaPlayerView.xaml に対する相互作用ロジック
     /// </summary>
-    public class LrdMediaPlayerView : LrdMediaPlayerViewCore
+    public class LrdMediaPlayerView : GarsavelMediaPlayerView
     {
         /// <summary>
         /// ReativeExtentionによるイベント購読解除を行うための
