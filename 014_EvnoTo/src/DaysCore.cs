@@ -986,6 +986,20 @@ public class DaysCore {
     return (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardPresetManager(cPtr, true);
   }
 
+  public static ILrdDuplicateSearchExecutor GetDuplicateSearchExecutor(ILrdContentDB pILrdContentDB) {
+    IntPtr cPtr = DaysCorePINVOKE.GetDuplicateSearchExecutor(ILrdContentDB.getCPtr(pILrdContentDB));
+    ILrdDuplicateSearchExecutor ret = (cPtr == IntPtr.Zero) ? null : new ILrdDuplicateSearchExecutor(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public static ILrdOfflineSearchExecuter GetOfflineSearchExecuter(ILrdContentDB pILrdContentDB, ILrdAssetIDVector assetIDs) {
+    IntPtr cPtr = DaysCorePINVOKE.GetOfflineSearchExecuter(ILrdContentDB.getCPtr(pILrdContentDB), ILrdAssetIDVector.getCPtr(assetIDs));
+    ILrdOfflineSearchExecuter ret = (cPtr == IntPtr.Zero) ? null : new ILrdOfflineSearchExecuter(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
   public static ILrdStoryboardPreCheckExecuter GetExportPreCheckExecuter(ILrdStoryboardInfoGetter pStoryboardInfo) {
     // Returns null when the native side gives no executer, or throws if a native exception is
     // pending.

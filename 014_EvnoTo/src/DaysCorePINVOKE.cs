@@ -3277,7 +3277,7 @@ class DaysCorePINVOKE {
   public static extern void ILrdStoryboardCallbacks_OnSave(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardCallbacks_director_connect")]
-  public static extern void ILrdStoryboardCallbacks_director_connect(HandleRef jarg1, ILrdStoryboardCallbacks.SwigDelegateILrdStoryboardCallbacks_0 delegate0);
+  public static extern void ILrdStoryboardCallbacks_director_connect(HandleRef jarg1, ILrdStoryboardCallbacks.SwigDelegateILrdStoryboardCallbacks_0 delegate0, ILrdStoryboardCallbacks.SwigDelegateILrdStoryboardCallbacks_1 delegate1, ILrdStoryboardCallbacks.SwigDelegateILrdStoryboardCallbacks_2 delegate2);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardCommand_AddClip")]
   public static extern IntPtr ILrdStoryboardCommand_AddClip(HandleRef jarg1);
@@ -5122,5 +5122,129 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_new_SIZE")]
   public static extern IntPtr new_SIZE();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchNotifier_Update")]
+  public static extern void ILrdDuplicateSearchNotifier_Update(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchNotifier_DuplicateNotifier")]
+  public static extern void ILrdDuplicateSearchNotifier_DuplicateNotifier(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdDuplicateSearchNotifier")]
+  public static extern IntPtr new_ILrdDuplicateSearchNotifier();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchNotifier_director_connect")]
+  public static extern void ILrdDuplicateSearchNotifier_director_connect(HandleRef jarg1, ILrdDuplicateSearchNotifier.SwigDelegateILrdDuplicateSearchNotifier_0 delegate0, ILrdDuplicateSearchNotifier.SwigDelegateILrdDuplicateSearchNotifier_1 delegate1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdDuplicateSearchNotifier")]
+  public static extern void delete_ILrdDuplicateSearchNotifier(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdOfflineSearchNotifier_OfflineNotifier")]
+  public static extern void ILrdOfflineSearchNotifier_OfflineNotifier(HandleRef jarg1, HandleRef jarg2, bool jarg3);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdOfflineSearchNotifier_Update")]
+  public static extern void ILrdOfflineSearchNotifier_Update(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdOfflineSearchNotifier")]
+  public static extern IntPtr new_ILrdOfflineSearchNotifier();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdOfflineSearchNotifier_director_connect")]
+  public static extern void ILrdOfflineSearchNotifier_director_connect(HandleRef jarg1, ILrdOfflineSearchNotifier.SwigDelegateILrdOfflineSearchNotifier_0 delegate0, ILrdOfflineSearchNotifier.SwigDelegateILrdOfflineSearchNotifier_1 delegate1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdOfflineSearchNotifier")]
+  public static extern void delete_ILrdOfflineSearchNotifier(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdFcpXmlExportNotifier_Update")]
+  public static extern void ILrdFcpXmlExportNotifier_Update(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_new_ILrdFcpXmlExportNotifier")]
+  public static extern IntPtr new_ILrdFcpXmlExportNotifier();
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdFcpXmlExportNotifier_director_connect")]
+  public static extern void ILrdFcpXmlExportNotifier_director_connect(HandleRef jarg1, ILrdFcpXmlExportNotifier.SwigDelegateILrdFcpXmlExportNotifier_0 delegate0);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdFcpXmlExportNotifier")]
+  public static extern void delete_ILrdFcpXmlExportNotifier(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchProgress_GetCurrent")]
+  public static extern uint ILrdDuplicateSearchProgress_GetCurrent(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchProgress_GetProgressType")]
+  public static extern int ILrdDuplicateSearchProgress_GetProgressType(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdDuplicateSearchProgress")]
+  public static extern void delete_ILrdDuplicateSearchProgress(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchExecutor_SetSearchType")]
+  public static extern void ILrdDuplicateSearchExecutor_SetSearchType(HandleRef jarg1, int jarg2, uint jarg3);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchExecutor_SetSearchTarget")]
+  public static extern void ILrdDuplicateSearchExecutor_SetSearchTarget(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchExecutor_SetProgressUpdater")]
+  public static extern void ILrdDuplicateSearchExecutor_SetProgressUpdater(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchExecutor_GetProgress")]
+  public static extern IntPtr ILrdDuplicateSearchExecutor_GetProgress(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchExecutor_Cancel")]
+  public static extern void ILrdDuplicateSearchExecutor_Cancel(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdDuplicateSearchExecutor")]
+  public static extern void delete_ILrdDuplicateSearchExecutor(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdOfflineSearchExecuter_SetProgressUpdater")]
+  public static extern void ILrdOfflineSearchExecuter_SetProgressUpdater(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdOfflineSearchExecuter_Execute")]
+  public static extern void ILrdOfflineSearchExecuter_Execute(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdOfflineSearchExecuter")]
+  public static extern void delete_ILrdOfflineSearchExecuter(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdFcpXmlExportProgress_GetProgressCurrent")]
+  public static extern uint ILrdFcpXmlExportProgress_GetProgressCurrent(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdFcpXmlExportProgress_GetProgressTotal")]
+  public static extern uint ILrdFcpXmlExportProgress_GetProgressTotal(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdFcpXmlExportProgress_GetProgressRemainingTime")]
+  public static extern uint ILrdFcpXmlExportProgress_GetProgressRemainingTime(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdFcpXmlExportProgress")]
+  public static extern void delete_ILrdFcpXmlExportProgress(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdFcpXmlExportExecuter_SetProgressUpdater")]
+  public static extern void ILrdFcpXmlExportExecuter_SetProgressUpdater(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdFcpXmlExportExecuter_Execute")]
+  public static extern int ILrdFcpXmlExportExecuter_Execute(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdFcpXmlExportExecuter_GetErrorMessage")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdFcpXmlExportExecuter_GetErrorMessage(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdFcpXmlExportExecuter_GetProgress")]
+  public static extern IntPtr ILrdFcpXmlExportExecuter_GetProgress(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdFcpXmlExportExecuter_Cancel")]
+  public static extern void ILrdFcpXmlExportExecuter_Cancel(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdFcpXmlExportExecuter")]
+  public static extern void delete_ILrdFcpXmlExportExecuter(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_GetDuplicateSearchExecutor")]
+  public static extern IntPtr GetDuplicateSearchExecutor(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_GetOfflineSearchExecuter")]
+  public static extern IntPtr GetOfflineSearchExecuter(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_IGarsavelMediaController_GetFcpXmlExportExecuter")]
+  public static extern IntPtr IGarsavelMediaController_GetFcpXmlExportExecuter(HandleRef jarg1, HandleRef jarg2, [MarshalAs(UnmanagedType.LPWStr)]string jarg3, bool jarg4);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardCallbacks_OnExecuteCommand")]
+  public static extern void ILrdStoryboardCallbacks_OnExecuteCommand(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3, int jarg4);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboardCallbacks_OnChangeAsset")]
+  public static extern void ILrdStoryboardCallbacks_OnChangeAsset(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3);
 
 }

@@ -36,6 +36,16 @@ public class ILrdStoryboardCallbacks : IDisposable {
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
+  public virtual void OnExecuteCommand(GarsavelStoryboardID sid, ILrdStoryboardCommand pCommand, ILrdStoryboardCallbacks.CallbackType callbackType) {
+    DaysCorePINVOKE.ILrdStoryboardCallbacks_OnExecuteCommand(swigCPtr, GarsavelStoryboardID.getCPtr(sid), ILrdStoryboardCommand.getCPtr(pCommand), (int)callbackType);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
+  public virtual void OnChangeAsset(GarsavelStoryboardID sid, ILrdClipIDVector clipIDs) {
+    DaysCorePINVOKE.ILrdStoryboardCallbacks_OnChangeAsset(swigCPtr, GarsavelStoryboardID.getCPtr(sid), ILrdClipIDVector.getCPtr(clipIDs));
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
   public ILrdStoryboardCallbacks() : this(DaysCorePINVOKE.new_ILrdStoryboardCallbacks(), true) {
     SwigDirectorConnect();
   }
@@ -43,7 +53,11 @@ public class ILrdStoryboardCallbacks : IDisposable {
   private void SwigDirectorConnect() {
     if (SwigDerivedClassHasMethod("OnSave", swigMethodTypes0))
       swigDelegate0 = new SwigDelegateILrdStoryboardCallbacks_0(SwigDirectorOnSave);
-    DaysCorePINVOKE.ILrdStoryboardCallbacks_director_connect(swigCPtr, swigDelegate0);
+    if (SwigDerivedClassHasMethod("OnExecuteCommand", swigMethodTypes1))
+      swigDelegate1 = new SwigDelegateILrdStoryboardCallbacks_1(SwigDirectorOnExecuteCommand);
+    if (SwigDerivedClassHasMethod("OnChangeAsset", swigMethodTypes2))
+      swigDelegate2 = new SwigDelegateILrdStoryboardCallbacks_2(SwigDirectorOnChangeAsset);
+    DaysCorePINVOKE.ILrdStoryboardCallbacks_director_connect(swigCPtr, swigDelegate0, swigDelegate1, swigDelegate2);
   }
 
   private bool SwigDerivedClassHasMethod(string methodName, Type[] methodTypes) {
@@ -56,9 +70,31 @@ public class ILrdStoryboardCallbacks : IDisposable {
     OnSave();
   }
 
+  private void SwigDirectorOnExecuteCommand(IntPtr sid, IntPtr pCommand, int callbackType) {
+    OnExecuteCommand((sid == IntPtr.Zero) ? null : new GarsavelStoryboardID(sid, false), (pCommand == IntPtr.Zero) ? null : new ILrdStoryboardCommand(pCommand, false), (ILrdStoryboardCallbacks.CallbackType)callbackType);
+  }
+
+  private void SwigDirectorOnChangeAsset(IntPtr sid, IntPtr clipIDs) {
+    OnChangeAsset((sid == IntPtr.Zero) ? null : new GarsavelStoryboardID(sid, false), (clipIDs == IntPtr.Zero) ? null : new ILrdClipIDVector(clipIDs, false));
+  }
+
   private SwigDelegateILrdStoryboardCallbacks_0 swigDelegate0;
+  private SwigDelegateILrdStoryboardCallbacks_1 swigDelegate1;
+  private SwigDelegateILrdStoryboardCallbacks_2 swigDelegate2;
 
   public delegate void SwigDelegateILrdStoryboardCallbacks_0();
+  public delegate void SwigDelegateILrdStoryboardCallbacks_1(IntPtr sid, IntPtr pCommand, int callbackType);
+  public delegate void SwigDelegateILrdStoryboardCallbacks_2(IntPtr sid, IntPtr clipIDs);
 
   private static Type[] swigMethodTypes0 = new Type[] {  };
+  private static Type[] swigMethodTypes1 = new Type[] { typeof(GarsavelStoryboardID), typeof(ILrdStoryboardCommand), typeof(ILrdStoryboardCallbacks.CallbackType) };
+  private static Type[] swigMethodTypes2 = new Type[] { typeof(GarsavelStoryboardID), typeof(ILrdClipIDVector) };
+
+  /// <summary>
+  /// Where a storyboard command came from; the client names only Network (a command received
+  /// from another user), so no other value is listed.
+  /// </summary>
+  public enum CallbackType {
+    Network
+  }
 }

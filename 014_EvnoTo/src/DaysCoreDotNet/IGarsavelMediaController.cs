@@ -129,6 +129,13 @@ public class IGarsavelMediaController : IDisposable {
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
+  public virtual ILrdFcpXmlExportExecuter GetFcpXmlExportExecuter(GarsavelStoryboardID id, string outputPath, bool copyAsset) {
+    IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_GetFcpXmlExportExecuter(swigCPtr, GarsavelStoryboardID.getCPtr(id), outputPath, copyAsset);
+    ILrdFcpXmlExportExecuter ret = (cPtr == IntPtr.Zero) ? null : new ILrdFcpXmlExportExecuter(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
   public virtual IGarsavelStoryboardCriteriaCreator GetStoryboardCriteriaCreator() {
     IntPtr cPtr = DaysCorePINVOKE.IGarsavelMediaController_GetStoryboardCriteriaCreator(swigCPtr);
     IGarsavelStoryboardCriteriaCreator ret = (cPtr == IntPtr.Zero) ? null : new IGarsavelStoryboardCriteriaCreator(cPtr, true);
