@@ -3180,7 +3180,13 @@ class DaysCorePINVOKE {
   public static extern void ILrdRestoreOfflineNotifier_SetRestoreNotifier(HandleRef jarg1, HandleRef jarg2);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOfflineNotifier_director_connect")]
-  public static extern void ILrdRestoreOfflineNotifier_director_connect(HandleRef jarg1, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_0 delegate0, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_1 delegate1);
+  public static extern void ILrdRestoreOfflineNotifier_director_connect(HandleRef jarg1, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_0 delegate0, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_1 delegate1, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_2 delegate2, ILrdRestoreOfflineNotifier.SwigDelegateILrdRestoreOfflineNotifier_3 delegate3);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOfflineNotifier_ExecuteNotifier__SWIG_1")]
+  public static extern void ILrdRestoreOfflineNotifier_ExecuteNotifier__SWIG_1(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2, uint jarg3, uint jarg4);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOfflineNotifier_SetRestoreNotifier__SWIG_1")]
+  public static extern void ILrdRestoreOfflineNotifier_SetRestoreNotifier__SWIG_1(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2, uint jarg3, uint jarg4, int jarg5);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdRestoreOffline_Cancel")]
   public static extern void ILrdRestoreOffline_Cancel(HandleRef jarg1);

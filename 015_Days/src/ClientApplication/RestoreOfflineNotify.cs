@@ -24,7 +24,7 @@ namespace Days.ClientApplication
         public SetProgressBarValue SetProgress;
         LrdGlobalData GD = LrdGlobalData.GetInstance();
 
-        public void SetOfflineClass(LrdOfflineRestore cls)
+        internal void SetOfflineClass(LrdOfflineRestore cls)
         {
             OfflineClass = cls;
         }
