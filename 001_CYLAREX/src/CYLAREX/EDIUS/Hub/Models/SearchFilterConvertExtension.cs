@@ -42,7 +42,7 @@ namespace CYLAREX.EDIUS.Hub.Models
         }
 
         /// <summary>
-        /// Each filter string becomes one OR group, and the groups sit side by side under Filters.
+        /// Each filter string becomes one OR group, and the groups are joined under And.
         /// </summary>
         public static JsonElement ConvertSearchFilterQuery<T>(this Query query)
         {
@@ -88,7 +88,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                 }
             }
 
-            var x = new  { Filters = filters };
+            var x = new  { And = filters };
             var json = System.Text.Json.JsonSerializer.Serialize(x, new System.Text.Json.JsonSerializerOptions(){ WriteIndented = true});
             return JsonDocument.Parse(json).RootElement;
         }

@@ -10,7 +10,8 @@ namespace CYLAREX.EDIUS.Hub.RenderService
     /// <summary>
     /// Start-up of the Render Service (written after the Queue Service's Startup): registers what
     /// the controllers, services and background tasks of this part take, and starts the
-    /// maintenance task, the licence observer, the engine observer and the invalid-job deleter.
+    /// maintenance task, the licence observer, the engine observer, the invalid-job deleter and the
+    /// sleep expiry.
     /// </summary>
     public class Startup
     {
@@ -86,7 +87,8 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                 .AddMemoryCache()
                 .AddHostedService<LicenseObserver>()
                 .AddHostedService<BackgroundEngineObserverService>()
-                .AddHostedService<BackgroundInvalidJobDeleteService>();
+                .AddHostedService<BackgroundInvalidJobDeleteService>()
+                .AddHostedService<SleepExpiryObserver>();
 
             services.AddCouchbaseLite("Render Service");
 
