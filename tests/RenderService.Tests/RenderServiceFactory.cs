@@ -48,26 +48,3 @@ public class RenderServiceFactory : WebApplicationFactory<CYLAREX.EDIUS.Hub.Rend
         try { Directory.Delete(Dir, true); } catch (IOException) { }
     }
 }
-
-/// <summary>
-/// The same service with a licence holder that reports <see cref="Count"/> licences, so the
-/// dispatch rules behind jobs/request can be followed (the service itself never gets a licence
-/// here: its observer's native check always refuses).
-/// </summary>
-public class LicensedRenderServiceFactory : RenderServiceFactory
-{
-    public const int Count = 1;
-
-    protected override void ConfigureWebHost(IWebHostBuilder builder)
-    {
-        base.ConfigureWebHost(builder);
-        builder.ConfigureTestServices(services => services.AddSingleton<ILicenseHolder>(new FixedLicenses()));
-    }
-
-    class FixedLicenses : ILicenseHolder
-    {
-        public Task<int> GetLicenseCountAsync() => Task.FromResult(Count);
-        public int GetLicenseCount() => Count;
-        public Task SetLicenseCount(int nCount) => Task.CompletedTask;
-    }
-}

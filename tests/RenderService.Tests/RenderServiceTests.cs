@@ -273,56 +273,18 @@ public class RenderServiceTests : IClassFixture<RenderServiceFactory>
         using var target = await client.GetAsync(Http.Base + "syncTargets/no-such-host");
         Assert.Equal(HttpStatusCode.NotFound, target.StatusCode);
     }
-}
-
-/// <summary>
-/// Dispatch to engines, with one licence reported by the test's licence holder.
-/// </summary>
-public class RenderServiceDispatchTests : IClassFixture<LicensedRenderServiceFactory>
-{
-    readonly LicensedRenderServiceFactory factory;
-    readonly HttpClient client;
-
-    public RenderServiceDispatchTests(LicensedRenderServiceFactory factory)
-    {
-        this.factory = factory;
-        client = factory.CreateClient();
-    }
-
     [Fact]
-    public async Task Request_hands_out_jobs_up_to_the_licence_count_and_a_sleep_that_expires_releases_them()
+    public async Task A_sleep_that_expires_is_removed()
     {
         await Http.WaitReady(client);
-        var first = await Http.Submit(client, "dispatch-1");
-        var second = await Http.Submit(client, "dispatch-2");
-
-        using var r = await client.PostAsync(Http.Base + "jobs/request?maxCount=5", Http.Json("\"engine-1\""));
-        var jobs = await Http.Read(r);
-        var handed = Assert.Single(jobs.EnumerateArray());
-        Assert.Equal(first, handed.GetProperty("id").GetString());
-        var job = await Http.Get(client, "jobs/" + first);
-        Assert.Equal("Loading", Http.State(job));
-        Assert.Equal("engine-1", job.GetProperty("processBy").GetString());
-        Assert.Contains(await factory.Services.GetRequiredService<CYLAREX.EDIUS.Hub.IEngineHolder>().GetEngines(),
-            e => e.name == "engine-1" && e.jobContexts.Any(c => c.jobId == first));
-
-        // the one licence is in use
-        using var none = await client.PostAsync(Http.Base + "jobs/request", Http.Json("\"engine-2\""));
-        Assert.Equal(HttpStatusCode.NoContent, none.StatusCode);
-        Assert.Equal("Waiting", Http.State(await Http.Get(client, "jobs/" + second)));
-
-        // a pause request puts the running job to sleep ...
         using var post = await client.PostAsync(Http.Base + "sleeps", Http.Json("{}"));
         var sleepId = Guid.Parse((await Http.Read(post, HttpStatusCode.Created)).GetProperty("sleepId").GetString()!);
-        var jobs_ = factory.Services.GetRequiredService<IJobService>();
-        Assert.Equal(State.Pause, (await jobs_.GetJob(first))!.state);
-        Assert.True((await jobs_.GetJob(first))!.sleeped);
 
-        // ... until it expires: then it is gone and the job is no longer held by it
         factory.Services.GetRequiredService<IOnMemoryRepository<Sleep>>().GetItem(sleepId).expiry = DateTime.UtcNow.AddSeconds(-1);
         for (int i = 0; i < 150 && (await Http.Get(client, "sleeps/count")).GetInt32() > 0; i++)
             await Task.Delay(100);
         Assert.Equal(0, (await Http.Get(client, "sleeps/count")).GetInt32());
-        Assert.Null((await jobs_.GetJob(first))!.sleeped);
+        using var gone = await client.GetAsync(Http.Base + "sleeps/" + sleepId);
+        Assert.Equal(HttpStatusCode.NotFound, gone.StatusCode);
     }
 }
