@@ -1,6 +1,5 @@
 using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.Models.Search;
-using CYLAREX.EDIUS.Hub.Common;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Hosting;
 
@@ -124,7 +123,7 @@ public class AssetUriConflictResolver : BackgroundService
         }
         else
         {
-            var baseUrl = EHServiceUtility.EHServiceUtil.GetBaseUrl(EHServiceUtility.serviceEnum.APIgw, true);
+            var baseUrl = EHServiceUtility.EHServiceUtil.GetBaseUrl(EHServiceUtility.serviceEnum.Gateway, true);
             client = apigwFactory.Create(baseUrl);
         }
 

@@ -163,7 +163,7 @@ internal class AssetUriConflictResolverWorker
                     foreach (var msg in res.messages ?? [])
                     {
                         var change = msg.data.Deserialize<Change>()!;
-                        if (change.changeType == ChangeType.Asset
+                        if (change.changeType == ChangeType.Association
                             && change.changeOperation is ChangeOperation.Create or ChangeOperation.Update)
                         {
                             foreach (var assoc in change.data.associations.Where(x => x.type == AssociationType.Original))
@@ -268,7 +268,7 @@ internal class AssetUriConflictResolverWorker
             {
                 query = new Condition
                 {
-                    name = "asset:type", value = AssetType.Original.ObjectToJsonElement(), ope = Operator.@equals
+                    name = "asset:type", value = AssetType.Media.ObjectToJsonElement(), ope = Operator.Eq
                 }.ToJsonElement(),
                 startAt = startAt,
                 maxResults = 1000
@@ -293,14 +293,14 @@ internal class AssetUriConflictResolverWorker
         {
             query = new Combination
             {
-                ope = Operator.and,
+                ope = Operator.And,
                 children = new List<Operation>
                 {
                     new Condition
                     {
-                        name = "association:Original:uri", value = uri.ObjectToJsonElement(), ope = Operator.@equals
+                        name = "association:Original:uri", value = uri.ObjectToJsonElement(), ope = Operator.Eq
                     },
-                    new Condition { name = "asset:type", value = AssetType.Original.ObjectToJsonElement(), ope = Operator.@equals }
+                    new Condition { name = "asset:type", value = AssetType.Media.ObjectToJsonElement(), ope = Operator.Eq }
                 }
             }.ToJsonElement()
         };
@@ -319,14 +319,14 @@ internal class AssetUriConflictResolverWorker
                 {
                     query = new Combination
                     {
-                        ope = Operator.and,
+                        ope = Operator.And,
                         children = new List<Operation>
                         {
                             new Condition
                             {
-                                name = "association:Original:uri", value = uri.ObjectToJsonElement(), ope = Operator.@equals
+                                name = "association:Original:uri", value = uri.ObjectToJsonElement(), ope = Operator.Eq
                             },
-                            new Condition { name = "asset:type", value = AssetType.Original.ObjectToJsonElement(), ope = Operator.@equals }
+                            new Condition { name = "asset:type", value = AssetType.Media.ObjectToJsonElement(), ope = Operator.Eq }
                         }
                     }.ToJsonElement(),
                     maxResults = 1000

@@ -27,7 +27,7 @@ namespace CYLAREX.EDIUS.Hub.AssetAdminEngine
                     // service starts with a working directory that is not the install folder.
                     config.SetBasePath(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName));
 
-                    config.SetSettingJson(EHServiceUtility.serviceEnum.AssetAdmin, "appsettings.json");
+                    config.SetSettingJson(EHServiceUtility.serviceEnum.AssetAdminEngine, "appsettings.json");
                     // The server settings file is added after appsettings.json, so its keys take
                     // precedence.
                     EHServiceUtility.SettingsHelper.AddServerSettingsFile(config);

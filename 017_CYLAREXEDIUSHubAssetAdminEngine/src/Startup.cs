@@ -71,7 +71,7 @@ namespace CYLAREX.EDIUS.Hub.AssetAdminEngine
 			// service.
 			services.AddMessageServiceClient(Configuration.GetValue<string>("MessageServiceBaseUrl") ?? EHServiceUtility.EHServiceUtil.GetBaseUrl(EHServiceUtility.serviceEnum.Message, true));
 
-			var assetStoreBaseUrl = Configuration.GetValue<string>("AssetStoreBaseUrl") ?? EHServiceUtility.EHServiceUtil.GetBaseUrl(EHServiceUtility.serviceEnum.AssetStore, true);
+			var assetStoreBaseUrl = Configuration.GetValue<string>("AssetStoreBaseUrl") ?? EHServiceUtility.EHServiceUtil.GetBaseUrl(EHServiceUtility.serviceEnum.Asset, true);
 
 			// One handler is shared by every HttpClient the singleton factory creates, so
 			// connections are pooled across them.
@@ -84,7 +84,7 @@ namespace CYLAREX.EDIUS.Hub.AssetAdminEngine
 				new HttpClient(
 					new EHServiceUtility.AuthorizationDelegatingHandler(
 						clientHandler,
-						EHServiceUtility.EHServiceUtil.GetBaseUrl(EHServiceUtility.serviceEnum.IAM, false),
+						EHServiceUtility.EHServiceUtil.GetBaseUrl(EHServiceUtility.serviceEnum.Identity, false),
 						null,
 						true)
 				)));

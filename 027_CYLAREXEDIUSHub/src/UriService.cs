@@ -1,9 +1,9 @@
 using System.Net;
 
-namespace CYLAREX.EDIUS.Hub.AssetStore
+namespace CYLAREX.EDIUS.Hub
 {
     /// <summary>
-    /// The URIs of the asset store: media files as "file://&lt;host&gt;/&lt;path&gt;" URIs and assets
+    /// The URIs of the Hub services (Asset Store, Asset Admin Engine): media files as "file://&lt;host&gt;/&lt;path&gt;" URIs and assets
     /// as URNs under "urn:edius:assetid:" (the form relations use).
     /// </summary>
     public class UriService : IUriService
