@@ -34,6 +34,7 @@ public sealed class AssetAdminEngineTests : IDisposable
     readonly string root = Directory.CreateTempSubdirectory("assetadmin-").FullName;
     readonly List<IDisposable> hosts = [];
     readonly ConcurrentQueue<string> gatewayPatches = new();
+    volatile bool feedSubscribed;
 
     public AssetAdminEngineTests()
     {
@@ -78,10 +79,14 @@ public sealed class AssetAdminEngineTests : IDisposable
     string MessageService()
     {
         var factory = new WebApplicationFactory<CYLAREX.EDIUS.Hub.MessageService.Program>().WithWebHostBuilder(b =>
+        {
             b.ConfigureAppConfiguration((_, config) => config.AddInMemoryCollection(new Dictionary<string, string?>
             {
                 ["Couchbase.Lite:DBLocation"] = Path.Combine(root, "message"),
-            })));
+            }));
+            // notes when the engine's long-poll of the asset change feed comes in
+            b.ConfigureTestServices(services => services.AddSingleton<IStartupFilter>(new FeedWatch(() => feedSubscribed = true)));
+        });
         factory.UseKestrel(o => o.Listen(IPAddress.Loopback, 0));
         factory.StartServer();
         hosts.Add(factory);
@@ -165,7 +170,9 @@ public sealed class AssetAdminEngineTests : IDisposable
         // enabled (no redundant hub servers), reported to the gateway once the full scan is under way
         await Until(() => Task.FromResult(!gatewayPatches.IsEmpty), "serverstatus report");
         Assert.True((bool)JsonNode.Parse(gatewayPatches.First())!["uriConflictResolverEnabled"]!);
-        await Task.Delay(1000);   // the full scan (an empty store) is done and the feed is subscribed from "now"
+        // the full scan (an empty store) is done and the feed is subscribed from "now"
+        await Until(() => Task.FromResult(feedSubscribed), "feed subscription");
+        await Task.Delay(500);
 
         const string uri = "file://testhost/C:/media/twice.mxf";
         var a = await Json(await store.PostAsJsonAsync("assets", NewAsset(uri, "first")));
@@ -202,6 +209,20 @@ public sealed class AssetAdminEngineTests : IDisposable
 
         await Until(() => Task.FromResult(calls.Count >= 3), "three full scans");
     }
+}
+
+class FeedWatch(Action subscribed) : IStartupFilter
+{
+    public Action<IApplicationBuilder> Configure(Action<IApplicationBuilder> next) => app =>
+    {
+        app.Use((ctx, nextMw) =>
+        {
+            if (HttpMethods.IsGet(ctx.Request.Method) && ctx.Request.Path.Value!.EndsWith("/messages/eh-asset-change"))
+                subscribed();
+            return nextMw(ctx);
+        });
+        next(app);
+    };
 }
 
 /// <summary>Stands for a valid Bearer token: the Identity Service that issues them is not part of these tests.</summary>
