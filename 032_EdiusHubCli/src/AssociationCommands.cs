@@ -27,15 +27,15 @@ internal class AssociationCommands
             return 1;
         });
 
-        service.Command("create", Create, addHelp: true);
-        service.Command("get", Get, addHelp: true);
-        service.Command("list", List, addHelp: true);
-        service.Command("update", Update, addHelp: true);
-        service.Command("patch", Patch, addHelp: true);
-        service.Command("delete", Delete, addHelp: true);
-        service.Command("bulk", Bulk, addHelp: true);
-        service.Command("count", Count, addHelp: true);
-        service.Command("exist", Exist, addHelp: true);
+        service.Command("create", Create);
+        service.Command("get", Get);
+        service.Command("list", List);
+        service.Command("update", Update);
+        service.Command("patch", Patch);
+        service.Command("delete", Delete);
+        service.Command("bulk", Bulk);
+        service.Command("count", Count);
+        service.Command("exist", Exist);
     }
 
     /// <summary>
@@ -54,8 +54,8 @@ internal class AssociationCommands
             return 1;
         });
 
-        service.Command("list", MetadataPropertyList, addHelp: true);
-        service.Command("array-patch", MetadataPropertyArrayPatch, addHelp: true);
+        service.Command("list", MetadataPropertyList);
+        service.Command("array-patch", MetadataPropertyArrayPatch);
     }
 
     /// <summary>
@@ -93,7 +93,7 @@ internal class AssociationCommands
                     // unchecked, unlike the required association ID in other commands.
                     Association? association = await Program._assetClient.CreateAssociationAsync(
                         assetId.Value(),
-                        model: model
+                        body: model
                     );
                     Console.WriteLine(
                         JsonConvert.SerializeObject(
@@ -187,7 +187,7 @@ internal class AssociationCommands
                     // Arguments are passed by position. associationUri comes before
                     // associationType here even though the options are declared in the other
                     // order, so swapping them would send each value to the wrong parameter.
-                    DataCollectionResponseOfAssociation? associations = await Program._assetClient.GetAssociationsAsync(
+                    ICollection<Association>? associations = await Program._assetClient.GetAssociationsAsync(
                         assetId.Value(),
                         assetType.Value(),
                         associationUri.Value(),
@@ -245,7 +245,7 @@ internal class AssociationCommands
 
                     Association? association = await Program._assetClient.UpdateAssociationAsync(
                         associationId.Value,
-                        model: model
+                        body: model
                     );
                     Console.WriteLine(
                         JsonConvert.SerializeObject(
@@ -300,7 +300,7 @@ internal class AssociationCommands
                     Association? association = await Program._assetClient.PatchAssociationAsync(
                         associationId.Value,
                         rev.Value(),
-                        model: model
+                        body: model
                     );
                     Console.WriteLine(
                         JsonConvert.SerializeObject(
@@ -375,7 +375,7 @@ internal class AssociationCommands
 
                     AssociationBulkResponse? bulkResponse = await Program._assetClient.AssociationBulkOperationAsync(
                         retrieveMetadataName.BoolValue(),
-                        model: model
+                        body: model
                     );
                     Console.WriteLine(
                         JsonConvert.SerializeObject(
@@ -414,7 +414,7 @@ internal class AssociationCommands
                         return 1;
                     }
 
-                    DataCollectionResponseOfMetadataProperty? metadataProperties =
+                    MetadataPropArrayPatchResult? metadataProperties =
                         await Program._assetClient.GetMetadataPropertiesInAssociationAsync(
                             associationId.Value,
                             retrieveMetadataName.BoolValue()
@@ -470,11 +470,11 @@ internal class AssociationCommands
                         return 1;
                     }
 
-                    MetadataPropArrayPatchResponse? response =
+                    MetadataPropArrayPatchResult? response =
                         await Program._assetClient.PatchMetadataPropertiesInAssociationAsync(
                             associationId.Value,
                             retrieveMetadataName.BoolValue(),
-                            model: model
+                            body: model
                         );
                     Console.WriteLine(
                         JsonConvert.SerializeObject(
@@ -517,7 +517,7 @@ internal class AssociationCommands
                 {
                     // The count is nullable. A null result is serialized as the JSON literal null
                     // rather than 0.
-                    int? count = await Program._assetClient.CountAssociationsAsync(
+                    CountResult? count = await Program._assetClient.CountAssociationsAsync(
                         assetId.Value(),
                         assetType.Value(),
                         associationUri.Value(),

@@ -1,6 +1,6 @@
 using Microsoft.Extensions.CommandLineUtils;
 
-using static EdiusHubCli.APIGatewayService;
+using EdiusHubCli.APIGatewayService;
 
 
 namespace EdiusHubCli

@@ -227,7 +227,7 @@ namespace EdiusHubCli
                         {
                             // No paging options are passed, because the deletions in the previous
                             // pass already removed the earlier pages.
-                            var result = await Program._renderClient.GetJobsAsync();
+                            var result = await Program._renderClient.GetJobsAsync(null, null, null, null);
                             if (result.Count == 0) break;
 
                             foreach (var r in result)

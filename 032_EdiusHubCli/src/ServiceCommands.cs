@@ -90,7 +90,7 @@ namespace EdiusHubCli
                     var host = service.Name.ToString().Split(".")[1] == "_ehub_local" ? "localhost" : service.Target.ToString();
                     (Program._APIGatewayClient as APIGatewayService.Client).BaseUrl = $"https://{host}:{service.Port}/edius-hub/apigw/v1";
 
-                    var response = await Program._APIGatewayClient.ServicesAsync();
+                    var response = await Program._APIGatewayClient.ServicesAsync(null);
                     var response_json = JsonConvert.SerializeObject(response, Formatting.Indented);
 
                     // The file is written before the JSON is printed, so a write failure raises an

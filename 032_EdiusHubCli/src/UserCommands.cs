@@ -97,7 +97,7 @@ namespace EdiusHubCli
                         command.ShowHelp();
                         return 1;
                     }
-                    Console.WriteLine(JsonConvert.SerializeObject(await Program._identityClient.GetUserAsync(userId: userId.Value), Formatting.Indented));
+                    Console.WriteLine(JsonConvert.SerializeObject(await Program._identityClient.GetUserAsync(id: userId.Value), Formatting.Indented));
                     return 0;
                 });
             });

@@ -1,4 +1,3 @@
-using EdiusHubCli.Core;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text.Json;
