@@ -39,7 +39,7 @@ namespace EdiusHubCli.RenderService
         public Client(System.Net.Http.HttpClient httpClient)
     #pragma warning restore CS8618 // Non-nullable field must contain a non-null value when exiting constructor. Consider declaring as nullable.
         {
-            BaseUrl = "https://localhost:1224";
+            BaseUrl = "https://localhost:1224/edius-hub/render/v1";
             _httpClient = httpClient;
             Initialize();
         }
@@ -95,8 +95,8 @@ namespace EdiusHubCli.RenderService
 
                     var urlBuilder_ = new System.Text.StringBuilder();
                     if (!string.IsNullOrEmpty(_baseUrl)) urlBuilder_.Append(_baseUrl);
-                    // Operation Path: "edius-hub/render/v1/jobs"
-                    urlBuilder_.Append("edius-hub/render/v1/jobs");
+                    // Operation Path: "jobs"
+                    urlBuilder_.Append("jobs");
                     urlBuilder_.Append('?');
                     if (filter != null)
                     {
@@ -208,8 +208,8 @@ namespace EdiusHubCli.RenderService
 
                     var urlBuilder_ = new System.Text.StringBuilder();
                     if (!string.IsNullOrEmpty(_baseUrl)) urlBuilder_.Append(_baseUrl);
-                    // Operation Path: "edius-hub/render/v1/jobs"
-                    urlBuilder_.Append("edius-hub/render/v1/jobs");
+                    // Operation Path: "jobs"
+                    urlBuilder_.Append("jobs");
 
                     PrepareRequest(client_, request_, urlBuilder_);
 
@@ -310,8 +310,8 @@ namespace EdiusHubCli.RenderService
 
                     var urlBuilder_ = new System.Text.StringBuilder();
                     if (!string.IsNullOrEmpty(_baseUrl)) urlBuilder_.Append(_baseUrl);
-                    // Operation Path: "edius-hub/render/v1/jobs/search"
-                    urlBuilder_.Append("edius-hub/render/v1/jobs/search");
+                    // Operation Path: "jobs/search"
+                    urlBuilder_.Append("jobs/search");
 
                     PrepareRequest(client_, request_, urlBuilder_);
 
@@ -398,8 +398,8 @@ namespace EdiusHubCli.RenderService
 
                     var urlBuilder_ = new System.Text.StringBuilder();
                     if (!string.IsNullOrEmpty(_baseUrl)) urlBuilder_.Append(_baseUrl);
-                    // Operation Path: "edius-hub/render/v1/jobs/count"
-                    urlBuilder_.Append("edius-hub/render/v1/jobs/count");
+                    // Operation Path: "jobs/count"
+                    urlBuilder_.Append("jobs/count");
                     urlBuilder_.Append('?');
                     if (filter != null)
                     {
@@ -495,8 +495,8 @@ namespace EdiusHubCli.RenderService
 
                     var urlBuilder_ = new System.Text.StringBuilder();
                     if (!string.IsNullOrEmpty(_baseUrl)) urlBuilder_.Append(_baseUrl);
-                    // Operation Path: "edius-hub/render/v1/jobs/{id}"
-                    urlBuilder_.Append("edius-hub/render/v1/jobs/");
+                    // Operation Path: "jobs/{id}"
+                    urlBuilder_.Append("jobs/");
                     urlBuilder_.Append(System.Uri.EscapeDataString(ConvertToString(id, System.Globalization.CultureInfo.InvariantCulture)));
 
                     PrepareRequest(client_, request_, urlBuilder_);
@@ -596,8 +596,8 @@ namespace EdiusHubCli.RenderService
 
                     var urlBuilder_ = new System.Text.StringBuilder();
                     if (!string.IsNullOrEmpty(_baseUrl)) urlBuilder_.Append(_baseUrl);
-                    // Operation Path: "edius-hub/render/v1/jobs/{id}"
-                    urlBuilder_.Append("edius-hub/render/v1/jobs/");
+                    // Operation Path: "jobs/{id}"
+                    urlBuilder_.Append("jobs/");
                     urlBuilder_.Append(System.Uri.EscapeDataString(ConvertToString(id, System.Globalization.CultureInfo.InvariantCulture)));
 
                     PrepareRequest(client_, request_, urlBuilder_);
@@ -699,8 +699,8 @@ namespace EdiusHubCli.RenderService
 
                     var urlBuilder_ = new System.Text.StringBuilder();
                     if (!string.IsNullOrEmpty(_baseUrl)) urlBuilder_.Append(_baseUrl);
-                    // Operation Path: "edius-hub/render/v1/jobs/{id}"
-                    urlBuilder_.Append("edius-hub/render/v1/jobs/");
+                    // Operation Path: "jobs/{id}"
+                    urlBuilder_.Append("jobs/");
                     urlBuilder_.Append(System.Uri.EscapeDataString(ConvertToString(id, System.Globalization.CultureInfo.InvariantCulture)));
 
                     PrepareRequest(client_, request_, urlBuilder_);
@@ -799,8 +799,8 @@ namespace EdiusHubCli.RenderService
 
                     var urlBuilder_ = new System.Text.StringBuilder();
                     if (!string.IsNullOrEmpty(_baseUrl)) urlBuilder_.Append(_baseUrl);
-                    // Operation Path: "edius-hub/render/v1/jobs/bulk"
-                    urlBuilder_.Append("edius-hub/render/v1/jobs/bulk");
+                    // Operation Path: "jobs/bulk"
+                    urlBuilder_.Append("jobs/bulk");
 
                     PrepareRequest(client_, request_, urlBuilder_);
 
@@ -895,8 +895,8 @@ namespace EdiusHubCli.RenderService
 
                     var urlBuilder_ = new System.Text.StringBuilder();
                     if (!string.IsNullOrEmpty(_baseUrl)) urlBuilder_.Append(_baseUrl);
-                    // Operation Path: "edius-hub/render/v1/jobs/{id}/cancel"
-                    urlBuilder_.Append("edius-hub/render/v1/jobs/");
+                    // Operation Path: "jobs/{id}/cancel"
+                    urlBuilder_.Append("jobs/");
                     urlBuilder_.Append(System.Uri.EscapeDataString(ConvertToString(id, System.Globalization.CultureInfo.InvariantCulture)));
                     urlBuilder_.Append("/cancel");
 
@@ -993,8 +993,8 @@ namespace EdiusHubCli.RenderService
 
                     var urlBuilder_ = new System.Text.StringBuilder();
                     if (!string.IsNullOrEmpty(_baseUrl)) urlBuilder_.Append(_baseUrl);
-                    // Operation Path: "edius-hub/render/v1/jobs/bulk/cancel"
-                    urlBuilder_.Append("edius-hub/render/v1/jobs/bulk/cancel");
+                    // Operation Path: "jobs/bulk/cancel"
+                    urlBuilder_.Append("jobs/bulk/cancel");
 
                     PrepareRequest(client_, request_, urlBuilder_);
 
