@@ -11,7 +11,7 @@ namespace Cli.Tests;
 [Collection("Hub")]
 public class CliTests
 {
-    static (int code, string output) Run(params string[] args)
+    internal static (int code, string output) Run(params string[] args)
     {
         var saved = Console.Out;
         var output = new StringWriter();
