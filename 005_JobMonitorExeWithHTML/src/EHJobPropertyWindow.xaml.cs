@@ -13,7 +13,6 @@ using JobMonitorExeWithHTML.Web;
 using System.Windows.Threading;
 using System.Windows.Controls;
 using System.Linq;
-using EHServiceUtil;
 namespace JobMonitorExeWithHTML
 {
     public partial class EHJobPropertyWindow : Window, IDisposable

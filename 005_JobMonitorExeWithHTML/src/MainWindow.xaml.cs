@@ -17,7 +17,6 @@ using Microsoft.Win32;
 using System.Diagnostics;
 
 using System.Collections.Concurrent;
-using JobMonitorExeWithHTML.JOBService;
 using System.Windows.Media.Animation;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Toolkit.Uwp.Notifications;
@@ -158,7 +157,7 @@ namespace JobMonitorExeWithHTML
 
         private IntPtr WinProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            if (msg == (int)WndMessageID.IPC_OPEN_WINDOW)
+            if (msg == (int)wm.WM_SHOW_WINDOW)
             {
                 // The window is unhidden only when lParam is 1; any other value just pulses
                 // topmost.
@@ -167,7 +166,7 @@ namespace JobMonitorExeWithHTML
 
                 MWVM.MWTopmost.Value = true;
             }
-            else if (msg == (int)WndMessageID.IPC_REREFLECTION) //有Reopen程序
+            else if (msg == (int)wm.WM_USER_CLOSEPROP) //有Reopen程序
             {
                 if (EHJobPropertyWindow.isOpenFromEDIUS)
                     EHJobPropertyWindow.VM?.CloseButtonClick.Execute(null); //關閉EHJobPropertyWindow

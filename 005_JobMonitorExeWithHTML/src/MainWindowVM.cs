@@ -123,9 +123,9 @@ namespace JobMonitorExeWithHTML
         #region 初期化
         public MainWindowVM()
         {
-            ApiGatewayPort = EHServiceUtil.GetServicePortSetting(serviceEnum.ApiGatewayService);
+            ApiGatewayPort = EHServiceUtil.GetServicePortSetting(serviceEnum.Gateway);
 
-            IdentityServicePort = EHServiceUtil.GetServicePortSetting(serviceEnum.IdentityService1, true);
+            IdentityServicePort = EHServiceUtil.GetServicePortSetting(serviceEnum.Identity, true);
             Sid = EHServiceUtil.GetUserSid();
 
             // The two Chinese scripts map to zht and zhs; every other culture uses its parent
@@ -152,15 +152,15 @@ namespace JobMonitorExeWithHTML
             // through the authorization handler, which is given the identity service base URL.
             var authorizationTokenDelegatingHandler = new AuthorizationDelegatingHandler(
                 bypassRevokationCheck,
-                EHServiceUtil.GetBaseUrl(serviceEnum.IdentityService1)
+                EHServiceUtil.GetBaseUrl(serviceEnum.Identity)
             );
             var client = new HttpClient(authorizationTokenDelegatingHandler);
 
 
             //configuration store
-            ConfigStorePort = EHServiceUtil.GetServicePortSetting(serviceEnum.ConfigurationStoreService);
+            ConfigStorePort = EHServiceUtil.GetServicePortSetting(serviceEnum.Config);
             ConfigStoreClient = new ConfigStore.Client(client);
-            (ConfigStoreClient as ConfigStore.Client).BaseUrl = EHServiceUtil.GetBaseUrl(serviceEnum.ConfigurationStoreService);
+            (ConfigStoreClient as ConfigStore.Client).BaseUrl = EHServiceUtil.GetBaseUrl(serviceEnum.Config);
 
             // Init runs only while the static ini flag is true.
             if (ini)
@@ -279,7 +279,7 @@ namespace JobMonitorExeWithHTML
             // configstore から直接取る
             try
             {
-                var configs = await ConfigStoreClient.GetConfigurationsAsync(ConfigStore.ConfigurationType.User, configClassName, env: ConfigEnvId);
+                var configs = await ConfigStoreClient.GetConfigurationsAsync(ConfigStore.ConfigurationType.User, configClassName, environment: ConfigEnvId);
                 // Only exactly one stored document is used; with zero or several the defaults stay
                 // and ConfigDocId stays null.
                 if (configs.Count == 1)
@@ -348,7 +348,7 @@ namespace JobMonitorExeWithHTML
                 // Looks up the document id again when loading never found one.
                 if (String.IsNullOrEmpty(ConfigDocId)) 
                 {
-                    var configs = await ConfigStoreClient.GetConfigurationsAsync(ConfigStore.ConfigurationType.User, configClassName, env: ConfigEnvId).ConfigureAwait(false);
+                    var configs = await ConfigStoreClient.GetConfigurationsAsync(ConfigStore.ConfigurationType.User, configClassName, environment: ConfigEnvId).ConfigureAwait(false);
                     if (configs.Count == 1)
                     {
                         ConfigDocId = configs.First().Id;

@@ -1,0 +1,62 @@
+namespace JobMonitorExeWithHTML.Properties {
+    using System;
+
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    public class Resources {
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal Resources() {
+        }
+
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("JobMonitorExeWithHTML.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+
+        /// <summary>
+        ///   Overrides the current thread's CurrentUICulture property for all
+        ///   resource lookups using this strongly typed resource class.
+        /// </summary>
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
+        public static string RES_v1020_sOpenWindow {
+            get {
+                return ResourceManager.GetString("RES_v1020_sOpenWindow", resourceCulture);
+            }
+        }
+
+        public static string RES_v1020_sCloseJobMonitor {
+            get {
+                return ResourceManager.GetString("RES_v1020_sCloseJobMonitor", resourceCulture);
+            }
+        }
+
+        public static string RES_v1020_sToastTitle {
+            get {
+                return ResourceManager.GetString("RES_v1020_sToastTitle", resourceCulture);
+            }
+        }
+    }
+}
