@@ -79,8 +79,8 @@ public class GatewayTests : IClassFixture<GatewayFixture>
         var list = (await GetJson(Base + "services?internalUrl=true")).AsArray();
         var message = list.Single(s => (string)s!["serviceName"]! == "Message Service")!;
         Assert.Equal("message-v1", (string)message["serviceId"]!);
-        Assert.Equal("https://localhost:1230/edius-hub/message/", (string)message["baseUrl"]!);
-        Assert.Equal($"http://localhost:{gw.GatewayPort}/edius-hub/message/", (string)message["internalUrl"]!);
+        Assert.Equal("https://localhost:1230/edius-hub/message/v1/", (string)message["baseUrl"]!);
+        Assert.Equal($"http://localhost:{gw.GatewayPort}/edius-hub/message/v1/", (string)message["internalUrl"]!);
         // the Identity connect / well-known routes and the application host are no services of their own
         Assert.DoesNotContain(list, s => ((string)s!["serviceName"]!).StartsWith("Identity Service ") || (string)s["serviceId"]! == "applicationhost-v1");
     }
@@ -89,7 +89,7 @@ public class GatewayTests : IClassFixture<GatewayFixture>
     public async Task EHConfigurations_MapsServiceUrlsAndPorts_PortChangeNeedsAToken()
     {
         var local = (await GetJson(Base + "EHConfigurations"))["LocalService"]!;
-        Assert.Equal($"http://localhost:{gw.GatewayPort}/edius-hub/message/", (string)local["Http"]!["Message Service"]!);
+        Assert.Equal($"http://localhost:{gw.GatewayPort}/edius-hub/message/v1/", (string)local["Http"]!["Message Service"]!);
         Assert.Equal(gw.MessagePort, (int)local["Local Port"]!["Message Service"]!);
         Assert.Equal(gw.GatewayPort, (int)local["Local Port"]!["Api Gateway"]!["Http"]!);
 
