@@ -55,12 +55,12 @@ namespace Days.ClientApplication
                         // Only certificates with no policy errors are accepted.
                         return policyErrors == SslPolicyErrors.None;
                     }
-                }, EHServiceUtil.GetBaseUrl(serviceEnum.PrivateCloudApi, true), null, false));
+                }, EHServiceUtil.GetBaseUrl(serviceEnum.Identity, true), null, false));
 
                 // Any failure during setup is swallowed, leaving ConfigStoreClient null, and every
                 // later call then fails inside its own catch.
                 this.ConfigStoreClient = new Client(client);
-                var port = EHServiceUtil.GetServicePortSetting(serviceEnum.ConfigStore, false);
+                var port = EHServiceUtil.GetServicePortSetting(serviceEnum.Config, false);
                 (this.ConfigStoreClient as Client).BaseUrl = $"http://localhost:{port}/edius-hub/config/v1/";
             }
             catch
