@@ -154,7 +154,7 @@ namespace Days.ClientApplication
             ILrdContentDB.AssetStateFilter filter = ILrdContentDB.AssetStateFilter.ImportLog;
             if (!bImportLog) filter = btrash ? ILrdContentDB.AssetStateFilter.Trash : ILrdContentDB.AssetStateFilter.Normal;
 
-            Days.LrdDataCorrelation.LrdAssetOrderSettingAdditional additional = new Days.LrdDataCorrelation.LrdAssetOrderSettingAdditional();
+            LrdAssetOrderSettingAdditional additional = new LrdAssetOrderSettingAdditional();
             // The total and hit text are set before the cancellation check, so a cancelled run can
             // still leave its count on screen.
             MWVM.TotalCount = db.GetCountOfAsset(cri, filter);

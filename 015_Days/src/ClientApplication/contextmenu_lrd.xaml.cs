@@ -247,7 +247,7 @@ namespace Days.ClientApplication
 
                     TreeNode node = so as TreeNode;				    
 					LrddDeviceRefreshCommand refreshCommand = new LrddDeviceRefreshCommand(node);
-					Days.LrdGlobalDataName.LrdOperationTask  operation = GD[LrdGlobalConst.LrdGlobalConst_OperationTask] as Days.LrdGlobalDataName.LrdOperationTask;
+					LrdOperationTask  operation = GD[LrdGlobalConst.LrdGlobalConst_OperationTask] as LrdOperationTask;
                     // UIEnd may fire off the UI thread, so the tree rebuild is marshalled to the
                     // dispatcher with the refreshed node passed as the argument.
                     refreshCommand.UIEnd += (object iss, EventArgs ee) => {

@@ -257,7 +257,7 @@ namespace Days.QueuedCommand
                         this.isOpened = true;
                     }
                 }
-                catch (Days.EvnoTo.ILrdCoreException)
+                catch (global::ILrdCoreException)
                 {
                 }
                 catch (Exception)
@@ -276,7 +276,7 @@ namespace Days.QueuedCommand
             {
                 this.GetSetStatusWindow();
             }
-            catch (Days.EvnoTo.ILrdCoreException)
+            catch (global::ILrdCoreException)
             {
             }
             catch (System.ApplicationException)
