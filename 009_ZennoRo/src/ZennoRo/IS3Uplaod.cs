@@ -1,5 +1,4 @@
 using Amazon;
-using GarsavelPlugInManager;
 using System;
 using System.Collections.Generic;
 

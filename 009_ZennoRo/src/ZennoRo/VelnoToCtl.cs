@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.Windows.Media.Imaging;
 using Days.Tools;
 using Days.LrdPlugIn;
-using Days.LrdMulUploadCommon;
 using System.Threading.Tasks;
-using Days.LrdtsLogName;
 using Days.LrdGlobalDataName;
 
 namespace ZennoRo
@@ -38,7 +36,7 @@ namespace ZennoRo
         #region ILrdPlugInInterface メンバ
         public string GetValidPlugIn() { return "Days Plugin"; }
         public string GetPlugInName() { return "S3 Setting"; }
-        public string GetPlugInMatchedName() { return "Days Uploader For S3 - Sample Vendor Co."; }
+        public string GetPlugInMatchedName() { return "Days Uploader For S3 - IxmeZo K.K."; }
         public int GetPlugInType() { return (int)Days.LrdConstant.LrdPlugInType.UpLoader; }
         public string GetPlugInDescription()
 

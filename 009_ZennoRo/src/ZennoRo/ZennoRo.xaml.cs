@@ -567,7 +567,7 @@ namespace ZennoRo {
                         string sPath3 = fi2.Name.TrimEnd( fi2.Extension.ToCharArray() );
 
                         List<string> localPath = null;
-                        ( ( ILrdMediaCopyMulti )pluginManager ).LrdMediaCopy( sURI, sDevice, d,"S3 pre copy", ref localPath, PreUploadProcess);
+                        ( ( ILrdMediaCopyMulti )pluginManager ).LrdMediaCopy( sURI, sDevice, d,"S3 pre copy", out localPath, PreUploadProcess);
                         
                         // Item3 is the byte total of the copied files that still have a name.
                         // Plain files record 0.

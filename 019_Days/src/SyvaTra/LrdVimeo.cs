@@ -54,7 +54,7 @@ namespace SyvaTra
         /// <returns></returns>
         public string GetPlugInMatchedName()
         {
-            return "Days Uploader For Vimeo - Example Media Co.";
+            return "Days Uploader For Vimeo - IxmeZo K.K.";
         }
 
 		/// <summary>

@@ -8,7 +8,6 @@ using System.Windows.Navigation;
 using Microsoft.Win32;
 using System.Diagnostics;
 using System.Windows.Controls;
-using System.Web.Security;
 using System.Threading;
 using System.Threading.Tasks;
 using Days.Tools;

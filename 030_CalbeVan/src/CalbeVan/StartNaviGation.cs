@@ -5,7 +5,7 @@ namespace CalbeVan
 {
     class StartNaviGation
     {
-        GarsavelFacebookOauth win;
+        LrdFacebookOauth win;
         /// <summary>
         /// Static, so a second instance replaces the address used by every instance.
         /// </summary>
@@ -23,7 +23,7 @@ namespace CalbeVan
 
         public void Run()
         {
-            win = new GarsavelFacebookOauth();
+            win = new LrdFacebookOauth();
             win.SetUri(ur);
             win.ShowDialog();
             if (win.DialogResult.GetValueOrDefault())

@@ -665,7 +665,7 @@ namespace BrareNor
                         string nameKey = fi.Name.TrimEnd(fi.Extension.ToCharArray());
 
                         List<string> listMediapath = null;
-                        ((ILrdMediaCopyMulti)dc).LrdMediaCopy(/*device*/ uriKey, /*plugInInput*/ pathKey, destFolderTemp, "FTP pre copy", out listMediapath);
+                        ((ILrdMediaCopyMulti)dc).LrdMediaCopy(/*device*/ uriKey, /*plugInInput*/ pathKey, destFolderTemp, "FTP pre copy", out listMediapath, null);
 
                         // Paths whose file name is empty are skipped, so only real files count
                         // toward the group total that the multi-file progress compares against.

@@ -107,7 +107,7 @@ namespace BrareNor
                                 bool bCan = false;
                                 var act_show = new Action(() =>
                                 {
-                                    var win = new Days.JalveRio.GarsavelMessageBox(BelbeLix.Properties.Resources.RES_strApplicationName,
+                                    var win = new Days.JalveRio.LrdMessageBox(BelbeLix.Properties.Resources.RES_strApplicationName,
                                         BelbeLix.Properties.Resources.RES_v04_strWarning,
                                         BelbeLix.Properties.Resources.RES_v04_strWarningSameFile + Environment.NewLine + "  " + (string.IsNullOrEmpty(subFolder)? newFileNname : subFolder),
                                         SystemIcons.Question, System.Windows.MessageBoxButton.YesNo,

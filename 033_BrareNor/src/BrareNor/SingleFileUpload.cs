@@ -106,7 +106,7 @@ namespace BrareNor
                     bool bCan = false;
                     var act_show = new Action(() =>
                     {
-                        var win = new Days.JalveRio.GarsavelMessageBox(BelbeLix.Properties.Resources.RES_strApplicationName,
+                        var win = new Days.JalveRio.LrdMessageBox(BelbeLix.Properties.Resources.RES_strApplicationName,
                             BelbeLix.Properties.Resources.RES_v04_strWarning,
                             BelbeLix.Properties.Resources.RES_v04_strWarningSameFile + Environment.NewLine + "  " + newFileNname,
                             SystemIcons.Question, System.Windows.MessageBoxButton.YesNo,

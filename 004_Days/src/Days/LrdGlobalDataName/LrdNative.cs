@@ -89,5 +89,11 @@ namespace Days.LrdGlobalDataName
 
         [DllImport("imm32.dll")]
         public static extern bool ImmReleaseContext(IntPtr hWnd, int hIMC);
+
+        [DllImport("shlwapi.dll", CharSet = CharSet.Unicode)]
+        public static extern bool PathCompactPathEx(StringBuilder pszOut, string pszSrc, uint cchMax, int dwFlags);
+
+        [DllImport("shlwapi.dll", CharSet = CharSet.Unicode)]
+        public static extern int PathCommonPrefix(string pszFile1, string pszFile2, StringBuilder achPath);
     }
 }
