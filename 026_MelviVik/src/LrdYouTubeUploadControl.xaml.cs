@@ -3,8 +3,6 @@ namespace MelviVik
     #region Using
     using Days.JalveRio;
     using Days.LrdPlugIn;
-    using Days.LrdGlobalData;
-    using Days.LrdPlugInManager;
     using Days.Tools;
     using Google.Apis.Auth.OAuth2;
     using Google.Apis.Auth.OAuth2.Flows;
