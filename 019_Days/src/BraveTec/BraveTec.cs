@@ -11,7 +11,7 @@ namespace BraveTec
         public void GetPlugInType(ref List<string> list)
         {
             // Appends without clearing the list; a null list throws NullReferenceException.
-            list.Add("SyvaTra.GarsavelVimeo");
+            list.Add("SyvaTra.LrdVimeo");
         }
     }
 }

@@ -11,7 +11,7 @@ namespace SyvaTra
 {
     internal class AutorizationWindow
     {
-        private AuthorizationClient vc = new AuthorizationClient(GarsavelVimeoClient.clientID, GarsavelVimeoClient.client_secret);
+        private AuthorizationClient vc = new AuthorizationClient(LrdVimeoClient.clientID, LrdVimeoClient.client_secret);
 
         private StartNaviGation navi;
 
@@ -96,13 +96,13 @@ namespace SyvaTra
             rtData.Add("token_secret", navi.info.id.ToString());
             rtData.Add("token", navi.VerifierKey);
 
-            return Tools.Json.CreateJson(rtData).ToString();
+            return Days.Tools.Json.CreateJson(rtData).ToString();
         }
     }
 
     internal class StartNaviGation
     {
-        private GarsavelVimeoVerifier win;
+        private LrdVimeoVerifier win;
         /// <summary>
         /// Static, so a second StartNaviGation replaces the address used by every instance.
         /// </summary>
@@ -142,7 +142,7 @@ namespace SyvaTra
             {
                 try
                 {
-                    win = new GarsavelVimeoVerifier();
+                    win = new LrdVimeoVerifier();
                     win.Owner = Application.Current.MainWindow;
                     win.SetUri(ur);
                     win.ShowDialog();
@@ -174,7 +174,7 @@ namespace SyvaTra
             {
                 // The token exchange runs on the worker thread, so the UI stays responsive while
                 // it waits on the network.
-                var result = new GarsavelVimeoClient().GetAccessToken(_veri_key, "https://redirect.example");
+                var result = new LrdVimeoClient().GetAccessToken(_veri_key, "https://redirect.example");
                 veri_key = result.access_token;
                 info = result.user;
             }
