@@ -449,7 +449,7 @@ namespace Days.ClientApplication
                     originWidth == 0 || originWidth == null || Double.IsNaN((double)originWidth) ?
                     model.DefaultWidth : (double)originWidth;
 
-                if (pair2.Key == LrdDetailColumnID.EditThumbnailPath) EditThumbnailColumn = pair2.Value;
+                if (pair2.Key == LrdDetailColumnID.EditThumbnail) EditThumbnailColumn = pair2.Value;
                 ch.ContextMenuOpening += LrdThumbnailDetailView.DContextMenu_Opening;
             }
             // ちょっと強引
@@ -620,7 +620,7 @@ namespace Days.ClientApplication
                 {
                     // When the next column is Edit, the EditThumbnailPath column is resized
                     // instead, and its width is taken out of the total.
-                    thumbWidth = FindColumn(LrdDetailColumnID.EditThumbnailPath, grid);
+                    thumbWidth = FindColumn(LrdDetailColumnID.EditThumbnail, grid);
                     othercolWidth -= thumbWidth.ActualWidth;
                 }
 

@@ -176,9 +176,9 @@ namespace Days.ClientApplication
             {
                 // Thumbnail, tags and already-imported headers do not sort. A Tag that is not a
                 // column ID falls through to sorting.
-                if ((LrdDetailColumnID)header.Tag == LrdDetailColumnID.Thumbnail ||
-                    (LrdDetailColumnID)header.Tag == LrdDetailColumnID.UserTags ||
-                    (LrdDetailColumnID)header.Tag == LrdDetailColumnID.HiddenItem) return;
+                if ((LrdDetailColumnID)header.Tag == LrdDetailColumnID.ThumbNail ||
+                    (LrdDetailColumnID)header.Tag == LrdDetailColumnID.Tags ||
+                    (LrdDetailColumnID)header.Tag == LrdDetailColumnID.HiddenClip) return;
             }
             catch (InvalidCastException)
             {
@@ -257,8 +257,8 @@ namespace Days.ClientApplication
             var dict = new Dictionary<LrdDetailColumnID, DetailFunction>
             {
                 // header name width bindname clickmethod template
-                { LrdDetailColumnID.Thumbnail, new(Properties.Resources.RES_strThumbnail, 100, TryFindResource("CellImage") as DataTemplate, null, detailContextMenu) },
-                { LrdDetailColumnID.Filename, new(Properties.Resources.RES_v03_strClipName, 310, null,
+                { LrdDetailColumnID.ThumbNail, new(Properties.Resources.RES_strThumbnail, 100, TryFindResource("CellImage") as DataTemplate, null, detailContextMenu) },
+                { LrdDetailColumnID.FileName, new(Properties.Resources.RES_v03_strClipName, 310, null,
                     new Binding("FileName")
                     {
                         FallbackValue = string.Empty,
@@ -270,7 +270,7 @@ namespace Days.ClientApplication
                 { LrdDetailColumnID.MediaType, new(Properties.Resources.RES_v03_strType, 70, null, new Binding("mediaType") { Converter = new MediaTypeString() }, detailContextMenu) },
                 { LrdDetailColumnID.DTime, new(Properties.Resources.RES_strShootDate, 120, null, new Binding("DTime"){ Converter = new DateString(), IsAsync = true, FallbackValue = string.Empty, TargetNullValue = string.Empty }, detailContextMenu) },
                 { LrdDetailColumnID.Duration, new(Properties.Resources.RES_strDuration, 110, null, new Binding("Duration"){IsAsync = true, FallbackValue = string.Empty, TargetNullValue = string.Empty}, detailContextMenu) },
-                { LrdDetailColumnID.Comments, new(Properties.Resources.RES_strComment, 110, null, new Binding("Comment")
+                { LrdDetailColumnID.Comment, new(Properties.Resources.RES_strComment, 110, null, new Binding("Comment")
                     {
                         FallbackValue = string.Empty,
                         TargetNullValue = string.Empty,
@@ -301,7 +301,7 @@ namespace Days.ClientApplication
                         FallbackValue = string.Empty, IsAsync = true,
                     }
                     , detailContextMenu) },
-                { LrdDetailColumnID.RegisteredDate, new(Properties.Resources.RES_v03_strResigterDate, 120, null,
+                { LrdDetailColumnID.RegsisterDate, new(Properties.Resources.RES_v03_strResigterDate, 120, null,
                     new Binding("RegisteredDate")
                     {
                         Converter = new DateString(),
@@ -317,14 +317,14 @@ namespace Days.ClientApplication
                         IsAsync = true
                     }
                     , detailContextMenu) },
-                { LrdDetailColumnID.UserTags, new(Properties.Resources.RES_strTags, 110, null, new Binding("UserTags")
+                { LrdDetailColumnID.Tags, new(Properties.Resources.RES_strTags, 110, null, new Binding("UserTags")
                     {
                         FallbackValue = string.Empty,
                         TargetNullValue = string.Empty,
                         IsAsync = true
                     }
                     , detailContextMenu) },
-                { LrdDetailColumnID.Ext, new(Properties.Resources.RES_v03_strExt, 70, null, new Binding("Ext")
+                { LrdDetailColumnID.Extension, new(Properties.Resources.RES_v03_strExt, 70, null, new Binding("Ext")
                     {
                         FallbackValue = string.Empty,
                         TargetNullValue = string.Empty,
@@ -332,7 +332,7 @@ namespace Days.ClientApplication
                     }
                     , detailContextMenu) },
                 { LrdDetailColumnID.Favorite, new(Properties.Resources.RES_v03_strRating, 140,  TryFindResource("CellFavorite") as DataTemplate, null, detailContextMenu)},
-                { LrdDetailColumnID.RemoveDate, new(Properties.Resources.RES_v03_strRemovedDate, 120, null,
+                { LrdDetailColumnID.RemovedDate, new(Properties.Resources.RES_v03_strRemovedDate, 120, null,
                     new Binding("RemoveDate")
                     {
                         Converter = new DateString(),
@@ -341,7 +341,7 @@ namespace Days.ClientApplication
                         IsAsync = true
                     }
                     , detailContextMenu) },
-                { LrdDetailColumnID.GPS, new(Properties.Resources.RES_strGPSInfo, 35,  TryFindResource("CellCheck") as DataTemplate, null, detailContextMenu)},
+                { LrdDetailColumnID.gps, new(Properties.Resources.RES_strGPSInfo, 35,  TryFindResource("CellCheck") as DataTemplate, null, detailContextMenu)},
                 { LrdDetailColumnID.FrameRate, new(Properties.Resources.RES_v03_strFrameRate, 100, null,
                     new Binding("FrameRate")
                     {
@@ -351,7 +351,7 @@ namespace Days.ClientApplication
                     }
                     , detailContextMenu) },
                 { LrdDetailColumnID.ImportedListCheck, new("", 35,  TryFindResource("CellCheckBox") as DataTemplate, null, detailContextMenu)},
-                { LrdDetailColumnID.HiddenItem, new(Properties.Resources.RES_v03_strAlreadyImported, 60,  TryFindResource("CellCheck2") as DataTemplate, null, detailContextMenu)},
+                { LrdDetailColumnID.HiddenClip, new(Properties.Resources.RES_v03_strAlreadyImported, 60,  TryFindResource("CellCheck2") as DataTemplate, null, detailContextMenu)},
                 { LrdDetailColumnID.ImportedDate, new(Properties.Resources.RES_v03_strImportedDate, 120, null,
                     new Binding("ImportedDate")
                     {
@@ -376,7 +376,7 @@ namespace Days.ClientApplication
                         IsAsync = true
                     }
                     , detailContextMenu) },
-                { LrdDetailColumnID.Sampling, new(Properties.Resources.RES_v03_strSampling, 120, null, new Binding("Sampling")
+                { LrdDetailColumnID.SamplingRate, new(Properties.Resources.RES_v03_strSampling, 120, null, new Binding("Sampling")
                     {
                         Converter = new ZeroToEmptyString(),
                         FallbackValue = string.Empty,
@@ -426,7 +426,7 @@ namespace Days.ClientApplication
                     detailContextMenu));
 
             // The edit settings column has width 0, no header text and no context menu.
-            dict.Add(LrdDetailColumnID.EditClipSettings,
+            dict.Add(LrdDetailColumnID.EditSettings,
                 new(string.Empty,
                     0,
                     TryFindResource("editClipSettings") as DataTemplate,
@@ -440,7 +440,7 @@ namespace Days.ClientApplication
                     null,
                     detailContextMenu));
 
-            dict.Add(LrdDetailColumnID.FNumber,
+            dict.Add(LrdDetailColumnID.Fnumber,
                 new(Properties.Resources.RES_v120_strFnumber,
                     70,
                     null,
@@ -672,13 +672,13 @@ namespace Days.ClientApplication
                                 .Where(p =>
                                     p.Item1 !=
                                     LrdDetailColumnID.ImportedListCheck && !(p.Item1 ==
-                                                                                LrdDetailColumnID.HiddenItem))
+                                                                                LrdDetailColumnID.HiddenClip))
                                 .ToList();
 
                             var check = dlist.FirstOrDefault(p =>
                                 p.Item1 == LrdDetailColumnID.Thumbnail2 ||
                                 p.Item1 == LrdDetailColumnID.EditDisplayDuration
-                                || p.Item1 == LrdDetailColumnID.EditClipSettings);
+                                || p.Item1 == LrdDetailColumnID.EditSettings);
 
                             // A saved layout that contains any editing-only column (Thumbnail2,
                             // EditDisplayDuration or EditClipSettings) is discarded whole. The
