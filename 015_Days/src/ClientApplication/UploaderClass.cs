@@ -801,7 +801,7 @@ namespace Days.ClientApplication
         public string GetServiceInformation(string id)
         {
             // アルバムプリファレンスにて解説
-            var l = ((SnsAlbumPageDlg)GD[LCID_PREF_SNSALBUM]).lsSnsAlbum;
+            var l = ((SnsAlbumPageDlg)GD[LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
             // An unknown id yields an empty string instead of an error.
             var s = l.Find(p => p.ID == id);
             if(s is null)
@@ -819,7 +819,7 @@ namespace Days.ClientApplication
         {
             // アルバムプリファレンスにて解説
             var encry = CryptClass.Encrypt(context);
-            var l = ((SnsAlbumPageDlg)GD[LCID_PREF_SNSALBUM]).lsSnsAlbum;
+            var l = ((SnsAlbumPageDlg)GD[LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
             var s = l.Find(p => p.ID == id);
             if (s is null)
             {
@@ -832,7 +832,7 @@ namespace Days.ClientApplication
         public void UpdateParameter(string json)
         {
             dynamic data = Days.Tools.Json.Parse(json);
-            var l = ((SnsAlbumPageDlg)GD[LCID_PREF_SNSALBUM]).lsSnsAlbum;
+            var l = ((SnsAlbumPageDlg)GD[LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
             if (data.IsDefined(Properties.Resources.RES_strUpInfo_ID))
             {
                 var s = l.Find(p => p.ID == data.ID);

@@ -28,7 +28,7 @@ namespace Days.ClientApplication
 			Days.LrdConstant.LrdPlugInType[] arPlugInType = { Days.LrdConstant.LrdPlugInType.UpLoader };
 			var lsPlugIns = PIM.GetPlugIns(arPlugInType);
 
-			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.GD_SECTTION_UPLOAD_SETTING]).lsSnsAlbum;
+			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
 			var lsSnsNoToken = lsSnsAlbum.Where(p => string.IsNullOrEmpty(p.Token));
 			foreach (var item in lsSnsNoToken.ToArray())
 			{
@@ -104,7 +104,7 @@ namespace Days.ClientApplication
 			newItem.Context = dat;
 			newItem.bComment = true;
 
-			var SnsAlbumDataList = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.GD_SECTTION_UPLOAD_SETTING]).lsSnsAlbum;
+			var SnsAlbumDataList = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
 
 			var itemInList = SnsAlbumDataList.Find(p => p.DisplayName == newItem.DisplayName);
 			if (itemInList != null)
@@ -162,7 +162,7 @@ namespace Days.ClientApplication
 			if (selectItem == null) return;
 
 			SN.Remove(selectItem);
-			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.GD_SECTTION_UPLOAD_SETTING]).lsSnsAlbum;
+			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
 			var selectData = lsSnsAlbum.Find(p => p.ID == selectItem.Id);
 			if (selectData != null) lsSnsAlbum.Remove(selectData);
 
@@ -215,7 +215,7 @@ namespace Days.ClientApplication
 			// snsAccountのnullを防止
 			if (dat == null)
 			{
-				var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.GD_SECTTION_UPLOAD_SETTING]).lsSnsAlbum;
+				var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
 				dat = lsSnsAlbum.Find(p => p.ID == id);
 				if (dat == null) return null;
 			}
@@ -259,7 +259,7 @@ namespace Days.ClientApplication
 		{
 			try
 			{
-				var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.GD_SECTTION_UPLOAD_SETTING]).lsSnsAlbum;
+				var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
 
 				foreach (Days.LrdGlobalDataName.SnsAlbumData item in lsSnsAlbum.Where(p => p.Name == service))
 				{
@@ -301,7 +301,7 @@ namespace Days.ClientApplication
 		/// <returns></returns>
 		public string GetServiceInformation(string id)
 		{
-			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.GD_SECTTION_UPLOAD_SETTING]).lsSnsAlbum;
+			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
 
 			var item = lsSnsAlbum.Find(p => p.ID == id);
 			if (item == null) return string.Empty;
@@ -318,7 +318,7 @@ namespace Days.ClientApplication
 		{
 			var token = Days.Tools.CryptClass.Encrypt(context);
 
-			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.GD_SECTTION_UPLOAD_SETTING]).lsSnsAlbum;
+			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
 
 			var item = lsSnsAlbum.Find(p => p.ID == id);
 			if (item == null) return;
@@ -358,7 +358,7 @@ namespace Days.ClientApplication
 				dat.ID = info.ID;
 			}
 
-			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.GD_SECTTION_UPLOAD_SETTING]).lsSnsAlbum;
+			var lsSnsAlbum = ((Days.LrdGlobalDataName.SnsAlbumPageDlg)GD[Days.LrdConstant.LrdGlobalConst.SnsAlbumPage]).lsSnsAlbum;
 
 			var targetItem = lsSnsAlbum.Find(p => p.ID == dat.ID);
 			if (targetItem == null) return;

@@ -5,7 +5,7 @@ namespace Days.LrdGlobalDataName
 {
     /// <summary>
     /// Upload (SNS album) settings, kept in LrdGlobalData under
-    /// LrdGlobalConst.GD_SECTTION_UPLOAD_SETTING: one entry per registered upload account.
+    /// LrdGlobalConst.SnsAlbumPage: one entry per registered upload account.
     /// </summary>
     [DataContract]
     public class SnsAlbumPageDlg
@@ -16,7 +16,8 @@ namespace Days.LrdGlobalDataName
 
     /// <summary>
     /// One upload account: its id, the plug-in name (Name), the name shown (DisplayName), the
-    /// encrypted sign-in token, the plug-in's own settings (Context) and whether comments are sent.
+    /// encrypted sign-in token, the plug-in's own settings (Context), whether comments are sent and
+    /// the last upload's settings as JSON (UploadContext).
     /// </summary>
     [DataContract]
     public class SnsAlbumData
@@ -33,5 +34,7 @@ namespace Days.LrdGlobalDataName
         public string Context;
         [DataMember]
         public bool bComment;
+        [DataMember]
+        public string UploadContext;
     }
 }
