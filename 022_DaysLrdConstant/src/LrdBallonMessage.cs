@@ -24,6 +24,7 @@ namespace Days.LrdConstant
         FinishUploadMulti,
         BulkImport,
         CancelBulkImport,
-        CannotRegister
+        CannotRegister,
+        Log_Event
     }
 }

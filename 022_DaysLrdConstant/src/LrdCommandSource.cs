@@ -8,6 +8,8 @@ namespace Days.LrdConstant
         Image,
         Menu,
         Preview,
-        Other
+        Other,
+        Key,
+        Touch
     }
 }

@@ -21,6 +21,22 @@ namespace Days.LrdConstant
         AddList,
         OperationName,
         XMLValid,
-        TargetBin
+        TargetBin,
+        OVERWRITE_SERIAL,
+        MixRegisterTarget,
+        Owner,
+        CheckNestOnlyFirstItem,
+        IsNth_low,
+        Comment,
+        /// <summary>
+        /// Added (true) by a register command that had a tag object set.
+        /// </summary>
+        Tagged,
+        Update,
+        BinErrorMessage,
+        Exist,
+        Success2Assets,
+        TR_DATA_EXPORT_FILE_PATH,
+        TR_DATA_IMPORT_FOLDERPATH
 	}
 }

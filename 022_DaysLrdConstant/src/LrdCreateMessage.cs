@@ -62,6 +62,12 @@ namespace Days.LrdConstant
         Error,
         ErrorEXportFCPSameFramerate,
         ErrorCreateStoryboardBecauseFrameRate,
-        AssetServerError
+        AssetServerError,
+        MEM_IMPORT_JSON,
+        EMPTY_ACCOUNT,
+        RENDITION_MEM_DEL,
+        BULKIMPORT_EXPORT_OK_PROGRESS,
+        BULKIMPORT_EXPORT_CANCEL_PROGRESS,
+        TRANSCODE_FRAMERATE_ERROR
     }
 }

@@ -17,6 +17,10 @@ namespace Days.LrdConstant
         Duplicate,
         VideoEdit,
         Null,
+        Tagging,
+        Search,
+        eAudio,
+        SUB_SIDEBAR_ID_PROJECTFOLDER,
     }
 
 }

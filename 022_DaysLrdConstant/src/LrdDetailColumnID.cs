@@ -118,5 +118,27 @@ namespace Days.LrdConstant
         ClipColor,        // クリップカラー
         ReelName,         // リール名
         ColorRange,       // カラーレンジ
+        LrdDetail_CMeta,
+        LrdDetail_CAngleOFView,
+        LrdDetail_CLibraryListNo,
+        LrdDetail_EEndCut,
+        LrdDetail_EAfterCut,
+        LrdDetail_EAfterDuration,
+        LrdDetail_EBeforeCut,
+        LrdDetail_EBeforeDuration,
+        LrdDetail_CModeDupe,
+        LrdDetail_CNameFlagDupe,
+        LrdDetail_COrigActualDuration,
+        LrdDetail_CDurationBeforeEdit,
+        /// <summary>
+        /// The hidden-item column of the detail view (HiddenClip is its already-imported column).
+        /// </summary>
+        Offline,
+        /// <summary>
+        /// Two dummy columns, hidden with a width of zero outside the sidebars named for each.
+        /// </summary>
+        temp,
+        Temp,
+        Mut_Code,
     };
 }

@@ -53,11 +53,28 @@ namespace Days.LrdConstant
         CurrentPosTrim = 0x1027,
         ManageQueue = 0x1028,
         SelectedNodeString = 0x1029,
+        /// <summary>
+        /// Holds the main window's view model (MainWindow_VM); the tag settings page reads it by
+        /// its number, 4138.
+        /// </summary>
         MainViewMode = 0x102A,
         Fullscreen2Sidebar = 0x102B,
         Fullscreen2SidebarItem = 0x102C,
         CurrentTabMode = 0x102D,
         UploadList = 0x102E,
+        AlwaysFavoriteFolder = 0x102F,
+        CBD_PREVIEW_NOT_DISPLAY_VERTICAL_LIMIT_HEIGHT = 0x1030,
+        CBD_RefreFolder_FlagID = 0x1031,
+        CBD_SLIDE_SHOW_FIRST_AREA_SIZE = 0x1032,
+        CF_I_STRING_NOTIFYICON = 0x1033,
+        GD_LRD_STORYBOARD_ID = 0x1034,
+        GD_XREMAP_SENDER = 0x1035,
+        TRASH_BOX_MODE_FLAG = 0x1036,
+        kGD_SystemBindList = 0x1037,
+        kGD_BrowserJumpBinId = 0x1038,
+        Logic_SubFlowType_ViewPage_Normal = 0x1039,
+        LrdCurrentViewLayoutMode = 0x103A,
+        LayoutMode_Full = 0x103B,
 
         //	HDog が利用しているグローバル定数
         GenericPage = 0x2000,
@@ -69,6 +86,7 @@ namespace Days.LrdConstant
         ViewPage = 0x2006,
         PlayerSetting = 0x2007,
         PerformancePage = 0x2008,
+        StoryboardSetting = 0x2009,
 		storyboardTaskFactory = 0x200B,
         VersionInfo = 0x200C,
         XREList = 0x200F,

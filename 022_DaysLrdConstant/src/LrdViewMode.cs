@@ -6,6 +6,7 @@ namespace Days.LrdConstant
     public enum LrdViewMode
     {
         modeThumbnail = 0,
-        modeThumbnailDetail = 1
+        modeThumbnailDetail = 1,
+        EventDay = 2
     }
 }

@@ -1,7 +1,8 @@
 namespace Days.LrdConstant
 {
     /// <summary>
-    /// Tab in the main view; unknown is last and means no known tab.
+    /// Tab in the main view; unknown means no known tab. The members after it were added later, so
+    /// the earlier values stay as they were.
     /// </summary>
     public enum LrdViewTabMode
     {
@@ -9,6 +10,10 @@ namespace Days.LrdConstant
         jobmonitor,
         asset,
         settings,
-        unknown
+        unknown,
+        Media,
+        Editor,
+        Explore,
+        RESTOREOFFLINEASSETS
     }
 }

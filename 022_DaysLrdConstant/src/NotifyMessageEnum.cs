@@ -73,6 +73,16 @@ namespace Days.LrdConstant
         Notify_RequestChangeRestoreOfflineAssetsTarget,
         Notify_RequestChangeTargetPath,
         Notify_RequestStartRestoreAssets,
-        Notify_NodeSelected
+        Notify_NodeSelected,
+        HighlightClear,
+        RemoveAllThumbnail,
+        CheckForDuplicates,
+        RequestProp,
+        NMSG_DeleteStoryboardFromID,
+        DetailView_Unloaded,
+        HitParameterBtn,
+        RefreshMarkerSlider,
+        f2m_Destructure,
+        PreviewWindow2Mouse
     }
 }

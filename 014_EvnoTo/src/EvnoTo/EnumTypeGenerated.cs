@@ -277,6 +277,11 @@ namespace EvnoTo
         LrdAssetTagOrderSettingID,
         LrdAssetTagOrderSettingValue,
         /// <summary>
+        /// By the number of assets carrying the tag (the client's tag search lists the most used
+        /// first).
+        /// </summary>
+        LrdAssetTagOrderSettingAssetCount,
+        /// <summary>
         /// Same layout as the asset sort order: the key in the low bits and a descending flag at
         /// bit 28, e.g. Value descending = 2|0x10000000 = 0x10000002.
         /// </summary>
@@ -286,6 +291,7 @@ namespace EvnoTo
         LrdAssetTagOrderSettingID_Descending = LrdAssetTagOrderSettingID|LrdAssetTagOrderSettingDescending,
         LrdAssetTagOrderSettingValue_Ascending = LrdAssetTagOrderSettingValue,
         LrdAssetTagOrderSettingValue_Descending = LrdAssetTagOrderSettingValue|LrdAssetTagOrderSettingDescending,
+        LrdAssetTagOrderSettingAssetCount_Descending = LrdAssetTagOrderSettingAssetCount|LrdAssetTagOrderSettingDescending,
     }
 
     public enum LrdAssetType {
@@ -441,6 +447,11 @@ namespace EvnoTo
         LrdMediaDeviceTypeXF             =10,
         LrdMediaDeviceTypeXAVC           =11,
         LrdMediaDeviceTypeAVCHD          =12,
+        /// <summary>
+        /// Devices the client's plug-ins provide: a metadata plug-in and an S3 bucket.
+        /// </summary>
+        LrdMediaDeviceTypeMetadataPlugIn =13,
+        LrdMediaDeviceTypeS3             =14,
     }
 
     public enum LrdMediaPixFlag {
@@ -473,6 +484,7 @@ namespace EvnoTo
         /// <summary>
         /// Bit flags that may be OR-ed together.
         /// </summary>
+        LrdMediaPlayerOpenFlagNone = 0,
         LrdMediaPlayerOpenFlagStop = 0x00000001,
         LrdMediaPlayerOpenFlagPause = 0x00000002,
         LrdMediaPlayerOpenFlagForce = 0x00000004,

@@ -62,7 +62,11 @@ public class ILrdRegisterToAssetStoreResult : IDisposable {
   public enum LrdRegisterResultStatus {
     LrdRegisterResultStatus_Error,
     LrdRegisterResultStatus_CreateNewAsset,
-    LrdRegisterResultStatus_AlreadyExist
+    LrdRegisterResultStatus_AlreadyExist,
+    /// <summary>
+    /// The asset already existed and was updated (its tags, for example).
+    /// </summary>
+    LrdRegisterResultStatus_Update
   }
 
 }

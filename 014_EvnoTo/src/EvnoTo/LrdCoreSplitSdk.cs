@@ -27,6 +27,16 @@ public enum CtsMetaDataType
     CtsMetaDataType_SIZE = 23,
     CtsMetaDataType_Section = 24,
     CtsMetaDataType_FILETIME = 25,
+    /// <summary>
+    /// Exif value kinds the client's metadata list tells apart (all but SignedFraction are skipped
+    /// there).
+    /// </summary>
+    CtsMetaDataType_SignedFraction = 26,
+    CtsMetaDataType_IsoDuration = 27,
+    CtsMetaDataType_ColorSpace = 28,
+    CtsMetaDataType_NumericMeteringMode = 29,
+    CtsMetaDataType_FlashMode = 30,
+    CtsMetaDataType_SaiVul = 31,
     CtsMetaDataType_Any = 103,
     /// <summary>
     /// The two masks and the Array flag are bit patterns for splitting a value. They do not name a
@@ -218,7 +228,16 @@ public enum CtsMetaDataId
     /// </summary>
     CtsMetaDataId_Private_Min = 0x302FFFF + 0x1,
     CtsMetaDataId_Private_Max = 0x30FFFFF,
-    CtsMetaDataId_User = 0x4000000
+    CtsMetaDataId_User = 0x4000000,
+    /// <summary>
+    /// Ids in the user band that the client's metadata list reads or leaves out by id.
+    /// </summary>
+    CtsMetaDataId_CaptureFrameRate = CtsMetaDataId_User + 1,
+    CtsMetaDataId_GpsLocationDeg = CtsMetaDataId_User + 2,
+    CtsMetaDataId_GpsLocationAge = CtsMetaDataId_User + 3,
+    CtsMetaDataId_GpsSpeed = CtsMetaDataId_User + 4,
+    CtsMetaDataId_HasAudio = CtsMetaDataId_User + 5,
+    CtsMetaDataId_ISO8601UTCTime = CtsMetaDataId_User + 6
 }
 
 /// <summary>
