@@ -65,7 +65,7 @@ namespace Days.ClientApplication
             // box is owned by this window only while it is visible.
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.Error_mediaCommon,  str, this.IsVisible ? this : null);
+                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorXRETranscode,  str, null, this.IsVisible ? this : null);
             }));
         }
 

@@ -11,7 +11,7 @@ namespace Days.ClientApplication
 		/// </summary>
 		/// <param name="message">メッセージ：LrdBallonMessageを参照</param>
 		/// <param name="obj">表示に使うオブジェクト</param>
-		public static void show( LrdBallonMessage message, object obj )
+		public static void show( LrdBallonMessage message, object obj = null )
 		{
 			LrdGlobalData GD = LrdGlobalData.GetInstance();
 			LrdNotifyIcon itray = GD[ LrdGlobalConst.CF_I_STRING_NOTIFYICON ] as LrdNotifyIcon;

@@ -59,8 +59,8 @@ namespace Days.Converter
             MenuItemContextSet? menu = ((container as System.Windows.Controls.MenuItem)!).DataContext as MenuItemContextSet;
             // The "add" submenu entry and the separator get their own styles. Every other tag
             // falls back to NormalStyle.
-            if (menu.Tag.Value == LrdDetailColumnID._LRdDetailColumnOtherApp_SubMenu_Add) return OtherStyle;
-            else if (menu.Tag.Value == LrdDetailColumnID._LRdDetailColumnOtherApp_Sepparator) return SeparatorStyle;
+            if (menu.Tag.Value is LrdDetailColumnID.Other) return OtherStyle;
+            else if (menu.Tag.Value is LrdDetailColumnID.Separator) return SeparatorStyle;
             else return NormalStyle;
         }
     }

@@ -66,7 +66,7 @@ namespace Days.LrdUtility
         /// Unknown names are ignored. If a handler throws, the handlers after it in the chain do
         /// not run, and the exception is swallowed.
         /// </summary>
-        public void Send(string notify, object obj)
+        public void Send(string notify, object obj = null)
         {
             try
             {
