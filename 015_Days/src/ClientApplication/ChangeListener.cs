@@ -37,16 +37,16 @@ namespace Days.ClientApplication
                 {
                     switch (type)
                     {
-                        case ILrdMediaControllerChangeListener.AssetChangeType.InsertionWorkflowRequested:
+                        case ILrdMediaControllerChangeListener.AssetChangeType.AssetChangeType_Create:
                             CreatedAsset_ForFolder_ClearCheckMark(TC.Item2);
                             break;
-                        case ILrdMediaControllerChangeListener.AssetChangeType.periodOfFrame2NumberOfFrames:
+                        case ILrdMediaControllerChangeListener.AssetChangeType.AssetChangeType_Update_Duration:
                             {
                                 var assetFrames = new List<ImageFile>();
                                 // In the collection sidebar only the first id is looked up,
                                 // through FindItems; other sidebars match every id with FindItem.
                                 // An empty vector leaves the list empty, so nothing is queued.
-                                if ((LrdCurrentSideBar)GD[LrdGlobalConst.SIDEBAR_MENU_LIST] == LrdCurrentSideBar.LR_Collection)
+                                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] == LrdCurrentSideBar.Album)
                                 {
                                     if (TC.Item2.Count > 0)
                                     {
@@ -77,11 +77,11 @@ namespace Days.ClientApplication
 
                             }
                             break;
-                        case ILrdMediaControllerChangeListener.AssetChangeType.periodOfFrame2TotalEditDuration:
+                        case ILrdMediaControllerChangeListener.AssetChangeType.AssetChangeType_Update_FrameRate:
                             {
 
                                 var list2 = new List<ImageFile>();
-                                if ((LrdCurrentSideBar)GD[LrdGlobalConst.SIDEBAR_MENU_LIST] == LrdCurrentSideBar.LR_Collection)
+                                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] == LrdCurrentSideBar.Album)
                                 {
                                     if (TC.Item2.Count > 0)
                                     {
@@ -102,8 +102,8 @@ namespace Days.ClientApplication
                                 }
                             }
                             break;
-                        case ILrdMediaControllerChangeListener.AssetChangeType.UpdatedNameChangedWorkflowRequested:
-                        case ILrdMediaControllerChangeListener.AssetChangeType.videoCameraNamesChanged:
+                        case ILrdMediaControllerChangeListener.AssetChangeType.AssetChangeType_Update_AssetName:
+                        case ILrdMediaControllerChangeListener.AssetChangeType.AssetChangeType_Update_Video:
                             {
 
                                 // Thumbnails are reset here on the notifying thread; only the list
@@ -141,15 +141,15 @@ namespace Days.ClientApplication
                                 }), list_itr);
                             }
                             break;
-                        case ILrdMediaControllerChangeListener.AssetChangeType.Created:
-                        case ILrdMediaControllerChangeListener.AssetChangeType.Removed:
-                        case ILrdMediaControllerChangeListener.AssetChangeType.Updated:
+                        case ILrdMediaControllerChangeListener.AssetChangeType.AssetChangeType_Restore:
+                        case ILrdMediaControllerChangeListener.AssetChangeType.AssetChangeType_Remove:
+                        case ILrdMediaControllerChangeListener.AssetChangeType.AssetChangeType_Update:
 
                             Application.Current.Dispatcher.BeginInvoke(new Action<ILrdAssetIDVector>(aids =>
                             {
                                 try {
                                     main?.MWVM.up?.SetNumberOfAsset(223u);
-                                    if ((LrdCurrentSideBar)GD[LrdGlobalConst.SIDEBAR_MENU_LIST] == LrdCurrentSideBar.LR_Duplicate)
+                                    if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] == LrdCurrentSideBar.Duplicate)
                                     {
                                         // In the duplicate view the displayed ids are checked
                                         // against the database again, so only non-deleted ones go
@@ -167,7 +167,7 @@ namespace Days.ClientApplication
                                                         // This reassigns the method parameter inside the
                                                         // callback; it does not affect the loop, which reads
                                                         // from TC.
-                                                        ids = GD.DB.GetAssetIDs(q, ILrdContentDB.AssetStateFilter.NonDeleted);
+                                                        ids = GD.DB.GetAssetIDs(q, ILrdContentDB.AssetStateFilter.Normal_Removed);
                                                         main.dupInfoParam.ChangeSelectedItem(GD.DB, ids, origs);
                                                     }
 
@@ -203,7 +203,7 @@ namespace Days.ClientApplication
 
                             }), new ILrdAssetIDVector(TC.Item2));
                             break;
-                        case ILrdMediaControllerChangeListener.AssetChangeType.SmartCatalog_RetrieveUpdateWorkflowRequested:
+                        case ILrdMediaControllerChangeListener.AssetChangeType.AssetChangeType_Update_Favorite:
                             AssetUpdate_InsertAssetToSmartAlbum(TC.Item2);
                             break;
                     }
@@ -236,13 +236,13 @@ namespace Days.ClientApplication
                 foreach (var type in _tup.Item1)
                 {
 
-                    if (type == ILrdMediaControllerChangeListener.AlbumChangeType.InsertionWorkflowRequested)
+                    if (type == ILrdMediaControllerChangeListener.AlbumChangeType.AlbumChangeType_Create)
                     {
                         //新規アルバム作成以降、アルバムリストの更新を行います
-                        (GD[LrdGlobalConst.MAINVIEW_SELF] as MainWindow_VM)?.up?.SetNumberOfAsset(128u);
+                        (GD[LrdGlobalConst.MainViewMode] as MainWindow_VM)?.up?.SetNumberOfAsset(128u);
 
                     }
-                    else if (type == ILrdMediaControllerChangeListener.AlbumChangeType.removed)
+                    else if (type == ILrdMediaControllerChangeListener.AlbumChangeType.AlbumChangeType_Delete)
                     {
                         //一応、表示中のアルバムに対して、アルバム削除を行うとデータが残るためここに記載
                         await Application.Current.Dispatcher.BeginInvoke(new Action<ILrdAlbumIDVector>(vec =>
@@ -291,12 +291,12 @@ namespace Days.ClientApplication
                     return;
                 }
 
-                if ((LrdCurrentSideBar)GD[LrdGlobalConst.SIDEBAR_MENU_LIST] != LrdCurrentSideBar.LR_FolderInfo)
+                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] != LrdCurrentSideBar.FileSystem)
                 {
                     return;
                 }
 
-                var node = GD[LrdGlobalConst.FOLDERINFO_NODE] as FolderTreeViewModel.TreeNode;
+                var node = GD[LrdGlobalConst.SelectedNode] as FolderTreeViewModel.TreeNode;
 
                 if (node == null)
                 {
@@ -404,7 +404,7 @@ namespace Days.ClientApplication
         /// </summary>
         internal async void AssetUpdate_InsertAssetToSmartAlbum(ILrdAssetIDVector ll)
         {
-            if (GD[LrdGlobalConst.OB_SMARTTARGET_KEY] == null)
+            if (GD[LrdGlobalConst.NowSelectedItemAlbumPane] == null)
             {
                 return;
             }
@@ -416,7 +416,7 @@ namespace Days.ClientApplication
 
             try
             {
-                LrdSmartCatalogID sid = GD[LrdGlobalConst.OB_SMARTTARGET_KEY] as LrdSmartCatalogID;
+                LrdSmartCatalogID sid = GD[LrdGlobalConst.NowSelectedItemAlbumPane] as LrdSmartCatalogID;
                 if (sid == null)
                 {
                     return;
@@ -436,7 +436,7 @@ namespace Days.ClientApplication
                             {
                                 using (var q = creator.And(catalogCriteria, idCriteria))
                                 {
-                                    using (var assetids = GD.DB.GetAssetIDs(q, ILrdContentDB.AssetStateFilter.NonDeleted))
+                                    using (var assetids = GD.DB.GetAssetIDs(q, ILrdContentDB.AssetStateFilter.Normal_Removed))
                                     {
                                         
                                         if (assetids.Count > 0)
@@ -446,12 +446,12 @@ namespace Days.ClientApplication
                                                 // The target is checked again before every add,
                                                 // because the user may switch albums while the
                                                 // awaits are pending; the loop stops on any change.
-                                                if (GD[LrdGlobalConst.OB_SMARTTARGET_KEY] == null)
+                                                if (GD[LrdGlobalConst.NowSelectedItemAlbumPane] == null)
                                                 {
                                                     break;
                                                 }
 
-                                                LrdSmartCatalogID con = GD[LrdGlobalConst.OB_SMARTTARGET_KEY] as LrdSmartCatalogID;
+                                                LrdSmartCatalogID con = GD[LrdGlobalConst.NowSelectedItemAlbumPane] as LrdSmartCatalogID;
                                                 if (con == null || !(sid.id == con.id))
                                                 {
                                                     break;
@@ -494,7 +494,7 @@ namespace Days.ClientApplication
         {
             try
             {
-                int ShowItem = (int)GD[LrdGlobalConst.THUMB_ITEM_SHOW_TYPE];
+                int ShowItem = (int)GD[LrdGlobalConst.ImageContains];
                 if (GD.PL.FindItem(aid) == null)
                 {
                     //元データにしか追加しない

@@ -23,7 +23,7 @@ namespace Days.ClientApplication
         /// <summary>
         /// ¡æ¿·ÌTCh[
         /// </summary>
-        public LrdDetail_CurrentSideBar current = LrdDetail_CurrentSideBar.nonselect;
+        public LrdDetail_CurrentSideBar current = LrdDetail_CurrentSideBar.unKnown;
 
         /// <summary>
         /// ÏXüÌù

@@ -31,7 +31,7 @@ namespace Days.ClientApplication
 
             Application.Current.Dispatcher.BeginInvoke(new System.Action(() =>
             {
-                FolderTreeViewModel.TreeNode currentNode = GD[LrdGlobalConst.CurrentNode] as FolderTreeViewModel.TreeNode;
+                FolderTreeViewModel.TreeNode currentNode = GD[LrdGlobalConst.SelectedNode] as FolderTreeViewModel.TreeNode;
                 if (currentNode != null && currentNode.device != null)
                 {
                     try

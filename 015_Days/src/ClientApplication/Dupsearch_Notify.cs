@@ -112,7 +112,7 @@ namespace Days.ClientApplication
                     list.Add(new LrdAssetID(id.id));
                     ulslist.Add(id.id);
                 }
-                if (GD[LrdGlobalConst.CurrentSideBar] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] == LrdCurrentSideBar.Duplicate)
+                if (GD[LrdGlobalConst.CurrentSideBarItem] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] == LrdCurrentSideBar.Duplicate)
                 {
                     UpdateThumbnail.bUpdateEnd = false;
                     var t = UpdateThumbnail.updateThumbTF.StartNew(delegate(object arg)

@@ -579,7 +579,7 @@ namespace Days.ClientApplication
               }
 
 
-              using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs(orList, ILrdContentDB.AssetStateFilter.ACTIVE))
+              using (ILrdAssetIDVector vec = GD.DB.GetAssetIDs(orList, ILrdContentDB.AssetStateFilter.Normal))
               {
 
 

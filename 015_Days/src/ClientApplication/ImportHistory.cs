@@ -397,9 +397,9 @@ namespace Days.ClientApplication
 					// The thumbnail list is only changed when the catalog sidebar is showing this
 					// album; any other selection returns true with the database change already
 					// done.
-					if ((LrdConstant.LrdCurrentSideBar)instance[LrdConstant.LrdGlobalConst.CURRENT_SIDEBAR] == LrdConstant.LrdCurrentSideBar.Catalog)
+					if ((LrdConstant.LrdCurrentSideBar)instance[LrdConstant.LrdGlobalConst.CurrentSideBarItem] == LrdConstant.LrdCurrentSideBar.Album)
 					{
-						LrdAlbumID lrdAlbumID = instance[LrdConstant.LrdGlobalConst.SELECTED_ID_CATALOG_BAR] as LrdAlbumID;
+						LrdAlbumID lrdAlbumID = instance[LrdConstant.LrdGlobalConst.NowSelectedItemAlbumPane] as LrdAlbumID;
 						if (lrdAlbumID == null || lrdAlbumID != album_id)
 						{
 							return true;
@@ -412,7 +412,7 @@ namespace Days.ClientApplication
 						lrdMenuCommand.removeFromListAction(instance.PL.FindItem(album_asset_vec), lrdMenuCommand, mainWindow);
 					}
 					// The album badge is not updated while the tagging sidebar is active.
-					if ((LrdConstant.LrdCurrentSideBar)instance[LrdConstant.LrdGlobalConst.CURRENT_SIDEBAR] != LrdConstant.LrdCurrentSideBar.Tagging)
+					if ((LrdConstant.LrdCurrentSideBar)instance[LrdConstant.LrdGlobalConst.CurrentSideBarItem] != LrdConstant.LrdCurrentSideBar.Tagging)
 					{
 						instance.PL.FindItem(add_assets).ForEach(delegate(ImageFile p)
 						{
@@ -443,9 +443,9 @@ namespace Days.ClientApplication
 					{
 						SetNumberOfAssetUpdate(album_id);
 					}
-					if ((LrdConstant.LrdCurrentSideBar)instance[LrdConstant.LrdGlobalConst.CURRENT_SIDEBAR] == LrdConstant.LrdCurrentSideBar.Catalog)
+					if ((LrdConstant.LrdCurrentSideBar)instance[LrdConstant.LrdGlobalConst.CurrentSideBarItem] == LrdConstant.LrdCurrentSideBar.Album)
 					{
-						LrdAlbumID lrdAlbumID = instance[LrdConstant.LrdGlobalConst.SELECTED_ID_CATALOG_BAR] as LrdAlbumID;
+						LrdAlbumID lrdAlbumID = instance[LrdConstant.LrdGlobalConst.NowSelectedItemAlbumPane] as LrdAlbumID;
 						if (lrdAlbumID == null || lrdAlbumID != album_id)
 						{
 							return true;
@@ -457,7 +457,7 @@ namespace Days.ClientApplication
 						}
 						mainWindow.MWVM.up.UpdateThumbnailViewAddSearch();
 					}
-					if ((LrdConstant.LrdCurrentSideBar)instance[LrdConstant.LrdGlobalConst.CURRENT_SIDEBAR] != LrdConstant.LrdCurrentSideBar.Tagging)
+					if ((LrdConstant.LrdCurrentSideBar)instance[LrdConstant.LrdGlobalConst.CurrentSideBarItem] != LrdConstant.LrdCurrentSideBar.Tagging)
 					{
 						instance.PL.FindItem(album_asset_vec).ForEach(delegate(ImageFile p)
 						{
@@ -682,7 +682,7 @@ namespace Days.ClientApplication
 			int assetType = 0;
 			foreach (LrdSmartSearchControl_VM item in SearchBoxCollection)
 			{
-				if (item.GetCurrentCategory() == LrdConstant.LrdSmartCategory.AssetType)
+				if (item.GetCurrentCategory() == LrdConstant.LrdSmartCategory.Type)
 				{
 					foreach (TagClass selectedTagItem in item.SelectedTagItems)
 					{

@@ -28,7 +28,7 @@ public class LrdAssetOrderSettingAdditional
         }
         catch
         {
-            return LrdAssetOrderSetting.FILE_CREATION_DATETIME;
+            return LrdAssetOrderSetting.LrdAssetOrderSettingShootDate;
         }
     }
 }

@@ -492,7 +492,7 @@ namespace Days.ClientApplication
                 main.UpdateViewMode( LrdViewMode.EventDay );
               } else {
               this.main.ResetCommonAnchorItem();
-              this.GD[ LrdGlobalConst.FIRSTASSETID ]
+              this.GD[ LrdGlobalConst.StartAssetID ]
                 = new StartAssetIDInfo( ifile.Guid.id, true, true );
               main.UpdateViewMode( LrdViewMode.EventDay, ifile.DTime );
               }

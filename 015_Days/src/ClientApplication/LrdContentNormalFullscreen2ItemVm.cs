@@ -44,8 +44,8 @@ namespace Days.ClientApplication
         private void ContextMenu_Opened_Full2Folder()
         {
             // All three conditions must hold; if any one fails, the item is disabled.
-            if (GD[LrdGlobalConst.LrdCurrentSideBar] == GD[LrdGlobalConst.Logic_SubFlowType_ViewPage_Normal] &&
-                (GD[LrdGlobalConst.LrdCurrentSideBar] as LrdCurrentSideBar?) == LrdCurrentSideBar.folderFolderView2 &&
+            if (GD[LrdGlobalConst.CurrentSideBarItem] == GD[LrdGlobalConst.Logic_SubFlowType_ViewPage_Normal] &&
+                (GD[LrdGlobalConst.CurrentSideBarItem] as LrdCurrentSideBar?) == LrdCurrentSideBar.FileSystem &&
                 GD[LrdGlobalConst.LrdCurrentViewLayoutMode] == GD[LrdGlobalConst.LayoutMode_Full])
             {
                 IsEnabled.Value = true;

@@ -96,7 +96,7 @@ namespace Days.ClientApplication
 
                     var m = f.GetDeviceMediaType();
                     // S3 devices hide register, export, open-with and upload.
-                    if ( m == global::LrdMediaDeviceType.LRD_MEDIA_DEVICE_S3)
+                    if ( m == EvnoTo.LrdMediaDeviceType.LrdMediaDeviceTypeS3)
                     {
                         if (CMenu.Items.Contains(RegisterForFolder))
                             CMenu.Items.Remove(RegisterForFolder);
@@ -326,7 +326,7 @@ namespace Days.ClientApplication
             MenuItem? mi = sender as MenuItem;
             if (mi == null || mi.Items.IsEmpty) return;
 
-            var VPGD = GD[LrdGlobalConst.ViewPageDlg] as LrdGlobalDataName.ViewPageDlg;
+            var VPGD = GD[LrdGlobalConst.ViewPage] as LrdGlobalDataName.ViewPageDlg;
             if (VPGD == null) return;
 
             foreach (var item in mi.Items)
@@ -347,7 +347,7 @@ namespace Days.ClientApplication
 
         private void OnSubmenuOpenedCC(object sender, RoutedEventArgs e)
         {
-            var VPGD = GD[LrdGlobalConst.ViewPageDlg] as LrdGlobalDataName.ViewPageDlg;
+            var VPGD = GD[LrdGlobalConst.ViewPage] as LrdGlobalDataName.ViewPageDlg;
             // Unchecked when no view-page settings exist.
             CCOnoff.IsChecked = VPGD?.ClosedCaption ?? false;
         }

@@ -53,14 +53,14 @@ namespace Days.ClientApplication
             {
                 #region 정상 메세지
 
-                case LrdCreateMessage.ALBUM_DEL:
+                case LrdCreateMessage.RemoveAlbumConfirm:
                     caption = Properties.Resources.RES_v03_strConfirm;
                     title = Properties.Resources.RES_strRemoveAlbum;
                     desc = Properties.Resources.RES_strRemoveAlbumDesc;
                     icon = System.Drawing.SystemIcons.Question;
                     button = MessageBoxButton.YesNo;
                     break;
-                case LrdCreateMessage.SMARTALBUM_DEL:
+                case LrdCreateMessage.RemoveSmartcatalogConfirm:
                     caption = Properties.Resources.RES_v03_strConfirm;
                     title = Properties.Resources.RES_strRemoveSmartAlbum;
                     desc = Properties.Resources.RES_strRemoveSmartAlbumDesc;
@@ -68,14 +68,14 @@ namespace Days.ClientApplication
                     button = MessageBoxButton.YesNo;
                     break;
 
-                case LrdCreateMessage.EJECT_FAIL:
+                case LrdCreateMessage.EjectError:
                     caption = Properties.Resources.RES_strError;
                     title = Properties.Resources.RES_v03_strEjectFail;
                     desc = Properties.Resources.RES_v03_strEjectFailDesc;
                     icon = System.Drawing.SystemIcons.Error;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.RENDITION_DEL:
+                case LrdCreateMessage.RemoveAssetConfirm:
                     // Only the exact marker "needWarningDup" in str adds the duplicate-delete
                     // warning and switches to the exclamation icon; any other value, including
                     // null, gives the question icon.
@@ -102,49 +102,49 @@ namespace Days.ClientApplication
                 // defaults.
                 case LrdCreateMessage.MEM_IMPORT_JSON:
                     break;
-                case LrdCreateMessage.IMPORT_FAIL:
+                case LrdCreateMessage.ImportNoSelectWarning:
                     caption = Properties.Resources.RES_strApplication;
                     title = Properties.Resources.RES_strWarning;
                     desc = Properties.Resources.RES_v02_strWaringNoImportItem;
                     icon = System.Drawing.SystemIcons.Information;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.STORYBOARD_NAME_WARNING:
+                case LrdCreateMessage.SaveSmartSearchNoNameWarning:
                     caption = Properties.Resources.RES_strWarning;
                     title = Properties.Resources.RES_v02_strWaringSmartName;
                     desc = Properties.Resources.RES_v02_strWaringSmartNameDesc;
                     icon = System.Drawing.SystemIcons.Information;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.PUSH_IMPORT_BUTTON:
+                case LrdCreateMessage.CopyRegInformation:
                     caption = Properties.Resources.RES_strWarning;
                     title = Properties.Resources.RES_v03_strCopyandReg;
                     desc = Properties.Resources.RES_v03_strImportAndRegister_warningDialog;
                     icon = System.Drawing.SystemIcons.Information;
                     button = MessageBoxButton.YesNo;
                     break;
-                case LrdCreateMessage.CANT_REG_MEMBER_WARNING:
+                case LrdCreateMessage.RegisterError:
                     caption = Properties.Resources.RES_strError;
                     title = Properties.Resources.RES_v03_strCannotReg;
                     desc = Properties.Resources.RES_v03_strCannotRegDesc;
                     icon = System.Drawing.SystemIcons.Error;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.THUMBNAIL_SAVE_ERROR:
+                case LrdCreateMessage.FcpxmlSaveError:
                     caption = Properties.Resources.RES_strError;
                     title = Properties.Resources.RES_strError; ;
                     desc = Properties.Resources.RES_v03_strSaveError;
                     icon = System.Drawing.SystemIcons.Error;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.MAINWINDOW_INIT_FAILED:
+                case LrdCreateMessage.WindowInitError:
                     caption = Properties.Resources.RES_strError;
                     title = Properties.Resources.RES_strErrorMainWindowInit; ;
                     desc = Properties.Resources.RES_strErrorMainWindowInitDesc;
                     icon = System.Drawing.SystemIcons.Error;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.WARNING_CREATE_ACCOUNT:
+                case LrdCreateMessage.SameAccountWarning:
                     caption = Properties.Resources.RES_strApplication;
                     title = Properties.Resources.RES_strError; ;
                     desc = Properties.Resources.RES_v03_strWarningCreateAccount;
@@ -162,7 +162,7 @@ namespace Days.ClientApplication
 
                 // Updates the retained box instead of building a new one, and returns null without
                 // showing anything; if no box is retained the call does nothing.
-                case LrdCreateMessage.BULKIMPORT_CONFIRM:
+                case LrdCreateMessage.BulkImport:
                     if (mbox != null)
                     {
                         mbox.SetCaption(Resources.RES_v03_strConfirm);
@@ -173,7 +173,7 @@ namespace Days.ClientApplication
                     }
                     return null;
 
-                case LrdCreateMessage.BULKIMPORT_EXIST:
+                case LrdCreateMessage.BulkImportExistImage:
                     if (mbox != null)
                     {
                         mbox.SetCaption(Resources.RES_v03_strConfirm);
@@ -184,14 +184,14 @@ namespace Days.ClientApplication
                     }
                     return null;
 
-                case LrdCreateMessage.BULKIMPORT_CANCEL_CONFIRM:
+                case LrdCreateMessage.CancelBulkImport:
                     caption = Resources.RES_v03_strConfirm;
                     title = Resources.RES_v03_strCancelBulkImportCaption;
                     desc = Resources.RES_v03_strCancelBulkImportDesc;
                     icon = System.Drawing.SystemIcons.Question;
                     button = MessageBoxButton.YesNo;
                     break;
-                case LrdCreateMessage.BULKIMPORT_FAIL:
+                case LrdCreateMessage.ErrorBulkImport:
                     // str must be non-null here or Split throws; it is expected as two
                     // comma-separated values, for example "3,10" giving the format arguments "3"
                     // and "10".
@@ -210,18 +210,18 @@ namespace Days.ClientApplication
                     // can be reused by the bulk import update cases.
                     isDisplay = false;
                     break;
-                case LrdCreateMessage.BULKIMPORT_OK_PROGRESS:
+                case LrdCreateMessage.BulkImportVerify:
                     caption = Resources.RES_v03_strConfirm;
                     title = Resources.RES_v03_strConfirming;
                     desc = Resources.RES_v03_strConfirmingDesc;
                     icon = System.Drawing.SystemIcons.Information;
                     // Only a Cancel button is offered and the OK button is disabled, so the user
                     // can only cancel while confirmation runs.
-                    button = MessageBoxButton.Cancel;
+                    button = MessageBoxButton.OKCancel;
                     okButtonEnable = false;
                     break;
 
-                case LrdCreateMessage.RENDITION_DUP_DEL:
+                case LrdCreateMessage.RemoveAssetConfirm_Imported:
                     String dupStrDup = null;
                     if (str == "needWarningDup")
                     {
@@ -281,12 +281,12 @@ namespace Days.ClientApplication
                     title = Resources.RES_v03_strConfirming;
                     desc = Resources.RES_v03_strConfirmingDesc;
                     icon = System.Drawing.SystemIcons.Information;
-                    button = MessageBoxButton.Cancel;
+                    button = MessageBoxButton.OKCancel;
                     // isDisplay stays true here, so the loading indicator starts only after Show
                     // returns, and mbox is then cleared.
                     progressLoadingShow = true;
                     break;
-                case LrdCreateMessage.BULKIMPORT_DELETE_QUEUE_ERROR:
+                case LrdCreateMessage.ErrorBulkImportDelete:
                     caption = Resources.RES_strError;
                     title = Resources.RES_v03_strErrorDeleteBulkImport;
                     // str is appended after a line break as the detail; a null str leaves only the
@@ -295,7 +295,7 @@ namespace Days.ClientApplication
                     icon = System.Drawing.SystemIcons.Error;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.BULKIMPORT_DELETE_FILE_ERROR:
+                case LrdCreateMessage.ErrorDeleteFiles:
                     caption = Resources.RES_strError;
                     title = Resources.RES_v03_strErrorDeleteBulkImport;
                     desc = Resources.RES_v03_strErrorDeleteFileDesc;
@@ -303,7 +303,7 @@ namespace Days.ClientApplication
                     button = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.EXIT_TRANSCODING_CONFIRM:
+                case LrdCreateMessage.ConfirmEndBrowser:
                     caption = Resources.RES_v03_strConfirm;
                     title = Resources.RES_v03_strConfirm;
                     // str is expected to name what is currently executing, placed between the
@@ -312,14 +312,14 @@ namespace Days.ClientApplication
                     icon = System.Drawing.SystemIcons.Question;
                     button = MessageBoxButton.YesNo;
                     break;
-                case LrdCreateMessage.SELECTED_RENDITION_NOTCONSISTENCY:
+                case LrdCreateMessage.OfflineRestoreWarning:
                     caption = Resources.RES_strWarning;
                     title = Resources.RES_strWarning;
                     desc = Resources.RES_v05_strWarningConsistency;
                     icon = System.Drawing.SystemIcons.Warning;
                     button = MessageBoxButton.YesNo;
                     break;
-                case LrdCreateMessage.IMPORT_ERROR:
+                case LrdCreateMessage.Warning:
                     caption = Resources.RES_strWarning;
                     title = Resources.RES_strWarning;
                     // The caller's str is the whole description; a null str gives an empty body.
@@ -327,35 +327,35 @@ namespace Days.ClientApplication
                     icon = System.Drawing.SystemIcons.Warning;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.EXT_ERROR:
+                case LrdCreateMessage.Error:
                     caption = Resources.RES_strError;
                     title = Resources.RES_strError;
                     desc = str;
                     icon = System.Drawing.SystemIcons.Error;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.CANT_UPLOAD_FORMAT:
+                case LrdCreateMessage.ErrorNotSupportVideoUpload:
                     caption = Resources.RES_strError;
                     title = Resources.RES_strError;
                     desc = Resources.RES_v07_strCannotUploadFromat;
                     icon = System.Drawing.SystemIcons.Error;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.IMPORT_USING_GEODATA:
+                case LrdCreateMessage.UsingEXIFGEOData:
                     caption = Resources.RES_strWarning;
                     title = Resources.RES_strWarning;
                     desc = Resources.RES_v07_strUsingGeoDataInExif;
                     icon = System.Drawing.SystemIcons.Warning;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.SUCCESS_DELETE_POLYGON:
+                case LrdCreateMessage.GPXDataDelete:
                     caption = Resources.RES_strApplication;
                     title = Resources.RES_v07_strDletedGpxInfo;
                     desc = "";
                     icon = System.Drawing.SystemIcons.Information;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.TAG_CREATE_SAME:
+                case LrdCreateMessage.ErrorSameTag:
                     caption = Resources.RES_strError;
                     title = Resources.RES_strTags;
                     desc = Resources.RES_v07_strThereSameNameTag;
@@ -363,7 +363,7 @@ namespace Days.ClientApplication
                     button = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.DESC_WARNING_MEM_DELETE:
+                case LrdCreateMessage.RemoveAssetConfirm_Duplicate:
                     caption = Resources.RES_strWarning;
                     title = Resources.RES_strRemoveFile;
                     desc = Resources.RES_v07_strWarningDeleteDup + Environment.NewLine + Resources.RES_strRemoveFileDesc2;
@@ -373,7 +373,7 @@ namespace Days.ClientApplication
 
                 #region 메타데이터 import
 
-                case LrdCreateMessage.DESC_WARNING_MEM_DELETE_2:
+                case LrdCreateMessage.EditDeleteWarning:
                     caption = Resources.RES_strWarning;
                     title = Resources.RES_v09_strDelete;
                     desc = Resources.RES_v09_strWarningDelete;
@@ -381,7 +381,7 @@ namespace Days.ClientApplication
                     button = MessageBoxButton.YesNo;
                     break;
 
-                case LrdCreateMessage.STORYBOARD_EXPORT_ERROR:
+                case LrdCreateMessage.ErrorNotSupportExport:
                     msgImport = new MessageBoxContent();
                     msgImport.caption = Resources.RES_strError;
                     msgImport.title = Resources.RES_v09_strNotExportSupport;
@@ -391,7 +391,7 @@ namespace Days.ClientApplication
                     msgImport.button = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.STORYBOARD_MEM_EXPORT_FAIL:
+                case LrdCreateMessage.ErrorExport:
                     msgImport = new MessageBoxContent();
                     msgImport.caption = Resources.RES_strError;
                     msgImport.title = Resources.RES_v09_strExportFail;
@@ -399,7 +399,7 @@ namespace Days.ClientApplication
                     msgImport.button = MessageBoxButton.OK;
                     break;
 
-                case LrdCreateMessage.REG_STORYBOARD_NUMBER:
+                case LrdCreateMessage.ErrorNumberOfSotryboard:
                     msgImport = new MessageBoxContent();
                     msgImport.caption = Resources.RES_strError;
 
@@ -411,7 +411,7 @@ namespace Days.ClientApplication
                     msgImport.button = MessageBoxButton.OK;
 
                     break;
-                case LrdCreateMessage.POPUP_ERROR:
+                case LrdCreateMessage.ErrorNumberInSotryboard:
                     msgImport = new MessageBoxContent();
                     msgImport.caption = Resources.RES_strError;
                     msgImport.title = Resources.RES_strError;
@@ -419,7 +419,7 @@ namespace Days.ClientApplication
                     msgImport.img = System.Drawing.SystemIcons.Error;
                     msgImport.button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.UNSUPPORTED:
+                case LrdCreateMessage.ErrorNoSupportFormat:
                     msgImport = new MessageBoxContent();
                     msgImport.caption = Resources.RES_strError;
                     msgImport.title = Resources.RES_v09_strNoSupport;
@@ -430,14 +430,14 @@ namespace Days.ClientApplication
                     break;
                 #endregion
                 #region 메타데이터 export
-                case LrdCreateMessage.METADATA_EXPORT_NET_ERROR:
+                case LrdCreateMessage.ErrorNetwork:
                     caption = Resources.RES_strError;
                     title = Resources.RES_v09_strNetworkError;
                     desc = "";
                     icon = System.Drawing.SystemIcons.Error;
                     button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.METADATA_FS_ERROR:
+                case LrdCreateMessage.ErrorStoryboareXMLExport:
                     caption = Resources.RES_strError;
                     title = Resources.RES_v09_strExportFail;
                     desc = str;
@@ -446,7 +446,7 @@ namespace Days.ClientApplication
                     break;
                 #endregion
                 #region 메타데이터 유지
-                case LrdCreateMessage.DEL_RENDITION_HISTORY:
+                case LrdCreateMessage.DeleteImporthistory:
                     caption = Resources.RES_v03_strConfirm;
                     title = Resources.RES_v09_strDelete;
                     desc = Resources.RES_v11_strWarningDeleteImportHistory;
@@ -454,7 +454,7 @@ namespace Days.ClientApplication
                     button = MessageBoxButton.YesNo;
                     break;
                 #endregion
-                case LrdCreateMessage.CONNECT_TO_PATENT:
+                case LrdCreateMessage.PatentDisplay:
                     msgImport = new MessageBoxContent();
                     msgImport.caption = Resources.RES_v160_strPatent;
                     msgImport.title = Resources.RES_v160_strPatentDesc;
@@ -464,7 +464,7 @@ namespace Days.ClientApplication
                     msgImport.linkURL = Resources.RES_v160_strPatentURL;
                     break;
               
-                case LrdCreateMessage.TRANSCODE_ERROR:
+                case LrdCreateMessage.ErrorXRETranscode:
                     msgImport = new MessageBoxContent();
                     msgImport.caption = Resources.RES_v171_strTranscodeError;
                     msgImport.title = Resources.RES_v171_strTranscodeError;
@@ -479,7 +479,7 @@ namespace Days.ClientApplication
                     msgImport.img = System.Drawing.SystemIcons.Error;
                     msgImport.button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.FRAMERATE_ERROR:
+                case LrdCreateMessage.ErrorCreateStoryboardBecauseFrameRate:
                     msgImport = new MessageBoxContent();
                     msgImport.caption = Resources.RES_v09_strCreateStoryboard;
                     msgImport.title = Resources.RES_v171_strErrorCreateStoryboardDueToFrameRate;
@@ -487,7 +487,7 @@ namespace Days.ClientApplication
                     msgImport.img = System.Drawing.SystemIcons.Error;
                     msgImport.button = MessageBoxButton.OK;
                     break;
-                case LrdCreateMessage.CONTINUERUN_FROM_CHORUS:
+                case LrdCreateMessage.AssetServerError:
                     caption = Resources.RES_strError;
                     title = Resources.RES_strError;
                     desc = Resources.RES_vX1_ERROR_CONNECTSERVICE + "\r\n Chorus Hub Asset Store\r\n" + Resources.RES_vX1_continueRun;

@@ -27,7 +27,7 @@ namespace Days.ClientApplication
 
         public LrdViewMode ViewMode
         {
-            get { return LrdViewMode.LrdViewMode_Thumbnail; }
+            get { return LrdViewMode.modeThumbnail; }
         }
 
         public int SelectedIndex { get => _SelectedIndex; set { _SelectedIndex = value; OnPropertyChanged(nameof(SelectedIndex)); } }
@@ -49,7 +49,7 @@ namespace Days.ClientApplication
         /// Holds the column whose header opened the selection. A new column is inserted right after
         /// it.
         /// </summary>
-        internal LrdDetailColumnID OpenedColumnID = LrdDetailColumnID.LrdDetail_InvalidID; //列項目選択画面開いた時の項目保存用
+        internal LrdDetailColumnID OpenedColumnID = LrdDetailColumnID.Null; //列項目選択画面開いた時の項目保存用
 
         /// <summary>
         /// This holds the text "true" or "false", not a bool.
@@ -105,13 +105,13 @@ namespace Days.ClientApplication
             List<LrdDetailColumnID> IDsSporcificInEx = null;
             // The device screen has no branch of its own, so it falls into the last branch
             // together with EDup.
-            if (detailSide == LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_Library)
+            if (detailSide == LrdDetail_CurrentSideBar.Library)
                 IDsSporcificInEx = ExceptLibrary;
-            else if (detailSide == LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_Trush)
+            else if (detailSide == LrdDetail_CurrentSideBar.Trash)
                 IDsSporcificInEx = ExceptTrash;
-            else if (detailSide == LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_Import)
+            else if (detailSide == LrdDetail_CurrentSideBar.Import)
                 IDsSporcificInEx = ExceptImport;
-            else if (detailSide == LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_Edit)
+            else if (detailSide == LrdDetail_CurrentSideBar.VideoEdit)
             {
                 IDsSporcificInEx = ExceptEdit;
             }
@@ -154,44 +154,44 @@ namespace Days.ClientApplication
 
         // サムネイルヘッダーで必要な項目
         internal List<LrdDetailColumnID> cIdDefault = new List<LrdDetailColumnID>(){
-            LrdDetailColumnID.LrdDetail_CThumbnail,
-            LrdDetailColumnID.LrdDetail_CClipName,
-            LrdDetailColumnID.LrdDetail_CRating,
-            LrdDetailColumnID.LrdDetail_CShootDate,
-            LrdDetailColumnID.LrdDetail_CDuration,
-            LrdDetailColumnID.LrdDetail_CModel,
-            LrdDetailColumnID.LrdDetail_CFilepath,
-            LrdDetailColumnID.LrdDetail_CSize,
+            LrdDetailColumnID.ThumbNail,
+            LrdDetailColumnID.ClipName,
+            LrdDetailColumnID.Favorite,
+            LrdDetailColumnID.TakenDate,
+            LrdDetailColumnID.Duration,
+            LrdDetailColumnID.Model,
+            LrdDetailColumnID.FilePath,
+            LrdDetailColumnID.FileSize,
         };
 
         internal List<LrdDetailColumnID> cIDDevice = new List<LrdDetailColumnID>(){
-            LrdDetailColumnID.LrdDetail_CCameraSetting,
-            LrdDetailColumnID.LrdDetail_CThumbnail,
-            LrdDetailColumnID.LrdDetail_CClipName,
-            LrdDetailColumnID.LrdDetail_CShootDate,
+            LrdDetailColumnID.CheckBox,
+            LrdDetailColumnID.ThumbNail,
+            LrdDetailColumnID.ClipName,
+            LrdDetailColumnID.TakenDate,
             LrdDetailColumnID.LrdDetail_CMeta,
-            LrdDetailColumnID.LrdDetail_CTimeCode,
-            LrdDetailColumnID.LrdDetail_CFilepath,
-            LrdDetailColumnID.LrdDetail_CFrameRate,
-            LrdDetailColumnID.LrdDetail_CExt,
-            LrdDetailColumnID.LrdDetail_CSize,
+            LrdDetailColumnID.StartTimecode,
+            LrdDetailColumnID.FilePath,
+            LrdDetailColumnID.FrameRate,
+            LrdDetailColumnID.Extension,
+            LrdDetailColumnID.FileSize,
         };
 
         internal List<LrdDetailColumnID> cIDDuplicate = new List<LrdDetailColumnID>(){
-            LrdDetailColumnID.LrdDetail_CCameraSetting,
-            LrdDetailColumnID.LrdDetail_CDupeIanoreRule,
-            LrdDetailColumnID.LrdDetail_CThumbnail,
-            LrdDetailColumnID.LrdDetail_CMediaType,
-            LrdDetailColumnID.LrdDetail_CClipName,
-            LrdDetailColumnID.LrdDetail_CShootDate,
-            LrdDetailColumnID.LrdDetail_CTimeCode,
-            LrdDetailColumnID.LrdDetail_CFilepath,
-            LrdDetailColumnID.LrdDetail_CSize,
+            LrdDetailColumnID.CheckBox,
+            LrdDetailColumnID.DupGroupID,
+            LrdDetailColumnID.ThumbNail,
+            LrdDetailColumnID.MediaType,
+            LrdDetailColumnID.ClipName,
+            LrdDetailColumnID.TakenDate,
+            LrdDetailColumnID.StartTimecode,
+            LrdDetailColumnID.FilePath,
+            LrdDetailColumnID.FileSize,
         };
 
         internal List<LrdDetailColumnID> cIDEdit = new List<LrdDetailColumnID>(){
-            LrdDetailColumnID.LrdDetail_EStartCut,
-            LrdDetailColumnID.LrdDetail_ECutDuration,
+            LrdDetailColumnID.EditThumbnail,
+            LrdDetailColumnID.EditClipDuration,
             LrdDetailColumnID.LrdDetail_CLibraryListNo,
         };
 
@@ -205,46 +205,46 @@ namespace Days.ClientApplication
             LrdDetailColumnID.LrdDetail_EAfterDuration,
             LrdDetailColumnID.LrdDetail_EBeforeCut,
             LrdDetailColumnID.LrdDetail_EBeforeDuration,
-            LrdDetailColumnID.LrdDetail_InvalidID,
+            LrdDetailColumnID.Null,
             LrdDetailColumnID.LrdDetail_CModeDupe,
             LrdDetailColumnID.LrdDetail_CNameFlagDupe,
             LrdDetailColumnID.LrdDetail_COrigActualDuration,
             LrdDetailColumnID.LrdDetail_CDurationBeforeEdit,
-            LrdDetailColumnID.LrdDetail_CColored,
+            LrdDetailColumnID.ClipColor,
         };
 
         // サムネイルヘッダーライブラリ画面で除外する項目
         private List<LrdDetailColumnID> ExceptLibrary = new List<LrdDetailColumnID>(){
-            LrdDetailColumnID.LrdDetail_EStartCut,
-            LrdDetailColumnID.LrdDetail_ECutDuration,
+            LrdDetailColumnID.EditThumbnail,
+            LrdDetailColumnID.EditClipDuration,
             LrdDetailColumnID.LrdDetail_CAngleOFView,
-            LrdDetailColumnID.LrdDetail_CThumbnailDeviceImport,
-            LrdDetailColumnID.LrdDetail_CDupeIanoreRule,
+            LrdDetailColumnID.HiddenClip,
+            LrdDetailColumnID.DupGroupID,
         };
 
         // サムネイルヘッダー ゴミ箱画面で除外する項目
         private List<LrdDetailColumnID> ExceptTrash = new List<LrdDetailColumnID>(){
-            LrdDetailColumnID.LrdDetail_EStartCut,
-            LrdDetailColumnID.LrdDetail_ECutDuration,
-            LrdDetailColumnID.LrdDetail_CThumbnailDeviceImport,
-            LrdDetailColumnID.LrdDetail_CDupeIanoreRule,
+            LrdDetailColumnID.EditThumbnail,
+            LrdDetailColumnID.EditClipDuration,
+            LrdDetailColumnID.HiddenClip,
+            LrdDetailColumnID.DupGroupID,
         };
 
         // サムネイルヘッダー インポート画面で除外する項目
         private List<LrdDetailColumnID> ExceptImport = new List<LrdDetailColumnID>(){
-            LrdDetailColumnID.LrdDetail_EStartCut,
-            LrdDetailColumnID.LrdDetail_ECutDuration,
-            LrdDetailColumnID.LrdDetail_CDupeIanoreRule,
+            LrdDetailColumnID.EditThumbnail,
+            LrdDetailColumnID.EditClipDuration,
+            LrdDetailColumnID.DupGroupID,
         };
 
 
         // サムネイルヘッダー 編集画面で除外する項目
         private List<LrdDetailColumnID> ExceptEdit = new List<LrdDetailColumnID>(){
             LrdDetailColumnID.LrdDetail_CAngleOFView,
-            LrdDetailColumnID.LrdDetail_CThumbnailDeviceImport,
-            LrdDetailColumnID.LrdDetail_CDuration,
-            LrdDetailColumnID.LrdDetail_CDupeIanoreRule,
-            LrdDetailColumnID.LrdDetail_CThumbnail,
+            LrdDetailColumnID.HiddenClip,
+            LrdDetailColumnID.Duration,
+            LrdDetailColumnID.DupGroupID,
+            LrdDetailColumnID.ThumbNail,
         };
 
         private ObservableCollection<MenuItemContextSet> _menuItem = new ObservableCollection<MenuItemContextSet>();
@@ -252,10 +252,10 @@ namespace Days.ClientApplication
 
         // 選択項目に存在しない場合の項目
         private List<LrdDetailColumnID> ExceptEDup = new List<LrdDetailColumnID>(){
-            LrdDetailColumnID.LrdDetail_EStartCut,
-            LrdDetailColumnID.LrdDetail_ECutDuration,
+            LrdDetailColumnID.EditThumbnail,
+            LrdDetailColumnID.EditClipDuration,
             LrdDetailColumnID.LrdDetail_CAngleOFView,
-            LrdDetailColumnID.LrdDetail_CThumbnailDeviceImport,
+            LrdDetailColumnID.HiddenClip,
         };
 
         internal List<MenuItemContextSet> addedMenuItem = new List<MenuItemContextSet>();
@@ -366,7 +366,7 @@ namespace Days.ClientApplication
         {
             // The stretching column is only sized on the edit task screen. On every other screen
             // the widths are left as they are.
-            if (CurrentSidebar != LrdCurrentSideBar.LrdCurrentSideBar_EditTask) return;
+            if (CurrentSidebar != LrdCurrentSideBar.VideoEdit) return;
             var actualWidth = ViewActualWidth.Value;
             // コレクション表示無はサムネイル0を無視
             if (actualWidth == 0) return;
@@ -380,7 +380,7 @@ namespace Days.ClientApplication
             {
                 // On the edit screen the EStartCut column is the thumbnail column. Its own width
                 // is left out of the sum because it is the one being computed.
-                if (item.Key == LrdDetailColumnID.LrdDetail_EStartCut)
+                if (item.Key == LrdDetailColumnID.EditThumbnail)
                 {
                     thumbColumn = item.Value;
                     continue;
@@ -427,7 +427,7 @@ namespace Days.ClientApplication
         {
 
             // The edit task screen never shows sort icons.
-            if (CurrentSidebar == LrdCurrentSideBar.LrdCurrentSideBar_EditTask) return;
+            if (CurrentSidebar == LrdCurrentSideBar.VideoEdit) return;
             // Bit 0x10000000 of the order value selects ascending. When it is clear the order is
             // treated as descending.
             int assentFlag = order & 0x10000000;
@@ -512,8 +512,8 @@ namespace Days.ClientApplication
 
                     // 列の幅は　既存で指定されているなら　その幅　指定がなければも指定するとき Noは1にする
                     double widthI = (item.Item2 == 0) ? detail.DefaultWidth : item.Item2;
-                    if (currentSidebar == LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_Edit &&
-                        item.Item1 == LrdDetailColumnID.LrdDetail_CClipName)
+                    if (currentSidebar == LrdDetail_CurrentSideBar.VideoEdit &&
+                        item.Item1 == LrdDetailColumnID.ClipName)
                     {
                         // On the edit screen the clip name column is narrowed to 100 when it would
                         // otherwise use its default width. A width saved by the user is kept.
@@ -566,20 +566,20 @@ namespace Days.ClientApplication
         internal LrdDetail_CurrentSideBar GetCurretnSidebarItemForDetail()
         {
             // 画面を押さえて、必要なサムネイルオブジェクトリストを表示する
-            LrdDetail_CurrentSideBar curretnSidebar = LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_Library;
+            LrdDetail_CurrentSideBar curretnSidebar = LrdDetail_CurrentSideBar.Library;
 
             // The device screen is reported only while a current device is set. Otherwise the
             // screen falls back to library.
-            if (CurrentSidebar == LrdCurrentSideBar.LrdCurrentSideBar_Device && GD[LrdGlobalConst.currentdeviceMp] != null)
-                curretnSidebar = LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_Device;
-            else if (CurrentSidebar == LrdCurrentSideBar.LrdCurrentSideBar_EDup)
-                curretnSidebar = LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_EDup;
-            else if (CurrentSidebar == LrdCurrentSideBar.LrdCurrentSideBar_EditTask)
-                curretnSidebar = LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_Edit;
-            else if (CurrentSidebar == LrdCurrentSideBar.LrdCurrentSideBar_Import)
-                curretnSidebar = LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_Import;
-            else if (CurrentSidebar == LrdCurrentSideBar.LrdCurrentSideBar_Trash)
-                curretnSidebar = LrdDetail_CurrentSideBar.LrdDetail_CurrentSideBar_Trush;
+            if (CurrentSidebar == LrdCurrentSideBar.FileSystem && GD[LrdGlobalConst.SelectedNode] != null)
+                curretnSidebar = LrdDetail_CurrentSideBar.System;
+            else if (CurrentSidebar == LrdCurrentSideBar.Duplicate)
+                curretnSidebar = LrdDetail_CurrentSideBar.Duplicate;
+            else if (CurrentSidebar == LrdCurrentSideBar.VideoEdit)
+                curretnSidebar = LrdDetail_CurrentSideBar.VideoEdit;
+            else if (CurrentSidebar == LrdCurrentSideBar.FileSystem)
+                curretnSidebar = LrdDetail_CurrentSideBar.Import;
+            else if (CurrentSidebar == LrdCurrentSideBar.Trash)
+                curretnSidebar = LrdDetail_CurrentSideBar.Trash;
             return curretnSidebar;
 
 
@@ -589,12 +589,12 @@ namespace Days.ClientApplication
             get
             {
                 // When no view mode is stored, the screen is treated as the library.
-                if (GD[LrdGlobalConst.CurrentViewMode] != null)
+                if (GD[LrdGlobalConst.CurrentSideBarItem] != null)
                 {
-                    return (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentViewMode];
+                    return (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem];
                 }
                 // 仮
-                else return LrdCurrentSideBar.LrdCurrentSideBar_Library;
+                else return LrdCurrentSideBar.All;
             }
         }
 
@@ -607,11 +607,11 @@ namespace Days.ClientApplication
                 // column.
                 if (GetOrderSetting != null)
                 {
-                    var main = GD[LrdGlobalConst.mainVM] as MainWindow_VM;
+                    var main = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
                     if (main != null)
                         return main.CheckOrderParameter(GetOrderSetting());
                 }
-                return LrdDetailColumnID.LrdDetail_InvalidID;
+                return LrdDetailColumnID.Null;
 
             }
         }
@@ -646,36 +646,36 @@ namespace Days.ClientApplication
                 item.IsChecked.Value = false;
 
             // 例外項目で最初から使用しない項目削除
-            if (CurrentSidebar != LrdCurrentSideBar.LrdCurrentSideBar_EditTask)
+            if (CurrentSidebar != LrdCurrentSideBar.VideoEdit)
             {
-                var properlyMenu = GetMenuItemFind(LrdDetailColumnID.LrdDetail_ECutDuration);
+                var properlyMenu = GetMenuItemFind(LrdDetailColumnID.EditClipDuration);
                 if (properlyMenu != null)
                     properlyMenu.Visibility.Value = System.Windows.Visibility.Collapsed;
 
-                properlyMenu = GetMenuItemFind(LrdDetailColumnID.LrdDetail_CDuration);
+                properlyMenu = GetMenuItemFind(LrdDetailColumnID.Duration);
                 if (properlyMenu != null)
                     properlyMenu.Visibility.Value = System.Windows.Visibility.Visible;
 
-                properlyMenu = GetMenuItemFind(LrdDetailColumnID.LrdDetail_EStartCut);
+                properlyMenu = GetMenuItemFind(LrdDetailColumnID.EditThumbnail);
                 if (properlyMenu != null)
                     properlyMenu.Visibility.Value = System.Windows.Visibility.Collapsed;
 
-                properlyMenu = GetMenuItemFind(LrdDetailColumnID.LrdDetail_CThumbnail);
+                properlyMenu = GetMenuItemFind(LrdDetailColumnID.ThumbNail);
                 if (properlyMenu != null)
                     properlyMenu.Visibility.Value = System.Windows.Visibility.Visible;
             }
             else
             {
                 // 編集画面
-                var properlyMenu = GetMenuItemFind(LrdDetailColumnID.LrdDetail_ECutDuration);
+                var properlyMenu = GetMenuItemFind(LrdDetailColumnID.EditClipDuration);
                 if (properlyMenu != null)
                     properlyMenu.Visibility.Value = System.Windows.Visibility.Visible;
 
-                properlyMenu = GetMenuItemFind(LrdDetailColumnID.LrdDetail_CDuration);
+                properlyMenu = GetMenuItemFind(LrdDetailColumnID.Duration);
                 if (properlyMenu != null)
                     properlyMenu.Visibility.Value = System.Windows.Visibility.Collapsed;
 
-                properlyMenu = GetMenuItemFind(LrdDetailColumnID.LrdDetail_EStartCut);
+                properlyMenu = GetMenuItemFind(LrdDetailColumnID.EditThumbnail);
                 if (properlyMenu != null)
                 {
                     properlyMenu.Visibility.Value = System.Windows.Visibility.Visible;
@@ -683,14 +683,14 @@ namespace Days.ClientApplication
                     properlyMenu.IsEnabled.Value = false;
                 }
 
-                properlyMenu = GetMenuItemFind(LrdDetailColumnID.LrdDetail_CThumbnail);
+                properlyMenu = GetMenuItemFind(LrdDetailColumnID.ThumbNail);
                 if (properlyMenu != null)
                     properlyMenu.Visibility.Value = System.Windows.Visibility.Collapsed;
             }
-            var properlyMenu2 = GetMenuItemFind(LrdDetailColumnID.LrdDetail_CDupeIanoreRule);
+            var properlyMenu2 = GetMenuItemFind(LrdDetailColumnID.DupGroupID);
             if (properlyMenu2 != null)
             {
-                if (CurrentSidebar != LrdCurrentSideBar.LrdCurrentSideBar_EDup)
+                if (CurrentSidebar != LrdCurrentSideBar.Duplicate)
                 {
                     properlyMenu2.Visibility.Value = System.Windows.Visibility.Collapsed;
                 }
@@ -716,7 +716,7 @@ namespace Days.ClientApplication
                     else
                     {
                         // サムネイルリストに無い場合は追加
-                        if (CurrentSidebar == LrdCurrentSideBar.LrdCurrentSideBar_Trash || CurrentSidebar == LrdCurrentSideBar.LrdCurrentSideBar_Import) { }
+                        if (CurrentSidebar == LrdCurrentSideBar.Trash || CurrentSidebar == LrdCurrentSideBar.FileSystem) { }
                         else if (item.Key == LrdDetailColumnID.LrdDetail_CAngleOFView)
                         {
                             continue;
@@ -724,7 +724,7 @@ namespace Days.ClientApplication
 
                         // The device-import thumbnail column only gets a menu item on the import
                         // screen.
-                        if ((CurrentSidebar != LrdCurrentSideBar.LrdCurrentSideBar_Import) && item.Key == LrdDetailColumnID.LrdDetail_CThumbnailDeviceImport)
+                        if ((CurrentSidebar != LrdCurrentSideBar.FileSystem) && item.Key == LrdDetailColumnID.HiddenClip)
                         {
                             continue;
                         }
@@ -737,7 +737,7 @@ namespace Days.ClientApplication
                         set.IsChecked.Value = true;
                         // These added items stay checked but disabled, so they cannot be removed
                         // through the menu.
-                        if (item.Key == LrdDetailColumnID.LrdDetail_EStartCut || item.Key == LrdDetailColumnID.LrdDetail_CDupeIanoreRule)
+                        if (item.Key == LrdDetailColumnID.EditThumbnail || item.Key == LrdDetailColumnID.DupGroupID)
                             set.IsEnabled.Value = false; // disable 追加分
                         addedMenuItem.Add(set);
                     }
@@ -747,7 +747,7 @@ namespace Days.ClientApplication
                 {
                     separatorMenuItem = new MenuItemContextSet();
                     separatorMenuItem.IsSeparator.Value = true;
-                    separatorMenuItem.Tag.Value = LrdDetailColumnID.LrdDetail_Separarator;
+                    separatorMenuItem.Tag.Value = LrdDetailColumnID.Separator;
                 }
 
                 // The separator and "Others" items are reused instances, so they are added only
@@ -759,7 +759,7 @@ namespace Days.ClientApplication
                 {
                     otherMenuItem = new MenuItemContextSet();
                     otherMenuItem.DisplayName.Value = Resources.RES_v120_strOthers;
-                    otherMenuItem.Tag.Value = LrdDetailColumnID.LrdDetail_Others;
+                    otherMenuItem.Tag.Value = LrdDetailColumnID.Other;
                 }
                 if (!menuItem.Contains(otherMenuItem))
                     addedMenuItem.Add(otherMenuItem); // その他の追加
@@ -774,25 +774,25 @@ namespace Days.ClientApplication
         private void CreateMenuList()
         {
             MenuItemCollection = new System.Collections.Generic.List<System.Tuple<LrdDetailColumnID, string>>() { 
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CDupeIanoreRule,Resources.RES_v07_strDuplicateID),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CThumbnail,Resources.RES_strThumbnail),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_EStartCut,Resources.RES_strThumbnail),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_ECutDuration,Resources.RES_v09_strClipDuration),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CClipName,Resources.RES_v03_strClipName),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CRating,Resources.RES_v03_strRating),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CShootDate,Resources.RES_strShootDate),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CDuration,Resources.RES_strDuration),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CMaker,Resources.RES_strMaker),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CModel,Resources.RES_strModel),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CArtist,Resources.RES_v02_strArtist),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CFilepath,Resources.RES_strFilePath),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CExt,Resources.RES_v03_strExt),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CSize,Resources.RES_strSize),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CFrameRate,Resources.RES_v03_strFrameRate),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CFrameSize,Resources.RES_v03_strFrameSize),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CGpsInfo,Resources.RES_strGPSInfo),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CTag,Resources.RES_strTags),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.LrdDetail_CComment,Resources.RES_strComment),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.DupGroupID,Resources.RES_v07_strDuplicateID),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.ThumbNail,Resources.RES_strThumbnail),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.EditThumbnail,Resources.RES_strThumbnail),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.EditClipDuration,Resources.RES_v09_strClipDuration),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.ClipName,Resources.RES_v03_strClipName),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.Favorite,Resources.RES_v03_strRating),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.TakenDate,Resources.RES_strShootDate),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.Duration,Resources.RES_strDuration),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.Maker,Resources.RES_strMaker),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.Model,Resources.RES_strModel),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.Creator,Resources.RES_v02_strArtist),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.FilePath,Resources.RES_strFilePath),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.Extension,Resources.RES_v03_strExt),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.FileSize,Resources.RES_strSize),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.FrameRate,Resources.RES_v03_strFrameRate),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.FrameSize,Resources.RES_v03_strFrameSize),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.gps,Resources.RES_strGPSInfo),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.Tags,Resources.RES_strTags),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.Comment,Resources.RES_strComment),
             };
         }
 
@@ -985,9 +985,9 @@ namespace Days.ClientApplication
             {
                 if (value == null) return "";
                 LrdWhiteBalanceOption option = (LrdWhiteBalanceOption)value;
-                if (option == LrdWhiteBalanceOption.LrdWhiteBalanceOption_AUTO)
+                if (option == LrdWhiteBalanceOption.LrdWhiteBalanceOption_Auto)
                     return Properties.Resources.RES_v120_strWhiteBalanceAuto;
-                else if (option == LrdWhiteBalanceOption.LrdWhiteBalanceOption_MANUAL)
+                else if (option == LrdWhiteBalanceOption.LrdWhiteBalanceOption_Manual)
                     return Properties.Resources.RES_v120_strWhiteBalanceManual;
                 else
                     return "";

@@ -61,13 +61,13 @@ namespace Days.ClientApplication
                 // The catalog option is offered only while the album or smart catalog side bar is
                 // current.
                 CatalogRadio.IsEnabled = true;
-                if (((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar]) != LrdCurrentSideBar.Album && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.SmartCatalog)
+                if (((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem]) != LrdCurrentSideBar.Album && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] != LrdCurrentSideBar.Smart)
                 {
                     CatalogRadio.IsEnabled = false;
                 }
                 
-                LrdAlbumID id = GD[LrdGlobalConst.SelectedAlbumID] as LrdAlbumID;
-                LrdSmartCatalogID SelectIDsc = GD[LrdGlobalConst.SelectedSmartCatalogID] as LrdSmartCatalogID;
+                LrdAlbumID id = GD[LrdGlobalConst.NowSelectedItemAlbumPane] as LrdAlbumID;
+                LrdSmartCatalogID SelectIDsc = GD[LrdGlobalConst.NowSelectedItemAlbumPane] as LrdSmartCatalogID;
 
                 if (id != null)
                 {
@@ -271,7 +271,7 @@ namespace Days.ClientApplication
             {
                 using (ILrdAssetCriteriaCreator db = GD.DB.GetAssetCriteriaCreator())
                 {
-                    LrdAlbumID id = GD[LrdGlobalConst.SelectedAlbumID] as LrdAlbumID;
+                    LrdAlbumID id = GD[LrdGlobalConst.NowSelectedItemAlbumPane] as LrdAlbumID;
                     // 検索範囲
                     if (FavoritesRadio.IsChecked == true)
                     {
@@ -286,7 +286,7 @@ namespace Days.ClientApplication
                         }
                         else
                         {
-                            LrdSmartCatalogID SelectIDsc = GD[LrdGlobalConst.SelectedSmartCatalogID] as LrdSmartCatalogID;
+                            LrdSmartCatalogID SelectIDsc = GD[LrdGlobalConst.NowSelectedItemAlbumPane] as LrdSmartCatalogID;
                             if (SelectIDsc != null)
                             {
                                 using (ILrdAssetSmartCatalog SmartCatalog = GD.DB.GetSmartCatalog(SelectIDsc))
@@ -300,7 +300,7 @@ namespace Days.ClientApplication
                     // non-display filter.
                     if (HiddenClips.IsChecked == false)
                     {
-                        criteriaForDisplay = db.NonDisplayFilter(ILrdAssetCriteriaCreator.NonDisplayFilterType.Normal);
+                        criteriaForDisplay = db.NonDisplayFilter(ILrdAssetCriteriaCreator.NonDisplayFilterType.NonDisplayFilterType_Display);
                     }
                     else
                     {

@@ -197,7 +197,7 @@ namespace Days.ClientApplication {
                             command.SetStoreFolder(outdir);
                             command.UIEnd += new UIEndHander(this.CopyEndForXml);
 
-                            (this.GD[LrdGlobalConst.g_pDBManager] as LrdOperationTask).addOperation(command, list.ToArray()); //Operationに入れる
+                            (this.GD[LrdGlobalConst.CopyQueue] as LrdOperationTask).addOperation(command, list.ToArray()); //Operationに入れる
                         }
 
                         this.comboSelection = rates[comboFrameRate.SelectedIndex];
@@ -280,7 +280,7 @@ namespace Days.ClientApplication {
                             }
                         }
                     }
-                    using (ILrdAssetIDVector ids = this.GD.DB.GetAssetIDs(albumCri, ILrdContentDB.AssetStateFilter.NonCMOutAsset)) {
+                    using (ILrdAssetIDVector ids = this.GD.DB.GetAssetIDs(albumCri, ILrdContentDB.AssetStateFilter.Normal)) {
                         foreach (var id in ids) {
                             // With copying off, the list stays empty, which tells DoExport to
                             // write the XML immediately.
@@ -358,7 +358,7 @@ namespace Days.ClientApplication {
 
                     Dictionary<string, string> dictAssetName = new Dictionary<string, string>(); //クリップ名の重複チェック
 
-                    using (ILrdAssetIDVector ids = this.GD.DB.GetAssetIDs(albumCri, ILrdContentDB.AssetStateFilter.NonCMOutAsset)) {
+                    using (ILrdAssetIDVector ids = this.GD.DB.GetAssetIDs(albumCri, ILrdContentDB.AssetStateFilter.Normal)) {
                         foreach (LrdAssetID id in ids) {
                             using (ILrdAssetReader reader = this.GD.DB.GetAssetReader(id)) {
                                 using (ILrdAsset asset = this.GD.DB.GetAsset(id)) {
@@ -381,7 +381,7 @@ namespace Days.ClientApplication {
 
                                             // 音声クリップの長さを決定する
                                             if (type1 != LrdAssetType.Audio) { // 音声以外
-                                                if (reader.GetClipType() == LrdClipType.Normal) {
+                                                if (reader.GetClipType() == LrdClipType.NormalClip) {
                                                     using (ILrdMediaAsset src = LrdMediaSourceResolver.CreateSource(DaysCore.ConvertFilePathToURI(originalpath))) {
                                                         if (src == null) {
                                                             // If the media cannot be opened, no clip element is
@@ -394,14 +394,14 @@ namespace Days.ClientApplication {
                                                                 continue;
                                                             }
                                                             switch (type1) {
-                                                            case LrdAssetType.Video:
+                                                            case LrdAssetType.Movie:
                                                                 using (ICtsVideoInfo vinfo = inSrc.GetVideoInfo()) {
                                                                     if (vinfo != null) {
                                                                         outpoint = vinfo.GetTotalFrames();
                                                                     }
                                                                 }
                                                                 break;
-                                                            case LrdAssetType.WAV:
+                                                            case LrdAssetType.Audio:
                                                                 using (ICtsAudioInfo aInfo = inSrc.GetAudioInfo()) {
                                                                     if (aInfo != null) {
                                                                         // The duration in frames is samples ÷ rate × fps,
@@ -428,7 +428,7 @@ namespace Days.ClientApplication {
                                             XmlElement media_element = doc.CreateElement("media");
                                             XmlNode media = clip.AppendChild(media_element);
                                             XmlNode trackKind = null;
-                                            if (type1 == LrdAssetType.WAV) {
+                                            if (type1 == LrdAssetType.Audio) {
                                                 XmlElement t = doc.CreateElement("audio");
                                                 trackKind = media.AppendChild(t);
                                             } else {
@@ -481,7 +481,7 @@ namespace Days.ClientApplication {
                                             XmlNode sourcetrack01 = clipitem.AppendChild(sourcetrack);
 
                                             XmlNode mediatype = doc.CreateNode(XmlNodeType.Element, "mediatype", "");
-                                            if (type1 == LrdAssetType.WAV) {
+                                            if (type1 == LrdAssetType.Audio) {
                                                 mediatype.InnerText = "audio";
                                             } else {
                                                 mediatype.InnerText = "video";
@@ -506,7 +506,7 @@ namespace Days.ClientApplication {
             } catch (ApplicationException) {
             } catch (IOException) {
                 //ディスク容量がない
-                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrMSG_PackingDataError, null, null);
+                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.FcpxmlSaveError, null, null);
             }
             finally {
                 // The catalogue id is disposed after a single export, so this object cannot export

@@ -213,7 +213,7 @@ namespace Days.ClientApplication
                     }
                     if (ee.Key == Key.Escape)
                     {
-                        MainWindow_VM vm = GD[LrdGlobalConst.MainWindowVM] as MainWindow_VM;
+                        MainWindow_VM vm = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
                         vm.CloseFullScreen();
                     }
                 }));
@@ -227,7 +227,7 @@ namespace Days.ClientApplication
                     {
                         if (to.Name != "PreviewPaneImage") return;
                     }
-                    MainWindow_VM vm = GD[LrdGlobalConst.MainWindowVM] as MainWindow_VM;
+                    MainWindow_VM vm = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
                     vm.CloseFullScreen();
                 }));
                 disRx.Add(mouseMoveRx.Subscribe(p => MouseOverRx(p)));
@@ -242,13 +242,13 @@ namespace Days.ClientApplication
                 }));
                 // The registrations are keyed by message name and removed by name in
                 // FullScreen_UnLoaded, so only one handler per name should be live at a time.
-                NotificationMessage.Instance.addRegister(NotifyMessageEnum.m2f_Favorite.ToString(),
+                NotificationMessage.Instance.addRegister(NotifyMessageEnum.Notify_UpdateAssetForCompFullscreen.ToString(),
                 (arg) =>
                 {
                     var aids = arg as List<LrdAssetID>;
                     vm.UpdateAssetProperteis(aids);
                 });
-                NotificationMessage.Instance.addRegister(NotifyMessageEnum.m2f_RotateChanged.ToString(),
+                NotificationMessage.Instance.addRegister(NotifyMessageEnum.Notify_UpdateAssetRotateForCompFullscreen.ToString(),
                                 mes =>
                                 {
                                     var aids = mes as List<ulong>;
@@ -270,8 +270,8 @@ namespace Days.ClientApplication
         }
         private void FullScreen_UnLoaded(object sener, RoutedEventArgs e)
         {
-            NotificationMessage.Instance.UnRegister(NotifyMessageEnum.m2f_Favorite.ToString());
-            NotificationMessage.Instance.UnRegister(NotifyMessageEnum.m2f_RotateChanged.ToString());
+            NotificationMessage.Instance.UnRegister(NotifyMessageEnum.Notify_UpdateAssetForCompFullscreen.ToString());
+            NotificationMessage.Instance.UnRegister(NotifyMessageEnum.Notify_UpdateAssetRotateForCompFullscreen.ToString());
             // The Rx subscriptions are disposed on unload. The main window's shared bindings
             // copied in the constructor are left in place.
             foreach (var dis in disRx) { dis?.Dispose(); }

@@ -86,7 +86,7 @@ namespace Days.ClientApplication
             if (Full2WindowState.Value == WindowState.Normal)
             {
                 Full2WindowState.Value = WindowState.Maximized;
-                var main = GD[LrdGlobalConst.MainWindowVM] as MainWindow_VM;
+                var main = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
                 if (!main.IsTopMostFullScreen) main.IsTopMostFullScreen = true;
                 UnderInit = true;
             }

@@ -42,7 +42,7 @@ namespace Days.ClientApplication
             
             // Assumes the main window VM is registered; a missing entry makes miniVM null and the
             // next line throws.
-            var miniVM = GD[LrdConstant.LrdGlobalConst.MainWindowVMName] as MainWindow_VM;
+            var miniVM = GD[LrdConstant.LrdGlobalConst.MainViewMode] as MainWindow_VM;
 
             var minPreviewImage = miniVM.GetPreviewImage();
 
@@ -50,7 +50,7 @@ namespace Days.ClientApplication
             // differs from the current preview.
             if (!tup.Item2)
                 if (minPreviewImage != tup.Item1)
-                    Days.LrdUtility.NotificationMessage.Instance.Send(LrdConstant.NotifyMessageEnum.FULLSCREEN_SELECT_LIST_CHANGE.ToString(), tup.Item1);
+                    Days.LrdUtility.NotificationMessage.Instance.Send(LrdConstant.NotifyMessageEnum.Notify_SetSelectedImageFile.ToString(), tup.Item1);
         }
         internal POINT StartPos;
         /// <summary>

@@ -159,13 +159,13 @@ namespace Days.ClientApplication
                 {
                     using (var idVec = media.GetMetadataIdList())
                     {
-                        var gpsLocationData = media.GetMetadata(CtsMetaDataId.CtsMetaData_GpsLocation);
+                        var gpsLocationData = media.GetMetadata(CtsMetaDataId.CtsMetaDataId_GPSLocation);
                         if (gpsLocationData is not null)
                         {
                             dLocation = gpsLocationData.GetArrayDouble();
                         }
 
-                        var gpsLocationDeg = media.GetMetadata(CtsMetaDataId.CtsMetaData_GpsLocationDeg);
+                        var gpsLocationDeg = media.GetMetadata(CtsMetaDataId.CtsMetaDataId_GpsLocationDeg);
                         if (gpsLocationDeg is not null)
                         {
                             var degreesArray = gpsLocationDeg.GetArrayDouble();
@@ -187,7 +187,7 @@ namespace Days.ClientApplication
                                 {
                                     case CtsMetaDataType.CtsMetaDataType_String:
                                         // These string ids are left out of the property list.
-                                        if (id == CtsMetaDataId.CtsMetaData_ISO8601UTCTime || id == CtsMetaDataId.CtsMetaData_HasAudio)
+                                        if (id == CtsMetaDataId.CtsMetaDataId_ISO8601UTCTime || id == CtsMetaDataId.CtsMetaDataId_HasAudio)
                                             continue;
 
                                         if (!string.IsNullOrEmpty(metaData.pszName))
@@ -199,9 +199,9 @@ namespace Days.ClientApplication
                                     case CtsMetaDataType.CtsMetaDataType_UInt16:
                                         // These GPS values are left out even when they have a
                                         // name.
-                                        if (id == CtsMetaDataId.CtsMetaData_GpsAltitude ||
-                                            id == CtsMetaDataId.CtsMetaData_GpsLocationAge ||
-                                            id == CtsMetaDataId.CtsMetaData_GpsSpeed)
+                                        if (id == CtsMetaDataId.CtsMetaDataId_Altitude ||
+                                            id == CtsMetaDataId.CtsMetaDataId_GpsLocationAge ||
+                                            id == CtsMetaDataId.CtsMetaDataId_GpsSpeed)
                                             continue;
 
                                         if (!string.IsNullOrEmpty(metaData.pszName))
@@ -215,7 +215,7 @@ namespace Days.ClientApplication
                                         {
                                             // The camera model is written in hex, for example 1234
                                             // becomes "4D2".
-                                            if ((int)id == (int)CtsMetaDataId.CtsMetaData_CameraModel)
+                                            if ((int)id == (int)CtsMetaDataId.CtsMetaDataId_DeviceModelName)
                                             {
                                                 ret.Add(new iProperty(metaData.pszName, metaData.GetUInt32().ToString("X")));
 
@@ -228,8 +228,8 @@ namespace Days.ClientApplication
                                     case CtsMetaDataType.CtsMetaDataType_Fraction:
 
                                         //フレームレート
-                                        if (CtsMetaDataId.CtsMetaData_CaptureFrameRate == id ||  //リアルタイム動画フレームレート
-                                            CtsMetaDataId.CtsMetaData_VideoFrameRate == id)     //動画フレームレート
+                                        if (CtsMetaDataId.CtsMetaDataId_CaptureFrameRate == id ||  //リアルタイム動画フレームレート
+                                            CtsMetaDataId.CtsMetaDataId_FrameRate == id)     //動画フレームレート
                                         {
                                             if (!string.IsNullOrEmpty(metaData.pszName))
                                             {
@@ -239,7 +239,7 @@ namespace Days.ClientApplication
                                                 ret.Add(new iProperty(metaData.pszName, ((double)var.nNumerator / (double)var.nDenominator).ToString("0.000")));
                                             }
                                         }
-                                        else if (CtsMetaDataId.CtsMetaData_PixelAspectRatio == id)
+                                        else if (CtsMetaDataId.CtsMetaDataId_PixelAspect == id)
                                         {
                                             if (!string.IsNullOrEmpty(metaData.pszName))
                                             {
@@ -251,7 +251,7 @@ namespace Days.ClientApplication
                                         }
                                         break;
 
-                                    case CtsMetaDataType.CtsMetaDataType_Rational:
+                                    case CtsMetaDataType.CtsMetaDataType_UFraction:
                                         break;
 
                                     case CtsMetaDataType.CtsMetaDataType_Int16:
@@ -279,13 +279,13 @@ namespace Days.ClientApplication
 
                                         break;
 
-                                    case CtsMetaDataType.CtsMetaDataType_Size:
+                                    case CtsMetaDataType.CtsMetaDataType_SIZE:
                                         // Only an unnamed size entry for the image width is shown,
                                         // under the frame-size resource label.
                                         if (string.IsNullOrEmpty(metaData.pszName))
                                         {
                                             //解像度
-                                            if (metaData.id == CtsMetaDataId.CtsMetaData_ImageWidth)
+                                            if (metaData.id == CtsMetaDataId.CtsMetaDataId_FrameSize)
                                             {
                                                 var var = metaData.GetSIZE();
                                                 ret.Add(new iProperty(global::JalveRio.Properties.Resources.RES_strFrameSize, var.cx.ToString() + " x " + var.cy.ToString()));
@@ -301,8 +301,8 @@ namespace Days.ClientApplication
                                         if (!string.IsNullOrEmpty(sttc))
                                         {
                                             string name = null;
-                                            if ((int)id == (int)CtsMetaDataId.CtsMetaData_TimeCodeStart) name = global::JalveRio.Properties.Resources.RES_strStartTimeCode;
-                                            else if ((int)id == (int)CtsMetaDataId.CtsMetaData_TimeCodeEnd) name = global::JalveRio.Properties.Resources.RES_strEndTimeCode;
+                                            if ((int)id == (int)CtsMetaDataId.CtsMetaDataId_StartTimeCode) name = global::JalveRio.Properties.Resources.RES_strStartTimeCode;
+                                            else if ((int)id == (int)CtsMetaDataId.CtsMetaDataId_EndTimeCode) name = global::JalveRio.Properties.Resources.RES_strEndTimeCode;
                                             if (!string.IsNullOrEmpty(name))
                                             {
                                                 ret.Add(new iProperty(name, sttc));
@@ -323,7 +323,7 @@ namespace Days.ClientApplication
                                         //フラッシュ使用状況
                                         break;
 
-                                    case CtsMetaDataType.CtsMetaDataType_Blob:
+                                    case CtsMetaDataType.CtsMetaDataType_Binary:
                                         //画像(-転送フレームなど)
                                         break;
 
@@ -339,7 +339,7 @@ namespace Days.ClientApplication
                     try
                     {
                         // The video stream format is added only for movie assets.
-                        if (asset.GetAssetType() == LrdAssetType.LrdAssetTypeMovie)
+                        if (asset.GetAssetType() == LrdAssetType.Movie)
                         {
                             using (var vInfo = media.GetVideoInfo())
                             {
@@ -365,7 +365,7 @@ namespace Days.ClientApplication
                     double longitude = dLocation[1];
 
                     // Position lines are added only for voice and movie assets.
-                    if (asset.GetAssetType() == LrdAssetType.LrdAssetTypeVoice || asset.GetAssetType() == LrdAssetType.LrdAssetTypeMovie)
+                    if (asset.GetAssetType() == LrdAssetType.Audio || asset.GetAssetType() == LrdAssetType.Movie)
                     {
                         string key = global::JalveRio.Properties.Resources.RES_strLatitude;
                         string val = global::JalveRio.Properties.Resources.RES_strLongitude;

@@ -432,7 +432,7 @@ namespace Days.ClientApplication
 
                 if (sidebar == LrdDetail_CurrentSideBar.Dlg)
                 {
-                    if ((LrdDetailColumnID)ch.Tag == LrdDetailColumnID.Name)
+                    if ((LrdDetailColumnID)ch.Tag == LrdDetailColumnID.FileName)
                     {
                         // In the Dlg sidebar a Name column with no saved width starts at 100.
                         if (pair2.Value.updatedWidth == 0)
@@ -506,7 +506,7 @@ namespace Days.ClientApplication
 
             if (sidebar == LrdDetail_CurrentSideBar.Dlg)
             {
-                if ((LrdDetailColumnID)ch.Tag == LrdDetailColumnID.ClipType)
+                if ((LrdDetailColumnID)ch.Tag == LrdDetailColumnID.MediaType)
                     col.DisplayMemberBinding = new Binding("editItem.clipMediaType") { Converter = new MediaTypeString() };
             }
 
@@ -528,7 +528,7 @@ namespace Days.ClientApplication
                         // ドラッグされて、カラム名の処理
                         if (header?.IsMouseOver ?? false)
                         {
-                            if (LrdDetailColumnID.Edit == GetID(column))
+                            if (LrdDetailColumnID.EditSettings == GetID(column))
                             {
                                 column.Width = 0;
                             }
@@ -616,7 +616,7 @@ namespace Days.ClientApplication
             // サムネイルセルは取得分だけ
             if (thumbWidth != null)
             {
-                if (LrdDetailColumnID.Edit == GetID(thumbWidth))
+                if (LrdDetailColumnID.EditSettings == GetID(thumbWidth))
                 {
                     // When the next column is Edit, the EditThumbnailPath column is resized
                     // instead, and its width is taken out of the total.

@@ -106,7 +106,7 @@ namespace Days.ClientApplication
                 this.tsk_s = GD.TaskStart(tf?.StartNew(new Action<object>(a =>
                 {
                     string text = (string)a;
-                    var _media = GD[LrdGlobalConst.CoreMediaControler] as IGarsavelMediaController;
+                    var _media = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                     if (_media == null) return;
                     using (IGarsavelStoryboardCriteriaCreator _creator = _media.GetStoryboardCriteriaCreator())
                     using (IGarsavelStoryboardCriteria dateCriteria = _creator.BetweenLastWriteDate((int)Start.Year, (int)Start.Month, (int)Start.Day, (int)End.Year, (int)End.Month, (int)End.Day))

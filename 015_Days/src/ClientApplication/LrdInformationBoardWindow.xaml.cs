@@ -124,10 +124,10 @@ namespace Days.ClientApplication
         await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
         {
           //GDにお知らせボードの設定情報あり？
-          if (GD[LrdGlobalConst.GD_LAYOUT_SETTING_STRING] != null)
+          if (GD[LrdGlobalConst.LayoutSetting] != null)
           {
             //レイアウト設定を取得。
-            LayoutSetting setting = GD[LrdGlobalConst.GD_LAYOUT_SETTING_STRING] as LayoutSetting;
+            LayoutSetting setting = GD[LrdGlobalConst.LayoutSetting] as LayoutSetting;
             if (setting != null)
             {
               //i情報
@@ -217,10 +217,10 @@ namespace Days.ClientApplication
 
     private void Infomation_Uncheck(object sender, RoutedEventArgs e)
     {
-      if (GD[LrdGlobalConst.GD_LAYOUT_SETTING_STRING] == null)
+      if (GD[LrdGlobalConst.LayoutSetting] == null)
         return;
 
-      LayoutSetting setting = GD[LrdGlobalConst.GD_LAYOUT_SETTING_STRING] as LayoutSetting;
+      LayoutSetting setting = GD[LrdGlobalConst.LayoutSetting] as LayoutSetting;
       if (setting == null)
         return;
       setting.InformationCheck = false;
@@ -228,10 +228,10 @@ namespace Days.ClientApplication
 
     private void Information_Check(object sender, RoutedEventArgs e)
     {
-      if (GD[LrdGlobalConst.GD_LAYOUT_SETTING_STRING] == null)
+      if (GD[LrdGlobalConst.LayoutSetting] == null)
         return;
 
-      LayoutSetting setting = GD[LrdGlobalConst.GD_LAYOUT_SETTING_STRING] as LayoutSetting;
+      LayoutSetting setting = GD[LrdGlobalConst.LayoutSetting] as LayoutSetting;
       if (setting == null)
         return;
       setting.InformationCheck = true;

@@ -46,13 +46,13 @@ namespace Days.ClientApplication
 
             switch(i)
             {
-                case LrdViewRowDefine.SmartSearchImportBarRow:
+                case LrdViewRowDefine.ImportBar:
                     return (ImportBarHeight == 0) ? false : true;
-                case LrdViewRowDefine.SmartSearchBarRow:
+                case LrdViewRowDefine.SmartSearchBar:
                     return (SmartSearchBarHeight == 0) ? false : true;
-                case LrdViewRowDefine.ImportSmartSearchBarRow:
+                case LrdViewRowDefine.ImportSearchBar:
                     return (ImportSearchBarHeight == 0) ? false : true;
-                case LrdViewRowDefine.DuplicateCheckBarRow:
+                case LrdViewRowDefine.DuplicateBar:
                     return (DuplicateBarHeight == 0) ? false : true;
                 default:
                     return true;

@@ -24,7 +24,7 @@ namespace Days.ClientApplication
         {
             // The view model is read once at construction, so the registry must already hold it
             // under key_vm when this view is created.
-            var mwvm = LrdGlobalData.GetInstance()[LrdGlobalConst.key_vm] as MainWindow_VM;
+            var mwvm = LrdGlobalData.GetInstance()[LrdGlobalConst.MainViewMode] as MainWindow_VM;
 
             // ロードイベントを受けた際の処理
             var loaded = Observable.FromEvent<RoutedEventHandler, RoutedEventArgs>(

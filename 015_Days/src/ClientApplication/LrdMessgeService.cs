@@ -76,7 +76,7 @@ namespace Days.ClientApplication
 
         private async void WaitTask()
         {
-            var port = EHServiceUtility.EHServiceUtil.GetServicePortSetting(serviceEnum.SpAdminService);
+            var port = EHServiceUtility.EHServiceUtil.GetServicePortSetting(serviceEnum.Message);
 
             string url = $"http://localhost:{port}/edius-hub/message/v1/messages/gv?subject=com.gv.lansadex.to.{process}&timeout=5000&sequence=";
 
@@ -150,7 +150,7 @@ namespace Days.ClientApplication
         {
             if (p.key != "RequestChangeRestoreOfflineAssetsTarget") return;
 
-            NotificationMessage.Instance.Send(NotifyMessageEnum.RequestChangeRestoreOfflineAssetsTarget.ToString(), p);
+            NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_RequestChangeRestoreOfflineAssetsTarget.ToString(), p);
 
         }
 
@@ -158,7 +158,7 @@ namespace Days.ClientApplication
         public void RequestChangeTargetPath(keyValue p)
         {
             if (p.key != "RequestChangeTargetPath") return;
-            NotificationMessage.Instance.Send(NotifyMessageEnum.RequestChangeTargetPath.ToString(), p);
+            NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_RequestChangeTargetPath.ToString(), p);
 
         }
 
@@ -166,7 +166,7 @@ namespace Days.ClientApplication
         {
             if (p.key != "RequestStartRestoreAssets") return;
 
-            NotificationMessage.Instance.Send(NotifyMessageEnum.RequestStartRestoreAssets.ToString(), p);
+            NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_RequestStartRestoreAssets.ToString(), p);
 
         }
 
@@ -175,7 +175,7 @@ namespace Days.ClientApplication
         {
             if (p2.key == "RegisterFile")
             {
-                NotificationMessage.Instance.Send(NotifyMessageEnum.RegisterFileList.ToString(), p2.value);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_RegisterFile.ToString(), p2.value);
             }
         }
 
@@ -220,19 +220,19 @@ namespace Days.ClientApplication
                         NotificationMessage.Instance.Send(NotifyMessageEnum.HighlightClear.ToString());
 
                         // 配置編集専用表示用
-                        NotificationMessage.Instance.Send(NotifyMessageEnum.PropertyWindowSelected.ToString(), selected);
+                        NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetPropertyID.ToString(), selected);
                         return;
                     }
 
                     // WebViewState経由で通知する。
-                    var mainVM = LrdGlobalData.GetInstance()[LrdGlobalData.Index_MainVM] as MainWindow_VM;
+                    var mainVM = LrdGlobalData.GetInstance()[LrdGlobalConst.MainViewMode] as MainWindow_VM;
                     mainVM?.WebViewState.newSetSelectedItem(selectFile);
 
                     // プロパティのリフレッシュ
-                    NotificationMessage.Instance.Send(NotifyMessageEnum.PropertyWindowUpdate.ToString(), selectFile);
+                    NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetSelectedImageFile.ToString(), selectFile);
 
                     // 配置編集専用表示用
-                    NotificationMessage.Instance.Send(NotifyMessageEnum.PropertyWindowSelected.ToString(), selected);
+                    NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetPropertyID.ToString(), selected);
 
                 }
                 catch
@@ -266,7 +266,7 @@ namespace Days.ClientApplication
 
                 });
 
-                NotificationMessage.Instance.Send(NotifyMessageEnum.PropertyWindowSelectAssetList.ToString(), selectAssetList);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_FullScreenHTML.ToString(), selectAssetList);
 
             }
         }
@@ -278,7 +278,7 @@ namespace Days.ClientApplication
             if (p2.key == "SetMarkerInfo")
             {
                 var set = JsonConvert.DeserializeObject<markerInfos>(p2.value);
-                NotificationMessage.Instance.Send(NotifyMessageEnum.LansadexMarkerSet.ToString(), set);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetMarker.ToString(), set);
             }
         }
 
@@ -287,7 +287,7 @@ namespace Days.ClientApplication
             if (p2.key == "SelectionMarker")
             {
                 var set = JsonConvert.DeserializeObject<markerInfo>(p2.value);
-                NotificationMessage.Instance.Send(NotifyMessageEnum.LansadexMarkerSelected.ToString(), set);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SelectionMarker.ToString(), set);
             }
         }
 
@@ -297,7 +297,7 @@ namespace Days.ClientApplication
             {
                 var set = JsonConvert.DeserializeObject<markerInfo>(p2.value);
 
-                NotificationMessage.Instance.Send(NotifyMessageEnum.LansadexMarkerUpdate.ToString(), set);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_UpdateMarker.ToString(), set);
             }
         }
         public void ChangeMarkerId(keyValue p2)
@@ -305,7 +305,7 @@ namespace Days.ClientApplication
             if (p2.key == "ChangeMarkerId")
             {
                 var set = JsonConvert.DeserializeObject<markerIdChange>(p2.value);
-                NotificationMessage.Instance.Send(NotifyMessageEnum.LansadexMarkerIdChange.ToString(), set);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_UpdateMarkerId.ToString(), set);
             }
 
         }
@@ -342,7 +342,7 @@ namespace Days.ClientApplication
             {
                 dynamic keydown = JsonConvert.DeserializeObject(p2.value);
 
-                NotificationMessage.Instance.Send(NotifyMessageEnum.InMyKeyDownMethod.ToString(), keydown["keydown"].Value);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_KeyDown.ToString(), keydown["keydown"].Value);
             }
         }
 
@@ -354,7 +354,7 @@ namespace Days.ClientApplication
             {
                 var selected = JsonConvert.DeserializeObject<selectAssetItem>(p2.value);
 
-                NotificationMessage.Instance.Send(NotifyMessageEnum.PreviewMove.ToString(), selected.path);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_DblClickFromBrowser.ToString(), selected.path);
 
             }
         }
@@ -365,7 +365,7 @@ namespace Days.ClientApplication
             {
                 var selected = JsonConvert.DeserializeObject<selectAssetItem>(p2.value);
 
-                NotificationMessage.Instance.Send(NotifyMessageEnum.SelectedAssetPreview.ToString(), selected.path);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_Preview.ToString(), selected.path);
 
             }
         }
@@ -375,7 +375,7 @@ namespace Days.ClientApplication
             if (p2.key == "ChangeSort")
             {
                 dynamic sorted = JsonConvert.DeserializeObject(p2.value);
-                NotificationMessage.Instance.Send(NotifyMessageEnum.ChangeOrder.ToString(), sorted);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_ChangeSort.ToString(), sorted);
             }
         }
 
@@ -406,7 +406,7 @@ namespace Days.ClientApplication
                 }
                 catch (Exception e)
                 {
-                    NotificationMessage.Instance.Send(NotifyMessageEnum.LansadexMessage.ToString(), e.Message);
+                    NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_ShowErrorDialog.ToString(), e.Message);
                 }
             }
         }
@@ -454,7 +454,7 @@ namespace Days.ClientApplication
                 }
                 catch (Exception e)
                 {
-                    NotificationMessage.Instance.Send(NotifyMessageEnum.LansadexMessage.ToString(), e.Message);
+                    NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_ShowErrorDialog.ToString(), e.Message);
                 }
             }
         }
@@ -465,9 +465,9 @@ namespace Days.ClientApplication
                 try
                 {
                     SelectedNodeType info = (JsonConvert.DeserializeObject<SelectedNodeType>(p2.value));
-                    NotificationMessage.Instance.Send(NotifyMessageEnum.LansadexPreviewVisible.ToString(), info);
+                    NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SortMenuDisable.ToString(), info);
 
-                    NotificationMessage.Instance.Send(NotifyMessageEnum.PropertyWindowSelectedNodeType.ToString(), info);
+                    NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_NodeSelected.ToString(), info);
                 }
                 catch
                 {
@@ -505,7 +505,7 @@ namespace Days.ClientApplication
             if (p.key == "UploadFiles")
             {
                 var res = JsonConvert.DeserializeObject<AssetIds>(p.value);
-                NotificationMessage.Instance.Send(NotifyMessageEnum.UploadFiles.ToString(), res);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_UploadFiles.ToString(), res);
             }
         }
         public void CopyFilesToFolder(keyValue p)
@@ -513,7 +513,7 @@ namespace Days.ClientApplication
             if (p.key == "CopyFilesToFolder")
             {
                 var res = JsonConvert.DeserializeObject<AssetIds>(p.value);
-                NotificationMessage.Instance.Send(NotifyMessageEnum.CopyFilesToFolder.ToString(), res);
+                NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_CopyToFolder.ToString(), res);
             }
         }
 
@@ -553,7 +553,7 @@ namespace Days.ClientApplication
             {
                 var info = JsonConvert.DeserializeObject<SetCurrentCatalogInfo>(p.value);
 
-                var mainVM = LrdGlobalData.GetInstance()[LrdGlobalData.Index_MainVM] as MainWindow_VM;
+                var mainVM = LrdGlobalData.GetInstance()[LrdGlobalConst.MainViewMode] as MainWindow_VM;
 
                 //  キャタログIDを設定する。
 
@@ -561,13 +561,13 @@ namespace Days.ClientApplication
 
                 LrdSerialize Serialize = new LrdSerialize();
 
-                var layoutSetting = GD[LrdGlobalData.Index_App_LayoutSetting] as LayoutSetting;
+                var layoutSetting = GD[LrdGlobalConst.LayoutSetting] as LayoutSetting;
 
                 if (info.first.HasValue  &&  info.rows.HasValue)
                     layoutSetting.LastOpenFolderId = $"{info.CatalogId}:{info.first}:{info.rows}";
 
                 // 最後のフォルダーを変更する
-                ((LayoutSetting)GD[LrdGlobalData.Index_App_LayoutSetting]).LastOpenFolder = new string[] { layoutSetting.LastOpenFolderId, mainVM.TabInfo[mainVM.TabSelectItemFromCode.Value] };
+                ((LayoutSetting)GD[LrdGlobalConst.LayoutSetting]).LastOpenFolder = new string[] { layoutSetting.LastOpenFolderId, mainVM.TabInfo[mainVM.TabSelectItemFromCode.Value] };
                 Serialize.SaveXml();
             }
         }
@@ -695,7 +695,7 @@ namespace Days.ClientApplication
                 }
                 catch (Exception e)
                 {
-                    NotificationMessage.Instance.Send(NotifyMessageEnum.LansadexMessage.ToString(), e.Message);
+                    NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_ShowErrorDialog.ToString(), e.Message);
                 }
 
             }
@@ -727,7 +727,7 @@ namespace Days.ClientApplication
 
         public void sendMessageService(string _key, string _value)
         {
-            msgServicePort = (msgServicePort == 0) ? EHServiceUtility.EHServiceUtil.GetServicePortSetting(serviceEnum.SpAdminService) : msgServicePort;
+            msgServicePort = (msgServicePort == 0) ? EHServiceUtility.EHServiceUtil.GetServicePortSetting(serviceEnum.Message) : msgServicePort;
 
             var url = string.Format(msgEndPoint, msgServicePort.ToString(), "gv", "com.gv.lansadex.from." + process);
 
@@ -748,7 +748,7 @@ namespace Days.ClientApplication
 
         public void sendMessageService2(string _key, string _value,string processNo)
         {
-            msgServicePort = (msgServicePort == 0) ? EHServiceUtility.EHServiceUtil.GetServicePortSetting(serviceEnum.SpAdminService) : msgServicePort;
+            msgServicePort = (msgServicePort == 0) ? EHServiceUtility.EHServiceUtil.GetServicePortSetting(serviceEnum.Message) : msgServicePort;
 
             var url = string.Format(msgEndPoint, msgServicePort.ToString(), "gv", "com.gv.lansadex.to." + processNo);
 

@@ -456,7 +456,7 @@ namespace Days.ClientApplication
                 foreach (var bgm in clipPos.Item2)
                 {
                     var col = bgmseg_color;
-                    if (bgm.Item1 == LrdStoryboardBGMSegmentType.Interval)
+                    if (bgm.Item1 == LrdStoryboardBGMSegmentType.LrdStoryboardBGMSegmentType_Empty)
                         col = new SolidColorBrush(Colors.Transparent);
 
                     var rec = new Rectangle
@@ -597,7 +597,7 @@ namespace Days.ClientApplication
                 // Each call takes a new generation number. After the await, and between batches,
                 // an older call stops, so only the latest rebuild fills markerGrid.
                 generation = ++_setMarkerFrameGeneration;
-                var mode = (LrdViewTabMode)GD[LrdGlobalConst.KeyViewTabMode];
+                var mode = (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode];
                 vm.IsEnableValueInOut.Value = (mode == LrdViewTabMode.Editor);
                 SetInOutPointFrame(mode);
 

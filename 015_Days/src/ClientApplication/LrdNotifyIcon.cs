@@ -292,8 +292,8 @@ namespace Days.ClientApplication
 				((ToolStripItem)this.opne).Text = Resources.RES_strOpenStatus;
 				// Both global entries must hold an LrdOperationTask here, because Count is read
 				// without a null check.
-				LrdOperationTask lrdOpTask1 = GD[ LrdGlobalConst.CF_I_TASK_POST ] as LrdOperationTask;
-				LrdOperationTask lrdOpTask2 = GD[ LrdGlobalConst.CF_I_TASK_FILE_POST ] as LrdOperationTask;
+				LrdOperationTask lrdOpTask1 = GD[ LrdGlobalConst.UploadQueue ] as LrdOperationTask;
+				LrdOperationTask lrdOpTask2 = GD[ LrdGlobalConst.CopyQueue ] as LrdOperationTask;
 				// "Open" is offered only while either queue has pending operations; when both are
 				// empty the menu has no items.
 				if( lrdOpTask1.Count > 0 || lrdOpTask2.Count > 0 )
@@ -340,7 +340,7 @@ namespace Days.ClientApplication
 
 			// Each queue is checked in turn, so a single click can open both the upload and the
 			// file-copy operation.
-			lrdOpTask = GD[ LrdGlobalConst.CF_I_TASK_POST ] as LrdOperationTask;
+			lrdOpTask = GD[ LrdGlobalConst.UploadQueue ] as LrdOperationTask;
 			ope = lrdOpTask.PeekLrdOperation();
 
 			// The head of the upload queue is opened only if it is an UploaderClass; any other
@@ -351,7 +351,7 @@ namespace Days.ClientApplication
 				uploader.Open();
 			}
 
-			lrdOpTask = GD[ LrdGlobalConst.CF_I_TASK_FILE_POST ] as LrdOperationTask;
+			lrdOpTask = GD[ LrdGlobalConst.CopyQueue ] as LrdOperationTask;
 			ope = lrdOpTask.PeekLrdOperation();
 
 			QueuedCommand.LrdFileCopyClass copyCls = ope as QueuedCommand.LrdFileCopyClass;
@@ -393,7 +393,7 @@ namespace Days.ClientApplication
 					break;
 				}
 				//	インポート：開始
-				case LrdBallonMessage.Import_Start:
+				case LrdBallonMessage.StartImport:
 				{
 					// obj is an optional drive string; a null or non-string value gives the
 					// message without the drive line.
@@ -406,7 +406,7 @@ namespace Days.ClientApplication
 					break;
 				}
 				//	インポート：キャンセル終了
-				case LrdBallonMessage.Import_Cancel:
+				case LrdBallonMessage.CancelImport:
 				{
 					string drv = obj as string;
 					String m_strDrv = String.Empty;
@@ -415,7 +415,7 @@ namespace Days.ClientApplication
 					break;
 				}
 				//	インポート：終了
-				case LrdBallonMessage.Import_End:
+				case LrdBallonMessage.FinishImport:
 				{
 					// obj must be exactly Tuple<String,UInt64,UInt64>, holding (path, failed
 					// count, total count); any other type leaves inputPara null.
@@ -436,13 +436,13 @@ namespace Days.ClientApplication
 					break;
 				}
 				//	登録：開始
-				case LrdBallonMessage.Register_Start:
+				case LrdBallonMessage.StartRegister:
 				{
 					strMes = Resources.RES_strStartRegister;
 					break;
 				}
 				//	登録：終了
-				case LrdBallonMessage.Register_End:
+				case LrdBallonMessage.FinishRegister:
 				{
 					// The count is shown only when obj is a boxed ulong; a boxed int or long falls
 					// back to the plain end message.
@@ -454,7 +454,7 @@ namespace Days.ClientApplication
 					break;
 				}
 				//	登録：終了(既に登録済み)
-				case LrdBallonMessage.Register_End_Exist:
+				case LrdBallonMessage.AlreadyExistRegister:
 				{
 					strMes = Resources.RES_v03_strEndRegisterExist;
 					break;
@@ -466,7 +466,7 @@ namespace Days.ClientApplication
 					break;
 				}
 				//	コピー：開始
-				case LrdBallonMessage.Copy_Start:
+				case LrdBallonMessage.StartCopy:
 				{
 					string copyStart = obj as string;
 					// If obj is not a string, String.Format inserts an empty string in its place.
@@ -474,13 +474,13 @@ namespace Days.ClientApplication
 					break;
 				}
 				//	コピー：終了（キャンセルが押されたときは、キャンセルメッセージを表示して終了）
-				case LrdBallonMessage.Copy_Cancel:
+				case LrdBallonMessage.CancelCopy:
 				{
 					strMes = Resources.RES_v03_strCancelCopy;
 					break;
 				}
 				//	コピー：終了
-				case LrdBallonMessage.Copy_End:
+				case LrdBallonMessage.FinichCopy:
 				{
 					// This uses the same (path, failed, total) tuple as Import_End; the path is
 					// not shown, and 10 files with 2 failures reports 8 copied and 2 errors.
@@ -494,14 +494,14 @@ namespace Days.ClientApplication
 					break;
 				}
 				//	アップロード：開始
-				case LrdBallonMessage.Upload_Start:
+				case LrdBallonMessage.StartUpload:
 				{
 					string upload = obj as string;
 					strMes = String.Format( Resources.RES_strStartUpload, upload );
 					break;
 				}
 				//	アップロード：キャンセル終了
-				case LrdBallonMessage.Upload_Cancel:
+				case LrdBallonMessage.CancelUpload:
 				{
 					string file = obj as string;
 					// A null file name leaves the text after "File : " empty.
@@ -509,47 +509,47 @@ namespace Days.ClientApplication
 					break;
 				}
 				//	アップロード：終了
-				case LrdBallonMessage.Upload_End:
+				case LrdBallonMessage.FinishUpload:
 				{
 					string file = obj as string;
 					strMes = Resources.RES_strUploadEnd + Environment.NewLine + Resources.RES_strFile + " : " + file;
 					break;
 				}
 				//	アップロード:失敗
-				case LrdBallonMessage.Upload_Fail:
+				case LrdBallonMessage.FailUpload:
 				{
 					string file = obj as string;
 					strMes = Resources.RES_strUploadFail + Environment.NewLine + Resources.RES_strFile + " : " + file;
 					break;
 				}
 				//	存在しない
-				case LrdBallonMessage.Not_Exits:
+				case LrdBallonMessage.Notexist:
 				{
 					strMes = Resources.RES_v03_strNotExits;
 					break;
 				}
 				//	転送：終了(ファイル数指定)　※現在、ライブラリ登録で使用
-				case LrdBallonMessage.Register_End_Count:
+				case LrdBallonMessage.FinishUploadMulti:
 				{
 					string path = obj as string;
 					strMes = Resources.RES_strUploadEnd + Environment.NewLine + "  : " + path;
 					break;
 				}
 				//	まとめ取り込み：開始
-				case LrdBallonMessage.BulkImport_Start:
+				case LrdBallonMessage.BulkImport:
 				{
 					string str = obj as string;
 					strMes = Resources.RES_v03_strBulkImportStartBallon + System.Environment.NewLine + Resources.RES_strUpInfo_Path + " : " + str;
 					break;
 				}
 				//	まとめ取り込み：キャンセル終了
-				case LrdBallonMessage.BulkImport_Cancel:
+				case LrdBallonMessage.CancelBulkImport:
 				{
 					strMes = Resources.RES_v03_strBulkImportCancelBallon;
 					break;
 				}
 				//	登録：失敗(権限)
-				case LrdBallonMessage.Register_Permission:
+				case LrdBallonMessage.CannotRegister:
 				{
 					strMes = Resources.RES_v03_strCannotReg;
 					break;

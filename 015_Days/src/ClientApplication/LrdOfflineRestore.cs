@@ -242,7 +242,7 @@ namespace Days.ClientApplication
                 if (target?.nodeType == "0")
                 {
                     var projects = await GetAssetsAsync(AssetType.Project, null);
-                    var readyProjects = projects.Where(p => p.Associations.Where(q => q.Type == AssociationType.AssosiatedWithParentOrg && q.State != AssociationState.Orphan).Count() > 0);
+                    var readyProjects = projects.Where(p => p.Associations.Where(q => q.Type == AssociationType.Original && q.State != AssociationState.Offline).Count() > 0);
                     restoreTargets.projectIds = readyProjects.Select(p => p.Id).ToArray();
                 }
             }
@@ -342,12 +342,12 @@ namespace Days.ClientApplication
                 // Media with no category are included, as are the listed categories; other
                 // categories are never checked for a missing file.
                 foreach (var asset in allAssets.Where(p => (p.AssetType == AssetType.Media && p.Category == null) ||
-                    p.Category == AssetCategory.Video || p.Category == AssetCategory.Audio || p.Category == AssetCategory.Image ||
-                    p.Category == AssetCategory.Graphics || p.Category == AssetCategory.Title))
+                    p.Category == AssetCategory.Video || p.Category == AssetCategory.Audio || p.Category == AssetCategory.Still ||
+                    p.Category == AssetCategory.Caption || p.Category == AssetCategory.Title))
                 {
                     if (IsCancel) break;
 
-                    var associatedWithParent = asset.Associations.FirstOrDefault(p => p.Type == AssociationType.AssosiatedWithParentOrg);
+                    var associatedWithParent = asset.Associations.FirstOrDefault(p => p.Type == AssociationType.Original);
                     if (associatedWithParent?.Uri == null) continue;
 
                     var uriService = new UriService();
@@ -470,7 +470,7 @@ namespace Days.ClientApplication
                         StringBuilder builder = new StringBuilder(Days.Properties.Resources.RES_v1112_strFileMatchFialed)
                             .Append(Environment.NewLine);
                         List<string> items = new List<string>();
-                        if (state == AssetState.Error) // 整合性チェックOFFの場合
+                        if (state == AssetState.AssetState_CannotOpenWithImporter) // 整合性チェックOFFの場合
                             builder = new StringBuilder(Days.Properties.Resources.RES_v1112_strCannotCheckAssetConformance)
                                 .Append(Environment.NewLine);
                         else
@@ -498,7 +498,7 @@ namespace Days.ClientApplication
 
                         await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            var no = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.Restore_Offline_View_Confirm, builder.ToString(), MessageBoxButton.YesNo);
+                            var no = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.Warning, builder.ToString(), MessageBoxButton.YesNo);
                             // Answering No puts back the previously chosen target path, or an
                             // empty path if there was none, so the mismatched file is not kept.
                             if (no == false)
@@ -542,7 +542,7 @@ namespace Days.ClientApplication
                     // because the awaited operation yields no value.
                     await Application.Current.Dispatcher.BeginInvoke(new Func<bool>(() =>
                     {
-                        return isContinue = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.Restore_Offline_Verify) == true;
+                        return isContinue = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.OfflineRestoreWarning) == true;
                     }));
 
                     if (isContinue == false) return;
@@ -605,7 +605,7 @@ namespace Days.ClientApplication
                 asset.targetPath = info.GetRestoreToFilePath();
                 asset.state = state;
                 asset.consistency = IsConsistency(state);
-                asset.restore = (state == AssetState.Online);
+                asset.restore = (state == AssetState.AssetState_RestoreSucceeded);
 
                 restoreAssetsInfo.Update(asset);
             }
@@ -613,8 +613,8 @@ namespace Days.ClientApplication
 
         private bool IsConsistency(AssetState? state)
         {
-            return state == AssetState.Restorable ||
-                state == AssetState.Restored;
+            return state == AssetState.AssetState_CompleteryEqual ||
+                state == AssetState.AssetState_CompleteryEqualAndAlreadyExist;
         }
         #endregion Internals...
 
@@ -663,7 +663,7 @@ namespace Days.ClientApplication
             try
             {
                 LrdGlobalData instance = LrdGlobalData.GetInstance();
-                MainWindow_VM? vm = instance[LrdGlobalConst.MainWindowVM] as MainWindow_VM;
+                MainWindow_VM? vm = instance[LrdGlobalConst.MainViewMode] as MainWindow_VM;
                 var imageFile = vm?.GetPreviewImage();
                 // If the restored asset is the one being previewed, a new preview is sent from the
                 // restored path. Errors here are ignored so that they cannot stop restore
@@ -676,7 +676,7 @@ namespace Days.ClientApplication
                     ILrdMediaAsset source = LrdMediaSourceResolver.CreateSource(uri);
                     var file = new ImageFile(asset?.targetPath, assetID, source: source);
 
-                    NotificationMessage.Instance.Send(NotifyMessageEnum.NotifyQuickClickPreview.ToString(), file);
+                    NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetPreviewImage.ToString(), file);
                 }
             }
             catch { }

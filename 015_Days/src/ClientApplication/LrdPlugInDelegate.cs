@@ -17,7 +17,7 @@ namespace Days.ClientApplication
       try
       {
         // Returns false without copying when the packager component is not registered.
-        var cil = Days.LrdGlobalDataName.LrdGlobalData.GetInstance()[LrdConstant.LrdGlobalConst.COMP_PACKAGER] as ILrdMediaDeviceManager;
+        var cil = Days.LrdGlobalDataName.LrdGlobalData.GetInstance()[LrdConstant.LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
         if (cil == null) return false;
 
         using (var srcobject = LrdMediaSourceResolver.CreateSource(srcUri))

@@ -80,7 +80,7 @@ namespace Days.ClientApplication
 
             _playerControl = new LrdPlayerControl();
 
-            vm = new LrdPreviewForVideoVm(GD[LrdGlobalConst.LRD_ID_MAINWINDOW_VM] as MainWindow_VM);
+            vm = new LrdPreviewForVideoVm(GD[LrdGlobalConst.MainViewMode] as MainWindow_VM);
         }
 
         internal LrdPlayerControl GetPlayerControl()
@@ -235,7 +235,7 @@ namespace Days.ClientApplication
         {
             LrdGlobalData GD = LrdGlobalData.GetInstance();
 
-            PlayerSetting setting = GD[LrdGlobalConst.PLAYER_HOTKEY] as PlayerSetting;
+            PlayerSetting setting = GD[LrdGlobalConst.PlayerSetting] as PlayerSetting;
             if (null != setting)
             {
                 if (bFullScreen)
@@ -309,7 +309,7 @@ namespace Days.ClientApplication
                         }
 
                         this.MediaplyerView.SetPlayer(this.Player);
-                        ViewPageDlg _viewPage = GD[LrdGlobalConst.VIEW_OPTION] as ViewPageDlg;
+                        ViewPageDlg _viewPage = GD[LrdGlobalConst.ViewPage] as ViewPageDlg;
                         if (null != _viewPage)
                         {
                             this.MediaplyerView.SetZebraParam(_viewPage.bShowZebra, _viewPage.nZebraUnder, _viewPage.nZebraOver, _viewPage.clrZebraUnder, _viewPage.clrZebraOver);
@@ -323,7 +323,7 @@ namespace Days.ClientApplication
 
                         OpenPlayer();
 
-                        var mwvm = this.GD[LrdGlobalConst.LRD_ID_MAINWINDOW_VM] as MainWindow_VM;
+                        var mwvm = this.GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
                         // Each trigger property is set back to false after it is handled. A later
                         // true is then a new change and fires the subscription again.
                         this.PopOpenRx = mwvm?.PlayerPopUpOpen.Subscribe(p =>
@@ -336,7 +336,7 @@ namespace Days.ClientApplication
                                 // shows.
                                 if (!(_popupControl?.Owner is LrdFullScreenWindow)
                                     || (mwvm?.fvm.Value?.IsAboveBrowser ?? false)
-                                    || (this.GD[LrdGlobalConst.LRD_ID_SIDEBAR_MODE] as LrdCurrentSideBar?).GetValueOrDefault() == LrdCurrentSideBar.eAudio)
+                                    || (this.GD[LrdGlobalConst.CurrentSideBarItem] as LrdCurrentSideBar?).GetValueOrDefault() == LrdCurrentSideBar.eAudio)
                                     ShowControl();
                             }
                             mwvm?.nullSub(m => m.PlayerPopUpOpen.Value = false);
@@ -367,7 +367,7 @@ namespace Days.ClientApplication
                             mwvm?.nullSub(m => m.ColorChangeFlag.Value = false);
                         });
 
-                        MWWM = this.GD[LrdGlobalConst.LRD_ID_MAINWINDOW_VM] as MainWindow_VM;
+                        MWWM = this.GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
 
                         // slider marker
                         var ck = _playerControl?.GetViewMode();
@@ -452,7 +452,7 @@ namespace Days.ClientApplication
                                     fullScreen.FullScreenCanvasReset(false);//전체 화면 Canvas Reset
 
 
-                                    var mwvm = this.GD[LrdGlobalConst.LRD_ID_MAINWINDOW_VM] as MainWindow_VM;
+                                    var mwvm = this.GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
                                     mwvm?.nullSub(p =>
                                     {
                                         var fvm = p.fvm.Value;
@@ -742,7 +742,7 @@ namespace Days.ClientApplication
                     if (hWndSource != null)
                     {
                         IntPtr handle = hWndSource.Handle;
-                        LrdNative.SetWindowPos(handle, IntPtr.Zero, nNewLeftValue, nNewTopValue, 0, 0, SetWindowPosFlags.SWP_NOSIZE | SetWindowPosFlags.SWP_NOACTIVATE | SetWindowPosFlags.FRAMECHANGED);
+                        LrdNative.SetWindowPos(handle, IntPtr.Zero, nNewLeftValue, nNewTopValue, 0, 0, SetWindowPosFlags.SWP_NOSIZE | SetWindowPosFlags.SWP_NOACTIVATE | SetWindowPosFlags.SWP_DRAWFRAME);
                     }
                 }
                 catch (NullReferenceException) { return; }
@@ -895,7 +895,7 @@ namespace Days.ClientApplication
             if (null != Player)
             {
                 // Stop is sent only when the player is not already closed.
-                if (Player.GetState() != LrdMediaPlayerState.CLOSED)
+                if (Player.GetState() != LrdMediaPlayerState.LrdMediaPlayerStateStop)
                     Player.Stop();
             }
         }
@@ -920,11 +920,11 @@ namespace Days.ClientApplication
 
             LoadingMarker.Begin(70);
 
-            LrdMediaPlayerOpenFlag opFlag = LrdMediaPlayerOpenFlag.None;
+            LrdMediaPlayerOpenFlag opFlag = LrdMediaPlayerOpenFlag.LrdMediaPlayerOpenFlagNone;
 
             // A forced open, for example from the OpenPlayer trigger, adds the First flag.
             if (bForce == true)
-                opFlag |= LrdMediaPlayerOpenFlag.First;
+                opFlag |= LrdMediaPlayerOpenFlag.LrdMediaPlayerOpenFlagForce;
 
             LrdPlayerControl playerControl = GetPlayerControl();
 
@@ -934,9 +934,9 @@ namespace Days.ClientApplication
                 if (null == main) return;
 
                 bool bPlugin = false;
-                LrdCurrentSideBar SideBarMode = (LrdCurrentSideBar)GD[LrdGlobalConst.LRD_ID_SIDEBAR_MODE];
+                LrdCurrentSideBar SideBarMode = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem];
 
-                if ((LrdViewTabMode)GD[LrdGlobalConst.LRD_ID_MAINWINDOW_VIEWTAB_MODE] == LrdViewTabMode.eSD9SideBar)
+                if ((LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode] == LrdViewTabMode.import)
                 {
                     var item = main.Sidebinding.treeview.Tree.SelectedItem as Days.JalveRio.FolderTreeViewModel.TreeNode;
                     if (null == item)
@@ -946,9 +946,9 @@ namespace Days.ClientApplication
                     // For a metadata plug-in device, any running operation is cancelled and a
                     // device open command is queued. The asset then arrives in OpendPlugin, and
                     // OpendPluginCheck reports a failure when it is given null.
-                    if (devType == LrdMediaDeviceType.METADATA_PLUGIN)
+                    if (devType == LrdMediaDeviceType.LrdMediaDeviceTypeMetadataPlugIn)
                     {
-                        var task = GD[LrdGlobalConst.LRD_ID_OP_TASK] as LrdOperationTask;
+                        var task = GD[LrdGlobalConst.PlayOpenQueue] as LrdOperationTask;
 
                         if (task.CanCancel())
                             task.Cancel();
@@ -973,7 +973,7 @@ namespace Days.ClientApplication
 
                         if (SideBarMode == LrdCurrentSideBar.eAudio)
                         {
-                            MainWindow_VM MWVM = GD[LrdGlobalConst.LRD_ID_MAINWINDOW_VM] as MainWindow_VM;
+                            MainWindow_VM MWVM = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
                             MWVM.AudioPanelOpen.Value = false;
                             _playerControl.selectAudioButtonVisibility = Visibility.Collapsed;
                         }
@@ -1032,7 +1032,7 @@ namespace Days.ClientApplication
 
         protected void OpendPlugin( object obj, EventArgs e)
         {
-            LrdMediaPlayerOpenFlag opFlag = LrdMediaPlayerOpenFlag.None;
+            LrdMediaPlayerOpenFlag opFlag = LrdMediaPlayerOpenFlag.LrdMediaPlayerOpenFlagNone;
 
             // The command passes a Tuple of the asset and a boolean force flag. The asset is
             // disposed after Open.
@@ -1044,7 +1044,7 @@ namespace Days.ClientApplication
                         return;
 
                     if ((bool)(obj as Tuple<ILrdMediaAsset, object>).Item2 == true)
-                        opFlag |= LrdMediaPlayerOpenFlag.First;
+                        opFlag |= LrdMediaPlayerOpenFlag.LrdMediaPlayerOpenFlagForce;
 
                     Player?.Open(mediaAsset, (uint)opFlag);
                 }

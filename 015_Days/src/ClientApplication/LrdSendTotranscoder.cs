@@ -116,7 +116,7 @@ namespace Days.ClientApplication {
                             }
                             else {
                                 if (storyboardID != null) {
-                                    var controller = GD[LrdGlobalConst.LD_LANSADEX_MEDIA_CONTROLLER] as IGarsavelMediaController;
+                                    var controller = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                                     if (controller == null) return;
                                     using (var storyboard = controller.GetStoryboard(storyboardID)) {
                                         exporterFileName = Path.GetFileNameWithoutExtension(storyboard.GetName());
@@ -158,7 +158,7 @@ namespace Days.ClientApplication {
         public LrdSendTotranscoder() {
             try {
                 guid = Guid.NewGuid();
-                var _SettingFileFolderPath = (GD[LrdGlobalConst.GD_DLG_OBJ_DLGPREFERENCE] as GenericPageDlg)?.LansadexTranscoderSetting ?? LrdFileOperation.GetDaysFolderPath();
+                var _SettingFileFolderPath = (GD[LrdGlobalConst.GenericPage] as GenericPageDlg)?.LansadexTranscoderSetting ?? LrdFileOperation.GetDaysFolderPath();
                 string SettingPath = Path.Combine(_SettingFileFolderPath, "LansadexTranscoder.setting");
                 ReadFile(SettingPath);
                 ServicePointManager.Expect100Continue = true;
@@ -200,7 +200,7 @@ namespace Days.ClientApplication {
                             pDict.Add(LrdCopyParamType.TR_DATA_IMPORT_FOLDERPATH, "");
                             var dbOp = new LrddbRegisterFile(outName, pDict, null);
                             dbOp.UIEnd += RegisteredClip;
-                            (GD[LrdGlobalConst.GD_FILE_OPERATION_TASK_OBJ] as LrdOperationTask)?.addOperation(dbOp, paths.ToArray());
+                            (GD[LrdGlobalConst.RegisterQueue] as LrdOperationTask)?.addOperation(dbOp, paths.ToArray());
                         }
                         else {
                             if (DebugHandle?.Invoke(outName) ?? false) {
@@ -221,22 +221,22 @@ namespace Days.ClientApplication {
             try {
                 var dic = userInfo as Dictionary<LrdCopyParamType, object>;
                 string outName = "";
-                if (dic.ContainsKey(LrdCopyParamType.TR_DATA_IMPORT_OUTPUT_FILENAME)) {
-                    outName = dic[LrdCopyParamType.TR_DATA_IMPORT_OUTPUT_FILENAME] as string;
+                if (dic.ContainsKey(LrdCopyParamType.OperationName)) {
+                    outName = dic[LrdCopyParamType.OperationName] as string;
                 }
 
                 List<ulong> ids = new List<ulong>();
                 ILrdAssetIDVector newVec = null;
-                if (dic.ContainsKey(LrdCopyParamType.TR_IMPORT_CLIP_OUTPUT_ASSET_ID_VALUE_VECTOR)) {
-                    var imported = dic[LrdCopyParamType.TR_IMPORT_CLIP_OUTPUT_ASSET_ID_VALUE_VECTOR] as ILrdAssetIDVector;
+                if (dic.ContainsKey(LrdCopyParamType.NewAssetID)) {
+                    var imported = dic[LrdCopyParamType.NewAssetID] as ILrdAssetIDVector;
                     imported.ForEach(p => ids.Add(p.id));
                     newVec = new ILrdAssetIDVector(imported);
                 }
-                if (dic.ContainsKey(LrdCopyParamType.TR_IMPORT_CLIP_OUTPUT_ASSET_ID_VALUE_VECTOR_ADDED_CALL)) {
-                    var imported = dic[LrdCopyParamType.TR_IMPORT_CLIP_OUTPUT_ASSET_ID_VALUE_VECTOR_ADDED_CALL] as ILrdAssetIDVector;
+                if (dic.ContainsKey(LrdCopyParamType.alreadyImportIDs)) {
+                    var imported = dic[LrdCopyParamType.alreadyImportIDs] as ILrdAssetIDVector;
                     imported.ForEach(p => ids.Add(p.id));
                 }
-                var creator = GD[LrdGlobalConst.LD_LANSADEX_MEDIA_CONTROLLER] as IGarsavelMediaController;
+                var creator = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                 using (var id = new LrdAssetID(ids[0])) {
                     storyboardID = creator.CreateStoryboardFromAssetIDs_AutoCreateSettingsFromAssetID("storyboard", id)?.GetID();
                     if (DebugHandle?.Invoke(null) ?? false) {
@@ -274,9 +274,9 @@ namespace Days.ClientApplication {
             Dictionary<LrdCopyParamType, object> pDict = new Dictionary<LrdCopyParamType, object>();
             pDict[LrdCopyParamType.TR_DATA_EXPORT_FILE_PATH] = dstFilePath;
             if (isRemove && newAssetIDs != null) {
-                pDict[LrdCopyParamType.TR_IMPORT_CLIP_OUTPUT_ASSET_ID_VALUE_VECTOR] = new ILrdAssetIDVector(newAssetIDs);
+                pDict[LrdCopyParamType.NewAssetID] = new ILrdAssetIDVector(newAssetIDs);
             }
-            (GD[LrdGlobalConst.GD_DB_OPERATION_TASK_OBJ] as LrdOperationTask)?.addOperation(ct, pDict);
+            (GD[LrdGlobalConst.RegisterQueue] as LrdOperationTask)?.addOperation(ct, pDict);
         }
 
         (string,string) dbOparation_AfterCreateFcpXml(object UserInfo) {
@@ -284,21 +284,21 @@ namespace Days.ClientApplication {
             string outName = null;
             string dstPath = null;
 
-            if (dic.Keys.Contains(LrdCopyParamType.TR_DATA_IMPORT_OUTPUT_FILENAME)) {
-                outName = dic[LrdCopyParamType.TR_DATA_IMPORT_OUTPUT_FILENAME] as string;
+            if (dic.Keys.Contains(LrdCopyParamType.OperationName)) {
+                outName = dic[LrdCopyParamType.OperationName] as string;
             }
             if (dic.Keys.Contains(LrdCopyParamType.TR_DATA_EXPORT_FILE_PATH)) {
                 dstPath = dic[LrdCopyParamType.TR_DATA_EXPORT_FILE_PATH] as string;
             }
             ILrdAssetIDVector newVec = null;
             try {
-                if (dic.Keys.Contains(LrdCopyParamType.TR_STORYBOARD_ID_FOR_REGIST)) {
-                    if (dic.Keys.Contains(LrdCopyParamType.TR_IMPORT_CLIP_OUTPUT_ASSET_ID_VALUE_VECTOR)) {
-                        newVec = dic[LrdCopyParamType.TR_IMPORT_CLIP_OUTPUT_ASSET_ID_VALUE_VECTOR] as ILrdAssetIDVector;
+                if (dic.Keys.Contains(LrdCopyParamType.StoryboardID)) {
+                    if (dic.Keys.Contains(LrdCopyParamType.NewAssetID)) {
+                        newVec = dic[LrdCopyParamType.NewAssetID] as ILrdAssetIDVector;
                     }
                     //削除モードの場合、一時保存用のストーリーボードを削除
-                    GarsavelStoryboardID sbID = dic[LrdCopyParamType.TR_STORYBOARD_ID_FOR_REGIST] as GarsavelStoryboardID;
-                    var mediaController = GD[LrdGlobalConst.LD_LANSADEX_MEDIA_CONTROLLER] as IGarsavelMediaController;
+                    GarsavelStoryboardID sbID = dic[LrdCopyParamType.StoryboardID] as GarsavelStoryboardID;
+                    var mediaController = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                     if (sbID != null && sbID.id != 0 && mediaController != null) {
                         using (var storyboard = mediaController.GetStoryboard(sbID)) {
                             using (ILrdClipIDVector clipIDVec = storyboard.GetClipIDs())
@@ -453,9 +453,9 @@ namespace Days.ClientApplication {
 
         bool isEnd(JobState st) {
             switch (st) {
-                case JobState.Failed:
+                case JobState.Error:
                 case JobState.Finished:
-                case JobState.BackedUp:
+                case JobState.Cancelled:
                     return true;
                 default:
                     return false;

@@ -23,13 +23,13 @@ namespace Days.ClientApplication
     {
       try
       {
-        if (GD[LrdGlobalConst.SPLASH_POSITION_FIRST] != null)
+        if (GD[LrdGlobalConst.FirstCreateConfigStore] != null)
         {
-          bool first = (bool)GD[LrdGlobalConst.SPLASH_POSITION_FIRST];
+          bool first = (bool)GD[LrdGlobalConst.FirstCreateConfigStore];
           if (first == true)
           {
             // お気に入り
-            var confdata = GD[LrdGlobalConst.PROP_CONTROL_CONFIG] as Days.LrdGlobalDataName.LayoutSetting;
+            var confdata = GD[LrdGlobalConst.LayoutSetting] as Days.LrdGlobalDataName.LayoutSetting;
             var FavoriteFolderItems = (confdata == null) ? null : confdata.FavoriteFolderItems;
 
             if (FavoriteFolderItems != null)

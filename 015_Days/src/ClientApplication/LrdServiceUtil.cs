@@ -31,7 +31,7 @@ namespace Days.ClientApplication
           // Folders whose name matches no service resolve to unknown and are skipped;
           // FirstOrDefault yields the enum default, which is unknown only if unknown is that
           // default.
-          if (servicefoledrname != EHServiceUtility.serviceEnum.unknown)
+          if (servicefoledrname != EHServiceUtility.serviceEnum.Unknown)
           {
             var port = (EHServiceUtility.EHServiceUtil.GetServicePortSetting(servicefoledrname, false));            
             resultList.Add((EHServiceUtility.CommonAttribute.GetStringValue(servicefoledrname), "localhost", port));

@@ -55,7 +55,7 @@ namespace Days.ClientApplication
             Initialize();
         }
 
-        private GenericPageDlg GenericPage => (GenericPageDlg)GD[LrdGlobalConst.g_strGenericPageDlg];
+        private GenericPageDlg GenericPage => (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
 
         private void Initialize()
         {
@@ -134,9 +134,9 @@ namespace Days.ClientApplication
                 // The stored ThemeIndex and the combo index are in different orders: stored 0
                 // Default, 1 Dark, 2 Light; combo 0 Light, 1 Default, 2 Dark. The index set here
                 // does not apply that mapping.
-                if (((GenericPageDlg)GD[LrdGlobalConst.g_strGenericPageDlg]).ThemeIndex == 1)
+                if (((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).ThemeIndex == 1)
                     index = 1;// Dark
-                else if (((GenericPageDlg)GD[LrdGlobalConst.g_strGenericPageDlg]).ThemeIndex == 2)
+                else if (((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).ThemeIndex == 2)
                     index = 2;// Light
                 cbColorMode.SelectedIndex = index;
             }
@@ -360,17 +360,17 @@ namespace Days.ClientApplication
                 // to 1 (Dark).
                 if (cbColorMode.SelectedIndex == 0)
                 {
-                    ((GenericPageDlg)GD[LrdGlobalConst.g_strGenericPageDlg]).ThemeIndex = 2; //Light Mode
+                    ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).ThemeIndex = 2; //Light Mode
                     MainWindow.cmdChangeTheme.Execute(null, System.Windows.Application.Current.MainWindow);
                 }
                 else if (cbColorMode.SelectedIndex == 1)
                 {
-                    ((GenericPageDlg)GD[LrdGlobalConst.g_strGenericPageDlg]).ThemeIndex = 0; //Default Mode
+                    ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).ThemeIndex = 0; //Default Mode
                     MainWindow.cmdChangeTheme.Execute(null, System.Windows.Application.Current.MainWindow);
                 }
                 else if (cbColorMode.SelectedIndex == 2)
                 {
-                    ((GenericPageDlg)GD[LrdGlobalConst.g_strGenericPageDlg]).ThemeIndex = 1; //Dark Mode
+                    ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).ThemeIndex = 1; //Dark Mode
                     MainWindow.cmdChangeTheme.Execute(null, System.Windows.Application.Current.MainWindow);
                 }
                 // SettingMenu changes color
@@ -409,7 +409,7 @@ namespace Days.ClientApplication
                 dlg.AllowNonFileSystemItems = false;
 
                 // 開始時のフォルダを現在保存されているもの。保存されていない場合は％Days%
-                string strInitilFolder = (GD[LrdGlobalConst.g_strGenericPageDlg] as GenericPageDlg)?.LansadexTranscoderSetting ?? LrdFileOperation.GetDaysFolderPath(true);
+                string strInitilFolder = (GD[LrdGlobalConst.GenericPage] as GenericPageDlg)?.LansadexTranscoderSetting ?? LrdFileOperation.GetDaysFolderPath(true);
                 dlg.InitialDirectory = strInitilFolder;
 
                 Window window = VirtualTreeTools.FindVisualParent<Window>(this);
@@ -417,7 +417,7 @@ namespace Days.ClientApplication
                 if (result == CommonFileDialogResult.Ok)
                 {
                     string strSettingFolder = dlg.FileName;
-                    (GD[LrdGlobalConst.g_strGenericPageDlg] as GenericPageDlg)?.nullSub(p => p.LansadexTranscoderSetting = strSettingFolder);
+                    (GD[LrdGlobalConst.GenericPage] as GenericPageDlg)?.nullSub(p => p.LansadexTranscoderSetting = strSettingFolder);
                 }
             }
             finally

@@ -45,13 +45,13 @@ namespace Days.ClientApplication
         private async void Initialize() {
             string strlocImportFolder = LrdFileOperation.GetSnapshotPath();
             textImportFolder.Text = strlocImportFolder;
-            bool bHide = ((ImportPageDlg)GD[LrdGlobalConst.pageImport]).bHidePanel;
+            bool bHide = ((ImportPageDlg)GD[LrdGlobalConst.ImportPage]).bHidePanel;
             // Setting IsChecked here raises the Checked handler when the stored value is true,
             // which writes the setting back and calls HideImportSettings. That handler is usually
             // still null at this point.
             importPanelCheckbox.IsChecked = bHide;
 
-            string destination = ((ImportPageDlg)GD[LrdGlobalConst.pageImport]).strTranscodeFolder;
+            string destination = ((ImportPageDlg)GD[LrdGlobalConst.ImportPage]).strTranscodeFolder;
             textDestinationFolder.Text = destination;
             // The snapshot controls are set up before the first await, so they are ready while the
             // web view is still starting.
@@ -103,7 +103,7 @@ namespace Days.ClientApplication
                     if (((sender as Button)?.Tag as string) == "transcode")
                     {
                         textDestinationFolder.Text = newFolder;
-                        ((ImportPageDlg)GD[LrdGlobalConst.pageImport]).strTranscodeFolder = newFolder;
+                        ((ImportPageDlg)GD[LrdGlobalConst.ImportPage]).strTranscodeFolder = newFolder;
                         // Listeners are told about the new transcode folder only. A change to the
                         // snapshot folder is stored without raising any notification.
                         updateDestination?.Invoke(newFolder);
@@ -111,7 +111,7 @@ namespace Days.ClientApplication
                     else
                     {
                         textImportFolder.Text = newFolder;
-                        ((ImportPageDlg)GD[LrdGlobalConst.pageImport]).strSnapshotFolder = newFolder;
+                        ((ImportPageDlg)GD[LrdGlobalConst.ImportPage]).strSnapshotFolder = newFolder;
                     }
                 }
             } finally {
@@ -122,18 +122,18 @@ namespace Days.ClientApplication
 
         private void Button_Checked_Display(object sender, RoutedEventArgs e)
         {
-            ((ImportPageDlg)GD[LrdGlobalConst.pageImport]).bHidePanel = true;
+            ((ImportPageDlg)GD[LrdGlobalConst.ImportPage]).bHidePanel = true;
             HideImportSettings?.Invoke(true);
         }
 
         private void Button_Unchecked_Display(object sender, RoutedEventArgs e)
         {
-            ((ImportPageDlg)GD[LrdGlobalConst.pageImport]).bHidePanel = false;
+            ((ImportPageDlg)GD[LrdGlobalConst.ImportPage]).bHidePanel = false;
             HideImportSettings?.Invoke(false);
         }
 
         private void InitSnapshot() {
-            var page = (GenericPageDlg)GD[LrdGlobalConst.pageGeneric];
+            var page = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
             StillType type = page.stillType;
             int quality = page.nStillQuality;
             CaptureField field = page.stillCaptureField;
@@ -181,11 +181,11 @@ namespace Days.ClientApplication
 
         private void InitStillFormat(StillType type) {
             var items = new Tuple<StillType, string>[] {
-                Tuple.Create(StillType.bmp, "Bitmap Files (*.bmp)"),
-                Tuple.Create(StillType.jpg, "JPEG Files (*.jpg)"),
-                Tuple.Create(StillType.tif, "TIFF Files (*.tiff)"),
-                Tuple.Create(StillType.gif, "GIF Files (*.gif)"),
-                Tuple.Create(StillType.png, "PNG Files (*.png)"),
+                Tuple.Create(StillType.StillTypeBitmap, "Bitmap Files (*.bmp)"),
+                Tuple.Create(StillType.StillTypeJpeg, "JPEG Files (*.jpg)"),
+                Tuple.Create(StillType.StillTypeTiff, "TIFF Files (*.tiff)"),
+                Tuple.Create(StillType.StillTypeGif, "GIF Files (*.gif)"),
+                Tuple.Create(StillType.StillTypePng, "PNG Files (*.png)"),
             };
             InitStillComboBoxItems(this.cbExtention, type, items);
         }
@@ -208,24 +208,24 @@ namespace Days.ClientApplication
                 if (!(box.Value == ad)) {
                     box.Value = ad;
                 }
-                ((GenericPageDlg)GD[LrdGlobalConst.pageGeneric]).nStillQuality = (int)box.Value;
+                ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).nStillQuality = (int)box.Value;
             }
         }
 
         private void InitCaptureField(CaptureField field) {
             var items = new Tuple<CaptureField, string>[] {
-                Tuple.Create(CaptureField.Frame,    Days.Properties.Resources.RES_v05_strFrame),        // フレーム
-                Tuple.Create(CaptureField.EvenField,Days.Properties.Resources.RES_v05_strEvenField),    // 偶数フィールド
-                Tuple.Create(CaptureField.OddField, Days.Properties.Resources.RES_v05_strOddField),     // 奇数フィールド
+                Tuple.Create(CaptureField.CaptureFieldFrame,    Days.Properties.Resources.RES_v05_strFrame),        // フレーム
+                Tuple.Create(CaptureField.CaptureFieldEven,Days.Properties.Resources.RES_v05_strEvenField),    // 偶数フィールド
+                Tuple.Create(CaptureField.CaptureFieldOdd, Days.Properties.Resources.RES_v05_strOddField),     // 奇数フィールド
             };
             InitStillComboBoxItems(this.cbCaptureField, field, items);
         }
 
         private void InitFiltering(Filtering filter) {
             var items = new Tuple<Filtering, string>[] {
-                Tuple.Create(Filtering.None,   Days.Properties.Resources.RES_v05_strFilteringNone),    // なし
-                Tuple.Create(Filtering.Motion, Days.Properties.Resources.RES_v05_strFilteringMotion),  // フィールドの動き検出あり
-                Tuple.Create(Filtering.All,    Days.Properties.Resources.RES_v05_strFilteringAll),     // 動画フレームサイズに整形する
+                Tuple.Create(Filtering.FilteringNone,   Days.Properties.Resources.RES_v05_strFilteringNone),    // なし
+                Tuple.Create(Filtering.FilteringMotion, Days.Properties.Resources.RES_v05_strFilteringMotion),  // フィールドの動き検出あり
+                Tuple.Create(Filtering.FilteringAll,    Days.Properties.Resources.RES_v05_strFilteringAll),     // 動画フレームサイズに整形する
             };
             InitStillComboBoxItems(this.cbFiltering, filter, items);
         }
@@ -238,22 +238,22 @@ namespace Days.ClientApplication
                     // type is ignored.
                     if (item.Key is StillType) {
                         StillType type = (StillType)item.Key;
-                        ((GenericPageDlg)GD[LrdGlobalConst.pageGeneric]).stillType = type;
+                        ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).stillType = type;
                         // JPEG is the only format here that takes a quality value, so the slider
                         // and its panel are enabled only when jpg is selected.
-                        bool enabled = type == StillType.jpg;
+                        bool enabled = type == StillType.StillTypeJpeg;
                         this.slQuality.IsEnabled = enabled;
                         this.spQuality.IsEnabled = enabled;
                     } else if (item.Key is CaptureField) {
                         CaptureField field = (CaptureField)item.Key;
-                        ((GenericPageDlg)GD[LrdGlobalConst.pageGeneric]).stillCaptureField = field;
+                        ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).stillCaptureField = field;
                         // Filtering applies only to single-field capture, so it stays disabled
                         // when a whole frame is captured.
-                        bool enabled = field != CaptureField.Frame;
+                        bool enabled = field != CaptureField.CaptureFieldFrame;
                         this.lbFiltering.IsEnabled = enabled;
                         this.cbFiltering.IsEnabled = enabled;
                     } else if (item.Key is Filtering) {
-                        ((GenericPageDlg)GD[LrdGlobalConst.pageGeneric]).stillFiltering = (Filtering)item.Key;
+                        ((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).stillFiltering = (Filtering)item.Key;
                     } else { }
                 }
             }

@@ -14,7 +14,7 @@ namespace Days.ClientApplication
 
         public FFmpegImporterState()
         {
-            GenericPageDlg generic = GD[LrdGlobalConst.g_strGenericPageDlg] as GenericPageDlg;
+            GenericPageDlg generic = GD[LrdGlobalConst.GenericPage] as GenericPageDlg;
 
             // The setting is turned on on every construction, and the user setting is disposed
             // when the block ends.
@@ -36,7 +36,7 @@ namespace Days.ClientApplication
 
         public ImportPageVM()
         {
-            MainWindow_VM MWVM = GD[LrdGlobalConst.g_strMainWindow_VM] as MainWindow_VM;
+            MainWindow_VM MWVM = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
             // A missing view model or a false licence flag leaves the notice visible.
             bool IsUsedFramelightXdecoder = MWVM?.FramelightXLicense.Value == true;
             FramelightXLicense.Value = IsUsedFramelightXdecoder ? Visibility.Collapsed : Visibility.Visible;

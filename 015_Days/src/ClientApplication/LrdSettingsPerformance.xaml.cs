@@ -72,7 +72,7 @@ namespace Days.ClientApplication
 
         public void UpdateUIParameter()
         {
-            var ps = GD[LrdGlobalConst.cPerformance] as PerformanceDlg;
+            var ps = GD[LrdGlobalConst.PerformancePage] as PerformanceDlg;
             // A box is ticked only when the decoder is supported and the saved setting is on. A
             // missing dialog counts as off.
             IsEnableQSVCheckState = IsEnableQSV ? ps?.UseHardware ?? false : false;
@@ -150,7 +150,7 @@ namespace Days.ClientApplication
             // three entries, a flag of 0 gives only the "not used" entry.
             if ((_IsEnableRedGUPDecoderFlag & 1) > 0) redList.Add(Properties.Resources.RES_v151_strOpenCL);
             if ((_IsEnableRedGUPDecoderFlag & 2) > 0) redList.Add(Properties.Resources.RES_v151_strCuda);
-            var ps = GD[LrdGlobalConst.cPerformance] as PerformanceDlg;
+            var ps = GD[LrdGlobalConst.PerformancePage] as PerformanceDlg;
             int v = (int)(ps?.UseREDGPUModeDecode ?? 0);
             // The saved mode is used directly as a list index and falls back to 0 when out of
             // range. For example, with flag 1 the list has 2 entries, so a saved value of 2 gives
@@ -204,16 +204,16 @@ namespace Days.ClientApplication
             // The mode is recovered by comparing against the localized display strings, so the
             // list entries and these comparisons must use the same resources.
             string selectedTerm = e.AddedItems[0] as string;
-            RedGPUMode mode = RedGPUMode.redno;
+            RedGPUMode mode = RedGPUMode.RedGPUMode_NotUse;
             if (selectedTerm == Properties.Resources.RES_v151_strCuda)
             {
-                mode = RedGPUMode.redcu;
+                mode = RedGPUMode.RedGPUMode_CUDA;
             }
             else if (selectedTerm == Properties.Resources.RES_v151_strOpenCL)
             {
-                mode = RedGPUMode.redcl;
+                mode = RedGPUMode.RedGPUMode_OpenCL;
             }
-            (GD[LrdGlobalConst.cPerformance] as PerformanceDlg)?.nullSub(p => p.UseREDGPUModeDecode = mode);
+            (GD[LrdGlobalConst.PerformancePage] as PerformanceDlg)?.nullSub(p => p.UseREDGPUModeDecode = mode);
             SetREDGPUMode(mode);
         }
 
@@ -225,7 +225,7 @@ namespace Days.ClientApplication
             // Click is raised after the toggle has pushed the new IsChecked value through the
             // TwoWay binding, so the backing field already holds the new state.
             bool QSVCheckState = _IsEnableQSVCheckState;
-            (GD[LrdGlobalConst.cPerformance] as PerformanceDlg)?.nullSub(p => p.UseHardware = QSVCheckState);
+            (GD[LrdGlobalConst.PerformancePage] as PerformanceDlg)?.nullSub(p => p.UseHardware = QSVCheckState);
             EnableHardwareDecode(QSVCheckState);
         }
 
@@ -237,7 +237,7 @@ namespace Days.ClientApplication
             // The same ordering as QSV applies here: the field already reflects the click.
             bool VideoRawCheckState = _IsEnableVideoRawHwDecoderCheckState;
 
-            (GD[LrdGlobalConst.cPerformance] as PerformanceDlg)?.nullSub(p => p.UseVideoRawHardwareDecode = VideoRawCheckState);
+            (GD[LrdGlobalConst.PerformancePage] as PerformanceDlg)?.nullSub(p => p.UseVideoRawHardwareDecode = VideoRawCheckState);
             EnableVideoRawHardwareDecode(VideoRawCheckState);
         }
     }

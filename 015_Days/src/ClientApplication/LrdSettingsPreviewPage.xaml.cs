@@ -42,7 +42,7 @@ namespace Days.ClientApplication
             imges = new object[] { Pos0, Pos1, Pos2, Pos3, Pos4, Pos5, Pos6, Pos7, Pos8, Pos01, Pos11, Pos21, Pos31, new object(), Pos51, Pos61, P0s71, Pos81 };
 
 
-            var page = (ViewPageDlg)GD[LrdConstant.LrdGlobalConst.g_viewPageDlgPtr];
+            var page = (ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage];
             if (page != null)
             {
                 checkEnableZebra.IsChecked = page.bShowZebra;
@@ -77,7 +77,7 @@ namespace Days.ClientApplication
 
                 DisplayAudioMeterCheck.IsChecked = page.bDisplayAudioLevelOSD;
                 int IconOffset = page.OSDPosition;
-                bool bLongOSD = ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.g_viewPageDlgPtr]).OSDOption != 0;
+                bool bLongOSD = ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage]).OSDOption != 0;
                 if (bLongOSD)
                     IconOffset += 9;
 
@@ -129,7 +129,7 @@ namespace Days.ClientApplication
 
                     int selectID = -1;
 
-                    var layout = (LayoutSetting)GD[LrdConstant.LrdGlobalConst.g_LayoutSettingPtr];
+                    var layout = (LayoutSetting)GD[LrdConstant.LrdGlobalConst.LayoutSetting];
 
                     LrdDisplayIcon selectPanel = null;
 
@@ -369,7 +369,7 @@ namespace Days.ClientApplication
                 return ;
             }
 
-            if ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.g_viewPageDlgPtr] is not { } page )
+            if ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage] is not { } page )
                 return ;
 
             // The sender decides which setting receives the Key. The cast must match the tuple
@@ -395,7 +395,7 @@ namespace Days.ClientApplication
         {
             if(checkEnableZebra.Equals(sender))
             {
-                if ( ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.g_viewPageDlgPtr]) is { } page)
+                if ( ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage]) is { } page)
                 {
                     page.bShowZebra = checkEnableZebra.IsChecked.Value;
                     UpdatePreview();
@@ -414,7 +414,7 @@ namespace Days.ClientApplication
                 // テキストボックスに入力されたものが数値のみか。
                 if (LrdTextBox.Parse2Int32(texBox.Text) is { } value)
                 {
-                    if (((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.g_viewPageDlgPtr]) is { } page)
+                    if (((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage]) is { } page)
                     {
                         if (sender.Equals(textZebraOver))
                             page.nZebraOver = value;
@@ -480,11 +480,11 @@ namespace Days.ClientApplication
                     ellip.Tag = "YES";
                 }
 
-                ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.g_viewPageDlgPtr]).OSDPosition = varIndex;
+                ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage]).OSDPosition = varIndex;
                 if (bLongOSD)
-                    ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.g_viewPageDlgPtr]).OSDOption = 1;
+                    ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage]).OSDOption = 1;
                 else
-                    ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.g_viewPageDlgPtr]).OSDOption = 0;
+                    ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage]).OSDOption = 0;
 
                 UpdatePreview();
 
@@ -511,7 +511,7 @@ namespace Days.ClientApplication
         {
             if (DisplayAudioMeterCheck.IsChecked.HasValue)
             {
-                ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.g_viewPageDlgPtr]).bDisplayAudioLevelOSD = DisplayAudioMeterCheck.IsChecked.Value;
+                ((ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage]).bDisplayAudioLevelOSD = DisplayAudioMeterCheck.IsChecked.Value;
                 UpdatePreview();
             }
        

@@ -165,7 +165,7 @@ namespace Days.ClientApplication
                                 // 変更に失敗したので表示を元に戻し変更できない旨のダイアログが表示される
                                 System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => {
                                     LrdCreateMessagebox.createMessagebox(
-                                        LrdCreateMessage.LrdCMS_CANNOT_CHANGE_TAG_VALUE);
+                                        LrdCreateMessage.ErrorSameTag);
                                 }));
 
                                 // After a failed SetValue the display falls back to the name shown

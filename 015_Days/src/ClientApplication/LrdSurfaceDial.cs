@@ -90,7 +90,7 @@ namespace Days.ClientApplication
 
             if (window is MainWindow)
             {
-                if ((LrdCurrentSideBar)this.GD[LrdGlobalConst.LrdCurrentSideBar] == LrdCurrentSideBar.Storyboard)
+                if ((LrdCurrentSideBar)this.GD[LrdGlobalConst.CurrentSideBarItem] == LrdCurrentSideBar.VideoEdit)
                 {
                     // Storyboard view adds seven items: clip selection, zoom, volume, undo/redo,
                     // trim in, trim out and move clip. Other views add only the first three.
@@ -250,7 +250,7 @@ namespace Days.ClientApplication
                 // Undo/redo applies only while the storyboard side bar is active.
                 if (sender.Menu.GetSelectedMenuItem().DisplayText == Properties.Resources.RES_v09_strUndo + "/" + Properties.Resources.RES_v09_strRedo)
                 {
-                    if (mWin.CurrentSideBarItem != LrdCurrentSideBar.Storyboard)
+                    if (mWin.CurrentSideBarItem != LrdCurrentSideBar.VideoEdit)
                         return;
 
                     if (args.RotationDeltaInDegrees < 0)
@@ -296,7 +296,7 @@ namespace Days.ClientApplication
                 }
                 else if (sender.Menu.GetSelectedMenuItem().DisplayText == Properties.Resources.RES_v120_strTrim + "/" + Properties.Resources.RES_v120_strInPoint)
                 {
-                    if (mWin.CurrentSideBarItem != LrdCurrentSideBar.Storyboard)
+                    if (mWin.CurrentSideBarItem != LrdCurrentSideBar.VideoEdit)
                         return;
 
 
@@ -329,7 +329,7 @@ namespace Days.ClientApplication
                 }
                 else if (sender.Menu.GetSelectedMenuItem().DisplayText == Properties.Resources.RES_v120_strTrim + "/" + Properties.Resources.RES_v120_strOutPoint)
                 {
-                    if (mWin.CurrentSideBarItem != LrdCurrentSideBar.Storyboard)
+                    if (mWin.CurrentSideBarItem != LrdCurrentSideBar.VideoEdit)
                         return;
 
 
@@ -357,7 +357,7 @@ namespace Days.ClientApplication
                 }
                 else if (sender.Menu.GetSelectedMenuItem().DisplayText == Properties.Resources.RES_v09_strEdit_MoveClip)
                 {
-                    if (mWin.CurrentSideBarItem != LrdCurrentSideBar.Storyboard)
+                    if (mWin.CurrentSideBarItem != LrdCurrentSideBar.VideoEdit)
                         return;
 
 

@@ -27,12 +27,12 @@ namespace Days.ClientApplication
 
                     // When bCommon is true the asset IDs are matched with SELECT; otherwise with
                     // INTERSECTION.
-                    LrdArrayOperatorType lrdOperatorType = searchParam.Item2? LrdArrayOperatorType.SELECT : LrdArrayOperatorType.INTERSECTION;
+                    LrdArrayOperatorType lrdOperatorType = searchParam.Item2? LrdArrayOperatorType.LrdArrayOperatorOr : LrdArrayOperatorType.LrdArrayOperatorAnd;
                     using (var creator = GD.DB.GetTagCriteriaCreator())
                     {
                         // Only tags of the Normal represent type are returned, ordered by asset
                         // count, highest first.
-                        return GD.DB.GetTagIDs(creator.And(creator.AssetIDs(searchParam.Item1, lrdOperatorType),creator.RepresentType(ILrdAssetTag.LrdAssetTagRepresentTypeID.Normal)),LrdAssetTagOrderSetting.ASSETCOUNT_DESC);
+                        return GD.DB.GetTagIDs(creator.And(creator.AssetIDs(searchParam.Item1, lrdOperatorType),creator.RepresentType(ILrdAssetTag.LrdAssetTagRepresentTypeID.Normal)),LrdAssetTagOrderSetting.LrdAssetTagOrderSettingAssetCount_Descending);
                     }
                 }
                 catch (Days.ILrdCoreException) { }

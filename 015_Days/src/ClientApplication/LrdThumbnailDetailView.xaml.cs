@@ -61,7 +61,7 @@ namespace Days.ClientApplication
         private List<IDisposable> disposeObj = new List<IDisposable>();
 
         public LrdDetailViewThumbanil_VM DVVM { get; set; } = null;
-        private LrdDetail_CurrentSideBar PreHeader = LrdDetail_CurrentSideBar.None;
+        private LrdDetail_CurrentSideBar PreHeader = LrdDetail_CurrentSideBar.unKnown;
         private bool bRoop = true;
         private bool bTouchDownEvent = false;
         private Dictionary<int, Tuple<Storyboard, PicAdorner>> currentStoryboard = new();
@@ -268,7 +268,7 @@ namespace Days.ClientApplication
                     , detailContextMenu)
                 },
                 { LrdDetailColumnID.MediaType, new(Properties.Resources.RES_v03_strType, 70, null, new Binding("mediaType") { Converter = new MediaTypeString() }, detailContextMenu) },
-                { LrdDetailColumnID.DTime, new(Properties.Resources.RES_strShootDate, 120, null, new Binding("DTime"){ Converter = new DateString(), IsAsync = true, FallbackValue = string.Empty, TargetNullValue = string.Empty }, detailContextMenu) },
+                { LrdDetailColumnID.TakenDate, new(Properties.Resources.RES_strShootDate, 120, null, new Binding("DTime"){ Converter = new DateString(), IsAsync = true, FallbackValue = string.Empty, TargetNullValue = string.Empty }, detailContextMenu) },
                 { LrdDetailColumnID.Duration, new(Properties.Resources.RES_strDuration, 110, null, new Binding("Duration"){IsAsync = true, FallbackValue = string.Empty, TargetNullValue = string.Empty}, detailContextMenu) },
                 { LrdDetailColumnID.Comment, new(Properties.Resources.RES_strComment, 110, null, new Binding("Comment")
                     {
@@ -350,7 +350,7 @@ namespace Days.ClientApplication
                         IsAsync = true
                     }
                     , detailContextMenu) },
-                { LrdDetailColumnID.ImportedListCheck, new("", 35,  TryFindResource("CellCheckBox") as DataTemplate, null, detailContextMenu)},
+                { LrdDetailColumnID.CheckBox, new("", 35,  TryFindResource("CellCheckBox") as DataTemplate, null, detailContextMenu)},
                 { LrdDetailColumnID.HiddenClip, new(Properties.Resources.RES_v03_strAlreadyImported, 60,  TryFindResource("CellCheck2") as DataTemplate, null, detailContextMenu)},
                 { LrdDetailColumnID.ImportedDate, new(Properties.Resources.RES_v03_strImportedDate, 120, null,
                     new Binding("ImportedDate")
@@ -418,7 +418,7 @@ namespace Days.ClientApplication
                     detailContextMenu));
 
 
-            dict.Add(LrdDetailColumnID.Thumbnail2,
+            dict.Add(LrdDetailColumnID.EditThumbnail,
                     new(Properties.Resources.RES_strThumbnail,
                     600,
                     TryFindResource("sliderKey") as DataTemplate,
@@ -433,7 +433,7 @@ namespace Days.ClientApplication
                     null,
                     null));
 
-            dict.Add(LrdDetailColumnID.EditDisplayDuration,
+            dict.Add(LrdDetailColumnID.EditClipDuration,
                 new(Properties.Resources.RES_v09_strClipDuration,
                     110,
                     TryFindResource("editClipDuration") as DataTemplate,
@@ -544,7 +544,7 @@ namespace Days.ClientApplication
 
             DVVM!.dict = dict;
 
-            var mwvm = GD[LrdGlobalConst.MainWindow_VM] as MainWindow_VM;
+            var mwvm = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
             if (mwvm is not null)
             {
                 // ReactiveProperty sends its current value on subscribing. If the flag is already
@@ -553,7 +553,7 @@ namespace Days.ClientApplication
                 {
                     if (flag == true)
                     {
-                        DVVM.dict.Remove(LrdDetailColumnID.ImportedListCheck);
+                        DVVM.dict.Remove(LrdDetailColumnID.CheckBox);
                     }
                 }).AddTo(disposeObj);
             }
@@ -613,7 +613,7 @@ namespace Days.ClientApplication
 
                 ChangeViewTemplete();
 
-                var ilistsubs = DVVM.DetailViewColumnList.FirstOrDefault(p => p.Key == LrdDetailColumnID.ImportedListCheck).Value;
+                var ilistsubs = DVVM.DetailViewColumnList.FirstOrDefault(p => p.Key == LrdDetailColumnID.CheckBox).Value;
                 LayoutSetting? layou = GD[LrdGlobalConst.LayoutSetting] != null ? (LayoutSetting)GD[LrdGlobalConst.LayoutSetting] : null;
 
 
@@ -626,7 +626,7 @@ namespace Days.ClientApplication
                     if (ilistsubs == null && (PreHeader == LrdDetail_CurrentSideBar.ProjectForRelink || PreHeader == LrdDetail_CurrentSideBar.Project ||
                                                 PreHeader == LrdDetail_CurrentSideBar.IndevelopmentArchive))
                         layou.DetailColumn = DVVM.CurrentIDs;
-                    else if (PreHeader == LrdDetail_CurrentSideBar.Device)
+                    else if (PreHeader == LrdDetail_CurrentSideBar.System)
                         layou.DetailColumnDevice = DVVM.CurrentIDs;
                 }
 
@@ -640,7 +640,7 @@ namespace Days.ClientApplication
 
                 switch (b)
                 {
-                    case LrdDetail_CurrentSideBar.Device: // ビデオカメラ接続
+                    case LrdDetail_CurrentSideBar.System: // ビデオカメラ接続
                         if (layou.DetailColumnDevice != null && layou.DetailColumnDevice.Count != 0)
                             cId = new List<Tuple<LrdDetailColumnID, double>>(layou.DetailColumnDevice);
                         // A saved device layout is used only if it has exactly the same column IDs
@@ -671,13 +671,13 @@ namespace Days.ClientApplication
                                 new List<Tuple<LrdDetailColumnID, double>>(layou.DetailColumn)
                                 .Where(p =>
                                     p.Item1 !=
-                                    LrdDetailColumnID.ImportedListCheck && !(p.Item1 ==
+                                    LrdDetailColumnID.CheckBox && !(p.Item1 ==
                                                                                 LrdDetailColumnID.HiddenClip))
                                 .ToList();
 
                             var check = dlist.FirstOrDefault(p =>
-                                p.Item1 == LrdDetailColumnID.Thumbnail2 ||
-                                p.Item1 == LrdDetailColumnID.EditDisplayDuration
+                                p.Item1 == LrdDetailColumnID.EditThumbnail ||
+                                p.Item1 == LrdDetailColumnID.EditClipDuration
                                 || p.Item1 == LrdDetailColumnID.EditSettings);
 
                             // A saved layout that contains any editing-only column (Thumbnail2,
@@ -698,7 +698,7 @@ namespace Days.ClientApplication
                         if (cId.Count == 0)
                             DVVM.cIdDefault.ForEach(p => cId.Add(new Tuple<LrdDetailColumnID, double>(p, 0)));
                         break;
-                    case LrdDetail_CurrentSideBar.Editing:
+                    case LrdDetail_CurrentSideBar.VideoEdit:
                         // Do nothing.
                         break;
                 }
@@ -766,8 +766,8 @@ namespace Days.ClientApplication
         /// An unset sidebar reads as None.
         /// </summary>
         private LrdCurrentSideBar CurrentSidebar =>
-            GD[LrdGlobalConst.LrdCurrentSidebarK] != null ?
-                (LrdCurrentSideBar)GD[LrdGlobalConst.LrdCurrentSidebarK] : LrdCurrentSideBar.None;
+            GD[LrdGlobalConst.CurrentSideBarItem] != null ?
+                (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] : LrdCurrentSideBar.Null;
 
         #endregion
         #region EventMethod
@@ -858,7 +858,7 @@ namespace Days.ClientApplication
                         ll.Add(new Tuple<LrdDetailColumnID, double>(d, kv.Value.ColumWidth.Value));
                     }
                     // Device columns and all other columns are stored in separate slots.
-                    if (CurrentSidebar == LrdCurrentSideBar.Device)
+                    if (CurrentSidebar == LrdCurrentSideBar.FileSystem)
                     {
                         l.DetailColumnDevice = new List<Tuple<LrdDetailColumnID, double>>(ll);
                     }
@@ -1224,7 +1224,7 @@ namespace Days.ClientApplication
                     // pauses playback.
                     if (ele != null && ele.Name != "BorderOuter_Thumb" && ele.Name != "repeatRectangle")
                     {
-                        if (player.GetState() == LrdMediaPlayerState.Playing)
+                        if (player.GetState() == LrdMediaPlayerState.LrdMediaPlayerStatePlay)
                             player.Pause();
                     }
                 }
@@ -1677,7 +1677,7 @@ namespace Days.ClientApplication
             get
             {
                 // Editing mode here means the Trash sidebar is current.
-                if (GD[LrdGlobalConst.LrdCurrentSidebarK] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.LrdCurrentSidebarK] == LrdCurrentSideBar.Trash)
+                if (GD[LrdGlobalConst.CurrentSideBarItem] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] == LrdCurrentSideBar.Trash)
                     return true;
                 else
                     return false;

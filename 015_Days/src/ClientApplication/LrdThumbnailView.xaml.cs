@@ -120,7 +120,7 @@ namespace Days.ClientApplication
 
             //開始位置取得が成功した保
             if (id != 0)
-                GD[LrdGlobalConst.StartAsset_GlobalData] = new Tools.StartAssetIDInfo(id, false, t);
+                GD[LrdGlobalConst.StartAssetID] = new Tools.StartAssetIDInfo(id, false, t);
         }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace Days.ClientApplication
             get
             {
                 LrdThumbnailDetailView view = this as LrdThumbnailDetailView;
-                if (view != null && view.DetailCurrentSidebar() == LrdDetail_CurrentSideBar.VIDEO_EDIT) return true;
+                if (view != null && view.DetailCurrentSidebar() == LrdDetail_CurrentSideBar.VideoEdit) return true;
                 else return false;
             }
         }

@@ -23,6 +23,6 @@ namespace Days.ClientApplication
         /// </summary>
         public ReactiveCommand<CoreWebView2NavigationCompletedEventArgs> NaviThumbCompleted { get; private set; } = new ReactiveCommand<CoreWebView2NavigationCompletedEventArgs>();
 
-        public LrdConstant.LrdViewTabMode mode = LrdConstant.LrdViewTabMode.PHOTO_REGIST;
+        public LrdConstant.LrdViewTabMode mode = LrdConstant.LrdViewTabMode.import;
     }
 }

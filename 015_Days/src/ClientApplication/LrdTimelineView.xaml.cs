@@ -125,7 +125,7 @@ namespace Days.ClientApplication
                 }
             }
             if (startAssetID != 0)
-                GD[LrdGlobalConst.StartAssetIDInfo] = new StartAssetIDInfo(startAssetID, false, bShowEnd);
+                GD[LrdGlobalConst.StartAssetID] = new StartAssetIDInfo(startAssetID, false, bShowEnd);
         }
 
         #region ISelectedAssetList メンバ

@@ -86,7 +86,7 @@ namespace Days.ClientApplication
         {
             // Throws NullReferenceException if the global entry is missing or is not a
             // MainWindow_VM.
-            MainWindow_VM MWVM = GD[LrdGlobalConst.g_strMainWindow_VM] as MainWindow_VM;
+            MainWindow_VM MWVM = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
             MWVM.IsOpenFullScreen.Value = false;
             return;
         }

@@ -22,6 +22,7 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using Days.GetFunction;
 using Days.LrdImageItem;
+using Days.LrdConstant;
 using Days.Properties;
 using Days.QueuedCommand;
 using GalsaVia;
@@ -56,9 +57,9 @@ namespace Days.ClientApplication
                 var param = new Dictionary<LrdCopyParamType, object>();
                 // Subfolders are included only when the command parameter is exactly the string
                 // "Recursive"; any other parameter, including null, registers the folder alone.
-                if ((e.Parameter as string) == "Recursive") param.Add(LrdCopyParamType.RecursiveImport, true);
-                param.Add(LrdCopyParamType.OwnerExtractImageUUID, new Days.LrdImageItem.FavoriteItem(3));
-                param.Add(LrdCopyParamType.ClientObject, item);
+                if ((e.Parameter as string) == "Recursive") param.Add(LrdCopyParamType.Recursive, true);
+                param.Add(LrdCopyParamType.Favorite, new Days.LrdImageItem.FavoriteItem(3));
+                param.Add(LrdCopyParamType.Node, item);
                 // The node gets an extra reference before it is handed to the queued command as
                 // its ClientObject, so it stays alive while the command runs.
                 item.AddRefNode();
@@ -69,7 +70,7 @@ namespace Days.ClientApplication
 
                 // When no queue is registered for this command type, the null-conditional call
                 // drops the operation silently and the reference added above is never used.
-                this.tMange[(LrdGlobalConst)LrdExecuteManager.LrdQueuedCommandType.FavoriteGeneratePictureFileList]?.addOperation(lFNC, item);
+                this.tMange[LrdGlobalConst.RegisterQueue]?.addOperation(lFNC, item);
             }
         }
 
@@ -129,7 +130,7 @@ namespace Days.ClientApplication
                     LoadingMarker.Begin(70);
                     try
                     {
-                        using (var cmd = dnode.GetCommand(LrdMediaDeviceCommandID.LRD_COMMAND_EJECT_DEVICE, LrdMediaDeviceCommandSource.LRD_COMMAND_LUI))
+                        using (var cmd = dnode.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_Eject, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceUnknown))
                         {
                             // Returning here skips the failure message below, but the finally
                             // block still hides the loading marker.
@@ -169,7 +170,7 @@ namespace Days.ClientApplication
                     // ejectres stays false when CanExecute fails, when Execute returns false, or
                     // when an ILrdCoreException is swallowed, so all three cases show the same
                     // message.
-                    if (!ejectres) LrdCreateMessagebox.createMessagebox(LrdCreateMessage.MessageNumber26);
+                    if (!ejectres) LrdCreateMessagebox.createMessagebox(LrdCreateMessage.EjectError);
                 }
             }
             catch (NullReferenceException) { }
@@ -182,9 +183,9 @@ namespace Days.ClientApplication
         {
             var check = false;
             // Toggles the audio level OSD flag: true becomes false and false becomes true.
-            if (!((ViewPageDlg)GD[LrdGlobalConst.XmlViewPageDialog]).bDisplayAudioLevelOSD) check = true;
+            if (!((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).bDisplayAudioLevelOSD) check = true;
             else check = false;
-            ((ViewPageDlg)GD[LrdGlobalConst.XmlViewPageDialog]).bDisplayAudioLevelOSD = check;
+            ((ViewPageDlg)GD[LrdGlobalConst.ViewPage]).bDisplayAudioLevelOSD = check;
             UpdatePreviewForOSD(null);
             return;
         }
@@ -411,11 +412,11 @@ namespace Days.ClientApplication
             var state = node?.GetDeviceMediaType();
             // The import combo is disabled only for a plain file-system source; every other device
             // type, or no selected node, enables it.
-            if (state == LrdMediaDeviceType.LRD_MD_FILESYSTEM) ImportCombo.IsEnabled = false;
+            if (state == LrdMediaDeviceType.LrdMediaDeviceTypeFixedHDD) ImportCombo.IsEnabled = false;
             else ImportCombo.IsEnabled = true;
             // Register is off for a file-system source on the register tab, or when nothing is
             // checked.
-            if (state == LrdMediaDeviceType.LRD_MD_FILESYSTEM && MWVM.currentImportTabMode.Value == "registerTab") MWVM.RegisterFilesButtonIsEnabled.Value = false;
+            if (state == LrdMediaDeviceType.LrdMediaDeviceTypeFixedHDD && MWVM.currentImportTabMode.Value == "registerTab") MWVM.RegisterFilesButtonIsEnabled.Value = false;
             else if (ids.Count() == 0) MWVM.RegisterFilesButtonIsEnabled.Value = false;
             else MWVM.RegisterFilesButtonIsEnabled.Value = true;
         }
@@ -446,9 +447,9 @@ namespace Days.ClientApplication
                 string tag = string.Empty;
                 // The tag, comment and rating text is built here but not assigned to any label;
                 // only the empty phrase and the 0 percent text are shown.
-                tag = Days.Properties.Resources.RES_strTags + " : " + lis.FirstOrDefault(p => p.Item1 == LrdImportTag.KeywordTag)?.Item2; //タグ
-                tag = tag + ", " + Days.Properties.Resources.RES_strComment + " : " + lis.FirstOrDefault(p => p.Item1 == LrdImportTag.CommentTag)?.Item2; //コメント
-                tag = tag + ", " + Days.Properties.Resources.RES_v03_strRating + " : ★ x " + lis.FirstOrDefault(p => p.Item1 == LrdImportTag.RatingTag)?.Item2.ToString(); //レーティング
+                tag = Days.Properties.Resources.RES_strTags + " : " + lis.FirstOrDefault(p => p.Item1 == LrdImportTag.Tags)?.Item2; //タグ
+                tag = tag + ", " + Days.Properties.Resources.RES_strComment + " : " + lis.FirstOrDefault(p => p.Item1 == LrdImportTag.Comment)?.Item2; //コメント
+                tag = tag + ", " + Days.Properties.Resources.RES_v03_strRating + " : ★ x " + lis.FirstOrDefault(p => p.Item1 == LrdImportTag.Favorites)?.Item2.ToString(); //レーティング
             }
             ProgressLabel.Text = phrase;
             ProgressPercentLabel.Text = percentNumber;
@@ -506,10 +507,10 @@ namespace Days.ClientApplication
             Application.Current.Dispatcher.BeginInvoke((Action<object>)((arg) =>
             {
                 var tup = argo as Tuple<string, string>;
-                if (GD[LrdGlobalConst.XmlViewPageDialog_Device] != null)
+                if (GD[LrdGlobalConst.ImportingDrive] != null)
                 {
-                    var rlis = GD[LrdGlobalConst.DataConnectionConductor_CMAOC] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
-                    var desTemp = GD[LrdGlobalConst.XmlViewPageDialog_Device] as shared_ref<ILrdMediaDeviceNode>;
+                    var rlis = GD[LrdGlobalConst.kGD_SystemBindList] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
+                    var desTemp = GD[LrdGlobalConst.ImportingDrive] as shared_ref<ILrdMediaDeviceNode>;
 
                     if (desTemp == null || desTemp.get == null) return;
                     var hash = desTemp.get.GetURI();
@@ -540,10 +541,10 @@ namespace Days.ClientApplication
                 try
                 {
                     var tup = argo as Tuple<string, uint, uint, string>;
-                    if (GD[LrdGlobalConst.XmlViewPageDialog_Device] != null)
+                    if (GD[LrdGlobalConst.ImportingDrive] != null)
                     {
-                        var rlis = GD[LrdGlobalConst.DataConnectionConductor_CMAOC] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
-                        var desTemp = GD[LrdGlobalConst.XmlViewPageDialog_Device] as shared_ref<ILrdMediaDeviceNode>;
+                        var rlis = GD[LrdGlobalConst.kGD_SystemBindList] as List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>;
+                        var desTemp = GD[LrdGlobalConst.ImportingDrive] as shared_ref<ILrdMediaDeviceNode>;
 
                         if (desTemp == null || desTemp.get == null) return;
                         var hash = desTemp.get.GetURI();

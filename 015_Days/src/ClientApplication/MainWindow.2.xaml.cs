@@ -96,15 +96,15 @@ namespace Days.ClientApplication
 
         private void ShowSettingDialog(object sender, RoutedEventArgs e)
         {
-            PageType pageType = PageType.SETTING_DIALOG;
+            PageType pageType = PageType.Non;
             // The settings page opens the tag-settings variant only while the folder sidebar item
             // is selected.
-            if (GD[LrdGlobalConst.CURRENT_SELECTED_ITEM] != null)
+            if (GD[LrdGlobalConst.CurrentSideBarItem] != null)
             {
-                var selectedItem = (Days.LrdConstant.LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SELECTED_ITEM];
-                if (selectedItem == LrdCurrentSideBar.FOLDER)
+                var selectedItem = (Days.LrdConstant.LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem];
+                if (selectedItem == LrdCurrentSideBar.FileSystem)
                 {
-                    pageType = PageType.TAG_SETTING_DIALOG;
+                    pageType = PageType.Tag;
                 }
             }
             MenuSetting(pageType);
@@ -302,7 +302,7 @@ namespace Days.ClientApplication
                     }
                 }
 
-                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SELECTED_ITEM] == LrdCurrentSideBar.TRASH)
+                if ((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] == LrdCurrentSideBar.Trash)
                 {
                     object res = Resources["LrdContextTrashboxR"];
                     menu = res as ContextMenu;
@@ -313,7 +313,7 @@ namespace Days.ClientApplication
                     if (!dat.bFileSystemDB)
                     {
                         // CIV-2099
-                        if (CurrentSideBarItem == LrdCurrentSideBar.EDIT)
+                        if (CurrentSideBarItem == LrdCurrentSideBar.VideoEdit)
                         {
                             object res = Resources["ThumbnailMenuForEdit"];
                             menu = res as ContextMenu;
@@ -337,13 +337,13 @@ namespace Days.ClientApplication
                 // CIV-1834
                 selectedItems.Clear();
                 selectedItems.Add("true", dat.Guid);
-                var sideBarMode = GD[LrdGlobalConst.CURRENT_SIDEBAR_MODE] as LrdCurrentSideBar?;
+                var sideBarMode = GD[LrdGlobalConst.CurrentSideBarItem] as LrdCurrentSideBar?;
                 switch (sideBarMode)
                 {
-                    case LrdCurrentSideBar.TRASH:
+                    case LrdCurrentSideBar.Trash:
                         menu = Resources["LrdContextTrashboxR_f"] as ContextMenu;
                         break;
-                    case LrdCurrentSideBar.FOLDER:
+                    case LrdCurrentSideBar.FileSystem:
                         menu = Resources["LrdContentNormalRForFolder_f"] as ContextMenu;
                         break;
                     default:
@@ -668,8 +668,8 @@ namespace Days.ClientApplication
 
                     IEnumerable<ulong> allIDList = GetDragIDList(items).ToList();
 
-                    LrdCurrentSideBar sidebarMode = (LrdCurrentSideBar)GD[LrdGlobalConst.CURRENT_SELECTED_ITEM];
-                    if (sidebarMode == LrdCurrentSideBar.TRASH)
+                    LrdCurrentSideBar sidebarMode = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem];
+                    if (sidebarMode == LrdCurrentSideBar.Trash)
                     {
                         GD[LrdGlobalConst.TRASH_BOX_MODE_FLAG] = true;
                     }

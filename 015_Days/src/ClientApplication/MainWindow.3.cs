@@ -135,9 +135,9 @@ namespace Days.ClientApplication
         internal void UpdateViewMode(LrdViewMode viewMode, bool bScrollToStartAsset)
         {
             // A missing tab mode in GD counts as Asset.
-            LrdViewTabMode mode = GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_TAB_MODE] == null
-                                ? LrdViewTabMode.Asset
-                                : (LrdViewTabMode)GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_TAB_MODE];
+            LrdViewTabMode mode = GD[LrdGlobalConst.CurrentTabMode] == null
+                                ? LrdViewTabMode.asset
+                                : (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode];
             UpdateViewMode(viewMode, mode, bScrollToStartAsset);
         }
         /// <summary>
@@ -149,8 +149,8 @@ namespace Days.ClientApplication
         {
             // 前回の値と比較して切り替えていなければ変更しない
             if (uPage != null &&
-                (LrdViewMode)GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_MODE] == viewMode &&
-                (LrdViewTabMode)GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_TAB_MODE] == tabMode
+                (LrdViewMode)GD[LrdGlobalConst.CurrentView] == viewMode &&
+                (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode] == tabMode
                 )
             {
                 MWVM.NotifyViewTabModeChanged();
@@ -163,9 +163,9 @@ namespace Days.ClientApplication
 
             // Read the previous tab mode before GD is overwritten below. A null entry counts as
             // None, so the first switch never looks like it comes from Asset or the job monitor.
-            LrdViewTabMode previousMode = GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_TAB_MODE] == null
-                                            ? LrdViewTabMode.None
-                                            : (LrdViewTabMode)GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_TAB_MODE];
+            LrdViewTabMode previousMode = GD[LrdGlobalConst.CurrentTabMode] == null
+                                            ? LrdViewTabMode.unknown
+                                            : (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode];
 
             bool switchingFromJobMonitor = MainWindow_VM.IsJobMonitorTabMode(previousMode);
             bool switchingToJobMonitor = MainWindow_VM.IsJobMonitorTabMode(tabMode);
@@ -179,11 +179,11 @@ namespace Days.ClientApplication
             }
 
             //モードを切り替える
-            LrdViewMode currentMode = (LrdViewMode)GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_MODE];
-            GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_MODE] = viewMode;
-            GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_TAB_MODE] = tabMode;
+            LrdViewMode currentMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
+            GD[LrdGlobalConst.CurrentView] = viewMode;
+            GD[LrdGlobalConst.CurrentTabMode] = tabMode;
             // プレビュータブ切り替わり時最初から表示を設定
-            GD[LrdGlobalConst.CBD_VIEW_SCROLL_TO_START_ASSET] = bScrollToStartAsset;
+            GD[LrdGlobalConst.ScrollToStartAssetID] = bScrollToStartAsset;
             MWVM.NotifyViewTabModeChanged();
 
             LrdMainWindow_PreviewButton.ApplyPaneState(this, false);
@@ -199,13 +199,13 @@ namespace Days.ClientApplication
             // 選択しているものをクリア
             selectAssetItem sai = new selectAssetItem();
             selectAssetItem[] xx = { sai };
-            NotificationMessage.Instance.Send(NotifyMessageEnum.getSelectedAssetItem.ToString(), xx);
+            NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetPropertyID.ToString(), xx);
 
             MWVM.ClearDisplayImportedItem();
 
             // Only native asset pages carry handlers from this window. Web pages are kept and
             // reused, so they are not unhooked here.
-            if (previousMode == LrdViewTabMode.Asset)
+            if (previousMode == LrdViewTabMode.asset)
             {
                 var oldPage = pageViewMode.CurrentPage;
 
@@ -265,7 +265,7 @@ namespace Days.ClientApplication
             }
 
             // タブモード、プレビューモードを見て、表示領域を切り替える。
-            if (tabMode == LrdViewTabMode.Asset || tabMode == LrdViewTabMode.Media)
+            if (tabMode == LrdViewTabMode.asset || tabMode == LrdViewTabMode.Media)
             {
                 // Messageクライアントオブジェクトの取得
                 LrdMessgeService lms = new LrdMessgeService(false);
@@ -273,8 +273,8 @@ namespace Days.ClientApplication
                 switch (viewMode)
                 {
                     // 詳細ビューに切り替えられた場合
-                    case LrdViewMode.DetailView:
-                        if (tabMode == LrdViewTabMode.Asset)
+                    case LrdViewMode.modeThumbnailDetail:
+                        if (tabMode == LrdViewTabMode.asset)
                         {
                             // The inner call's result is passed back with false. Both Asset
                             // branches normalise the order this way before a page is built.
@@ -320,7 +320,7 @@ namespace Days.ClientApplication
 
                             // The current tab-mode value is sent to the web page after navigation
                             // as the SetLansadexMode argument.
-                            var detailModeStr = GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_TAB_MODE]?.ToString();
+                            var detailModeStr = GD[LrdGlobalConst.CurrentTabMode]?.ToString();
                             var sourceString = webPage?.getSourceFragment();
                             // matchIndex is null when there is no web page or fragment. The
                             // condition below then always navigates an existing page.
@@ -335,7 +335,7 @@ namespace Days.ClientApplication
                                 webPage.vm.NaviUri.Value = new Uri($"{MWVM.BaseHost}{MWVM.BaseUrl}assetbrowser/#/?{MWVM.queryParamsBase}&removeProp=true&thumbnailView=detail");
                             }
                             else if (!(
-                                    currentMode == LrdViewMode.DetailView &&
+                                    currentMode == LrdViewMode.modeThumbnailDetail &&
                                     matchIndex.HasValue && matchIndex.GetValueOrDefault() != -1)
                                     )
                             {
@@ -358,8 +358,8 @@ namespace Days.ClientApplication
 
 
                     // サムネールビューに切り替えられた場合
-                    case LrdViewMode.ThumbnailView:
-                        if (tabMode == LrdViewTabMode.Asset)
+                    case LrdViewMode.modeThumbnail:
+                        if (tabMode == LrdViewTabMode.asset)
                         {
                             MWVM.CheckOrderParameter(MWVM.CheckOrderParameter(MWVM.Order), false);
 
@@ -386,7 +386,7 @@ namespace Days.ClientApplication
                             MWVM.updateBaseHost();
                             MWVM.CheckOrderParameter(MWVM.CheckOrderParameter(MWVM.Asset_Order), false);
 
-                            var thumbModeStr = GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_TAB_MODE];
+                            var thumbModeStr = GD[LrdGlobalConst.CurrentTabMode];
 
                             var sourceString = webPage?.getSourceFragment();
                             var matchIndex = sourceString?.IndexOf("main/thumb");
@@ -399,7 +399,7 @@ namespace Days.ClientApplication
                                 webPage.vm.NaviUri.Value = new Uri($"{MWVM.BaseHost}{MWVM.BaseUrl}assetbrowser/#/?{MWVM.queryParamsBase}&removeProp=true&thumbnailView=thumb");
                             }
                             else if (!(
-                                    currentMode == LrdViewMode.ThumbnailView &&
+                                    currentMode == LrdViewMode.modeThumbnail &&
                                     matchIndex.HasValue && matchIndex.GetValueOrDefault() != -1)
                                     )
                             {
@@ -419,14 +419,14 @@ namespace Days.ClientApplication
                         break;
                 }
             }
-            else if (tabMode == LrdViewTabMode.Job)
+            else if (tabMode == LrdViewTabMode.jobmonitor)
             {
                 // The job monitor page is created once and kept. Its URL is set only on creation.
                 if (jobPage is null)
                 {
                     jobPage = new LrdThumbnailWebView();
                     uPage = jobPage;
-                    jobPage.vm.mode = LrdViewTabMode.Job;
+                    jobPage.vm.mode = LrdViewTabMode.jobmonitor;
                     jobPage.vm.NaviUri.Value = new Uri($"{MWVM.BaseHost}{MWVM.BaseUrl}/TalneRex/#/?{MWVM.queryParamsBase}");
                 }
                 else
@@ -500,9 +500,9 @@ namespace Days.ClientApplication
             {
                 // Recently-posted with the refresh flag set refreshes with false, duplicates use
                 // their own query, and everything else refreshes with true.
-                if (GD[LrdGlobalConst.CBD_RefreFolder_FlagID] != null && CurrentSideBarItem == LrdCurrentSideBar.RECENTLYPOST)
+                if (GD[LrdGlobalConst.CBD_RefreFolder_FlagID] != null && CurrentSideBarItem == LrdCurrentSideBar.ImportLog)
                     MWVM.up.UpdateThumbnailViewFromChange(MWVM.AssetCriteria, false);
-                else if (CurrentSideBarItem == LrdCurrentSideBar.DUPLICATE_ASSETS)
+                else if (CurrentSideBarItem == LrdCurrentSideBar.Duplicate)
                     MWVM.up.UpdatethumbanilDup(MWVM.AssetCriteria);
                 else
                     MWVM.up.UpdateThumbnailViewFromChange(MWVM.AssetCriteria, true);
@@ -526,7 +526,7 @@ namespace Days.ClientApplication
                     // null if the data is not a string array.
                     string[] dropFile = e.Data.GetData(DataFormats.FileDrop, true) as string[];
                     var dic = new Dictionary<LrdCopyParamType, object>();
-                    dic.Add(LrdCopyParamType.ID_COPY_SOURCE_FILENAME, dropFile);
+                    dic.Add(LrdCopyParamType.Files, dropFile);
                     LrddbRegisterFile lrddbRegisterFile = new LrddbRegisterFile(Days.Properties.Resources.RES_v03_strRegister, dic, null);
                     // The progress handlers are attached before queuing so the first UI callback
                     // is not missed.
@@ -535,7 +535,7 @@ namespace Days.ClientApplication
                     lrddbRegisterFile.UIEnd += new UIEndHander(ProgressbarEnd);
                     // With no operation manager under this key, the registration is not queued and
                     // no error is raised.
-                    tMange[LrdGlobalConst.CBD_FILE_DROP_STATUS]?.addOperation(lrddbRegisterFile);
+                    tMange[LrdGlobalConst.RegisterQueue]?.addOperation(lrddbRegisterFile);
                 }
             }
             catch { }

@@ -47,13 +47,13 @@ namespace Days.ClientApplication
                 EdiusHubCli.AssetStore.Fraction _projectFrameRate = null;
                 bool? _projectDropFrame = null;
                 // クリック時に受け取るメッセージの登録
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.SelectedNode.ToString(), ( arg ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_NodeSelected.ToString(), ( arg ) =>
                 {
                     using( new LrdStopWatch( "Notify_NodeSelected" ) )
                     {
                         SelectedNodeType selectNode = arg as SelectedNodeType;
                         MWVM.selectedNode = selectNode;
-                        LrdViewTabMode tabMode = (LrdViewTabMode)GD[LrdGlobalConst.VIEW_TAB_MODE];
+                        LrdViewTabMode tabMode = (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode];
                         // Restore is enabled only on the restore tab and only for node types "0"
                         // or "3". A null node gives false.
                         bool isEnable = tabMode == LrdViewTabMode.RESTOREOFFLINEASSETS && ( selectNode?.nodeType == "0" || selectNode?.nodeType == "3" );
@@ -66,7 +66,7 @@ namespace Days.ClientApplication
                     }
                 } );
                 // Restore Offline Assets  リストア処理受信時
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.RequestStartRestoreAssets.ToString(), ( arg ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_RequestStartRestoreAssets.ToString(), ( arg ) =>
                 {
                     using( new LrdStopWatch( "Notify_RequestStartRestoreAssets" ) )
                     {
@@ -74,7 +74,7 @@ namespace Days.ClientApplication
                     }
                 } );
                 // Restore Offline Assets  移動先取得処理リストア処理受信時
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.RequestChangeTargetPath.ToString(), ( arg ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_RequestChangeTargetPath.ToString(), ( arg ) =>
                 {
                     using( new LrdStopWatch( "Notify_RequestChangeTargetPath" ) )
                     {
@@ -87,7 +87,7 @@ namespace Days.ClientApplication
                     }
                 } );
                 // Restore Offline Assets  移動先取得処理リストア処理受信時
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.RequestChangeRestoreOfflineAssetsTarget.ToString(), ( arg ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_RequestChangeRestoreOfflineAssetsTarget.ToString(), ( arg ) =>
                 {
                     using( new LrdStopWatch( "Notify_RequestChangeRestoreOfflineAssetsTarget" ) )
                     {
@@ -100,8 +100,8 @@ namespace Days.ClientApplication
                 // Lets other components add command bindings to this window through a message,
                 // without holding a reference to it.
                 NotificationMessage.Instance.addRegister( "BindCommand", ( arg ) => CommandBindings.Add( arg as CommandBinding ) );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.UpdateThumbnailView.ToString(), ( arg ) => MWVM.up.UpdateThumbnailViewForPageUpdate( arg as uint? ) );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.UpdateDataGrid.ToString(), ( arg ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_UpdateThumbnailViewForPageUpdate.ToString(), ( arg ) => MWVM.up.UpdateThumbnailViewForPageUpdate( arg as uint? ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_UpdateThumbnailViewFromChange.ToString(), ( arg ) =>
                 {
                     // The scroll position is reset before the view is refilled, so the new result
                     // set starts at the top. The payload must be a Tuple of criteria and flag, or
@@ -112,31 +112,31 @@ namespace Days.ClientApplication
                 } );
                 // Marshalled to the UI thread because the loading notifications may be raised from
                 // background work. The 70 is passed to Begin as is.
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.LoadingViewStart.ToString(), ( arg ) => Application.Current.Dispatcher.BeginInvoke( new Action( () => LoadingMarker.Begin( 70 ) ) ) );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.LoadingViewEnd.ToString(), ( arg ) => Application.Current.Dispatcher.BeginInvoke( new Action( () => LoadingMarker.Finish() ) ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_LoadingBegin.ToString(), ( arg ) => Application.Current.Dispatcher.BeginInvoke( new Action( () => LoadingMarker.Begin( 70 ) ) ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_LoadingEnd.ToString(), ( arg ) => Application.Current.Dispatcher.BeginInvoke( new Action( () => LoadingMarker.Finish() ) ) );
                 // A null payload is treated as false.
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ClearPreview.ToString(), ( arg ) => ClearPreview( (bool)( arg ?? false ) ) );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.SetPreviewImage.ToString(), ( arg ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_ClearPreview.ToString(), ( arg ) => ClearPreview( (bool)( arg ?? false ) ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_SetPreviewImage.ToString(), ( arg ) =>
                 {
                     Application.Current.Dispatcher.BeginInvoke( new Action<ImageFile>( ( arg2 ) =>
                     {
                         SetPreviewImage( arg2, true, true );
                     } ), arg );
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.MarginSetting.ToString(), ( arg ) => MarginSetting() );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.SetSpecifiedAsset.ToString(), ( arg ) => SetSpecifiedAsset( (CancellationToken)arg ) );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.SystemFolder_ThreadEnd.ToString(), ( arg ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_MarginSetting.ToString(), ( arg ) => MarginSetting() );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_SetSpecifiedAsset.ToString(), ( arg ) => SetSpecifiedAsset( (CancellationToken)arg ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_SystemFolder_ThreadEnd.ToString(), ( arg ) =>
                 {
                     Tuple<CancellationToken, bool> tmp = arg as Tuple<CancellationToken, bool>;
                     SystemFolder_ThreadEnd( tmp.Item1, tmp.Item2 );
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ReSetViewScrollPosition.ToString(), ( _ ) => ResetViewScrollPosition() );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ClearCacheImage.ToString(), ( _ ) => ResetDetailThumbnailCache() );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ClickSortColumn.ToString(), ( e ) => ChangeSortButton( (LrdDetailColumnID)e ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_ResetViewScrollPosition.ToString(), ( _ ) => ResetViewScrollPosition() );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_ResetDetailThumbnailCache.ToString(), ( _ ) => ResetDetailThumbnailCache() );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_ChangeSortButton.ToString(), ( e ) => ChangeSortButton( (LrdDetailColumnID)e ) );
                 // The payload is either an ImageFile or a nullable ulong id. A null id stores 0 as
                 // the hover item, but null is still passed to the list lookup, and that lookup's
                 // NullReferenceException is ignored.
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ChangeHoverItem.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_SetSelectedImageFile.ToString(), ( e ) =>
                 {
                     ImageFile hoverItem = e as ImageFile;
                     if( hoverItem is not null ) SetSelectionItemToList( hoverItem );
@@ -147,16 +147,16 @@ namespace Days.ClientApplication
                         catch( NullReferenceException ) { }
                     }
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ChangeVisibilityImported.ToString(), ( e ) => SetImportedItemVisible( (bool)e ) );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ChangeVisibilityOperationMenu.ToString(), ( e ) => MenuSetting( (PageType)e, true ) );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.EdiusRegistCheck.ToString(), ( e ) => RegisterButtonClicked( e, null ) );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Import.ToString(), ( e ) => ImportButtonClicked( e, null ) );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.BulkImport.ToString(), ( e ) => BulkImportButtonClicked( e, null ) );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.SelectedAssetEvt.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_ChangeRegisteredItemDisplay.ToString(), ( e ) => SetImportedItemVisible( (bool)e ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_SettingMenu.ToString(), ( e ) => MenuSetting( (PageType)e, true ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_RegisterClips.ToString(), ( e ) => RegisterButtonClicked( e, null ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_ImportClips.ToString(), ( e ) => ImportButtonClicked( e, null ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_BulkImport.ToString(), ( e ) => BulkImportButtonClicked( e, null ) );
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_SetPropertyID.ToString(), ( e ) =>
                 {
                     // Cleared first, so an empty or null selection leaves no stale ids behind.
                     MWVM.sendAssetIds = null;
-                    ViewPageDlg dlg = GD[LrdGlobalConst.DLG_VIEW_PAGE] as ViewPageDlg;
+                    ViewPageDlg dlg = GD[LrdGlobalConst.ViewPage] as ViewPageDlg;
                     if( e == null ) return;
                     // Only the first item decides the id, project and type. A null id becomes "0",
                     // and an empty array throws on index 0.
@@ -213,7 +213,7 @@ namespace Days.ClientApplication
                         sender.sendMessageService( "ClearProperty", "" );
                     }
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.RequestMarkerInfos.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_SetMarker.ToString(), ( e ) =>
                 {
                     // Markers apply only when the loaded preview shows the asset whose id is the
                     // part before the first underscore of the marker id.
@@ -261,7 +261,7 @@ namespace Days.ClientApplication
                         }
                     }), e);
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.RequestCheckFocusMarker.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_SelectionMarker.ToString(), ( e ) =>
                 {
                     Application.Current.Dispatcher.BeginInvoke( new Action<markerInfo>( ( arg ) =>
                     {
@@ -275,7 +275,7 @@ namespace Days.ClientApplication
                         }
                     } ), e );
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.RequestMarkerChanged.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_UpdateMarker.ToString(), ( e ) =>
                 {
                     Application.Current.Dispatcher.BeginInvoke( new Action<markerInfo>( ( arg ) =>
                     {
@@ -294,7 +294,7 @@ namespace Days.ClientApplication
                         }
                     } ), e );
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.RequestMarkerIdChanged.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_UpdateMarkerId.ToString(), ( e ) =>
                 {
                     Application.Current.Dispatcher.BeginInvoke( new Action<markerIdChange>( ( arg ) =>
                     {
@@ -314,10 +314,10 @@ namespace Days.ClientApplication
                     Application.Current.Dispatcher.BeginInvoke(new Action<markerInfo>((arg) =>
                     {
                         LrdGlobalData lrdGlobal = LrdGlobalData.GetInstance();
-                        LrdViewMode currentViewMode = (LrdViewMode)lrdGlobal[LrdGlobalConst.VIEW_MODE];
+                        LrdViewMode currentViewMode = (LrdViewMode)lrdGlobal[LrdGlobalConst.CurrentView];
                         // Defaults to the global view mode, but the fragment already loaded in the
                         // page takes priority when it names thumb or detail.
-                        string viewModeFragment = currentViewMode == LrdViewMode.THUMBNAIL ? "thumb" : "detail";
+                        string viewModeFragment = currentViewMode == LrdViewMode.modeThumbnail ? "thumb" : "detail";
 
                         string fragmentUrl = webPage?.getSourceFragment();
                         if (!String.IsNullOrEmpty(fragmentUrl))
@@ -338,14 +338,14 @@ namespace Days.ClientApplication
                         MWVM.NaviUri.Value = $"{MWVM.BaseHost}{MWVM.BaseUrl}assetbrowser/#/?{MWVM.queryParamsBase}&type=prop";
                     }), e);
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.RequestReviewProp.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_DblClickFromBrowser.ToString(), ( e ) =>
                 {
                     Application.Current.Dispatcher.BeginInvoke(new Action<string>((arg) =>
                     {
                         MoveToPreviewMode(arg);
                     }), e);
                 });
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.RequestPreview.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_Preview.ToString(), ( e ) =>
                 {
                     Application.Current.Dispatcher.BeginInvoke( new Action<string>( ( arg ) =>
                     {
@@ -358,11 +358,11 @@ namespace Days.ClientApplication
                         else { }
                     } ), e );
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.RequestRegister.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_RegisterFile.ToString(), ( e ) =>
                 {
                     Application.Current.Dispatcher.BeginInvoke( new Action<string>( Registered ), e );
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.BootPreviewWindow.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_FullScreenHTML.ToString(), ( e ) =>
                 {
                     Application.Current.Dispatcher.BeginInvoke( new Action<List<ImageFile>>( ( arg ) =>
                     {
@@ -378,7 +378,7 @@ namespace Days.ClientApplication
                         catch { }
                     } ), e );
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ChangeSortOrder.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_ChangeSort.ToString(), ( e ) =>
                 {
                     dynamic sortParam = e;
                     // The payload is read dynamically, so it must expose "sort" and "order"
@@ -400,14 +400,14 @@ namespace Days.ClientApplication
                         Dictionary<LrdCopyParamType, object> param = new Dictionary<LrdCopyParamType, object>();
                         // A single dropped path is queued as a one-file register operation.
                         // Nothing runs if the operation queue manager is absent.
-                        param.Add( LrdCopyParamType.FILES, filesArr.ToArray() );
+                        param.Add( LrdCopyParamType.Files, filesArr.ToArray() );
                         LrddbRegisterFile op = new LrddbRegisterFile( Properties.Resources.RES_v03_strRegister, param );;
-                        tMange[LrdGlobalConst.OPERATIONQUEUE_MANAGER]?.addOperation( op );
+                        tMange[LrdGlobalConst.RegisterQueue]?.addOperation( op );
                         }
                         catch { }
                     } ), e );
                 } );
-                NotificationMessage.Instance.addRegister(NotifyMessageEnum.OpenUploadWindow.ToString(), async ( e ) =>
+                NotificationMessage.Instance.addRegister(NotifyMessageEnum.Notify_UploadFiles.ToString(), async ( e ) =>
                 {
                     try
                     {
@@ -437,7 +437,7 @@ namespace Days.ClientApplication
                     }
                     catch { }
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ChangeMetadateFile.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_UploadMetaUpdate.ToString(), ( e ) =>
                 {
                     var tmp = e as Tuple<string, string, string>;
                     LrdMessgeService sender = new LrdMessgeService();
@@ -447,7 +447,7 @@ namespace Days.ClientApplication
                     value.id = tmp.Item3;
                     sender.sendMessageService( "UploadedFileMetadataUpdate", JsonConvert.SerializeObject( value ) );
                 } );
-                NotificationMessage.Instance.addRegister(NotifyMessageEnum.CopyFile.ToString(), async ( e ) =>
+                NotificationMessage.Instance.addRegister(NotifyMessageEnum.Notify_CopyToFolder.ToString(), async ( e ) =>
                 {
                     try
                     {
@@ -468,7 +468,7 @@ namespace Days.ClientApplication
                     }
                     catch { }
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ChangeSortMenuEnabled.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_SortMenuDisable.ToString(), ( e ) =>
                 {
                     SelectedNodeType selectnode = e as SelectedNodeType;
                     // Node types "1" and "2" disable sorting. Type "0" keeps sorting on but hides
@@ -495,11 +495,11 @@ namespace Days.ClientApplication
                     _projectFrameRate = selectnode.projectFrameRate;
                     _projectDropFrame = selectnode.projectDropFrame;
                 } );
-                NotificationMessage.Instance.addRegister( NotifyMessageEnum.ErrMessageBox.ToString(), ( e ) =>
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_ShowErrorDialog.ToString(), ( e ) =>
                 {
                     Application.Current.Dispatcher.BeginInvoke( new Action<string>( ( str ) =>
                     {
-                        LrdCreateMessagebox.createMessagebox( LrdCreateMessage.FAIL_MOVE_PREVIEW, str );
+                        LrdCreateMessagebox.createMessagebox( LrdCreateMessage.Error, str );
                     } ), e );
                 } );
             }

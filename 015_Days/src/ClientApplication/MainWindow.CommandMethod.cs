@@ -151,7 +151,7 @@ namespace Days.ClientApplication
         {
             var obj = ((string)(e.Parameter));
 
-            var type = LrdDetailColumnID.ID_THUMB;
+            var type = LrdDetailColumnID.ThumbNail;
 
             (type) = MWVM.CheckIDFromNumber(obj).Item1;
             // The sort order is updated first, so the header icon and the saved layout use the new
@@ -166,7 +166,7 @@ namespace Days.ClientApplication
         /// </summary>
         internal void ChangeSortButton(LrdDetailColumnID id)
         {
-            if (LrdViewMode.DetailView == (LrdViewMode)GD[LrdConstant.LrdGlobalConst.LrdViewSetting])
+            if (LrdViewMode.modeThumbnailDetail == (LrdViewMode)GD[LrdConstant.LrdGlobalConst.CurrentView])
             {
                 var item = this.pageViewMode.CurrentPage as LrdThumbnailDetailView;
                 if (item != null)
@@ -187,7 +187,7 @@ namespace Days.ClientApplication
         /// </summary>
         private async void saveXML(bool isMsg = false)
         {
-            LayoutSetting lay = GD[LrdGlobalConst.LrdThumbnailSetting] as LayoutSetting;
+            LayoutSetting lay = GD[LrdGlobalConst.LayoutSetting] as LayoutSetting;
             if (lay != null)
             {
                 lay.Order_number_folder = MWVM.GetNumberFromID(MWVM.Order);
@@ -254,7 +254,7 @@ namespace Days.ClientApplication
         {
             // Offline assets are searched only in explore mode. In other tab modes the command
             // does nothing.
-            LrdViewTabMode viewUseMode = (LrdViewTabMode)GD[LrdGlobalConst.UseViewTabMode];
+            LrdViewTabMode viewUseMode = (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode];
             if (viewUseMode == LrdViewTabMode.Explore)
             {
                 //オフラインアセットの復旧
@@ -279,7 +279,7 @@ namespace Days.ClientApplication
 
             // The dialog edits this shared instance when one is registered. Otherwise a new one is
             // used only to carry the poster frame values through this call.
-            GenericPageDlg genericDlg = GD[LrdGlobalConst.GenericPageSetting] as GenericPageDlg;
+            GenericPageDlg genericDlg = GD[LrdGlobalConst.GenericPage] as GenericPageDlg;
             if (genericDlg == null) genericDlg = new GenericPageDlg();
 
             if (this.MediaApplicationSettings != null)
@@ -315,7 +315,7 @@ namespace Days.ClientApplication
 
             try
             {
-                if (LrdCurrentSideBar.ImportTab == (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar])
+                if (LrdCurrentSideBar.FileSystem == (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem])
                 {
                     UpdateImportdestinationLabel();
                 }
@@ -443,7 +443,7 @@ namespace Days.ClientApplication
                 }
                 else
                 {
-                    if (CurrentSideBarItem == LrdCurrentSideBar.ImportTab) Checked_ImportBar();
+                    if (CurrentSideBarItem == LrdCurrentSideBar.FileSystem) Checked_ImportBar();
                 }
 
             };
@@ -462,7 +462,7 @@ namespace Days.ClientApplication
         /// <param name="e">イベント引数</param>
         private void MenuSettingGeneric(object sender, RoutedEventArgs e)
         {
-            MenuSetting(PageType.GenericSetting);
+            MenuSetting(PageType.Generic);
         }
 
         /// <summary>
@@ -472,7 +472,7 @@ namespace Days.ClientApplication
         /// <param name="e">イベント引数</param>
         private void MenuSettingView(object sender, RoutedEventArgs e)
         {
-            MenuSetting(PageType.ViewSetting);
+            MenuSetting(PageType.View);
         }
 
         /// <summary>
@@ -482,7 +482,7 @@ namespace Days.ClientApplication
         /// <param name="e">イベント引数</param>
         private void MenuSettingPreview(object sender, RoutedEventArgs e)
         {
-            MenuSetting(PageType.PreviewSetting);
+            MenuSetting(PageType.Preview);
         }
 
         /// <summary>
@@ -492,7 +492,7 @@ namespace Days.ClientApplication
         /// <param name="e">イベント引数</param>
         private void MenuSettingImport(object sender, RoutedEventArgs e)
         {
-            MenuSetting(PageType.ImportSetting);
+            MenuSetting(PageType.Import);
         }
 
         /// <summary>
@@ -502,7 +502,7 @@ namespace Days.ClientApplication
         /// <param name="e">イベント引数</param>
         private void MenuSettingTag(object sender, RoutedEventArgs e)
         {
-            MenuSetting(PageType.TagSetting);
+            MenuSetting(PageType.Tag);
         }
 
         /// <summary>
@@ -512,7 +512,7 @@ namespace Days.ClientApplication
         /// <param name="e">イベント引数</param>
         internal void MenuSettingSNS(object sender, RoutedEventArgs e)
         {
-            MenuSetting(PageType.SNSSetting);
+            MenuSetting(PageType.SnsAlbum);
         }
 
         /// <summary>
@@ -522,7 +522,7 @@ namespace Days.ClientApplication
         /// <param name="e">イベント引数</param>
         private void MenuSettingHardware(object sender, RoutedEventArgs e)
         {
-            MenuSetting(PageType.HardWareSetting);
+            MenuSetting(PageType.Performance);
         }
 
         internal void SetTheNumberOfPageMain(int t)
@@ -552,13 +552,13 @@ namespace Days.ClientApplication
         }
         private void MenuPatent(object sender, RoutedEventArgs e)
         {
-            LrdCreateMessagebox.createMessagebox(LrdCreateMessage.SuggestPatent, null);
+            LrdCreateMessagebox.createMessagebox(LrdCreateMessage.PatentDisplay, null);
         }
 
         private void updateviewSetting()
         {
             // When no view settings are registered, the thumbnail timecode display is off.
-            MWVM.ShowTimeCodeThumbnail.Value = (GD[LrdGlobalConst.ViewPageSetting] as ViewPageDlg)?.bShowTimecode ?? false;
+            MWVM.ShowTimeCodeThumbnail.Value = (GD[LrdGlobalConst.ViewPage] as ViewPageDlg)?.bShowTimecode ?? false;
         }
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace Days.ClientApplication
         internal bool AddNewFavoriteFolder(global::ILrdMediaDeviceManager mm, string uri)
         {
             // Returns false when the global layout setting is missing or is not a LayoutSetting.
-            if (GD[LrdGlobalConst.kGD_LayoutSeting] is LayoutSetting setting == false)
+            if (GD[LrdGlobalConst.LayoutSetting] is LayoutSetting setting == false)
                 return false;
 
             // When the setting holds no list, adds go to this new local list.
@@ -115,19 +115,19 @@ namespace Days.ClientApplication
                 if (node == null)
                     return;
 
-                if (main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.Favorite) is System.Windows.Controls.TreeViewItem favNode3 &&
+                if (main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.favorite) is System.Windows.Controls.TreeViewItem favNode3 &&
                     favNode3.DataContext is TreeNode favNode4)
                 {
 
-                    if (GD[LrdGlobalConst.kGD_MediaDeviceManager] == null)
+                    if (GD[LrdGlobalConst.DeviceManager] == null)
                         return;
 
-                    global::ILrdMediaDeviceManager mm = GD[LrdGlobalConst.kGD_MediaDeviceManager] as global::ILrdMediaDeviceManager;
+                    global::ILrdMediaDeviceManager mm = GD[LrdGlobalConst.DeviceManager] as global::ILrdMediaDeviceManager;
                     if (mm == null)
                         return;
 
 
-                    LayoutSetting setting = (LayoutSetting)GD[LrdGlobalConst.kGD_LayoutSeting];
+                    LayoutSetting setting = (LayoutSetting)GD[LrdGlobalConst.LayoutSetting];
                     if (setting == null)
                         return;
 
@@ -215,7 +215,7 @@ namespace Days.ClientApplication
 
                         // After a removal the sidebar is switched to the favorite view and
                         // thumbnails are refreshed.
-                        GD[LrdGlobalConst.kGD_CurrentSideBar] = LrdCurrentSideBar.EqFavorite;
+                        GD[LrdGlobalConst.CurrentSideBarItem] = LrdCurrentSideBar.Favorite;
                         UpdateThumbnail.Update();
 
                     }
@@ -252,7 +252,7 @@ namespace Days.ClientApplication
                 var node = select as TreeNode;
                 if (node == null) return;
                 var dict = new Dictionary<LrdCopyParamType, object>() { {
-                                LrdCopyParamType.CopyTreeNode,node}
+                                LrdCopyParamType.Node,node}
                 
 
                 };
@@ -263,14 +263,14 @@ namespace Days.ClientApplication
                 if (e.Parameter as string == "Recursive")
                 {
 
-                    dict.Add(LrdCopyParamType.MoveRecursive, true);
+                    dict.Add(LrdCopyParamType.Recursive, true);
 
                 }
 
                 
                 // A bin id is added only when a target bin folder has been chosen.
                 if(String.IsNullOrEmpty(MWVM.TargetBinFolder) == false){
-                    dict.Add(LrdCopyParamType.RegisterToBinId,MWVM.findBinID());
+                    dict.Add(LrdCopyParamType.TargetBin,MWVM.findBinID());
                 }
                 
                 
@@ -289,7 +289,7 @@ namespace Days.ClientApplication
 
 
                 // Nothing is queued when no register task manager exists.
-                tMange[LrdGlobalConst.kGD_RegisterTaskID]?.addOperation(reg, node);
+                tMange[LrdGlobalConst.RegisterQueue]?.addOperation(reg, node);
 
                 
             }
@@ -314,9 +314,9 @@ namespace Days.ClientApplication
                         {
                             var list = GD[LrdGlobalConst.kGD_SystemBindList] as
                                             List<KeyValuePair<string, Tuple<bool, int, string, object, Days.LrdUtility.shared_ref<global::ILrdContentDB>>>>;
-                            if (np.ContainsKey(LrdCopyParamType.CopyTreeNode))
+                            if (np.ContainsKey(LrdCopyParamType.Node))
                             {
-                                TreeNode regFd = np[LrdCopyParamType.CopyTreeNode] as TreeNode;
+                                TreeNode regFd = np[LrdCopyParamType.Node] as TreeNode;
                                 if (regFd != null && list != null)
                                 {
                                     string hash = regFd.thisNode.GetURI();
@@ -475,13 +475,13 @@ namespace Days.ClientApplication
                     // are present.
                     if (info.ContainsKey(LrdCopyParamType.MixRegisterTarget))
                         newObj = info[LrdCopyParamType.MixRegisterTarget];
-                    else if (info.ContainsKey(LrdCopyParamType.RegisterToFavoriteTarget))
-                        newObj = info[LrdCopyParamType.RegisterToFavoriteTarget];
+                    else if (info.ContainsKey(LrdCopyParamType.Favorite))
+                        newObj = info[LrdCopyParamType.Favorite];
 
                     // A jump bin id in the result makes the browser move to that bin afterwards.
-                    if (info.ContainsKey(LrdCopyParamType.BowserJumpBinID2))
+                    if (info.ContainsKey(LrdCopyParamType.TargetBin))
                     {
-                         GD[LrdGlobalConst.kGD_BrowserJumpBinId] = new Days.Tools.StartAssetIDInfo(info[LrdCopyParamType.BowserJumpBinID2] as string, true, true);
+                         GD[LrdGlobalConst.kGD_BrowserJumpBinId] = new Days.Tools.StartAssetIDInfo(info[LrdCopyParamType.TargetBin] as string, true, true);
                     }
                         
                 }
@@ -521,7 +521,7 @@ namespace Days.ClientApplication
 
             // Cancels the register task queue. This does nothing when no register task manager
             // exists.
-            tMange[LrdGlobalConst.kGD_RegisterTaskID]?.Cancel();
+            tMange[LrdGlobalConst.RegisterQueue]?.Cancel();
 
 
         }
@@ -545,15 +545,15 @@ namespace Days.ClientApplication
                 var node = select as TreeNode;
                 if (node == null) return;
 
-                var dict = new Dictionary<LrdCopyParamType, object>() { { LrdCopyParamType.CopyTreeNode,node } };
+                var dict = new Dictionary<LrdCopyParamType, object>() { { LrdCopyParamType.Node,node } };
 
                 // Unlike RegisterFolders2, the tag items are added after the recursive and bin
                 // entries. The keys differ, so the order does not change the contents.
                 if (e.Parameter as string == "Recursive")
-                    dict.Add(LrdCopyParamType.MoveRecursive, true);
+                    dict.Add(LrdCopyParamType.Recursive, true);
                 
                 if(String.IsNullOrEmpty(MWVM.TargetBinFolder) == false){
-                    dict.Add(LrdCopyParamType.RegisterToBinId,MWVM.findBinID());
+                    dict.Add(LrdCopyParamType.TargetBin,MWVM.findBinID());
                 }
 
 
@@ -589,11 +589,11 @@ namespace Days.ClientApplication
             }
 
             //汎用コメント(いわゆるタグ)
-            taglist.Add(new Tuple<LrdImportTag, string>(LrdImportTag.ITEM1_COMMENT2, (string)imTag5.Text));
+            taglist.Add(new Tuple<LrdImportTag, string>(LrdImportTag.Tags, (string)imTag5.Text));
 
             // Add throws if the dictionary already holds a tag list, so this must be called once
             // per parameter dictionary.
-            dict.Add(LrdCopyParamType.RegisterTagList, taglist);
+            dict.Add(LrdCopyParamType.Taglist, taglist);
 
         }
 
@@ -631,7 +631,7 @@ namespace Days.ClientApplication
 
                     CreateTagRegisterItems(dict);
 
-                    dict.Add(LrdCopyParamType.CopyTreeNode, node);
+                    dict.Add(LrdCopyParamType.Node, node);
 
                     var cmd = new LrdMenuCommand();
                     cmd.CopyToRegisterFiles_Main(node, key, dict);
@@ -658,13 +658,13 @@ namespace Days.ClientApplication
             {
                 var node = select as TreeNode;
                 if (node == null) return;
-                var dict = new Dictionary<LrdCopyParamType, object>() { { LrdCopyParamType.CopyTreeNode, node } };
+                var dict = new Dictionary<LrdCopyParamType, object>() { { LrdCopyParamType.Node, node } };
                 // Registers the folder and also adds the result to favorite item 3. No tags or
                 // target bin are passed on this path.
-                dict.Add(LrdCopyParamType.RegisterToFavoriteTarget, new Days.LrdImageItem.FavoriteItem(3));
+                dict.Add(LrdCopyParamType.Favorite, new Days.LrdImageItem.FavoriteItem(3));
 
                 if (e.Parameter as string == "Recursive")
-                    dict.Add(LrdCopyParamType.MoveRecursive, true);
+                    dict.Add(LrdCopyParamType.Recursive, true);
                 
 
                 var cmd = new LrdMenuCommand();

@@ -54,8 +54,8 @@ namespace Days.ClientApplication
                     // A sender that is not a copy-parameter dictionary makes arguments null; the
                     // resulting exception is swallowed and only the finally block runs.
                     Dictionary<LrdCopyParamType, Object> arguments = arg as Dictionary<LrdCopyParamType, object>;
-                    if (arguments.ContainsKey(LrdCopyParamType.TREE_NODE))
-                        treeNode = arguments[LrdCopyParamType.TREE_NODE] as JalveRio.FolderTreeViewModel.TreeNode;
+                    if (arguments.ContainsKey(LrdCopyParamType.Node))
+                        treeNode = arguments[LrdCopyParamType.Node] as JalveRio.FolderTreeViewModel.TreeNode;
 
                     if (treeNode != null)
                     {
@@ -66,9 +66,9 @@ namespace Days.ClientApplication
                         progress.Visibility = Visibility.Collapsed;
                         progress = null;
                     }
-                    if (GD[LrdGlobalConst.IMPORT_DEV] != null)
+                    if (GD[LrdGlobalConst.ImportingDrive] != null)
                     {
-                        shared_ref<ILrdMediaDeviceNode> import_node = GD[LrdGlobalConst.IMPORT_DEV] as shared_ref<ILrdMediaDeviceNode>;
+                        shared_ref<ILrdMediaDeviceNode> import_node = GD[LrdGlobalConst.ImportingDrive] as shared_ref<ILrdMediaDeviceNode>;
                         // Only the import that matches the device this progress bar belonged to
                         // restores the transfer panels; a finished import on another device leaves
                         // them as they are. thisNode is null when no TREE_NODE was passed.
@@ -138,7 +138,7 @@ namespace Days.ClientApplication
                 ulong size = importInfoParam.GetSelectedItemSize();
                 if (size == 0)
                 {
-                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.INFO_IMPORT_FILE_NO_SELECTED);
+                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ImportNoSelectWarning);
                     return;
                 }
                 LoadingMarker.Begin(70);
@@ -167,12 +167,12 @@ namespace Days.ClientApplication
                 //20160219 RGB0.2b4 Copy by Header method.
                 Dictionary<LrdCopyParamType, Object> texts = new Dictionary<LrdCopyParamType, Object>();
                 CreateTagRegisterItems(texts);
-                texts.Add(LrdCopyParamType.TREE_NODE, tn);
+                texts.Add(LrdCopyParamType.Node, tn);
 
                 //register current bin folder to a row in MCOPY_REGIST table.
                 if (!string.IsNullOrEmpty(MWVM.TargetBinFolder))
                 {
-                    texts.Add(LrdCopyParamType.BIN_ID, MWVM.findBinID());
+                    texts.Add(LrdCopyParamType.TargetBin, MWVM.findBinID());
                 }
                 LrdMenuCommand com = new LrdMenuCommand();
                 com.CopyToRegisterFiles_Main(tn, RegisterList, texts);
@@ -194,14 +194,14 @@ namespace Days.ClientApplication
             //SP1844.
             try
             {
-                if (CurrentSideBarItem == LrdCurrentSideBar.MAIN_SIDEBAR_ID_IMPORT)
+                if (CurrentSideBarItem == LrdCurrentSideBar.FileSystem)
                 {
                     TreeNode tn = Sidebinding.treeview.Tree.SelectedItem as TreeNode;
                     if (tn != null)
                     {
                         string val = tn.thisNode.GetURI();
                         //give up thread.
-                        var found = tMange[LrdGlobalConst.COPY_MODULE_OPERATION_QUEUE]?.FindLrdOperation(val);
+                        var found = tMange[LrdGlobalConst.CopyQueue]?.FindLrdOperation(val);
                         if (found != null)
                         {
                             bool? bflg = false;
@@ -210,7 +210,7 @@ namespace Days.ClientApplication
                             // other operation for this device is cancelled at once. A dismissed
                             // dialog returns null, which counts as no.
                             if (opeName == "Bulk Import")
-                                bflg = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.INFO_CANCEL_BULK_IMPORTING);//if bulk copy is under process_second
+                                bflg = LrdCreateMessagebox.createMessagebox(LrdCreateMessage.CancelBulkImport);//if bulk copy is under process_second
                             else
                                 bflg = true;
                             if (bflg.GetValueOrDefault())
@@ -350,11 +350,11 @@ namespace Days.ClientApplication
             //20160219 RGB0.2b4 Copy by Header method.
             Dictionary<LrdCopyParamType, Object> texts = new Dictionary<LrdCopyParamType, Object>();
             CreateTagRegisterItems(texts);
-            texts.Add(LrdCopyParamType.TREE_NODE, node);
+            texts.Add(LrdCopyParamType.Node, node);
 
             if (!string.IsNullOrEmpty(MWVM.TargetBinFolder))
             {
-                texts.Add(LrdCopyParamType.BIN_ID, MWVM.findBinID());
+                texts.Add(LrdCopyParamType.TargetBin, MWVM.findBinID());
             }
 
             // Takes a reference for the bulk import; the matching SubRefNode is in
@@ -377,12 +377,12 @@ namespace Days.ClientApplication
                 ulong size = importInfoParam.GetSelectedItemSize();
                 if (size == 0)
                 {
-                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.INFO_IMPORT_FILE_NO_SELECTED);
+                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ImportNoSelectWarning);
                     return;
                 }
                 //copy destination is current db's CREATNOLOCK uri.
                 JalveRio.FolderTreeViewModel.TreeNode _currentTree = null;
-                LrdCurrentSideBar curItem = (LrdCurrentSideBar)LrdGlobalData.Instance[LrdGlobalConst.SIDE_BAR_ID];
+                LrdCurrentSideBar curItem = (LrdCurrentSideBar)LrdGlobalData.Instance[LrdGlobalConst.CurrentSideBarItem];
                 var item = Sidebinding.treeview.Tree?.SelectedItem;
                 _currentTree = item as JalveRio.FolderTreeViewModel.TreeNode;
                 // A null node skips this check, because null == false is false, and the null case
@@ -409,14 +409,14 @@ namespace Days.ClientApplication
                         string[] _items = GetCurrentDB().get.GetURIList(Cache).ToArray();
 
                         Dictionary<LrdCopyParamType, Object> texts = new Dictionary<LrdCopyParamType, Object>();
-                        texts.Add(LrdCopyParamType.TREE_NODE, treenode);
+                        texts.Add(LrdCopyParamType.Node, treenode);
 
                         CreateTagRegisterItems(texts);
 
                         //register current bin folder to a row in MCOPY_REGIST table.
                         if (!string.IsNullOrEmpty(MWVM.TargetBinFolder))
                         {
-                            texts.Add(LrdCopyParamType.BIN_ID, MWVM.findBinID());
+                            texts.Add(LrdCopyParamType.TargetBin, MWVM.findBinID());
                         }
 
                         // Unlike the import path, progress is reported through these UI handlers
@@ -426,7 +426,7 @@ namespace Days.ClientApplication
                         com.UIUpdate += new UIUpdateHandler(UpdateLibrary2);
                         com.UIEnd += new UIEndHander(ProgressbarEnd);
 
-                        tMange[LrdGlobalConst.COPY_MODULE_OPERATION_QUEUE]?.addOperation(com, _items);
+                        tMange[LrdGlobalConst.CopyQueue]?.addOperation(com, _items);
                     }
                 }
             }

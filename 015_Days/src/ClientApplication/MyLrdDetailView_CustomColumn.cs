@@ -84,7 +84,7 @@ namespace Days.ClientApplication
                     ids.id.Value = kv.Value.Key;
                     ids.name.Value = kv == null ? default : kv.Value.Value;
                     // These two columns are required in the shown list and cannot be removed.
-                    if (ids.id.Value == LrdDetailColumnID.Mut_Code || ids.id.Value == LrdDetailColumnID.Mut_FileName)
+                    if (ids.id.Value == LrdDetailColumnID.Mut_Code || ids.id.Value == LrdDetailColumnID.FileName)
                         ids.CannotRemove = true;
                     SelectedList.Add(ids);
                 }
@@ -382,15 +382,15 @@ namespace Days.ClientApplication
                 // leaves cur_default null, and the foreach below then throws inside the task.
                 var cu = dvvm.GetCurretnSidebarItemForDetail();//現在表示しているアイテムはどれか
                 List<LrdDetailColumnID> cur_default = null;
-                if (cu == LrdDetail_CurrentSideBar.ExifWindow)
+                if (cu == LrdDetail_CurrentSideBar.Library)
                     cur_default = dvvm.cIdDefault;
                 else if (cu == LrdDetail_CurrentSideBar.Duplicate)
                     cur_default = dvvm.cIDDuplicate;
-                else if (cu == LrdDetail_CurrentSideBar.SaveCollection)
+                else if (cu == LrdDetail_CurrentSideBar.Trash)
                     cur_default = dvvm.cIdDefault;
-                else if (cu == LrdDetail_CurrentSideBar.PrefixChange)
+                else if (cu == LrdDetail_CurrentSideBar.Import)
                     cur_default = dvvm.cIdDefault;
-                else if (cu == LrdDetail_CurrentSideBar.EditInfo)
+                else if (cu == LrdDetail_CurrentSideBar.VideoEdit)
                     cur_default = dvvm.cIDEdit;
                 // Leftover columns go back to the available list in name order, the same order
                 // that MoveRightToLeft keeps.

@@ -120,7 +120,7 @@ internal class OpenFullScreenBehavior : Behavior<Window>
             try
             {
                 POINT p;
-                LayoutSetting setting = (LayoutSetting)GD[LrdGlobalConst.layoutSetting];
+                LayoutSetting setting = (LayoutSetting)GD[LrdGlobalConst.LayoutSetting];
                 // A stored position of exactly (10, 10) is treated as unset, and the viewer goes
                 // to 5 pixels inside the main window's screen instead.
                 if (setting.FullScreenPositionX == 10 && setting.FullScreenPositionY == 10)
@@ -132,7 +132,7 @@ internal class OpenFullScreenBehavior : Behavior<Window>
                 {
                     p = new POINT(setting.FullScreenPositionX, setting.FullScreenPositionY);
                 }
-                MainWindow_VM mvm = GD[LrdGlobalConst.mainWindowVM] as MainWindow_VM;
+                MainWindow_VM mvm = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
 
                 var screen = ScreenClass.CurrentScreen(p);
 
@@ -218,7 +218,7 @@ internal class OpenFullScreenBehavior : Behavior<Window>
         try
         {
             LrdGlobalData GD = LrdGlobalData.GetInstance();
-            MainWindow_VM vm = GD[LrdGlobalConst.mainWindowVM] as MainWindow_VM;
+            MainWindow_VM vm = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
             if (parent.FullScreenWindow != null)
             {
                 parent.FullScreenWindow.Closed -= FullScreenClosed;
@@ -247,7 +247,7 @@ internal class OpenFullScreenBehavior : Behavior<Window>
             ful.Closed -= FullScreenClosed2;
             ful.Closing -= FullScreenClosing;
             LrdGlobalData GD = LrdGlobalData.GetInstance();
-            MainWindow_VM vm = GD[LrdGlobalConst.mainWindowVM] as MainWindow_VM;
+            MainWindow_VM vm = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
             vm.nullSub((MainWindow_VM p) => p.IsFullScreen2 = false);
             if (ful != null)
             {
@@ -275,7 +275,7 @@ internal class OpenFullScreenBehavior : Behavior<Window>
     private static void FullScreenLoadedBehavior(object sender, EventArgs e)
     {
         LrdGlobalData GD = LrdGlobalData.GetInstance();
-        MainWindow_VM vm = GD[LrdGlobalConst.mainWindowVM] as MainWindow_VM;
+        MainWindow_VM vm = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
         Binding topmostbinding = new Binding("IsTopMostFullScreen")
         {
             UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,

@@ -126,7 +126,7 @@ namespace Days.ClientApplication
 				    }
 
                     // オフラインを解除
-                    if (((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar]) == LrdCurrentSideBar.Offline)
+                    if (((LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem]) == LrdCurrentSideBar.Offline)
                     {
                         // The offline flag is cleared only while the offline side bar is current.
                         if (file != null)

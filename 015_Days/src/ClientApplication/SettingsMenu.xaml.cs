@@ -82,37 +82,37 @@ namespace Days.ClientApplication
         #region Button process
         private void Button_Click_Generic(object sender, RoutedEventArgs e)
         {
-            UpdatePage(PageType.GENERAL_PAGE);
+            UpdatePage(PageType.Generic);
         }
 
         private void Button_Click_View(object sender, RoutedEventArgs e)
         {
-            UpdatePage(PageType.VIEW_SETTING_PAGE);
+            UpdatePage(PageType.View);
         }
 
         private void Button_Click_Preview(object sender, RoutedEventArgs e)
         {
-            UpdatePage(PageType.PREVIEW_PAGE);
+            UpdatePage(PageType.Preview);
         }
 
         private void Button_Click_Import(object sender, RoutedEventArgs e)
         {
-            UpdatePage(PageType.IMPORT_SETTING_PAGE);
+            UpdatePage(PageType.Import);
         }
 
         private void Button_Click_Tag(object sender, RoutedEventArgs e)
         {
-            UpdatePage(PageType.TAG_PAGE);
+            UpdatePage(PageType.Tag);
         }
 
         private void Button_Click_SnsAlbum(object sender, RoutedEventArgs e)
         {
-            UpdatePage(PageType.SNS_ALBUM_PAGE);
+            UpdatePage(PageType.SnsAlbum);
         }
 
         private void Button_Click_Performance(object sender, RoutedEventArgs e)
         {
-            UpdatePage(PageType.PERFORMANCE_PAGE);
+            UpdatePage(PageType.Performance);
         }
 
         private void FitWindowHeight(double dbPageH)
@@ -171,14 +171,14 @@ namespace Days.ClientApplication
             bStopMove = true;
             switch (nType)
             {
-                case PageType.GENERAL_PAGE:
+                case PageType.Generic:
                     UC = new GeneralPage();
                     GeneralPage genericPage = (GeneralPage)UC;
                     genericPage.UpdateViewForChangeSetting2 += GenericUpdate;
                     genericPage.UpdateCount += UpdateCountSetting;
                     GeneralButton.IsChecked = "true";
                     break;
-                case PageType.VIEW_SETTING_PAGE:
+                case PageType.View:
                     var viewPage = new LrdViewPage();
                     viewPage.vm.UpdatePreview = UpdatePreviewWindow2;
                     viewPage.vm.UpdateTree = UpdateTreeView;
@@ -186,14 +186,14 @@ namespace Days.ClientApplication
                     UC = viewPage;
                     ViewButton.IsChecked = "true";
                     break;
-                case PageType.PREVIEW_PAGE:
+                case PageType.Preview:
                     var previewPage = new PreviewPage();
                     previewPage.UpdatePreviewWindow = UpdatePreviewWindow2;
                     previewPage.SetFullScreenPosition = SetFullScreenPosition_tmp;
                     UC = previewPage;
                     PreviewButton.IsChecked = "true";
                     break;
-                case PageType.IMPORT_SETTING_PAGE:
+                case PageType.Import:
                     var importPage = new ImportPage();
                     importPage.MWVM = this.MWVM;
                     importPage.updateDestination = UpdateTranscodeDestination2;
@@ -204,16 +204,16 @@ namespace Days.ClientApplication
                     importPage.HideImportSettings = (b) => HideImportSettings2?.Invoke(b);
                     break;
                 // No menu button is checked for this page.
-                case PageType.TAG_PAGE:
+                case PageType.Tag:
                     UC = new TagPage();
                     ((TagPage)UC).UpdateTag = UpdateTag2;
                     break;
-                case PageType.SNS_ALBUM_PAGE:
+                case PageType.SnsAlbum:
                     UC = new SnsAlbumPage();
                     ((SnsAlbumPage)UC).UpdateUpload = UpdateUpload2;
                     SnsAlbumButton.IsChecked = "true";
                     break;
-                case PageType.PERFORMANCE_PAGE:
+                case PageType.Performance:
                     UC = new PerformancePage();
                     PerformanceButton.IsChecked = "true";
                     break;
@@ -343,7 +343,7 @@ namespace Days.ClientApplication
             var glb = LrdGlobalDataName.LrdGlobalData.GetInstance();
 
             // Only accounts listed in the global settings dialog object are considered.
-            foreach (var dt in (glb[LrdGlobalConst.S_PAGE_DLG_SETTING] as SnsAlbumPageDlg)?.lsSnsAlbum)
+            foreach (var dt in (glb[LrdGlobalConst.SnsAlbumPage] as SnsAlbumPageDlg)?.lsSnsAlbum)
             {
                 var pi = pmanager.GetPlugIn(dt.Name);
                 if (pi == null) continue;

@@ -46,7 +46,7 @@ namespace Days.ClientApplication
                     return;
                 }
 
-                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
+                var mc = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                 if (mc == null) return;
 
                 // 変更されたストーリーのクリップ数を再計算させてUIを更新
@@ -85,7 +85,7 @@ namespace Days.ClientApplication
 
                 var imgs = new List<ImageFile>();
 
-                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
+                var mc = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                 if (mc == null) return;
 
                 using (var id_ex = new GarsavelStoryboardID(storyid))
@@ -557,7 +557,7 @@ namespace Days.ClientApplication
                 if (sid == 0)
                     return;
 
-                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
+                var mc = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                 if (mc == null) return;
 
                 using (var id_ex = new GarsavelStoryboardID(sid))
@@ -649,7 +649,7 @@ namespace Days.ClientApplication
                 if (storyid == 0)
                     return;
 
-                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
+                var mc = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                 // An empty id array ends the handler, so no info refresh happens either.
                 if (mc == null || ids.Count() == 0) return;
 
@@ -765,7 +765,7 @@ namespace Days.ClientApplication
                     }
                     catch { }
                 }));
-                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
+                var mc = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                 using (var preManger = DaysCore.CreatePresetManager())
                 {
                     using (var sid = new GarsavelStoryboardID(storyid))
@@ -842,7 +842,7 @@ namespace Days.ClientApplication
             {
                 // Commands are handled only while the thumbnail sidebar is shown. A missing value
                 // makes the cast throw, and the outer catch swallows it.
-                if ((LrdCurrentSideBar)LrdGlobalData.GetInstance()[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.Thumbnail)
+                if ((LrdCurrentSideBar)LrdGlobalData.GetInstance()[LrdGlobalConst.CurrentSideBarItem] != LrdCurrentSideBar.All)
                 {
                     return;
                 }
@@ -851,7 +851,7 @@ namespace Days.ClientApplication
                 switch (cmdType)
                 {
                     // Delete
-                    case LrdStoryboardCommandType.DeleteClip:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_DeleteClip:
                         var deletes = pCommand.DeleteClip().GetDeleteClips();
                         // An empty delete list returns before the undo and redo refresh at the
                         // end.
@@ -863,7 +863,7 @@ namespace Days.ClientApplication
                         await DeleteClip(deletes.Select(p => { return p.id; }).ToList(), sid.id);
                         break;
                     // Duplicate
-                    case LrdStoryboardCommandType.DuplicateClip:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_DuplicateClip:
                         var duplicate = pCommand.DuplicateClip();
                         var ids = duplicate.GetNewClipIDs();
                         if (ids == null || ids.Count() == 0)
@@ -880,7 +880,7 @@ namespace Days.ClientApplication
                         }
                         break;
                     // Add
-                    case LrdStoryboardCommandType.AddClip:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_AddClip:
                         var cmd_add = pCommand.AddClip();
                         var ids_add = cmd_add.GetNewClipIDs();
                         var ids_bgm_add = cmd_add.GetNewBGMClipIDs();
@@ -904,7 +904,7 @@ namespace Days.ClientApplication
                         }
                         break;
                     // Insert
-                    case LrdStoryboardCommandType.InsertAssets:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_InsertAssets:
                         var cmd_asset_insert = pCommand.InsertAssets();
                         var insert_ids = cmd_asset_insert.GetNewClipIDs().Select(p => { return p.id; }).ToArray();
                         var insert_id = cmd_asset_insert.GetInsertClipID().id;
@@ -914,7 +914,7 @@ namespace Days.ClientApplication
                         InsertTask(insert_ids, insert_id, sid.id);
                         break;
                     // Insert
-                    case LrdStoryboardCommandType.InsertClips:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_InsertClips:
                         var cmd_insert = pCommand.InsertClips();
                         var insert_ids_1 = cmd_insert.GetNewClipIDs().Select(p => { return p.id; }).ToArray();
                         var insert_id_1 = cmd_insert.GetInsertClipID().id;
@@ -923,14 +923,14 @@ namespace Days.ClientApplication
 
                         InsertTask(insert_ids_1, insert_id_1, sid.id);
                         break;
-                    case LrdStoryboardCommandType.RestoreClip:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_RestoreClip:
                         var restore = pCommand.RestoreClip().GetPosition();                       
                         AddClipTask(
                             restore.Select(p => { return new Tuple<System.UInt64, System.UInt64>(p.target.id, p.to.id); }).ToList(),
                             sid.id
                             );
                         break;
-                    case LrdStoryboardCommandType.MoveClip:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_MoveClip:
                         // A move that comes from the network is not replayed here.
                         if (callbackType != CallbackType.Network)
                         {
@@ -938,7 +938,7 @@ namespace Days.ClientApplication
                             MoveClip(MoveId);
                         }
                         break;
-                    case LrdStoryboardCommandType.SetClipVolume:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetClipVolume:
                         if (callbackType != CallbackType.Network)
                         {
                             var setv = pCommand.SetClipVolume();
@@ -963,34 +963,34 @@ namespace Days.ClientApplication
                         }
                         break;
                     // InOut 設定系統
-                    case LrdStoryboardCommandType.SetIn:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetIn:
                         var cid_SetIn = pCommand.SetIn().GetClipID().id;
                         if (cid_SetIn != 0)
                             SetInOutPoint(cid_SetIn, true, callbackType != CallbackType.Network);
                         break;
-                    case LrdStoryboardCommandType.SetClipsIn:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetClipsIn:
                         var cid_SetClipsIn = pCommand.SetClipsIn().GetClipIDs().Select(p => { return p.id; }).ToArray();
                         // Empty id lists are skipped.
                         if (cid_SetClipsIn.Count() != 0)
                             SetInOutPoints(cid_SetClipsIn, true, callbackType != CallbackType.Network);
                         break;
-                    case LrdStoryboardCommandType.SetClipsOut:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetClipsOut:
                         var cid_SetClipsOut = pCommand.SetClipsOut().GetClipIDs().Select(p => { return p.id; }).ToArray();
                         if (cid_SetClipsOut.Count() != 0)
                             SetInOutPoints(cid_SetClipsOut, false, callbackType != CallbackType.Network);
                         break;
-                    case LrdStoryboardCommandType.SetOut:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetOut:
                         var cid_SetOut = pCommand.SetOut().GetClipID().id;
                         if (cid_SetOut != 0)
                             SetInOutPoint(cid_SetOut, false, callbackType != CallbackType.Network);
                         break;
-                    case LrdStoryboardCommandType.RollingTrim:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_RollingTrim:
                         var cid_RollingTrim = pCommand.RollingTrim().GetClipID().id;
                         if (cid_RollingTrim != 0)
                             RollingPoint(cid_RollingTrim, callbackType != CallbackType.Network);
                         break;
                     // ここから音回り
-                    case LrdStoryboardCommandType.SetMasterVolume:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetMasterVolume:
                         try
                         {
                             if (callbackType == CallbackType.Network)
@@ -1012,11 +1012,11 @@ namespace Days.ClientApplication
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SetFrameRate:
-                    case LrdStoryboardCommandType.SetSize:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetSequenceSettings:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetTCMode:
                         ChangeSettings(sid.id);
                         break;
-                    case LrdStoryboardCommandType.SetMasterVolumeMute:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetMasterVolumeMute:
                         try
                         {
                             if (callbackType == CallbackType.Network)
@@ -1038,7 +1038,7 @@ namespace Days.ClientApplication
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SetVideoTrackVolume:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetVideoTrackVolume:
                         try
                         {
                             if (callbackType == CallbackType.Network)
@@ -1060,7 +1060,7 @@ namespace Days.ClientApplication
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SetVideoTrackVolumeMute:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetVideoTrackVolumeMute:
                         try
                         {
                             if (callbackType == CallbackType.Network)
@@ -1082,7 +1082,7 @@ namespace Days.ClientApplication
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SetBGMVolumeMute:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetBGMVolumeMute:
                         try
                         {
                             if (callbackType == CallbackType.Network)
@@ -1104,7 +1104,7 @@ namespace Days.ClientApplication
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SetBGMVolume:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetBGMVolume:
                         try
                         {
                             if (callbackType == CallbackType.Network)
@@ -1126,7 +1126,7 @@ namespace Days.ClientApplication
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SetFadeInSec:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetFadeInSec:
                         try
                         {
                             if (callbackType == CallbackType.Network)
@@ -1143,12 +1143,12 @@ namespace Days.ClientApplication
                                     return;
                                 }
 
-                                window.pmain.SetBGMTimeParameterChanged(LrdStoryboardCommandType.SetFadeInSec, vol);
+                                window.pmain.SetBGMTimeParameterChanged(LrdStoryboardCommandType.LrdStoryboardCommandType_SetFadeInSec, vol);
                             }), v);
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SetFadeOutSec:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetFadeOutSec:
                         try
                         {
                             if (callbackType == CallbackType.Network)
@@ -1165,12 +1165,12 @@ namespace Days.ClientApplication
                                     return;
                                 }
 
-                                window.pmain.SetBGMTimeParameterChanged(LrdStoryboardCommandType.SetFadeOutSec, vol);
+                                window.pmain.SetBGMTimeParameterChanged(LrdStoryboardCommandType.LrdStoryboardCommandType_SetFadeOutSec, vol);
                             }), v);
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SetBGMIntervalSec:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetBGMIntervalSec:
                         try
                         {                 
                             // The info is refreshed before the network check, so remote edits also
@@ -1190,12 +1190,12 @@ namespace Days.ClientApplication
                                     return;
                                 }
 
-                                window.pmain.SetBGMTimeParameterChanged(LrdStoryboardCommandType.SetBGMIntervalSec, vol);
+                                window.pmain.SetBGMTimeParameterChanged(LrdStoryboardCommandType.LrdStoryboardCommandType_SetBGMIntervalSec, vol);
                             }), v);
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SetBGMRepeat:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetBGMRepeat:
                         try
                         {                    
                             // Refreshed for both local and network edits. Only the BGM panel
@@ -1215,12 +1215,12 @@ namespace Days.ClientApplication
                                     return;
                                 }
 
-                                window.pmain.SetBGMTimeParameterChanged(LrdStoryboardCommandType.SetBGMRepeat, vol);
+                                window.pmain.SetBGMTimeParameterChanged(LrdStoryboardCommandType.LrdStoryboardCommandType_SetBGMRepeat, vol);
                             }), v);
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SetBGMOffsetSec:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetBGMOffsetSec:
                         try
                         {
                             
@@ -1241,13 +1241,13 @@ namespace Days.ClientApplication
                                     return;
                                 }
 
-                                window.pmain.SetBGMTimeParameterChanged(LrdStoryboardCommandType.SetBGMOffsetSec, vol);
+                                window.pmain.SetBGMTimeParameterChanged(LrdStoryboardCommandType.LrdStoryboardCommandType_SetBGMOffsetSec, vol);
                             }), v);
                         }
                         catch { }
                         break;
                     // BGMのUIを更新するために、１つ１つUIに通達してもらう
-                    case LrdStoryboardCommandType.RestoreBGMClip:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_RestoreBGMClip:
                         try
                         {
                             // BGM restore, delete and insert are applied for network edits as
@@ -1260,7 +1260,7 @@ namespace Days.ClientApplication
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.MoveBGMClip:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_MoveBGMClip:
                         try
                         {
                             if (callbackType == CallbackType.Network)
@@ -1275,7 +1275,7 @@ namespace Days.ClientApplication
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.DeleteBGMClip:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_DeleteBGMClip:
                         try
                         {
                             var vec = pCommand.DeleteBGMClip().GetDeleteBGMClips().Select(p => { return p.id; }).ToList();
@@ -1286,7 +1286,7 @@ namespace Days.ClientApplication
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.InsertBGMClips:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_InsertBGMClips:
                         try
                         {
                             var cmd = pCommand.InsertBGMClips();
@@ -1299,7 +1299,7 @@ namespace Days.ClientApplication
                         }
                         catch { }
                         break;
-                    case LrdStoryboardCommandType.SplitClip:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SplitClip:
                         var cmd_split = pCommand.SplitClip();
                         var cid_left = cmd_split.GetClipID();
                         var cid_right = cmd_split.GetNewClipID();
@@ -1322,7 +1322,7 @@ namespace Days.ClientApplication
                         {
                             try
                             {
-                                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
+                                var mc = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                                 if (mc == null) return;
 
                                 using (var sb = new GarsavelStoryboardID(storyID))
@@ -1336,7 +1336,7 @@ namespace Days.ClientApplication
                                                 // Clip position 0 is the start of the right clip.
                                                 // The player seeks there on the timeline.
                                                 var CurrentPos = clip.GetTimelinePosFromClipPos(0);
-                                                (LrdGlobalData.GetInstance()[LrdGlobalConst.MainWindow_VM] as MainWindow_VM)?.GetPlayerInstance()?.Seek(CurrentPos, 2);
+                                                (LrdGlobalData.GetInstance()[LrdGlobalConst.MainViewMode] as MainWindow_VM)?.GetPlayerInstance()?.Seek(CurrentPos, 2);
                                             }
                                         }                                           
                                     }
@@ -1351,7 +1351,7 @@ namespace Days.ClientApplication
                             }
                         }), sid_right, id_right);
                         break;
-                    case LrdStoryboardCommandType.JoinClip:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_JoinClip:
                         
                         var cmd_join = pCommand.JoinClip();
                         var cid_prev = cmd_join.GetClipID();
@@ -1371,7 +1371,7 @@ namespace Days.ClientApplication
 
                         await Application.Current.Dispatcher.BeginInvoke(new Action(SeekToCurrentFrame));
                         break;
-                    case LrdStoryboardCommandType.SetSubClipInOut:
+                    case LrdStoryboardCommandType.LrdStoryboardCommandType_SetSubClipInOut:
                         var cmd_sub_in_out = pCommand.SetSubClipInOut();
                         var cid_sub_in_out = cmd_sub_in_out.GetClipID();
                         await Application.Current.Dispatcher.BeginInvoke(new Action(async () =>
@@ -1643,7 +1643,7 @@ namespace Days.ClientApplication
             try
             {
                 // A missing sidebar value does not stop the update. Only a different sidebar does.
-                if ((GD[LrdGlobalConst.CurrentSideBar] != null) && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBar] != LrdCurrentSideBar.Thumbnail)
+                if ((GD[LrdGlobalConst.CurrentSideBarItem] != null) && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] != LrdCurrentSideBar.All)
                 {
                     return;
                 }
@@ -1695,7 +1695,7 @@ namespace Days.ClientApplication
                 }), clip_id);
 
 
-                var mc = GD[LrdGlobalConst.media_controller] as IGarsavelMediaController;
+                var mc = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                 using (var id_ex = new GarsavelStoryboardID(sid.id))
                 {
                     using (var story = mc.GetStoryboard(id_ex))
@@ -1740,7 +1740,7 @@ namespace Days.ClientApplication
         {
             try
             {
-                MainWindow_VM vm = LrdGlobalData.GetInstance()[LrdGlobalConst.MainWindow_VM] as MainWindow_VM;
+                MainWindow_VM vm = LrdGlobalData.GetInstance()[LrdGlobalConst.MainViewMode] as MainWindow_VM;
                 if (vm == null) return;
                 var pos = vm.GetPlayerInstance()?.GetCurrentFrame();
                 // If no frame is available the player seeks to 0. With no player, nothing is

@@ -83,7 +83,7 @@ namespace Days.ClientApplication
                 {
                     using (var n1 = GD.DB.GetTagCriteriaCreator())
                     using (var n2 = n1.Name(""))
-                    using (var tag_ids = GD.DB.GetTagIDs(n2, LrdAssetTagOrderSetting.eLRD_ATOS_CreateTimeDescending))
+                    using (var tag_ids = GD.DB.GetTagIDs(n2, LrdAssetTagOrderSetting.LrdAssetTagOrderSettingID_Descending))
                     {
                         // Cleared only after the criteria and id query succeed, so a DB failure
                         // before this point keeps the previous names.
@@ -352,9 +352,9 @@ namespace Days.ClientApplication
             var tagVec = new ILrdTagIDVector();
             try
             {
-                var code = GD[LrdGlobalConst.LRD_GLOBALIDX_FILTERMODE];
+                var code = GD[LrdGlobalConst.CurrentSideBarItem];
                 // Tagging by shortcut is ignored while the sidebar filter is in tag mode.
-                if (code != null && (LrdCurrentSideBar)code == LrdCurrentSideBar.TAG) return;
+                if (code != null && (LrdCurrentSideBar)code == LrdCurrentSideBar.Tagging) return;
                 string mode = "add";
 
                 if (selItems != null)
@@ -382,7 +382,7 @@ namespace Days.ClientApplication
 
                 using (var creator = GD.DB.GetAssetCriteriaCreator())
                 using (var astCri = creator.AssetIDs(vec))
-                using (var tagCri = creator.TagIDs(tagVec, LrdArrayOperatorType.Or))
+                using (var tagCri = creator.TagIDs(tagVec, LrdArrayOperatorType.LrdArrayOperatorOr))
                 using (var cri = creator.And(astCri, tagCri))
                 using (var aids = GD.DB.GetAssetIDs(cri))
                 {

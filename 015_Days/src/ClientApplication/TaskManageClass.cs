@@ -45,13 +45,13 @@ public class TaskManageClass
         bulkTask = new LrdOperationTask(BulkTS);
         SystemTf = new LrdOperationTask(SystemTs);
         uploadList = new List<UploaderClass>();
-        GD[LrdGlobalConst.operationTask] = oTask;
-        GD[LrdGlobalConst.operationCopyTask] = oTask_copy;
-        GD[LrdGlobalConst.operationUploadTask] = oTask_upload;
-        GD[LrdGlobalConst.operationRefreshTask] = oTask_refresh;
-        GD[LrdGlobalConst.playTask] = playOpenTask;
-        GD[LrdGlobalConst.DlgbulkTask] = bulkTask;
-        GD[LrdGlobalConst.uploadList] = uploadList;
+        GD[LrdGlobalConst.RegisterQueue] = oTask;
+        GD[LrdGlobalConst.CopyQueue] = oTask_copy;
+        GD[LrdGlobalConst.UploadQueue] = oTask_upload;
+        GD[LrdGlobalConst.RefreshQueue] = oTask_refresh;
+        GD[LrdGlobalConst.PlayOpenQueue] = playOpenTask;
+        GD[LrdGlobalConst.BulkVerifyDelQueue] = bulkTask;
+        GD[LrdGlobalConst.UploadList] = uploadList;
     }
 
     /// <summary>
@@ -68,7 +68,7 @@ public class TaskManageClass
     {
         get
         {
-            List<UploaderClass> ulist = GD[LrdGlobalConst.uploadList] as List<UploaderClass>;
+            List<UploaderClass> ulist = GD[LrdGlobalConst.UploadList] as List<UploaderClass>;
             return (oTask.Count > 0 || oTask_copy.Count > 0 || oTask_upload.Count > 0 || bulkTask.Count > 0 || ulist.Count > 0);
         }
     }

@@ -151,8 +151,8 @@ namespace Days.ClientApplication
 
             // The import log filter takes priority over the trash flag. The trash flag is only
             // consulted when bImportLog is false.
-            ILrdContentDB.AssetStateFilter filter = ILrdContentDB.AssetStateFilter.ImportLog;
-            if (!bImportLog) filter = btrash ? ILrdContentDB.AssetStateFilter.Trash : ILrdContentDB.AssetStateFilter.Normal;
+            ILrdContentDB.AssetStateFilter filter = ILrdContentDB.AssetStateFilter.All;
+            if (!bImportLog) filter = btrash ? ILrdContentDB.AssetStateFilter.Removed : ILrdContentDB.AssetStateFilter.Normal;
 
             LrdAssetOrderSettingAdditional additional = new LrdAssetOrderSettingAdditional();
             // The total and hit text are set before the cancellation check, so a cancelled run can
@@ -210,7 +210,7 @@ namespace Days.ClientApplication
                 bool bNotifyFlag = true;
                 MakeAssetView(myArgs.Item1, ct, myArgs.Item2, true, bNotifyFlag);
 
-                SendNotify(NotifyMessageEnum.BulkOption_SSV, ct);
+                SendNotify(NotifyMessageEnum.Notify_SetSpecifiedAsset, ct);
                 // Signalled as soon as the grid contents are loaded, before check states are
                 // restored.
                 UpDateViewEvent.Set();
@@ -241,7 +241,7 @@ namespace Days.ClientApplication
                     // Sent on the UI thread. The second value tells listeners whether this was a
                     // duplicate or recycle view.
                     Application.Current?.Dispatcher.Invoke(
-                        new Action<CancellationToken, bool>((c, b) => SendNotify(NotifyMessageEnum.BulkOption_SAV, new Tuple<CancellationToken, bool>(c, b))),
+                        new Action<CancellationToken, bool>((c, b) => SendNotify(NotifyMessageEnum.Notify_SystemFolder_ThreadEnd, new Tuple<CancellationToken, bool>(c, b))),
                         ct, ((this.bRecycleChangeView) ? this.bRecycleChangeView : myArgs.Item3));
                 }
             }
@@ -258,12 +258,12 @@ namespace Days.ClientApplication
         {
             // Every call announces a begin. The matching end is only sent when the call is not
             // from an import device, so that caller is left to send its own end.
-            Days.LrdUtility.NotificationMessage.Instance.Send(Days.LrdConstant.NotifyMessageEnum.BulkOption_BGO.ToString(), null);
+            Days.LrdUtility.NotificationMessage.Instance.Send(Days.LrdConstant.NotifyMessageEnum.Notify_LoadingBegin.ToString(), null);
             try
             {
-                Days.LrdConstant.LrdViewMode viewmode = (Days.LrdConstant.LrdViewMode)(int)GD[Days.LrdConstant.LrdGlobalConst.KEY_ViewMode];
-                if (viewmode == Days.LrdConstant.LrdViewMode.LrdViewMode_Icon ||
-                    viewmode == Days.LrdConstant.LrdViewMode.LrdViewMode_Thumbnail)
+                Days.LrdConstant.LrdViewMode viewmode = (Days.LrdConstant.LrdViewMode)(int)GD[Days.LrdConstant.LrdGlobalConst.CurrentView];
+                if (viewmode == Days.LrdConstant.LrdViewMode.modeThumbnail ||
+                    viewmode == Days.LrdConstant.LrdViewMode.modeThumbnail)
                 {
                     // Assets are fetched only in icon or thumbnail view mode. The vector is
                     // disposed once the refresh call returns.
@@ -280,7 +280,7 @@ namespace Days.ClientApplication
                     {
                         if (MWVM.RegisteredCheckBoxFlag.Value == false)
                         {
-                            SendNotify(NotifyMessageEnum.CheckBoxBindingChange_IsStackPanelDisplay, false);
+                            SendNotify(NotifyMessageEnum.Notify_ChangeRegisteredItemDisplay, false);
                         }
                     }
                     catch { };
@@ -290,7 +290,7 @@ namespace Days.ClientApplication
             {
                 if (bFromImportDevice == false)
                 {
-                    Days.LrdUtility.NotificationMessage.Instance.Send(Days.LrdConstant.NotifyMessageEnum.BulkOption_EGO.ToString(), null);
+                    Days.LrdUtility.NotificationMessage.Instance.Send(Days.LrdConstant.NotifyMessageEnum.Notify_LoadingEnd.ToString(), null);
                 }
             }
         }
@@ -441,7 +441,7 @@ namespace Days.ClientApplication
             {
                 // Background system operations are cancelled before the thumbnail refresh queue is
                 // touched.
-                var bgOT = GD[Days.LrdConstant.LrdGlobalConst.KEY_TaskManageClass] as TaskManageClass;
+                var bgOT = GD[Days.LrdConstant.LrdGlobalConst.ManageQueue] as TaskManageClass;
 
                 if (bgOT?.SystemOT.CanCancel() ?? false)
                 {

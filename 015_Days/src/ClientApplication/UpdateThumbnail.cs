@@ -77,7 +77,7 @@ namespace Days.ClientApplication
             // the top.
             if (cur_view is ISelectedAssetList<System.Windows.Controls.ListBoxItem, System.Windows.Controls.ListBox> lb) lb.ScrollIntoView(0, true);   //再描画を依頼。
             if (cur_view is ISelectedAssetList<System.Windows.Controls.ListViewItem, System.Windows.Controls.ListView> lv) lv.ScrollIntoView(0, true);   //再描画を依頼。
-            LrdUtility.NotificationMessage.Instance.Send(NotifyMessageEnum.UpdateFileStatus.ToString());   //プレビュー領域のヘッダ部分を更新
+            LrdUtility.NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_UpdateThumbanil.ToString());   //プレビュー領域のヘッダ部分を更新
         }
     }
 

@@ -196,9 +196,9 @@ namespace Days.ClientApplication
                         bs.Freeze();
                     else
                     {
-                        if (ass.GetAssetType() == LrdAssetType.LrdAssetType_Audio)
+                        if (ass.GetAssetType() == LrdAssetType.Audio)
                             bs = defaudio;
-                        else if (ass.GetAssetType() == LrdAssetType.LrdAssetType_Movie)
+                        else if (ass.GetAssetType() == LrdAssetType.Movie)
                             bs = defmovie;
                         else
                             bs = defstill;
@@ -280,7 +280,7 @@ namespace Days.ClientApplication
                     {
                         string uri = assAsset.GetURI();
                         ILrdAssetFileInfoVector info = assAsset.GetAssetFileInfo();
-                        ILrdMediaDeviceManager? dedia = GD[LCID_DM_MANAGER] as ILrdMediaDeviceManager;
+                        ILrdMediaDeviceManager? dedia = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
                         if (dedia is null)
                         {
                             return false;
@@ -412,7 +412,7 @@ namespace Days.ClientApplication
             };
 
             // layout_settingで保持した値をUploaderにも使う（ウィンドウ位置）
-            var lay = GD[LCID_APP_SETTING_LAYOUT];
+            var lay = GD[LrdGlobalConst.LayoutSetting];
             if(lay is not null)
             {
                 System.Drawing.Point pp = new();
@@ -519,7 +519,7 @@ namespace Days.ClientApplication
             // balloon.
             if (StatusInfoInitialize == false)
             { // 開始
-                ShowBallon.show(LrdBallonMessage.LRD009, name);
+                ShowBallon.show(LrdBallonMessage.StartUpload, name);
                 StatusInfoInitialize = true;
                 if (UIBegin is not null)
                 {
@@ -625,7 +625,7 @@ namespace Days.ClientApplication
                             // A leading '-' is stripped from the store id before tags are sent.
                             var store_id = status!.AssetStoreIDs[0].TrimStart('-');
                             var parm = new Tuple<string, string, string?>("tags", status.TagName, store_id);
-                            NotificationMessage.Instance.Send(NotifyMessageEnum.TagsAdded.ToString(), parm);
+                            NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_UploadMetaUpdate.ToString(), parm);
                         }
                     }
                     finally
@@ -666,9 +666,9 @@ namespace Days.ClientApplication
                                         bs.Freeze();
                                     else
                                     {
-                                        if (asset.GetAssetType() == LrdAssetType.LrdAssetType_Audio)
+                                        if (asset.GetAssetType() == LrdAssetType.Audio)
                                             bs = defaudio;
-                                        else if (asset.GetAssetType() == LrdAssetType.LrdAssetType_Movie)
+                                        else if (asset.GetAssetType() == LrdAssetType.Movie)
                                             bs = defmovie;
                                         else
                                             bs = defstill;
@@ -721,22 +721,22 @@ namespace Days.ClientApplication
                         assList.Dispose();
 
                     if (!bUserCancel && context == string.Empty)
-                        ShowBallon.show(LrdBallonMessage.LRD012, FileName);
+                        ShowBallon.show(LrdBallonMessage.FailUpload, FileName);
                     else if (!bUserCancel)
                     {
                         if (UploadFileCount > 1)
-                            ShowBallon.show(LrdBallonMessage.LRD015, SettingName);
+                            ShowBallon.show(LrdBallonMessage.FinishUploadMulti, SettingName);
                         else
-                            ShowBallon.show(LrdBallonMessage.LRD011, FileName);
+                            ShowBallon.show(LrdBallonMessage.FinishUpload, FileName);
                     }
                     else
-                        ShowBallon.show(LrdBallonMessage.LRD010, FileName);
+                        ShowBallon.show(LrdBallonMessage.CancelUpload, FileName);
                     Application.Current.Dispatcher.BeginInvoke(new Action(() => status!.Close()));
                 }
                 else
                 {
                     if (bUserCancel)
-                        ShowBallon.show(LrdBallonMessage.LRD010, FileName);
+                        ShowBallon.show(LrdBallonMessage.CancelUpload, FileName);
                 }
             }
 
@@ -775,7 +775,7 @@ namespace Days.ClientApplication
                                     // "comment", for the current first store id.
                                     var store_id = status!.AssetStoreIDs[0].TrimStart('-');
                                     var parm = new Tuple<string, string, string?>("comment", dic["Comment"], store_id);
-                                    NotificationMessage.Instance.Send(NotifyMessageEnum.TagsAdded.ToString(), parm);
+                                    NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_UploadMetaUpdate.ToString(), parm);
                                 }
                             }
                             catch

@@ -148,8 +148,8 @@ namespace Days.ClientApplication
                 LrdMediaDeviceType t = node.GetDeviceMediaType();                
 				// External and USB devices always lose Eject and always get Open in Explorer;
 				// every other type asks the device whether an eject command can run on this node.
-				if ((t != LrdMediaDeviceType.LrdMediaDeviceType_External) &&
-					(t != LrdMediaDeviceType.LrdMediaDeviceType_USB))
+				if ((t != LrdMediaDeviceType.LrdMediaDeviceTypeRemovableHDD) &&
+					(t != LrdMediaDeviceType.LrdMediaDeviceTypeRemovable))
 				{
                     bool canExecute = false;                    
                     var nodeForEject = node.thisNode;
@@ -158,7 +158,7 @@ namespace Days.ClientApplication
                         // Both the command and the target vector are disposed at the end of the
                         // check; the query only asks CanExecute and never runs the eject.
                         using ( var cmd = nodeForEject.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_Eject,
-                            LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSource_FromExternal))
+                            LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceUnknown))
                         {
                             using ( var ss = new ILrdMediaDeviceNodeVector())
                             {
@@ -176,7 +176,7 @@ namespace Days.ClientApplication
                     if (cm.Items.Contains(EjectButton) == false && canExecute == true)
 					    cm.Items.Insert(cm.Items.Count, EjectButton);
 				
-					if (t == LrdMediaDeviceType.LrdMediaDeviceType_HDD)
+					if (t == LrdMediaDeviceType.LrdMediaDeviceTypeFixedHDD)
 					{
 						// Local hard disks never show Open in Explorer.
 						if (cm.Items.Contains(FolderOpenExplorer))
@@ -247,7 +247,7 @@ namespace Days.ClientApplication
 
                     TreeNode node = so as TreeNode;				    
 					LrddDeviceRefreshCommand refreshCommand = new LrddDeviceRefreshCommand(node);
-					LrdOperationTask  operation = GD[LrdGlobalConst.LrdGlobalConst_OperationTask] as LrdOperationTask;
+					LrdOperationTask  operation = GD[LrdGlobalConst.RefreshQueue] as LrdOperationTask;
                     // UIEnd may fire off the UI thread, so the tree rebuild is marshalled to the
                     // dispatcher with the refreshed node passed as the argument.
                     refreshCommand.UIEnd += (object iss, EventArgs ee) => {
@@ -296,7 +296,7 @@ namespace Days.ClientApplication
 							return;
 						MainWindow main = System.Windows.Application.Current.MainWindow as MainWindow;
 
-                        System.Windows.Controls.TreeViewItem tvi = main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.LrdTreeNode_FavoriteDevice);
+                        System.Windows.Controls.TreeViewItem tvi = main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.favorite);
 
                         if (tvi == null)
 							return;
@@ -304,9 +304,9 @@ namespace Days.ClientApplication
 						if (favorite == null)
 							return;
 
-                        if(GD[LrdGlobalConst.LrdGlobalConst_DeviceManager] == null)
+                        if(GD[LrdGlobalConst.DeviceManager] == null)
                             return;
-                        ILrdMediaDeviceManager deviceManager = GD[LrdGlobalConst.LrdGlobalConst_DeviceManager] as ILrdMediaDeviceManager;
+                        ILrdMediaDeviceManager deviceManager = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
                         if(deviceManager == null)
                             return;
 
@@ -345,16 +345,16 @@ namespace Days.ClientApplication
                 if(main == null || main.Sidebinding.treeview == null)
                     return;
 
-                System.Windows.Controls.TreeViewItem tvi = main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.LrdTreeNode_MyComputer);
+                System.Windows.Controls.TreeViewItem tvi = main.Sidebinding.treeview.GetDeviceNode(LrdTreeNode.computer);
                 if (tvi == null)
 					return;
 				TreeNode node = tvi.DataContext as TreeNode;
 				if (node == null)
 					return;
 
-                if(GD[LrdGlobalConst.LrdGlobalConst_DeviceManager] == null)
+                if(GD[LrdGlobalConst.DeviceManager] == null)
                     return;
-                ILrdMediaDeviceManager mm = GD[LrdGlobalConst.LrdGlobalConst_DeviceManager] as ILrdMediaDeviceManager;
+                ILrdMediaDeviceManager mm = GD[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
                 if(mm == null)
                     return;
 

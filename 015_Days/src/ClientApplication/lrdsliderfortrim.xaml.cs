@@ -374,7 +374,7 @@ namespace Days.ClientApplication {
                     var tmpSBID = objsets.Item1;
                     var tmpClipID = objsets.Item2;
                     var edit = objsets.Item3;
-                    var data = GD[(LrdGlobalConst)LrdUIConst.kLrdGD_MediaController] as IGarsavelMediaController;
+                    var data = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
 
                     if (tmpSBID == 0) return;
                     using (var sid = new GarsavelStoryboardID(tmpSBID)) {
@@ -709,7 +709,7 @@ namespace Days.ClientApplication {
                 MainWindow tmain = Application.Current.MainWindow as MainWindow;
                 if (tmain != null) {
                     var mp = tmain.MWVM.GetPlayerInstance();
-                    if (mp.GetState() == LrdMediaPlayerState.Stop) {
+                    if (mp.GetState() == LrdMediaPlayerState.LrdMediaPlayerStateStop) {
                         mp.Pause();
                     }
                 }

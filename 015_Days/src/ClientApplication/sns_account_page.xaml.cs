@@ -240,7 +240,7 @@ namespace Days.ClientApplication
 				if (bDouble)
 				{
 					this.ClosePopUp();
-					LrdCreateMessagebox.createMessagebox(Days.LrdConstant.LrdCreateMessage.INFORMATION_REGISTER_SNS_PASSAGE_OF_TIME, null, null, null);
+					LrdCreateMessagebox.createMessagebox(Days.LrdConstant.LrdCreateMessage.SameAccountWarning, null, null, null);
 
 					return null;
 				}

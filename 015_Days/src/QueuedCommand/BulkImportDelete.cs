@@ -89,7 +89,7 @@ namespace Days.QueuedCommand
                     foreach (var item in dict) 
                         switch (item.Key)
                         {
-                            case LrdCopyParamType.IMPORTLOGID:
+                            case LrdCopyParamType.ImportLogID:
                                 id = item.Value as LrdImportLogID;
                                 break;
                         }
@@ -99,7 +99,7 @@ namespace Days.QueuedCommand
 
                 //削除前チェックコマンド
                 using (var media = DaysCore.CreateMediaCommand(
-                    LrdMediaCommandID.LMC_ID_IMPORTLOG_DELETE_PRETREATMENT))
+                    LrdMediaCommandID.LrdMediaCommandID_ImportLogVerify))
                 using (var cmd = DaysCore.QueryImportLogVerifyCommandInterface(media))
                 {
                     cmd.SetImportLogID(GD.DB, id);
@@ -136,7 +136,7 @@ namespace Days.QueuedCommand
 
                 //削除コマンド
                 using (var media = DaysCore.CreateMediaCommand(
-                    LrdMediaCommandID.LMC_ID_IMPORTLOG_DELETE))
+                    LrdMediaCommandID.LrdMediaCommandID_ImportLogDelete))
                 {
                     // Cancel() reads dcmd under the same lock, so it sees either null or a command
                     // that already has its ID set.
@@ -167,7 +167,7 @@ namespace Days.QueuedCommand
                 // dispose while the box is still open.
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ERR_MESSAGE_SAVE_FAILED,
+                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorBulkImportDelete,
                         e.Message);
                 }), Array.Empty<object>());
             }

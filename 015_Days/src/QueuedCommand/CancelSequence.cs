@@ -44,7 +44,7 @@ namespace Days.QueuedCommand
                     UIBegin(this, null);
                 }
 
-                var thumb_mgr = GD[LrdGlobalConst.THUMBNAIL_MANAGER] as ILrdThumbnailManager;
+                var thumb_mgr = GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager;
                 // An empty or null list throws here, and the catches below swallow that, leaving
                 // fromClips null.
                 fromClips = DaysCore.CancelSequence(db, toClips.ElementAt(0), thumb_mgr);

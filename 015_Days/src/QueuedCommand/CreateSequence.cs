@@ -52,7 +52,7 @@ namespace Days.QueuedCommand
                 // registration returns.
                 using (var SelectClips = new ILrdAssetIDVector(clips))
                 {
-                    var thumb_mgr = GD[LrdGlobalConst.THUMBNAIL_MANAGER] as ILrdThumbnailManager;
+                    var thumb_mgr = GD[LrdGlobalConst.ThumbmailManager] as ILrdThumbnailManager;
                     res = DaysCore.RegisterAsSequence(db, SelectClips, thumb_mgr);
                 }
             }
@@ -74,7 +74,7 @@ namespace Days.QueuedCommand
                         // The tuple holds the status, the new sequence asset id and the original
                         // clip list, passed as the sender argument.
                         UIEnd(new Tuple<ILrdRegisterAsSequenceResult.LrdRegisterAsSequenceResultStatus, ulong, List<LrdAssetID>>(
-                            ILrdRegisterAsSequenceResult.LrdRegisterAsSequenceResultStatus.SUCCEEDED, 0, clips), null);
+                            ILrdRegisterAsSequenceResult.LrdRegisterAsSequenceResultStatus.LrdRegisterResultStatus_Succeeded, 0, clips), null);
                     }
                     else
                     {

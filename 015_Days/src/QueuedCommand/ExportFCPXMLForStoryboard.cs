@@ -83,7 +83,7 @@ namespace Days.QueuedCommand
             bool errFlag = false;
             try
             {
-                var controller = GD[LrdGlobalConst.MEDIA_CONTROLLER] as IGarsavelMediaController;
+                var controller = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                 if (controller == null)
                 {
                     // With no media controller, Do returns before UIBegin, so neither begin nor
@@ -125,7 +125,7 @@ namespace Days.QueuedCommand
                         {
                             if (status?.IsVisible == true)
                                 status.Close();
-                            LrdCreateMessagebox.createMessagebox(LrdCreateMessage.LRD_CREATEMESSAGE_EXPORT_XML, errMssage, null);
+                            LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorStoryboareXMLExport, errMssage, null);
                         }));
                     }
                     else
@@ -134,11 +134,11 @@ namespace Days.QueuedCommand
                         // requested, the storyboard id; a non-dictionary argument gives UIEnd
                         // null.
                         var ret_dic = argument as Dictionary<LrdCopyParamType, object>;
-                        ret_dic?.Add(LrdCopyParamType.OPERATION_NAME, this.opeName);
+                        ret_dic?.Add(LrdCopyParamType.OperationName, this.opeName);
 
                         if (this.IsRemoveStoryboard)
                         {
-                            ret_dic?.Add(LrdCopyParamType.STORYBOARD_ID, this.storyID);
+                            ret_dic?.Add(LrdCopyParamType.StoryboardID, this.storyID);
                         }
                         UIEnd(ret_dic, null);
                     }
@@ -173,7 +173,7 @@ namespace Days.QueuedCommand
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.LRD_CREATEMESSAGE_OPERATION_FAILED, null, null);
+                    LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorExport, null, null);
                 }));
             }
         }

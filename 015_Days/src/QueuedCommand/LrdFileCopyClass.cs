@@ -115,7 +115,7 @@ namespace Days.QueuedCommand
             if (UIBegin != null)
                 UIBegin(UserInfo, null);
 
-            ShowBallon.show(LrdBallonMessage.BALLOON_MESSAGE_COPY2, stored_path);
+            ShowBallon.show(LrdBallonMessage.StartCopy, stored_path);
 
             ILrdCopyExecuteResult resExe = null;
             this.vec = new ILrdMediaVector();
@@ -162,11 +162,11 @@ namespace Days.QueuedCommand
                 // Exactly one balloon is shown: the cancel balloon, or the result with (failed,
                 // total) counts. No result balloon appears if Execute threw before returning.
                 if (bCancel)
-                    ShowBallon.show(LrdBallonMessage.BALLOON_MESSAGE_COPY5, stored_path);
+                    ShowBallon.show(LrdBallonMessage.CancelCopy, stored_path);
                 else
                 {
                     if (resExe != null)
-                        ShowBallon.show(LrdBallonMessage.BALLOON_MESSAGE_COPY6, new Tuple<string, ulong, ulong>(stored_path, resExe.GetNumberOfFailedFile(), resExe.GetNumberOfFile()));
+                        ShowBallon.show(LrdBallonMessage.FinichCopy, new Tuple<string, ulong, ulong>(stored_path, resExe.GetNumberOfFailedFile(), resExe.GetNumberOfFile()));
                 }
                 if (resExe != null)
                 {

@@ -29,8 +29,8 @@ namespace Days.QueuedCommand
             {
                 Days.LrdGlobalDataName.LrdGlobalData GD = Days.LrdGlobalDataName.LrdGlobalData.GetInstance();
                 if (main != null
-                    && (LrdViewTabMode)GD[LrdGlobalConst.VIEW_TAB] == LrdViewTabMode.Folder
-                    && GD[LrdGlobalConst.VIEW_TAB_FOLDER] is JalveRio.FolderTreeViewModel.TreeNode node)
+                    && (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode] == LrdViewTabMode.import
+                    && GD[LrdGlobalConst.SelectedNode] is JalveRio.FolderTreeViewModel.TreeNode node)
                 {
                     string currentNode = node.thisNode.GetURI();
 

@@ -65,7 +65,7 @@ namespace Days.QueuedCommand
                 // sees either no command or the full one.
                 lock (lockObj)
                 {
-                    cmd = node.GetCommand(LrdMediaDeviceCommandID.REFRESH, LrdMediaDeviceCommandSource.WIDGET);
+                    cmd = node.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_Refresh, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceFolder);
                 }
 
                 if (cmd.CanExecute())
@@ -226,7 +226,7 @@ namespace Days.QueuedCommand
                         return;
                     // The generic command is disposed once it has been cast to the open-player
                     // interface; from then on only cmd is used.
-                    using (ILrdMediaDeviceCommand cc = node.GetCommand(LrdMediaDeviceCommandID.OPEN_PLAYER, LrdMediaDeviceCommandSource.DEVICE_MANAGER))
+                    using (ILrdMediaDeviceCommand cc = node.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_OpenPlayer, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceClip))
                     {
                         cmd = DaysCore.QueryOpenPlayerCommandInterface(cc);
                     }
@@ -408,9 +408,9 @@ namespace Days.QueuedCommand
                 var infosBulk = UserInfo as System.Collections.Generic.Dictionary<LrdCopyParamType, object>;
                 if (infosBulk != null)
                 {
-                    if (infosBulk.ContainsKey(LrdCopyParamType.PARAM_DEVICE_NODE))
+                    if (infosBulk.ContainsKey(LrdCopyParamType.Node))
                     {
-                        var nodeItem = infosBulk[LrdCopyParamType.PARAM_DEVICE_NODE] as JalveRio.FolderTreeViewModel.TreeNode;
+                        var nodeItem = infosBulk[LrdCopyParamType.Node] as JalveRio.FolderTreeViewModel.TreeNode;
                         var device = nodeItem.device;
                         if (device != null)
                         {
@@ -437,9 +437,9 @@ namespace Days.QueuedCommand
             var infosBulk = UserInfo as System.Collections.Generic.Dictionary<LrdCopyParamType, object>;
             if (infosBulk != null)
             {
-                if (infosBulk.ContainsKey(LrdCopyParamType.PARAM_DEVICE_NODE))
+                if (infosBulk.ContainsKey(LrdCopyParamType.Node))
                 {
-                    var nodeItem = infosBulk[LrdCopyParamType.PARAM_DEVICE_NODE] as JalveRio.FolderTreeViewModel.TreeNode;
+                    var nodeItem = infosBulk[LrdCopyParamType.Node] as JalveRio.FolderTreeViewModel.TreeNode;
                     return nodeItem.thisNode.GetURI();
                 }
             }
@@ -490,7 +490,7 @@ namespace Days.QueuedCommand
                         {
                             switch (item.Key)
                             {
-                                case LrdCopyParamType.PARAM_BULK_META:
+                                case LrdCopyParamType.Taglist:
                                     {
                                         var metainfo = item.Value as System.Collections.Generic.List<Tuple<LrdImportTag, string>>;
                                         if (metainfo == null)
@@ -498,11 +498,11 @@ namespace Days.QueuedCommand
 
                                         foreach (var thisItem in metainfo)
                                         {
-                                            if (thisItem.Item1 == LrdImportTag.KEYWORD)
+                                            if (thisItem.Item1 == LrdImportTag.Tags)
                                             {
                                                 tags.Add(thisItem.Item2);
                                             }
-                                            else if (thisItem.Item1 == LrdImportTag.RATING)
+                                            else if (thisItem.Item1 == LrdImportTag.Favorites)
                                             {
                                                 // A rating that cannot be parsed gives 0 because
                                                 // TryParse's result is ignored. When several tags
@@ -510,17 +510,17 @@ namespace Days.QueuedCommand
                                                 int.TryParse(thisItem.Item2, out int rv);
                                                 rating = rv;
                                             }
-                                            else if (thisItem.Item1 == LrdImportTag.COMMENT)
+                                            else if (thisItem.Item1 == LrdImportTag.Comment)
                                             {
                                                 comment = thisItem.Item2;
                                             }
                                         }
                                     }
                                     break;
-                                case LrdCopyParamType.PARAM_DEVICE_NODE:
+                                case LrdCopyParamType.Node:
                                     {
                                         object tr = null;
-                                        infosBulk.TryGetValue(LrdCopyParamType.PARAM_DEVICE_NODE, out tr);
+                                        infosBulk.TryGetValue(LrdCopyParamType.Node, out tr);
                                         if (tr == null)
                                             break;
                                         var tv = tr as JalveRio.FolderTreeViewModel.TreeNode;
@@ -533,10 +533,10 @@ namespace Days.QueuedCommand
                                         sDisplayName = node.GetDisplayName();
                                         break;
                                     }
-                                case LrdCopyParamType.PARAM_ASSET_REGISTER_BIN_ID:
+                                case LrdCopyParamType.TargetBin:
                                     {
                                         object tr = null;
-                                        infosBulk.TryGetValue(LrdCopyParamType.PARAM_ASSET_REGISTER_BIN_ID, out tr);
+                                        infosBulk.TryGetValue(LrdCopyParamType.TargetBin, out tr);
                                         if (tr == null)
                                             break;
                                         binId = tr as string;
@@ -553,7 +553,7 @@ namespace Days.QueuedCommand
 
                     lock (lockObj)
                     {
-                        using (ILrdMediaDeviceCommand cms = node.GetCommand(LrdMediaDeviceCommandID.REGISTER_BULK_IMPORT_TO_ASSETSTORE, LrdMediaDeviceCommandSource.WIDGET))
+                        using (ILrdMediaDeviceCommand cms = node.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_BulkImportAndRegisterToAssetStore, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceFolder))
                         {
                             if (cms == null)
                                 return;
@@ -581,12 +581,12 @@ namespace Days.QueuedCommand
                     if (bCancel)
                         return;
 
-                    ShowBallon.show(LrdBallonMessage.BALLOON_MESSAGE_TfBulkCopy_START, nodeName);
+                    ShowBallon.show(LrdBallonMessage.BulkImport, nodeName);
                     bExecute = tcmd.Execute((ILrdMediaDeviceCommandProgressListener)this);
                 }
                 catch (ILrdCoreException ex)
                 {
-                    System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { LrdCreateMessagebox.createMessagebox(LrdCreateMessage.MEDIADEVICE_IMPORT_INNER_ERROR, nodeName + "," + ex.Message); }));
+                    System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { LrdCreateMessagebox.createMessagebox(LrdCreateMessage.ErrorBulkImport, nodeName + "," + ex.Message); }));
                 }
             }
             catch (ILrdCoreException) { }
@@ -599,13 +599,13 @@ namespace Days.QueuedCommand
                 {
                     var nDictionary = UserInfo as System.Collections.Generic.Dictionary<LrdCopyParamType, object>;
                     if (nDictionary != null)
-                        nDictionary.Add(LrdCopyParamType.PARAM_BULK_IMPORT_USED_OBJECT, true);
+                        nDictionary.Add(LrdCopyParamType.Tagged, true);
                 }
                 if (UIEnd != null)
                     UIEnd(UserInfo);
 
                 if (bCancel)
-                    ShowBallon.show(LrdBallonMessage.BALLOON_MESSAGE_TfBulkCopy_CANCEL, nodeName);
+                    ShowBallon.show(LrdBallonMessage.CancelBulkImport, nodeName);
                 else
                 {
                     // The counts are (succeeded, total) over the register results, for example 8
@@ -621,13 +621,13 @@ namespace Days.QueuedCommand
                             foreach (var iter in ret)
                             {
                                 var state = iter.Value.GetResultStatus();
-                                if (state == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.SUCCEEDED)
+                                if (state == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.LrdRegisterResultStatus_CreateNewAsset)
                                     ++nSuccessfull;
                             }
                         }
 
                         var tuple = new Tuple<string, UInt64, UInt64>(nodeName, nSuccessfull, nTotal);
-                        ShowBallon.show(LrdBallonMessage.BALLOON_MESSAGE_TfBulkCopy_FINISH, tuple);
+                        ShowBallon.show(LrdBallonMessage.FinishImport, tuple);
                     }
                 }
 
@@ -707,7 +707,7 @@ namespace Days.QueuedCommand
             {
                 var timeByString = LrdUtility.TimeUtil.GetEstimatedTimeFormat(remainig_time, Days.Properties.Resources.RES_v10_strAbout);
                 string bulk_string = string.Empty;
-                if (type == LrdMediaDeviceCommandProgressType.BULK_IMPORT)
+                if (type == LrdMediaDeviceCommandProgressType.LrdMediaDeviceCommandProgressTypeImport)
                     bulk_string = Resources.RES_v03_strBulkImport;
                 else
                     bulk_string = Resources.RES_v04_strVerifingData;
@@ -801,7 +801,7 @@ namespace Days.QueuedCommand
                     {
                         switch (item.Key)
                         {
-                            case LrdCopyParamType.PARAM_BULK_IMPORT_ID:
+                            case LrdCopyParamType.ImportLogID:
                                 id = item.Value as LrdImportLogID;
                                 break;
                             default:
@@ -815,7 +815,7 @@ namespace Days.QueuedCommand
 
                 lock (lockObj)
                 {
-                    using (ILrdMediaCommand cmd = DaysCore.CreateMediaCommand(LrdMediaCommandID.IMPORT_LOG_VERIFY))
+                    using (ILrdMediaCommand cmd = DaysCore.CreateMediaCommand(LrdMediaCommandID.LrdMediaCommandID_ImportLogVerify))
                     {
                         this.vcmd = DaysCore.QueryImportLogVerifyCommandInterface(cmd);
                         // id stays null when the dictionary has no PARAM_BULK_IMPORT_ID entry, and

@@ -53,11 +53,11 @@ namespace Days.QueuedCommand
 				var dic = UserInfo as Dictionary<LrdCopyParamType, object>;
 				if (dic != null)
 				{
-					if (dic.ContainsKey(LrdCopyParamType.DestNode))
+					if (dic.ContainsKey(LrdCopyParamType.Node))
 					{
 						// Only the device display name is read here. Any failure, including a
 						// DestNode that is not a TreeNode, leaves deviceName empty.
-						TreeNode? nn = dic[LrdCopyParamType.DestNode] as TreeNode;
+						TreeNode? nn = dic[LrdCopyParamType.Node] as TreeNode;
 						var d = nn.device;
 						if(d != null)
 						{
@@ -79,9 +79,9 @@ namespace Days.QueuedCommand
 			var dic = UserInfo as Dictionary<LrdCopyParamType, object>;
 			if (dic != null)
 			{
-				if (dic.ContainsKey(LrdCopyParamType.DestNode))
+				if (dic.ContainsKey(LrdCopyParamType.Node))
 				{
-					TreeNode n = dic[LrdCopyParamType.DestNode] as TreeNode;
+					TreeNode n = dic[LrdCopyParamType.Node] as TreeNode;
 					return n.thisNode.GetURI();
 				}
 			}
@@ -135,26 +135,26 @@ namespace Days.QueuedCommand
 								// The presence of Dirs switches to copying the listed paths from
 								// the menu. Without it the whole node is copied, and only then
 								// does the IsNth_low option apply.
-								case LrdCopyParamType.Dirs:
+								case LrdCopyParamType.Files:
 									copyFilePath = pair.Value as ILrdStringVector;
 									format = true;
 									break;
-								case LrdCopyParamType.Import:
+								case LrdCopyParamType.Taglist:
 									List<Tuple<LrdConstant.LrdImportTag, string>> items = pair.Value as List<Tuple<LrdConstant.LrdImportTag, string>>;
 									if (items == null) break;
 									foreach (var item in items)
 									{
-										if (item.Item1 == LrdConstant.LrdImportTag.Tag)
+										if (item.Item1 == LrdConstant.LrdImportTag.Tags)
 										{
 											tags.Add(item.Item2);
 										}
-										else if (item.Item1 == LrdConstant.LrdImportTag.Rating)
+										else if (item.Item1 == LrdConstant.LrdImportTag.Favorites)
 										{
 											int r = 0;
 											int.TryParse(item.Item2, out r);
 											rating = r;
 										}
-										else if (item.Item1 == LrdConstant.LrdImportTag.Summary)
+										else if (item.Item1 == LrdConstant.LrdImportTag.Comment)
 										{
 											comment = item.Item2;
 										}
@@ -167,16 +167,16 @@ namespace Days.QueuedCommand
 									break;
 								case LrdCopyParamType.Comment:
 									break;
-								case LrdCopyParamType.DestAlbum:
+								case LrdCopyParamType.Catalog:
 									albumID = pair.Value as LrdAlbumID;
 									if (albumID == null) break;
 									break;
 								case LrdCopyParamType.IsNth_low:
 									isNth_low = (bool)pair.Value;
 									break;
-								case LrdCopyParamType.DestNode:
+								case LrdCopyParamType.Node:
 									object obj = null;
-									dic.TryGetValue(LrdCopyParamType.DestNode, out obj);
+									dic.TryGetValue(LrdCopyParamType.Node, out obj);
 									if (obj == null)
 										break;
 									var node = obj as TreeNode;
@@ -187,9 +187,9 @@ namespace Days.QueuedCommand
 									pNode = node.thisNode;
 									sDisplayName = pNode.GetDisplayName();
 									break;
-								case LrdCopyParamType.BIN:
+								case LrdCopyParamType.TargetBin:
 									object romVersionInfo = null;
-									dic.TryGetValue(LrdCopyParamType.BIN, out romVersionInfo);
+									dic.TryGetValue(LrdCopyParamType.TargetBin, out romVersionInfo);
 									if (romVersionInfo == null)
 										break;
 									binID = romVersionInfo as string;
@@ -205,8 +205,8 @@ namespace Days.QueuedCommand
 						ILrdMediaDeviceCommand cmd = null;
                         try
 						{
-							if (format) cmd = pNode.GetCommand(LrdMediaDeviceCommandID.kCopyAndRegister, LrdMediaDeviceCommandSource.kMenu);
-							else cmd = pNode.GetCommand(LrdMediaDeviceCommandID.kCopyAndRegister, LrdMediaDeviceCommandSource.kNodeMenu);
+							if (format) cmd = pNode.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_TransferAndRegisterToAssetStore, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceClip);
+							else cmd = pNode.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_TransferAndRegisterToAssetStore, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceFolder);
 							if (cmd == null) return;
 							tcmd = DaysCore.QueryTransferAndRegisterToAssetStoreCommandInterface(cmd);
 							using (ILrdMediaDeviceCommandRegisterToAssetStoreInfoSetter setter = tcmd.GetRegisterInfoSetter())
@@ -243,7 +243,7 @@ namespace Days.QueuedCommand
 						}
 					}
 					if (bCancel) return;
-					ShowBallon.show(LrdConstant.LrdBallonMessage.kTaskBeginTransfer, nodeName);
+					ShowBallon.show(LrdConstant.LrdBallonMessage.StartImport, nodeName);
 					ret = tcmd.Execute(this);
 				}
 				finally
@@ -268,7 +268,7 @@ namespace Days.QueuedCommand
 
 				if (bCancel)
 				{
-					ShowBallon.show(LrdConstant.LrdBallonMessage.kTaskCancelTransfer, nodeName);
+					ShowBallon.show(LrdConstant.LrdBallonMessage.CancelImport, nodeName);
 				}
 				else
 				{
@@ -285,9 +285,9 @@ namespace Days.QueuedCommand
 							foreach (var item in map)
 							{
 								ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus status = item.Value.GetResultStatus();
-								if (status == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.Succeded)
+								if (status == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.LrdRegisterResultStatus_CreateNewAsset)
 									successCount++;
-								else if (status == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.Update)
+								else if (status == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.LrdRegisterResultStatus_Update)
 								{
 									act.Add(item.Value.GetAssetID());
 								}
@@ -302,7 +302,7 @@ namespace Days.QueuedCommand
 							}
 						}
 						var msg = new Tuple<string, ulong, ulong>(nodeName, successCount, totalCount);
-						ShowBallon.show(LrdConstant.LrdBallonMessage.kTaskCompletedTransfer, msg);
+						ShowBallon.show(LrdConstant.LrdBallonMessage.FinishImport, msg);
 					}
 
 				}
@@ -366,7 +366,7 @@ namespace Days.QueuedCommand
 			{
 				string strTime = Days.LrdUtility.TimeUtil.GetEstimatedTimeFormat(remainig_time, Properties.Resources.RES_v10_strAbout);
 				string tStr = string.Empty;
-				if (type == LrdMediaDeviceCommandProgressType.kTransfer) tStr = Properties.Resources.RES_strCopy;
+				if (type == LrdMediaDeviceCommandProgressType.LrdMediaDeviceCommandProgressTypeImport) tStr = Properties.Resources.RES_strCopy;
 				else tStr = opeName;
 				if (UIUpdate != null) UIUpdate(new Tuple<string, UInt32, UInt32, string>(tStr, current, total, strTime));
 				if (UIUpdate2 != null) UIUpdate2(new Tuple<string, UInt32, UInt32, string>(sDisplayName, current, total, strTime));

@@ -68,7 +68,7 @@ namespace Days.QueuedCommand
             if (UIBegin != null)
                 UIBegin(UserInfo, null);
 
-            ShowBallon.show(LrdConstant.LrdBallonMessage.ContentAddRun);
+            ShowBallon.show(LrdConstant.LrdBallonMessage.StartRegister);
             ILrdRegisterToAssetStoreExecuteResult ret = null;
             ILrdMediaAssetVector vec_sources = new ILrdMediaAssetVector();
 
@@ -102,13 +102,13 @@ namespace Days.QueuedCommand
                             case LrdConstant.LrdCopyParamType.Owner:
                                 break;
 
-                            case LrdConstant.LrdCopyParamType.AlbumID:
+                            case LrdConstant.LrdCopyParamType.Catalog:
                                 albumId = itm.Value as LrdAlbumID;
                                 if (albumId == null)
                                     break;
 
                                 break;
-                            case LrdConstant.LrdCopyParamType.Dirs:
+                            case LrdConstant.LrdCopyParamType.Files:
                                 dirs = itm.Value as string[];
                                 break;
                             case LrdConstant.LrdCopyParamType.CheckNestOnlyFirstItem:
@@ -223,7 +223,7 @@ namespace Days.QueuedCommand
 
                 ret = exe.Execute();
 
-                using (var sv = ret.GetAssetIDs(ILrdRegisterToAssetStoreExecuteResult.LrdRegisterExecuteResultInfo.LRD_REGISTER_EXECUTE_RESULT_INFO_ALL))
+                using (var sv = ret.GetAssetIDs(ILrdRegisterToAssetStoreExecuteResult.LrdRegisterExecuteResultInfo.LrdRegisterExecuteResultInfo_All))
                 {
                 }
 
@@ -241,7 +241,7 @@ namespace Days.QueuedCommand
 
                 if (bCancel == true)
                 {
-                    ShowBallon.show(LrdConstant.LrdBallonMessage.ContentAddCancel);
+                    ShowBallon.show(LrdConstant.LrdBallonMessage.CancelRegister);
                 }
                 else
                 {
@@ -251,39 +251,39 @@ namespace Days.QueuedCommand
 
                         // Dictionary.Add throws on an existing key, so UserInfo must not already
                         // hold ImportRunType, Assetid, AssetIds or assetidSkips.
-                        info?.Add(LrdConstant.LrdCopyParamType.ImportRunType, opeName);
+                        info?.Add(LrdConstant.LrdCopyParamType.OperationName, opeName);
 
                         var cnt = ret.GetNumberOfRegisteredFiles();
                         // These ids, and idsskip below, are handed to UserInfo and not disposed
                         // here.
-                        var ids = ret.GetAssetIDs(ILrdRegisterToAssetStoreExecuteResult.LrdRegisterExecuteResultInfo.LRD_REGISTER_EXECUTE_RESULT_INFO_AUTOTAG_UPDATED);
+                        var ids = ret.GetAssetIDs(ILrdRegisterToAssetStoreExecuteResult.LrdRegisterExecuteResultInfo.LrdRegisterExecuteResultInfo_NewAsset);
 
                         if (ids.Count > 0)
                         {
                             if (info != null)
                             {
-                                info.Add(LrdConstant.LrdCopyParamType.Assetid, ids[0]);
-                                info.Add(LrdConstant.LrdCopyParamType.AssetIds, ids);
+                                info.Add(LrdConstant.LrdCopyParamType.AssetID, ids[0]);
+                                info.Add(LrdConstant.LrdCopyParamType.NewAssetID, ids);
                             }
                         }
 
 
             if (info != null)
             {
-                var idsskip = ret.GetAssetIDs(ILrdRegisterToAssetStoreExecuteResult.LrdRegisterExecuteResultInfo.LRD_REGISTER_EXECUTE_RESULT_INFO_SKIP);
+                var idsskip = ret.GetAssetIDs(ILrdRegisterToAssetStoreExecuteResult.LrdRegisterExecuteResultInfo.LrdRegisterExecuteResultInfo_AlreadyExist);
                 if (idsskip != null && idsskip.Count > 0)
-                    info.Add(LrdConstant.LrdCopyParamType.assetidSkips, idsskip);
+                    info.Add(LrdConstant.LrdCopyParamType.alreadyImportIDs, idsskip);
             }
 
 
                         // Example: 0 registered with 2 auto-tag updates shows the repeat balloon,
                         // 0 with 0 shows HitSelect, and 3 registered shows success with 3.
                         if (cnt == 0 && ids.Count > 0)
-                            ShowBallon.show(LrdConstant.LrdBallonMessage.ContentAddRePeat);
+                            ShowBallon.show(LrdConstant.LrdBallonMessage.AlreadyExistRegister);
                         else if (cnt == 0 && ids.Count == 0)
-                            ShowBallon.show(LrdConstant.LrdBallonMessage.ContentHitSelect);
+                            ShowBallon.show(LrdConstant.LrdBallonMessage.Notexist);
                         else
-                            ShowBallon.show(LrdConstant.LrdBallonMessage.ContentAddSuccess, ret.GetNumberOfRegisteredFiles());
+                            ShowBallon.show(LrdConstant.LrdBallonMessage.FinishRegister, ret.GetNumberOfRegisteredFiles());
                     }
                 }
 

@@ -49,9 +49,9 @@ namespace Days.QueuedCommand
 		{
 			if (UserInfo is Dictionary<LrdCopyParamType, object> dic)
 			{
-				if (dic.ContainsKey(LrdCopyParamType.DestNode))
+				if (dic.ContainsKey(LrdCopyParamType.Node))
 				{
-					var n = dic[LrdCopyParamType.DestNode] as TreeNode;
+					var n = dic[LrdCopyParamType.Node] as TreeNode;
 					if (n == null) return null;
 					return n.thisNode.GetURI();
 				}
@@ -80,7 +80,7 @@ namespace Days.QueuedCommand
 			var files = arg as string[];
 			string[]? dirs = null;
 			if(UIBegin != null) UIBegin(UserInfo);
-			ShowBallon.show(LrdConstant.LrdBallonMessage.v10_strRegistering);
+			ShowBallon.show(LrdConstant.LrdBallonMessage.StartRegister);
 
 			bool ret = false;
 			ILrdMediaAssetVector vec = new ILrdMediaAssetVector();
@@ -107,37 +107,37 @@ namespace Days.QueuedCommand
 								if (favItem == null) break;
 								rating = favItem.count;
 								break;
-							case LrdCopyParamType.Import:
+							case LrdCopyParamType.Taglist:
 								List<Tuple<LrdConstant.LrdImportTag, string>> items = pair.Value as List<Tuple<LrdConstant.LrdImportTag, string>>;
 								if (items == null) break;
 								foreach (var item in items)
 								{
-									if (item.Item1 == LrdConstant.LrdImportTag.Tag)
+									if (item.Item1 == LrdConstant.LrdImportTag.Tags)
 									{
 										tags.Add(item.Item2);
 									}
-									else if (item.Item1 == LrdConstant.LrdImportTag.Rating)
+									else if (item.Item1 == LrdConstant.LrdImportTag.Favorites)
 									{
 										int r = 0;
 										int.TryParse(item.Item2, out r);
 										rating = r;
 									}
-									else if (item.Item1 == LrdConstant.LrdImportTag.Summary)
+									else if (item.Item1 == LrdConstant.LrdImportTag.Comment)
 									{
 										comment = item.Item2;
 									}
 								}
 								break;
-							case LrdCopyParamType.DestAlbum:
+							case LrdCopyParamType.Catalog:
 								albumID = pair.Value as LrdAlbumID;
 								if (albumID == null) break;
 								break;
-							case LrdCopyParamType.Dirs:
+							case LrdCopyParamType.Files:
 								dirs = pair.Value as string[];
 								break;
-							case LrdCopyParamType.DestNode:
+							case LrdCopyParamType.Node:
 								object obj = null;
-								dic.TryGetValue(LrdCopyParamType.DestNode, out obj);
+								dic.TryGetValue(LrdCopyParamType.Node, out obj);
 								if (obj == null)
 									break;
 								node = obj as TreeNode;
@@ -147,9 +147,9 @@ namespace Days.QueuedCommand
 								// collected.
 								deviceHash = node.GetHashCode();
 								break;
-							case LrdCopyParamType.BIN:
+							case LrdCopyParamType.TargetBin:
 								object romVersionInfo = null;
-								dic.TryGetValue(LrdCopyParamType.BIN, out romVersionInfo);
+								dic.TryGetValue(LrdCopyParamType.TargetBin, out romVersionInfo);
 								if (romVersionInfo == null)
 									break;
 								binID = romVersionInfo as string;
@@ -237,7 +237,7 @@ namespace Days.QueuedCommand
 					lock (lockObj)
 					{
 						if (bCancel) return;
-						using (ILrdMediaDeviceCommand cmd = node.thisNode.GetCommand(LrdMediaDeviceCommandID.kRegister, LrdMediaDeviceCommandSource.kMenu))
+						using (ILrdMediaDeviceCommand cmd = node.thisNode.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_RegisterToAssetStore, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceClip))
 						{
 							if (cmd == null) return;
 							rcmd = DaysCore.QueryRegisterToAssetStoreCommandInterface(cmd);
@@ -262,7 +262,7 @@ namespace Days.QueuedCommand
 					ret = rcmd.Execute(this);
 				}
 
-				if (bCancel) ShowBallon.show(LrdConstant.LrdBallonMessage.v10_strRegister_Cancelled);
+				if (bCancel) ShowBallon.show(LrdConstant.LrdBallonMessage.CancelRegister);
 				else
 				{
 					if (ret)
@@ -283,9 +283,9 @@ namespace Days.QueuedCommand
 							foreach (var item in map)
 							{
 								ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus status = item.Value.GetResultStatus();
-								if (status == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.Succeded)
+								if (status == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.LrdRegisterResultStatus_CreateNewAsset)
 									successCount++;
-								else if (status == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.Exist) {
+								else if (status == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.LrdRegisterResultStatus_AlreadyExist) {
 									existCount++;
                                     // Only the first existing asset ID is recorded under the Exist
                                     // key, and only when UserInfo is a string-valued dictionary.
@@ -299,7 +299,7 @@ namespace Days.QueuedCommand
 									string tempstr = item.Value.GetAssetID();
                                     eMessage.Add(tempstr);
 								}
-								else if (status == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.Update)
+								else if (status == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.LrdRegisterResultStatus_Update)
 								{
 									uMessages.Add(item.Value.GetAssetID());
 									updateCount++;
@@ -314,7 +314,7 @@ namespace Days.QueuedCommand
                             // Dictionary.Add throws if the key is already present, so reusing the
                             // same UserInfo for a second run fails here.
                             dic.Add(LrdCopyParamType.BinErrorMessage, eMessage);
-                            ShowBallon.show(LrdConstant.LrdBallonMessage.kBINNamingRegisterError, null);
+                            ShowBallon.show(LrdConstant.LrdBallonMessage.AlreadyExistRegister, null);
 						}
 						else
 						{
@@ -323,7 +323,7 @@ namespace Days.QueuedCommand
 							if (existCount != 0)
 								dic.Add(LrdCopyParamType.BinErrorMessage, eMessage);
 
-							ShowBallon.show(LrdConstant.LrdBallonMessage.v10_strFileRegister, updateCount);
+							ShowBallon.show(LrdConstant.LrdBallonMessage.FinishRegister, updateCount);
 						}
 					}
 				}

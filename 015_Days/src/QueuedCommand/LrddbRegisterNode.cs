@@ -49,9 +49,9 @@ namespace Days.QueuedCommand
             var info = UserInfo as System.Collections.Generic.Dictionary<LrdConstant.LrdCopyParamType, object>;
             if (info != null)
             {
-                if (info.ContainsKey(LrdConstant.LrdCopyParamType.SourceFolderNode))
+                if (info.ContainsKey(LrdConstant.LrdCopyParamType.Node))
                 {
-                    var node = info[LrdConstant.LrdCopyParamType.SourceFolderNode] as TreeNode;
+                    var node = info[LrdConstant.LrdCopyParamType.Node] as TreeNode;
                     if (node.thisNode == null)
                         return string.Empty;
 
@@ -108,14 +108,14 @@ namespace Days.QueuedCommand
                 // SourceFolderNode. Dictionary.Add throws on a duplicate key, and this runs
                 // outside the try. GetOperationPath reads this key back.
                 var info = UserInfo as System.Collections.Generic.Dictionary<LrdConstant.LrdCopyParamType, object>;
-                info.Add(LrdConstant.LrdCopyParamType.SourceFolderNode, node);
+                info.Add(LrdConstant.LrdCopyParamType.Node, node);
             }
 
             // Skipped if Cancel came first, but UIEnd in the finally still fires.
             if (UIBegin != null && bCancel == false)
                 UIBegin(UserInfo, null);
 
-            ShowBallon.show(LrdConstant.LrdBallonMessage.ContentAddRun);
+            ShowBallon.show(LrdConstant.LrdBallonMessage.StartRegister);
 
             bool bRet = false;
             try
@@ -138,7 +138,7 @@ namespace Days.QueuedCommand
 
                         switch (itm.Key)
                         {
-                            case LrdConstant.LrdCopyParamType.IsCheckNest:
+                            case LrdConstant.LrdCopyParamType.Recursive:
                                 bIsCheckNest = (bool)itm.Value;
                                 break;
 
@@ -150,12 +150,12 @@ namespace Days.QueuedCommand
 
                                 break;
 
-                            case LrdConstant.LrdCopyParamType.AlbumID:
+                            case LrdConstant.LrdCopyParamType.Catalog:
                                 albumId = itm.Value as LrdAlbumID;
                                 break;
-                            case LrdConstant.LrdCopyParamType.BinItem:
+                            case LrdConstant.LrdCopyParamType.TargetBin:
                                 object outObj = null;
-                                info.TryGetValue(LrdConstant.LrdCopyParamType.BinItem, out outObj);
+                                info.TryGetValue(LrdConstant.LrdCopyParamType.TargetBin, out outObj);
                                 if (outObj == null)
                                 {
                                     break;
@@ -163,18 +163,18 @@ namespace Days.QueuedCommand
 
                                 binID = outObj as string;
                                 break;
-                            case LrdConstant.LrdCopyParamType.TagAry:
+                            case LrdConstant.LrdCopyParamType.Taglist:
                                 var tagarray = itm.Value as System.Collections.Generic.List<Tuple<LrdConstant.LrdImportTag, string>>;
                                 if (tagarray == null)
                                     break;
 
                                 foreach (var t in tagarray)
                                 {
-                                    if (t.Item1 == LrdConstant.LrdImportTag.ADDString)
+                                    if (t.Item1 == LrdConstant.LrdImportTag.Tags)
                                     {
                                         tagAry.Add(t.Item2);
                                     }
-                                    else if (t.Item1 == LrdConstant.LrdImportTag.RATE)
+                                    else if (t.Item1 == LrdConstant.LrdImportTag.Favorites)
                                     {
                                         // An unparsable RATE gives 0: "abc" sets the rating to 0,
                                         // while "3" sets it to 3.
@@ -182,7 +182,7 @@ namespace Days.QueuedCommand
                                         int.TryParse(t.Item2, out r);
                                         rate = r;
                                     }
-                                    else if (t.Item1 == LrdConstant.LrdImportTag.COMMENT)
+                                    else if (t.Item1 == LrdConstant.LrdImportTag.Comment)
                                     {
                                         comment = t.Item2;
                                     }
@@ -221,7 +221,7 @@ namespace Days.QueuedCommand
                             if (bCancel)
                                 return;
 
-                            using (var ev = node.thisNode.GetCommand(LrdMediaDeviceCommandID.LRD_MEDIA_DEVICE_COMMAND_ID_OBTAIN, LrdMediaDeviceCommandSource.ListenerCommandSource))
+                            using (var ev = node.thisNode.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_RegisterToAssetStore, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceFolder))
                             {
                                 if (ev == null)
                                     return;
@@ -268,7 +268,7 @@ namespace Days.QueuedCommand
                 // was cancelled.
                 if (bCancel==true)
                 {
-                    ShowBallon.show(LrdConstant.LrdBallonMessage.ContentAddCancel);
+                    ShowBallon.show(LrdConstant.LrdBallonMessage.CancelRegister);
                 }
                 else
                 {
@@ -289,9 +289,9 @@ namespace Days.QueuedCommand
                                         // A failure on one result is ignored so the others are
                                         // still counted.
                                         var level = itm.Value.GetResultStatus();
-                                        if (level == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.LRD_REGISTER_TO_ASSET_STORE_RESULT_STATUS_REPEAT)
+                                        if (level == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.LrdRegisterResultStatus_AlreadyExist)
                                             repeatCnt++;
-                                        else if (level == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.LRD_REGISTER_TO_ASSET_STORE_RESULT_STATUS_OK)
+                                        else if (level == ILrdRegisterToAssetStoreResult.LrdRegisterResultStatus.LrdRegisterResultStatus_CreateNewAsset)
                                             fvCnt++;
 
                                         if (itm.Value.GetAssetID() != null)
@@ -312,13 +312,13 @@ namespace Days.QueuedCommand
                             // is fvCnt. Example: 2 repeats and 0 OK show the repeat balloon, while
                             // 2 repeats and 3 OK show success with 3.
                             if(repeatCnt>0 && fvCnt==0)
-                                ShowBallon.show(LrdConstant.LrdBallonMessage.ContentAddRePeat);
+                                ShowBallon.show(LrdConstant.LrdBallonMessage.AlreadyExistRegister);
                             else
-                                ShowBallon.show(LrdConstant.LrdBallonMessage.ContentAddSuccess, fvCnt);
+                                ShowBallon.show(LrdConstant.LrdBallonMessage.FinishRegister, fvCnt);
                         }
                     }
                     else
-                        ShowBallon.show(LrdConstant.LrdBallonMessage.ContentAddCancel);
+                        ShowBallon.show(LrdConstant.LrdBallonMessage.CancelRegister);
                 }
 
 

@@ -66,7 +66,7 @@ namespace Days.QueuedCommand
 					// A node whose reference count is already 0 is treated as released and is not
 					// registered.
 					if (bCancel || node == null || node.thisNode == null || node.nodeRefCount == 0) return;
-					using (ILrdMediaDeviceCommand cmd = node.thisNode.GetCommand(LrdMediaDeviceCommandID.kRegisterAll, LrdMediaDeviceCommandSource.kNodeMenu))
+					using (ILrdMediaDeviceCommand cmd = node.thisNode.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_AddToMemoryDB, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceFolder))
 					{
 						if (cmd == null) return;
 						rcmd = DaysCore.QueryRegisterCommandInterface(cmd);
