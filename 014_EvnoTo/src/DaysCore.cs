@@ -903,6 +903,15 @@ public class DaysCore {
     return (cPtr == IntPtr.Zero) ? null : new ILrdUserSetting(cPtr, true);
   }
 
+  /// <summary>
+  /// Whether the QuickTime importer is installed and can be chosen in the settings.
+  /// </summary>
+  public static bool CanUseQuickTimeImporter() {
+    bool ret = DaysCorePINVOKE.CanUseQuickTimeImporter();
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
   public static ILrdApplicationState GetApplicationState() {
     IntPtr cPtr = DaysCorePINVOKE.GetApplicationState();
     return (cPtr == IntPtr.Zero) ? null : new ILrdApplicationState(cPtr, true);

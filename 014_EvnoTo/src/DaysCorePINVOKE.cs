@@ -78,6 +78,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_CanUseH265HwEncoder")]
   public static extern bool CanUseH265HwEncoder();
 
+  [DllImport("DaysCore", EntryPoint="CSharp_CanUseQuickTimeImporter")]
+  public static extern bool CanUseQuickTimeImporter();
+
   [DllImport("DaysCore", EntryPoint="CSharp_CanUseQSVHwDecoder")]
   public static extern bool CanUseQSVHwDecoder();
 
@@ -1901,6 +1904,15 @@ class DaysCorePINVOKE {
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdAssetTag_GetValue(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTag_AddAssets")]
+  public static extern IntPtr ILrdAssetTag_AddAssets(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTag_RemoveAssets")]
+  public static extern IntPtr ILrdAssetTag_RemoveAssets(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTag_SetValue")]
+  public static extern bool ILrdAssetTag_SetValue(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTime_GetDay")]
   public static extern int ILrdAssetTime_GetDay(HandleRef jarg1);
 
@@ -1922,11 +1934,17 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTrashBox_DeleteTag")]
   public static extern void ILrdAssetTrashBox_DeleteTag(HandleRef jarg1, HandleRef jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetTrashBox_DeleteAsset")]
+  public static extern void ILrdAssetTrashBox_DeleteAsset(HandleRef jarg1, HandleRef jarg2);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetAssetFileInfo")]
   public static extern IntPtr ILrdAsset_GetAssetFileInfo(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetAssetType")]
   public static extern int ILrdAsset_GetAssetType(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetDataSize")]
+  public static extern ulong ILrdAsset_GetDataSize(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetID")]
   public static extern IntPtr ILrdAsset_GetID(HandleRef jarg1);
@@ -1934,6 +1952,10 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetName")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdAsset_GetName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetOriginalURI")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdAsset_GetOriginalURI(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_GetShootDate")]
   public static extern IntPtr ILrdAsset_GetShootDate(HandleRef jarg1);
@@ -1973,6 +1995,12 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetAssetID")]
   public static extern IntPtr ILrdClip_GetAssetID(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetClipID")]
+  public static extern IntPtr ILrdClip_GetClipID(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetClipVolume")]
+  public static extern int ILrdClip_GetClipVolume(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetDurationString")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdClip_GetDurationString(HandleRef jarg1);
@@ -1980,6 +2008,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetSubClipDurationString")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdClip_GetSubClipDurationString(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetTimelinePosFromClipPos")]
+  public static extern int ILrdClip_GetTimelinePosFromClipPos(HandleRef jarg1, int jarg2);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdContentDB_AddFavoriteAsset")]
   public static extern void ILrdContentDB_AddFavoriteAsset(HandleRef jarg1, HandleRef jarg2, int jarg3);
@@ -2588,9 +2619,19 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetCommand")]
   public static extern IntPtr ILrdMediaDeviceNode_GetCommand(HandleRef jarg1, int jarg2, int jarg3);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetChildNodes")]
+  public static extern IntPtr ILrdMediaDeviceNode_GetChildNodes(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetDevice")]
+  public static extern IntPtr ILrdMediaDeviceNode_GetDevice(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetDisplayName")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdMediaDeviceNode_GetDisplayName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetFormatName")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdMediaDeviceNode_GetFormatName(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaDeviceNode_GetIcon")]
   public static extern IntPtr ILrdMediaDeviceNode_GetIcon(HandleRef jarg1);
@@ -3545,6 +3586,9 @@ class DaysCorePINVOKE {
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdStoryboard_GetDurationString(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetID")]
+  public static extern IntPtr ILrdStoryboard_GetID(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetIsDropFrame")]
   public static extern bool ILrdStoryboard_GetIsDropFrame(HandleRef jarg1);
 
@@ -3647,6 +3691,24 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_IGarsavelStoryboardIDVector_Add")]
   public static extern void IGarsavelStoryboardIDVector_Add(HandleRef jarg1, HandleRef jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_IGarsavelStoryboardIDVector_getitem")]
+  public static extern IntPtr IGarsavelStoryboardIDVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_IGarsavelStoryboardIDVector_size")]
+  public static extern uint IGarsavelStoryboardIDVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdTagCriteriaCreator_And")]
+  public static extern IntPtr ILrdTagCriteriaCreator_And(HandleRef jarg1, HandleRef jarg2, HandleRef jarg3);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdTagCriteriaCreator_AssetIDs")]
+  public static extern IntPtr ILrdTagCriteriaCreator_AssetIDs(HandleRef jarg1, HandleRef jarg2, int jarg3);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdTagCriteriaCreator_Name")]
+  public static extern IntPtr ILrdTagCriteriaCreator_Name(HandleRef jarg1, [MarshalAs(UnmanagedType.LPWStr)]string jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdTagCriteriaCreator_RepresentType")]
+  public static extern IntPtr ILrdTagCriteriaCreator_RepresentType(HandleRef jarg1, int jarg2);
+
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdTelemetryClient_TrackEvent")]
   public static extern void ILrdTelemetryClient_TrackEvent(HandleRef jarg1, ILrdTelemetryClient.LrdTelemetryEventType jarg2);
@@ -3662,6 +3724,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdUserSetting_SetUseQSVHwDecoder")]
   public static extern void ILrdUserSetting_SetUseQSVHwDecoder(HandleRef jarg1, bool jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdUserSetting_SetUseQuickTimeImporter")]
+  public static extern void ILrdUserSetting_SetUseQuickTimeImporter(HandleRef jarg1, bool jarg2);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdUserSetting_SetUseVideoRawHwDecoder")]
   public static extern void ILrdUserSetting_SetUseVideoRawHwDecoder(HandleRef jarg1, bool jarg2);
@@ -3870,6 +3935,18 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_LrdBGMClipID_id_set")]
   public static extern void LrdBGMClipID_id_set(HandleRef jarg1, ulong jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdBGMClipMovePositionVector_getitem")]
+  public static extern IntPtr LrdBGMClipMovePositionVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdBGMClipMovePositionVector_size")]
+  public static extern uint LrdBGMClipMovePositionVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdBGMClipMovePosition_target_get")]
+  public static extern IntPtr LrdBGMClipMovePosition_target_get(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdBGMClipMovePosition_to_get")]
+  public static extern IntPtr LrdBGMClipMovePosition_to_get(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_LrdClipID_id_get")]
   public static extern ulong LrdClipID_id_get(HandleRef jarg1);
@@ -4858,6 +4935,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_LrdBGMClipID")]
   public static extern void delete_LrdBGMClipID(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_LrdBGMClipMovePosition")]
+  public static extern void delete_LrdBGMClipMovePosition(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_LrdBGMClipMovePositionVector")]
   public static extern void delete_LrdBGMClipMovePositionVector(HandleRef jarg1);

@@ -42,6 +42,14 @@ public class ILrdAsset : IDisposable {
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
+  /// <summary>
+  /// Size of the asset's data in bytes.
+  /// </summary>
+  public virtual ulong GetDataSize() {
+    ulong ret = DaysCorePINVOKE.ILrdAsset_GetDataSize(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
   public virtual LrdAssetID GetID() {
     LrdAssetID ret = new LrdAssetID(DaysCorePINVOKE.ILrdAsset_GetID(swigCPtr), true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
@@ -49,6 +57,14 @@ public class ILrdAsset : IDisposable {
   }
   public virtual string GetName() {
     string ret = DaysCorePINVOKE.ILrdAsset_GetName(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  /// <summary>
+  /// The URI the asset was first registered from (empty when the core keeps none).
+  /// </summary>
+  public virtual string GetOriginalURI() {
+    string ret = DaysCorePINVOKE.ILrdAsset_GetOriginalURI(swigCPtr);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }

@@ -52,4 +52,30 @@ public class ILrdAssetTag : IDisposable {
     Normal
   }
 
+  /// <summary>
+  /// Returns the IDs of the assets that the tag was actually added to (the caller owns the vector).
+  /// </summary>
+  public virtual ILrdAssetIDVector AddAssets(ILrdAssetIDVector assetIDs) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdAssetTag_AddAssets(swigCPtr, ILrdAssetIDVector.getCPtr(assetIDs));
+    ILrdAssetIDVector ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetIDVector(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual ILrdAssetIDVector RemoveAssets(ILrdAssetIDVector assetIDs) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdAssetTag_RemoveAssets(swigCPtr, ILrdAssetIDVector.getCPtr(assetIDs));
+    ILrdAssetIDVector ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetIDVector(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>
+  /// Renames the tag; false when the core refuses the new value.
+  /// </summary>
+  public virtual bool SetValue(string value) {
+    bool ret = DaysCorePINVOKE.ILrdAssetTag_SetValue(swigCPtr, value);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

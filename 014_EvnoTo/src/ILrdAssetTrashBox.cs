@@ -31,6 +31,14 @@ public class ILrdAssetTrashBox : IDisposable {
     }
   }
 
+  /// <summary>
+  /// Deletes the given assets for good (they leave the trash box and the database).
+  /// </summary>
+  public virtual void DeleteAsset(ILrdAssetIDVector assetIDs) {
+    DaysCorePINVOKE.ILrdAssetTrashBox_DeleteAsset(swigCPtr, ILrdAssetIDVector.getCPtr(assetIDs));
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
   public virtual void DeleteTag(ILrdTagIDVector tagIDs) {
     DaysCorePINVOKE.ILrdAssetTrashBox_DeleteTag(swigCPtr, ILrdTagIDVector.getCPtr(tagIDs));
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();

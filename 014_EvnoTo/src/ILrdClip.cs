@@ -53,4 +53,25 @@ public class ILrdClip : IDisposable {
     return ret;
   }
 
+  public virtual LrdClipID GetClipID() {
+    LrdClipID ret = new LrdClipID(DaysCorePINVOKE.ILrdClip_GetClipID(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual int GetClipVolume() {
+    int ret = DaysCorePINVOKE.ILrdClip_GetClipVolume(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>
+  /// The timeline position (frames) of the given position inside the clip.
+  /// </summary>
+  public virtual int GetTimelinePosFromClipPos(int clipPos) {
+    int ret = DaysCorePINVOKE.ILrdClip_GetTimelinePosFromClipPos(swigCPtr, clipPos);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -286,4 +286,10 @@ public class ILrdStoryboard : ILrdStoryboardInfoGetter {
     return ret;
   }
 
+  public virtual GarsavelStoryboardID GetID() {
+    GarsavelStoryboardID ret = new GarsavelStoryboardID(DaysCorePINVOKE.ILrdStoryboard_GetID(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -31,4 +31,33 @@ public class ILrdTagCriteriaCreator : IDisposable {
     }
   }
 
+
+  public virtual ILrdTagCriteria Name(string name) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdTagCriteriaCreator_Name(swigCPtr, name);
+    ILrdTagCriteria ret = (cPtr == IntPtr.Zero) ? null : new ILrdTagCriteria(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual ILrdTagCriteria AssetIDs(ILrdAssetIDVector assetIDs, LrdArrayOperatorType type) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdTagCriteriaCreator_AssetIDs(swigCPtr, ILrdAssetIDVector.getCPtr(assetIDs), (int)type);
+    ILrdTagCriteria ret = (cPtr == IntPtr.Zero) ? null : new ILrdTagCriteria(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual ILrdTagCriteria RepresentType(ILrdAssetTag.LrdAssetTagRepresentTypeID type) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdTagCriteriaCreator_RepresentType(swigCPtr, (int)type);
+    ILrdTagCriteria ret = (cPtr == IntPtr.Zero) ? null : new ILrdTagCriteria(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual ILrdTagCriteria And(ILrdTagCriteria pLrdTagCriteria1, ILrdTagCriteria pLrdTagCriteria2) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdTagCriteriaCreator_And(swigCPtr, ILrdTagCriteria.getCPtr(pLrdTagCriteria1), ILrdTagCriteria.getCPtr(pLrdTagCriteria2));
+    ILrdTagCriteria ret = (cPtr == IntPtr.Zero) ? null : new ILrdTagCriteria(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

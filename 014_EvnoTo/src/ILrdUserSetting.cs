@@ -47,6 +47,10 @@ public class ILrdUserSetting : IDisposable {
     DaysCorePINVOKE.ILrdUserSetting_SetUseQSVHwDecoder(swigCPtr, enable);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
+  public virtual void SetUseQuickTimeImporter(bool enable) {
+    DaysCorePINVOKE.ILrdUserSetting_SetUseQuickTimeImporter(swigCPtr, enable);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
   public virtual void SetUseVideoRawHwDecoder(bool enable) {
     DaysCorePINVOKE.ILrdUserSetting_SetUseVideoRawHwDecoder(swigCPtr, enable);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
