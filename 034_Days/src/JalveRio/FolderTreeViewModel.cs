@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
+using Days.LrdGlobalDataName;
 using Days.LrdUtility;
 
 namespace Days.JalveRio
@@ -143,19 +144,25 @@ namespace Days.JalveRio
             /// <summary>
             /// Puts a (new) core node behind this tree node: label and path come from it.
             /// </summary>
-            public void TreeNodeNewSet(ILrdMediaDeviceNode node, bool bFavorite)
+            public void TreeNodeNewSet(ILrdMediaDeviceNode node, bool bFavorite = false)
             {
                 if (node == null)
                     return;
-                if (thisNode != null && !ReferenceEquals(thisNode, node))
-                    thisNode.Dispose();
-                thisNode = node;
+                lock (this)
+                {
+                    if (thisNode != null && !ReferenceEquals(thisNode, node))
+                    {
+                        thisNode.Dispose();
+                        ReleaseDevice();
+                    }
+                    thisNode = node;
+                    nodeRefCount = 1;
+                }
                 IsFavorite = bFavorite;
                 Label = node.GetDisplayName();
                 Path = node.GetURI();
                 if (getNodesCancel.IsCancellationRequested)
                     getNodesCancel = new CancellationTokenSource();
-                nodeRefCount = 1;
                 lock (nodeList)
                 {
                     if (!nodeList.Contains(this))
@@ -163,14 +170,172 @@ namespace Days.JalveRio
                 }
             }
 
+            /// <summary>
+            /// Takes one more reference on the core node (a queued operation that uses the node);
+            /// nothing when the node has already been released.
+            /// </summary>
+            public void AddRefNode()
+            {
+                lock (this)
+                {
+                    if (nodeRefCount > 0)
+                        nodeRefCount++;
+                }
+            }
+
+            /// <summary>
+            /// Gives one reference back; the last one releases the core node and its device.
+            /// </summary>
+            public void SubRefNode()
+            {
+                lock (this)
+                {
+                    if (nodeRefCount == 0)
+                        return;
+                    if (--nodeRefCount > 0)
+                        return;
+                    thisNode?.Dispose();
+                    thisNode = null;
+                    ReleaseDevice();
+                }
+                lock (nodeList)
+                    nodeList.Remove(this);
+            }
+
+            /// <summary>
+            /// The tree lets go of the node: background work for it stops and the tree's reference
+            /// is given back (operations that still hold one keep the core node until they end).
+            /// </summary>
             public void Dispose()
             {
                 CancelGetNodes();
-                lock (nodeList)
-                    nodeList.Remove(this);
-                thisNode?.Dispose();
-                thisNode = null;
-                nodeRefCount = 0;
+                SubRefNode();
+            }
+
+            private shared_ref<ILrdMediaDevice> _device;
+
+            /// <summary>
+            /// The device the node is on, asked of the core once; null when the node has been
+            /// released or the core knows no device for it.
+            /// </summary>
+            public shared_ref<ILrdMediaDevice> device
+            {
+                get
+                {
+                    lock (this)
+                    {
+                        if (_device == null && thisNode != null)
+                        {
+                            var d = thisNode.GetDevice();
+                            if (d != null)
+                                _device = new shared_ref<ILrdMediaDevice>(d);
+                        }
+                        return _device;
+                    }
+                }
+            }
+
+            private void ReleaseDevice()
+            {
+                _device?.Dispose();
+                _device = null;
+            }
+
+            /// <summary>
+            /// The type of the node's device (Unknown when it has none).
+            /// </summary>
+            public LrdMediaDeviceType GetDeviceMediaType()
+            {
+                var d = device;
+                if (d == null || d.get == null)
+                    return LrdMediaDeviceType.LrdMediaDeviceTypeUnknown;
+                return d.get.GetMediaDeviceType();
+            }
+
+            /// <summary>
+            /// True when the node's device can register files of this folder into the asset
+            /// store (the register command accepts the node as its target).
+            /// </summary>
+            public bool CanRegisterFiles()
+            {
+                var node = thisNode;
+                if (node == null)
+                    return false;
+                using (var cmd = node.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_RegisterToAssetStore,
+                    LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceFolder))
+                {
+                    if (cmd == null)
+                        return false;
+                    using (var targets = new ILrdMediaDeviceNodeVector())
+                    {
+                        targets.Add(node);
+                        cmd.SetTarget(targets);
+                        return cmd.CanExecute();
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Set to stop a running UpdateChild from adding more children (the Children
+            /// collection is about to be changed by hand); UpdateChild clears it when it starts.
+            /// </summary>
+            public bool ChildrenCreateCancel { get; set; }
+
+            /// <summary>
+            /// Rebuilds Children from the core: one tree node for each node directly below this
+            /// one, each holding its own core node (taken again by URI from the device manager).
+            /// The old children are only dropped from the list; the caller releases them first.
+            /// </summary>
+            public void UpdateChild()
+            {
+                ChildrenCreateCancel = false;
+                Children.Clear();
+                var node = thisNode;
+                var deviceManager = LrdGlobalData.GetInstance()[LrdConstant.LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
+                if (node == null || deviceManager == null)
+                    return;
+                using (var childNodes = node.GetChildNodes())
+                {
+                    if (childNodes == null)
+                        return;
+                    foreach (var childNode in childNodes)
+                    {
+                        if (ChildrenCreateCancel)
+                            break;
+                        var ownNode = deviceManager.GetDeviceNode(childNode.GetURI());
+                        if (ownNode == null)
+                            continue;
+                        var child = new TreeNode { ParentTree = this, RootNodeType = RootNodeType };
+                        child.TreeNodeNewSet(ownNode, IsFavorite);
+                        Children.Add(child);
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Makes the given nodes ready to be shown: each gets its children, so the tree can
+            /// offer to expand it. Returns the same nodes.
+            /// </summary>
+            public IEnumerable<TreeNode> TreeNodeForUI(List<TreeNode> nodes)
+            {
+                foreach (var n in nodes)
+                    n.UpdateChild();
+                return nodes;
+            }
+
+            /// <summary>
+            /// A new top-level favourite node for the folder uri (its own root, as favourites
+            /// are); null when the core has no node for the uri.
+            /// </summary>
+            public TreeNode CreateNewFavoriteNode(string uri)
+            {
+                var deviceManager = LrdGlobalData.GetInstance()[LrdConstant.LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
+                var node = deviceManager?.GetDeviceNode(uri);
+                if (node == null)
+                    return null;
+                var favorite = new TreeNode { RootNodeType = LrdRootNodeType.LrdRootNodeTypeFavorite };
+                favorite.TreeNodeNewSet(node, true);
+                return favorite;
             }
         }
     }

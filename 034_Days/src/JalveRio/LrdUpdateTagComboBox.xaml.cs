@@ -80,7 +80,7 @@ namespace Days.JalveRio
             {
                 try
                 {
-                    return FindVisualChild<LrdAutoCompleteBox>(this);
+                    return this.FindVisualChild<LrdAutoCompleteBox>();
                 }
                 catch { }
                 return null;
