@@ -328,7 +328,7 @@ namespace Days.LrdUtility
         /// <summary>
         /// x and y go straight to SetWindowPos, so they are screen pixels, not DIPs.
         /// </summary>
-        public static async System.Threading.Tasks.Task SetPositionToWindow(this System.Windows.Window window, int x, int y, bool setPos)
+        public static async System.Threading.Tasks.Task SetPositionToWindow(this System.Windows.Window window, int x, int y, bool setPos = false)
         {
             // すぐに変更すると効かないのでとにかく遅らせてセットする。
             await Application.Current.Dispatcher.BeginInvoke(new Action<System.Windows.Window, int, int, bool>((_win, _left, _top, _setPos) =>

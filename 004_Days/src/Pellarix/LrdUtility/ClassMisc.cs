@@ -701,7 +701,7 @@ namespace Days.LrdUtility
 		}
 	}
 
-	public class shared_ref<T> where T : class, IDisposable
+	public class shared_ref<T> : IDisposable where T : class, IDisposable
 	{
 		shared_ref_counter<T> cls = null;
 		bool _disposed = false;
