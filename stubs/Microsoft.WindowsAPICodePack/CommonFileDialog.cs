@@ -1,5 +1,6 @@
 // Stand-in for Microsoft.WindowsAPICodePack.Dialogs (package not served here): the members the
 // Lansadex client calls, shown through WPF's own file and folder dialogs (Microsoft.Win32).
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -34,7 +35,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         }
     }
 
-    public abstract class CommonFileDialog
+    public abstract class CommonFileDialog : IDisposable
     {
         private List<string> fileNames = new List<string>();
 
@@ -84,6 +85,16 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         protected static bool? ShowWin32(Microsoft.Win32.CommonDialog dialog, Window owner)
             => owner != null ? dialog.ShowDialog(owner) : dialog.ShowDialog();
+
+        /// <summary>
+        /// The WPF dialog of each ShowDialog is gone once it returns; Dispose drops what this
+        /// dialog still holds (the picked names and the extra controls).
+        /// </summary>
+        public void Dispose()
+        {
+            fileNames = new List<string>();
+            Controls.Clear();
+        }
     }
 
     public class CommonOpenFileDialog : CommonFileDialog
