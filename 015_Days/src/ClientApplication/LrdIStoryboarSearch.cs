@@ -112,7 +112,7 @@ namespace Days.ClientApplication
                     using (IGarsavelStoryboardCriteria dateCriteria = _creator.BetweenLastWriteDate((int)Start.Year, (int)Start.Month, (int)Start.Day, (int)End.Year, (int)End.Month, (int)End.Day))
                     using (IGarsavelStoryboardCriteria txt = _creator.Text(text))
                     using (IGarsavelStoryboardCriteria and = _creator.And(dateCriteria, txt))
-                    using (ILrdStoryboardIDVector _searchedList = _media.GetStoryboardIDs(and))
+                    using (IGarsavelStoryboardIDVector _searchedList = _media.GetStoryboardIDs(and))
                     {
                         // This clears again inside the task, so rows from the cancelled search
                         // can't mix with this one.

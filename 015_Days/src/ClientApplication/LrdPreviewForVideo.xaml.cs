@@ -159,7 +159,7 @@ namespace Days.ClientApplication
             get
             {
                 if (null == parentWnd)
-                    parentWnd = FindVisualParent<Window>(this);
+                    parentWnd = this.FindVisualParent<Window>();
 
                 return parentWnd;
             }
@@ -181,7 +181,7 @@ namespace Days.ClientApplication
                 return;
 
             // Moving the main window moves the page, so the owned popup has to be repositioned.
-            MainWindow main = FindVisualParent<MainWindow>(this);
+            MainWindow main = this.FindVisualParent<MainWindow>();
             if (null != main)
             {
                 if (bregister)
@@ -412,7 +412,7 @@ namespace Days.ClientApplication
                         {
                             try
                             {
-                                LrdFullScreenWindow fullScreen = FindVisualParent<LrdFullScreenWindow>(this);
+                                LrdFullScreenWindow fullScreen = this.FindVisualParent<LrdFullScreenWindow>();
 
                                 // A negative hr means the open failed. The main window marks the
                                 // selected item as having no image, using id 0 when the item has
@@ -698,7 +698,7 @@ namespace Days.ClientApplication
                     // with the page's bottom edge.
                     int nNewLeftValue, nNewTopValue;
 
-                    LrdFullScreenWindow fullScreen = FindVisualParent<LrdFullScreenWindow>(this);
+                    LrdFullScreenWindow fullScreen = this.FindVisualParent<LrdFullScreenWindow>();
                     DpiScale scale = VisualTreeHelper.GetDpi(this);
                     if (null != fullScreen)
                     {
@@ -1142,7 +1142,7 @@ namespace Days.ClientApplication
 
                 case 0x00000203: // WM_LBUTTONDBLCLK
                     {
-                        MainWindow main = FindVisualParent<MainWindow>(this);
+                        MainWindow main = this.FindVisualParent<MainWindow>();
 
                         // Outside the main window, a double-click that follows a touch is skipped
                         // once. Inside the main window it is always passed to DoubleClickPreview.

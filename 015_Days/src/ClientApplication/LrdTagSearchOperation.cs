@@ -35,7 +35,7 @@ namespace Days.ClientApplication
                         return GD.DB.GetTagIDs(creator.And(creator.AssetIDs(searchParam.Item1, lrdOperatorType),creator.RepresentType(ILrdAssetTag.LrdAssetTagRepresentTypeID.Normal)),LrdAssetTagOrderSetting.ASSETCOUNT_DESC);
                     }
                 }
-                catch (Days.ILrdCoreException) { }
+                catch (ILrdCoreException) { }
 
 
                 // Reached only after an ILrdCoreException, so callers get the default value

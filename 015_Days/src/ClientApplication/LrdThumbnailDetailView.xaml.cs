@@ -24,6 +24,7 @@ using Days.LrdUtility;
 using Days.Properties;
 using Days.Tools;
 using Reactive.Bindings;
+using Reactive.Bindings.Extensions;
 using static System.FormattableString;
 
 namespace Days.ClientApplication

@@ -1134,9 +1134,9 @@ namespace Days.ClientApplication
                     if (dt != default(DateTime))
                     {
                         if (_strDateFormat != null)
-                            text = dt.ToString(_strDateFormat, Resources.Culture);
+                            text = dt.ToString(_strDateFormat, Properties.Resources.Culture);
                         else
-                            text = dt.ToString("D", Resources.Culture);
+                            text = dt.ToString("D", Properties.Resources.Culture);
                     }
                 }
             }

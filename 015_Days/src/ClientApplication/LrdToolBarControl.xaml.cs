@@ -118,7 +118,7 @@ namespace Days.ClientApplication
                 };
                 foreach (var item in arr)
                 {
-                    item.ChangeColor();
+                    item.ChangeColor(null);
                 }
             }
             catch { }

@@ -22,6 +22,7 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using Days.GetFunction;
 using Days.LrdImageItem;
+using Days.LrdUtility;
 using Days.Properties;
 using Days.QueuedCommand;
 using GalsaVia;

@@ -388,10 +388,10 @@ namespace Days.ClientApplication
             Tuple<string,ulong,ulong> conv = null;
             // Both the asset-store executor and the copy executor are reduced to (label, total,
             // processed). Any other argument leaves conv null.
-            if(argo is Tuple<string,global::ILrdRegisterToAssetStoreExecutor> == true)
+            if(argo is Tuple<string,ILrdRegisterToAssetStoreExecutor> == true)
             {
                 
-                var a = argo as Tuple<string,global::ILrdRegisterToAssetStoreExecutor>;
+                var a = argo as Tuple<string,ILrdRegisterToAssetStoreExecutor>;
                 
                 conv = new Tuple<string,ulong,ulong>(a.Item1,a.Item2.GetNumberOfFile(),a.Item2.GetNumberOfProcessedFile());
 

@@ -40,7 +40,7 @@ namespace Days.Converter
                 // yields no TextBox and is skipped.
                 var container = listview.ItemContainerGenerator.ContainerFromItem(item) as ContentPresenter;
 
-                TextBox textbox = VirtualTreeTools.FindVisualChild2<TextBox>(container);
+                TextBox textbox = VirtualTreeTools.FindVisualChild<TextBox>(container);
 
                 if (textbox == null)
                     continue;

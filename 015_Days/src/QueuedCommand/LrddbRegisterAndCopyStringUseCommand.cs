@@ -209,7 +209,7 @@ namespace Days.QueuedCommand
 							else cmd = pNode.GetCommand(LrdMediaDeviceCommandID.kCopyAndRegister, LrdMediaDeviceCommandSource.kNodeMenu);
 							if (cmd == null) return;
 							tcmd = DaysCore.QueryTransferAndRegisterToAssetStoreCommandInterface(cmd);
-							using (ILrdMediaDeviceCommandRegisterToAssetStoreInfoSetter setter = tcmd.GetRegisterInfoSetter())
+							using (IGarsavelMediaDeviceCommandRegisterToAssetStoreInfoSetter setter = tcmd.GetRegisterInfoSetter())
 							{
 								using (LrdAssetRegistrarMetadataForAssetStore metadata = new LrdAssetRegistrarMetadataForAssetStore())
 								{

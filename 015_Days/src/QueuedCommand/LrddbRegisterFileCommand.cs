@@ -241,7 +241,7 @@ namespace Days.QueuedCommand
 						{
 							if (cmd == null) return;
 							rcmd = DaysCore.QueryRegisterToAssetStoreCommandInterface(cmd);
-							using (ILrdMediaDeviceCommandRegisterToAssetStoreInfoSetter setter = rcmd.GetRegisterInfoSetter())
+							using (IGarsavelMediaDeviceCommandRegisterToAssetStoreInfoSetter setter = rcmd.GetRegisterInfoSetter())
 							{
 								using (LrdAssetRegistrarMetadataForAssetStore metadata = new LrdAssetRegistrarMetadataForAssetStore())
 								{
