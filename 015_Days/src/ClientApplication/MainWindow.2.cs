@@ -23,6 +23,7 @@ using System.Windows.Threading;
 using Days.GetFunction;
 using Days.LrdImageItem;
 using Days.LrdConstant;
+using Days.LrdUtility;
 using Days.Properties;
 using Days.QueuedCommand;
 using GalsaVia;
