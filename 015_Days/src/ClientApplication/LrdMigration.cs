@@ -401,7 +401,7 @@ namespace Days.ClientApplication
                 }
 
 
-                var DaysHelpXMLReader = new DaysHelpXMLReader();
+                var DaysHelpXMLReader = new LrdSerialize.DaysHelpXMLReader();
 
 
                 string strUrl = DaysHelpXMLReader.GetMigrationURL(Days.Properties.Resources.RES_strHttpHelp, language.ToUpper());

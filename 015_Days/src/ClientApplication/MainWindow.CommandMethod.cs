@@ -536,8 +536,8 @@ namespace Days.ClientApplication
         /// </summary>
         internal async void UpdateTranscodeDestination(string dest)
         {
-            var doc = await this.serial.GetConfigStore().GetConfigDocument("render");
-            await this.serial.GetConfigStore().SetConfigDocuments(dest, "destinationFolderPath", "render");
+            var doc = await serial.GetConfigStore().GetConfigDocument("render");
+            await serial.GetConfigStore().SetConfigDocuments(dest, "destinationFolderPath", "render");
         }
         /// <summary>
         /// "Myncについて"を選択した場合に対し処理を行います。
