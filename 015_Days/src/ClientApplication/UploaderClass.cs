@@ -177,14 +177,14 @@ namespace Days.ClientApplication
                 // The instance is created through the dispatcher because the control it returns
                 // later is shown in a WPF window owned by the UI thread.
                 Application.Current.Dispatcher.Invoke(() => instance = Activator.CreateInstance(type));
-                LrdUploaderHelper.SetEventHandlerToUploader(typeof(LrdUploaderHelper), type, instance, this);
+                LrdUploaderHelper.SetEventHandlerToUploader(type, instance, this);
 
                 if (list is not null && list.Count() > 0)
                 {
                     var db = CurrentDataBase.GetCurrentDB().get;
 
                     using var ass = db.GetAsset(list[0]);
-                    using var media = DaysCore.CreateMedia(ass, null, (ILrdAssetApplicationSettings)main!.MediaApplicationSettings);
+                    using var media = DaysCore.CreateMedia(ass, null, (ILrdMediaApplicationSettings)main!.MediaApplicationSettings);
                     // Int32.MinValue is passed as the size argument together with the small
                     // thumbnail size for both width and height.
                     var img_size = (int)Int32.MinValue;
@@ -658,7 +658,7 @@ namespace Days.ClientApplication
                                 FileName = fi.Name;
 
                                 System.Windows.Media.Imaging.BitmapSource? bs = null;
-                                using (var media = DaysCore.CreateMedia(asset, null, (ILrdAssetApplicationSettings)main!.MediaApplicationSettings))
+                                using (var media = DaysCore.CreateMedia(asset, null, (ILrdMediaApplicationSettings)main!.MediaApplicationSettings))
                                 {
                                     var img_size = (int)Int32.MinValue;
                                     bs = media.GetThumbnailPix(img_size, DaysCore.LrdThumbnailSizeS, DaysCore.LrdThumbnailSizeS, 1);
