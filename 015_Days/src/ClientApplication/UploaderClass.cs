@@ -177,7 +177,7 @@ namespace Days.ClientApplication
                 // The instance is created through the dispatcher because the control it returns
                 // later is shown in a WPF window owned by the UI thread.
                 Application.Current.Dispatcher.Invoke(() => instance = Activator.CreateInstance(type));
-                LrdUploaderHelper.SetEventHandlerToUploader(typeof(LrdUploaderHelper), type, instance, this);
+                LrdUploaderHelper.SetEventHandlerToUploader(type, instance, this);
 
                 if (list is not null && list.Count() > 0)
                 {
