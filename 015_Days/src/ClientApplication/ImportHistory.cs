@@ -628,11 +628,11 @@ namespace Days.ClientApplication
 			}
 			if (!mainWindow.IsMultiSelection)
 			{
-				mainWindow.SetSelectionMode(canSelection: true);
+				mainWindow.SetSelectionMode(true);
 			}
 			else
 			{
-				mainWindow.SetSelectionMode(canSelection: false);
+				mainWindow.SetSelectionMode(false);
 			}
 		}
 	}

@@ -248,7 +248,7 @@ namespace Days.ClientApplication
                     {
                         Header = info.DisplayName,
                         Command = Days.ClientApplication.MainWindow.cmdOpenWithApplication,
-                        CommandParameter = new f<string, LrdOpenWithCommand.Win32CommandInfo>("win32", info),
+                        CommandParameter = new Tuple<string, LrdOpenWithCommand.Win32CommandInfo>("win32", info),
                         IsEnabled = true,
                     };
                     openItem.Items.Add(item);
@@ -260,7 +260,7 @@ namespace Days.ClientApplication
                     {
                         Header = info.DisplayName,
                         Command = Days.ClientApplication.MainWindow.cmdOpenWithApplication,
-                        CommandParameter = new f<string, LrdOpenWithCommand.UWPCommandInfo>("uwp", info),
+                        CommandParameter = new Tuple<string, LrdOpenWithCommand.UWPCommandInfo>("uwp", info),
                         IsEnabled = true,
                     };
                     openItem.Items.Add(item);
@@ -277,7 +277,7 @@ namespace Days.ClientApplication
                     {
                         Header = Properties.Resources.RES_v08_strChooseDefaltProgram,
                         Command = Days.ClientApplication.MainWindow.cmdOpenWithApplication,
-                        CommandParameter = new f<string, u<string>>("withDialog", new u<string>(srcFile)),
+                        CommandParameter = new Tuple<string, Tuple<string>>("withDialog", new Tuple<string>(srcFile)),
                         IsEnabled = true,
                     };
                     openItem.Items.Add(item);

@@ -666,7 +666,7 @@ namespace Days.ClientApplication
             // Finds the clip whose frame span strictly contains Value. A value exactly on a
             // boundary, or at 0, matches no clip and reports nothing. For example, with frames
             // [100, 200] and Value 150, the clip index is 1 and the offset within that clip is 50.
-            var pos = Frames.Select((p, index) => new z<int, ulong>(index, p)).FirstOrDefault(item =>
+            var pos = Frames.Select((p, index) => new { index, p }).FirstOrDefault(item =>
             {
                 if (cnt < Value && Value < cnt + item.p)
                     return true;

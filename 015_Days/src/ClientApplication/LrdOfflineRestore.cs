@@ -359,10 +359,10 @@ namespace Days.ClientApplication
 
                     // パスへ変換
                     var convertResult = uriService.UriToPath(associatedWithParent.Uri!);
-                    string path = convertResult.path;
+                    string path = convertResult.Path;
                     // The path counts as local when the URI host matches this computer's name or
                     // the local host name.
-                    var isLocalSchema = (convertResult.hostname?.CompareTo(uriService.GetComputerName()) == 0 || convertResult.hostname?.CompareTo(uriService.GetLocalHostName()) == 0);
+                    var isLocalSchema = (convertResult.Host?.CompareTo(uriService.GetComputerName()) == 0 || convertResult.Host?.CompareTo(uriService.GetLocalHostName()) == 0);
 
                     // UNC パスでは無い場合
                     if (!isLocalSchema)

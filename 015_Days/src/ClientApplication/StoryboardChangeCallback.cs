@@ -250,7 +250,7 @@ namespace Days.ClientApplication
                     return;
                 }
 
-                LrdThumbnailDetailView detail = (window.uPage as Days.LrdThumbnailDetailView);
+                LrdThumbnailDetailView detail = (window.uPage as LrdThumbnailDetailView);
                 ImageFile _if = window.MWVM.GetPreviewImage();
                 if (_if == null)
                     return;
@@ -302,7 +302,7 @@ namespace Days.ClientApplication
                         return;
                     }
 
-                    LrdThumbnailDetailView detail = (window.uPage as Days.LrdThumbnailDetailView);
+                    LrdThumbnailDetailView detail = (window.uPage as LrdThumbnailDetailView);
                     ImageFile _if = window.MWVM.GetPreviewImage();
                     if (_if == null)
                         return;
@@ -422,7 +422,7 @@ namespace Days.ClientApplication
                         return;
                     }
 
-                    LrdThumbnailDetailView detail = (window.uPage as Days.LrdThumbnailDetailView);
+                    LrdThumbnailDetailView detail = (window.uPage as LrdThumbnailDetailView);
                     ImageFile _if = window.MWVM.GetPreviewImage();
                     if (_if == null)
                         return;
@@ -513,7 +513,7 @@ namespace Days.ClientApplication
             }
             await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                var det = mainWindow.uPage as Days.LrdThumbnailDetailView;
+                var det = mainWindow.uPage as LrdThumbnailDetailView;
                 // Flags the detail view as being in a move before the moves are dispatched.
                 if (det != null)
                     det.bMoveItem = true;
@@ -749,7 +749,7 @@ namespace Days.ClientApplication
                 {
                     try
                     {
-                        LrdThumbnailDetailView detail = (window.uPage as Days.LrdThumbnailDetailView);
+                        LrdThumbnailDetailView detail = (window.uPage as LrdThumbnailDetailView);
                         foreach (object obj in detail.DetailView.Items)
                         {
                             // The first row without a container ends the whole refresh of the
@@ -1385,7 +1385,7 @@ namespace Days.ClientApplication
                                     return;
                                 }
 
-                                LrdThumbnailDetailView detail = (window.uPage as Days.LrdThumbnailDetailView);
+                                LrdThumbnailDetailView detail = (window.uPage as LrdThumbnailDetailView);
                                 if (detail == null)
                                     return;
                                 var ifile_img = GD.PL.FindClip(cid_sub_in_out.id);

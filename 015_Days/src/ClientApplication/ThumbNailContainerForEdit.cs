@@ -129,7 +129,7 @@ namespace Days.ClientApplication
                     }
 
                     // Returned frames are frozen so they can be handed across to the UI thread.
-                    BitmapSource frame = p.invoke("GetPix", nFrame) as System.Windows.Media.Imaging.BitmapSource;
+                    BitmapSource frame = p.invoke("GetPix", new object[] { nFrame }) as System.Windows.Media.Imaging.BitmapSource;
                     if (frame == null && !bCancel)
                     {
                         if (!defstill.IsFrozen)

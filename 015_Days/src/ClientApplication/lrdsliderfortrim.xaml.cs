@@ -1404,7 +1404,7 @@ namespace Days.ClientApplication {
                 if (sel != null) {
                     // Rolling applies only with exactly one selected item, or two when clip
                     // settings are open.
-                    if (sel.Count != 1 && !detail.IsClipSettingOpen || sel.Count != 2 && detail.IsClipSettingOpen) {
+                    if (sel.Count != 1 && !detail.GetSettingMode() || sel.Count != 2 && detail.GetSettingMode()) {
                         SliderStartPos = new Point();
                         return;
                     }
@@ -1543,7 +1543,7 @@ namespace Days.ClientApplication {
             if (provider != null && provider.ref_count != 0) {
                 var temp = provider.shared_copy();
                 try {
-                    var ret = temp.invoke("GetPix", number) as BitmapSource;
+                    var ret = temp.invoke("GetPix", new object[] { number }) as BitmapSource;
                     if (ret != null) ret.Freeze();
                     return ret;
                 }

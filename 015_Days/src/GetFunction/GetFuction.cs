@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using Days.ClientApplication;
 using Days.LrdImageItem;
