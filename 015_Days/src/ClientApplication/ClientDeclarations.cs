@@ -49,7 +49,8 @@ namespace Days.ClientApplication
 
     /// <summary>
     /// A view that lists assets (thumbnail, detail and timeline views): its list control, its item
-    /// containers in view, its photo list and the ids of its selected assets.
+    /// containers in view, its photo list and the ids of its selected assets; it scrolls to (and
+    /// selects) an asset by id (0: the top) and switches between multiple and extended selection.
     /// </summary>
     public interface ISelectedAssetList<TItem, TList>
         where TItem : System.Windows.Controls.ListBoxItem
@@ -60,6 +61,9 @@ namespace Days.ClientApplication
         LrdImageItem.PhotoList GetPhotoList();
         IEnumerable<ulong> GetSelectedList();
         void SwitchSelectionChangedHandler(bool bOnOff);
+        bool ScrollIntoView(ulong assetID, bool bSelect);
+        void SetSelectionMode(bool mode);
+        bool IsMultiSelectionMode();
     }
 
     /// <summary>

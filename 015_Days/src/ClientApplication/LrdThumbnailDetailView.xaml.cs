@@ -1563,6 +1563,27 @@ namespace Days.ClientApplication
                 return IsSetteingDisplay.GetValueOrDefault();
         }
 
+        /// <summary>
+        /// The trim slider in the row of the given clip; null when the row has no container (it is
+        /// out of view) or no slider.
+        /// </summary>
+        internal ThumbnailTrimSlider GetEditThumbanilSlider(ImageFile img)
+        {
+            if (img == null) return null;
+            var item = DetailView.ItemContainerGenerator.ContainerFromItem(img) as ListViewItem;
+            return VirtualTreeTools.FindVisualChild<ThumbnailTrimSlider>(item);
+        }
+
+        /// <summary>
+        /// Fetches the thumbnails of the trim sliders of the rows in view again (after the zoom or
+        /// the row size changed).
+        /// </summary>
+        internal void EditThumbnailUpdate()
+        {
+            foreach (var item in GetViewedList())
+                VirtualTreeTools.FindVisualChild<ThumbnailTrimSlider>(item)?.SetThumbnail();
+        }
+
 
         #region Implemention ISelectedAssetList
         public IEnumerable<ulong> GetSelectedList()

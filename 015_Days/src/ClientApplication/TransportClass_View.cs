@@ -558,6 +558,38 @@ namespace Days.ClientApplication
     {
         Days.LrdGlobalDataName.LrdGlobalData GD = Days.LrdGlobalDataName.LrdGlobalData.GetInstance();
 
+        /// <summary>
+        /// The criteria of the hidden (non-displayed) items, or with false of the displayed ones.
+        /// </summary>
+        internal static ILrdAssetCriteria ChangeNonDispCriteria(bool bNonDisp)
+        {
+            using (ILrdAssetCriteriaCreator creator = Days.LrdGlobalDataName.LrdGlobalData.GetInstance().DB.GetAssetCriteriaCreator())
+            {
+                return creator.NonDisplayFilter(bNonDisp
+                    ? ILrdAssetCriteriaCreator.NonDisplayFilterType.NonDisplayFilterType_NonDisplay
+                    : ILrdAssetCriteriaCreator.NonDisplayFilterType.NonDisplayFilterType_Display);
+            }
+        }
+
+        /// <summary>
+        /// Whether the page of assets holds the asset the view is to start at (StartAssetID);
+        /// with no such asset any page does.
+        /// </summary>
+        internal bool CheckIncludingWantedItem(ILrdAssetIDTimeVector avec)
+        {
+            var wanted = GD[LrdGlobalConst.StartAssetID] as Days.Tools.StartAssetIDInfo;
+            if (wanted == null || wanted.ID == 0) return true;
+            if (avec == null) return false;
+            for (int i = 0; i < avec.Count; i++)
+            {
+                using (LrdAssetID id = avec[i].GetID())
+                {
+                    if (id.id == wanted.ID) return true;
+                }
+            }
+            return false;
+        }
+
         // 全てのアイテムのcriteriaを作成
         internal ILrdAssetCriteria? AllItemsMakeCriteria(Tuple<ILrdAssetCriteria?, ILrdAssetCriteria?> tup)
         {

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 
 using Days.Tools;
@@ -89,6 +91,40 @@ namespace Days.ClientApplication
 		/// </summary>
 		internal static Days.Tools.LimitedConcurrencyLevelTaskScheduler updateThumb = new Days.Tools.LimitedConcurrencyLevelTaskScheduler( 1 );
 		internal static System.Threading.Tasks.TaskFactory updateThumbTF = new System.Threading.Tasks.TaskFactory( updateThumb );
+
+		/// <summary>
+		/// False while a batch of found items is being put in the list (InsertItems), true once
+		/// it is there.
+		/// </summary>
+		internal static bool bUpdateEnd = true;
+
+		/// <summary>
+		/// Puts the items of the given asset ids of the current database in the shown list, on
+		/// the UI thread, after the items already there (bClear: in place of them).
+		/// </summary>
+		internal static void InsertItems(List<ulong> ids, bool bClear)
+		{
+			try
+			{
+				if (ids == null || System.Windows.Application.Current == null) return;
+				var db = CurrentDataBase.GetCurrentDB()?.get ?? LrdGlobalData.GetInstance().DB;
+				var items = ids.Select(id => new ImageFile(new LrdAssetID(id), db)).ToList();
+				System.Windows.Application.Current.Dispatcher.Invoke(() =>
+				{
+					var list = LrdGlobalData.GetInstance().PL;
+					if (list == null) return;
+					lock (list.addlock)
+					{
+						if (bClear) list.Clear();
+						foreach (var item in items) list.Add(item);
+					}
+				});
+			}
+			finally
+			{
+				bUpdateEnd = true;
+			}
+		}
 
 		internal static void Update( )
 		{
