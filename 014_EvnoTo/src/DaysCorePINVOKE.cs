@@ -3877,6 +3877,18 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_LrdClipID_id_set")]
   public static extern void LrdClipID_id_set(HandleRef jarg1, ulong jarg2);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdClipMovePositionVector_getitem")]
+  public static extern IntPtr LrdClipMovePositionVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdClipMovePositionVector_size")]
+  public static extern uint LrdClipMovePositionVector_size(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdClipMovePosition_target_get")]
+  public static extern IntPtr LrdClipMovePosition_target_get(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_LrdClipMovePosition_to_get")]
+  public static extern IntPtr LrdClipMovePosition_to_get(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_LrdContentDBName")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string LrdContentDBName();
@@ -4864,6 +4876,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_LrdClipID")]
   public static extern void delete_LrdClipID(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_delete_LrdClipMovePosition")]
+  public static extern void delete_LrdClipMovePosition(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_delete_LrdClipMovePositionVector")]
   public static extern void delete_LrdClipMovePositionVector(HandleRef jarg1);
