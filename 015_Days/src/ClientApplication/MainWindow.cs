@@ -461,7 +461,7 @@ namespace Days.ClientApplication
         /// 終了時に呼ばれる
         /// </summary>
         /// <param name="obj"></param>
-        protected async void ProgressbarEnd(object obj, System.EventArgs e)
+        internal async void ProgressbarEnd(object obj, System.EventArgs e)
         {
             try
             {
