@@ -1680,6 +1680,15 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetFileInfo_IsAudio")]
   public static extern bool ILrdAssetFileInfo_IsAudio(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetIDTime_GetID")]
+  public static extern IntPtr ILrdAssetIDTime_GetID(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetIDTimeVector_getitem")]
+  public static extern IntPtr ILrdAssetIDTimeVector_getitem(HandleRef jarg1, int jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetIDTimeVector_size")]
+  public static extern uint ILrdAssetIDTimeVector_size(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAssetIDVector_Add")]
   public static extern void ILrdAssetIDVector_Add(HandleRef jarg1, HandleRef jarg2);
 

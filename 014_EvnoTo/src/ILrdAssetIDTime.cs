@@ -31,4 +31,13 @@ public class ILrdAssetIDTime : IDisposable {
     }
   }
 
+  /// <summary>
+  /// The id of the asset this entry stands for.
+  /// </summary>
+  public virtual LrdAssetID GetID() {
+    LrdAssetID ret = new LrdAssetID(DaysCorePINVOKE.ILrdAssetIDTime_GetID(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -31,4 +31,32 @@ public class ILrdAssetIDTimeVector : IDisposable {
     }
   }
 
+  /// <summary>
+  /// The entry at index; it belongs to the vector and is valid while the vector is.
+  /// </summary>
+  public ILrdAssetIDTime this[int index]  {
+    get {
+      return getitem(index);
+    }
+  }
+
+  public int Count {
+    get {
+      return (int)size();
+    }
+  }
+
+  private uint size() {
+    uint ret = DaysCorePINVOKE.ILrdAssetIDTimeVector_size(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  private ILrdAssetIDTime getitem(int index) {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdAssetIDTimeVector_getitem(swigCPtr, index);
+    ILrdAssetIDTime ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetIDTime(cPtr, false);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }
