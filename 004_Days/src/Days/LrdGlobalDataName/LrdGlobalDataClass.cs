@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Days.LrdGlobalDataName
@@ -23,6 +24,14 @@ namespace Days.LrdGlobalDataName
             return _instance;
         }
 
+        /// <summary>
+        /// The same instance as GetInstance().
+        /// </summary>
+        public static LrdGlobalData Instance
+        {
+            get { return _instance; }
+        }
+
         public object this[object key]
         {
             get
@@ -40,6 +49,11 @@ namespace Days.LrdGlobalDataName
         /// The content database the client works on.
         /// </summary>
         public ILrdContentDB DB { get; set; }
+
+        /// <summary>
+        /// The item list of the view the main window shows.
+        /// </summary>
+        public Days.LrdImageItem.PhotoList PL { get; set; }
 
         /// <summary>
         /// Background tasks handed to TaskStart that have not ended yet, with their names.
@@ -66,6 +80,40 @@ namespace Days.LrdGlobalDataName
             {
                 RunningTasks.TryRemove(task, out _);
             }
+        }
+
+        /// <summary>
+        /// Keeps an already started task in RunningTasks until DecTask.
+        /// </summary>
+        public void AddTask(Task task, string name = "")
+        {
+            RunningTasks[task] = name;
+        }
+
+        public void DecTask(Task task)
+        {
+            RunningTasks.TryRemove(task, out _);
+        }
+
+        private int pendingUIWork;
+
+        /// <summary>
+        /// Count of UI work handed to the dispatcher and not finished yet (CdeAdd before handing
+        /// it over, CdeDec when it has run).
+        /// </summary>
+        public int PendingUIWork
+        {
+            get { return Volatile.Read(ref pendingUIWork); }
+        }
+
+        public void CdeAdd()
+        {
+            Interlocked.Increment(ref pendingUIWork);
+        }
+
+        public void CdeDec()
+        {
+            Interlocked.Decrement(ref pendingUIWork);
         }
 
         /// <summary>

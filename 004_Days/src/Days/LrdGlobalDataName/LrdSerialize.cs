@@ -172,6 +172,9 @@ namespace Days.LrdGlobalDataName
         // 名前はHTMLだけど、mediahookを含めて、ライブラリの公開情報機能
         [DataMember]
         public bool HtmlUpdate;
+        // Duplicate-clip search: target (0 match search, 1 library), type bits, range bits
+        [DataMember]
+        public int[] DuplicateClips;
 
         /// <summary>
         /// As with PlayerSetting, each default here is what a settings file that lacks the field
@@ -224,6 +227,8 @@ namespace Days.LrdGlobalDataName
             InformationHash = string.Empty;
             OpenFullscreen = false;
             HtmlUpdate = true;
+            // The duplicate-clips dialog's own defaults: match search, by file name, all clips.
+            DuplicateClips = new int[] { 0, 1, 0 };
         }
     }
 
