@@ -60,6 +60,30 @@ namespace Days.LrdGlobalDataName
     {
         public delegate bool MonitorEnumProc(IntPtr hMonitor, IntPtr hdcMonitor, ref ScreenInfo lprcMonitor, int dwData);
 
+        /// <summary>
+        /// One touch point of a WM_TOUCH message; x and y are in hundredths of a physical pixel.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        public struct TOUCHINPUT
+        {
+            public int x;
+            public int y;
+            public IntPtr hSource;
+            public uint dwID;
+            public uint dwFlags;
+            public uint dwMask;
+            public uint dwTime;
+            public UIntPtr dwExtraInfo;
+            public uint cxContact;
+            public uint cyContact;
+        }
+
+        [DllImport("user32.dll", SetLastError = true)]
+        public static extern bool GetTouchInputInfo(IntPtr hTouchInput, int cInputs, [Out] TOUCHINPUT[] pInputs, int cbSize);
+
+        [DllImport("user32.dll")]
+        public static extern short GetAsyncKeyState(int vKey);
+
         [DllImport("user32.dll")]
         public static extern IntPtr MonitorFromPoint(System.Drawing.Point pt, uint dwFlags);
 
