@@ -361,7 +361,7 @@ namespace Days.ClientApplication
                                 //インポート済みの場合初期化したら減算
                                 if (item.checkItem == true)
                                 {
-                                    main.importInfoParam.CalcSelectedItemAdd(-item.FileSizeDetail);
+                                    main.importInfoParam.CalcSelectedItemAdd(-(long)item.FileSizeDetail);
                                 }
 
                                 item.checkItem = false;
@@ -506,13 +506,13 @@ namespace Days.ClientApplication
                         // video and stills but not audio.
                         if (ShowItem == -1 || ShowItem == 7)
                         {
-                            GD.PL.baseAdd(iFile);
+                            GD.PL.Add(iFile);
                         }
                         else if (((ShowItem & 1) > 0 && iFile.mediaType == MediaType.VIDEO) ||
                             ((ShowItem & 2) > 0 && iFile.mediaType == MediaType.STILL_IMAGE) ||
                             ((ShowItem & 4) > 0 && iFile.mediaType == MediaType.AUDIO))
                         {
-                            GD.PL.baseAdd(iFile);
+                            GD.PL.Add(iFile);
                         }
                     }));
                 }

@@ -1,5 +1,6 @@
 using System.Text;
 using Microsoft.Win32;
+using Days.Tools;
 
 namespace Days.ClientApplication
 {
@@ -16,9 +17,9 @@ namespace Days.ClientApplication
     public string Get(string str)
     {
       uint pcchOut = 0;
-      NativeMethods.AssocQueryString(NativeMethods.ASSOCF.NoTruncate, NativeMethods.ASSOCSTR.Command, str, null, null, ref pcchOut);
+      NativeMethods.AssocQueryString(Assoc.ASSOCF.NOTRUNCATE, Assoc.ASSOCSTR.COMMAND, str, null, null, ref pcchOut);
       var pszOut = new System.Text.StringBuilder((int)pcchOut);
-      NativeMethods.AssocQueryString(NativeMethods.ASSOCF.NoTruncate, NativeMethods.ASSOCSTR.Command, str, "open", pszOut, ref pcchOut);
+      NativeMethods.AssocQueryString(Assoc.ASSOCF.NOTRUNCATE, Assoc.ASSOCSTR.COMMAND, str, "open", pszOut, ref pcchOut);
       return pszOut.ToString();
     }
   }

@@ -278,7 +278,7 @@ namespace Days.ClientApplication
             try {
               if( cts.Token.IsCancellationRequested ) { break; }
               // Slot index is the day of month minus one; for example the 14th maps to slot 13.
-              var index = e.GetDisplayDate().Day - 1;
+              var index = LrdGUIHelper.GetDisplayDate( e ).Day - 1;
               if( index >= this._PhotoList.Count()) { continue; }
               //  Imagefileに含まれているDateが、要求されているときのもの
               if( this._PhotoList[ index ].Guid == null
@@ -525,7 +525,7 @@ namespace Days.ClientApplication
 
     internal  void AddItem( ImageFile ifile )
     {
-      int index = ifile.GetDisplayDate().Day - 1;
+      int index = LrdGUIHelper.GetDisplayDate( ifile ).Day - 1;
       // Placeholder slots hold only the days of this month, so dates past the list are ignored; an
       // already filled day is kept.
       if( index >= this._PhotoList.Count() ) { return; }

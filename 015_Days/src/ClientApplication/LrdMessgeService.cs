@@ -561,13 +561,13 @@ namespace Days.ClientApplication
 
                 LrdSerialize Serialize = new LrdSerialize();
 
-                var layoutSetting = GD[LrdGlobalData.Index_App_LayoutSetting] as LayoutSetting;
+                var layoutSetting = GD[LrdGlobalConst.LayoutSetting] as LayoutSetting;
 
                 if (info.first.HasValue  &&  info.rows.HasValue)
                     layoutSetting.LastOpenFolderId = $"{info.CatalogId}:{info.first}:{info.rows}";
 
                 // 最後のフォルダーを変更する
-                ((LayoutSetting)GD[LrdGlobalData.Index_App_LayoutSetting]).LastOpenFolder = new string[] { layoutSetting.LastOpenFolderId, mainVM.TabInfo[mainVM.TabSelectItemFromCode.Value] };
+                ((LayoutSetting)GD[LrdGlobalConst.LayoutSetting]).LastOpenFolder = new string[] { layoutSetting.LastOpenFolderId, mainVM.TabInfo[mainVM.TabSelectItemFromCode.Value] };
                 Serialize.SaveXml();
             }
         }

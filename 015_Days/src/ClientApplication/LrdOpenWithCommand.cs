@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Microsoft.Win32;
+using Days.Tools;
 
 namespace Days.ClientApplication;
 

@@ -956,7 +956,7 @@ namespace Days.ClientApplication
                         var command = new LrddDevicePlayerOpenCommand(bForce, item, null);
                         command.UIEnd += OpendPlugin;
                         command.UIBegin += OpendPluginCheck;
-                        task.addOperation(command, ((ILrdAssetReader)info.GetAsset()).GetURI());
+                        task.addOperation(command, info.GetAsset().GetURI());
                         bPlugin = true;
                     }
                 }

@@ -428,8 +428,8 @@ namespace Days.ClientApplication
                         Application.Current.Dispatcher.BeginInvoke( new Action<Dictionary<string, LrdAssetID>>(  ( _list ) =>
                         {
                             //ドロップ時に選択されているクリップが原因で取り込みができないので削除。
-                            GD.PL.baseClear();
-                            _list.Keys.ForEach( ( a ) => GD.PL.Add( new ImageFile( _list[a], CurrentDataBase.GetCurrentDB().get ), false ) );
+                            GD.PL.Clear();
+                            _list.Keys.ForEach( ( a ) => GD.PL.Add( new ImageFile( _list[a], CurrentDataBase.GetCurrentDB().get ) ) );
                             LrdMenuCommand command = new LrdMenuCommand();
                             command.UploadClicked( null, _list );
                         } ), list );

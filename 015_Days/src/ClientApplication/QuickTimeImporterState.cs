@@ -30,7 +30,7 @@ namespace Days.ClientApplication
 		{
 			// Settings are disposed after the write; a null settings object silently drops the
 			// choice.
-			using (Days.LrdGlobalDataName.ILrdUserSetting US = Days.DaysCore.GetUserSetting())
+			using (global::ILrdUserSetting US = global::DaysCore.GetUserSetting())
 			{
 				if (US != null)
 				{

@@ -243,7 +243,7 @@ namespace Days.ClientApplication
 					// The pending list is waited on and then cleared so the refresh starts with no
 					// leftover queued items.
 					main.WaitTask(GD.PL.getArray(), main.GetCurrentDB());
-                    GD.PL.baseClear();
+                    GD.PL.Clear();
 
                     TreeNode node = so as TreeNode;				    
 					LrddDeviceRefreshCommand refreshCommand = new LrddDeviceRefreshCommand(node);
@@ -261,7 +261,7 @@ namespace Days.ClientApplication
                                 main.Sidebinding.treeview.ClearDispose(node2);
                                 node2.UpdateChild();
                                 main.clearDb();
-                                GD.PL.baseClear();
+                                GD.PL.Clear();
                                 main.TreeView_SelectedChanged_sub(node2);
                             }
                         }), iss);

@@ -1,3 +1,4 @@
+using System.IO;
 using Days;
 using Days.ClientApplication;
 using Days.QueuedCommand;
