@@ -23,6 +23,15 @@ namespace Days.JalveRio
 			Content = "\u2715";
 		}
 
+		/// <summary>
+		/// After a theme change (the setting window's colour mode), the button looks its style up
+		/// again in the resources now merged.
+		/// </summary>
+		public void ChangeColor()
+		{
+			UpdateDefaultStyle();
+		}
+
 		protected override void OnClick()
 		{
 			base.OnClick();
