@@ -65,11 +65,11 @@ namespace Days.ClientApplication
 					// main window.
 					if (half.MWVM.IsFullScreen2)
 					{
-						fsWindow = OpenFullScreenBehavior.CompFullScreenWindow ?? half;
+						fsWindow = (Window)OpenFullScreenBehavior.CompFullScreenWindow ?? half;
 					}
 					else
 					{
-						fsWindow = half.FullScreenWindow ?? half;
+						fsWindow = (Window)half.FullScreenWindow ?? half;
 					}
 					// Owner is reassigned only when it differs, and only once a tagging window
 					// exists in tw.
@@ -82,12 +82,35 @@ namespace Days.ClientApplication
 			}
 			catch { }
 		}
+		/// <summary>
+		/// True opens the tagging window (one at a time) over the window the property is set on,
+		/// with the twvm view model; false closes it. Closing the window itself clears the view
+		/// model's open flag.
+		/// </summary>
 		private static void OnDialogVisibleChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 
 			try
 			{
-
+				if ((bool)e.NewValue)
+				{
+					if (tw is not null) return;
+					tw = new LrdTaggingWindow
+					{
+						DataContext = Gettwvm(d),
+						Owner = (d as Window) ?? Application.Current.MainWindow,
+					};
+					tw.Closed += (s, ee) =>
+					{
+						tw = null;
+						if ((s as Window)?.DataContext is TaggingKeyWindowVM twvm) twvm.IsOpenTagggingWindow.Value = false;
+					};
+					tw.Show();
+				}
+				else
+				{
+					tw?.Close();
+				}
 			}
 			catch { }
 		}

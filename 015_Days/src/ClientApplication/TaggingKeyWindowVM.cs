@@ -24,7 +24,7 @@ namespace Days.ClientApplication
         /// <summary>
         /// の名前リスト。
         /// </summary>
-        public List<string> currentTagName;
+        public List<string> currentTagName = new();
         public ReactiveProperty<bool> IsOpenTagggingWindow { get; private set; } = new(false);
         public ReactiveProperty<bool?> CheckOwnerChange { get; private set; } = new(false);
         /// <summary>
@@ -62,6 +62,14 @@ namespace Days.ClientApplication
             }
 
             await UpdateSelectedClipsTagList(false);
+        }
+
+        /// <summary>
+        /// Creates the ten keys and reads the tag names (adg).
+        /// </summary>
+        public TaggingKeyWindowVM()
+        {
+            _ = adg();
         }
 
         /// <summary>
