@@ -34,40 +34,36 @@ namespace Days.ClientApplication
 
         /// <summary>
         /// Copies the files of the given assets of the current database (a device's items) and
-        /// registers them. The dictionary carries the callers' tag list, tree node and bin; the
-        /// command reads them under its own keys. With TREE_NODE (the import panel) it runs as an
-        /// import of that device.
+        /// registers them, with the tag list, tree node and bin of the dictionary, as an import of
+        /// that device.
         /// </summary>
         internal void CopyToRegisterFiles_Main(TreeNode node, List<LrdAssetID> ids, Dictionary<LrdCopyParamType, object> dict)
         {
             if (Application.Current.MainWindow is not MainWindow main) return;
 
             using (var vec = new ILrdAssetIDVector(ids))
-                dict[LrdCopyParamType.Dirs] = CurrentDataBase.GetCurrentDB().get.GetURIList(vec);
-            SetCopyParameters(node, dict);
+                dict[LrdCopyParamType.Files] = CurrentDataBase.GetCurrentDB().get.GetURIList(vec);
+            dict[LrdCopyParamType.Node] = node;
 
-            // ProgressbarImport releases the TREE_NODE's reference when the import ends.
-            if (dict.TryGetValue(LrdCopyParamType.TREE_NODE, out object treeNode))
-                (treeNode as TreeNode)?.AddRefNode();
+            // ProgressbarImport releases the node's reference when the import ends.
+            node.AddRefNode();
 
-            Queue(main, new LrddbRegisterAndCopyStringUseCommand(Resources.RES_strImport, dict), node, dict);
+            Queue(main, new LrddbRegisterAndCopyStringUseCommand(Resources.RES_strImport, dict), node, dict, true);
         }
 
         /// <summary>
-        /// Copies the whole folder node (its sub folders too with MoveRecursive) and registers it,
+        /// Copies the whole folder node (its sub folders too with Recursive) and registers it,
         /// with the tag list, bin or favorite that the folder menus put in the dictionary.
         /// </summary>
         internal void CopyToRegisterFiles_Main2(TreeNode node, Dictionary<LrdCopyParamType, object> dict)
         {
             if (Application.Current.MainWindow is not MainWindow main) return;
 
-            SetCopyParameters(node, dict);
-            if (dict.TryGetValue(LrdCopyParamType.MoveRecursive, out object recursive))
+            dict[LrdCopyParamType.Node] = node;
+            if (dict.TryGetValue(LrdCopyParamType.Recursive, out object recursive))
                 dict[LrdCopyParamType.IsNth_low] = recursive;
-            if (dict.TryGetValue(LrdCopyParamType.RegisterToFavoriteTarget, out object favorite))
-                dict[LrdCopyParamType.Favorite] = favorite;
 
-            Queue(main, new LrddbRegisterAndCopyStringUseCommand(Resources.RES_v03_strCopyandReg, dict), node, dict);
+            Queue(main, new LrddbRegisterAndCopyStringUseCommand(Resources.RES_v03_strCopyandReg, dict), node, dict, false);
         }
 
         /// <summary>
@@ -79,13 +75,9 @@ namespace Days.ClientApplication
         {
             if (Application.Current.MainWindow is not MainWindow main) return;
 
-            dict[LrdCopyParamType.PARAM_DEVICE_NODE] = node;
-            if (dict.TryGetValue(LrdCopyParamType.RegisterTagList, out object tags))
-                dict[LrdCopyParamType.PARAM_BULK_META] = tags;
-            if (dict.TryGetValue(LrdCopyParamType.BIN_ID, out object bin))
-                dict[LrdCopyParamType.PARAM_ASSET_REGISTER_BIN_ID] = bin;
+            dict[LrdCopyParamType.Node] = node;
 
-            Queue(main, new BulkImporting("Bulk Import", dict), node, dict);
+            Queue(main, new BulkImporting("Bulk Import", dict), node, dict, true);
         }
 
         /// <summary>
@@ -103,7 +95,7 @@ namespace Days.ClientApplication
 
             var command = new LrdFileCopyClass(Resources.RES_strCopy, CurrentDataBase.GetCurrentDB()?.get ?? GD.DB, null);
             command.SetStoreFolder(folder);
-            main.tMange[LrdGlobalConst.COPY_MODULE_OPERATION_QUEUE]?.addOperation(command, ids.ToArray());
+            main.tMange[LrdGlobalConst.CopyQueue]?.addOperation(command, ids.ToArray());
         }
 
         /// <summary>
@@ -165,30 +157,14 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// The copy-and-register command reads the source node as DestNode, the tag list as
-        /// Import and the bin as BIN.
-        /// </summary>
-        private static void SetCopyParameters(TreeNode node, Dictionary<LrdCopyParamType, object> dict)
-        {
-            dict[LrdCopyParamType.DestNode] = node;
-            if (dict.TryGetValue(LrdCopyParamType.RegisterTagList, out object tags))
-                dict[LrdCopyParamType.Import] = tags;
-            if (dict.TryGetValue(LrdCopyParamType.BIN_ID, out object bin))
-                dict[LrdCopyParamType.BIN] = bin;
-            else if (dict.TryGetValue(LrdCopyParamType.RegisterToBinId, out bin))
-                dict[LrdCopyParamType.BIN] = bin;
-        }
-
-        /// <summary>
         /// Wires the command to the main window's progress handlers and puts it on the copy
         /// queue, where the import cancel finds it by the device's URI. An import from a device
-        /// (TREE_NODE given) also shows the import panel's tags and progress while it runs, and
-        /// ends through ProgressbarImport; the others end through ProgressbarEnd.
+        /// also shows the import panel's tags and progress while it runs, and ends through
+        /// ProgressbarImport; the others end through ProgressbarEnd.
         /// </summary>
-        private static void Queue(MainWindow main, ILrdOperation operation, TreeNode node, Dictionary<LrdCopyParamType, object> dict)
+        private static void Queue(MainWindow main, ILrdOperation operation, TreeNode node, Dictionary<LrdCopyParamType, object> dict, bool import)
         {
-            bool import = dict.ContainsKey(LrdCopyParamType.TREE_NODE);
-            dict.TryGetValue(LrdCopyParamType.RegisterTagList, out object tags);
+            dict.TryGetValue(LrdCopyParamType.Taglist, out object tags);
             UIBeginHandler begin = main.ProgressbarStart;
             if (import)
                 begin += (s, e) => Application.Current.Dispatcher.BeginInvoke(() => main.ImportingLabel(tags));
@@ -210,7 +186,7 @@ namespace Days.ClientApplication
                     bulk.UIEnd += end;
                     break;
             }
-            main.tMange[LrdGlobalConst.COPY_MODULE_OPERATION_QUEUE]?.addOperation(operation, node);
+            main.tMange[LrdGlobalConst.CopyQueue]?.addOperation(operation, node);
         }
 
         /// <summary>
@@ -233,9 +209,9 @@ namespace Days.ClientApplication
             uploader.SetOperaionName(Resources.RES_strUpload);
             if (!await uploader.ShowUploader(Json.CreateJson(parameter).ToString(), ids)) return;
 
-            uploader.UIEnd += (s, e) => main.tMange.RemoveUploadClassFromList(LrdGlobalConst.uploadList, uploader);
-            main.tMange.AddUploadClassToList(LrdGlobalConst.uploadList, uploader);
-            main.tMange[LrdGlobalConst.operationUploadTask]?.addOperation(uploader, null);
+            uploader.UIEnd += (s, e) => main.tMange.RemoveUploadClassFromList(LrdGlobalConst.UploadList, uploader);
+            main.tMange.AddUploadClassToList(LrdGlobalConst.UploadList, uploader);
+            main.tMange[LrdGlobalConst.UploadQueue]?.addOperation(uploader, null);
         }
     }
 }

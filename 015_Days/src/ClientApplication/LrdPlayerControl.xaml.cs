@@ -405,7 +405,7 @@ namespace Days.ClientApplication
         /// </summary>
         private void SelectAudioButton_Click(object sender, RoutedEventArgs e)
         {
-            var mwvm = GD[LrdGlobalConst.LRD_ID_MAINWINDOW_VM] as MainWindow_VM;
+            var mwvm = GD[LrdGlobalConst.MainViewMode] as MainWindow_VM;
             if (null != mwvm)
                 mwvm.AudioPanelOpen.Value = !mwvm.AudioPanelOpen.Value;
         }

@@ -75,7 +75,7 @@ namespace Days.ClientApplication
             // Pageを変えたときに、選択が残っているとクリックすれば再生が始まってしまうので、選択をクリアする。
             GD.PL.Clear();  //既存の選択をクリア。
             // The main window loads the page now in CurrentPage.
-            LrdUtility.NotificationMessage.Instance.Send(NotifyMessageEnum.UpdateThumbnailView.ToString(), main.MWVM.CurrentPage);
+            LrdUtility.NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_UpdateThumbnailViewForPageUpdate.ToString(), main.MWVM.CurrentPage);
             object cur_view = main.GetCurrentViewObject();
             // Only the view currently shown matches one of these two tests and is scrolled back to
             // the top.
