@@ -304,7 +304,7 @@ namespace Days.ClientApplication
                 }
                 var uri = node.thisNode.GetURI();
 
-                var db = main.GetCurrentDB();
+                var db = CurrentDataBase.GetCurrentDB();
                 if (db == null)
                 {
                     return;

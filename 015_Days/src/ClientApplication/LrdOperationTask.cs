@@ -43,7 +43,7 @@ namespace Days.ClientApplication
     /// async void: callers cannot await it or observe any exception it does not catch. Once
     /// SetCompleted has been called, new operations are silently dropped.
     /// </summary>
-    public async void addOperation(ILrdOperation operation, object obj)
+    public async void addOperation(ILrdOperation operation, object obj = null)
     {
       Task task = null;
       bool Err = false;

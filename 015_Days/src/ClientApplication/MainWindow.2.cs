@@ -21,6 +21,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using Days.GetFunction;
+using Days.LrdConstant;
 using Days.LrdImageItem;
 using Days.Properties;
 using Days.QueuedCommand;
@@ -364,9 +365,9 @@ namespace Days.ClientApplication
 
                             using (var mids = new ILrdAssetIDVector(ids))
                             {
-                                if (IsValidDB)
+                                if (CurrentDataBase.IsValidDB)
                                 {
-                                    using (var db = GetCurrentDB().shared_copy())
+                                    using (var db = CurrentDataBase.GetCurrentDB().shared_copy())
                                     {
                                         try
                                         {

@@ -21,7 +21,7 @@ namespace Days.ClientApplication
     /// <summary>
     /// MainWindow.xaml の相互作用ロジック
     /// </summary>
-    public partial class MainWindow : System.Windows.Window, global::System.IDisposable, global::System.Windows.Markup.IComponentConnector, global::System.Windows.Markup.IStyleConnector
+    public partial class MainWindow : System.Windows.Window, global::System.IDisposable, global::System.Windows.Markup.IComponentConnector
     {
         internal void ApplyGridLength(Grid grid, double src, double dst, int colNo, bool bAnimation = true)
         {

@@ -473,7 +473,7 @@ namespace Days.ClientApplication
         internal DateTime GetDateTimeFromNumber(ulong i)
         {
             // Uses the current DB when one is valid, otherwise the global DB.
-            ILrdContentDB? db = IsValidDB ? GetCurrentDB().get : GD.DB;
+            ILrdContentDB? db = CurrentDataBase.IsValidDB ? CurrentDataBase.GetCurrentDB().get : GD.DB;
             DateTime dt = new DateTime();
 
             using (LrdAssetID aID = new LrdAssetID(i))

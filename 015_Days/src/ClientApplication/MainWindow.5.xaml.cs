@@ -61,7 +61,7 @@ namespace Days.ClientApplication;
 /// </summary>
 
 #pragma warning restore // Restore all warnings
-public partial class MainWindow : Window, IDisposable, IComponentConnector, IStyleConnector
+public partial class MainWindow : Window, IDisposable, IComponentConnector
 {
     /// <summary>
     /// Callback the window uses to report a colour change. It carries only the sender and no colour

@@ -84,7 +84,7 @@ namespace Days.ClientApplication
             CommandBindings.Add(new CommandBinding(AddFavoriteif, AddfavoriteForNode));
             CommandBindings.Add(new CommandBinding(CopyAndRegisterAndAddFavorteif, CopyToRegisterFolederAndAddfavorte));
             CommandBindings.Add(new CommandBinding(CopyAndRegisterAndCreateCatalogif, CopyAndRegisterAndCreateCatalog));
-            CommandBindings.Add(new CommandBinding(EhServiceIF.Ejectif, EjectMethod));
+            CommandBindings.Add(new CommandBinding(Ejectif, EjectMethod));
             CommandBindings.Add(new CommandBinding(cmdOSDDisplay, OsdOnOffUpdate));
             CommandBindings.Add(new CommandBinding(cmdSnapShot, OnSnapShot, CanSnapShot));
             // All audio monitor commands share one handler. The channel is taken from the command
@@ -536,8 +536,8 @@ namespace Days.ClientApplication
         /// </summary>
         internal async void UpdateTranscodeDestination(string dest)
         {
-            var doc = await this.serial.GetConfigStore().GetConfigDocument("render");
-            await this.serial.GetConfigStore().SetConfigDocuments(dest, "destinationFolderPath", "render");
+            var doc = await serial.GetConfigStore().GetConfigDocument("render");
+            await serial.GetConfigStore().SetConfigDocuments(dest, "destinationFolderPath", "render");
         }
         /// <summary>
         /// "Myncについて"を選択した場合に対し処理を行います。

@@ -26,7 +26,7 @@ namespace Days.ClientApplication
         private bool bCnagingFlag = false;
 
 
-        private System.Threading.Tasks.TaskFactory switchItemVisibleTaskFactory = new System.Threading.Tasks.TaskFactory(new Days.Tools.vTaskScheduler());
+        private System.Threading.Tasks.TaskFactory switchItemVisibleTaskFactory = new System.Threading.Tasks.TaskFactory(switchItemVisibleScheduler);
 
         private bool bCheckBypass;
 

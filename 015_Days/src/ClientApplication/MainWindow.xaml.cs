@@ -402,11 +402,11 @@ namespace Days.ClientApplication
 
                 using (var Cache = new ILrdAssetIDVector(RegisterList))
                 {
-                    if (IsValidDB)
+                    if (CurrentDataBase.IsValidDB)
                     {
                         // Registration goes ahead only with a valid database; otherwise nothing is
                         // queued, but the loading bar started above stays on.
-                        string[] _items = GetCurrentDB().get.GetURIList(Cache).ToArray();
+                        string[] _items = CurrentDataBase.GetCurrentDB().get.GetURIList(Cache).ToArray();
 
                         Dictionary<LrdCopyParamType, Object> texts = new Dictionary<LrdCopyParamType, Object>();
                         texts.Add(LrdCopyParamType.TREE_NODE, treenode);

@@ -93,7 +93,7 @@ internal class OpenFullScreenBehavior : Behavior<Window>
                 {
                     // Images load from the main window's current database when it has one,
                     // otherwise from the global default.
-                    ImageFile file = new ImageFile(new LrdAssetID(imageId), MediaType.STILL_IMAGE, parent.GetCurrentDB()?.get ?? GD.DB);
+                    ImageFile file = new ImageFile(new LrdAssetID(imageId), MediaType.STILL_IMAGE, CurrentDataBase.GetCurrentDB()?.get ?? GD.DB);
                     p.vm.FullScreeenImages.Add(file);
                 }
 
@@ -168,7 +168,7 @@ internal class OpenFullScreenBehavior : Behavior<Window>
                     ful.vm.FullScreeenImages.Clear();
                     foreach (ulong imageId in imagelist)
                     {
-                        ImageFile file = new ImageFile(new LrdAssetID(imageId), MediaType.STILL_IMAGE, parent?.GetCurrentDB()?.get ?? GD.DB);
+                        ImageFile file = new ImageFile(new LrdAssetID(imageId), MediaType.STILL_IMAGE, CurrentDataBase.GetCurrentDB()?.get ?? GD.DB);
                         ful.vm.FullScreeenImages.Add(file);
                     }
                     ful.vm.ImagesCount.Value = imagelist.Count();

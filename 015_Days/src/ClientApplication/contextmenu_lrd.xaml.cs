@@ -242,7 +242,7 @@ namespace Days.ClientApplication
                     main.MWVM.up.UpdateViewCancelSync();
 					// The pending list is waited on and then cleared so the refresh starts with no
 					// leftover queued items.
-					main.WaitTask(GD.PL.getArray(), main.GetCurrentDB());
+					main.WaitTask(GD.PL.getArray(), CurrentDataBase.GetCurrentDB());
                     GD.PL.baseClear();
 
                     TreeNode node = so as TreeNode;				    

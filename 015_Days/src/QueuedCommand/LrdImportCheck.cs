@@ -34,7 +34,7 @@ namespace Days.QueuedCommand
                 {
                     string currentNode = node.thisNode.GetURI();
 
-                    shared_ref<ILrdContentDB> db = main.GetCurrentDB();
+                    shared_ref<ILrdContentDB> db = CurrentDataBase.GetCurrentDB();
                     if (db == null)
                         return;
                     // This works on its own copy of the database reference, released in the outer
