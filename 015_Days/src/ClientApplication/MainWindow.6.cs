@@ -350,8 +350,9 @@ namespace Days.ClientApplication
         internal void ClickedThumbnailProp(object sender, SelectionChangedEventArgs e)
         {
             var items = GetCurrentSelectionItems()?.OfType<ImageFile>().ToArray();
-            selectAssetItem[] selected = items == null ? new selectAssetItem[0]
-                : items.Select(p => new selectAssetItem() { id = p.AssetId }).ToArray();
+            // No selection is sent as null (the handler then only forgets the ids it sent).
+            selectAssetItem[] selected = items == null || items.Length == 0 ? null
+                : items.Select(p => new selectAssetItem() { id = p.AssetId, path = p.FilePath }).ToArray();
             NotificationMessage.Instance.Send(NotifyMessageEnum.SelectedAssetEvt.ToString(), selected);
         }
         #endregion
@@ -511,13 +512,16 @@ namespace Days.ClientApplication
 
         #region コマンド
         /// <summary>
-        /// The item a command works on: a context menu's clicked item (its Tag holds the selection,
-        /// "true" the clicked one), else the selected item from the keyboard.
+        /// The item a command works on: from a thumbnail context menu, the clicked item (the
+        /// menu's Tag holds the selection, "true" the clicked one); else the selected item.
         /// </summary>
         private Tuple<LrdCommandSource, ImageFile> GetCommandTargetImageFile(object sender, RoutedEventArgs e)
         {
             var source = LrdCommandSource.Key;
-            if ((e as ExecutedRoutedEventArgs)?.Parameter is Tuple<bool, Dictionary<string, LrdAssetID>, bool> tag)
+            DependencyObject element = e?.OriginalSource as DependencyObject;
+            while (element != null && element is not System.Windows.Controls.ContextMenu)
+                element = LogicalTreeHelper.GetParent(element);
+            if ((element as System.Windows.Controls.ContextMenu)?.Tag is Tuple<bool, Dictionary<string, LrdAssetID>, bool> tag)
             {
                 if (tag.Item3) source = LrdCommandSource.Touch;
                 if (tag.Item2 != null && tag.Item2.TryGetValue("true", out LrdAssetID id))
