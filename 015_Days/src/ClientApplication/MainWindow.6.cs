@@ -96,7 +96,7 @@ namespace Days.ClientApplication
 
         internal LrdCurrentSideBar CurrentSideBarItem
         {
-            get => GD[LrdGlobalConst.CurrentSideBar] is LrdCurrentSideBar side ? side : LrdCurrentSideBar.None;
+            get => GD[LrdGlobalConst.CurrentSideBarItem] is LrdCurrentSideBar side ? side : default;
         }
         #endregion
 
@@ -257,7 +257,7 @@ namespace Days.ClientApplication
         /// </summary>
         private void SetFullScreenPosition(object pos, bool b)
         {
-            if (GD[LrdGlobalConst.layoutSetting] is not LayoutSetting setting) return;
+            if (GD[LrdGlobalConst.LayoutSetting] is not LayoutSetting setting) return;
             Point p = pos is Point point ? point : new Point(10, 10);
             setting.FullScreenPositionX = (int)p.X;
             setting.FullScreenPositionY = (int)p.Y;
@@ -298,19 +298,25 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Opens the preview page for the preview pane's item: video and audio in the player page;
-        /// others leave the pane empty.
+        /// Opens the preview page for the preview item (the view model's, which is the preview
+        /// pane's DataContext): video and audio in the player page; others leave the pane empty.
         /// </summary>
         private void UpdatePreview()
         {
-            var item = PreviewPane.DataContext as ImageFile;
+            var item = MWVM.GetPreviewImage();
             if (item == null || (item.mediaType != MediaType.VIDEO && item.mediaType != MediaType.AUDIO))
             {
                 PreviewPane.Content = null;
                 return;
             }
-            if (PreviewPane.Content is not LrdPreviewForVideo)
-                PreviewPane.Content = new LrdPreviewForVideo();
+            var page = PreviewPane.Content as LrdPreviewForVideo;
+            if (page == null)
+            {
+                page = new LrdPreviewForVideo();
+                PreviewPane.Content = page;
+            }
+            // A Frame's page does not inherit the Frame's DataContext.
+            page.DataContext = item;
             MWVM.OpenPlayerOnceCalling = false;
             MWVM.OpenPlayer.Value = true;
         }
@@ -343,7 +349,8 @@ namespace Days.ClientApplication
 
         private void SetSelectionItemToList(ulong? id)
         {
-            var item = GD.PL.FirstOrDefault(p => p.Guid != null && p.Guid.id == id.Value);
+            if (id is not ulong value) return;
+            var item = GD.PL.FirstOrDefault(p => p.Guid != null && p.Guid.id == value);
             if (item != null) SetSelectionItem(item, true);
         }
 
@@ -827,12 +834,11 @@ namespace Days.ClientApplication
                 (PreviewPane.Content as LrdPreviewForVideo)?.GetPlayerControl()?.PControl_PreviewKeyDown(key.Item1, key.Item2);
         }
 
-        /// <summary>F2: the selected item's name is edited in the property pane.</summary>
+        /// <summary>F2 goes to the property page (as Escape does), where the selected item's name is edited.</summary>
         private void cmdEditName_Command(object sender, ExecutedRoutedEventArgs e)
         {
-            var item = GetSelectedImageFile();
-            if (item == null || string.IsNullOrEmpty(item.AssetId)) return;
-            MWVM.msgService.sendMessageService("EditName", item.AssetId);
+            if (GetSelectedImageFile() == null) return;
+            propertyView.CoreWebView2?.PostWebMessageAsString("F2");
         }
 
         private void MigrationWindow(bool bTopmost)
