@@ -438,7 +438,7 @@ namespace Days.ClientApplication
             // プレビュースライダー用nameScope
             INameScope? ns = NameScope.GetNameScope(uPage);
             if (ns == null) return;
-            ns.RegisterName("zoomSlider", zoomSlider);
+            if (ns.FindName("zoomSlider") == null) ns.RegisterName("zoomSlider", zoomSlider);
             zoomSliderPanel.Visibility = Visibility.Visible;
 
             // 指定されたページの更新
