@@ -438,7 +438,7 @@ namespace Days.ClientApplication
             // プレビュースライダー用nameScope
             INameScope? ns = NameScope.GetNameScope(uPage);
             if (ns == null) return;
-            ns.RegisterName("zoomSlider", zoomSlider);
+            if (ns.FindName("zoomSlider") == null) ns.RegisterName("zoomSlider", zoomSlider);
             zoomSliderPanel.Visibility = Visibility.Visible;
 
             // 指定されたページの更新
@@ -473,7 +473,7 @@ namespace Days.ClientApplication
         internal DateTime GetDateTimeFromNumber(ulong i)
         {
             // Uses the current DB when one is valid, otherwise the global DB.
-            ILrdContentDB? db = IsValidDB ? GetCurrentDB().get : GD.DB;
+            ILrdContentDB? db = CurrentDataBase.IsValidDB ? CurrentDataBase.GetCurrentDB().get : GD.DB;
             DateTime dt = new DateTime();
 
             using (LrdAssetID aID = new LrdAssetID(i))

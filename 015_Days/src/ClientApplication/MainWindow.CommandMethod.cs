@@ -84,7 +84,7 @@ namespace Days.ClientApplication
             CommandBindings.Add(new CommandBinding(AddFavoriteif, AddfavoriteForNode));
             CommandBindings.Add(new CommandBinding(CopyAndRegisterAndAddFavorteif, CopyToRegisterFolederAndAddfavorte));
             CommandBindings.Add(new CommandBinding(CopyAndRegisterAndCreateCatalogif, CopyAndRegisterAndCreateCatalog));
-            CommandBindings.Add(new CommandBinding(EhServiceIF.Ejectif, EjectMethod));
+            CommandBindings.Add(new CommandBinding(Ejectif, EjectMethod));
             CommandBindings.Add(new CommandBinding(cmdOSDDisplay, OsdOnOffUpdate));
             CommandBindings.Add(new CommandBinding(cmdSnapShot, OnSnapShot, CanSnapShot));
             // All audio monitor commands share one handler. The channel is taken from the command
