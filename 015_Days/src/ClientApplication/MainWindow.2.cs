@@ -22,6 +22,7 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using Days.GetFunction;
 using Days.LrdConstant;
+using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
 using Days.LrdConstant;
 using Days.LrdUtility;

@@ -104,12 +104,12 @@ namespace Days.ClientApplication
         {
             InitializeComponent();
 
-            MWVM = new MainWindow_VM();
-            GD[LrdGlobalConst.LRD_ID_MAINWINDOW_VM] = MWVM;
+            MWVM = new MainWindow_VM(GD[LrdGlobalConst.LayoutSetting] as LayoutSetting);
+            GD[LrdGlobalConst.MainViewMode] = MWVM;
             DataContext = MWVM;
 
             tMange = new TaskManageClass();
-            GD[LrdGlobalConst.KEY_TaskManageClass] = tMange;
+            GD[LrdGlobalConst.ManageQueue] = tMange;
             pmain = new LrdPropertiesMain(Properties.Resources.Culture ?? CultureInfo.CurrentUICulture);
             OpenFullScreenBehavior.pmain = pmain;
 
@@ -120,7 +120,7 @@ namespace Days.ClientApplication
 
             InitializeMenu();
             RegisterMessage();
-            NotificationMessage.Instance.addRegister(NotifyMessageEnum.InMyKeyDownMethod.ToString(),
+            NotificationMessage.Instance.addRegister(NotifyMessageEnum.Notify_KeyDown.ToString(),
                 (arg) => Application.Current.Dispatcher.BeginInvoke(new Action(() => yb(arg as string))));
 
             notifyIcon = new LrdNotifyIcon();
@@ -137,10 +137,10 @@ namespace Days.ClientApplication
         private void MainWindow_Loaded(object sender, RoutedEventArgs e)
         {
             // The first page: the stored view and tab modes, else thumbnails of the asset browser.
-            GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_MODE] ??= LrdViewMode.ThumbnailView;
-            GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_TAB_MODE] ??= LrdViewTabMode.Media;
-            UpdateViewMode((LrdViewMode)GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_MODE],
-                           (LrdViewTabMode)GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_TAB_MODE], true);
+            GD[LrdGlobalConst.CurrentView] ??= LrdViewMode.modeThumbnail;
+            GD[LrdGlobalConst.CurrentTabMode] ??= LrdViewTabMode.asset;
+            UpdateViewMode((LrdViewMode)GD[LrdGlobalConst.CurrentView],
+                           (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode], true);
             Checked_ImportBarHeight();
 
             infomationWindow = new LrdInformationBoardWindow(false);
@@ -219,7 +219,7 @@ namespace Days.ClientApplication
         /// <summary>The import bar is shown on the import side bar only.</summary>
         internal void Checked_ImportBarHeight()
         {
-            if (CurrentSideBarItem == LrdCurrentSideBar.ImportTab) Checked_ImportBar();
+            if (CurrentSideBarItem == LrdCurrentSideBar.FileSystem) Checked_ImportBar();
             else UnChecked_ImportBar(null, null);
         }
 
@@ -360,7 +360,7 @@ namespace Days.ClientApplication
             // No selection is sent as null (the handler then only forgets the ids it sent).
             selectAssetItem[] selected = items == null || items.Length == 0 ? null
                 : items.Select(p => new selectAssetItem() { id = p.AssetId, path = p.FilePath }).ToArray();
-            NotificationMessage.Instance.Send(NotifyMessageEnum.SelectedAssetEvt.ToString(), selected);
+            NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetPropertyID.ToString(), selected);
         }
         #endregion
 
@@ -377,9 +377,9 @@ namespace Days.ClientApplication
         internal void TreeView_SelectedChanged_sub(TreeNode node)
         {
             if (node == null) return;
-            GD[LrdGlobalConst.CurrentNode] = node;
+            GD[LrdGlobalConst.SelectedNode] = node;
             clearDb();
-            GD.PL?.baseClear();
+            GD.PL?.Clear();
             var db = shared_ref<ILrdContentDB>.make_shared(DaysCore.LrdCreateContentDB());
             db.get.OpenInMemory();
             var register = new LrddbRegisterToMemoryDB(db, node);
@@ -393,14 +393,14 @@ namespace Days.ClientApplication
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         // Shown only while the node is still the current one.
-                        if (GD[LrdGlobalConst.CurrentNode] != node) return;
+                        if (GD[LrdGlobalConst.SelectedNode] != node) return;
                         CurrentDataBase.SetCurrentDB(result.Item2);
                         MWVM.up.UpdateThumbnailView(MWVM.AssetCriteria);
                     }));
                 }
             };
             node.AddRefNode();
-            tMange[LrdGlobalConst.operationTask]?.addOperation(register, node);
+            tMange[LrdGlobalConst.RegisterQueue]?.addOperation(register, node);
         }
 
         /// <summary>Releases the memory DB of the folder shown before.</summary>
@@ -422,7 +422,7 @@ namespace Days.ClientApplication
         #region ストーリーボード
         internal bool GetStoryboardSettingMode()
         {
-            return CurrentSideBarItem == LrdCurrentSideBar.EDIT;
+            return CurrentSideBarItem == LrdCurrentSideBar.VideoEdit;
         }
 
         internal void UpdateStoryboardModifiedDate()
@@ -443,12 +443,12 @@ namespace Days.ClientApplication
         private void RegisterFilePaths(string[] paths)
         {
             var dic = new Dictionary<LrdCopyParamType, object>();
-            dic.Add(LrdCopyParamType.ID_COPY_SOURCE_FILENAME, paths);
+            dic.Add(LrdCopyParamType.Files, paths);
             LrddbRegisterFile register = new LrddbRegisterFile(Days.Properties.Resources.RES_v03_strRegister, dic, null);
             register.UIBegin += new UIBeginHandler(ProgressbarStart);
             register.UIUpdate += new UIUpdateHandler(UpdateLibrary);
             register.UIEnd += new UIEndHander(ProgressbarEnd);
-            tMange[LrdGlobalConst.operationTask]?.addOperation(register);
+            tMange[LrdGlobalConst.RegisterQueue]?.addOperation(register);
         }
 
         /// <summary>
@@ -711,17 +711,17 @@ namespace Days.ClientApplication
 
         private void ShowThumbnailView(object sender, RoutedEventArgs e)
         {
-            UpdateViewMode(LrdViewMode.ThumbnailView);
+            UpdateViewMode(LrdViewMode.modeThumbnail);
         }
 
         private void ShowDetailView(object sender, RoutedEventArgs e)
         {
-            UpdateViewMode(LrdViewMode.DetailView);
+            UpdateViewMode(LrdViewMode.modeThumbnailDetail);
         }
 
         private void showWebViewInThumbanilView_Command(object sender, ExecutedRoutedEventArgs e)
         {
-            UpdateViewMode((LrdViewMode)GD[LrdGlobalConst.CBD_MAINWINDOW_VIEW_MODE], LrdViewTabMode.Media, true);
+            UpdateViewMode((LrdViewMode)GD[LrdGlobalConst.CurrentView], LrdViewTabMode.Media, true);
         }
 
         private void ZoomUp(object sender, ExecutedRoutedEventArgs e)
@@ -738,7 +738,7 @@ namespace Days.ClientApplication
         {
             var player = MWVM.GetPlayerInstance();
             if (player == null) return;
-            if (player.GetState() == LrdMediaPlayerState.Playing) player.Pause();
+            if (player.GetState() == LrdMediaPlayerState.LrdMediaPlayerStatePlay) player.Pause();
             else player.Play();
         }
 

@@ -238,7 +238,7 @@ namespace Days.LrdUtility
         /// Tries the per-monitor DPI first, then the window's device context, and finally returns
         /// 96 x 96.
         /// </summary>
-        public static (uint, uint) GetDpi(this Screen screen, DpiType dpiType, System.Windows.Window win)
+        public static (uint x, uint y) GetDpi(this Screen screen, DpiType dpiType, System.Windows.Window win)
         {
             uint dpiX, dpiY;
             try
