@@ -193,6 +193,146 @@ namespace Days.ClientApplication
             return avec;
         }
 
+        /// <summary>
+        /// Recounts from the content DB what flag (LrdUpdateCount bits) names: the view shown when
+        /// its side-bar item is among them, and the entries of the side bar's album lists. Runs on
+        /// the UI thread; a call from another thread is queued there.
+        /// </summary>
+        internal void SetNumberOfAsset(uint flag)
+        {
+            var dispatcher = Application.Current?.Dispatcher;
+            if (dispatcher == null || MWVM.bClosing) return;
+            if (!dispatcher.CheckAccess())
+            {
+                dispatcher.BeginInvoke(new Action<uint>(SetNumberOfAsset), flag);
+                return;
+            }
+
+            ILrdContentDB? db = CurrentDataBase.GetCurrentDB()?.get ?? GD.DB;
+            if (db == null) return;
+            LrdUpdateCount update = (LrdUpdateCount)flag;
+            try
+            {
+                if (GD[LrdGlobalConst.CurrentSideBarItem] is LrdCurrentSideBar side && (update & SideBarCountFlag(side)) != 0)
+                    SetNumberOfCurrentView(db, side);
+
+                using (ILrdAssetCriteriaCreator creator = db.GetAssetCriteriaCreator())
+                {
+                    foreach (var item in SideBarListItems(update))
+                    {
+                        if (item.Tag.Value is LrdAlbumID album)
+                        {
+                            using (ILrdAssetCriteria cri = creator.AlbumID(album))
+                                item.SetCount(db.GetCountOfAsset(cri, ILrdContentDB.AssetStateFilter.Normal));
+                        }
+                        else if (item.Tag.Value is LrdSmartCatalogID smart)
+                        {
+                            using (ILrdAssetSmartCatalog catalog = db.GetSmartCatalog(smart))
+                            using (ILrdAssetCriteria cri = catalog.GetAssetCriteria())
+                                item.SetCount(db.GetCountOfAsset(cri, ILrdContentDB.AssetStateFilter.Normal));
+                        }
+                    }
+                }
+            }
+            catch (ILrdCoreException) { }
+        }
+
+        /// <summary>
+        /// Recounts the clips of one storyboard and shows the count in the storyboard search's row
+        /// and in the side bar's storyboard entry for it.
+        /// </summary>
+        internal void SetNubmerOfClipsFromStoryboardID(ulong id)
+        {
+            if (!(GD[LrdGlobalConst.MediaController] is IGarsavelMediaController mc)) return;
+            try
+            {
+                uint count;
+                using (GarsavelStoryboardID sid = new GarsavelStoryboardID(id))
+                    count = mc.GetStoryboardNumberOfClips(sid);
+
+                MWVM.stroyboardsearch?.UpdateStoryboardNumberOf(count, id);
+                foreach (var item in SideBarListItems(LrdUpdateCount.UpdateStoryboard))
+                {
+                    if (item.Tag.Value is GarsavelStoryboardID story && story.id == id) item.SetCount(count);
+                }
+            }
+            catch (ILrdCoreException) { }
+        }
+
+        /// <summary>
+        /// The count bit of a side-bar item (0 for those without a count).
+        /// </summary>
+        private static LrdUpdateCount SideBarCountFlag(LrdCurrentSideBar side)
+        {
+            switch (side)
+            {
+                case LrdCurrentSideBar.All: return LrdUpdateCount.UpdateAllFiles;
+                case LrdCurrentSideBar.Favorite: return LrdUpdateCount.UpdateFavorite;
+                case LrdCurrentSideBar.Trash: return LrdUpdateCount.UpdateTrash;
+                case LrdCurrentSideBar.Album: return LrdUpdateCount.UpdateAlbum;
+                case LrdCurrentSideBar.Smart: return LrdUpdateCount.UpdateSmartAlbum;
+                case LrdCurrentSideBar.ImportLog: return LrdUpdateCount.UpdateImportHistory;
+                case LrdCurrentSideBar.Offline: return LrdUpdateCount.UpdateOffline;
+                case LrdCurrentSideBar.Duplicate: return LrdUpdateCount.UpdateDuplicate;
+                default: return 0;
+            }
+        }
+
+        /// <summary>
+        /// The result count and page bar of the view shown. The duplicate and offline lists are
+        /// made of the assets a search found, not of a criteria: they count the listed assets still
+        /// in the library (the offline list those still offline), and their side-bar entry shows it.
+        /// </summary>
+        private void SetNumberOfCurrentView(ILrdContentDB db, LrdCurrentSideBar side)
+        {
+            uint count;
+            if (side == LrdCurrentSideBar.Duplicate || side == LrdCurrentSideBar.Offline)
+            {
+                if (GD.PL == null) return;
+                LrdAssetID[] listed = GD.PL.getArray()
+                                           .Where(p => p.Guid != null && (side != LrdCurrentSideBar.Offline || p.Offline))
+                                           .Select(p => p.Guid).ToArray();
+                using (ILrdAssetCriteriaCreator creator = db.GetAssetCriteriaCreator())
+                using (ILrdAssetIDVector ids = new ILrdAssetIDVector(listed))
+                using (ILrdAssetCriteria cri = creator.AssetIDs(ids))
+                    count = db.GetCountOfAsset(cri, ILrdContentDB.AssetStateFilter.Normal);
+
+                var main = MainWindow.GetMainWindow;
+                var entry = (side == LrdCurrentSideBar.Duplicate) ? main?.Sidebinding.duplicate : main?.Sidebinding.offline;
+                entry?.vm?.SetCount(count);
+            }
+            else
+            {
+                // The filter the view's own load uses: removed assets in the trash, else normal ones.
+                using (ILrdAssetCriteria? cri = MWVM.AssetCriteria)
+                    count = db.GetCountOfAsset(cri, side == LrdCurrentSideBar.Trash ? ILrdContentDB.AssetStateFilter.Removed : ILrdContentDB.AssetStateFilter.Normal);
+            }
+
+            MWVM.TotalCount = count;
+            MWVM.HitCountText = count.ToString(System.Globalization.CultureInfo.CurrentCulture);
+            MWVM.UpdatePageNumber(count, true);
+        }
+
+        /// <summary>
+        /// The entries of the album lists in the side bar whose kind (album, smart album, import
+        /// log, storyboard) is among kinds.
+        /// </summary>
+        private static IEnumerable<Days.JalveRio.LrdAlbumEditBoxVm> SideBarListItems(LrdUpdateCount kinds)
+        {
+            var main = MainWindow.GetMainWindow;
+            if (main == null) return Enumerable.Empty<Days.JalveRio.LrdAlbumEditBoxVm>();
+
+            var expanders = new List<Days.JalveRio.LrdAlbumExpander>();
+            VirtualTreeTools.FindVisualChild(main.AlbumPane, expanders);
+            return expanders.Where(e => e.vm != null)
+                            .Where(e => (kinds & (e.vm.IsStoryboardType ? LrdUpdateCount.UpdateStoryboard
+                                                : e.vm.IstSmartType ? LrdUpdateCount.UpdateSmartAlbum
+                                                : e.vm.IsImportType ? LrdUpdateCount.UpdateImportHistory
+                                                : LrdUpdateCount.UpdateAlbum)) != 0)
+                            .SelectMany(e => e.vm.idList)
+                            .ToList();
+        }
+
         delegate void ShowThumbnailHandler(object args, CancellationToken ct);
 
         void SendNotify(Days.LrdConstant.NotifyMessageEnum not, object? arg = null) => NotificationMessage.Instance.Send(not.ToString(), arg);
