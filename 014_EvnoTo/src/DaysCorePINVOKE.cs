@@ -1979,6 +1979,16 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_SetGpxCoordinate")]
   public static extern void ILrdAsset_SetGpxCoordinate(HandleRef jarg1, double jarg2, double jarg3);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdBGMClip_GetAssetID")]
+  public static extern IntPtr ILrdBGMClip_GetAssetID(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdBGMClip_GetClipID")]
+  public static extern IntPtr ILrdBGMClip_GetClipID(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdBGMClip_GetDurationString")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdBGMClip_GetDurationString(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdBGMClipIDVector_Add")]
   public static extern void ILrdBGMClipIDVector_Add(HandleRef jarg1, HandleRef jarg2);
 
@@ -2003,6 +2013,12 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetAssetID")]
   public static extern IntPtr ILrdClip_GetAssetID(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetClipActualIn")]
+  public static extern int ILrdClip_GetClipActualIn(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetClipActualOut")]
+  public static extern int ILrdClip_GetClipActualOut(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetClipID")]
   public static extern IntPtr ILrdClip_GetClipID(HandleRef jarg1);
@@ -2503,6 +2519,12 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdImportLog_GetName")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdImportLog_GetName(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaApplicationSettings_GetPosterFramePosition")]
+  public static extern ulong ILrdMediaApplicationSettings_GetPosterFramePosition(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaApplicationSettings_SetPosterFramePosition")]
+  public static extern void ILrdMediaApplicationSettings_SetPosterFramePosition(HandleRef jarg1, ulong jarg2);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdMediaAssetVector_Add")]
   public static extern void ILrdMediaAssetVector_Add(HandleRef jarg1, HandleRef jarg2);
@@ -3574,6 +3596,9 @@ class DaysCorePINVOKE {
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_Execute")]
   public static extern void ILrdStoryboard_Execute(HandleRef jarg1, HandleRef jarg2);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetBGM")]
+  public static extern IntPtr ILrdStoryboard_GetBGM(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdStoryboard_GetClip")]
   public static extern IntPtr ILrdStoryboard_GetClip(HandleRef jarg1, HandleRef jarg2);

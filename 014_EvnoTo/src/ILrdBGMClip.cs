@@ -31,4 +31,22 @@ public class ILrdBGMClip : IDisposable {
     }
   }
 
+  public virtual LrdBGMClipID GetClipID() {
+    LrdBGMClipID ret = new LrdBGMClipID(DaysCorePINVOKE.ILrdBGMClip_GetClipID(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual LrdAssetID GetAssetID() {
+    LrdAssetID ret = new LrdAssetID(DaysCorePINVOKE.ILrdBGMClip_GetAssetID(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual string GetDurationString() {
+    string ret = DaysCorePINVOKE.ILrdBGMClip_GetDurationString(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
 }

@@ -59,6 +59,21 @@ public class ILrdClip : IDisposable {
     return ret;
   }
 
+  /// <summary>
+  /// The clip's in and out points as applied, in frames (the range its trim slider shows).
+  /// </summary>
+  public virtual int GetClipActualIn() {
+    int ret = DaysCorePINVOKE.ILrdClip_GetClipActualIn(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual int GetClipActualOut() {
+    int ret = DaysCorePINVOKE.ILrdClip_GetClipActualOut(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
   public virtual int GetClipVolume() {
     int ret = DaysCorePINVOKE.ILrdClip_GetClipVolume(swigCPtr);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();

@@ -31,4 +31,18 @@ public class ILrdMediaApplicationSettings : IDisposable {
     }
   }
 
+  /// <summary>
+  /// The frame used as a movie's poster frame; ulong.MaxValue when no poster frame is set.
+  /// </summary>
+  public virtual ulong GetPosterFramePosition() {
+    ulong ret = DaysCorePINVOKE.ILrdMediaApplicationSettings_GetPosterFramePosition(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual void SetPosterFramePosition(ulong position) {
+    DaysCorePINVOKE.ILrdMediaApplicationSettings_SetPosterFramePosition(swigCPtr, position);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
 }

@@ -247,6 +247,16 @@ public class ILrdStoryboard : ILrdStoryboardInfoGetter {
   /// </summary>
   public readonly static uint MAXCLIPCOUNT = DaysCorePINVOKE.ILrdStoryboard_MAXCLIPCOUNT_get();
 
+  /// <summary>
+  /// The storyboard's background music track (its clips, volume, offset, repeat and interval).
+  /// </summary>
+  public virtual ILrdStoryboardBGM GetBGM() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboard_GetBGM(swigCPtr);
+    ILrdStoryboardBGM ret = (cPtr == IntPtr.Zero) ? null : new ILrdStoryboardBGM(cPtr, true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
   public virtual ILrdClip GetClip(LrdClipID clipID) {
     IntPtr cPtr = DaysCorePINVOKE.ILrdStoryboard_GetClip(swigCPtr, LrdClipID.getCPtr(clipID));
     ILrdClip ret = (cPtr == IntPtr.Zero) ? null : new ILrdClip(cPtr, true);
