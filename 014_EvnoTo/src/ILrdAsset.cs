@@ -88,8 +88,4 @@ public class ILrdAsset : IDisposable {
     DaysCorePINVOKE.ILrdAsset_SetGpxCoordinate(swigCPtr, latitude, longitude);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
-  public enum PathType {
-    FILE_PATH
-  }
-
 }

@@ -163,7 +163,7 @@ namespace Days.ClientApplication
                 if (imgItem is not null)
                 {
                     var asset = imgItem.GetAsset();
-                    srcFile = asset.GetPath(ILrdAsset.PathType.FILE_PATH);
+                    srcFile = DaysCore.ConvertURIToFilePath(asset.GetURI());
                 }
                 // Building the open-with lists runs off the UI thread; the menu items are built
                 // back on the dispatcher, because WPF objects belong to their thread.

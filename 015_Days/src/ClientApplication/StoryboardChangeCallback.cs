@@ -1745,7 +1745,7 @@ namespace Days.ClientApplication
                 var pos = vm.GetPlayerInstance()?.GetCurrentFrame();
                 // If no frame is available the player seeks to 0. With no player, nothing is
                 // called.
-                vm.GetPlayerInstance()?.Seek(pos ?? default(int));
+                vm.GetPlayerInstance()?.Seek(pos ?? default(int), 0);
             }
             catch (ILrdCoreException)
             {
