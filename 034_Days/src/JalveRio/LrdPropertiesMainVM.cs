@@ -43,5 +43,13 @@ namespace Days.JalveRio{
         public SetExportColorSpaceHandler SetExportColorSpace;
         public SetExportHardwareEncodeHandler SetExportHardwareEncode;
         public UpdateColorSpaceHandler UpdateColorSpace;
+
+        private List<Tuple<LrdExporterCodec, string, uint>> _ExportCodecs = new List<Tuple<LrdExporterCodec, string, uint>>();
+        /// <summary>
+        /// The codecs offered for export (from ListForExportCodec).
+        /// </summary>
+        public List<Tuple<LrdExporterCodec, string, uint>> ExportCodecs { get => _ExportCodecs; set { _ExportCodecs = value; OnPropertyChanged("ExportCodecs"); } }
+        private LrdExporterCodec _ExportCodec;
+        public LrdExporterCodec ExportCodec { get => _ExportCodec; set { _ExportCodec = value; OnPropertyChanged("ExportCodec"); } }
     }
 }

@@ -40,11 +40,11 @@ namespace Days.JalveRio
 			// Any exception is swallowed, so pause handling never throws back into the player.
 			try
 			{
-				if(main.BGMList.Count > 0)
+				if(main.BGMListData.Count > 0)
 				{
 					// Only the first clip flagged IsPlaying is cleared. Other clips with the flag
 					// set keep it.
-					StoryboardBGMClipData backup = main.BGMList.FirstOrDefault((StoryboardBGMClipData p) => p.IsPlaying);
+					StoryboardBGMClipData backup = main.BGMListData.FirstOrDefault((StoryboardBGMClipData p) => p.IsPlaying);
 					if(backup != null)
 					{
 						backup.IsPlaying = false;
