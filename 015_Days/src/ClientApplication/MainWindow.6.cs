@@ -103,6 +103,11 @@ namespace Days.ClientApplication
         public MainWindow()
         {
             InitializeComponent();
+            // The thumbnail context menus under the keys OpenOperationPopupProcess reads.
+            foreach (var (key, menu) in new[] { ("LrdContentNormalR", "UIStackForFolder"), ("ThumbnailMenuForEdit", "UIStackForFolder"),
+                ("LrdContentNormalRForFolder", "UIStackForFolder"), ("LrdContentNormalRForFolder_f", "UIStackForFolder2"),
+                ("LrdContentNormalR_f2", "UIStack2"), ("LrdContextTrashboxR", "UITrashMenu"), ("LrdContextTrashboxR_f", "UITrashMenu2") })
+                Resources[key] = Resources[menu];
 
             MWVM = new MainWindow_VM(GD[LrdGlobalConst.LayoutSetting] as LayoutSetting);
             GD[LrdGlobalConst.MainViewMode] = MWVM;
