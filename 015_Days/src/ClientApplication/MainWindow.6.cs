@@ -474,8 +474,8 @@ namespace Days.ClientApplication
         private void SetSpecifiedAsset(CancellationToken ct)
         {
             if (ct.IsCancellationRequested) return;
-            if (GD[LrdGlobalConst.StartAssetID] is ulong id && id != 0)
-                Application.Current.Dispatcher.BeginInvoke(new Action(() => SetSelectionItemToList(id)));
+            if (GD[LrdGlobalConst.StartAssetID] is StartAssetIDInfo start && start.Select && start.ID != 0)
+                Application.Current.Dispatcher.BeginInvoke(new Action(() => SetSelectionItemToList(start.ID)));
         }
 
         /// <summary>The system folder has been read: the loading marker goes and the first item is shown.</summary>
