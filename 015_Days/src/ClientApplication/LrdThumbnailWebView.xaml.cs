@@ -20,6 +20,7 @@ namespace Days.ClientApplication
         internal ProcessingKeyEventWithExternal ProcessingKeyEvent = null;
         public LrdThumbnailWebViewVM vm { get; set; } = null;
         IDisposable completeSubscription = null;
+        IDisposable naviSubscription = null;
 
         //Navigation queue management
         private bool hasPendingNavigation = false;
@@ -49,6 +50,10 @@ namespace Days.ClientApplication
 
             //Execute pending navigation (if WebView is already initialized)
             ReplayPendingNavigation();
+
+            // The page goes where vm.NaviUri is set and reports its navigations to vm.NaviThumbCompleted.
+            naviSubscription = vm.NaviUri.Subscribe(uri => { if (uri != null) navitation(uri.AbsoluteUri); });
+            webView.NavigationCompleted += (sender, e) => vm.NaviThumbCompleted.Execute(e);
 
             //Event monitoring for webview loading
             completeSubscription = vm.NaviThumbCompleted
@@ -176,6 +181,7 @@ namespace Days.ClientApplication
             {
                 //Unsubscribe
                 completeSubscription?.Dispose();
+                naviSubscription?.Dispose();
 
                 // Detached before disposal so that a late initialization event cannot replay
                 // navigation on a disposed control.

@@ -165,6 +165,7 @@ namespace Days.ClientApplication
             webPage?.Dispose();
             jobPage?.Dispose();
             infomationWindow?.Dispose();
+            MWVM?.msgService?.StopMessage();
             offlineRestore?.Dispose();
             pmain?.Dispose();
             notifyIcon?.Dispose();
