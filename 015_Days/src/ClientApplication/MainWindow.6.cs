@@ -675,6 +675,7 @@ namespace Days.ClientApplication
                 }
             }
             foreach (var item in files) item.UpdateUI = true;
+            LrdCreateMessagebox.createMessagebox(LrdCreateMessage.GPXDataDelete);
         }
 
         private void ChangePreviewMode(object sender, ExecutedRoutedEventArgs e)
