@@ -165,6 +165,7 @@ namespace Days.ClientApplication
             webPage?.Dispose();
             jobPage?.Dispose();
             infomationWindow?.Dispose();
+            MWVM?.msgService?.StopMessage();
             offlineRestore?.Dispose();
             pmain?.Dispose();
             notifyIcon?.Dispose();
@@ -674,6 +675,7 @@ namespace Days.ClientApplication
                 }
             }
             foreach (var item in files) item.UpdateUI = true;
+            LrdCreateMessagebox.createMessagebox(LrdCreateMessage.GPXDataDelete);
         }
 
         private void ChangePreviewMode(object sender, ExecutedRoutedEventArgs e)
