@@ -29,6 +29,46 @@ namespace Days.JalveRio
         public ObservableCollection<TreeNode> TreeContent { get; } = new ObservableCollection<TreeNode>();
 
         /// <summary>
+        /// Fills TreeContent with the top-level nodes, under the labels LrdTreeViewCtrl.GetDeviceNode
+        /// finds them by: the favourite folders, the computer's drives and the removable drives.
+        /// </summary>
+        public void SetRootNodes()
+        {
+            TreeContent.Clear();
+            foreach (var (label, type) in new[] {
+                (global::JalveRio.Properties.Resources.RES_v03_strFavoriteFolder, LrdRootNodeType.LrdRootNodeTypeFavorite),
+                (global::JalveRio.Properties.Resources.RES_v03_strComputer, LrdRootNodeType.LrdRootNodeTypeComputer),
+                (global::JalveRio.Properties.Resources.RES_v03_strRemoveableDevice, LrdRootNodeType.LrdRootNodeTypeRemovableDevice) })
+            {
+                var root = new TreeNode { Label = label, RootNodeType = type, Owner = this,
+                                          IsFavorite = type == LrdRootNodeType.LrdRootNodeTypeFavorite };
+                root.UpdateChild();
+                TreeContent.Add(root);
+            }
+        }
+
+        /// <summary>
+        /// Lists a node under its URI: a favourite one (and those below it) among the favourite
+        /// nodes, which drop the released ones, any other in the node dictionary.
+        /// </summary>
+        private void AddNode(TreeNode node)
+        {
+            lock (_NodeDictionary)
+            {
+                if (!node.IsFavorite)
+                {
+                    _NodeDictionary[node.Path] = node;
+                    return;
+                }
+                if (!_FavNodeDictionary.TryGetValue(node.Path, out var list))
+                    _FavNodeDictionary[node.Path] = list = new List<TreeNode>();
+                list.RemoveAll(p => p.nodeRefCount == 0);
+                if (!list.Contains(node))
+                    list.Add(node);
+            }
+        }
+
+        /// <summary>
         /// Opens the tree down to the node of the given folder and selects it; nothing happens
         /// when no node has that URI.
         /// </summary>
@@ -90,10 +130,21 @@ namespace Days.JalveRio
             /// </summary>
             public string Path { get; set; } = string.Empty;
 
+            /// <summary>
+            /// Opening a node reads the children of its children that have none yet, so that
+            /// those which hold folders can be opened in turn.
+            /// </summary>
             public bool IsExpanded
             {
                 get => _IsExpanded;
-                set { _IsExpanded = value; OnPropertyChanged("IsExpanded"); }
+                set
+                {
+                    if (value && !_IsExpanded)
+                        foreach (var child in Children.Where(p => p.Children.Count == 0).ToList())
+                            child.UpdateChild();
+                    _IsExpanded = value;
+                    OnPropertyChanged("IsExpanded");
+                }
             }
 
             public bool IsSelected
@@ -109,6 +160,11 @@ namespace Days.JalveRio
             public ObservableCollection<TreeNode> Children { get; } = new ObservableCollection<TreeNode>();
 
             public TreeNode ParentTree { get; set; }
+
+            /// <summary>
+            /// The view model whose dictionaries list this node by its URI.
+            /// </summary>
+            public FolderTreeViewModel Owner { get; set; }
 
             /// <summary>
             /// The TreeViewItem that shows this node, set when it is loaded.
@@ -161,6 +217,7 @@ namespace Days.JalveRio
                 IsFavorite = bFavorite;
                 Label = node.GetDisplayName();
                 Path = node.GetURI();
+                Owner?.AddNode(this);
                 if (getNodesCancel.IsCancellationRequested)
                     getNodesCancel = new CancellationTokenSource();
                 lock (nodeList)
@@ -284,6 +341,9 @@ namespace Days.JalveRio
             /// <summary>
             /// Rebuilds Children from the core: one tree node for each node directly below this
             /// one, each holding its own core node (taken again by URI from the device manager).
+            /// A top-level node (no core node) takes the favourite folders of the layout
+            /// setting, or the drives of its kind (removable and optical ones under the removable
+            /// devices, the others under the computer).
             /// The old children are only dropped from the list; the caller releases them first.
             /// </summary>
             public void UpdateChild()
@@ -292,7 +352,39 @@ namespace Days.JalveRio
                 Children.Clear();
                 var node = thisNode;
                 var deviceManager = LrdGlobalData.GetInstance()[LrdConstant.LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager;
-                if (node == null || deviceManager == null)
+                if (deviceManager == null)
+                    return;
+                // The top-level nodes are the only ones without a path.
+                bool topLevel = node == null && Path.Length == 0;
+                if (topLevel && RootNodeType == LrdRootNodeType.LrdRootNodeTypeFavorite)
+                {
+                    var setting = LrdGlobalData.GetInstance()[LrdConstant.LrdGlobalConst.LayoutSetting] as LayoutSetting;
+                    foreach (var item in setting?.FavoriteFolderItems ?? new List<Tuple<string, string>>())
+                    {
+                        deviceManager.RegisterFavoriteNode(item.Item2);
+                        var favorite = CreateNewFavoriteNode(item.Item2);
+                        if (favorite != null)
+                            Children.Add(favorite);
+                    }
+                    return;
+                }
+                if (topLevel)
+                {
+                    foreach (var drive in System.IO.DriveInfo.GetDrives())
+                    {
+                        bool removable = drive.DriveType == System.IO.DriveType.Removable || drive.DriveType == System.IO.DriveType.CDRom;
+                        if (ChildrenCreateCancel || !drive.IsReady || removable != (RootNodeType == LrdRootNodeType.LrdRootNodeTypeRemovableDevice))
+                            continue;
+                        var driveNode = deviceManager.GetDeviceNode(DaysCore.ConvertFilePathToURI(drive.RootDirectory.FullName));
+                        if (driveNode == null)
+                            continue;
+                        var child = new TreeNode { ParentTree = this, RootNodeType = RootNodeType, Owner = Owner };
+                        child.TreeNodeNewSet(driveNode);
+                        Children.Add(child);
+                    }
+                    return;
+                }
+                if (node == null)
                     return;
                 using (var childNodes = node.GetChildNodes())
                 {
@@ -305,7 +397,7 @@ namespace Days.JalveRio
                         var ownNode = deviceManager.GetDeviceNode(childNode.GetURI());
                         if (ownNode == null)
                             continue;
-                        var child = new TreeNode { ParentTree = this, RootNodeType = RootNodeType };
+                        var child = new TreeNode { ParentTree = this, RootNodeType = RootNodeType, Owner = Owner };
                         child.TreeNodeNewSet(ownNode, IsFavorite);
                         Children.Add(child);
                     }
@@ -333,7 +425,7 @@ namespace Days.JalveRio
                 var node = deviceManager?.GetDeviceNode(uri);
                 if (node == null)
                     return null;
-                var favorite = new TreeNode { RootNodeType = LrdRootNodeType.LrdRootNodeTypeFavorite };
+                var favorite = new TreeNode { RootNodeType = LrdRootNodeType.LrdRootNodeTypeFavorite, Owner = Owner };
                 favorite.TreeNodeNewSet(node, true);
                 return favorite;
             }

@@ -429,6 +429,7 @@ namespace Days.JalveRio
         /// </summary>
         public void SetTreeContent()
         {
+            model.SetRootNodes();
             this.TreeView.ItemsSource = model.TreeContent;
         }
 
