@@ -120,6 +120,13 @@ namespace Days.ClientApplication
 
             Sidebinding.treeview = FolderTreeView;
             FolderTreeView.Tree.SelectedItemChanged += TreeView_SelectedChanged;
+            // The folder tree: first-run default favourites, the top-level nodes, and the folder menu
+            // on each node (the favourite and computer nodes get their own in MainWindow_Loaded).
+            new LrdSerializeMigration();
+            FolderTreeView.SetTreeContent();
+            var treeItemStyle = new Style(typeof(TreeViewItem), FolderTreeView.Tree.ItemContainerStyle);
+            treeItemStyle.Setters.Add(new Setter(ContextMenuProperty, Resources["folderStack"]));
+            FolderTreeView.Tree.ItemContainerStyle = treeItemStyle;
             FunctionKeyItems = new Key[] { Key.F1, Key.F2, Key.F3, Key.F4, Key.F5, Key.F6, Key.F7, Key.F8, Key.F9, Key.F10, Key.F11, Key.F12 };
             importCheckTF = new TaskFactory(importCheck);
 
@@ -144,12 +151,18 @@ namespace Days.ClientApplication
             // The first page: the stored view and tab modes, else thumbnails of the asset browser.
             GD[LrdGlobalConst.CurrentView] ??= LrdViewMode.modeThumbnail;
             GD[LrdGlobalConst.CurrentTabMode] ??= LrdViewTabMode.asset;
+            GD[LrdGlobalConst.CurrentSideBarItem] ??= LrdCurrentSideBar.All;
             UpdateViewMode((LrdViewMode)GD[LrdGlobalConst.CurrentView],
                            (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode], true);
             Checked_ImportBarHeight();
 
             infomationWindow = new LrdInformationBoardWindow(false);
             infomationWindow.ShowWindow(MWVM);
+
+            if (FolderTreeView.GetDeviceNode(LrdTreeNode.favorite) is TreeViewItem favorites)
+                favorites.ContextMenu = Resources["folderStack2"] as ContextMenu;
+            if (FolderTreeView.GetDeviceNode(LrdTreeNode.computer) is TreeViewItem computer)
+                computer.ContextMenu = Resources["folderCoumputer"] as ContextMenu;
         }
 
         protected override void OnClosed(EventArgs e)
@@ -383,6 +396,8 @@ namespace Days.ClientApplication
         {
             if (node == null) return;
             GD[LrdGlobalConst.SelectedNode] = node;
+            GD[LrdGlobalConst.CurrentSideBarItem] = LrdCurrentSideBar.FileSystem;
+            Checked_ImportBarHeight();
             clearDb();
             GD.PL?.Clear();
             var db = shared_ref<ILrdContentDB>.make_shared(DaysCore.LrdCreateContentDB());
@@ -391,7 +406,6 @@ namespace Days.ClientApplication
             register.UIBegin += (o, a) => StartCircleAsync();
             register.UIEnd += (o, a) =>
             {
-                node.SubRefNode();
                 EndCircle();
                 if (o is Tuple<bool?, shared_ref<ILrdContentDB>> result && result.Item1 == true)
                 {
