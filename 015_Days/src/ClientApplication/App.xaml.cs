@@ -26,7 +26,8 @@ namespace Days.ClientApplication
 
             // The native core, then the objects the client's files read from LrdGlobalData: the
             // content DB, the thumbnail manager, the media controller over both, the device
-            // manager, and the settings pages (kept as they are when already loaded).
+            // manager, and the settings read back from the Config Store (defaults for those it
+            // does not hold).
             DaysCore.LrdCoreInitialize(CultureInfo.CurrentUICulture.Name);
             DaysCore.LrdStoryboardStartup();
             GD.DB = DaysCore.LrdCreateContentDB();
@@ -34,14 +35,24 @@ namespace Days.ClientApplication
             GD[LrdGlobalConst.ThumbmailManager] = thumbnailManager;
             GD[LrdGlobalConst.MediaController] = DaysCore.CreateMediaController(GD.DB, thumbnailManager);
             GD[LrdGlobalConst.DeviceManager] = DaysCore.GetMediaDeviceManager();
+            new LrdSerialize().LoadXml();
             GD[LrdGlobalConst.LayoutSetting] ??= new LayoutSetting();
             GD[LrdGlobalConst.PlayerSetting] ??= new PlayerSetting();
             GD[LrdGlobalConst.GenericPage] ??= new GenericPageDlg();
             GD[LrdGlobalConst.ImportPage] ??= new ImportPageDlg();
             GD[LrdGlobalConst.SnsAlbumPage] ??= new SnsAlbumPageDlg();
+            GD[LrdGlobalConst.ViewPage] ??= new ViewPageDlg();
+            GD[LrdGlobalConst.PerformancePage] ??= new PerformanceDlg();
+            new LrdSerializeMigration();
+            // The general page's saved language; its saved theme is applied by the main window's
+            // theme command once the window exists.
+            var generic = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
+            if (!string.IsNullOrEmpty(generic.strLanguage))
+                CultureResources.ChangeCulture(CultureInfo.GetCultureInfo(generic.strLanguage));
 
             var main = new MainWindow();
             MainWindow = main;
+            if (generic.ThemeIndex == 2) ClientApplication.MainWindow.cmdChangeTheme.Execute(null, main);
             main.ContentRendered += (s, a) => Splash.Close();
             main.Show();
         }

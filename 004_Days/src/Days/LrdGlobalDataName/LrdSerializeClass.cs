@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using Days.ClientApplication;
 using Days.LrdConstant;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Days.LrdGlobalDataName
 {
@@ -15,15 +16,17 @@ namespace Days.LrdGlobalDataName
     /// EDIUS Hub Config Store (LrdConfigStoreClient, target "myncx"): one JSON object whose members
     /// are named after the LrdGlobalConst keys the settings are kept under (the upload accounts are
     /// SnsAlbumPage), plus VersionInfo with the current SerializeVersions number. Json.NET writes
-    /// the DataContract classes' DataMember fields only. A key that holds nothing is left out.
+    /// and reads the DataContract classes' DataMember fields only. A key that holds nothing is left
+    /// out. LoadXml reads the document back at start-up.
     /// </summary>
     public class LrdSerialize
     {
-        private static readonly LrdGlobalConst[] SettingKeys =
+        private static readonly Dictionary<LrdGlobalConst, Type> SettingKeys = new Dictionary<LrdGlobalConst, Type>
         {
-            LrdGlobalConst.GenericPage, LrdGlobalConst.SnsAlbumPage, LrdGlobalConst.LayoutSetting,
-            LrdGlobalConst.ImportPage, LrdGlobalConst.ViewPage, LrdGlobalConst.PlayerSetting,
-            LrdGlobalConst.PerformancePage,
+            [LrdGlobalConst.GenericPage] = typeof(GenericPageDlg), [LrdGlobalConst.SnsAlbumPage] = typeof(SnsAlbumPageDlg),
+            [LrdGlobalConst.LayoutSetting] = typeof(LayoutSetting), [LrdGlobalConst.ImportPage] = typeof(ImportPageDlg),
+            [LrdGlobalConst.ViewPage] = typeof(ViewPageDlg), [LrdGlobalConst.PlayerSetting] = typeof(PlayerSetting),
+            [LrdGlobalConst.PerformancePage] = typeof(PerformanceDlg),
         };
 
         private static readonly LrdConfigStoreClient configStore = new LrdConfigStoreClient();
@@ -44,7 +47,7 @@ namespace Days.LrdGlobalDataName
         {
             var gd = LrdGlobalData.GetInstance();
             var settings = new Dictionary<string, object>();
-            foreach (var key in SettingKeys)
+            foreach (var key in SettingKeys.Keys)
             {
                 object value = gd[key];
                 if (value != null) settings[key.ToString()] = value;
@@ -62,6 +65,37 @@ namespace Days.LrdGlobalDataName
             finally
             {
                 saving.Release();
+            }
+        }
+
+        /// <summary>
+        /// Fills LrdGlobalData from the user's document, each key that it holds with its type; the
+        /// keys it lacks are left as they are. FirstCreateConfigStore is true when there is no
+        /// document yet (the client also gives an empty document when the Config Store cannot be
+        /// reached, so the client then starts with its defaults). The client is awaited on a pool
+        /// thread, as its awaits would otherwise wait for the blocked caller's thread.
+        /// </summary>
+        public void LoadXml()
+        {
+            var gd = LrdGlobalData.GetInstance();
+            string json = Task.Run(() => configStore.GetConfigDocument()).GetAwaiter().GetResult();
+            gd[LrdGlobalConst.FirstCreateConfigStore] = string.IsNullOrEmpty(json);
+            if (string.IsNullOrEmpty(json)) return;
+
+            JObject settings;
+            try
+            {
+                settings = JObject.Parse(json);
+            }
+            catch (JsonReaderException)
+            {
+                // the placeholder value "new" that SetConfigDocuments creates a document with
+                return;
+            }
+            foreach (var key in SettingKeys)
+            {
+                JToken value = settings[key.Key.ToString()];
+                if (value != null) gd[key.Key] = value.ToObject(key.Value);
             }
         }
 
