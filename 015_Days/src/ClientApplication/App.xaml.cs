@@ -49,6 +49,9 @@ namespace Days.ClientApplication
             var generic = (GenericPageDlg)GD[LrdGlobalConst.GenericPage];
             if (!string.IsNullOrEmpty(generic.strLanguage))
                 CultureResources.ChangeCulture(CultureInfo.GetCultureInfo(generic.strLanguage));
+            // The Plugin Manager creates the plug-ins (three are UserControls) and their icons on
+            // the thread of its first use: here, the UI thread, before an upload's pool thread.
+            LrdPlugIn.LrdPlugInManager.GetInstance();
 
             var main = new MainWindow();
             MainWindow = main;

@@ -107,7 +107,7 @@ namespace Days.ClientApplication
         {
             if ((sender as FrameworkElement)?.Tag is SnsAlbumData account)
             {
-                StartUpload(account, list.Values.ToList());
+                StartUpload(account, list.Values.ToList(), list.Keys.ToList());
                 return;
             }
 
@@ -190,10 +190,11 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Opens the account's uploader for the assets; when it is confirmed the upload is listed
-        /// and queued, and taken off the list when it ends.
+        /// Opens the account's uploader for the assets (with the list's keys, the web page's asset
+        /// store ids, which the status window takes off with each finished file); when it is
+        /// confirmed the upload is listed and queued, and taken off the list when it ends.
         /// </summary>
-        private async void StartUpload(SnsAlbumData account, List<LrdAssetID> ids)
+        private async void StartUpload(SnsAlbumData account, List<LrdAssetID> ids, List<string> storeIds)
         {
             if (Application.Current.MainWindow is not MainWindow main) return;
             if (ids.Count == 0) return;
@@ -207,7 +208,7 @@ namespace Days.ClientApplication
             };
             var uploader = new UploaderClass(main);
             uploader.SetOperaionName(Resources.RES_strUpload);
-            if (!await uploader.ShowUploader(Json.CreateJson(parameter).ToString(), ids)) return;
+            if (!await uploader.ShowUploader(Json.CreateJson(parameter).ToString(), ids, storeIds)) return;
 
             uploader.UIEnd += (s, e) => main.tMange.RemoveUploadClassFromList(LrdGlobalConst.UploadList, uploader);
             main.tMange.AddUploadClassToList(LrdGlobalConst.UploadList, uploader);
