@@ -202,7 +202,7 @@ namespace Days.QueuedCommand
 
         /// <summary>
         /// Disposes each ILrdMedia first and then the vector holding them. The content DB passed to
-        /// the constructor is disposed as well, so that DB must not be shared with later work.
+        /// the constructor is the caller's (the library or the current DB) and is left open.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -231,8 +231,6 @@ namespace Days.QueuedCommand
                         vec = null;
                     }
 
-                    if (db != null)
-                        db.Dispose();
                     // Dispose managed resources.
                     base.Dispose();
                 }

@@ -567,6 +567,7 @@ namespace Days.QueuedCommand
                                     metaInfo.rating = rating;
                                     metaInfo.tags = new ILrdStringVector(tags);
                                     metaInfo.binID = binId;
+                                    ri.SetAssetMetadata(metaInfo);
                                 }
                             }
                         }
