@@ -7,6 +7,7 @@ using Microsoft.WindowsAPICodePack.Dialogs;
 using Days.LrdConstant;
 using Days.LrdGlobalDataName;
 using Days.LrdImageItem;
+using Days.LrdUtility;
 using Days.QueuedCommand;
 using Days.Tools;
 using Days.Properties;
@@ -167,7 +168,16 @@ namespace Days.ClientApplication
             dict.TryGetValue(LrdCopyParamType.Taglist, out object tags);
             UIBeginHandler begin = main.ProgressbarStart;
             if (import)
-                begin += (s, e) => Application.Current.Dispatcher.BeginInvoke(() => main.ImportingLabel(tags));
+                begin += (s, e) => Application.Current.Dispatcher.BeginInvoke(() =>
+                {
+                    // The device whose import the import bar now shows; ProgressbarImport brings
+                    // the bar back when the import of this device ends.
+                    var gd = LrdGlobalData.GetInstance();
+                    (gd[LrdGlobalConst.ImportingDrive] as shared_ref<ILrdMediaDeviceNode>)?.Dispose();
+                    gd[LrdGlobalConst.ImportingDrive] = shared_ref<ILrdMediaDeviceNode>.make_shared(
+                        (gd[LrdGlobalConst.DeviceManager] as ILrdMediaDeviceManager)?.GetDeviceNode(node.Path));
+                    main.ImportingLabel(tags);
+                });
             UIUpdateHandler update = main.UpdateLibrary_CopyRegister2;
             UIEndHander update2 = import ? main.UpdateLibrary_CopyRegister_ForImportBar2 : null;
             UIEndHander end = import ? main.ProgressbarImport : main.ProgressbarEnd;

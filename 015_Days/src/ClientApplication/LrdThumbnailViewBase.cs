@@ -45,6 +45,8 @@ namespace Days.ClientApplication
 
         public LrdThumbnailViewBase()
         {
+            // The Drop handlers below (files from Explorer, clips reordered) only get drops the view accepts.
+            AllowDrop = true;
             Loaded += LrdThumbnailViewBase_Loaded;
             Unloaded += LrdThumbnailViewBase_Unload;
         }

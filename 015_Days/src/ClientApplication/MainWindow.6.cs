@@ -122,6 +122,7 @@ namespace Days.ClientApplication
             FolderTreeView.Tree.SelectedItemChanged += TreeView_SelectedChanged;
             FunctionKeyItems = new Key[] { Key.F1, Key.F2, Key.F3, Key.F4, Key.F5, Key.F6, Key.F7, Key.F8, Key.F9, Key.F10, Key.F11, Key.F12 };
             importCheckTF = new TaskFactory(importCheck);
+            LrdImportCheck.SetMainWindow(this);
 
             InitializeMenu();
             RegisterMessage();
@@ -383,6 +384,9 @@ namespace Days.ClientApplication
         {
             if (node == null) return;
             GD[LrdGlobalConst.SelectedNode] = node;
+            // A folder or device of the tree is the file-system side bar, which shows the import bar.
+            GD[LrdGlobalConst.CurrentSideBarItem] = LrdCurrentSideBar.FileSystem;
+            Checked_ImportBarHeight();
             clearDb();
             GD.PL?.Clear();
             var db = shared_ref<ILrdContentDB>.make_shared(DaysCore.LrdCreateContentDB());
@@ -391,7 +395,6 @@ namespace Days.ClientApplication
             register.UIBegin += (o, a) => StartCircleAsync();
             register.UIEnd += (o, a) =>
             {
-                node.SubRefNode();
                 EndCircle();
                 if (o is Tuple<bool?, shared_ref<ILrdContentDB>> result && result.Item1 == true)
                 {
