@@ -37,7 +37,7 @@ namespace Days.ClientApplication
 
 		public static bool GetDialogVisible(DependencyObject source) => (bool)source.GetValue(DialogVisibleProperty);
 
-		public static void Settwvm(DependencyObject source, bool value) => source.SetValue(twvmProperty, value);
+		public static void Settwvm(DependencyObject source, TaggingKeyWindowVM value) => source.SetValue(twvmProperty, value);
 
 		public static TaggingKeyWindowVM Gettwvm(DependencyObject source) => (TaggingKeyWindowVM)source.GetValue(twvmProperty);
 

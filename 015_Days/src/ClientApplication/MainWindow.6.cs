@@ -120,7 +120,9 @@ namespace Days.ClientApplication
 
             Sidebinding.treeview = FolderTreeView;
             FolderTreeView.Tree.SelectedItemChanged += TreeView_SelectedChanged;
-            FunctionKeyItems = new Key[] { Key.F1, Key.F2, Key.F3, Key.F4, Key.F5, Key.F6, Key.F7, Key.F8, Key.F9, Key.F10, Key.F11, Key.F12 };
+            // The tagging keys' view model; ProcessingKeyEvent hands it Ctrl and the digit keys it binds.
+            MWVM.twvm.Value = new TaggingKeyWindowVM();
+            FunctionKeyItems = MWVM.twvm.Value.CanItem;
             importCheckTF = new TaskFactory(importCheck);
             LrdImportCheck.SetMainWindow(this);
 
@@ -367,6 +369,7 @@ namespace Days.ClientApplication
             selectAssetItem[] selected = items == null || items.Length == 0 ? null
                 : items.Select(p => new selectAssetItem() { id = p.AssetId, path = p.FilePath }).ToArray();
             NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetPropertyID.ToString(), selected);
+            MWVM.twvm.Value?.SetCurrentSelectedItems(items?.Where(p => p.Guid != null).Select(p => p.Guid.id).ToArray());
         }
         #endregion
 
