@@ -120,15 +120,17 @@ namespace Days.ClientApplication
 
             Sidebinding.treeview = FolderTreeView;
             FolderTreeView.Tree.SelectedItemChanged += TreeView_SelectedChanged;
-            // The folder tree: first-run default favourites, the top-level nodes, and the folder menu
-            // on each node (the favourite and computer nodes get their own in MainWindow_Loaded).
-            new LrdSerializeMigration();
+            // The folder tree: the top-level nodes, and the folder menu on each node (the favourite
+            // and computer nodes get their own in MainWindow_Loaded).
             FolderTreeView.SetTreeContent();
             var treeItemStyle = new Style(typeof(TreeViewItem), FolderTreeView.Tree.ItemContainerStyle);
             treeItemStyle.Setters.Add(new Setter(ContextMenuProperty, Resources["folderStack"]));
             FolderTreeView.Tree.ItemContainerStyle = treeItemStyle;
-            FunctionKeyItems = new Key[] { Key.F1, Key.F2, Key.F3, Key.F4, Key.F5, Key.F6, Key.F7, Key.F8, Key.F9, Key.F10, Key.F11, Key.F12 };
+            // The tagging keys' view model; ProcessingKeyEvent hands it Ctrl and the digit keys it binds.
+            MWVM.twvm.Value = new TaggingKeyWindowVM();
+            FunctionKeyItems = MWVM.twvm.Value.CanItem;
             importCheckTF = new TaskFactory(importCheck);
+            LrdImportCheck.SetMainWindow(this);
 
             InitializeMenu();
             RegisterMessage();
@@ -380,6 +382,7 @@ namespace Days.ClientApplication
             selectAssetItem[] selected = items == null || items.Length == 0 ? null
                 : items.Select(p => new selectAssetItem() { id = p.AssetId, path = p.FilePath }).ToArray();
             NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetPropertyID.ToString(), selected);
+            MWVM.twvm.Value?.SetCurrentSelectedItems(items?.Where(p => p.Guid != null).Select(p => p.Guid.id).ToArray());
         }
         #endregion
 
@@ -397,6 +400,7 @@ namespace Days.ClientApplication
         {
             if (node == null) return;
             GD[LrdGlobalConst.SelectedNode] = node;
+            // A folder or device of the tree is the file-system side bar, which shows the import bar.
             GD[LrdGlobalConst.CurrentSideBarItem] = LrdCurrentSideBar.FileSystem;
             Checked_ImportBarHeight();
             clearDb();
