@@ -77,6 +77,8 @@ namespace Days.ClientApplication
             InitializeComponent();
 
             MediaplyerView.Visibility = Visibility.Collapsed;
+            // The native view's mouse, touch and position messages (Player_Event).
+            MediaplyerView.GarsavelPlayerMessage += Player_Event;
 
             _playerControl = new LrdPlayerControl();
 
@@ -934,7 +936,7 @@ namespace Days.ClientApplication
                 if (null == main) return;
 
                 bool bPlugin = false;
-                LrdCurrentSideBar SideBarMode = (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem];
+                LrdCurrentSideBar SideBarMode = main.CurrentSideBarItem;
 
                 if ((LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode] == LrdViewTabMode.import)
                 {

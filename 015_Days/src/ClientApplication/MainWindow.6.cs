@@ -297,6 +297,7 @@ namespace Days.ClientApplication
             if (!bForce && current != null && current.Guid == item.Guid) return;
 
             MWVM.ReleasePreviewImage(false);
+            MWVM.SetPreviewImage(item);
             PreviewPane.DataContext = item;
             if (bSelect) SetSelectionItem(item);
             UpdatePreview();
@@ -308,6 +309,7 @@ namespace Days.ClientApplication
         /// </summary>
         private void UpdatePreview()
         {
+            UpdateFullScreenPreview();
             var item = MWVM.GetPreviewImage();
             if (item == null || (item.mediaType != MediaType.VIDEO && item.mediaType != MediaType.AUDIO))
             {
@@ -324,6 +326,23 @@ namespace Days.ClientApplication
             page.DataContext = item;
             MWVM.OpenPlayerOnceCalling = false;
             MWVM.OpenPlayer.Value = true;
+        }
+
+        /// <summary>
+        /// While the full-screen window is open, its frame shows the preview item as the preview
+        /// pane does, in a preview page of its own.
+        /// </summary>
+        private void UpdateFullScreenPreview()
+        {
+            if (FullScreenWindow == null) return;
+            var item = MWVM.GetPreviewImage();
+            var frame = FullScreenWindow.FullScreenFrame;
+            if (item == null || (item.mediaType != MediaType.VIDEO && item.mediaType != MediaType.AUDIO))
+                frame.Content = null;
+            else if (frame.Content is LrdPreviewForVideo page)
+                page.DataContext = item;
+            else
+                frame.Content = new LrdPreviewForVideo() { DataContext = item };
         }
 
         private void DisplayFullScreenPreview()
@@ -344,6 +363,7 @@ namespace Days.ClientApplication
         internal void FullScreenLoaded(object sender, RoutedEventArgs e)
         {
             MWVM.IsTopMostFullScreen = true;
+            UpdateFullScreenPreview();
             FullScreenWindow?.UpdateMinMaxValue();
         }
 
