@@ -27,7 +27,7 @@ namespace Days.ClientApplication
 
         public LrdViewMode ViewMode
         {
-            get { return LrdViewMode.modeThumbnail; }
+            get { return LrdViewMode.modeThumbnailDetail; }
         }
 
         public int SelectedIndex { get => _SelectedIndex; set { _SelectedIndex = value; OnPropertyChanged(nameof(SelectedIndex)); } }

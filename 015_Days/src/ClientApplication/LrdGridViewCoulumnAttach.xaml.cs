@@ -457,7 +457,11 @@ namespace Days.ClientApplication
                 sidebar == LrdDetail_CurrentSideBar.Time ||
                 sidebar == LrdDetail_CurrentSideBar.Dlg ||
                 sidebar == LrdDetail_CurrentSideBar.Favorite ||
-                sidebar == LrdDetail_CurrentSideBar.Nav)
+                sidebar == LrdDetail_CurrentSideBar.Nav ||
+                // the detail view's sidebars (LrdDetailViewThumbanil_VM.GetCurretnSidebarItemForDetail)
+                sidebar == LrdDetail_CurrentSideBar.Library || sidebar == LrdDetail_CurrentSideBar.Trash ||
+                sidebar == LrdDetail_CurrentSideBar.Import || sidebar == LrdDetail_CurrentSideBar.System ||
+                sidebar == LrdDetail_CurrentSideBar.Duplicate || sidebar == LrdDetail_CurrentSideBar.VideoEdit)
             {
                 ch.ContextMenu = model.context;
             }

@@ -112,6 +112,11 @@ namespace Days.ClientApplication
             // that changes ImageLists has to hold this lock.
             BindingOperations.EnableCollectionSynchronization(ImageLists, ImageLists.addlock);
 
+            // The column width and order changes LrdGridViewCoulumnAttach raises on the list (their
+            // handler types are its own delegates, so they are added here rather than in XAML).
+            DetailView.AddHandler(LrdGridViewCoulumnAttach.ChangeWidthEvent, new LrdGridViewCoulumnAttach.LrdColumnWidthChangedHandler(ColumnChangeEvent));
+            DetailView.AddHandler(LrdGridViewCoulumnAttach.ChangeOrderEvent, new LrdGridViewCoulumnAttach.LrdColumnOrderChangedHandler(Column_ChangeOrder));
+
             // UI選択で更新されるProperty、CurrentClickColumnIDの変更購読処理。
             CurrentClickColumnID.Subscribe(p => DVVM?.nullSub(q => q.OpenedColumnID = p))
                 .AddTo(disposeObj);
@@ -625,9 +630,10 @@ namespace Days.ClientApplication
                     // For the project group this only happens when the import check column is
                     // absent.
                     if (ilistsubs == null && (PreHeader == LrdDetail_CurrentSideBar.ProjectForRelink || PreHeader == LrdDetail_CurrentSideBar.Project ||
-                                                PreHeader == LrdDetail_CurrentSideBar.IndevelopmentArchive))
+                                                PreHeader == LrdDetail_CurrentSideBar.IndevelopmentArchive ||
+                                                PreHeader == LrdDetail_CurrentSideBar.Library || PreHeader == LrdDetail_CurrentSideBar.Trash))
                         layou.DetailColumn = DVVM.CurrentIDs;
-                    else if (PreHeader == LrdDetail_CurrentSideBar.System)
+                    else if (PreHeader == LrdDetail_CurrentSideBar.System || PreHeader == LrdDetail_CurrentSideBar.Import)
                         layou.DetailColumnDevice = DVVM.CurrentIDs;
                 }
 
@@ -642,6 +648,7 @@ namespace Days.ClientApplication
                 switch (b)
                 {
                     case LrdDetail_CurrentSideBar.System: // ビデオカメラ接続
+                    case LrdDetail_CurrentSideBar.Import: // the file system without a device; saved with it in DetailColumnDevice
                         if (layou.DetailColumnDevice != null && layou.DetailColumnDevice.Count != 0)
                             cId = new List<Tuple<LrdDetailColumnID, double>>(layou.DetailColumnDevice);
                         // A saved device layout is used only if it has exactly the same column IDs
@@ -664,6 +671,8 @@ namespace Days.ClientApplication
                     case LrdDetail_CurrentSideBar.ProjectForRelink: // メディアリンク画面
                     case LrdDetail_CurrentSideBar.Project: // プロジェクト
                     case LrdDetail_CurrentSideBar.IndevelopmentArchive: // 開発中アーカイブ
+                    case LrdDetail_CurrentSideBar.Library: // library and trash, saved in DetailColumn
+                    case LrdDetail_CurrentSideBar.Trash:
                         if (layou.DetailColumn != null && layou.DetailColumn.Count != 0)
                         {
                             // The import check and already-imported columns are never restored

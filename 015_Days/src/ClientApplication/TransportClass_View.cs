@@ -403,9 +403,9 @@ namespace Days.ClientApplication
             {
                 Days.LrdConstant.LrdViewMode viewmode = (Days.LrdConstant.LrdViewMode)(int)GD[Days.LrdConstant.LrdGlobalConst.CurrentView];
                 if (viewmode == Days.LrdConstant.LrdViewMode.modeThumbnail ||
-                    viewmode == Days.LrdConstant.LrdViewMode.modeThumbnail)
+                    viewmode == Days.LrdConstant.LrdViewMode.modeThumbnailDetail)
                 {
-                    // Assets are fetched only in icon or thumbnail view mode. The vector is
+                    // Assets are fetched only in the thumbnail or detail view. The vector is
                     // disposed once the refresh call returns.
                     using (ILrdAssetIDTimeVector? avec = ThumbnailViewGetAsset(cri, bTrash, bImportLog, ct, db))
                     {
