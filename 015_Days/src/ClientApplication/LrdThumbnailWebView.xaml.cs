@@ -50,6 +50,13 @@ namespace Days.ClientApplication
             //Execute pending navigation (if WebView is already initialized)
             ReplayPendingNavigation();
 
+            // The page UpdateViewMode sets in vm.NaviUri is loaded through navitation (queued
+            // until WebView2 is initialized).
+            vm.NaviUri.Subscribe(uri =>
+            {
+                if (uri != null) navitation(uri.AbsoluteUri);
+            });
+
             //Event monitoring for webview loading
             completeSubscription = vm.NaviThumbCompleted
                 .Subscribe(e =>
