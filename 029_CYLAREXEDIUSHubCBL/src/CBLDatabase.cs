@@ -34,15 +34,17 @@ namespace CYLAREX.EDIUS.Hub.CBL
         }
         public void Dispose()
         {
-            if (db != null)
+            // Taken at once: the owners may dispose from two threads (host stop and container
+            // disposal), and only one of them closes the database.
+            var d = Interlocked.Exchange(ref db, null);
+            if (d != null)
             {
                 // Views are disposed before the collection and database they read from.
                 views.ForEach(x => x.Dispose());
                 collection?.Dispose();
                 collection = null;
-                db.Close();
-                db.Dispose();
-                db = null;
+                d.Close();
+                d.Dispose();
             }
         }
         public void Close()
