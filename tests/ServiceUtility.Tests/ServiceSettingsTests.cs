@@ -33,13 +33,15 @@ public class ServiceSettingsTests
         using var pd = new TempProgramData();
         pd.Write(serviceEnum.Config, "appsettings.json", TempProgramData.Kestrel("http://127.0.0.1:5127", null));
         pd.Write(serviceEnum.Gateway, "appsettings.json", TempProgramData.Kestrel("http://127.0.0.1:5129", "https://127.0.0.1:5130"));
+        // The Queue Service listens on https only, as shipped.
+        pd.Write(serviceEnum.Queue, "appsettings.json", TempProgramData.Kestrel(null, "https://127.0.0.1:5133"));
 
         Assert.Equal("http://localhost:5127/edius-hub/config/v1", EHServiceUtil.GetBaseUrl(serviceEnum.Config));
         Assert.Equal("https://localhost:5130/edius-hub/config/v1", EHServiceUtil.GetBaseUrl(serviceEnum.Config, false));
         Assert.Equal("https://localhost:1224/edius-hub/render/v1", EHServiceUtil.GetBaseUrl(serviceEnum.Render, true));
         // Identity is reached through the gateway's https port either way.
         Assert.Equal("https://localhost:5130/edius-hub/identity/v1", EHServiceUtil.GetBaseUrl(serviceEnum.Identity, true));
-        Assert.Equal("http://localhost:1233/edius-hub/queue/v1", EHServiceUtil.GetBaseUrl(serviceEnum.Queue, true));
+        Assert.Equal("https://localhost:5133/edius-hub/queue/v1", EHServiceUtil.GetBaseUrl(serviceEnum.Queue, true));
         Assert.Equal("", EHServiceUtil.GetBaseUrl(serviceEnum.Eds, true));
     }
 

@@ -417,14 +417,14 @@ namespace EHServiceUtility
                     break;
 
                 case serviceEnum.AssetAdminEngine:
-                    scheme = "http";
-                    port = GetServicePortSetting(service, false);
+                    scheme = "https";
+                    port = GetServicePortSetting(service, true);
                     Path = "/edius-hub/asset-admin/v1";
                     break;
 
                 case serviceEnum.Queue:
-                    scheme = "http";
-                    port = GetServicePortSetting(service, false);
+                    scheme = "https";
+                    port = GetServicePortSetting(service, true);
                     Path = "/edius-hub/queue/v1";
                     break;
 
