@@ -169,7 +169,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService {
 
         public CustomDocumentFilter() {
             _host = "localhost:1233";
-            _scheme = "http";
+            _scheme = "https";
         }
 
         public void Apply(OpenApiDocument swaggerDoc, DocumentFilterContext context) {

@@ -39,7 +39,7 @@ namespace EdiusHubCli.QueueService
         public Client(System.Net.Http.HttpClient httpClient)
     #pragma warning restore CS8618 // Non-nullable field must contain a non-null value when exiting constructor. Consider declaring as nullable.
         {
-            BaseUrl = "http://localhost:1233/edius-hub/queue/v1";
+            BaseUrl = "https://localhost:1233/edius-hub/queue/v1";
             _httpClient = httpClient;
             Initialize();
         }
