@@ -117,8 +117,8 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             {
                 var key = seachItem.FirstOrDefault(p => template.Contains(p.Key));
                 serviceAddress = EHServiceUtil.GetServiceAddressSetting(key.Value);
-                // The flag passed is true only for the identity and renderer services.
-                servicePort = EHServiceUtil.GetServicePortSetting(key.Value, key.Value == serviceEnum.Identity || key.Value == serviceEnum.Render);
+                // The flag passed is true only for the identity, renderer and queue services.
+                servicePort = EHServiceUtil.GetServicePortSetting(key.Value, key.Value == serviceEnum.Identity || key.Value == serviceEnum.Render || key.Value == serviceEnum.Queue);
             }
             return (serviceAddress, servicePort);
         }
