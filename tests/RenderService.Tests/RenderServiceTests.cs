@@ -156,6 +156,17 @@ public class RenderServiceTests : IClassFixture<RenderServiceFactory>
     }
 
     [Fact]
+    public async Task Patch_sent_as_application_json_changes_the_job()
+    {
+        await Http.WaitReady(client);
+        var id = await Http.Submit(client, "patch-json");
+
+        using var r = await client.PatchAsync(Http.Base + "jobs/" + id, Http.Json("""[{"op":"replace","path":"/jobName","value":"renamed"}]"""));
+        await Http.Read(r, HttpStatusCode.NoContent);
+        Assert.Equal("renamed", (await Http.Get(client, "jobs/" + id)).GetProperty("jobName").GetString());
+    }
+
+    [Fact]
     public async Task Delete_removes_the_job()
     {
         await Http.WaitReady(client);

@@ -125,7 +125,8 @@ namespace CYLAREX.EDIUS.Hub.RenderService
 
         /// <summary>
         /// The JSON-patch input formatter of Microsoft.AspNetCore.Mvc.NewtonsoftJson alone, so every
-        /// other body stays with System.Text.Json.
+        /// other body stays with System.Text.Json. It reads only JSON-patch documents, for both media
+        /// types the PATCH actions consume ("application/json-patch+json", "application/json").
         /// </summary>
         static NewtonsoftJsonPatchInputFormatter GetJsonPatchInputFormatter()
         {
@@ -135,12 +136,14 @@ namespace CYLAREX.EDIUS.Hub.RenderService
                 .AddNewtonsoftJson()
                 .Services.BuildServiceProvider();
 
-            return builder
+            var formatter = builder
                 .GetRequiredService<IOptions<MvcOptions>>()
                 .Value
                 .InputFormatters
                 .OfType<NewtonsoftJsonPatchInputFormatter>()
                 .First();
+            formatter.SupportedMediaTypes.Add("application/json");
+            return formatter;
         }
     }
 }
