@@ -54,6 +54,8 @@ namespace JobMonitorExeWithHTML
                 this.SetBinding(MainWindow.TopProperty, new Binding("MainWindowTop") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.OneWayToSource, Source = MWVM });
             };
             DataContext = MWVM;
+            // The monitor page's completed navigation starts the local listener (MainWindowVMInit).
+            webView.NavigationCompleted += (s, e) => MWVM.NaviCompleted.Execute(e);
             // notify must exist before ToastInit, which binds its ShowBalloonTip. prop takes ports
             // from MWVM.
             this.notify = new EHTaskIcon();
