@@ -45,6 +45,11 @@ namespace EHServiceUtility
             tokenEndpoint = identityBaseUrl.TrimEnd('/') + "/connect/token";
             this.scope = scope;
             (ClientId, ClientSecret) = ReadClientSettings(isServiceProgram);
+            // grant client_credentials_with_userauth は Negotiate で利用者を認証するので、token の要求は現在の利用者の資格情報を送る
+            if (!isServiceProgram && innerHandler is HttpClientHandler userAuthHandler)
+            {
+                userAuthHandler.UseDefaultCredentials = true;
+            }
         }
 
         /// <summary>
