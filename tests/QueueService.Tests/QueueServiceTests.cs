@@ -8,6 +8,7 @@ using CYLAREX.EDIUS.Hub.Models;
 using CYLAREX.EDIUS.Hub.QueueService;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 
 namespace QueueService.Tests;
 
@@ -289,5 +290,29 @@ public class QueueServiceTests(QueueServiceFactory factory) : IClassFixture<Queu
         finally { factory.Clock.Offset = TimeSpan.Zero; }
 
         Assert.Equal(QueueJobState.Finished, (await Read<QueueJob>(await client.GetAsync($"{Base}/finish/jobs/{job.id}"))).state);
+    }
+    [Fact]
+    public async Task Start_leaves_waiting_jobs_requeues_running_ones_and_ends_stuck_cancels()
+    {
+        var client = await NewQueue("restart");
+        var waiting = await NewJob(client, "restart", "a.mxf");
+        await NewJob(client, "restart", "b.mxf");
+        await NewJob(client, "restart", "c.mxf");
+        var running = Assert.Single(await Read<List<QueueJob>>(await Request(client, "restart", "engine-1")));
+        var cancelling = Assert.Single(await Read<List<QueueJob>>(await Request(client, "restart", "engine-2")));
+        Assert.Equal(HttpStatusCode.OK, (await client.PostAsync($"{Base}/restart/jobs/{cancelling.id}", Body("""{"state":"Cancelling"}"""))).StatusCode);
+
+        // the step the start runs after the queues are imported (QueueServiceMaintenanceTask)
+        using (var scope = factory.Services.CreateScope())
+        {
+            var sp = scope.ServiceProvider;
+            await new ArrangeRemainingJobTask(sp.GetRequiredService<ILogger<QueueServiceMaintenanceTask>>(), sp.GetRequiredService<IQueueService>(),
+                sp.GetRequiredService<IQueueJobService>(), sp.GetRequiredService<IJobArrangeService>()).Execute(CancellationToken.None);
+        }
+
+        async Task<QueueJobState> State(string id) => (await Read<QueueJob>(await client.GetAsync($"{Base}/restart/jobs/{id}"))).state;
+        Assert.Equal(QueueJobState.Waiting, await State(waiting.id));
+        Assert.Equal(QueueJobState.Waiting, await State(running.id));
+        Assert.Equal(QueueJobState.Cancelled, await State(cancelling.id));
     }
 }

@@ -66,7 +66,8 @@ namespace CYLAREX.EDIUS.Hub.QueueService
         }
 
         /// <summary>
-        /// Matches jobs whose state equals pending or running; the outer And holds this single Or
+        /// Matches jobs whose state equals pending (Cancelling) or running (InProgress); a Waiting job
+        /// is not stuck and may not be reverted to Waiting. The outer And holds this single Or
         /// group.
         /// </summary>
         private Operation GetRenderingJobsQuery()
@@ -83,7 +84,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                         {
                             new Condition{ ope = Operator.Eq,
                                 name = nameof(QueueJob.state),
-                                value = ((QueueJobState)QueueJobState.Waiting).ObjectToJsonElement() },
+                                value = ((QueueJobState)QueueJobState.Cancelling).ObjectToJsonElement() },
                             new Condition { ope = Operator.Eq,
                                 name = nameof(QueueJob.state),
                                 value = ((QueueJobState)QueueJobState.InProgress).ObjectToJsonElement() },
