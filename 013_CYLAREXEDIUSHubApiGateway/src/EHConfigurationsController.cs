@@ -207,11 +207,11 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         {
             JObject jo1 = new JObject();
 
-            // Render and Identity are the only services whose Https endpoint is rewritten; every
+            // Render, Identity and Queue (https only) get their Https endpoint rewritten; every
             // other service gets its Http endpoint changed. The restart only runs when the
             // settings file exists and its port was rewritten; otherwise the response is an empty
             // JSON object.
-            if (SetServicePortSetting(service, port.port, service == serviceEnum.Render || service == serviceEnum.Identity))
+            if (SetServicePortSetting(service, port.port, service == serviceEnum.Render || service == serviceEnum.Identity || service == serviceEnum.Queue))
             {
                 var serviceNames = new Dictionary<serviceEnum, string>()
                 {
