@@ -496,18 +496,23 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// The client ids of the web page's assets: each asset-store id with the id of its item in
-        /// the current list, 0 when the list does not hold it.
+        /// The client ids of the web page's assets: each asset-store id with the id the asset gets
+        /// when it is registered in the current database (UploadRelatedFunction.GetAssetStoreUri),
+        /// 0 when it cannot be.
         /// </summary>
         private Task<Task<List<Tuple<string, ulong>>>> RegisteredTempMemoryDB(AssetIds module)
         {
-            var items = GD.PL.getArray();
-            return Task.FromResult(Task.Run(() =>
-                (module?.ids ?? new AssetId[0]).Select(a =>
+            var function = new UploadRelatedFunction();
+            return Task.FromResult(Task.Run(async () =>
+            {
+                var list = new List<Tuple<string, ulong>>();
+                foreach (var a in module?.ids ?? new AssetId[0])
                 {
-                    var item = items.FirstOrDefault(p => p.AssetId == a.id && p.Guid != null);
-                    return new Tuple<string, ulong>(a.id, item == null ? 0uL : item.Guid.id);
-                }).ToList()));
+                    var (id, assetId) = await function.GetAssetStoreUri(a);
+                    list.Add(new Tuple<string, ulong>(id, assetId));
+                }
+                return list;
+            }));
         }
 
         private void SetSpecifiedAsset(CancellationToken ct)
