@@ -11,8 +11,9 @@ namespace Days.Tools
     /// <summary>
     /// Dynamic JSON of the settings and plug-in strings: Parse gives an object whose members are
     /// the JSON properties (obj.ID, obj["items"]), IsDefined tells whether a property is there,
-    /// members can be set, and ToString gives the JSON text back. Strings come back as string,
-    /// numbers as double, true/false as bool, arrays as object[], objects as Json.
+    /// members can be set, Delete removes one, and ToString gives the JSON text back. Strings
+    /// come back as string, numbers as double, true/false as bool, arrays as object[], objects as
+    /// Json.
     /// </summary>
     public class Json : DynamicObject
     {
@@ -44,6 +45,11 @@ namespace Days.Tools
         public bool IsDefined(string name)
         {
             return node.ContainsKey(name);
+        }
+
+        public void Delete(string name)
+        {
+            node.Remove(name);
         }
 
         public object this[string name]
