@@ -19,8 +19,8 @@ namespace Days.QueuedCommand
 
         /// <summary>
         /// This is async void, so callers cannot await it or observe failures, and every exception
-        /// is swallowed here. It acts only once SetMainWindow has run and the folder tab shows a
-        /// folder node.
+        /// is swallowed here. It acts only once SetMainWindow has run and the folder side bar shows
+        /// a folder node.
         /// </summary>
         public static async void CreatedAsset_ForFolder_ClearCheckMark(string uri)
         {
@@ -29,7 +29,7 @@ namespace Days.QueuedCommand
             {
                 Days.LrdGlobalDataName.LrdGlobalData GD = Days.LrdGlobalDataName.LrdGlobalData.GetInstance();
                 if (main != null
-                    && (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode] == LrdViewTabMode.import
+                    && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] == LrdCurrentSideBar.FileSystem
                     && GD[LrdGlobalConst.SelectedNode] is JalveRio.FolderTreeViewModel.TreeNode node)
                 {
                     string currentNode = node.thisNode.GetURI();
