@@ -181,6 +181,20 @@ namespace Days.ClientApplication
             UIUpdateHandler update = main.UpdateLibrary_CopyRegister2;
             UIEndHander update2 = import ? main.UpdateLibrary_CopyRegister_ForImportBar2 : null;
             UIEndHander end = import ? main.ProgressbarImport : main.ProgressbarEnd;
+            if (import)
+            {
+                // The import bar shows the progress of a device the bind list holds, once
+                // ProgressbarStart has marked its entry (Item1) as started.
+                var data = LrdGlobalData.GetInstance();
+                if (data[LrdGlobalConst.kGD_SystemBindList] is not List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>> bind)
+                    data[LrdGlobalConst.kGD_SystemBindList] = bind = new List<KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>>();
+                lock (bind)
+                {
+                    if (!bind.Any(p => p.Key == node.Path))
+                        bind.Add(new KeyValuePair<string, Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>>(node.Path,
+                            new Tuple<bool, int, string, object, shared_ref<ILrdContentDB>>(false, 0, null, null, null)));
+                }
+            }
             switch (operation)
             {
                 case LrddbRegisterAndCopyStringUseCommand copy:
