@@ -417,21 +417,22 @@ namespace Days.ClientApplication
 				//	インポート：終了
 				case LrdBallonMessage.FinishImport:
 				{
-					// obj must be exactly Tuple<String,UInt64,UInt64>, holding (path, failed
-					// count, total count); any other type leaves inputPara null.
+					// obj must be exactly Tuple<String,UInt64,UInt64>, holding (path, success
+					// count, total count) as the import commands send it; any other type leaves
+					// inputPara null.
 					Tuple<String,UInt64,UInt64> inputPara = obj as Tuple<String,UInt64,UInt64>;
 					string targetPath = String.Empty;
 					if ( !String.IsNullOrEmpty( inputPara.Item1 ) ) targetPath = Resources.RES_strDrive + " : " + inputPara.Item1 + Environment.NewLine;
-					if (inputPara.Item2 == 0)
+					UInt64 failed = inputPara.Item3 - inputPara.Item2;
+					if (failed == 0)
 					{
 						strMes = targetPath + Resources.RES_strImportEnd + Environment.NewLine + (inputPara.Item3).ToString() + " " + Resources.RES_strImportEnd2;
 					}
 					else
 					{
-						// Successes are total minus failed, so 10 files with 2 failures shows 8
-						// imported and 2 errors. Item2 must not exceed Item3, or the unsigned
-						// subtraction wraps in an unchecked context.
-						strMes = targetPath + Resources.RES_strImportError + Environment.NewLine + Resources.RES_strTotalNumberofFileHead + (inputPara.Item3 - inputPara.Item2).ToString() + " " + Resources.RES_strImportEnd2 + Environment.NewLine + Resources.RES_strImportErrorHead + inputPara.Item2.ToString() + " " + Resources.RES_strImportError;
+						// Failures are total minus successes, so 10 files with 8 successes shows 8
+						// imported and 2 errors.
+						strMes = targetPath + Resources.RES_strImportError + Environment.NewLine + Resources.RES_strTotalNumberofFileHead + inputPara.Item2.ToString() + " " + Resources.RES_strImportEnd2 + Environment.NewLine + Resources.RES_strImportErrorHead + failed.ToString() + " " + Resources.RES_strImportError;
 					}
 					break;
 				}
