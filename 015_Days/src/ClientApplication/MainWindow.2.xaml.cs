@@ -621,7 +621,7 @@ namespace Days.ClientApplication
 
                     var _image = _mouseDownItem as Image;
                     DragAdorner drag = null;
-                    if (_image != null)
+                    if (_image?.Source != null)
                     {
                         //set drag item.
                         drag = new ImageDragAdorner(_image.Source);

@@ -689,7 +689,7 @@ namespace Days.ClientApplication
         {
             var item = GetCommandTargetImageFile(sender, e).Item2;
             if (item == null || string.IsNullOrEmpty(item.FilePath)) return;
-            new LrdMenuCommand().OpenExplorer(System.IO.Path.GetDirectoryName(item.FilePath));
+            new LrdMenuCommand().OpenExplorer(DaysCore.ConvertFilePathToURI(System.IO.Path.GetDirectoryName(item.FilePath)));
         }
 
         private void GPX_reader_Command(object sender, ExecutedRoutedEventArgs e)
