@@ -24,6 +24,10 @@ namespace Days.ClientApplication
         public TagPage()
         {
             InitializeComponent();
+            // A click on the selected row starts its rename; the row's text box losing focus
+            // commits it.
+            TagList.MouseLeftButtonUp += (o, e) => e.Handled = MouseButtonUp(e);
+            TagList.AddHandler(LostFocusEvent, new RoutedEventHandler((o, e) => LostFocusEvents(e.OriginalSource, e)));
             TagList.Items.Clear();
             CategoryName.Items.Clear();
             try
@@ -215,9 +219,40 @@ namespace Days.ClientApplication
         private void TagList_SelectedChange(object sender, RoutedEventArgs e)
         {
         }
+        /// <summary>
+        /// Lists the chosen category's tags as rows "name [count]"; the plain tags entry (the last
+        /// one) lists the tags without a category. Each row holds its own copy of the tag id.
+        /// </summary>
         private void TagCateSettng_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-
+            Tag_unloaded(sender, e);
+            TagList.Items.Clear();
+            if (CategoryName.SelectedIndex < 0)
+                return;
+            try
+            {
+                string category = CategoryName.SelectedIndex == TagIndex ? "" : GD.DB.GetTagCategoryNames()[CategoryName.SelectedIndex];
+                using (var creator = GD.DB.GetTagCriteriaCreator())
+                using (var cri = creator.Name(category))
+                using (var ids = GD.DB.GetTagIDs(cri))
+                using (var assetCreator = GD.DB.GetAssetCriteriaCreator())
+                {
+                    foreach (GarsavelTagID tid in ids)
+                    {
+                        using (var tag = GD.DB.GetTag(tid))
+                        using (var assetCri = assetCreator.TagID(tid))
+                        {
+                            var row = new LrdEditBox { Tag = new GarsavelTagID(tid.id), AlbumName = tag.GetValue(), NumberOfAsset = GD.DB.GetCountOfAsset(assetCri) };
+                            row.Value = row.AlbumName + " [" + row.NumberOfAsset.ToString() + "]";
+                            TagList.Items.Add(row);
+                        }
+                    }
+                }
+            }
+            catch (ILrdCoreException)
+            {
+                return;
+            }
         }
     }
 
