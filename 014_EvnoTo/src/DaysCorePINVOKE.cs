@@ -1979,6 +1979,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_SetGpxCoordinate")]
   public static extern void ILrdAsset_SetGpxCoordinate(HandleRef jarg1, double jarg2, double jarg3);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdAsset_DeleteGpxLocation")]
+  public static extern void ILrdAsset_DeleteGpxLocation(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdBGMClip_GetAssetID")]
   public static extern IntPtr ILrdBGMClip_GetAssetID(HandleRef jarg1);
 

@@ -88,4 +88,8 @@ public class ILrdAsset : IDisposable {
     DaysCorePINVOKE.ILrdAsset_SetGpxCoordinate(swigCPtr, latitude, longitude);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
+  public virtual void DeleteGpxLocation() {
+    DaysCorePINVOKE.ILrdAsset_DeleteGpxLocation(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
 }

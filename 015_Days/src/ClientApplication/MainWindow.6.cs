@@ -700,7 +700,10 @@ namespace Days.ClientApplication
             window.ShowDialogWindow(null);
         }
 
-        /// <summary>Unlinks the selected items from the GPX logs read for them (the "GPX" tags GPX read creates).</summary>
+        /// <summary>
+        /// Unlinks the selected items from the GPX logs read for them (the "GPX" tags GPX read
+        /// creates) and clears the coordinates GPX read set on their assets.
+        /// </summary>
         private void GPX_delete_Command(object sender, ExecutedRoutedEventArgs e)
         {
             var files = GetSelectedImageFiles();
@@ -717,7 +720,11 @@ namespace Days.ClientApplication
                     }
                 }
             }
-            foreach (var item in files) item.UpdateUI = true;
+            foreach (var item in files)
+            {
+                using (var asset = item.GetAsset()) asset?.DeleteGpxLocation();
+                item.UpdateUI = true;
+            }
             LrdCreateMessagebox.createMessagebox(LrdCreateMessage.GPXDataDelete);
         }
 
