@@ -321,12 +321,20 @@ namespace Days.ClientApplication
 
         /// <summary>
         /// Opens the preview page for the preview item (the view model's, which is the preview
-        /// pane's DataContext): video and audio in the player page; others leave the pane empty.
+        /// pane's DataContext): video and audio in the player page, a still in the still page;
+        /// others leave the pane empty.
         /// </summary>
         private void UpdatePreview()
         {
             UpdateFullScreenPreview();
             var item = MWVM.GetPreviewImage();
+            if (item?.mediaType == MediaType.STILL_IMAGE)
+            {
+                if (PreviewPane.Content is not LrdPreviewForStill still)
+                    PreviewPane.Content = still = new LrdPreviewForStill();
+                still.DataContext = item;
+                return;
+            }
             if (item == null || (item.mediaType != MediaType.VIDEO && item.mediaType != MediaType.AUDIO))
             {
                 PreviewPane.Content = null;
@@ -353,7 +361,14 @@ namespace Days.ClientApplication
             if (FullScreenWindow == null) return;
             var item = MWVM.GetPreviewImage();
             var frame = FullScreenWindow.FullScreenFrame;
-            if (item == null || (item.mediaType != MediaType.VIDEO && item.mediaType != MediaType.AUDIO))
+            if (item?.mediaType == MediaType.STILL_IMAGE)
+            {
+                if (frame.Content is LrdPreviewForStill still)
+                    still.DataContext = item;
+                else
+                    frame.Content = new LrdPreviewForStill() { DataContext = item };
+            }
+            else if (item == null || (item.mediaType != MediaType.VIDEO && item.mediaType != MediaType.AUDIO))
                 frame.Content = null;
             else if (frame.Content is LrdPreviewForVideo page)
                 page.DataContext = item;
@@ -368,11 +383,13 @@ namespace Days.ClientApplication
             MWVM.IsOpenFullScreen.Value = true;
         }
 
+        /// <summary>
+        /// The items go to the full-screen behaviour through MWVM.FullScreeenImages (bound to its
+        /// ImageFiles), which its window's close clears again.
+        /// </summary>
         private void DisplayFullScreenPreview(List<ImageFile> files)
         {
-            var behavior = Microsoft.Xaml.Behaviors.Interaction.GetBehaviors(this).OfType<OpenFullScreenBehavior>().FirstOrDefault();
-            behavior?.SetValue(OpenFullScreenBehavior.ImageFilesProperty,
-                files.Where(p => p.Guid != null).Select(p => p.Guid.id).ToList());
+            MWVM.FullScreeenImages.Value = files.Where(p => p.Guid != null).Select(p => p.Guid.id).ToList();
             MWVM.IsOpenFullScreen.Value = true;
         }
 
