@@ -21,7 +21,8 @@ namespace Days.LrdImageItem
     /// editItem; a clip's volume-setting entry has only those), a file the web page names
     /// (AssetId and FilePath, with the core's media object in media) or nothing (an empty
     /// placeholder, MediaType.Null). checkItem, bCheckItem, HasAlbum, AlreadyImport, Offline,
-    /// UpdateUI and the timeline header's counts are state the client sets.
+    /// UpdateUI and the timeline header's counts are state the client sets; an asset's Offline is
+    /// first read with the rest (its file is missing).
     /// </summary>
     public class ImageFile : INotifyPropertyChanged, IDisposable
     {
@@ -196,6 +197,16 @@ namespace Days.LrdImageItem
         public ulong FileSizeDetail { get; private set; }
 
         public Size sFrameSize { get; private set; }
+
+        /// <summary>
+        /// The asset's comment.
+        /// </summary>
+        public string Comment { get; private set; } = string.Empty;
+
+        /// <summary>
+        /// True when the asset has a GPS location.
+        /// </summary>
+        public bool HaveGpsLocation { get; private set; }
 
         /// <summary>
         /// The duration as a time code string, drop frame or not as the view settings say.
@@ -508,6 +519,10 @@ namespace Days.LrdImageItem
                 FileName = reader.GetName() ?? string.Empty;
                 string uri = reader.GetURI();
                 FilePath = string.IsNullOrEmpty(uri) ? string.Empty : DaysCore.ConvertURIToFilePath(uri);
+                // Offline as the offline-restore search tells it: a path whose file is not there.
+                _offline = !string.IsNullOrEmpty(FilePath) && !File.Exists(FilePath);
+                Comment = reader.GetComment() ?? string.Empty;
+                HaveGpsLocation = reader.HaveGpsLocation();
                 Ext = reader.GetExtension() ?? string.Empty;
                 FileSizeDetail = reader.GetDataSize();
                 using (ILrdAssetTime shoot = reader.GetShootDate())
