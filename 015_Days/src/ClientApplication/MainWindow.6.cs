@@ -412,12 +412,26 @@ namespace Days.ClientApplication
             if (item != null) SetSelectionItem(item, true);
         }
 
+        /// <summary>
+        /// The property pane's page is loaded at start as the asset-browser page is: the WebView2 is
+        /// set up first (a Source set before would start it in another environment), then NaviUri,
+        /// which its Source binds, goes to the page's property view.
+        /// </summary>
+        private async void PropertyView_Loaded(object sender, RoutedEventArgs e)
+        {
+            propertyView.Loaded -= PropertyView_Loaded;
+            await EHWebWindow.InitWeb(propertyView, "View");
+            MWVM.NaviUri.Value = $"{MWVM.BaseHost}{MWVM.BaseUrl}assetbrowser/#/?{MWVM.queryParamsBase}&type=prop";
+        }
+
         internal void ClickedThumbnailProp(object sender, SelectionChangedEventArgs e)
         {
             var items = GetCurrentSelectionItems()?.OfType<ImageFile>().ToArray();
-            // No selection is sent as null (the handler then only forgets the ids it sent).
+            // No selection is sent as null (the handler then only forgets the ids it sent). An item
+            // of the native views has no AssetId: it goes by its asset's id, as the player control's
+            // marker id does (LrdPreviewForVideo).
             selectAssetItem[] selected = items == null || items.Length == 0 ? null
-                : items.Select(p => new selectAssetItem() { id = p.AssetId, path = p.FilePath }).ToArray();
+                : items.Select(p => new selectAssetItem() { id = p.AssetId ?? p.Guid?.id.ToString(), path = p.FilePath }).ToArray();
             NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetPropertyID.ToString(), selected);
             MWVM.twvm.Value?.SetCurrentSelectedItems(items?.Where(p => p.Guid != null).Select(p => p.Guid.id).ToArray());
         }
