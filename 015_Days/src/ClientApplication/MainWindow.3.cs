@@ -427,7 +427,7 @@ namespace Days.ClientApplication
                     jobPage = new LrdThumbnailWebView();
                     uPage = jobPage;
                     jobPage.vm.mode = LrdViewTabMode.jobmonitor;
-                    jobPage.vm.NaviUri.Value = new Uri($"{MWVM.BaseHost}{MWVM.BaseUrl}/GVJobMonitorWeb/#/?{MWVM.queryParamsBase}");
+                    jobPage.vm.NaviUri.Value = new Uri($"{MWVM.BaseHost}{MWVM.BaseUrl}GVJobMonitorWeb/#/?{MWVM.queryParamsBase}");
                 }
                 else
                 {

@@ -331,7 +331,7 @@ namespace Days.ClientApplication
                         // Reloads the browser with removeProp=true and points the navigation uri
                         // at the property page type.
                         string url = $"{MWVM.BaseHost}{MWVM.BaseUrl}assetbrowser/#/?{MWVM.queryParamsBase}&removeProp=true&thumbnailView={viewModeFragment}";
-                        string jobUrl = MWVM.BaseHost+MWVM.BaseUrl + "/GVJobMonitorWeb/#/?" + MWVM.queryParamsBase;
+                        string jobUrl = MWVM.BaseHost+MWVM.BaseUrl + "GVJobMonitorWeb/#/?" + MWVM.queryParamsBase;
 
                         webPage?.navitation( url );
                         jobPage?.navitation( jobUrl );
