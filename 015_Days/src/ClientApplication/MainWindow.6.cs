@@ -321,12 +321,20 @@ namespace Days.ClientApplication
 
         /// <summary>
         /// Opens the preview page for the preview item (the view model's, which is the preview
-        /// pane's DataContext): video and audio in the player page; others leave the pane empty.
+        /// pane's DataContext): video and audio in the player page, a still in the still page;
+        /// others leave the pane empty.
         /// </summary>
         private void UpdatePreview()
         {
             UpdateFullScreenPreview();
             var item = MWVM.GetPreviewImage();
+            if (item?.mediaType == MediaType.STILL_IMAGE)
+            {
+                if (PreviewPane.Content is not LrdPreviewForStill still)
+                    PreviewPane.Content = still = new LrdPreviewForStill();
+                still.DataContext = item;
+                return;
+            }
             if (item == null || (item.mediaType != MediaType.VIDEO && item.mediaType != MediaType.AUDIO))
             {
                 PreviewPane.Content = null;
@@ -353,7 +361,14 @@ namespace Days.ClientApplication
             if (FullScreenWindow == null) return;
             var item = MWVM.GetPreviewImage();
             var frame = FullScreenWindow.FullScreenFrame;
-            if (item == null || (item.mediaType != MediaType.VIDEO && item.mediaType != MediaType.AUDIO))
+            if (item?.mediaType == MediaType.STILL_IMAGE)
+            {
+                if (frame.Content is LrdPreviewForStill still)
+                    still.DataContext = item;
+                else
+                    frame.Content = new LrdPreviewForStill() { DataContext = item };
+            }
+            else if (item == null || (item.mediaType != MediaType.VIDEO && item.mediaType != MediaType.AUDIO))
                 frame.Content = null;
             else if (frame.Content is LrdPreviewForVideo page)
                 page.DataContext = item;
@@ -368,11 +383,13 @@ namespace Days.ClientApplication
             MWVM.IsOpenFullScreen.Value = true;
         }
 
+        /// <summary>
+        /// The items go to the full-screen behaviour through MWVM.FullScreeenImages (bound to its
+        /// ImageFiles), which its window's close clears again.
+        /// </summary>
         private void DisplayFullScreenPreview(List<ImageFile> files)
         {
-            var behavior = Microsoft.Xaml.Behaviors.Interaction.GetBehaviors(this).OfType<OpenFullScreenBehavior>().FirstOrDefault();
-            behavior?.SetValue(OpenFullScreenBehavior.ImageFilesProperty,
-                files.Where(p => p.Guid != null).Select(p => p.Guid.id).ToList());
+            MWVM.FullScreeenImages.Value = files.Where(p => p.Guid != null).Select(p => p.Guid.id).ToList();
             MWVM.IsOpenFullScreen.Value = true;
         }
 
@@ -395,12 +412,26 @@ namespace Days.ClientApplication
             if (item != null) SetSelectionItem(item, true);
         }
 
+        /// <summary>
+        /// The property pane's page is loaded at start as the asset-browser page is: the WebView2 is
+        /// set up first (a Source set before would start it in another environment), then NaviUri,
+        /// which its Source binds, goes to the page's property view.
+        /// </summary>
+        private async void PropertyView_Loaded(object sender, RoutedEventArgs e)
+        {
+            propertyView.Loaded -= PropertyView_Loaded;
+            await EHWebWindow.InitWeb(propertyView, "View");
+            MWVM.NaviUri.Value = $"{MWVM.BaseHost}{MWVM.BaseUrl}assetbrowser/#/?{MWVM.queryParamsBase}&type=prop";
+        }
+
         internal void ClickedThumbnailProp(object sender, SelectionChangedEventArgs e)
         {
             var items = GetCurrentSelectionItems()?.OfType<ImageFile>().ToArray();
-            // No selection is sent as null (the handler then only forgets the ids it sent).
+            // No selection is sent as null (the handler then only forgets the ids it sent). An item
+            // of the native views has no AssetId: it goes by its asset's id, as the player control's
+            // marker id does (LrdPreviewForVideo).
             selectAssetItem[] selected = items == null || items.Length == 0 ? null
-                : items.Select(p => new selectAssetItem() { id = p.AssetId, path = p.FilePath }).ToArray();
+                : items.Select(p => new selectAssetItem() { id = p.AssetId ?? p.Guid?.id.ToString(), path = p.FilePath }).ToArray();
             NotificationMessage.Instance.Send(NotifyMessageEnum.Notify_SetPropertyID.ToString(), selected);
             MWVM.twvm.Value?.SetCurrentSelectedItems(items?.Where(p => p.Guid != null).Select(p => p.Guid.id).ToArray());
         }
