@@ -494,7 +494,7 @@ namespace Days.ClientApplication
               this.main.ResetCommonAnchorItem();
               this.GD[ LrdGlobalConst.StartAssetID ]
                 = new StartAssetIDInfo( ifile.Guid.id, true, true );
-              main.UpdateViewMode( LrdViewMode.EventDay, true );
+              main.UpdateViewMode( LrdViewMode.EventDay, ifile.DTime );
               }
             }
             // Marked handled for any real day, even an empty one, so the ListBox does not change

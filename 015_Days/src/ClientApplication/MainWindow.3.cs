@@ -132,6 +132,19 @@ namespace Days.ClientApplication
             // Defaults to scrolling the view back to its first asset.
             UpdateViewMode(viewMode, true);
         }
+        /// <summary>The day a day view (EventDay) opens at: the one clicked in the calendar.</summary>
+        private DateTime eventDay = default(DateTime);
+
+        /// <summary>
+        /// The day view (EventDay) of a day clicked in the calendar: the timeline opened at that
+        /// day; a timeline already shown is opened anew at the new day.
+        /// </summary>
+        internal void UpdateViewMode(LrdViewMode viewMode, DateTime date)
+        {
+            eventDay = date;
+            if (uPage is LrdTimelineView) uPage = null;
+            UpdateViewMode(viewMode, true);
+        }
         internal void UpdateViewMode(LrdViewMode viewMode, bool bScrollToStartAsset)
         {
             // A missing tab mode in GD counts as Asset.
@@ -255,6 +268,19 @@ namespace Days.ClientApplication
                                 {
                                     x.HeaderTemplate = null;
                                 }
+                            }
+                            break;
+
+                        // タイムライン（日付）
+                        case nameof(LrdTimelineView):
+                            if (oldPage is LrdTimelineView oldTimeline)
+                            {
+                                oldTimeline.ThumbnailClicked -= this.ClickedThumbnailProp;
+                                oldTimeline.DoubleClick -= this.DoubleClickedImage;
+                                oldTimeline.KeyDownShowThumnail -= this.SetPreviewImage;
+                                oldTimeline.ListBox_DropItems_file -= this.DropItemFromOutSide;
+                                oldTimeline.LoadedThumbNailWindow -= this.ViewLoaded_QueryData;
+                                oldTimeline.ProcessingKeyEvent -= this.ProcessingKeyEvent;
                             }
                             break;
                         default:
@@ -414,6 +440,25 @@ namespace Days.ClientApplication
 
                             uPage = webPage;
                             lms.sendMessageService("SetLansadexMode", $"{thumbModeStr}");
+                        }
+
+                        break;
+
+                    // 日付（カレンダーで選んだ日）のタイムラインに切り替えられた場合
+                    case LrdViewMode.EventDay:
+                        if (tabMode == LrdViewTabMode.asset)
+                        {
+                            MWVM.CheckOrderParameter(MWVM.CheckOrderParameter(MWVM.Order), false);
+
+                            LrdTimelineView Page = new LrdTimelineView(eventDay);
+                            Page.ThumbnailClicked += this.ClickedThumbnailProp;
+                            Page.DoubleClick += this.DoubleClickedImage;
+                            Page.KeyDownShowThumnail += this.SetPreviewImage;
+                            Page.ListBox_DropItems_file += this.DropItemFromOutSide;
+                            Page.LoadedThumbNailWindow += this.ViewLoaded_QueryData;
+                            Page.ProcessingKeyEvent += this.ProcessingKeyEvent;
+                            uPage = Page;
+                            DisposePhotoList(Page.GetPhotoList());
                         }
 
                         break;

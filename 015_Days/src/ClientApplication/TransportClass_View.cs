@@ -403,10 +403,11 @@ namespace Days.ClientApplication
             {
                 Days.LrdConstant.LrdViewMode viewmode = (Days.LrdConstant.LrdViewMode)(int)GD[Days.LrdConstant.LrdGlobalConst.CurrentView];
                 if (viewmode == Days.LrdConstant.LrdViewMode.modeThumbnail ||
-                    viewmode == Days.LrdConstant.LrdViewMode.modeThumbnailDetail)
+                    viewmode == Days.LrdConstant.LrdViewMode.modeThumbnailDetail ||
+                    viewmode == Days.LrdConstant.LrdViewMode.EventDay)
                 {
-                    // Assets are fetched only in the thumbnail and detail view modes. The vector is
-                    // disposed once the refresh call returns.
+                    // Assets are fetched in the thumbnail, detail and day (timeline) view modes. The
+                    // vector is disposed once the refresh call returns.
                     using (ILrdAssetIDTimeVector? avec = ThumbnailViewGetAsset(cri, bTrash, bImportLog, ct, db))
                     {
                         if(ct.IsCancellationRequested) return;
