@@ -32,8 +32,14 @@ namespace Days.ClientApplication
             AssociatedObject.PreviewMouseLeftButtonDown -= Clicked;
         }
 
+        /// <summary>
+        /// A click on the control opens the dialog; DialogVisible is set back at once (the dialog is
+        /// modal), so the next click opens it again.
+        /// </summary>
         private void Clicked(object sender, EventArgs e)
         {
+            SetDialogVisible(this, true);
+            SetDialogVisible(this, false);
         }
 
         /// <summary>

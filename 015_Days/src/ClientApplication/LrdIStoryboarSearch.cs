@@ -32,11 +32,28 @@ namespace Days.ClientApplication
     }
 
 
-    public class StroyBoardSearchVm
+    public class StroyBoardSearchVm : ViewModelsBase
     {
         LrdGlobalData GD = LrdGlobalData.GetInstance();
         internal TaskFactory tf;
         internal LrdIStoryboarSearchlist shlist = new LrdIStoryboarSearchlist();
+        private DateTime _StartDate = new DateTime(DateTime.Today.Year - 34, 1, 1);
+        private DateTime _EndDate = DateTime.Today;
+
+        /// <summary>
+        /// Period of the search (the search pane's calendar dialog sets it); it starts as the
+        /// dialog's whole range, from January of its oldest year to today.
+        /// </summary>
+        public DateTime StartDate
+        {
+            get { return _StartDate; }
+            set { _StartDate = value; OnPropertyChanged("StartDate"); }
+        }
+        public DateTime EndDate
+        {
+            get { return _EndDate; }
+            set { _EndDate = value; OnPropertyChanged("EndDate"); }
+        }
         public class LrdIStoryboarSearchlist : ObservableCollection<LrdIStoryboarSearch>
         { }
         private CancellationTokenSource source_s = new CancellationTokenSource();

@@ -590,8 +590,8 @@ namespace Days.JalveRio
 		}
 
 		/// <summary>
-		/// Every read returns a new wrapper over the assigned command, so _SearchCommand must be
-		/// set before the command is used.
+		/// Every read returns a new wrapper over the assigned command, so a command assigned after
+		/// the search button bound it is still the one executed; until then it does nothing.
 		/// </summary>
 		public ICommand SearchCommand { get => new DelegateCommand
 		{
@@ -602,6 +602,6 @@ namespace Days.JalveRio
 			}
 		};
 		set => _SearchCommand = value; }
-		ICommand _SearchCommand = null;
+		ICommand _SearchCommand = new DelegateCommand();
 	}
 }
