@@ -674,6 +674,183 @@ namespace Days.ClientApplication
 		internal LrdSmartSearchControl_VM this[int index] => SearchBoxCollection.ElementAt(index);
 
 		/// <summary>
+		/// The categories a row offers, with their names: the conditions MakeCriteria turns into
+		/// criteria.
+		/// </summary>
+		private static List<Tuple<LrdConstant.LrdSmartCategory, string>> Categories()
+		{
+			return new List<Tuple<LrdConstant.LrdSmartCategory, string>>
+			{
+				Tuple.Create(LrdConstant.LrdSmartCategory.Text, global::Days.Properties.Resources.RES_strSearch),
+				Tuple.Create(LrdConstant.LrdSmartCategory.File, global::Days.Properties.Resources.RES_strFile),
+				Tuple.Create(LrdConstant.LrdSmartCategory.Comment, global::Days.Properties.Resources.RES_strComment),
+				Tuple.Create(LrdConstant.LrdSmartCategory.Date, global::Days.Properties.Resources.RES_strShootDate),
+				Tuple.Create(LrdConstant.LrdSmartCategory.Favorite, global::Days.Properties.Resources.RES_strMyfavorite),
+				Tuple.Create(LrdConstant.LrdSmartCategory.Type, global::Days.Properties.Resources.RES_v03_strType),
+				Tuple.Create(LrdConstant.LrdSmartCategory.Tag, global::Days.Properties.Resources.RES_strTags),
+			};
+		}
+
+		/// <summary>
+		/// Adds a row after vm (at the end when vm is null), starting with the first category no
+		/// other row has chosen; with every category chosen no row is added.
+		/// </summary>
+		internal void AddCondition(LrdSmartSearchControl_VM vm = null)
+		{
+			List<Tuple<LrdConstant.LrdSmartCategory, string>> items = Categories();
+			string init;
+			lock (LrdSmartSearchControl_VM.SelectedCategory)
+			{
+				List<int> used = LrdSmartSearchControl_VM.SelectedCategory.Values.ToList();
+				init = items.Where((p, i) => !used.Contains(i + 1)).Select(p => p.Item2).FirstOrDefault();
+			}
+			if (init == null)
+			{
+				return;
+			}
+			LrdSmartSearchControl_VM row = new LrdSmartSearchControl_VM(items, init);
+			row.SelectedItem = init;
+			int index = CurrentPostion(vm);
+			SearchBoxCollection.Insert((index < 0) ? SearchBoxCollection.Count : index + 1, row);
+		}
+
+		/// <summary>
+		/// Removes a row; the last one is replaced by a new empty row.
+		/// </summary>
+		internal void RemoveCondition(LrdSmartSearchControl_VM vm)
+		{
+			if (vm == null)
+			{
+				return;
+			}
+			lock (LrdSmartSearchControl_VM.SelectedCategory)
+			{
+				LrdSmartSearchControl_VM.SelectedCategory.Remove(vm);
+			}
+			SearchBoxCollection.Remove(vm);
+			if (SearchBoxCollection.Count == 0)
+			{
+				AddCondition();
+			}
+		}
+
+		/// <summary>
+		/// Shows the assets the rows' conditions find (all assets when no row holds one).
+		/// </summary>
+		internal void Search()
+		{
+			if (Main_VM == null)
+			{
+				return;
+			}
+			try
+			{
+				Main_VM.up.UpdateThumbnailView(MakeCriteria());
+			}
+			catch (ILrdCoreException)
+			{
+			}
+		}
+
+		/// <summary>
+		/// The conditions of all rows joined with And; null when no row holds a condition.
+		/// </summary>
+		internal ILrdAssetCriteria MakeCriteria()
+		{
+			using (ILrdAssetCriteriaCreator creator = LrdGlobalData.GetInstance().DB.GetAssetCriteriaCreator())
+			{
+				ILrdAssetCriteria result = null;
+				foreach (LrdSmartSearchControl_VM item in SearchBoxCollection)
+				{
+					ILrdAssetCriteria criteria = MakeCriteria(creator, item);
+					if (criteria == null)
+					{
+						continue;
+					}
+					if (result == null)
+					{
+						result = criteria;
+						continue;
+					}
+					using (ILrdAssetCriteria left = result)
+					using (criteria)
+					{
+						result = creator.And(left, criteria);
+					}
+				}
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// The condition of one row: its text, period, favourite level, asset types or tags; null
+		/// when the row holds none (an empty text, no tag chosen).
+		/// </summary>
+		private ILrdAssetCriteria MakeCriteria(ILrdAssetCriteriaCreator creator, LrdSmartSearchControl_VM item)
+		{
+			string text = item.SearchString;
+			switch (item.GetCurrentCategory())
+			{
+				case LrdConstant.LrdSmartCategory.Text:
+					return string.IsNullOrEmpty(text) ? null : creator.Search(text);
+				case LrdConstant.LrdSmartCategory.File:
+					return string.IsNullOrEmpty(text) ? null : creator.FileName(text);
+				case LrdConstant.LrdSmartCategory.Comment:
+					return string.IsNullOrEmpty(text) ? null : creator.Comment(text);
+				case LrdConstant.LrdSmartCategory.Date:
+					return creator.BetweenDate(item.StartDate.Year, item.StartDate.Month, item.StartDate.Day, item.EndDate.Year, item.EndDate.Month, item.EndDate.Day);
+				case LrdConstant.LrdSmartCategory.Favorite:
+					return creator.Favorite(item.FavoriteLevel, true);
+				case LrdConstant.LrdSmartCategory.Type:
+				{
+					// One bit per asset type, 1 << type (Movie 0x1, Still 0x2, Audio 0x4): the types
+					// chosen are joined with Or.
+					int assetType = GetSelectedAssetType();
+					ILrdAssetCriteria criteria = null;
+					foreach (LrdAssetType type in Enum.GetValues(typeof(LrdAssetType)))
+					{
+						if ((assetType & (1 << (int)type)) == 0)
+						{
+							continue;
+						}
+						ILrdAssetCriteria one = creator.AssetType(type);
+						if (criteria == null)
+						{
+							criteria = one;
+							continue;
+						}
+						using (ILrdAssetCriteria left = criteria)
+						using (one)
+						{
+							criteria = creator.Or(left, one);
+						}
+					}
+					return criteria;
+				}
+				case LrdConstant.LrdSmartCategory.Tag:
+				{
+					if (item.SelectedTagItems.Count == 0)
+					{
+						return null;
+					}
+					using (ILrdTagIDVector tagIDs = new ILrdTagIDVector())
+					{
+						foreach (TagClass tag in item.SelectedTagItems)
+						{
+							using (GarsavelTagID id = new GarsavelTagID(tag.TagID))
+							{
+								tagIDs.Add(id);
+							}
+						}
+						return creator.TagIDs(tagIDs, LrdArrayOperatorType.LrdArrayOperatorAnd);
+					}
+				}
+				default:
+					return null;
+			}
+		}
+
+		/// <summary>
 		/// Returns a bit mask of selected asset types from the first AssetType search box: tag 0
 		/// sets 0x2, tag 1 sets 0x1, tag 2 sets 0x4. With tags 0 and 2 selected the result is 0x6.
 		/// </summary>

@@ -50,6 +50,9 @@ namespace Days.ClientApplication
       // Keeps a typed copy so the event handlers can reach the view model without casting
       // DataContext.
       SSC.SSVM = ( e.NewValue as LrdSmartSearchControl_VM );
+
+      // The stars show the row's level; their ChangeEvent writes a new one back.
+      SSC.SearchFavorite.SetFavoriteLevel( SSC.SSVM.FavoriteLevel );
     }
     #endregion
 
@@ -64,8 +67,15 @@ namespace Days.ClientApplication
       this.InitializeComponent();
 
       // Read right after InitializeComponent, before any mSSVM is assigned, so this only holds a
-      // value set elsewhere in XAML.
+      // value set elsewhere in XAML; Smart_Loaded takes the list's view model from the enclosing
+      // ListBox.
       this.SSLBVM = this.DataContext as LrdSmartSearchListBox_VM;
+
+      this.SearchFavorite.ChangeEvent += () => {
+        if( this.SSVM != null ) {
+          this.SSVM.FavoriteLevel = this.SearchFavorite.GetFavLevel();
+        }
+      };
 
       string[] tag
         = { 
@@ -96,6 +106,7 @@ namespace Days.ClientApplication
       // loads.
       var itemlist = VirtualTreeTools.FindVisualParent<ListBox>( this );
       if( itemlist != null ) {
+        this.SSLBVM = itemlist.DataContext as LrdSmartSearchListBox_VM;
         itemlist.SelectedItem = this;
         this.SSVM.SelectedItem = this.SSVM.InitString;
         this.SearchText.Focus();
@@ -129,6 +140,31 @@ namespace Days.ClientApplication
           SSVM?.Calendar();
         }
 
+      }
+    }
+
+    // The row's buttons: add a condition after this row, remove this row.
+    private void NextConditionButton_Click( object sender, RoutedEventArgs e )
+    {
+      this.SSLBVM?.AddCondition( this.SSVM );
+    }
+
+    private void ClearButton_Click( object sender, RoutedEventArgs e )
+    {
+      this.SSLBVM?.RemoveCondition( this.SSVM );
+    }
+
+    // The tags (or types) chosen in the row's list, kept in its view model.
+    private void TagList_SelectionChanged( object sender, SelectionChangedEventArgs e )
+    {
+      if( this.SSVM == null ) {
+        return;
+      }
+      foreach( TagClass tag in e.RemovedItems ) {
+        this.SSVM.SelectedTagItems.Remove( tag );
+      }
+      foreach( TagClass tag in e.AddedItems ) {
+        this.SSVM.SelectedTagItems.Add( tag );
       }
     }
 
