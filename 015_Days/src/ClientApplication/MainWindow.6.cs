@@ -45,7 +45,7 @@ namespace Days.ClientApplication
         internal LrdFullScreenWindow FullScreenWindow = null;
         private ChangeListener changeListener = null;
         private LrdNotifyIcon notifyIcon = null;
-        private AnchorItem commonAnchorItem = null;
+        private AnchorItem commonAnchorItem = new AnchorItem();
 
         internal Dictionary<string, GridAnimationData> _dicGridAnimation = new Dictionary<string, GridAnimationData>();
         /// <summary>Width the search column opens to (distWidthOrig[4]) and the width it is going to.</summary>
@@ -212,7 +212,7 @@ namespace Days.ClientApplication
 
         internal AnchorItem GetCommonAnchorItem() => commonAnchorItem;
         internal void SetCommonAnchorItem(AnchorItem item) => commonAnchorItem = item;
-        internal void ResetCommonAnchorItem() => commonAnchorItem = null;
+        internal void ResetCommonAnchorItem() => commonAnchorItem = new AnchorItem();
 
         internal void SetNumberOfAsset(uint flag) => MWVM.up?.SetNumberOfAsset(flag);
 
