@@ -96,7 +96,7 @@ namespace Days.ClientApplication
 
         private void ShowSettingDialog(object sender, RoutedEventArgs e)
         {
-            PageType pageType = PageType.Non;
+            PageType pageType = PageType.Generic;
             // The settings page opens the tag-settings variant only while the folder sidebar item
             // is selected.
             if (GD[LrdGlobalConst.CurrentSideBarItem] != null)
