@@ -255,10 +255,14 @@ namespace Days.ClientApplication
       }
     }
 
+    /// <summary>
+    /// "Do not show again" and the page's hash are saved with the other settings.
+    /// </summary>
     private void information_Closing(object sender, CancelEventArgs e)
     {
       try
       {
+        _ = new LrdSerialize().SaveXml(true);
       }
       catch { }
     }

@@ -167,6 +167,26 @@ namespace Days.ClientApplication
                 computer.ContextMenu = Resources["folderCoumputer"] as ContextMenu;
         }
 
+        /// <summary>
+        /// The loaders stop (bClosing), and the layout the start reads back (window place, pane
+        /// widths, sort orders, zoom) is saved. The save is awaited on a pool thread, as LoadXml
+        /// reads at start, so it ends before the application exits.
+        /// </summary>
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            MWVM.bClosing = true;
+            if (GD[LrdGlobalConst.LayoutSetting] is LayoutSetting layout)
+            {
+                layout.Window_Position_x = MWVM.MainWindowLeft;
+                layout.Window_Position_y = MWVM.MainWindowTop;
+                layout.Window_Size_Width = MWVM.MainWindowWidth;
+                layout.Window_Size_Height = MWVM.MainWindowHeight;
+            }
+            LrdMainWindow_PreviewButton.SaveCurrentPaneWidths(this, false, true);
+            Task.Run(() => saveXML()).GetAwaiter().GetResult();
+            base.OnClosing(e);
+        }
+
         protected override void OnClosed(EventArgs e)
         {
             Dispose();

@@ -182,10 +182,10 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// This is async void, so callers cannot wait for the save and exceptions are not returned
-        /// to them. The sort and zoom values are stored in the layout settings before serializing.
+        /// The sort and zoom values are stored in the layout settings before serializing. The
+        /// window's closing waits for the save; the sort change does not.
         /// </summary>
-        private async void saveXML(bool isMsg = false)
+        private async Task saveXML(bool isMsg = false)
         {
             LayoutSetting lay = GD[LrdGlobalConst.LayoutSetting] as LayoutSetting;
             if (lay != null)
