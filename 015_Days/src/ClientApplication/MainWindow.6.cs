@@ -45,7 +45,7 @@ namespace Days.ClientApplication
         internal LrdFullScreenWindow FullScreenWindow = null;
         private ChangeListener changeListener = null;
         private LrdNotifyIcon notifyIcon = null;
-        private AnchorItem commonAnchorItem = null;
+        private AnchorItem commonAnchorItem = new AnchorItem();
 
         internal Dictionary<string, GridAnimationData> _dicGridAnimation = new Dictionary<string, GridAnimationData>();
         /// <summary>Width the search column opens to (distWidthOrig[4]) and the width it is going to.</summary>
@@ -167,6 +167,26 @@ namespace Days.ClientApplication
                 computer.ContextMenu = Resources["folderCoumputer"] as ContextMenu;
         }
 
+        /// <summary>
+        /// The loaders stop (bClosing), and the layout the start reads back (window place, pane
+        /// widths, sort orders, zoom) is saved. The save is awaited on a pool thread, as LoadXml
+        /// reads at start, so it ends before the application exits.
+        /// </summary>
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            MWVM.bClosing = true;
+            if (GD[LrdGlobalConst.LayoutSetting] is LayoutSetting layout)
+            {
+                layout.Window_Position_x = MWVM.MainWindowLeft;
+                layout.Window_Position_y = MWVM.MainWindowTop;
+                layout.Window_Size_Width = MWVM.MainWindowWidth;
+                layout.Window_Size_Height = MWVM.MainWindowHeight;
+            }
+            LrdMainWindow_PreviewButton.SaveCurrentPaneWidths(this, false, true);
+            Task.Run(() => saveXML()).GetAwaiter().GetResult();
+            base.OnClosing(e);
+        }
+
         protected override void OnClosed(EventArgs e)
         {
             Dispose();
@@ -212,7 +232,7 @@ namespace Days.ClientApplication
 
         internal AnchorItem GetCommonAnchorItem() => commonAnchorItem;
         internal void SetCommonAnchorItem(AnchorItem item) => commonAnchorItem = item;
-        internal void ResetCommonAnchorItem() => commonAnchorItem = null;
+        internal void ResetCommonAnchorItem() => commonAnchorItem = new AnchorItem();
 
         internal void SetNumberOfAsset(uint flag) => MWVM.up?.SetNumberOfAsset(flag);
 
