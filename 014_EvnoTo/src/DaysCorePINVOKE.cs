@@ -5324,6 +5324,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchExecutor_Cancel")]
   public static extern void ILrdDuplicateSearchExecutor_Cancel(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdDuplicateSearchExecutor_Execute")]
+  public static extern void ILrdDuplicateSearchExecutor_Execute(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_delete_ILrdDuplicateSearchExecutor")]
   public static extern void delete_ILrdDuplicateSearchExecutor(HandleRef jarg1);
 

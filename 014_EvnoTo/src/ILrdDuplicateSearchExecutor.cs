@@ -61,6 +61,11 @@ public class ILrdDuplicateSearchExecutor : IDisposable {
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
 
+  public virtual void Execute() {
+    DaysCorePINVOKE.ILrdDuplicateSearchExecutor_Execute(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+  }
+
   public enum SearchType {
     Match,
     Library
