@@ -68,6 +68,14 @@ namespace Days.ClientApplication
                     button = MessageBoxButton.YesNo;
                     break;
 
+                case LrdCreateMessage.TrashCleanCommandConfirm:
+                    caption = Properties.Resources.RES_v03_strConfirm;
+                    title = Properties.Resources.RES_v03_strTrashBoxClean;
+                    desc = Properties.Resources.RES_v03_strTrashBoxCleanDesc + Environment.NewLine + Properties.Resources.RES_v03_strTrashBoxCleanDesc2;
+                    icon = System.Drawing.SystemIcons.Question;
+                    button = MessageBoxButton.YesNo;
+                    break;
+
                 case LrdCreateMessage.EjectError:
                     caption = Properties.Resources.RES_strError;
                     title = Properties.Resources.RES_v03_strEjectFail;

@@ -303,9 +303,12 @@ namespace Days.ClientApplication
             }
             else
             {
-                // The filter the view's own load uses: removed assets in the trash, else normal ones.
+                // The filter the view's own load uses: removed assets in the trash, all in an import
+                // log, else normal ones.
                 using (ILrdAssetCriteria? cri = MWVM.AssetCriteria)
-                    count = db.GetCountOfAsset(cri, side == LrdCurrentSideBar.Trash ? ILrdContentDB.AssetStateFilter.Removed : ILrdContentDB.AssetStateFilter.Normal);
+                    count = db.GetCountOfAsset(cri, side == LrdCurrentSideBar.Trash ? ILrdContentDB.AssetStateFilter.Removed
+                                                  : side == LrdCurrentSideBar.ImportLog ? ILrdContentDB.AssetStateFilter.All
+                                                  : ILrdContentDB.AssetStateFilter.Normal);
             }
 
             MWVM.TotalCount = count;
@@ -348,7 +351,9 @@ namespace Days.ClientApplication
                 if (CurrentViewCriteria != null) CurrentViewCriteria.Dispose();
                 if (myArgs.Item1 != null) CurrentViewCriteria = shared_ref<ILrdAssetCriteria>.make_shared(myArgs.Item1.CreateCopy());
                 bool bNotifyFlag = true;
-                MakeAssetView(myArgs.Item1, ct, myArgs.Item2, true, bNotifyFlag);
+                // The trash lists removed assets, the import log all of its assets.
+                var side = GD[LrdGlobalConst.CurrentSideBarItem] as LrdCurrentSideBar?;
+                MakeAssetView(myArgs.Item1, ct, myArgs.Item2, true, bNotifyFlag, side == LrdCurrentSideBar.Trash, side == LrdCurrentSideBar.ImportLog);
 
                 SendNotify(NotifyMessageEnum.Notify_SetSpecifiedAsset, ct);
                 // Signalled as soon as the grid contents are loaded, before check states are
