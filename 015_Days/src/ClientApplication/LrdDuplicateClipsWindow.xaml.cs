@@ -344,6 +344,14 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
+        /// Cancel and the X close the dialog without a search (false).
+        /// </summary>
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = false;
+        }
+
+        /// <summary>
         /// Writes the choices into the existing array in place. If DuplicateClips is null or
         /// shorter than three entries, the catch discards the save.
         /// </summary>
