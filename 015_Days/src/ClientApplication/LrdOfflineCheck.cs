@@ -13,6 +13,9 @@ namespace Days.ClientApplication
     {
         private List<ulong> OfflineAssetID = new List<ulong>();
 
+        /// <summary>The ids of the offline assets the search has reported.</summary>
+        internal IReadOnlyList<ulong> OfflineAssets => OfflineAssetID;
+
         /// <summary>
         /// Called by the search for each offline asset; its id is collected for the result.
         /// </summary>

@@ -119,6 +119,7 @@ namespace Days.ClientApplication
             OpenFullScreenBehavior.pmain = pmain;
 
             Sidebinding.treeview = FolderTreeView;
+            InitializeSideBar();
             FolderTreeView.Tree.SelectedItemChanged += TreeView_SelectedChanged;
             // The folder tree: the top-level nodes, and the folder menu on each node (the favourite
             // and computer nodes get their own in MainWindow_Loaded).
@@ -420,6 +421,7 @@ namespace Days.ClientApplication
         {
             if (node == null) return;
             GD[LrdGlobalConst.SelectedNode] = node;
+            GD[LrdGlobalConst.NowSelectedItemAlbumPane] = null;
             // A folder or device of the tree is the file-system side bar, which shows the import bar.
             GD[LrdGlobalConst.CurrentSideBarItem] = LrdCurrentSideBar.FileSystem;
             Checked_ImportBarHeight();
