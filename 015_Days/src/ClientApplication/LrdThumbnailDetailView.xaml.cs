@@ -641,7 +641,7 @@ namespace Days.ClientApplication
                     b == LrdDetail_CurrentSideBar.Search)
                     DVVM.ColumnSortIconClear();
 
-                // cId is rebuilt from scratch for each sidebar. In Editing it stays empty.
+                // cId is rebuilt from scratch for each sidebar.
                 cId?.Clear();
                 DVVM.DetailViewColumnList.Clear();
 
@@ -709,7 +709,9 @@ namespace Days.ClientApplication
                             DVVM.cIdDefault.ForEach(p => cId.Add(new Tuple<LrdDetailColumnID, double>(p, 0)));
                         break;
                     case LrdDetail_CurrentSideBar.VideoEdit:
-                        // Do nothing.
+                        // The edit screen's columns, the defaults its column reset
+                        // (MyLrdDetailView_CustomColumn) restores.
+                        DVVM.cIDEdit.ForEach(p => cId.Add(new Tuple<LrdDetailColumnID, double>(p, 0)));
                         break;
                 }
 

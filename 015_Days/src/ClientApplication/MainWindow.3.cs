@@ -182,6 +182,8 @@ namespace Days.ClientApplication
             LrdViewMode currentMode = (LrdViewMode)GD[LrdGlobalConst.CurrentView];
             GD[LrdGlobalConst.CurrentView] = viewMode;
             GD[LrdGlobalConst.CurrentTabMode] = tabMode;
+            // Leaving the editor tab ends the editing of its storyboard.
+            if (previousMode == LrdViewTabMode.Editor && tabMode != LrdViewTabMode.Editor) CloseStoryboard();
             // プレビュータブ切り替わり時最初から表示を設定
             GD[LrdGlobalConst.ScrollToStartAssetID] = bScrollToStartAsset;
             MWVM.NotifyViewTabModeChanged();
@@ -203,9 +205,9 @@ namespace Days.ClientApplication
 
             MWVM.ClearDisplayImportedItem();
 
-            // Only native asset pages carry handlers from this window. Web pages are kept and
-            // reused, so they are not unhooked here.
-            if (previousMode == LrdViewTabMode.asset)
+            // Only native asset pages (of the asset and editor tabs) carry handlers from this
+            // window. Web pages are kept and reused, so they are not unhooked here.
+            if (previousMode == LrdViewTabMode.asset || previousMode == LrdViewTabMode.Editor)
             {
                 var oldPage = pageViewMode.CurrentPage;
 
@@ -265,7 +267,9 @@ namespace Days.ClientApplication
             }
 
             // タブモード、プレビューモードを見て、表示領域を切り替える。
-            if (tabMode == LrdViewTabMode.asset || tabMode == LrdViewTabMode.Media)
+            // The editor tab (a storyboard open for editing) shows the native pages as the asset
+            // tab does.
+            if (tabMode == LrdViewTabMode.asset || tabMode == LrdViewTabMode.Media || tabMode == LrdViewTabMode.Editor)
             {
                 // Messageクライアントオブジェクトの取得
                 LrdMessgeService lms = new LrdMessgeService(false);
@@ -274,7 +278,7 @@ namespace Days.ClientApplication
                 {
                     // 詳細ビューに切り替えられた場合
                     case LrdViewMode.modeThumbnailDetail:
-                        if (tabMode == LrdViewTabMode.asset)
+                        if (tabMode == LrdViewTabMode.asset || tabMode == LrdViewTabMode.Editor)
                         {
                             // The inner call's result is passed back with false. Both Asset
                             // branches normalise the order this way before a page is built.
@@ -359,7 +363,7 @@ namespace Days.ClientApplication
 
                     // サムネールビューに切り替えられた場合
                     case LrdViewMode.modeThumbnail:
-                        if (tabMode == LrdViewTabMode.asset)
+                        if (tabMode == LrdViewTabMode.asset || tabMode == LrdViewTabMode.Editor)
                         {
                             MWVM.CheckOrderParameter(MWVM.CheckOrderParameter(MWVM.Order), false);
 
@@ -499,9 +503,12 @@ namespace Days.ClientApplication
             try
             {
                 // Recently-posted with the refresh flag set refreshes with false, duplicates use
-                // their own query, and everything else refreshes with true.
+                // their own query, the video edit side bar lists the open storyboard's clips, and
+                // everything else refreshes with true.
                 if (GD[LrdGlobalConst.CBD_RefreFolder_FlagID] != null && CurrentSideBarItem == LrdCurrentSideBar.ImportLog)
                     MWVM.up.UpdateThumbnailViewFromChange(MWVM.AssetCriteria, false);
+                else if (CurrentSideBarItem == LrdCurrentSideBar.VideoEdit)
+                    ShowStoryboardClips();
                 else if (CurrentSideBarItem == LrdCurrentSideBar.Duplicate)
                     MWVM.up.UpdatethumbanilDup(MWVM.AssetCriteria);
                 else

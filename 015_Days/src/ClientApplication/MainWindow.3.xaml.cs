@@ -495,6 +495,8 @@ namespace Days.ClientApplication
                     _projectFrameRate = selectnode.projectFrameRate;
                     _projectDropFrame = selectnode.projectDropFrame;
                 } );
+                // The transcoder window deletes the storyboard its finished job was made from.
+                NotificationMessage.Instance.addRegister( NotifyMessageEnum.NMSG_DeleteStoryboardFromID.ToString(), ( e ) => DeleteStoryboardFromID( e as GarsavelStoryboardID ) );
                 NotificationMessage.Instance.addRegister( NotifyMessageEnum.Notify_ShowErrorDialog.ToString(), ( e ) =>
                 {
                     Application.Current.Dispatcher.BeginInvoke( new Action<string>( ( str ) =>

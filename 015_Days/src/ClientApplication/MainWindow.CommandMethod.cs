@@ -113,6 +113,10 @@ namespace Days.ClientApplication
             CommandBindings.Add(new CommandBinding(cmdMigration, cmdMigration_Command, IsCanOpenMigration));
             CommandBindings.Add(new CommandBinding(cmdPrint, cmd_dummy));
             CommandBindings.Add(new CommandBinding(cmdEditName, cmdEditName_Command));
+            // Sequences of the selected items, and the export of the open storyboard or chosen album
+            // (MainWindow.Storyboard.cs).
+            CommandBindings.Add(new CommandBinding(cmdSequecne, Sequence_Command, IsSelectedItems));
+            CommandBindings.Add(new CommandBinding(exportCommandif, Export_Command, CanExport));
         }
 
         private void cmd_dummy(object sender, ExecutedRoutedEventArgs e) { }

@@ -840,9 +840,10 @@ namespace Days.ClientApplication
         {
             try
             {
-                // Commands are handled only while the thumbnail sidebar is shown. A missing value
-                // makes the cast throw, and the outer catch swallows it.
-                if ((LrdCurrentSideBar)LrdGlobalData.GetInstance()[LrdGlobalConst.CurrentSideBarItem] != LrdCurrentSideBar.All)
+                // Commands are handled only while the storyboard's clips are shown (the video edit
+                // side bar, whose list AddTask inserts into). A missing value makes the cast throw,
+                // and the outer catch swallows it.
+                if ((LrdCurrentSideBar)LrdGlobalData.GetInstance()[LrdGlobalConst.CurrentSideBarItem] != LrdCurrentSideBar.VideoEdit)
                 {
                     return;
                 }
@@ -1643,7 +1644,7 @@ namespace Days.ClientApplication
             try
             {
                 // A missing sidebar value does not stop the update. Only a different sidebar does.
-                if ((GD[LrdGlobalConst.CurrentSideBarItem] != null) && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] != LrdCurrentSideBar.All)
+                if ((GD[LrdGlobalConst.CurrentSideBarItem] != null) && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] != LrdCurrentSideBar.VideoEdit)
                 {
                     return;
                 }
