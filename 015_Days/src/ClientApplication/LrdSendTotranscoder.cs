@@ -172,15 +172,16 @@ namespace Days.ClientApplication {
             client = _client;
         }
 
-        private static readonly HttpClientHandler _httpClientHandler = new HttpClientHandler() { UseCookies = false };
+        /// <summary>
+        /// The transcoder's requests go through this handler, so its certificate check is set here
+        /// (HttpClient does not read ServicePointManager's).
+        /// </summary>
+        private static readonly HttpClientHandler _httpClientHandler = new HttpClientHandler() { UseCookies = false, ServerCertificateCustomValidationCallback = OnRemoteCertificateValidationCallback };
         private static readonly HttpClient _httpClient = new HttpClient(_httpClientHandler);
 
         public async void _StartTranscode(RoutedEventArgs e) {
             try {
                 CloseAction?.Invoke();
-                if (ServicePointManager.ServerCertificateValidationCallback == null) {
-                    ServicePointManager.ServerCertificateValidationCallback = OnRemoteCertificateValidationCallback;
-                }
                 client = new XREClient("https://localhost:1224", _httpClient);
 
                 var Dict = GD[LrdGlobalConst.GD_XREMAP_SENDER] as Dictionary<Guid, LrdSendTotranscoder> ?? new Dictionary<Guid, LrdSendTotranscoder>();
@@ -383,7 +384,8 @@ namespace Days.ClientApplication {
             if (sslPolicyErrors == SslPolicyErrors.None) {
                 return true;
             }
-            return (sender as HttpWebRequest)?.RequestUri?.IsLoopback == true;
+            // A certificate that does not check out is accepted from this machine's transcoder only.
+            return (sender as HttpRequestMessage)?.RequestUri?.IsLoopback == true;
         }
 
         private async Task JobAddAsync(XREClient client, string srcFile, string dstFile, Guid exportPresetId, Guid proecttemplateId, bool isFcpXml) {
