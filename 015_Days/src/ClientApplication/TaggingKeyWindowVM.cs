@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reactive.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
@@ -488,6 +489,35 @@ namespace Days.ClientApplication
             return OtamesiData;
         }
 
+        /// <summary>
+        /// Puts the tag names saved for each key (LayoutSetting.TaggingKeys, by digit) back on the keys.
+        /// </summary>
+        private void LoadTaggingKeys()
+        {
+            var saved = (GD[LrdGlobalConst.LayoutSetting] as LayoutSetting)?.TaggingKeys;
+            if (saved == null) return;
+            foreach (TaggingKeyClass key in tagList)
+            {
+                int.TryParse(key._Bindkey.Value.ToString().Replace("D", ""), out int number);
+                if (!saved.TryGetValue(number, out List<string> names)) continue;
+                foreach (var name in names)
+                {
+                    LrdTagLabelVm vm = new();
+                    vm.TagText.Value = name;
+                    vm.wrapList = key.CurrentTagList;
+                    vm.UpdateWrappanelView = new(key.FindTagIDTextBoxOperation);
+                    key.CurrentTagList.Add(vm);
+                }
+            }
+        }
+
+        private void SaveTaggingKeys()
+        {
+            if (GD[LrdGlobalConst.LayoutSetting] is not LayoutSetting layout) return;
+            layout.TaggingKeys = GetTaggingKeyClassInfomation();
+            _ = new LrdSerialize().SaveXml();
+        }
+
         Key CanAdditionalKey()
         {
             // Returns the first digit key in CanItem order not yet bound; First throws if all ten
@@ -525,7 +555,11 @@ namespace Days.ClientApplication
         private async Task adg()
         {
             await SetSelItems(null, true);
+            LoadTaggingKeys();
             await InitializeTag();
+
+            // The keys' tags are kept in the layout settings each time the window closes.
+            dispList.Add(IsOpenTagggingWindow.Skip(1).Where(p => !p).Subscribe(p => SaveTaggingKeys()));
 
             // Enabling or disabling the shortcut keys is pushed to every key's button.
             dispList.Add(IsEnabledShortCutKey.Subscribe(p =>

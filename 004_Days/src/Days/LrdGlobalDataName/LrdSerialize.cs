@@ -175,6 +175,9 @@ namespace Days.LrdGlobalDataName
         // Duplicate-clip search: target (0 match search, 1 library), type bits, range bits
         [DataMember]
         public int[] DuplicateClips;
+        // Tagging keys: the tag names each Ctrl+digit key adds (TaggingKeyWindowVM.GetTaggingKeyClassInfomation)
+        [DataMember]
+        public Dictionary<int, List<string>> TaggingKeys;
 
         /// <summary>
         /// As with PlayerSetting, each default here is what a settings file that lacks the field
@@ -229,6 +232,7 @@ namespace Days.LrdGlobalDataName
             HtmlUpdate = true;
             // The duplicate-clips dialog's own defaults: match search, by file name, all clips.
             DuplicateClips = new int[] { 0, 1, 0 };
+            TaggingKeys = new Dictionary<int, List<string>>();
         }
     }
 
