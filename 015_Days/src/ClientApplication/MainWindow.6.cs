@@ -886,9 +886,13 @@ namespace Days.ClientApplication
             propertyView.CoreWebView2?.PostWebMessageAsString("F2");
         }
 
+        /// <summary>
+        /// The migration gets a content database of its own: LrdMigration disposes the one it is
+        /// handed (Dispose, its finalizer), which must not be the client's GD.DB.
+        /// </summary>
         private void MigrationWindow(bool bTopmost)
         {
-            var window = new LrdMigrationWindow(GD.DB) { Owner = this, Topmost = bTopmost };
+            var window = new LrdMigrationWindow(DaysCore.LrdCreateContentDB()) { Owner = this, Topmost = bTopmost };
             window.ShowDialog();
         }
         #endregion
