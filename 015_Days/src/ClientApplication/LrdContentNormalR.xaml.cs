@@ -351,5 +351,29 @@ namespace Days.ClientApplication
             // Unchecked when no view-page settings exist.
             CCOnoff.IsChecked = VPGD?.ClosedCaption ?? false;
         }
+
+        /// <summary>
+        /// The overlay's zebra and closed-caption items write their check into the view-page
+        /// settings, which the preview then takes again.
+        /// </summary>
+        private void MenuOverlay_Click(object sender, RoutedEventArgs e)
+        {
+            var VPGD = GD[LrdGlobalConst.ViewPage] as LrdGlobalDataName.ViewPageDlg;
+            var mw = GetMainWindow();
+            if (VPGD == null || mw == null) return;
+            if (sender == MenuZebra) VPGD.bShowZebra = MenuZebra.IsChecked;
+            else if (sender == CCOnoff) VPGD.ClosedCaption = CCOnoff.IsChecked;
+            mw.UpdatePreviewForOSD();
+        }
+
+        private void CCSetting_Click(object sender, RoutedEventArgs e)
+        {
+            GetMainWindow()?.MenuSettingPreview(sender, e);
+        }
+
+        private void RegisterForFolder_Click(object sender, RoutedEventArgs e)
+        {
+            GetMainWindow()?.RegisterSelectedFiles();
+        }
     }
 }

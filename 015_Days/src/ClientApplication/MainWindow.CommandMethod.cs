@@ -252,10 +252,10 @@ namespace Days.ClientApplication
         /// <param name="e"></param>
         private void RestoreOfflineAsset(object sender, RoutedEventArgs e)
         {
-            // Offline assets are searched only in explore mode. In other tab modes the command
-            // does nothing.
+            // Offline assets are searched only in the asset browser (the Media tab), whose tree
+            // gives the selected project or library. In other tab modes the command does nothing.
             LrdViewTabMode viewUseMode = (LrdViewTabMode)GD[LrdGlobalConst.CurrentTabMode];
-            if (viewUseMode == LrdViewTabMode.Explore)
+            if (viewUseMode == LrdViewTabMode.Media)
             {
                 //オフラインアセットの復旧
                 offlineRestore.SearchOfflineAssetsAsync(MWVM.selectedNode);
@@ -403,7 +403,7 @@ namespace Days.ClientApplication
         /// OSD parameters are updated now. The zebra update is queued on the dispatcher, so it runs
         /// after the current work on the UI thread.
         /// </summary>
-        private void UpdatePreviewForOSD(global::ILrdMediaPlayer player = null)
+        internal void UpdatePreviewForOSD(global::ILrdMediaPlayer player = null)
         {
             this.MWVM.UpdateOSDParam(player);
             Application.Current.Dispatcher.BeginInvoke(() =>
@@ -480,7 +480,7 @@ namespace Days.ClientApplication
         /// </summary>
         /// <param name="sender">メニュー</param>
         /// <param name="e">イベント引数</param>
-        private void MenuSettingPreview(object sender, RoutedEventArgs e)
+        internal void MenuSettingPreview(object sender, RoutedEventArgs e)
         {
             MenuSetting(PageType.Preview);
         }
