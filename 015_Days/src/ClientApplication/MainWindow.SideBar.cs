@@ -190,6 +190,9 @@ namespace Days.ClientApplication
             clearDb();
             GD.PL?.Clear();
             CurrentDataBase.SetCurrentDB(libraryDB.shared_copy());
+            // Another entry leaves the open storyboard's editor tab for the library's views.
+            if (MWVM.ViewTabMode == LrdViewTabMode.Editor)
+                UpdateViewMode((LrdViewMode)GD[LrdGlobalConst.CurrentView], LrdViewTabMode.asset, true);
         }
 
         /// <summary>The criteria pair the criteria creator takes: no tag criteria, the displayed (not hidden) items.</summary>
@@ -205,6 +208,7 @@ namespace Days.ClientApplication
                 case LrdAlbumID id: SideBarSelected(LrdCurrentSideBar.Album, id); break;
                 case LrdSmartCatalogID id: SideBarSelected(LrdCurrentSideBar.Smart, id); break;
                 case LrdImportLogID id: SideBarSelected(LrdCurrentSideBar.ImportLog, id); break;
+                case GarsavelStoryboardID id: OpenStoryboard(id); break;
             }
             return false;
         }
