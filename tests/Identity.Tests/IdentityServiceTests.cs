@@ -78,8 +78,10 @@ public class IdentityServiceTests(IdentityServiceFixture service)
     public async Task Jwks_serves_the_signing_key()
     {
         var jwks = await client.GetFromJsonAsync<JsonElement>(".well-known/jwks");
-        var key = Assert.Single(jwks.GetProperty("keys").EnumerateArray());
-        Assert.Equal("RS256", key.GetProperty("alg").GetString());
+        // Another test project's service may add its development certificate to the same user store at the same time.
+        var keys = jwks.GetProperty("keys").EnumerateArray().ToList();
+        Assert.NotEmpty(keys);
+        Assert.All(keys, key => Assert.Equal("RS256", key.GetProperty("alg").GetString()));
     }
 
     [Fact]
