@@ -2010,6 +2010,9 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClipIDVector_size")]
   public static extern uint ILrdClipIDVector_size(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetAssetDuration")]
+  public static extern int ILrdClip_GetAssetDuration(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetAssetDurationString")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdClip_GetAssetDurationString(HandleRef jarg1);
@@ -2020,8 +2023,16 @@ class DaysCorePINVOKE {
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetClipActualIn")]
   public static extern int ILrdClip_GetClipActualIn(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetClipActualInString")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdClip_GetClipActualInString(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetClipActualOut")]
   public static extern int ILrdClip_GetClipActualOut(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetClipActualOutString")]
+  [return: MarshalAs(UnmanagedType.LPWStr)]
+  public static extern string ILrdClip_GetClipActualOutString(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetClipID")]
   public static extern IntPtr ILrdClip_GetClipID(HandleRef jarg1);
@@ -2033,9 +2044,18 @@ class DaysCorePINVOKE {
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdClip_GetDurationString(HandleRef jarg1);
 
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetPixProvider")]
+  public static extern IntPtr ILrdClip_GetPixProvider(HandleRef jarg1);
+
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetSubClipDurationString")]
   [return: MarshalAs(UnmanagedType.LPWStr)]
   public static extern string ILrdClip_GetSubClipDurationString(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetSubClipIn")]
+  public static extern int ILrdClip_GetSubClipIn(HandleRef jarg1);
+
+  [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetSubClipOut")]
+  public static extern int ILrdClip_GetSubClipOut(HandleRef jarg1);
 
   [DllImport("DaysCore", EntryPoint="CSharp_ILrdClip_GetTimelinePosFromClipPos")]
   public static extern int ILrdClip_GetTimelinePosFromClipPos(HandleRef jarg1, int jarg2);

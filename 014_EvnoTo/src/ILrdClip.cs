@@ -46,6 +46,16 @@ public class ILrdClip : IDisposable {
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
+  public virtual string GetClipActualInString() {
+    string ret = DaysCorePINVOKE.ILrdClip_GetClipActualInString(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+  public virtual string GetClipActualOutString() {
+    string ret = DaysCorePINVOKE.ILrdClip_GetClipActualOutString(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
 
   public virtual LrdAssetID GetAssetID() {
     LrdAssetID ret = new LrdAssetID(DaysCorePINVOKE.ILrdClip_GetAssetID(swigCPtr), true);
@@ -55,6 +65,13 @@ public class ILrdClip : IDisposable {
 
   public virtual LrdClipID GetClipID() {
     LrdClipID ret = new LrdClipID(DaysCorePINVOKE.ILrdClip_GetClipID(swigCPtr), true);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual ILrdPixProvider GetPixProvider() {
+    IntPtr cPtr = DaysCorePINVOKE.ILrdClip_GetPixProvider(swigCPtr);
+    ILrdPixProvider ret = (cPtr == IntPtr.Zero) ? null : new ILrdPixProvider(cPtr, true);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
@@ -70,6 +87,27 @@ public class ILrdClip : IDisposable {
 
   public virtual int GetClipActualOut() {
     int ret = DaysCorePINVOKE.ILrdClip_GetClipActualOut(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  /// <summary>
+  /// The subclip's in and out points in frames; in is int.MinValue when the clip has no subclip.
+  /// </summary>
+  public virtual int GetSubClipIn() {
+    int ret = DaysCorePINVOKE.ILrdClip_GetSubClipIn(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual int GetSubClipOut() {
+    int ret = DaysCorePINVOKE.ILrdClip_GetSubClipOut(swigCPtr);
+    if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
+    return ret;
+  }
+
+  public virtual int GetAssetDuration() {
+    int ret = DaysCorePINVOKE.ILrdClip_GetAssetDuration(swigCPtr);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
