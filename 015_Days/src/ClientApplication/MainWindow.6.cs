@@ -519,7 +519,7 @@ namespace Days.ClientApplication
         #region ストーリーボード
         internal bool GetStoryboardSettingMode()
         {
-            return CurrentSideBarItem == LrdCurrentSideBar.VideoEdit;
+            return detailViewPage?.GetSettingMode() == true;
         }
 
         internal void UpdateStoryboardModifiedDate()
