@@ -102,6 +102,7 @@ namespace Days.ClientApplication
                 if (open?.id == id.id) UpdateViewMode((LrdViewMode)GD[LrdGlobalConst.CurrentView], LrdViewTabMode.asset, true);
             }
             mc.DeleteStoryboard(id);
+            StoryboardItems.vm.DeleteItem(id.id);
         }
         #endregion
 
