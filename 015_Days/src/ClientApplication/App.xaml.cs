@@ -31,6 +31,7 @@ namespace Days.ClientApplication
             DaysCore.LrdCoreInitialize(CultureInfo.CurrentUICulture.Name);
             DaysCore.LrdStoryboardStartup();
             GD.DB = DaysCore.LrdCreateContentDB();
+            GD.DB.Open(Days.LrdUtility.LrdFileOperation.GetDaysFolderPath() + "\\" + DaysCore.LrdContentDBName());
             var thumbnailManager = DaysCore.LrdCreateThumbnailManager();
             GD[LrdGlobalConst.ThumbmailManager] = thumbnailManager;
             GD[LrdGlobalConst.MediaController] = DaysCore.CreateMediaController(GD.DB, thumbnailManager);
