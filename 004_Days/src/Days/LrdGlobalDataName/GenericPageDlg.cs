@@ -15,7 +15,7 @@ namespace Days.LrdGlobalDataName
         [DataMember]
         public int ThemeIndex;
         [DataMember]
-        public string strLanguage;
+        public string strLanguage = System.Globalization.CultureInfo.CurrentUICulture.Name;
         [DataMember]
         public Days.LrdConstant.StillType stillType;
         [DataMember]
