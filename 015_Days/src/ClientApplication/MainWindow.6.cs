@@ -170,8 +170,8 @@ namespace Days.ClientApplication
 
         /// <summary>
         /// The loaders stop (bClosing), and the layout the start reads back (window place, pane
-        /// widths, sort orders, zoom) is saved. The save is awaited on a pool thread, as LoadXml
-        /// reads at start, so it ends before the application exits.
+        /// widths, detail-view columns, sort orders, zoom) is saved. The save is awaited on a pool
+        /// thread, as LoadXml reads at start, so it ends before the application exits.
         /// </summary>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
@@ -184,6 +184,7 @@ namespace Days.ClientApplication
                 layout.Window_Size_Height = MWVM.MainWindowHeight;
             }
             LrdMainWindow_PreviewButton.SaveCurrentPaneWidths(this, false, true);
+            detailViewPage?.DetailSeri();
             Task.Run(() => saveXML()).GetAwaiter().GetResult();
             base.OnClosing(e);
         }
