@@ -190,8 +190,9 @@ namespace Days.ClientApplication
             clearDb();
             GD.PL?.Clear();
             CurrentDataBase.SetCurrentDB(libraryDB.shared_copy());
-            // Another entry leaves the open storyboard's editor tab for the library's views.
-            if (MWVM.ViewTabMode == LrdViewTabMode.Editor)
+            // The library's views are in the asset tab: another entry leaves the open storyboard's
+            // editor tab, the asset-browser or the job-monitor tab for them.
+            if (MWVM.ViewTabMode != LrdViewTabMode.asset)
                 UpdateViewMode((LrdViewMode)GD[LrdGlobalConst.CurrentView], LrdViewTabMode.asset, true);
         }
 
