@@ -637,7 +637,8 @@ namespace Days.ClientApplication
         public string sendAssetIds;
 
         /// <summary>
-        /// Name of the bin that registered files go to; empty for none.
+        /// Asset Store id of the bin that registered files go to (the page's RegisterToFolder);
+        /// empty for none.
         /// </summary>
         public string TargetBinFolder { get; set; } = string.Empty;
 
@@ -650,34 +651,9 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Asset Store id of the bin named TargetBinFolder; null when there is none.
+        /// Asset Store id of the target bin; null when there is none.
         /// </summary>
-        internal string findBinID()
-        {
-            if (string.IsNullOrEmpty(TargetBinFolder)) return null;
-            try
-            {
-                var store = new LrdAssetStoreClient();
-                var request = new AssetSearchRequest
-                {
-                    Query = new JObject
-                    {
-                        ["and"] = new JArray
-                        {
-                            new JObject { ["eq"] = new JObject { ["asset:type"] = AssetType.Bin.ToString() } },
-                            new JObject { ["eq"] = new JObject { ["asset:metadata:name"] = TargetBinFolder } },
-                        }
-                    },
-                    MaxResults = 1,
-                };
-                AssetSearchResult result = Task.Run(() => store.AssetClient.SearchAssetsAsync(false, request)).Result;
-                return result?.Assets?.FirstOrDefault()?.Id;
-            }
-            catch
-            {
-                return null;
-            }
-        }
+        internal string findBinID() => string.IsNullOrEmpty(TargetBinFolder) ? null : TargetBinFolder;
         #endregion
 
         /// <summary>
@@ -711,6 +687,7 @@ namespace Days.ClientApplication
                                             EHServiceUtil.GetUserSid(), lang, EHServiceUtil.IsEnableAssetStoreSync() ? 0 : 1, Environment.ProcessId);
 
             msgService = new LrdMessgeService();
+            msgService.SelectedItems_RegisterFolder.Subscribe(p => TargetBinFolder = p?.projectId);
             msgService.Start();
         }
     }
