@@ -155,7 +155,7 @@ namespace Days.ClientApplication
         // サムネイルヘッダーで必要な項目
         internal List<LrdDetailColumnID> cIdDefault = new List<LrdDetailColumnID>(){
             LrdDetailColumnID.ThumbNail,
-            LrdDetailColumnID.ClipName,
+            LrdDetailColumnID.FileName,
             LrdDetailColumnID.Favorite,
             LrdDetailColumnID.TakenDate,
             LrdDetailColumnID.Duration,
@@ -167,7 +167,7 @@ namespace Days.ClientApplication
         internal List<LrdDetailColumnID> cIDDevice = new List<LrdDetailColumnID>(){
             LrdDetailColumnID.CheckBox,
             LrdDetailColumnID.ThumbNail,
-            LrdDetailColumnID.ClipName,
+            LrdDetailColumnID.FileName,
             LrdDetailColumnID.TakenDate,
             LrdDetailColumnID.LrdDetail_CMeta,
             LrdDetailColumnID.StartTimecode,
@@ -182,7 +182,7 @@ namespace Days.ClientApplication
             LrdDetailColumnID.DupGroupID,
             LrdDetailColumnID.ThumbNail,
             LrdDetailColumnID.MediaType,
-            LrdDetailColumnID.ClipName,
+            LrdDetailColumnID.FileName,
             LrdDetailColumnID.TakenDate,
             LrdDetailColumnID.StartTimecode,
             LrdDetailColumnID.FilePath,
@@ -513,7 +513,7 @@ namespace Days.ClientApplication
                     // 列の幅は　既存で指定されているなら　その幅　指定がなければも指定するとき Noは1にする
                     double widthI = (item.Item2 == 0) ? detail.DefaultWidth : item.Item2;
                     if (currentSidebar == LrdDetail_CurrentSideBar.VideoEdit &&
-                        item.Item1 == LrdDetailColumnID.ClipName)
+                        item.Item1 == LrdDetailColumnID.FileName)
                     {
                         // On the edit screen the clip name column is narrowed to 100 when it would
                         // otherwise use its default width. A width saved by the user is kept.
@@ -778,7 +778,7 @@ namespace Days.ClientApplication
                 new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.ThumbNail,Resources.RES_strThumbnail),
                 new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.EditThumbnail,Resources.RES_strThumbnail),
                 new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.EditClipDuration,Resources.RES_v09_strClipDuration),
-                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.ClipName,Resources.RES_v03_strClipName),
+                new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.FileName,Resources.RES_v03_strClipName),
                 new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.Favorite,Resources.RES_v03_strRating),
                 new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.TakenDate,Resources.RES_strShootDate),
                 new Tuple<LrdDetailColumnID, string>(LrdDetailColumnID.Duration,Resources.RES_strDuration),
