@@ -209,6 +209,59 @@ namespace Days.LrdImageItem
         public bool HaveGpsLocation { get; private set; }
 
         /// <summary>
+        /// The maker, model and creator the media's metadata names.
+        /// </summary>
+        public string Maker { get; private set; } = string.Empty;
+
+        public string Model { get; private set; } = string.Empty;
+
+        public string Creator { get; private set; } = string.Empty;
+
+        public DateTime RegisteredDate { get; private set; }
+
+        /// <summary>
+        /// The frame size as "width x height"; empty without one (audio).
+        /// </summary>
+        public string FrameSize { get; private set; } = string.Empty;
+
+        public string StartTimecode { get; private set; } = string.Empty;
+
+        /// <summary>
+        /// The duplicate group the asset belongs to.
+        /// </summary>
+        public ulong DupGroupID { get; private set; }
+
+        public DateTime ImportedDate { get; private set; }
+
+        public string ImportedName { get; private set; } = string.Empty;
+
+        public DateTime DeletedDate { get; private set; }
+
+        /// <summary>
+        /// The audio sampling rate and channel count as text ("0" when none).
+        /// </summary>
+        public string Sampling { get; private set; } = string.Empty;
+
+        public string Channel { get; private set; } = string.Empty;
+
+        /// <summary>
+        /// The camera's exposure values.
+        /// </summary>
+        public float Fnumber { get; private set; }
+
+        public float ISOSpped { get; private set; }
+
+        public float ShutterSpeed { get; private set; }
+
+        public LrdWhiteBalanceOption WhiteBalance { get; private set; }
+
+        public float FocalLength { get; private set; }
+
+        public string LensModel { get; private set; } = string.Empty;
+
+        public float ExposureBias { get; private set; }
+
+        /// <summary>
         /// The duration as a time code string, drop frame or not as the view settings say.
         /// </summary>
         public string Duration
@@ -537,9 +590,44 @@ namespace Days.LrdImageItem
                 {
                     _removeDate = ToDateTime(removed);
                 }
+                using (ILrdAssetTime registered = reader.GetRegisterDate())
+                {
+                    RegisteredDate = ToDateTime(registered);
+                }
+                using (ILrdAssetTime imported = reader.GetImportDate())
+                {
+                    ImportedDate = ToDateTime(imported);
+                }
+                using (ILrdAssetTime deleted = reader.GetDeletedDate())
+                {
+                    DeletedDate = ToDateTime(deleted);
+                }
                 using (SIZE size = reader.GetFrameSize())
                 {
                     sFrameSize = size == null ? new Size() : new Size(size.cx, size.cy);
+                }
+                FrameSize = sFrameSize.Width == 0 ? string.Empty : sFrameSize.Width + " x " + sFrameSize.Height;
+                using (CtsFraction rate = reader.GetFrameRate())
+                {
+                    StartTimecode = DaysCore.ConvertTimeCodeToString(reader.GetRawTimeCode(), rate) ?? string.Empty;
+                }
+                DupGroupID = reader.GetGroupID();
+                ImportedName = reader.GetImportName() ?? string.Empty;
+                Sampling = reader.GetSamplingRate().ToString(CultureInfo.CurrentCulture);
+                Channel = reader.GetNumberOfAudioChannel().ToString(CultureInfo.CurrentCulture);
+                Fnumber = reader.GetFnumber();
+                ISOSpped = reader.GetISOSpeed();
+                ShutterSpeed = reader.GetShutterSpeed();
+                WhiteBalance = reader.GetWhiteBalance();
+                FocalLength = reader.GetFocalLength();
+                LensModel = reader.GetLensModel() ?? string.Empty;
+                ExposureBias = reader.GetExposureBiasValue();
+                using (ILrdAsset asset = GetAsset())
+                using (ILrdMedia m = DaysCore.CreateMedia(asset))
+                {
+                    Maker = ReadMetadata(m, CtsMetaDataId.CtsMetaDataId_DeviceMakerName);
+                    Model = ReadMetadata(m, CtsMetaDataId.CtsMetaDataId_DeviceModelName);
+                    Creator = ReadMetadata(m, CtsMetaDataId.CtsMetaDataId_Creator);
                 }
                 _checkItem = reader.IsChecked();
                 bCheckItem = _checkItem.Value;
@@ -566,6 +654,17 @@ namespace Days.LrdImageItem
                     FrameRate = string.Empty;
                 else
                     FrameRate = ((double)rate.nNumerator / rate.nDenominator).ToString("0.##", CultureInfo.CurrentCulture);
+            }
+        }
+
+        /// <summary>
+        /// A text value of the media's metadata (empty when the media has none).
+        /// </summary>
+        private static string ReadMetadata(ILrdMedia m, CtsMetaDataId id)
+        {
+            using (CtsMetaData data = m?.GetMetadata(id))
+            {
+                return data?.GetString() ?? string.Empty;
             }
         }
 
