@@ -169,7 +169,8 @@ namespace Days.ClientApplication
             if (MWVM.TotalCount > MWVM.AssetCountOf1Page)
             {
                 // Walks forward from the current page until a page holds the wanted item.
-                // CurrentPage is left on that page, or one past the last page if no page matched.
+                // CurrentPage is left on that page, or back on the starting page if no page matched.
+                uint startPage = MWVM.CurrentPage;
                 for (int i = 0; i < maxPage; i++)
                 {
                     avec = db.GetAssetIDTimes(MWVM.AssetCountOf1Page * MWVM.CurrentPage, MWVM.AssetCountOf1Page, cri, filter, additional.IntToLrdAssetOrderSetting(MWVM.Order));
@@ -178,6 +179,11 @@ namespace Days.ClientApplication
                         break;
                     }
                     MWVM.CurrentPage++;
+                }
+                if (MWVM.CurrentPage - startPage >= maxPage)
+                {
+                    MWVM.CurrentPage = startPage;
+                    avec = db.GetAssetIDTimes(MWVM.AssetCountOf1Page * MWVM.CurrentPage, MWVM.AssetCountOf1Page, cri, filter, additional.IntToLrdAssetOrderSetting(MWVM.Order));
                 }
             }
             else
@@ -719,12 +725,13 @@ namespace Days.ClientApplication
 
         /// <summary>
         /// Whether the page of assets holds the asset the view is to start at (StartAssetID);
-        /// with no such asset any page does.
+        /// with no such asset, or when the view is not to scroll to it (ScrollToStartAssetID),
+        /// any page does.
         /// </summary>
         internal bool CheckIncludingWantedItem(ILrdAssetIDTimeVector avec)
         {
             var wanted = GD[LrdGlobalConst.StartAssetID] as Days.Tools.StartAssetIDInfo;
-            if (wanted == null || wanted.ID == 0) return true;
+            if (!(GD[LrdGlobalConst.ScrollToStartAssetID] is true) || wanted == null || wanted.ID == 0) return true;
             if (avec == null) return false;
             for (int i = 0; i < avec.Count; i++)
             {
