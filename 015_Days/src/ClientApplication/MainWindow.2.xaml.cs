@@ -824,6 +824,8 @@ namespace Days.ClientApplication
                     var thumbView = uPage as LrdThumbnailView;
                     if (thumbView != null)
                         thumbView.ScrollIntoView(ifile, true);
+                    else
+                        (uPage as LrdTimelineView)?.ScrollIntoView(ifile, true);
                 }
                 SetFocusItem(listView, ifile);
             }
