@@ -258,11 +258,13 @@ namespace Days.ClientApplication
             if (command.CanExecute(null, this)) command.Execute(null, this);
         }
 
-        /// <summary>The import bar is shown on the import side bar only.</summary>
+        /// <summary>The import bar is shown on the import side bar only; the thumbnails' import tick where the detail view shows its check column.</summary>
         internal void Checked_ImportBarHeight()
         {
             if (CurrentSideBarItem == LrdCurrentSideBar.FileSystem) Checked_ImportBar();
             else UnChecked_ImportBar(null, null);
+            MWVM.ImportCheckVisible.Value = (CurrentSideBarItem == LrdCurrentSideBar.FileSystem || CurrentSideBarItem == LrdCurrentSideBar.Duplicate)
+                                            && !MWVM.FramelightXLicense.Value ? Visibility.Visible : Visibility.Collapsed;
         }
 
         internal void Checked_ImportBar()

@@ -319,6 +319,12 @@ namespace Days.ClientApplication
         public IThumbnailView IThumbView { get; set; }
 
         public ReactiveProperty<bool> RegisteredCheckBoxFlag { get; private set; } = new ReactiveProperty<bool>(false);
+
+        /// <summary>
+        /// The import tick of the thumbnail items (MediaThumbanil): shown where the detail view has
+        /// its check column (the file-system and duplicate side bars, not under FramelightX).
+        /// </summary>
+        public ReactiveProperty<Visibility> ImportCheckVisible { get; private set; } = new ReactiveProperty<Visibility>(Visibility.Collapsed);
         #endregion
 
         #region preview and player
