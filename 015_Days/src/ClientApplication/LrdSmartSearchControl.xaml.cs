@@ -133,7 +133,8 @@ namespace Days.ClientApplication
         if( e.Source is TextBlock ) {
           return;
         }
-        if( e.Source is LrdImageButton ) {
+        // The + and x buttons' click comes from their Image, inside the LrdImageButton.
+        if( e.Source is LrdImageButton || ( e.Source is UIElement u && VirtualTreeTools.FindVisualParent<LrdImageButton>( u ) != null ) ) {
           return;
         }
         if( SSVM?.SelectedItemString == Properties.Resources.RES_strShootDate ) {
