@@ -6,13 +6,13 @@ using Days.Tools;
 namespace Days.ClientApplication
 {
     /// <summary>
-    /// Drag ghost of a thumbnail picture: a DragAdorner on the main window showing the image
-    /// source at its own size.
+    /// Drag ghost of a thumbnail picture: a DragAdorner on the main window's content (the window's
+    /// adorner layer is the one above its content) showing the image source at its own size.
     /// </summary>
     public class ImageDragAdorner : DragAdorner
     {
         public ImageDragAdorner(ImageSource source)
-            : base(Application.Current.MainWindow, CreateImage(source), 0.7, new Point(), null)
+            : base((UIElement)Application.Current.MainWindow.Content, CreateImage(source), 0.7, new Point(), null)
         {
         }
 

@@ -650,7 +650,7 @@ namespace Days.ClientApplication
                         drag.ArrangeOffset = new Point(dragStartPos.X - _mouseDownItem.TranslatePoint(dragStartPos, this).X - (_mouseDownItem.ActualWidth * 0.5), dragStartPos.Y - _mouseDownItem.TranslatePoint(dragStartPos, this).Y - (_mouseDownItem.ActualHeight * 0.5));
                         drag.LeftOffset = dragStartPos.X;
                         drag.TopOffset = dragStartPos.Y;
-                        AdornerLayer.GetAdornerLayer(this).Add(dragGhost);
+                        AdornerLayer.GetAdornerLayer(dragGhost.Owner).Add(dragGhost);
                         this.QueryContinueDrag += ListBoxItem_QueryContinueDrag;
 
                         //drag.ShadowDepth: -15~15
@@ -720,7 +720,7 @@ namespace Days.ClientApplication
                     }
                     // The ghost is removed once DoDragDrop returns, whatever the drop result. The
                     // QueryContinueDrag handler added above stays attached.
-                    if (drag != null && dragGhost != null) AdornerLayer.GetAdornerLayer(this).Remove(dragGhost);
+                    if (drag != null && dragGhost != null) AdornerLayer.GetAdornerLayer(dragGhost.Owner).Remove(dragGhost);
                 }
             }
         }
