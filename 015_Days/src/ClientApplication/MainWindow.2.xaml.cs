@@ -721,8 +721,16 @@ namespace Days.ClientApplication
                     // The ghost is removed once DoDragDrop returns, whatever the drop result. The
                     // QueryContinueDrag handler added above stays attached.
                     if (drag != null && dragGhost != null) AdornerLayer.GetAdornerLayer(dragGhost.Owner).Remove(dragGhost);
+                    // DoDragDrop takes the button's release: the flag and the pressed item, which the
+                    // mouse-up handlers would reset, are reset here so the next press can drag.
+                    this.bDragStarted = false;
+                    ClearMouseDownItem();
                 }
             }
+            // Until the drag distance is passed the move stays with the item: the list's MouseMove
+            // (LrdThumbnailView.ListBox_MouseMove), which runs after this preview handler and sets
+            // bDragStarted, does not see it.
+            else e.Handled = true;
         }
 
         internal IEnumerable<ulong> GetDragIDList(System.Collections.IList list)
