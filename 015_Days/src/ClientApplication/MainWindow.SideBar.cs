@@ -52,6 +52,10 @@ namespace Days.ClientApplication
             SetSideBarEntry(SideBarDuplicate, "Duplicate", Properties.Resources.RES_v07_strDuplicateClips, LrdIconResources.LrdDupliate, StartDuplicateSearch);
             // While the duplicate search runs, the entry's X cancels it.
             SideBarDuplicate.vm.RemoveDevice = o => dupWindow?.Executor?.Cancel();
+            // Items and folders dropped on All, Favorite or the trash, and items dropped on an album row.
+            foreach (var entry in new[] { SideBarAll, SideBarFavorite, SideBarTrash })
+                entry.vm.DropItem += SideBarDropItem;
+            AlbumItems.vm.DropItem += SideBarDropItem;
 
             AlbumItems.vm.SetAlbumFlg();
             SmartAlbumItems.vm.SmartAlbumFlg();
@@ -237,6 +241,69 @@ namespace Days.ClientApplication
                     SideBarSelected(LrdCurrentSideBar.All, null);
             }
             catch (ILrdCoreException) { }
+        }
+
+        /// <summary>
+        /// A drop on All, Favorite or the trash (sent by the entry's LrdAlbumTextBlockVm) or on an album
+        /// row (sent by the row's LrdAlbumEditBox): library items ("Assets") are added to the album
+        /// (AddToCatalogCommand), made favourites at the level the favourite register gives (3), or,
+        /// on the trash, removed from the library as the trash menu's Remove from library does; a
+        /// folder ("FolderItem") dropped on All or Favorite is registered as the folder menu's Register
+        /// or Add to favourites does; a smart album row dropped on the trash is deleted as its menu does.
+        /// </summary>
+        private void SideBarDropItem(object sender, DragEventArgs e)
+        {
+            var album = ((sender as FrameworkElement)?.DataContext as LrdAlbumEditBoxVm)?.Tag.Value as LrdAlbumID;
+            var row = e.Data.GetData(typeof(LrdAlbumEditBoxVm)) as LrdAlbumEditBoxVm;
+            var node = e.Data.GetData("FolderItem") as TreeNode;
+            var ids = (e.Data.GetData(Days.Controls.LrdControlConstant.LRD_FORMAT) as LDragData)?.IDs;
+            try
+            {
+                if (row != null && sender == SideBarTrash.vm)
+                    DeleteSmartAlbum(row.Tag.Value as LrdSmartCatalogID);
+                else if (node != null && (sender == SideBarAll.vm || sender == SideBarFavorite.vm))
+                    RegisterDroppedFolder(node, sender == SideBarFavorite.vm);
+                // Library items only: a folder view's items are its memory DB's ids.
+                else if (ids != null && CurrentSideBarItem != LrdCurrentSideBar.FileSystem)
+                {
+                    using (var vec = new ILrdAssetIDVector(ids.Select(id => new LrdAssetID(id)).ToList()))
+                    {
+                        if (album != null)
+                        {
+                            using (var add = new AddToCatalogCommand(vec, album, null)) add.invoke();
+                        }
+                        else if (sender == SideBarFavorite.vm)
+                            GD.DB.AddFavoriteAsset(vec, 3);
+                        else if (sender == SideBarTrash.vm && LrdCreateMessagebox.createMessagebox(LrdCreateMessage.TrashCleanCommandConfirm) == true)
+                        {
+                            using (ILrdAssetTrashBox trash = GD.DB.GetAssetTrashBox())
+                                trash.DeleteAsset(vec);
+                            UpdateThumbnail.Update();
+                        }
+                    }
+                    MWVM.up.SetNumberOfAsset((uint)LrdUpdateCount.UpdateAllItem);
+                }
+            }
+            catch (ILrdCoreException) { }
+        }
+
+        /// <summary>A folder dropped on All or Favorite: the register the folder menu's Register (RegisterFolders2) or Add to favourites (AddfavoriteForNode) queues.</summary>
+        private void RegisterDroppedFolder(TreeNode node, bool favorite)
+        {
+            var dict = new Dictionary<LrdCopyParamType, object>() { { LrdCopyParamType.Node, node } };
+            if (favorite)
+                dict.Add(LrdCopyParamType.Favorite, new Days.LrdImageItem.FavoriteItem(3));
+            else
+            {
+                CreateTagRegisterItems(dict);
+                if (!String.IsNullOrEmpty(MWVM.TargetBinFolder)) dict.Add(LrdCopyParamType.TargetBin, MWVM.findBinID());
+            }
+            node.AddRefNode();
+            var reg = new LrddbRegisterNode(Properties.Resources.RES_v03_strRegister, dict);
+            reg.UIBegin += ProgressbarStart;
+            reg.UIUpdate += UpdateLibrary2;
+            reg.UIEnd += ProgressbarEnd;
+            tMange[LrdGlobalConst.RegisterQueue]?.addOperation(reg, node);
         }
 
         #region インポートログ
