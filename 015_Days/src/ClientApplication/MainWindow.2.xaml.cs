@@ -650,7 +650,7 @@ namespace Days.ClientApplication
                         drag.ArrangeOffset = new Point(dragStartPos.X - _mouseDownItem.TranslatePoint(dragStartPos, this).X - (_mouseDownItem.ActualWidth * 0.5), dragStartPos.Y - _mouseDownItem.TranslatePoint(dragStartPos, this).Y - (_mouseDownItem.ActualHeight * 0.5));
                         drag.LeftOffset = dragStartPos.X;
                         drag.TopOffset = dragStartPos.Y;
-                        AdornerLayer.GetAdornerLayer(this).Add(dragGhost);
+                        AdornerLayer.GetAdornerLayer(dragGhost.Owner).Add(dragGhost);
                         this.QueryContinueDrag += ListBoxItem_QueryContinueDrag;
 
                         //drag.ShadowDepth: -15~15
@@ -720,9 +720,17 @@ namespace Days.ClientApplication
                     }
                     // The ghost is removed once DoDragDrop returns, whatever the drop result. The
                     // QueryContinueDrag handler added above stays attached.
-                    if (drag != null && dragGhost != null) AdornerLayer.GetAdornerLayer(this).Remove(dragGhost);
+                    if (drag != null && dragGhost != null) AdornerLayer.GetAdornerLayer(dragGhost.Owner).Remove(dragGhost);
+                    // DoDragDrop takes the button's release: the flag and the pressed item, which the
+                    // mouse-up handlers would reset, are reset here so the next press can drag.
+                    this.bDragStarted = false;
+                    ClearMouseDownItem();
                 }
             }
+            // Until the drag distance is passed the move stays with the item: the list's MouseMove
+            // (LrdThumbnailView.ListBox_MouseMove), which runs after this preview handler and sets
+            // bDragStarted, does not see it.
+            else e.Handled = true;
         }
 
         internal IEnumerable<ulong> GetDragIDList(System.Collections.IList list)
