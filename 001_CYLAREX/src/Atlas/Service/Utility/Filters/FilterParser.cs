@@ -23,21 +23,27 @@ public class FilterParser
         /// </summary>
         public static Dictionary<string, PropertyInfo> CreatePropertyInfoDictionary(Type t)
         {
+            return CreatePropertyInfoDictionary(t, new HashSet<Type>());
+        }
+
+        private static Dictionary<string, PropertyInfo> CreatePropertyInfoDictionary(Type t, HashSet<Type> path)
+        {
             var dictionary = new Dictionary<string, PropertyInfo>(StringComparer.CurrentCultureIgnoreCase);
+            path.Add(t);
             foreach (var info in t.GetProperties())
             {
                 var typeInfo = info.PropertyType.GetTypeInfo();
                 // Recursion only follows types from T's own assembly; a same-assembly type that
-                // refers back to itself would recurse without end.
+                // refers back to a type already on the current path is skipped.
                 if (t.Assembly == typeInfo.Assembly)
                 {
                     if (typeInfo.IsEnum)
                     {
                         dictionary.Add(info.Name, info);
                     }
-                    else
+                    else if (!path.Contains(typeInfo.AsType()))
                     {
-                        var dict = CreatePropertyInfoDictionary(typeInfo.AsType());
+                        var dict = CreatePropertyInfoDictionary(typeInfo.AsType(), path);
                         foreach (var entry in dict)
                         {
                             // Add throws on a duplicate key, including two keys that differ only
@@ -51,6 +57,7 @@ public class FilterParser
                     dictionary.Add(info.Name, info);
                 }
             }
+            path.Remove(t);
             return dictionary;
         }
 
@@ -77,7 +84,7 @@ public class FilterParser
             var convertedValue = ConvertObjectFromStringToType(_propertyInfo.PropertyType, value);
 
             var x = Expression.Variable(typeof(T), "x");
-            var valueExpression = Expression.Constant(convertedValue);
+            var valueExpression = Expression.Constant(convertedValue, _propertyInfo.PropertyType);
 
             // build the conditional expression (x => x.field <op> value)
             Expression expression = x;
@@ -145,8 +152,8 @@ public class FilterParser
             if (unwrappedTargetType == typeof(DateTime))
             {
                 // preserve the time offset when converting the string back to a date time because (usually) the offset will be present
-                var dateTime = DateTime.Parse(value).ToString("o");
-                return Convert.ChangeType(dateTime, typeof(string));
+                var dateTime = DateTime.Parse(value);
+                return dateTime;
             }
 
             // Invariant culture keeps numbers such as "1.5" independent of the server's locale.
