@@ -142,9 +142,9 @@ namespace CYLAREX.EDIUS.Hub.Controllers
             }
             catch (Exception ex)
             {
-                // This reads the inner exception's message, so an exception that has no inner
-                // exception throws again here instead of returning 400.
-                ModelState.AddModelError("ExtendSubscription", ex.InnerException.Message);
+                // This reads the inner exception's message, or the exception's own message when
+                // there is no inner exception.
+                ModelState.AddModelError("ExtendSubscription", ex.InnerException?.Message ?? ex.Message);
                 return BadRequest(ModelState);
             }
 
