@@ -122,6 +122,7 @@ public class SleepService : ISleepService
             {
                 var strMessage = "Failed to sleep.";
                 _logger.LogError(e, strMessage);
+                throw;
             }
         });
         return retSleep;
