@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Microsoft.Extensions.Logging;
 
 namespace XREService.Logging
 {
     /// <summary>
-    /// Each logger keeps its own scope stack, starting with the category name, and prefixes every
+    /// Each logger keeps a scope stack per async flow, starting with the category name, and prefixes every
     /// message with it.
     /// </summary>
     internal class XREEventSourceLogger : ILogger
@@ -16,6 +17,8 @@ namespace XREService.Logging
         /// is matched by one removal.
         /// </summary>
         private readonly List<string> _scopes = new List<string>();
+        // Scopes of the current async flow; each change stores a new list so other flows are unaffected.
+        private readonly AsyncLocal<List<string>> _flowScopes = new AsyncLocal<List<string>>();
         private readonly XREEventSource _eventSource;
 
         public XREEventSourceLogger(string categoryName, XREEventSource eventSource)
@@ -37,7 +40,7 @@ namespace XREService.Logging
             {
                 lock (_lock)
                 {
-                    _scopes.Add(stateString);
+                    _flowScopes.Value = new List<string>(_flowScopes.Value ?? _scopes) { stateString };
                 }
                 return new ScopeDisposable(EndScope);
             }
@@ -48,9 +51,11 @@ namespace XREService.Logging
         {
             lock (_lock)
             {
-                // Removes the last scope, not the one this disposable added, so scopes must be
-                // disposed in reverse order of creation.
-                _scopes.RemoveAt(_scopes.Count - 1);
+                // Removes the last scope of the current flow, not the one this disposable added, so
+                // scopes must be disposed in reverse order of creation.
+                var current = new List<string>(_flowScopes.Value ?? _scopes);
+                current.RemoveAt(current.Count - 1);
+                _flowScopes.Value = current;
             }
         }
 
@@ -110,7 +115,7 @@ namespace XREService.Logging
                 {
                     // For example, with category "App" and one scope "Req1" the prefix is "App =>
                     // Req1:\n".
-                    result += string.Join(" => ", _scopes) + ":\n";
+                    result += string.Join(" => ", _flowScopes.Value ?? _scopes) + ":\n";
                 }
                 return result;
             }
