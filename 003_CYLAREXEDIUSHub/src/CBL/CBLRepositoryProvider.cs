@@ -402,21 +402,21 @@ namespace CYLAREX.EDIUS.Hub.CBL
             }
         }
         /// <summary>
-        /// The key is split on '.', and only parts 1 and 2 are matched: part 1 against a schema
-        /// key, part 2 against one of its properties. Part 0 is not compared. A key without a dot
-        /// returns null, and the caller then falls back to INT.
+        /// The key is split on '.', and only parts 0 and 1 are matched: part 0 against a schema
+        /// key, part 1 against one of its properties. A key with no matching schema returns null,
+        /// and the caller then falls back to INT.
         /// </summary>
         private QueueJobDataType? GetDataType(List<QueueSchema> schemas, string key)
         {
             var subKeys = key.Split(".");//キーは最もシンプルな形
 
             QueueSchema? sc = null;
-            if (subKeys.Length >= 2)
+            if (subKeys.Length >= 1)
             {
-                sc = schemas.FirstOrDefault(x => x.key == subKeys[1]);
-                if (subKeys.Length >= 3)
+                sc = schemas.FirstOrDefault(x => x.key == subKeys[0]);
+                if (subKeys.Length >= 2)
                 {
-                    sc = sc?.properties?.FirstOrDefault(x => x.key == subKeys[2]);
+                    sc = sc?.properties?.FirstOrDefault(x => x.key == subKeys[1]);
                 }
             }
             return sc?.type;
