@@ -89,6 +89,8 @@ namespace CYLAREX.EDIUS.Hub.CBL
 
 		public CBLDatabase DB { get { return _database; } }
 
+		public IDateTimeService DateTimeService { get { return _dateTimeService; } }
+
 		public void Dispose()
 		{
 			_database?.Dispose();
@@ -291,7 +293,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
 		private QueueJobRepositoryCore _core;
 
 		/// <summary>
-		/// Set from local time, not the date service, at the start of each batch; every update and
+		/// Set from the date service in UTC at the start of each batch; every update and
 		/// patch in that batch shares this stamp.
 		/// </summary>
 		public DateTime Modified { get; set; }
@@ -307,7 +309,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
 			// must be made from within the action.
 			_core.DB.InBatch((context) =>
 			{
-				Modified = DateTime.Now;
+				Modified = _core.DateTimeService!.UtcNow;
 				_context = context;
 				action(this);
 			});
