@@ -367,9 +367,13 @@ namespace CYLAREX.EDIUS.Hub.CBL
                                 {
                                     // Unlike the shared GetJob helper, this lookup throws no
                                     // not-found error of its own when a listed id has no document.
-                                    var (doc, job) = context.GetDocument<QueueJob>(jobId, false);
+                                    var (doc, job) = context.GetDocument<QueueJob>(jobId, true);
                                     using (doc)
                                     {
+                                        if (doc == null || job == null || job.state != QueueJobState.pending)
+                                        {
+                                            continue;
+                                        }
                                         job.processBy = engine;
                                         _jobArrangeService.UpdateJob(job, new UpdateJob { state = QueueJobState.processing }, _dateTimeService);
                                         // Update job document.
