@@ -389,19 +389,19 @@ namespace CYLAREX.EDIUS.Hub.QueueService
         }
 
         /// <summary>
-        /// Splits on "." and uses the second part as the schema key and the third as the property
-        /// key. A key with no dot always returns null.
+        /// Splits on "." and uses the first part as the schema key and the second as the property
+        /// key. A key with no dot looks up a top-level schema only.
         /// </summary>
         private QueueJobDataType? GetDataType(List<QueueSchema> schemas, string key)
         {
             string[] subKeys = key.Split(".");
             QueueSchema? schema = null;
-            if(subKeys.Length >= 2)
+            if(subKeys.Length >= 1)
             {
-                schema = schemas.FirstOrDefault(x => x.key == subKeys[1]);
-                if(subKeys.Length >= 3)
+                schema = schemas.FirstOrDefault(x => x.key == subKeys[0]);
+                if(subKeys.Length >= 2)
                 {
-                    schema = schema?.properties?.FirstOrDefault(x => x.key == subKeys[2]);
+                    schema = schema?.properties?.FirstOrDefault(x => x.key == subKeys[1]);
                 }
             }
             return schema?.type;
