@@ -10,9 +10,11 @@ namespace CYLAREX.EDIUS.Hub.QueueService
         private readonly QueueServiceEventSource eventSource = QueueServiceEventSource.Instance;
 
         /// <summary>
-        /// Holds the category name first, then active scopes in the order they were opened.
+        /// Holds the category name; active scopes are kept per async flow in currentScope.
         /// </summary>
         private readonly List<object> scopes = [];
+
+        private readonly AsyncLocal<ScopeNode> currentScope = new();
 
         public EdiusLogger(string categoryName)
         {
@@ -34,7 +36,12 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             {
                 // For category "A" with scope "B" the header reads "A => B:" followed by a
                 // newline.
-                message += string.Join(" => ", scopes.Select(x => x?.ToString())) + ":\n";
+                var active = new List<string>();
+                for (var node = currentScope.Value; node != null; node = node.Parent)
+                {
+                    active.Insert(0, node.State?.ToString());
+                }
+                message += string.Join(" => ", scopes.Select(x => x?.ToString()).Concat(active)) + ":\n";
             }
             // The exception is passed to the formatter as null and appended separately below, so
             // it appears only once.
@@ -70,20 +77,27 @@ namespace CYLAREX.EDIUS.Hub.QueueService
 
         IDisposable ILogger.BeginScope<TState>(TState state)
         {
-            lock (scopes)
-            {
-                scopes.Add(state);
-            }
+            var node = new ScopeNode(state, currentScope.Value);
+            currentScope.Value = node;
 
             return new Scope(() =>
             {
-                lock (scopes)
-                {
-                    // Removes the last entry, so scopes must be disposed in reverse order of
-                    // opening for the right entry to be dropped.
-                    scopes.RemoveAt(scopes.Count - 1);
-                }
+                // Restores the scope that was active when this one was opened.
+                currentScope.Value = node.Parent;
             });
+        }
+
+        private sealed class ScopeNode
+        {
+            internal ScopeNode(object state, ScopeNode parent)
+            {
+                State = state;
+                Parent = parent;
+            }
+
+            internal object State { get; }
+
+            internal ScopeNode Parent { get; }
         }
 
         private struct Scope : IDisposable
