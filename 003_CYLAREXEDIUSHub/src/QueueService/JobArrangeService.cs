@@ -80,9 +80,9 @@ namespace CYLAREX.EDIUS.Hub.QueueService
 
             List<string> missingFields = new List<string>();
 
-            // With null contents and no required top-level keys, the else branch runs and
-            // dereferences contents if any nested rule exists.
-            if (job.contents == null && requiredField.Any())
+            // With null contents every required top-level key is missing, and no parent key is
+            // present for the nested rules.
+            if (job.contents == null)
             {
                 missingFields.AddRange(requiredField.Select(x => x.key));
             }
@@ -102,14 +102,18 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                     {
                         s.properties.ForEach(x =>
                         {
-                            // Any non-object value is treated as an array; EnumerateArray throws
-                            // for other kinds such as strings or numbers.
+                            // Objects and arrays are checked; any other kind, such as a string or
+                            // number, counts as missing the child key.
                             if (element.ValueKind == JsonValueKind.Object)
                             {
                                 if (!element.TryGetProperty(x.key, out _))
                                 {
                                     missingFields.Add(s.data.key + '.' + x.key);
                                 }
+                            }
+                            else if (element.ValueKind != JsonValueKind.Array)
+                            {
+                                missingFields.Add(s.data.key + '.' + x.key);
                             }
                             else
                             {
