@@ -261,6 +261,7 @@ public class QueueJobService : IQueueJobService
         else
         {
             List<string>? jobIds;
+            var started_at = _dateTimeService.UtcNow;
 
             // Waiting needs the raw database to attach a change listener, so the repository must
             // also implement IDBProvider.
@@ -284,7 +285,6 @@ public class QueueJobService : IQueueJobService
 
                 try
                 {
-                    var started_at = _dateTimeService.UtcNow;
                     // The query matches the stored state against the enum's name as a string.
                     var target = QueueJobState.Waiting.ToString();
 
@@ -333,7 +333,13 @@ public class QueueJobService : IQueueJobService
                 {
                     foreach (var x in jobIds)
                     {
-                        var (doc, job) = context.GetDocument<QueueJob>(x, false);
+                        var (doc, job) = context.GetDocument<QueueJob>(x, true);
+                        // Skip jobs that were deleted or taken by another request since the query.
+                        if (doc is null || job is null || job.state != QueueJobState.Waiting)
+                        {
+                            doc?.Dispose();
+                            continue;
+                        }
                         using (doc)
                         {
                             job.processBy = engine;
@@ -360,6 +366,12 @@ public class QueueJobService : IQueueJobService
                         }
                     }
                 });
+
+                // Every job found was taken by another request since the query: look again for
+                // the time left.
+                var time_left_m_sec = (int)(TimeSpan.FromMilliseconds(timeout) - (_dateTimeService.UtcNow - started_at)).TotalMilliseconds;
+                if (retJobs is null && time_left_m_sec > 0)
+                    return await RequestJob(queueName, engine, maxCount, time_left_m_sec, cancellationToken).ConfigureAwait(false);
             }
         }
 
