@@ -246,9 +246,9 @@ public class CBLQueueJobRepoBatchContext (QueueJobRepositoryCore core) : IBatchC
     {
         _core.DB.InBatch(context =>
         {
-            // Modified uses local DateTime.Now, while CreateDocument stamps UtcNow. Every update
+            // Modified uses UTC, like the created stamp in CreateDocument. Every update
             // in one batch shares this single value.
-            Modified = DateTime.Now;
+            Modified = DateTime.UtcNow;
             _context = context;
             action(this);
         });
