@@ -112,15 +112,17 @@ namespace CYLAREX.EDIUS.Hub.QueueService {
                         };
 
                         /* =============================================================
-                        Used to bypass certificate verification errors.
-                        証明書検証のエラーを回避するために使用される。
+                        Certificate errors are accepted only for a loopback address; any other
+                        host must present a certificate that passes verification.
+                        ループバックアドレスの場合のみ証明書エラーを許容し、それ以外のホストには
+                        検証に成功した証明書を求める。
 
                         See./CurrentWork/Misc/NotInstalledCACertificateIssue.md for more details.
                         もっと詳しいことは、./CurrentWork/Misc/NotInstalledCACertificateIssue.md　を参照してください。
                         ============================================================== */
                         options.BackchannelHttpHandler = new HttpClientHandler {
                             ServerCertificateCustomValidationCallback = (a, c, x, e) => {
-                                return true;
+                                return e == System.Net.Security.SslPolicyErrors.None || a.RequestUri is { IsLoopback: true };
                             }
                         };
 
