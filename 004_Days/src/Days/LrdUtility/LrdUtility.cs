@@ -743,7 +743,7 @@ public class LimitConcurrentQueue<T> : ConcurrentQueue<T>
             return filepathlib;
         }
 
-        static String[] SupportedMovieContainer = new string[] { ".mov", ".m2ts", ".mts", ".mp4", ".3gp", "avi" };
+        static String[] SupportedMovieContainer = new string[] { ".mov", ".m2ts", ".mts", ".mp4", ".3gp", ".avi" };
         static String[] SupportedPhotoContainer = new string[] { ".jpg", ".jpeg", ".png", ".bmp" };
 
         /// <summary>
