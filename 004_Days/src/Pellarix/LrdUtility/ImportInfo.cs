@@ -122,8 +122,11 @@ namespace Days.LrdUtility
 		{
 			lock (lockojb)
 			{
-				SelectedItemSizeInt += (ulong)itemSize;
-				if (SelectedItemSizeInt < 0)
+				if (itemSize >= 0)
+					SelectedItemSizeInt += (ulong)itemSize;
+				else if ((ulong)(-(itemSize + 1)) < SelectedItemSizeInt)
+					SelectedItemSizeInt -= (ulong)(-(itemSize + 1)) + 1;
+				else
 					SelectedItemSizeInt = 0;
 				if (SelectedItemSizeInt != 0)
 				{
