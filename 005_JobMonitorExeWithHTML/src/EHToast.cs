@@ -128,7 +128,7 @@ namespace JobMonitorExeWithHTML
                 try
                 {
                     // If the notifier for App.appName throws, a second notifier id is tried.
-                    // Failures there are swallowed, so the balloon below never runs for them.
+                    // If that also throws, the balloon is shown instead.
                     ToastNotificationManager.CreateToastNotifier(App.appName).Show(toast);
                 }
                 catch
@@ -139,6 +139,7 @@ namespace JobMonitorExeWithHTML
                     }
                     catch
                     {
+                        BallonShow?.Invoke("EDIUS", message);
                     }
                 }
             }
