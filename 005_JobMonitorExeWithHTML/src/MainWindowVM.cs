@@ -128,14 +128,17 @@ namespace JobMonitorExeWithHTML
             IdentityServicePort = EHServiceUtil.GetServicePortSetting(serviceEnum.Identity, true);
             Sid = EHServiceUtil.GetUserSid();
 
-            // The two Chinese scripts map to zht and zhs; every other culture uses its parent
+            // The two Chinese scripts map to zht and zhs; every other culture uses its neutral
             // name, so "ja-JP" becomes "ja".
-            if (System.Globalization.CultureInfo.CurrentUICulture.Name == "zh-Hant")
+            var uiCulture = System.Globalization.CultureInfo.CurrentUICulture;
+            if (!uiCulture.IsNeutralCulture)
+                uiCulture = uiCulture.Parent;
+            if (uiCulture.Name == "zh-Hant")
                 oslanguage = "zht";
-            else if (System.Globalization.CultureInfo.CurrentUICulture.Name == "zh-Hans")
+            else if (uiCulture.Name == "zh-Hans")
                 oslanguage = "zhs";
             else
-                oslanguage = System.Globalization.CultureInfo.CurrentUICulture.Parent.Name;
+                oslanguage = uiCulture.Name;
 
             // Process-wide setting that limits protocol negotiation to TLS 1.2 and 1.3.
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
@@ -218,7 +221,14 @@ namespace JobMonitorExeWithHTML
                                 return;
                             // The launch notice goes out before the server starts, and the post
                             // blocks this worker until it finishes.
-                            sendLaunchNotify();
+                            try
+                            {
+                                sendLaunchNotify();
+                            }
+                            catch
+                            {
+
+                            }
                             server.StartServer();
                         }
                         );
