@@ -169,7 +169,7 @@ namespace BrareNor
                     // A successful size reply with a positive length is taken to mean the target
                     // already exists. A failing size request, such as 550 for no file, lands in
                     // the empty catch and the upload goes on.
-                    FtpWebResponse response = (FtpWebResponse)requestFtp.GetResponse();
+                    using (FtpWebResponse response = (FtpWebResponse)requestFtp.GetResponse())
                     if (response.ContentLength > 0)
                     {
                         // The question box must be built and shown on the UI thread. Invoke blocks
@@ -335,7 +335,7 @@ namespace BrareNor
                     string subFolder = string.Empty;
                     if (ind != -1)
                     {
-                        subFolder = rootFullPath.Substring(ind == 0 ? 1 : 0, rootFullPath.Length - fileInf.Name.Length - 1);
+                        subFolder = rootFullPath.Substring(ind == 0 ? 1 : 0, Math.Max(0, rootFullPath.Length - fileInf.Name.Length - 1 - (ind == 0 ? 1 : 0)));
                         tmpMidStr = tmpMidStr + subFolder;
                         tmpMidStr = tmpMidStr + "/";
                     }
@@ -375,7 +375,7 @@ namespace BrareNor
                         try
                         {
                             bool bCan = false;
-                            FtpWebResponse response = (FtpWebResponse)requestFtp.GetResponse();
+                            using (FtpWebResponse response = (FtpWebResponse)requestFtp.GetResponse())
                             if (response.ContentLength > 0)
                             {
                                 Application.Current.Dispatcher.Invoke((Action)(() =>
@@ -438,7 +438,8 @@ namespace BrareNor
 
                             if (bCancel)
                             {
-                                break;
+                                request.Abort();
+                                return newFileNname;
                             }
                         }
                     }
@@ -448,8 +449,8 @@ namespace BrareNor
                     ((FtpWebResponse)request.GetResponse()).Close();
 
 
-                    // A cancel inside the copy has already closed the current file; this stops the
-                    // remaining files.
+                    // A cancel inside the copy has already aborted the current file and returned
+                    // above; this stops the remaining files on a cancel seen after the copy.
                     if (bCancel)
                     {
                         break;
