@@ -226,7 +226,7 @@ namespace ChorusHubPortConfig
             }
 
             // Services are stopped before the netsh add and the settings rewrite, and started
-            // again only after every settings file has been written.
+            // again after every settings file has been written, or when no range was reserved.
             Console.WriteLine("Stopping all services...");
             foreach (var service in services)
             {
@@ -248,11 +248,15 @@ namespace ChorusHubPortConfig
                         // would run past port 65535; with numPorts = 10 the last start tried is at
                         // most 65526.
                         startPort += 100;
-                        // If every retry fails the loop just exits, and the file still records the
-                        // last startPort tried even though no range was reserved.
+                        // If every retry fails, the services are started again and the reservation
+                        // fails without recording or applying any ports.
                         if(startPort > 65536 - numPorts)
                         {
-                            break;
+                            foreach (var service in services)
+                            {
+                                StartService(service.serviceName);
+                            }
+                            throw new Exception("Failed to reserve ports.");
                         }
                         Console.WriteLine($"Re-trying to reserve ports...");
                         try
@@ -268,6 +272,10 @@ namespace ChorusHubPortConfig
                 }
                 else
                 {
+                    foreach (var service in services)
+                    {
+                        StartService(service.serviceName);
+                    }
                     throw;
                 }
             }
