@@ -33,48 +33,48 @@ public class AssetStoreClient : WebServiceClientBase, IAssetStoreClient, IAssetS
         string? relationUri, string? relationType, bool? retrieveMetadataName,
         int? startAt, int? maxResults, CancellationToken cancellation)
     {
-        // Values are appended without URL encoding, so an '&', '=' or '#' inside a value changes
+        // String values are URL encoded, so an '&', '=' or '#' inside a value does not change
         // the query.
         List<string> qp = new();
         if (associationId != null)
         {
-            qp.Add($"associationId={associationId}");
+            qp.Add($"associationId={Uri.EscapeDataString(associationId)}");
         }
         if (clipId != null)
         {
-            qp.Add($"clipId={clipId}");
+            qp.Add($"clipId={Uri.EscapeDataString(clipId)}");
         }
         if (markerId != null)
         {
-            qp.Add($"markerId={markerId}");
+            qp.Add($"markerId={Uri.EscapeDataString(markerId)}");
         }
         if (assetType != null)
         {
-            qp.Add($"assetType={assetType}");
+            qp.Add($"assetType={Uri.EscapeDataString(assetType)}");
         }
         if (associationUri != null)
         {
-            qp.Add($"associationUri={associationUri}");
+            qp.Add($"associationUri={Uri.EscapeDataString(associationUri)}");
         }
         if (associationType != null)
         {
-            qp.Add($"associationType={associationType}");
+            qp.Add($"associationType={Uri.EscapeDataString(associationType)}");
         }
         if (fileId != null)
         {
-            qp.Add($"fileId={fileId}");
+            qp.Add($"fileId={Uri.EscapeDataString(fileId)}");
         }
         if (diskId != null)
         {
-            qp.Add($"diskId={diskId}");
+            qp.Add($"diskId={Uri.EscapeDataString(diskId)}");
         }
         if (relationUri != null)
         {
-            qp.Add($"relationUri={relationUri}");
+            qp.Add($"relationUri={Uri.EscapeDataString(relationUri)}");
         }
         if (relationType != null)
         {
-            qp.Add($"relationType={relationType}");
+            qp.Add($"relationType={Uri.EscapeDataString(relationType)}");
         }
         if (startAt != null)
         {
@@ -88,10 +88,9 @@ public class AssetStoreClient : WebServiceClientBase, IAssetStoreClient, IAssetS
         {
             qp.Add($"retrieveMetadataName={retrieveMetadataName.Value}");
         }
-        // Aggregate without a seed throws InvalidOperationException when no filter is given; at
-        // least one argument must be non-null. Example: clipId "c1", maxResults 10 gives
+        // An empty query is sent when no filter is given. Example: clipId "c1", maxResults 10 gives
         // "clipId=c1&maxResults=10".
-        string queryOpts = qp.Aggregate((a, x) => $"{a}&{x}");
+        string queryOpts = string.Join("&", qp);
         Uri uri = new Uri(BaseUrl + $"/assets?{queryOpts}");
         using var response = await httpClient.GetAsync(uri, cancellation);
         await ThrowIfHttpFailed(response);
