@@ -199,11 +199,11 @@ public static class ChangeExtensions
         // to set the ConfigurationType value (note all resource files uploaded by the C++ client are configType Resource)
         // in all calls to the Change constructor. But all existing client versions would need to be reverted in order
         // to upload new files.
-        if ((typeof(T) == typeof(Models.ConfigurationResource)) && models.Count > 0)
+        if ((typeof(T) == typeof(Models.ConfigurationResource)) && (models ?? formerModels)?.Count > 0)
         {
             // configurationType, user, classId and environment come from the first resource only.
             // They are applied to the whole change, even when the list holds several resources.
-            Models.ConfigurationResource? cr = models.First() as Models.ConfigurationResource;
+            Models.ConfigurationResource? cr = (models ?? formerModels)!.First() as Models.ConfigurationResource;
             change.configurationType = cr.configurationType;
             change.user = cr.user;
             change.classId = cr.classId;
