@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
 using CYLAREX.EDIUS.Hub.Models;
@@ -224,7 +225,7 @@ public static class MetadataExtensions {
 			case MetadataType.UInt64: return ulong.Parse(value.GetString()!).ObjectToJsonElement();
 			case MetadataType.Double:
 				var dValue = value.GetString()!;
-				var retVal = double.Parse(dValue).ObjectToJsonElement();
+				var retVal = double.Parse(dValue, CultureInfo.InvariantCulture).ObjectToJsonElement();
 				// The round trip through JSON text must reproduce the input exactly, so "1.50" or
 				// "1e3" fails as a FormatException even though it parses; only the canonical form
 				// of a double is accepted.
