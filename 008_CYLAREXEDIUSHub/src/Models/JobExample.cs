@@ -268,8 +268,8 @@ namespace CYLAREX.EDIUS.Hub.Models
             // Documents whose version starts with "v1-internal" keep everything; any other version
             // is treated as public.
             var isInternal = swaggerDoc.Info.Version.StartsWith("v1-internal", StringComparison.OrdinalIgnoreCase);
-            // deleteKeys is evaluated lazily over the same dictionary it is then used to remove
-            // from.
+            // deleteKeys is collected into a list before any key is removed from the same
+            // dictionary.
             var deleteKeys = schemas.Keys.Where(x =>
             {
                 var schema = schemas[x];
@@ -277,7 +277,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                     && !isInternal
                     && schema.Description != null
                     && schema.Description.EndsWith("#Internal", StringComparison.OrdinalIgnoreCase);
-            });
+            }).ToList();
             foreach (var key in deleteKeys)
             {
                 schemas.Remove(key);
@@ -289,7 +289,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                     RemoveInternalProperty(schema.Value);
                 }
             }
-            foreach (var schema in schemas)
+            foreach (var schema in schemas.ToList())
             {
                 // These generated names belong to the patch-document, operation and TimeSpan
                 // types, which the shared schemas added below stand in for.
