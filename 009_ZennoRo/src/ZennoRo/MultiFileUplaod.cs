@@ -55,7 +55,7 @@ namespace ZennoRo
                     // C:\a\ and file C:\a\b\c.mp4, the remainder is b/c.mp4 and the folder part is
                     // b/.
                     string strFileRemainPath = strFile.Replace(rootString, String.Empty);
-                    strFileRemainPath = strFileRemainPath.Replace(@"\", SlashString);
+                    strFileRemainPath = strFileRemainPath.Replace(@"\", SlashString).TrimStart(SlashString.ToCharArray());
                     int indexVector = strFileRemainPath.IndexOf(SlashString);
                     if(indexVector != -1)
                     {
