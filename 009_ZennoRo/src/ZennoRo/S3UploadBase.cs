@@ -67,7 +67,14 @@ namespace ZennoRo
             // Set before the abort call, so part workers that have not started yet throw instead
             // of sending.
             IsCancel = true;
-            await client.AbortMultipartUploadAsync(abortMPURequest);
+            try
+            {
+                await client.AbortMultipartUploadAsync(abortMPURequest);
+            }
+            catch (ObjectDisposedException)
+            {
+                // The upload has already finished and its client was disposed.
+            }
         }
 
         protected void UploadRequest(string newFileNname, string _FilePath, long contentLength, List<UploadPartResponse> uploadResponses, EventHandler<StreamTransferProgressArgs> UploadPartProgressEventCallback)
@@ -97,7 +104,11 @@ namespace ZennoRo
                     throw new Exception("Cancel");
                 }
                 uploadRequest.StreamTransferProgress += new EventHandler<Amazon.Runtime.StreamTransferProgressArgs>(UploadPartProgressEventCallback);
-                uploadResponses.Add(client.UploadPartAsync(uploadRequest).Result);
+                var partResponse = client.UploadPartAsync(uploadRequest).Result;
+                lock (uploadResponses)
+                {
+                    uploadResponses.Add(partResponse);
+                }
             });
         }
     }
