@@ -318,7 +318,7 @@ namespace ZennoRo {
         {
 
             bool bError = false;
-            task = new System.Threading.Tasks.Task( async () => {
+            task = new System.Threading.Tasks.Task( () => {
                 //  copy content to temp folder
                 List<string> UploadPath = new List<string>();
                 Dictionary<string, Tuple<List<string>,string, ulong>> PluginDict = new Dictionary<string, Tuple<List<string>, string, ulong>>();
@@ -337,7 +337,7 @@ namespace ZennoRo {
                 }
                 List<string> ErrorFile = new List<string>();
                 //If the destination bucket is in a different AWS region from your server, you must specify the region of that bucket.
-                var (Region, locationString) = await S3Util.GetEndPoint( accesskey, secretkey, bucket );
+                var (Region, locationString) = System.Threading.Tasks.Task.Run( () => S3Util.GetEndPoint( accesskey, secretkey, bucket ) ).GetAwaiter().GetResult();
                 bError = false;
                 string errorStr = string.Empty;
                 Boolean IsExistFile = false;
@@ -383,7 +383,7 @@ namespace ZennoRo {
                                             // A metadata request throws when the key does not
                                             // exist, so reaching the next line means the object is
                                             // already there. Any failure counts as "not present".
-                                            await client.GetObjectMetadataAsync( bucket, key );
+                                            System.Threading.Tasks.Task.Run( () => client.GetObjectMetadataAsync( bucket, key ) ).GetAwaiter().GetResult();
                                             ExistFilesList.Add( key );
                                             IsExistFile = true;
                                         } catch {
@@ -450,16 +450,17 @@ namespace ZennoRo {
                     // no prefix.
                     s3u.SetParameter( bucket + (string.IsNullOrEmpty( bucketFolder ) ? "" : "/" + bucketFolder), accesskey, secretkey, Region );
                     bool cancel = false;
+                    bool groupError = false;
 
                     try {
                         // cancel reports that this upload stopped. bCancel is the shared flag that
                         // progress callbacks and the caller can set.
                         uploadStr = s3u.Upload( ref cancel, ref bCancel, up_progress );
                     } catch ( Exception e ) {
-                        // bError is never reset inside the loop. After one failure, later groups
-                        // still upload but raise no finished events, and the dialog shows only the
-                        // last error text.
+                        // bError stays set for the final error dialog, which shows only the last
+                        // error text.
                         bError = true;
+                        groupError = true;
                         errorStr = e.InnerException != null ? e.InnerException.Message : e.Message;
 
                         if ( item.Value.Item1.Count == 1 ) {
@@ -471,7 +472,7 @@ namespace ZennoRo {
                     }
 
 
-                    if ( !bError && !cancel ) {
+                    if ( !groupError && !cancel ) {
                         //20150720 call plug-in uploadFinished
                         Dictionary<string, string> crUrls = new Dictionary<string, string> ();
                         crUrls["Comment"] = bucket;
@@ -669,6 +670,8 @@ namespace ZennoRo {
         private void Upload_SelectedChangeItem( object sender, SelectionChangedEventArgs e )
         {
             // The tooltip holds the full original path, not the compacted text shown.
+            if ( e.AddedItems.Count == 0 )
+                return;
             BulletDecorator bdec = e.AddedItems[0] as BulletDecorator;
             Upload_SelectedItem?.Invoke( bdec.ToolTip as string );
         }
