@@ -111,14 +111,17 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
 
         public IDisposable BeginScope<TState>(TState state) where TState : notnull
         {
+            object? entry = state;
             lock (scopes)
             {
-                scopes.Add(state);
+                scopes.Add(entry);
             }
             return new Scope(() => {
                 lock (scopes)
                 {
-                    scopes.RemoveAt(scopes.Count - 1);
+                    int index = scopes.FindLastIndex(x => ReferenceEquals(x, entry));
+                    if (index > 0)
+                        scopes.RemoveAt(index);
                 }
             });
         }
