@@ -35,6 +35,7 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             return Ok(result);
         }
 
+        [Authorize(AuthenticationSchemes = OpenIddictValidationAspNetCoreDefaults.AuthenticationScheme)]
         [SwaggerOperation(OperationId = "DeleteUser")]
         [HttpDelete("{id}")]
         [ProducesResponseType(204)]
