@@ -305,8 +305,12 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
                 const int grantTypesCountIncludeRefreshToken = 2;
                 const int grantTypesCountNotInclude = 1;
 
-                // This assumes grantTypes is not null; a file entry without grant types would
-                // throw here.
+                // A file entry without grant types is skipped.
+                if (client.grantTypes == null)
+                {
+                    return;
+                }
+
                 var refreshToken = client.grantTypes.Contains("refresh_token");
                 if (refreshToken)
                 {
