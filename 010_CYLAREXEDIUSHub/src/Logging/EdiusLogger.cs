@@ -15,8 +15,8 @@ namespace CYLAREX.EDIUS.Hub.Logging
         /// </summary>
         private readonly IdentityServiceEventSource eventSource = IdentityServiceEventSource.Instance;
         /// <summary>
-        /// The first entry is always the category name; scopes stack after it and are removed
-        /// newest first.
+        /// The first entry is always the category name; scopes stack after it and each is removed
+        /// by its own dispose.
         /// </summary>
         private readonly List<object> scopes = new List<object>();
 
@@ -71,17 +71,21 @@ namespace CYLAREX.EDIUS.Hub.Logging
 
         IDisposable ILogger.BeginScope<TState>(TState state)
         {
+            var entry = (object)state;
             lock (this.scopes)
             {
-                this.scopes.Add(state);
+                this.scopes.Add(entry);
             }
             return new Scope(() =>
             {
                 lock (this.scopes)
                 {
-                    // Removes the last entry, so scopes are assumed to be disposed in reverse
-                    // order of creation.
-                    this.scopes.RemoveAt(this.scopes.Count - 1);
+                    // Removes this scope's own entry, whatever order scopes are disposed in.
+                    var index = this.scopes.FindLastIndex(x => ReferenceEquals(x, entry));
+                    if (index > 0)
+                    {
+                        this.scopes.RemoveAt(index);
+                    }
                 }
             });
         }
