@@ -182,38 +182,44 @@ namespace CYLAREX.EDIUS.Hub
         }
 
         /// <summary>
-        /// Unlike the browse callback, this has no catch. A throwing OnResolve handler or a
-        /// marshalling failure goes straight back to the native caller.
+        /// Runs on a native thread. The catch-all keeps a throwing OnResolve handler or a
+        /// marshalling failure from unwinding into native code.
         /// </summary>
         private static void ResolveCallback(Win32Error Status, IntPtr pQueryContext, IntPtr pInstance)
         {
-            var context = DnsApiContext.GetContext<ResolveContext>(pQueryContext);
-            if (context == null)
+            try
             {
-                return;
-            }
-
-            if (Status != Win32Error.ERROR_SUCCESS)
-            {
-                context.opts?.OnError?.Invoke(Status);
-                return;
-            }
-
-            if (pInstance != IntPtr.Zero)
-            {
-                var instance = (DnsApi.DNS_SERVICE_INSTANCE)Marshal.PtrToStructure(pInstance, typeof(DnsApi.DNS_SERVICE_INSTANCE));
-                ServiceInfo info = new ServiceInfo
+                var context = DnsApiContext.GetContext<ResolveContext>(pQueryContext);
+                if (context == null)
                 {
-                    time = DateTime.Now,
-                    instanceName = instance.pszInstanceName,
-                    hostName = instance.pszHostName,
-                    port = instance.wPort,
-                    prop = instance.Properties.Select(kv => kv.Key + "=" + kv.Value).ToArray(),
-                };
-                // A resolve finishes after one result. Clearing Cancel stops Dispose from
-                // cancelling a request that has already completed.
-                context.Cancel = null;
-                context.opts?.OnResolve?.Invoke(info);
+                    return;
+                }
+
+                if (Status != Win32Error.ERROR_SUCCESS)
+                {
+                    context.opts?.OnError?.Invoke(Status);
+                    return;
+                }
+
+                if (pInstance != IntPtr.Zero)
+                {
+                    var instance = (DnsApi.DNS_SERVICE_INSTANCE)Marshal.PtrToStructure(pInstance, typeof(DnsApi.DNS_SERVICE_INSTANCE));
+                    ServiceInfo info = new ServiceInfo
+                    {
+                        time = DateTime.Now,
+                        instanceName = instance.pszInstanceName,
+                        hostName = instance.pszHostName,
+                        port = instance.wPort,
+                        prop = instance.Properties.Select(kv => kv.Key + "=" + kv.Value).ToArray(),
+                    };
+                    // A resolve finishes after one result. Clearing Cancel stops Dispose from
+                    // cancelling a request that has already completed.
+                    context.Cancel = null;
+                    context.opts?.OnResolve?.Invoke(info);
+                }
+            }
+            catch
+            {
             }
         }
 
