@@ -191,7 +191,7 @@ namespace EHServiceUtility
             }
             else if (address == "localhost")
             {
-                return IPAddress.Parse("0.0.0.0");
+                return IPAddress.Parse("127.0.0.1");
             }
 
             return IPAddress.Parse(address);
