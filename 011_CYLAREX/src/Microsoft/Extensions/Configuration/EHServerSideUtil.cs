@@ -158,7 +158,7 @@ namespace Microsoft.Extensions.Configuration
                             {
                                 // The stored certificate replaces the shipped one only when the
                                 // shipped file already has a non-empty certificate section.
-                                if (((JToken)(obj["Kestrel"]["EndPoints"]["Https"]["Certificate"] as JObject)).HasValues)
+                                if (((JToken)(obj["Kestrel"]["EndPoints"]["Https"]["Certificate"] as JObject))?.HasValues == true)
                                     obj["Kestrel"]["EndPoints"]["Https"]["Certificate"] = kestrelCert;
                             }
                         }
