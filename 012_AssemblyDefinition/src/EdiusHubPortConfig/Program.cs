@@ -282,9 +282,13 @@ namespace EdiusHubPortConfig
                         startPort += 100;
                         if (startPort > 65536 - numPorts)
                         {
-                            // Falls through to saving and rewriting settings with the last tried
-                            // start port even though no attempt succeeded.
-                            break;
+                            // No attempt succeeded, so the services are started again on their
+                            // current settings and the failure is reported.
+                            foreach (var service in services)
+                            {
+                                StartService(service.serviceName);
+                            }
+                            throw;
                         }
                         Console.WriteLine("Re-trying to reserve ports...");
                         try
@@ -300,6 +304,10 @@ namespace EdiusHubPortConfig
                 }
                 else
                 {
+                    foreach (var service in services)
+                    {
+                        StartService(service.serviceName);
+                    }
                     throw;
                 }
             }
