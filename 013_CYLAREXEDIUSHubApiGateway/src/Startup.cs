@@ -110,7 +110,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         {
             return true;
         }
-        public async void Configure(IApplicationBuilder app, IWebHostEnvironment env, IHostApplicationLifetime appLifetime, ILogger<Startup> logger)
+        public void Configure(IApplicationBuilder app, IWebHostEnvironment env, IHostApplicationLifetime appLifetime, ILogger<Startup> logger)
         {
             Configuration.CorrectUrlSettings(logger);
             if (env.IsDevelopment())
@@ -132,7 +132,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 endpoints.MapControllers();
             });
             env.EnvironmentName = string.Empty;
-            await app.UseOcelot();
+            app.UseOcelot().GetAwaiter().GetResult();
         }
     }
 }
