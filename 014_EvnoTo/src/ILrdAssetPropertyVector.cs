@@ -264,7 +264,7 @@ public class ILrdAssetPropertyVector : IDisposable, IEnumerable, IEnumerable<ILr
 
   private ILrdAssetProperty getitem(int index) {
     IntPtr cPtr = DaysCorePINVOKE.ILrdAssetPropertyVector_getitem(swigCPtr, index);
-    ILrdAssetProperty ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetProperty(cPtr, true);
+    ILrdAssetProperty ret = (cPtr == IntPtr.Zero) ? null : new ILrdAssetProperty(cPtr, false);
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
     return ret;
   }
