@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 public class ILrdMetadataRebuildExecuter : IDisposable {
   private HandleRef swigCPtr;
   private bool swigCMemOwnBase;
+  private ILrdMetadataRebuildNotifier progressUpdaterReference;
 
   internal ILrdMetadataRebuildExecuter(IntPtr cPtr, bool cMemoryOwn) {
     swigCMemOwnBase = cMemoryOwn;
@@ -68,6 +69,7 @@ public class ILrdMetadataRebuildExecuter : IDisposable {
   public virtual void SetProgressUpdater(ILrdMetadataRebuildNotifier pILrdMetadataRebuildNotifier) {
     // Keep the notifier referenced while the rebuild reports through it, since its finalizer
     // deletes the native object it owns.
+    progressUpdaterReference = pILrdMetadataRebuildNotifier;
     DaysCorePINVOKE.ILrdMetadataRebuildExecuter_SetProgressUpdater(swigCPtr, ILrdMetadataRebuildNotifier.getCPtr(pILrdMetadataRebuildNotifier));
     if (DaysCorePINVOKE.SWIGPendingException.Pending) throw DaysCorePINVOKE.SWIGPendingException.Retrieve();
   }
