@@ -50,10 +50,9 @@ public static class AttachedKeyboardFocusWithInProperty
         if ((bool)e.NewValue == false)
         {
             // フォーカスを持っていたら外す
-            if (element.IsFocused)
+            if (element.IsKeyboardFocusWithin)
             {
-                // Clears focus only when the element itself holds it; focus held by a child stays
-                // where it is.
+                // Clears focus when the element itself or any of its children holds it.
                 Keyboard.ClearFocus();
             }
         }
