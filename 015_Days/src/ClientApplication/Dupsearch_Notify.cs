@@ -91,7 +91,10 @@ namespace Days.ClientApplication
         {
             get
             {
-                return list.ToList();
+                lock (list)
+                {
+                    return list.ToList();
+                }
             }
         }
 
@@ -109,7 +112,10 @@ namespace Days.ClientApplication
                 {
                     // Each entry is a new LrdAssetID built from the id value, owned by this list
                     // and released in lDispose.
-                    list.Add(new LrdAssetID(id.id));
+                    lock (list)
+                    {
+                        list.Add(new LrdAssetID(id.id));
+                    }
                     ulslist.Add(id.id);
                 }
                 if (GD[LrdGlobalConst.CurrentSideBarItem] != null && (LrdCurrentSideBar)GD[LrdGlobalConst.CurrentSideBarItem] == LrdCurrentSideBar.Duplicate)
@@ -146,14 +152,17 @@ namespace Days.ClientApplication
         /// </summary>
         public void lDispose()
         {
-            foreach (LrdAssetID id in list)
+            lock (list)
             {
-                try
+                foreach (LrdAssetID id in list)
                 {
-                    id.Dispose();
-                }
-                catch
-                {
+                    try
+                    {
+                        id.Dispose();
+                    }
+                    catch
+                    {
+                    }
                 }
             }
         }
