@@ -298,6 +298,8 @@ namespace Days.ClientApplication
         }
         catch (IOException ex)
         { return false; }
+        catch (UnauthorizedAccessException ex)
+        { return false; }
         catch (NullReferenceException ex)
         { return false; }
         catch (FileFormatException ex)
