@@ -99,6 +99,7 @@ namespace Days.ClientApplication
         {
             // Loaded can fire many times. This guard keeps the handlers from being attached twice.
             if (this._bRegisterd == bRegister) { return; }
+            if (bRegister && this.scrollContent == null) { return; }
             this._bRegisterd = bRegister;
             if (bRegister)
             {
