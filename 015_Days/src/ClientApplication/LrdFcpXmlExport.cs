@@ -500,10 +500,14 @@ namespace Days.ClientApplication {
                 doc.Save(fname);
                 bRet = true;
             } catch (ILrdCoreException) {
+                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.FcpxmlSaveError, null, null);
             } catch (UnauthorizedAccessException) {
                 // the user running the app doesn't have write access to the location
+                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.FcpxmlSaveError, null, null);
             } catch (NullReferenceException) {
+                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.FcpxmlSaveError, null, null);
             } catch (ApplicationException) {
+                LrdCreateMessagebox.createMessagebox(LrdCreateMessage.FcpxmlSaveError, null, null);
             } catch (IOException) {
                 //ディスク容量がない
                 LrdCreateMessagebox.createMessagebox(LrdCreateMessage.FcpxmlSaveError, null, null);
