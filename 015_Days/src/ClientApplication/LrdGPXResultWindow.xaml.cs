@@ -311,14 +311,14 @@ namespace Days.ClientApplication
             }
             catch
             {
+                return;
             }
             finally
             {
                 GPXLoading.Finish();
             }
 
-            // The dialog closes with true even when saving fails, because the exception is
-            // swallowed above.
+            // The dialog closes with true only when saving succeeds; on failure it stays open.
             DialogResult = true;
         }
         private void Cancel_Button_Click(object sender, RoutedEventArgs e)
