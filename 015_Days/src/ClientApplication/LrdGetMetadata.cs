@@ -264,7 +264,7 @@ namespace Days.ClientApplication
                                     case CtsMetaDataType.CtsMetaDataType_UInt64:
                                         if (!string.IsNullOrEmpty(metaData.pszName))
                                         {
-                                            ret.Add(new iProperty(metaData.pszName, metaData.GetUInt16().ToString()));
+                                            ret.Add(new iProperty(metaData.pszName, metaData.GetUInt64().ToString()));
                                         }
                                         break;
 
