@@ -203,16 +203,18 @@ namespace Days.ClientApplication
 
         private static void AddHandlers(GridView gridView, ICollectionView view)
         {
-            GetGridViewsForColumnSource(view).Add(gridView);
+            List<GridView> grids = GetGridViewsForColumnSource(view);
+            if (grids.Count == 0)
+                ((INotifyCollectionChanged)view).CollectionChanged += ColumnsSource_CollectionChanged;
+            grids.Add(gridView);
             gridView.Columns.CollectionChanged += ColumnsSourceOrder_CollectionChanged;
-            ((INotifyCollectionChanged)view).CollectionChanged += ColumnsSource_CollectionChanged;
         }
 
         private static void CreateColumns(GridView gridView, ICollectionView view)
         {
-            // The default view is enumerated as KeyValuePair<LrdDetailColumnID, DetailFunction>,
-            // so an initial source holding any other item type throws here.
-            foreach (KeyValuePair<LrdDetailColumnID, DetailFunction> item in view)
+            // Each item of the default view is passed to CreateColumn, which handles both
+            // DetailFunction and DetailViewColumn entries.
+            foreach (object item in view)
             {
                 GridViewColumn col = CreateColumn(gridView, item);
                 gridView.Columns.Add(col);
@@ -221,10 +223,12 @@ namespace Days.ClientApplication
 
         private static void RemoveHandlers(GridView gridView, ICollectionView view)
         {
-            ((INotifyCollectionChanged)view).CollectionChanged -= ColumnsSource_CollectionChanged;
             gridView.Columns.CollectionChanged -= ColumnsSourceOrder_CollectionChanged;
 
-            GetGridViewsForColumnSource(view).Remove(gridView);
+            List<GridView> grids = GetGridViewsForColumnSource(view);
+            grids.Remove(gridView);
+            if (grids.Count == 0)
+                ((INotifyCollectionChanged)view).CollectionChanged -= ColumnsSource_CollectionChanged;
         }
 
         #region カレントリストの並び順が変わったとき
@@ -311,13 +315,15 @@ namespace Days.ClientApplication
                         List<GridViewColumn> temp = new List<GridViewColumn>();
                         // The moved columns are read at their old positions before being inserted
                         // at the new ones. Insert raises an error for a column that is already in
-                        // the collection, so this relies on the columns having been detached
-                        // beforehand.
+                        // the collection, so the columns are detached before being inserted.
                         for (int i = 0; i < e.OldItems.Count; i++)
                         {
                             GridViewColumn col = grid.Columns[e.OldStartingIndex + i];
                             temp.Add(col);
                         }
+
+                        foreach (GridViewColumn col in temp)
+                            grid.Columns.Remove(col);
 
                         for (int i = 0; i < e.NewItems.Count; i++)
                         {
