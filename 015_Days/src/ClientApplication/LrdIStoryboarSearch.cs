@@ -133,9 +133,13 @@ namespace Days.ClientApplication
                     {
                         // This clears again inside the task, so rows from the cancelled search
                         // can't mix with this one.
-                        shlist.Clear();
+                        lock (shlist)
+                        {
+                            shlist.Clear();
+                        }
                         foreach (var _id in _searchedList)
                         {
+                            if (tsource.Token.IsCancellationRequested) { return; }
 
                             LrdIStoryboarSearch _sbTemp = new LrdIStoryboarSearch();
                             using (ILrdStoryboard lrdstoryboard = _media.GetStoryboard(_id))
@@ -182,12 +186,12 @@ namespace Days.ClientApplication
             }
             catch (OperationCanceledException) { }
             catch (ILrdCoreException) { }
-            this.tsk_s = null;
 
             // The source is disposed only if no later call has swapped in its own one, so a
             // running newer search keeps a valid token.
             if (tsource == source_s)
             {
+                this.tsk_s = null;
                 this.source_s.Dispose();
                 this.source_s = null;
             }
