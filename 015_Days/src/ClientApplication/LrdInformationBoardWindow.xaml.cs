@@ -157,13 +157,12 @@ namespace Days.ClientApplication
               this.Height = 650;
               this.Width = 900;
 
-              // The window is centered on the main window, and the result is multiplied by the DPI
-              // scale of the main window.
+              // The window is centered on the main window, in device-independent units.
               this.Left = (vm.MainWindowLeft
-                          + (vm.MainWindowWidth / 2) - (this.Width / 2)) * scale.PixelsPerDip;
+                          + (vm.MainWindowWidth / 2) - (this.Width / 2));
 
               this.Top = (vm.MainWindowTop
-                        + (vm.MainWindowHeight / 2) - (this.Height / 2)) * scale.PixelsPerDip;
+                        + (vm.MainWindowHeight / 2) - (this.Height / 2));
 
               // The splash is closed first so the modal board is not hidden behind it.
               App.Splash.Close();
