@@ -20,6 +20,11 @@ namespace Days.ClientApplication
         /// </summary>
         private List<IDisposable> dis = new List<IDisposable>();
 
+        /// <summary>
+        /// ロード毎に作成されるゼブラ設定購読の格納リスト
+        /// </summary>
+        private List<IDisposable> zebraDis = new List<IDisposable>();
+
         public LrdMediaPlayerView()
         {
             // The view model is read once at construction, so the registry must already hold it
@@ -38,10 +43,10 @@ namespace Days.ClientApplication
             this.dis.Add(
                 loaded.Subscribe(e =>
                 {
-                    // The zebra subscription is made per load and stored in the same list, so the
-                    // unload handler disposes it along with the load and unload subscriptions
-                    // themselves.
-                    this.dis.Add(
+                    // The zebra subscription is made per load and stored in its own list, so the
+                    // unload handler disposes it while the load and unload subscriptions
+                    // themselves stay active.
+                    this.zebraDis.Add(
                         mwvm.zebraParameter.Subscribe(x=>f設定ゼブラ(x)));
                 }));
 
@@ -49,9 +54,9 @@ namespace Days.ClientApplication
             this.dis.Add(
                 unloaded.Subscribe( e =>
                 {
-                    // Disposing everything, including this handler's own subscription, means a
-                    // second load after unload gets no new zebra subscription.
-                    foreach(var d in this.dis)
+                    // Only the per-load zebra subscriptions are disposed, so a second load after
+                    // unload creates a new zebra subscription.
+                    foreach(var d in this.zebraDis)
                     {
                         if( d == null )
                             continue;
@@ -59,7 +64,7 @@ namespace Days.ClientApplication
                         d.Dispose();
                     }
 
-                    this.dis.Clear();
+                    this.zebraDis.Clear();
                 }));
         }
 
