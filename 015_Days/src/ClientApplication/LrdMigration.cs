@@ -207,6 +207,9 @@ namespace Days.ClientApplication
                     }
                     catch (Exception e0)
                     {
+                        if (IsCancel == false)
+                            MessageBox.Show(e0.Message);
+                        closeWindow.Value = true;
                     }
                 }
                 finally
