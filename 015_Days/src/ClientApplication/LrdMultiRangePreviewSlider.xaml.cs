@@ -208,7 +208,9 @@ namespace Days.ClientApplication
                 // The values below are set programmatically. SuppressValueChanged makes the
                 // ValueChanged handlers ignore them, so they do not rewrite the marker range or
                 // send updates.
+                var endslider = markerslider.Tag as markerSlider;
                 markerslider.SuppressValueChanged = true;
+                if (endslider != null) endslider.SuppressValueChanged = true;
                 try
                 {
                     markerslider.SelectionStart = (ulong)inPoint;//シークバー上の開始位置
@@ -216,10 +218,12 @@ namespace Days.ClientApplication
                     markerslider.Value = (ulong)inPoint + (ulong)duration; //現在地
                     markerslider.DataContext = p;
                     markerslider.IsEnabled = !(p.redFlag || p.original || p.isClip);
+                    if (endslider != null) endslider.Value = (ulong)inPoint;
                 }
                 finally
                 {
                     markerslider.SuppressValueChanged = false;
+                    if (endslider != null) endslider.SuppressValueChanged = false;
                 }
                 vm.MWVM.updateSlider.Value = 0;
             }
@@ -293,7 +297,7 @@ namespace Days.ClientApplication
                     if (Keyboard.Modifiers == ModifierKeys.Shift)
                     {
                         // 最初のドラッグ時に終点用スライダーを追加
-                        if (info.range.inPoint == (ulong)(args.OldValue))
+                        if ((ulong)markerslider.SelectionStart == (ulong)(args.OldValue))
                         {
                             var slider = CreateEndSideSlider(e as Slider, markerStyle);
                             if (slider != null)
@@ -306,8 +310,8 @@ namespace Days.ClientApplication
                         // example, a new value of 80 with inPoint 100 gives -20. The range then
                         // collapses to zero width at the start, instead of wrapping around as an
                         // unsigned value would.
-                        var duration = (long)args.NewValue - (long)info.range.inPoint;
-                        info.range.duration = (ulong)Math.Max(0, duration);
+                        var duration = (long)args.NewValue - (long)markerslider.SelectionStart;
+                        info.range.duration = ToPlayerScale(Math.Max(0, duration));
                         if (duration < 0)
                         {
                             markerslider.Value = markerslider.SelectionStart;
@@ -321,8 +325,8 @@ namespace Days.ClientApplication
                         // 終点用スライダー時
                         if ((e as Slider).Tag != null)
                         {
-                            var duration = (long)(args.NewValue - info.range.inPoint);
-                            info.range.duration = (ulong)Math.Max(0, duration);
+                            var duration = (long)(args.NewValue - markerslider.SelectionStart);
+                            info.range.duration = ToPlayerScale(Math.Max(0, duration));
                             if (duration < 0)
                             {
                                 markerslider.Value = markerslider.SelectionStart;
@@ -335,9 +339,9 @@ namespace Days.ClientApplication
                         {
                             // Dragging without Shift moves the whole marker to a single point and
                             // discards its range.
-                            info.range.inPoint = (ulong)args.NewValue;
+                            info.range.inPoint = ToPlayerScale(args.NewValue);
                             info.range.duration = 0;
-                            markerslider.SelectionStart = markerslider.SelectionEnd = info.range.inPoint;
+                            markerslider.SelectionStart = markerslider.SelectionEnd = (ulong)args.NewValue;
                         }
                     }
                     // The edited info is written back into markerList, so jumps between markers
@@ -507,18 +511,18 @@ namespace Days.ClientApplication
                 // fixed. For example, with SelectionEnd 300 and a new value of 250, inPoint
                 // becomes 250 and duration becomes 50.
                 var duration = (long)target.SelectionEnd - (long)args.NewValue;
-                info.range.duration = (ulong)Math.Max(0, duration);
+                info.range.duration = ToPlayerScale(Math.Max(0, duration));
                 // Dragging past the end collapses the range to zero width at the end point.
                 if (duration < 0)
                 {
                     target.SelectionStart = (ulong)target.SelectionEnd;
                     slider.Value = (ulong)target.SelectionEnd;
-                    info.range.inPoint = (ulong)target.SelectionEnd;
+                    info.range.inPoint = ToPlayerScale(target.SelectionEnd);
                 }
                 else
                 {
                     target.SelectionStart = (ulong)args.NewValue;
-                    info.range.inPoint = (ulong)args.NewValue;
+                    info.range.inPoint = ToPlayerScale(args.NewValue);
                 }
                 info.updatedb = false;
                 vm.MarkerUpdate?.Invoke(ChangeType.Update, info);
@@ -551,6 +555,16 @@ namespace Days.ClientApplication
                 // 計算不能
                 return fallbackValue;
             }
+        }
+
+        private ulong ToPlayerScale(double value)
+        {
+            return ConvertPlayerScale(vm.MWVM.inOut?.duration, (ulong)Maximum, (ulong)value, (ulong)value) ?? (ulong)value;
+        }
+
+        private ulong ToSeekScale(ulong value)
+        {
+            return ConvertPlayerScale((ulong)Maximum, vm.MWVM.inOut?.duration, value, value) ?? value;
         }
 
         /// <summary>
@@ -810,8 +824,8 @@ namespace Days.ClientApplication
             List<(string id, ulong pos)> markers = new List<(string id, ulong pos)>();
             vm.MWVM.markerList.ForEach(p =>
             {
-                markers.Add((p.id, p.range.inPoint));
-                if (p.range.duration != 0) markers.Add((p.id, p.range.inPoint + p.range.duration));
+                markers.Add((p.id, ToSeekScale(p.range.inPoint)));
+                if (p.range.duration != 0) markers.Add((p.id, ToSeekScale(p.range.inPoint) + ToSeekScale(p.range.duration)));
                 markers.Sort((a, b) => { return a.Item2 < b.Item2 ? -1 : 1; });
             });
             int index = markers.FindIndex(p => p.pos == currentPos);
