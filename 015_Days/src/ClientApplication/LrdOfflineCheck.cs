@@ -73,7 +73,14 @@ namespace Days.ClientApplication
                         }));
                     }
                 }
-                catch { }
+                catch
+                {
+                    res = false;
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        window.ResultString = Resources.RES_v09_strCheckOfflineForExportError;
+                    }));
+                }
             });
             window.Owner = Application.Current.MainWindow;
             // ShowDialog blocks this thread while still pumping messages, so the background task's
