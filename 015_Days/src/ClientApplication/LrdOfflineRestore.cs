@@ -241,7 +241,16 @@ namespace Days.ClientApplication
             {
                 if (target?.nodeType == "0")
                 {
-                    var projects = await GetAssetsAsync(AssetType.Project, null);
+                    HashSet<Asset> projects;
+                    try
+                    {
+                        projects = await GetAssetsAsync(AssetType.Project, null);
+                    }
+                    catch
+                    {
+                        // The project list could not be read, so no search is started.
+                        return;
+                    }
                     var readyProjects = projects.Where(p => p.Associations.Where(q => q.Type == AssociationType.Original && q.State != AssociationState.Offline).Count() > 0);
                     restoreTargets.projectIds = readyProjects.Select(p => p.Id).ToArray();
                 }
@@ -291,6 +300,8 @@ namespace Days.ClientApplication
                 restoreAssetsInfo.StartProcess(false);
             }
 
+            try
+            {
             ReleaseRestoreExecuter();
 
             // A null library list, or any entry whose length is not 32, means the whole library is
@@ -387,6 +398,11 @@ namespace Days.ClientApplication
                     restoreAssetsInfo.Update(info);
                 }
             });
+            }
+            catch
+            {
+                // Failure ...
+            }
 
             // The executer is created only after EndProcess, and only from the assets recorded. An
             // empty result releases it and leaves it null.
