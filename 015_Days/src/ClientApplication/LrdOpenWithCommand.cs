@@ -175,8 +175,8 @@ internal class LrdOpenWithCommand
             // The command is expected to be the exe path followed by its arguments, split right
             // after the first ".exe". For example, "\"C:\\A\\b.exe\" \"D:\\x.jpg\"" gives the exe
             // "\"C:\\A\\b.exe\"" and the arguments "\"D:\\x.jpg\"".
-            int startIndex = parameter.IndexOf(".exe");
-            int startIndexDQ = parameter.IndexOf(".exe\"");
+            int startIndex = parameter.IndexOf(".exe", StringComparison.OrdinalIgnoreCase);
+            int startIndexDQ = parameter.IndexOf(".exe\"", StringComparison.OrdinalIgnoreCase);
             int extCount = ".exe".Count() ;
             if (startIndexDQ != -1)
             {
