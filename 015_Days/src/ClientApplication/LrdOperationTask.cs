@@ -79,6 +79,10 @@ namespace Days.ClientApplication
       {
       Err = true;
       }
+      catch (Exception)
+      {
+      Err = true;
+      }
       finally
       {
         if (Err == true)
