@@ -26,6 +26,7 @@ namespace Days.ClientApplication
         {
           excuter.SetProgressUpdater(notify);
           var r = excuter.Execute();
+          if (r == null || r.GetNumberOfFailedFile() > 0 || notify.IsCancel) return false;
         }
 
         // After the copy, lists every file under destUri, including files that were already there
@@ -71,7 +72,7 @@ namespace Days.ClientApplication
       /// </summary>
       System.WeakReference<ILrdCopyExecuter> exe = null;
 
-      bool IsCancel = false;
+      internal bool IsCancel = false;
 
       public UploadNotify(ILrdCopyExecuter _exe, Days.LrdPlugIn.Upload_ProgressChangedDescHandler _hander)
       {
