@@ -40,9 +40,16 @@ namespace Days.ClientApplication
             ILrdStoryboardPreCheckExecuter.LrdExportPreCheckState state = ILrdStoryboardPreCheckExecuter.LrdExportPreCheckState.Executing;
             Task.Run(() =>
             {
-                var instory = story.GetSnapshot();
+                try
+                {
+                    var instory = story.GetSnapshot();
 
-                _executer = DaysCore.GetExportPreCheckExecuter(instory);
+                    _executer = DaysCore.GetExportPreCheckExecuter(instory);
+                }
+                catch (Exception)
+                {
+                    _executer = null;
+                }
                 if (_executer != null)
                 {
                     string strResult = string.Empty;
@@ -110,6 +117,18 @@ namespace Days.ClientApplication
 
                         }), dlg, strResult, bOffline, IsOfflineOnly);
                     }
+                }
+                else
+                {
+                    // Without an executer the dialog is closed without a DialogResult.
+                    while (!dlg.IsInitialized)
+                    {
+                        System.Threading.Thread.Sleep(10);
+                    }
+                    Application.Current.Dispatcher.BeginInvoke(new Action<LrdOfflineCheckForExport>((w) =>
+                    {
+                        w.Close();
+                    }), dlg);
                 }
 
             });
