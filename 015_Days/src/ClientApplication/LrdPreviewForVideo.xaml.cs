@@ -128,7 +128,7 @@ namespace Days.ClientApplication
         }
         /// <summary>
         /// Dispose is reached from both CleanupPlayer and Unloaded. The disposed flag makes every
-        /// call after the first do nothing.
+        /// call after the first do nothing until the page is loaded again.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -277,6 +277,7 @@ namespace Days.ClientApplication
         {
             try
             {
+                this.disposed = false;
                 this.RegisterEvent(true);
 
                 var main = System.Windows.Application.Current.MainWindow as MainWindow;
@@ -990,7 +991,7 @@ namespace Days.ClientApplication
                     // The player control is keyed by ediusClipId first, then AssetId, then the
                     // Guid's id.
                     var strIdString = info.ediusClipId ?? info.AssetId;
-                    _playerControl.DataContext = (null != strIdString) ? strIdString : info.Guid.id.ToString();
+                    _playerControl.DataContext = (null != strIdString) ? strIdString : info.Guid?.id.ToString();
                     // The open source is chosen in order: AssetId, then media as ILrdMediaAsset,
                     // then a media object created from GetAsset, which is disposed once Open
                     // returns.
