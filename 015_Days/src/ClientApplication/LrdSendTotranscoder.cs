@@ -248,7 +248,9 @@ namespace Days.ClientApplication {
                 }
 
             }
-            catch {
+            catch (Exception ex) {
+                RemoveFromList(guid);
+                ErrorMessageBox?.Invoke(ex.Message);
             }
         }
         public static void RemoveFromList(System.Guid guid) {
