@@ -199,6 +199,9 @@ namespace Days.ClientApplication
 
             comboCCType.DataContext = captions;
 
+            if (page == null)
+                return;
+
             // ClosedCaptionType is 1-based and the combo is 0-based. Values of 0 or below clamp to
             // the first entry.
             comboCCType.SelectedIndex = (int)((int)(page.ClosedCaptionType - 1) < 0 ? 0 : page.ClosedCaptionType - 1);
