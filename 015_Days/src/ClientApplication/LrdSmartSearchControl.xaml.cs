@@ -41,17 +41,19 @@ namespace Days.ClientApplication
       // and tag list are also fed directly below.
       SSC.DataContext = e.NewValue;
 
-      // Assumes the new value is a LrdSmartSearchControl_VM; a null or other type here throws on
-      // the member access.
-      SSC.CategolyCombo.ItemsSource = ( e.NewValue as LrdSmartSearchControl_VM ).insertItems;
+      // When the new value is null or not a LrdSmartSearchControl_VM, the item sources are cleared.
+      SSC.CategolyCombo.ItemsSource = ( e.NewValue as LrdSmartSearchControl_VM )?.insertItems;
 
-      SSC.TagList.ItemsSource = ( e.NewValue as LrdSmartSearchControl_VM ).TagListVM;
+      SSC.TagList.ItemsSource = ( e.NewValue as LrdSmartSearchControl_VM )?.TagListVM;
 
       // Keeps a typed copy so the event handlers can reach the view model without casting
       // DataContext.
       SSC.SSVM = ( e.NewValue as LrdSmartSearchControl_VM );
 
       // The stars show the row's level; their ChangeEvent writes a new one back.
+      if( SSC.SSVM is null ) {
+        return;
+      }
       SSC.SearchFavorite.SetFavoriteLevel( SSC.SSVM.FavoriteLevel );
     }
     #endregion
