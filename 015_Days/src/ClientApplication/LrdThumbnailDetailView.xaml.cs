@@ -178,10 +178,12 @@ namespace Days.ClientApplication
             GridViewColumnHeader header = e.OriginalSource as GridViewColumnHeader;
             if (header == null)
                 return;
+            // A Tag that is not a column ID (or no Tag) is ignored.
+            if (header.Tag is not LrdDetailColumnID id)
+                return;
             try
             {
-                // Thumbnail, tags and already-imported headers do not sort. A Tag that is not a
-                // column ID falls through to sorting.
+                // Thumbnail, tags and already-imported headers do not sort.
                 if ((LrdDetailColumnID)header.Tag == LrdDetailColumnID.ThumbNail ||
                     (LrdDetailColumnID)header.Tag == LrdDetailColumnID.Tags ||
                     (LrdDetailColumnID)header.Tag == LrdDetailColumnID.HiddenClip) return;
@@ -192,7 +194,6 @@ namespace Days.ClientApplication
 
 
             DVVM.ColumnSortIconClear();
-            LrdDetailColumnID id = (LrdDetailColumnID)header.Tag;
 
             // Arguments: update true, ascending false, preserve current false. After the sort the
             // icon is drawn from GetOrderSetting, when that is set.
@@ -1414,9 +1415,10 @@ namespace Days.ClientApplication
                 // raised this event.
                 var list = shrinkStoryboard.Where(p =>
                     p.Item1.GetCurrentState() == ClockState.Stopped ||
-                    p.Item1.GetCurrentState() == ClockState.Filling);
+                    p.Item1.GetCurrentState() == ClockState.Filling).ToList();
 
                 list.ForEach(p => layer.Remove(p.Item2));
+                shrinkStoryboard.RemoveAll(list.Contains);
             }
             catch
             {
