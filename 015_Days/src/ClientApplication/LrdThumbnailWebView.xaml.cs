@@ -66,8 +66,8 @@ namespace Days.ClientApplication
                     else
                     {
                         Uri uri = vm.NaviUri.Value;
-                        // On a failed navigation, the same Uri is assigned again so that bound
-                        // observers see the navigation requested once more.
+                        // On a failed navigation, the same Uri is assigned again. The property
+                        // raises nothing for an unchanged value, so the page is not retried.
                         vm.NaviUri.Value = uri;
                     }
                 });
