@@ -81,7 +81,7 @@ namespace Days.ClientApplication
         {
             InitializeComponent();
             // ImageLists is bound as the DataContext here. SetListData later replaces the field
-            // but not the DataContext, and handlers registered on the old list stay attached.
+            // and the DataContext, and moves the change handler to the new list while loaded.
             this.DataContext = this.ImageLists;
 
             //---------------------------------------------------------
@@ -153,7 +153,12 @@ namespace Days.ClientApplication
         /// </summary>
         public void SetListData(PhotoList list)
         {
+            if (this.IsLoaded)
+                this.ImageLists.CollectionChanged -= new NotifyCollectionChangedEventHandler(ImageLists_CollectionChanged);
             this.ImageLists = list;
+            this.DataContext = this.ImageLists;
+            if (this.IsLoaded)
+                this.ImageLists.CollectionChanged += new NotifyCollectionChangedEventHandler(ImageLists_CollectionChanged);
         }
 
         /// <summary>
