@@ -73,7 +73,8 @@ namespace Days.ClientApplication
             // value, which is in Star units.
             if (RowNo == 2 || RowNo == 3)
             {
-                anim.Completed += new EventHandler(AnimiationCompletedHeigth);
+                var row = grid.RowDefinitions[RowNo];
+                anim.Completed += (s, e) => row.Height = new GridLength(_distHegiht, GridUnitType.Pixel);
                 anim.FillBehavior = FillBehavior.Stop;
                 distHegiht = _distHegiht;
             }
@@ -335,7 +336,7 @@ namespace Days.ClientApplication
             else
             {
                 // CIV-1834
-                selectedItems.Clear();
+                selectedItems = new Dictionary<string, LrdAssetID>();
                 selectedItems.Add("true", dat.Guid);
                 var sideBarMode = GD[LrdGlobalConst.CurrentSideBarItem] as LrdCurrentSideBar?;
                 switch (sideBarMode)
@@ -842,9 +843,8 @@ namespace Days.ClientApplication
                 var detailview = uPage.FindName("DetailView") as ListView;
                 if (detailview != null)
                 {
-                    // The detail view branch reads ifile.Guid directly, so ifile must not be null
-                    // here.
-                    detailview.SelectedItem = ifile.Guid == null ? null : ifile;
+                    // A null ifile clears the selection, as in the list branch.
+                    detailview.SelectedItem = ifile?.Guid == null ? null : ifile;
                     if (bScroll) detailview.ScrollIntoView(ifile);
                     SetFocusItem(detailview, ifile);
                 }
