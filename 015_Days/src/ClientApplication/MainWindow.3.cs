@@ -433,13 +433,14 @@ namespace Days.ClientApplication
                                     matchIndex.HasValue && matchIndex.GetValueOrDefault() != -1)
                                     )
                             {
-                                // Unlike the detail branch, a fragment without "?" leaves the
-                                // method here. The page is not shown and no message is sent.
+                                // As in the detail branch, a fragment without "?" skips the
+                                // navigation; the page is still shown and the message sent.
                                 var paramStartIndex = sourceString?.IndexOf("?") ?? -1;
-                                if (paramStartIndex < 0)
-                                    return;
-                                var paramStr = sourceString[paramStartIndex..];
-                                webPage.navitation($"{MWVM.BaseHost}{MWVM.BaseUrl}assetbrowser/#/main/thumb{paramStr}");
+                                if (paramStartIndex >= 0)
+                                {
+                                    var paramStr = sourceString[paramStartIndex..];
+                                    webPage.navitation($"{MWVM.BaseHost}{MWVM.BaseUrl}assetbrowser/#/main/thumb{paramStr}");
+                                }
                             }
 
                             uPage = webPage;
