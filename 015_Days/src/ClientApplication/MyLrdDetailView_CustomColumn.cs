@@ -366,8 +366,8 @@ namespace Days.ClientApplication
 
         private void ResetList()
         {
-            // This runs on a thread-pool thread, so the collections are changed off the UI thread.
-            Task.Run(() =>
+            // This runs on the UI thread, so the bound collections are changed where the view reads them.
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
                 // Animation is switched off so that clearing and rebuilding both lists does not
                 // play the move effects.
@@ -378,8 +378,8 @@ namespace Days.ClientApplication
                 {
                     _AllList.Add(p);
                 }
-                // The default column set depends on which side panel is open. Any other panel
-                // leaves cur_default null, and the foreach below then throws inside the task.
+                // The default column set depends on which side panel is open; every panel that
+                // GetCurretnSidebarItemForDetail reports has one.
                 var cu = dvvm.GetCurretnSidebarItemForDetail();//現在表示しているアイテムはどれか
                 List<LrdDetailColumnID> cur_default = null;
                 if (cu == LrdDetail_CurrentSideBar.Library)
@@ -392,6 +392,8 @@ namespace Days.ClientApplication
                     cur_default = dvvm.cIdDefault;
                 else if (cu == LrdDetail_CurrentSideBar.VideoEdit)
                     cur_default = dvvm.cIDEdit;
+                else if (cu == LrdDetail_CurrentSideBar.System)
+                    cur_default = dvvm.cIDDevice;
                 // Leftover columns go back to the available list in name order, the same order
                 // that MoveRightToLeft keeps.
                 var _AllList2 = _AllList.OrderBy(p => p.name.Value).ToList();
@@ -410,13 +412,15 @@ namespace Days.ClientApplication
                 }
                 AllList.Clear();
                 SelectedList.Clear();
-                // New instances are created, so CannotRemove goes back to false on the rebuilt
-                // items.
+                // New instances are created, so CannotRemove is set again for the required
+                // columns.
                 foreach (var p in _SelectedList2)
                 {
                     IDAndString ids = new IDAndString();
                       ids.name.Value = p.name.Value;
                        ids.id.Value=p.id.Value;
+                    if (ids.id.Value == LrdDetailColumnID.Mut_Code || ids.id.Value == LrdDetailColumnID.FileName)
+                        ids.CannotRemove = true;
                     SelectedList.Add(ids);
                 }
                 foreach (var p in _AllList2)
@@ -437,8 +441,8 @@ namespace Days.ClientApplication
             set
             {
                 _IsActiveAnimation = value;
-                // The change is raised through the synchronous notifier because the setter is
-                // called from the background reset task.
+                // The change is raised through the synchronous notifier so the view sees it
+                // before the lists are rebuilt.
                 OnPropertyChangedSync(nameof(IsActiveAnimation));
             }
         }
