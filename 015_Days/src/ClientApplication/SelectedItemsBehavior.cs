@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
@@ -155,14 +156,17 @@ namespace Days.ClientApplication
 
 				// Removed items are applied before added ones, so an item that is both unselected
 				// and reselected in one event ends up in the list.
+				// A list of strings holds the Tag of each selected list item rather than the item.
+				bool holdsTags = selectedItems is IList<string>;
+
 				foreach (var item in e.RemovedItems)
 				{
-					selectedItems.Remove(item);
+					selectedItems.Remove(holdsTags ? (item as FrameworkElement)?.Tag as string : item);
 				}
 
 				foreach (var item in e.AddedItems)
 				{
-					selectedItems.Add(item);
+					selectedItems.Add(holdsTags ? (item as FrameworkElement)?.Tag as string : item);
 				}
 			}
 			finally
