@@ -22,10 +22,16 @@ namespace Days.ClientApplication
     public class ThumbNailContainerForEdit : INotifyPropertyChanged
     {
         /// <summary>
-        /// Fallback frame for when the provider returns nothing. The worker freezes it on first use
-        /// so the UI thread can use it.
+        /// Fallback frame for when the provider returns nothing. It is frozen when created so the
+        /// worker and the UI thread can both use it.
         /// </summary>
-        internal static BitmapFrame defstill = BitmapFrame.Create(new System.Uri("pack://application:,,,/LrdGlobalData;component/img/73.png"));
+        internal static BitmapFrame defstill = FreezeStill(BitmapFrame.Create(new System.Uri("pack://application:,,,/LrdGlobalData;component/img/73.png")));
+
+        private static BitmapFrame FreezeStill(BitmapFrame still)
+        {
+            still.Freeze();
+            return still;
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
