@@ -68,7 +68,7 @@ namespace Days.ClientApplication
                 {
                     // Next is allowed only if items remain past the current page. With 50 items at
                     // 20 per page, Next works from pages 0 and 1 and stops at page 2 (60 > 50).
-                    if (main.MWVM.TotalCount < (main.MWVM.CurrentPage + 1) * main.MWVM.AssetCountOf1Page) return;
+                    if (main.MWVM.TotalCount <= (main.MWVM.CurrentPage + 1) * main.MWVM.AssetCountOf1Page) return;
                     main.MWVM.CurrentPage++;
                 }
             }
