@@ -620,7 +620,7 @@ namespace Days.ClientApplication
                     var db2 = CurrentDataBase.GetCurrentDB().get;
                     try
                     {
-                        if (status!.AssetStoreIDs.Count() > 0)
+                        if (status!.AssetStoreIDs?.Count() > 0)
                         {
                             // A leading '-' is stripped from the store id before tags are sent.
                             var store_id = status!.AssetStoreIDs[0].TrimStart('-');
@@ -633,7 +633,8 @@ namespace Days.ClientApplication
                         //本来は最初にここまで移動しないといけないが・・・
                         var obj = status!.AssetIDs[0];
                         status!.AssetIDs.RemoveAt(0);
-                        status!.AssetStoreIDs.RemoveAt(0);
+                        if (status!.AssetStoreIDs?.Count > 0)
+                            status!.AssetStoreIDs.RemoveAt(0);
 
                         // The id of the last asset is kept so UIEnd can report it after the list
                         // becomes empty.
