@@ -175,6 +175,8 @@ namespace Days.ClientApplication
                     // add or remove is guarded by Contains to avoid inserting an item twice.
                     if (cm.Items.Contains(EjectButton) == false && canExecute == true)
 					    cm.Items.Insert(cm.Items.Count, EjectButton);
+                    else if (canExecute == false && cm.Items.Contains(EjectButton))
+                        cm.Items.Remove(EjectButton);
 				
 					if (t == LrdMediaDeviceType.LrdMediaDeviceTypeFixedHDD)
 					{
