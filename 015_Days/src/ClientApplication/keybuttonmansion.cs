@@ -40,14 +40,14 @@ namespace Days.ClientApplication
             {
                 ICommand command = this.CommandwArgs();
                 
-                // CanExecute is asked with the trigger's own argument, which can differ from the
-                // value later passed to Execute.
-                if (command != null && command.CanExecute(parameter))
+                // CanExecute is asked with the same value that is later passed to Execute.
+                var args = new Tuple<object,object>(this.CommandParameter ,this.CommandParameter2);
+                if (command != null && command.CanExecute(args))
                 {
                     // The command receives a Tuple of both bound values, not the trigger's
                     // argument; a handler must unpack Item1 and Item2, either of which may be
                     // null.
-                    command.Execute(new Tuple<object,object>(this.CommandParameter ,this.CommandParameter2));
+                    command.Execute(args);
                 }
             }
         }
@@ -114,10 +114,10 @@ namespace Days.ClientApplication
             {
                 ICommand command = this.CommandwArgs();
 
-                if (command != null && command.CanExecute(parameter))
+                if (command != null && command.CanExecute(this.CommandParameter))
                 {
-                    // Execute gets the bound CommandParameter, while CanExecute above was asked
-                    // with the trigger's argument.
+                    // Execute gets the bound CommandParameter, the same value CanExecute above
+                    // was asked with.
                     command.Execute(this.CommandParameter);
                 }
             }
