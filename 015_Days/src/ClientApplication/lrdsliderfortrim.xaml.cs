@@ -181,11 +181,14 @@ namespace Days.ClientApplication {
                 // containers while this is still false.
                 bSetThumbanil = false;
                 // Captured before the field is replaced at 284, so the cancel task gets the old
-                // provider and not the new one.
+                // provider and not the new one. The field is cleared, so an early return below
+                // never releases the same reference twice.
                 var tcancel = provider;
+                provider = null;
                 GD.TaskStart(Task.Factory.StartNew(arg => {
                     var object_real = arg as shared_ref<ILrdPixProvider>;
                     CancelProvider(object_real);
+                    object_real?.Dispose();
                 }, tcancel));
 
                 //一枚絵の設定
@@ -284,6 +287,7 @@ namespace Days.ClientApplication {
                     GD.TaskStart(Task.Factory.StartNew(arg => {
                         var object_real = arg as shared_ref<ILrdPixProvider>;
                         CancelProvider(object_real);
+                        object_real?.Dispose();
                     }, cancelProvider));
                 }
                 HiProvider = null;
@@ -1177,7 +1181,7 @@ namespace Days.ClientApplication {
                     // wide over a range of 300 gives 2 pixels per unit, so X 300 gives 150.
                     double pos = Mouse.GetPosition(Drag).X;
                     var durationSize = Drag.ActualWidth / (Drag.Maximum - Drag.Minimum);
-                    value = pos / durationSize;
+                    value = Drag.Minimum + pos / durationSize;
                 }
 
                 #endregion
@@ -1186,7 +1190,7 @@ namespace Days.ClientApplication {
                 // r is the chosen value's share of the range and sets where the strip splits.
                 // Example: width 600, range 0..300, value 150 gives r 0.5, boundary 300, and each
                 // zoom half 300 wide.
-                var r = value / (Maximum - Minimum);
+                var r = (value - Minimum) / (Maximum - Minimum);
                 var currentFramePic = (int)(r * NeedThumbnailCount);
                 var boundary = r * this.ActualWidth;
                 ZoomThumbnailStack1.Width = boundary;
