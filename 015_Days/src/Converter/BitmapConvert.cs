@@ -34,6 +34,8 @@ namespace Days.Converter
             if (value is BitmapImage)
             {
                 var tempvalue = value as BitmapImage;
+                if (tempvalue.UriSource == null || !tempvalue.UriSource.IsAbsoluteUri)
+                    return BitmapConvertConvm.Conv(tempvalue);
                 // Reloads from UriSource so the bitmap handed to the darkening step is a fresh
                 // load of the same source.
                 return BitmapConvertConvm.Conv(new BitmapImage(tempvalue.UriSource));
@@ -80,15 +82,15 @@ namespace Days.Converter
                 bitmapImage.CopyPixels(bytes, bytesPerPixel * bitmapImage.PixelWidth, 0);
                 var format = bitmapImage.Format;
 
-                // Steps 4 bytes per pixel, so the channel offsets fit only 4-byte BGRA/BGR32
-                // layouts.
-                for (var i = 0; i < bytes.Count(); i += 4)
+                // Steps one whole pixel at a time, and only the channels the pixel has are
+                // darkened.
+                for (var i = 0; i < bytes.Count(); i += bytesPerPixel)
                 {
                     // bytes[i] = B, bytes[i+1] = G and bytes[i+2] = R
                     if ((int)bytes[i + 0] - 180 < 0) bytes[i + 0] = 0; else bytes[i + 0] -= 180;  // B
                     // For example, a G value of 200 becomes 16, and 100 becomes 0.
-                    if ((int)bytes[i + 1] - 184 < 0) bytes[i + 1] = 0; else bytes[i + 1] -= 184;  // G
-                    if ((int)bytes[i + 2] - 185 < 0) bytes[i + 2] = 0; else bytes[i + 2] -= 185;  // R
+                    if (bytesPerPixel > 1) { if ((int)bytes[i + 1] - 184 < 0) bytes[i + 1] = 0; else bytes[i + 1] -= 184; }  // G
+                    if (bytesPerPixel > 2) { if ((int)bytes[i + 2] - 185 < 0) bytes[i + 2] = 0; else bytes[i + 2] -= 185; }  // R
                 }
 
                 // Indexed images are returned as they are. The edited bytes would be palette
@@ -127,8 +129,12 @@ namespace Days.Converter
         {
             try
             {
-                int bytesPerPixel = (bitmapImage.Format.BitsPerPixel + 7) / 8;
-                byte[] bytes = new byte[bytesPerPixel * bitmapImage.PixelWidth * bitmapImage.PixelHeight];
+                // Format and size are read on the dispatcher's thread too, which owns the bitmap.
+                PixelFormat format = default(PixelFormat);
+                int pixelWidth = 0, pixelHeight = 0;
+                dispatcher.Invoke(new Action(() => { format = bitmapImage.Format; pixelWidth = bitmapImage.PixelWidth; pixelHeight = bitmapImage.PixelHeight; }));
+                int bytesPerPixel = (format.BitsPerPixel + 7) / 8;
+                byte[] bytes = new byte[bytesPerPixel * pixelWidth * pixelHeight];
 
                 var result = dispatcher.BeginInvoke(
                     new Func<BitmapSource, byte[], int, BitmapSource>((_bitmapImage, _bytes, _bytesPerPixel) =>
@@ -143,14 +149,12 @@ namespace Days.Converter
 
                 bitmapImage = result.Result as BitmapSource;
 
-                var format = bitmapImage.Format;
-
-                for (var i = 0; i < bytes.Count(); i += 4)
+                for (var i = 0; i < bytes.Count(); i += bytesPerPixel)
                 {
                     // bytes[i] = B, bytes[i+1] = G and bytes[i+2] = R
                     if ((int)bytes[i + 0] - 180 < 0) bytes[i + 0] = 0; else bytes[i + 0] -= 180;  // B
-                    if ((int)bytes[i + 1] - 184 < 0) bytes[i + 1] = 0; else bytes[i + 1] -= 184;  // G
-                    if ((int)bytes[i + 2] - 185 < 0) bytes[i + 2] = 0; else bytes[i + 2] -= 185;  // R
+                    if (bytesPerPixel > 1) { if ((int)bytes[i + 1] - 184 < 0) bytes[i + 1] = 0; else bytes[i + 1] -= 184; }  // G
+                    if (bytesPerPixel > 2) { if ((int)bytes[i + 2] - 185 < 0) bytes[i + 2] = 0; else bytes[i + 2] -= 185; }  // R
                 }
 
                 if (format == PixelFormats.Indexed8)
@@ -160,14 +164,14 @@ namespace Days.Converter
 
 
                 return BitmapSource.Create(
-                 bitmapImage.PixelWidth,
-                 bitmapImage.PixelHeight,
+                 pixelWidth,
+                 pixelHeight,
                  96, // dpiX
                  96, // dpiY
                  format,
                  null,
                  bytes,
-                  bytesPerPixel * bitmapImage.PixelWidth
+                  bytesPerPixel * pixelWidth
                 );
 
             }
