@@ -23,9 +23,9 @@ namespace Days.Converter
                 bitmapImage.CopyPixels(pixels, bytesPerPixel * bitmapImage.PixelWidth, 0);
 
                 var pixelFormat = bitmapImage.Format;
-                // The stride of 4 assumes four bytes per pixel; with other formats the offsets no
-                // longer line up with pixels.
-                for (int i = 0; i < pixels.Count(); i += 4)
+                // The loop steps one whole pixel at a time, and only the channels the pixel has
+                // are darkened.
+                for (int i = 0; i < pixels.Count(); i += bytesPerPixel)
                 {
                     // Example: a byte of 200 becomes 20, and 100 becomes 0 instead of wrapping.
                     if (pixels[i] - 180 < 0)
@@ -37,7 +37,10 @@ namespace Days.Converter
                         pixels[i] -= 180;
                     }
 
-                    if (pixels[i + 1] - 184 < 0)
+                    if (bytesPerPixel < 2)
+                    {
+                    }
+                    else if (pixels[i + 1] - 184 < 0)
                     {
                         pixels[i + 1] = 0;
                     }
@@ -46,7 +49,10 @@ namespace Days.Converter
                         pixels[i + 1] -= 184;
                     }
 
-                    if (pixels[i + 2] - 185 < 0)
+                    if (bytesPerPixel < 3)
+                    {
+                    }
+                    else if (pixels[i + 2] - 185 < 0)
                     {
                         pixels[i + 2] = 0;
                     }
@@ -84,8 +90,11 @@ pixelFormat, null, pixels, bytesPerPixel * bitmapImage.PixelWidth);
 
             try
             {
-                int bytesPerPixel = (bitmapImage.Format.BitsPerPixel + 7) / 8;
-                byte[] pixels = new byte[bytesPerPixel * bitmapImage.PixelWidth * bitmapImage.PixelHeight];
+                System.Windows.Media.PixelFormat pixelFormat = default(System.Windows.Media.PixelFormat);
+                int pixelWidth = 0, pixelHeight = 0;
+                dispatcher.Invoke(new Action(() => { pixelFormat = bitmapImage.Format; pixelWidth = bitmapImage.PixelWidth; pixelHeight = bitmapImage.PixelHeight; }));
+                int bytesPerPixel = (pixelFormat.BitsPerPixel + 7) / 8;
+                byte[] pixels = new byte[bytesPerPixel * pixelWidth * pixelHeight];
 
                 var asyncOperation = dispatcher.BeginInvoke(new Func<BitmapSource, byte[], int, BitmapSource>((_bitmapImage, _bytes, _bytesPerPixel) =>
                 {
@@ -99,8 +108,7 @@ pixelFormat, null, pixels, bytesPerPixel * bitmapImage.PixelWidth);
 
                 bitmapImage = asyncOperation.Result as BitmapSource;
 
-                var pixelFormat = bitmapImage.Format;
-                for (int i = 0; i < pixels.Count(); i += 4)
+                for (int i = 0; i < pixels.Count(); i += bytesPerPixel)
                 {
                     if (pixels[i] - 180 < 0)
                     {
@@ -111,7 +119,10 @@ pixelFormat, null, pixels, bytesPerPixel * bitmapImage.PixelWidth);
                         pixels[i] -= 180;
                     }
 
-                    if (pixels[i + 1] - 184 < 0)
+                    if (bytesPerPixel < 2)
+                    {
+                    }
+                    else if (pixels[i + 1] - 184 < 0)
                     {
                         pixels[i + 1] = 0;
                     }
@@ -120,7 +131,10 @@ pixelFormat, null, pixels, bytesPerPixel * bitmapImage.PixelWidth);
                         pixels[i + 1] -= 184;
                     }
 
-                    if (pixels[i + 2] - 185 < 0)
+                    if (bytesPerPixel < 3)
+                    {
+                    }
+                    else if (pixels[i + 2] - 185 < 0)
                     {
                         pixels[i + 2] = 0;
                     }
@@ -136,8 +150,8 @@ pixelFormat, null, pixels, bytesPerPixel * bitmapImage.PixelWidth);
                 }
                 else
                 {
-                    return BitmapSource.Create(bitmapImage.PixelWidth, bitmapImage.PixelHeight, 96.0, 96.0,
-                    pixelFormat, null, pixels, bytesPerPixel * bitmapImage.PixelWidth);
+                    return BitmapSource.Create(pixelWidth, pixelHeight, 96.0, 96.0,
+                    pixelFormat, null, pixels, bytesPerPixel * pixelWidth);
                 }
             }
             catch
