@@ -48,7 +48,7 @@ namespace Days.Converter
 
                 // values[2] counts only when it is a bool. An unset or non-bool value keeps the
                 // default of true.
-                if (values.Count() == 3 && (values[2] != null || values[2] == DependencyProperty.UnsetValue))
+                if (values.Count() >= 3 && (values[2] != null || values[2] == DependencyProperty.UnsetValue))
                     if (values[2] is bool tf)
                         currentrowdisplayform = tf;
 
