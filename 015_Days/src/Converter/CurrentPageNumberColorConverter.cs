@@ -24,15 +24,18 @@ namespace Days.Converter
             if (values == null || values[1] == null)
                 return defaultColor;
 
-            // values[0] must be a boxed uint and Tag a boxed int. Any other type makes the
-            // unboxing throw.
+            // values[0] must be a boxed uint and Tag a boxed int. Any other type yields the
+            // default color.
+            if (!(values[0] is uint))
+                return defaultColor;
+
             var currentIndex = (uint)values[0];
 
             var currentTag = values[1] as System.Windows.Controls.TextBlock;
 
             // The uint/int comparison promotes both sides to long, so a negative Tag never
             // matches.
-            if ((uint)currentIndex == (int)currentTag.Tag)
+            if (currentTag != null && currentTag.Tag is int && (uint)currentIndex == (int)currentTag.Tag)
             {
                 return new SolidColorBrush(Color.FromRgb(119, 185, 066));
             }
