@@ -27,9 +27,9 @@ namespace Days.Converter
                     values[0] == DependencyProperty.UnsetValue || values[1] == DependencyProperty.UnsetValue)
                     return DependencyProperty.UnsetValue;
 
-                // displayinverse starts true and nothing sets it false, so the inverse brush is
-                // always the one used.
-                bool displayinverse = true;
+                // displayinverse starts false and is set true only for the selected item, so the
+                // inverse brush is used for that item alone.
+                bool displayinverse = false;
 
                 bool isselecteditem = (bool)values[1];
 
