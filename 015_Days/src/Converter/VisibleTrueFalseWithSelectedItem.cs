@@ -19,9 +19,8 @@ namespace Days.Converter
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            // values[1] is unboxed as bool here, so a non-bool value throws. A null array or a
-            // null flag collapses the control.
-            if (values == null || values[1] == null || !(bool)values[1] || values[2] == null)
+            // A null array, or a flag that is null or not a bool, collapses the control.
+            if (values == null || !(values[1] is bool) || !(bool)values[1] || !(values[2] is bool))
                 return Visibility.Collapsed;
 
             if (values[0] is ListView)
