@@ -53,6 +53,7 @@ namespace Days.ICommandAsync
         private bool CanExecuteBool = false;
         private Task canTask = null;
         private CancellationTokenSource cancelSource = null;
+        private readonly object cancelLock = new object();
 
         Days.LrdGlobalDataName.LrdGlobalData GD = Days.LrdGlobalDataName.LrdGlobalData.GetInstance();
 
@@ -93,8 +94,13 @@ namespace Days.ICommandAsync
         {
             if (canTask == null)
             {
-                if (cancelSource == null)
-                    cancelSource = new CancellationTokenSource();
+                CancellationToken checkToken;
+                lock (cancelLock)
+                {
+                    if (cancelSource == null)
+                        cancelSource = new CancellationTokenSource();
+                    checkToken = cancelSource.Token;
+                }
                 // FromCurrentSynchronizationContext throws InvalidOperationException on a thread
                 // without a synchronization context, so this must be called on the UI thread, as
                 // WPF does.
@@ -115,8 +121,8 @@ namespace Days.ICommandAsync
                                 RaiseCanExecuteChanged();
                             }, CancellationToken.None, TaskCreationOptions.None, param.Item1);
                         }
-                        if (canCommnad != null &&b && cancelSource != null)
-                            CanExecuteBool= canCommnad(param.Item2, cancelSource.Token);
+                        if (canCommnad != null &&b)
+                            CanExecuteBool= canCommnad(param.Item2, checkToken);
                         
                         return b;
                     }, new Tuple<TaskScheduler, object>(TaskScheduler.FromCurrentSynchronizationContext(), parameter)
@@ -140,9 +146,17 @@ namespace Days.ICommandAsync
                     bool t = false;
                     if (needCommnad != null)
                         t = needCommnad(__param);
-                    if (cancelSource!=null&&t&&!cancelSource.IsCancellationRequested)
+                    CancellationTokenSource cs = null;
+                    lock (cancelLock)
                     {
-                        cancelSource.Cancel();
+                        if (cancelSource!=null&&t&&!cancelSource.IsCancellationRequested)
+                        {
+                            cs = cancelSource;
+                            cs.Cancel();
+                        }
+                    }
+                    if (cs != null)
+                    {
 
 
 
@@ -165,11 +179,14 @@ namespace Days.ICommandAsync
                         }
                         finally
                         {
-                            var tmptoken = cancelSource;
-                            cancelSource?.Dispose();
                             // Clearing the source lets the next CanExecute create a fresh one, and
                             // the requery triggers that call.
-                            cancelSource = null;
+                            lock (cancelLock)
+                            {
+                                if (cancelSource == cs)
+                                    cancelSource = null;
+                            }
+                            cs.Dispose();
                             RaiseCanExecuteChanged();
 
                         }
