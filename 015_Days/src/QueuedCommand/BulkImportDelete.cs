@@ -155,6 +155,8 @@ namespace Days.QueuedCommand
                     {
                         resExe = dcmd.Execute(this);
                     }
+                    else
+                        resExe = false;
 
                     if (resExe
                         && UIEnd != null)
