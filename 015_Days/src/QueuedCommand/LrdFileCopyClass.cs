@@ -28,7 +28,7 @@ namespace Days.QueuedCommand
         /// </summary>
         public void Open()
         {
-            if (status != null)
+            if (status != null && !disposed)
             {
                 this.status.Visibility = Visibility.Visible;
             }
@@ -249,11 +249,13 @@ namespace Days.QueuedCommand
         private async void GetSetStatusWindow()
         {
             int index = 0;
+            string fileName = string.Empty;
             lock (lockObj)
             {
                 if (exe != null)
                 {
                     index = (int)exe.GetNumberOfProcessedFile();
+                    fileName = exe.GetCurrentCopiedFileName();
                 }
                 else
                 {
@@ -348,7 +350,7 @@ namespace Days.QueuedCommand
                     }
                 }
                 catch (ILrdCoreException) { }
-            }), bip, exe.GetCurrentCopiedFileName(), index);
+            }), bip, fileName, index);
         }
 
         /// <summary>
