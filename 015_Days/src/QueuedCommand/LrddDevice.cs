@@ -822,12 +822,13 @@ namespace Days.QueuedCommand
                         // id stays null when the dictionary has no PARAM_BULK_IMPORT_ID entry, and
                         // it is passed on as it is.
                         this.vcmd.SetImportLogID(GD.DB, id);
-
-                        if (vcmd.CanExecute())
-                        {
-                            resExe = vcmd.Execute((ILrdMediaCommandProgressListener)this);
-                        }
                     }
+                }
+
+                if (vcmd.CanExecute())
+                {
+                    if (!bCancel)
+                        resExe = vcmd.Execute((ILrdMediaCommandProgressListener)this);
                 }
 
                 // After a cancel, UIEnd is never raised, so listeners only see the begin and
