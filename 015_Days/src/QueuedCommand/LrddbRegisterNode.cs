@@ -306,7 +306,7 @@ namespace Days.QueuedCommand
                                 }
                                 // Asset IDs of every result that has one, repeats included, go
                                 // into UserInfo. The key must not already be there.
-                                info.Add(LrdConstant.LrdCopyParamType.Success2Assets, cstmid);
+                                info?.Add(LrdConstant.LrdCopyParamType.Success2Assets, cstmid);
                             }
                             // Only repeats gives the repeat balloon; otherwise the success count
                             // is fvCnt. Example: 2 repeats and 0 OK show the repeat balloon, while
