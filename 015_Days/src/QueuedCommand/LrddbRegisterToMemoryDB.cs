@@ -65,7 +65,8 @@ namespace Days.QueuedCommand
 				{
 					// A node whose reference count is already 0 is treated as released and is not
 					// registered.
-					if (bCancel || node == null || node.thisNode == null || node.nodeRefCount == 0) return;
+					if (node != null && node.nodeRefCount == 0) node = null;
+					if (bCancel || node == null || node.thisNode == null) return;
 					using (ILrdMediaDeviceCommand cmd = node.thisNode.GetCommand(LrdMediaDeviceCommandID.LrdMediaDeviceCommandID_AddToMemoryDB, LrdMediaDeviceCommandSource.LrdMediaDeviceCommandSourceFolder))
 					{
 						if (cmd == null) return;
