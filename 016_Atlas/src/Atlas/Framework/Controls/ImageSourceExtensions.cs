@@ -52,9 +52,9 @@ namespace Atlas.Framework.Controls
             {
                 var rect = new Int32Rect(0, 0, bitmapSource.PixelWidth, bitmapSource.PixelHeight);
 
-                // Sized as rows packed with no padding, matching the stride below.
-                var pixels = new byte[(int)(((bitmapSource.Format.BitsPerPixel / 8d) * bitmapSource.PixelWidth) * bitmapSource.PixelHeight)];
+                // Sized as the stride (each row rounded up to whole bytes) times the height.
                 var stride = ((bitmapSource.PixelWidth * bitmapSource.Format.BitsPerPixel + 7) / 8);
+                var pixels = new byte[stride * bitmapSource.PixelHeight];
                 bitmapSource.CopyPixels(rect, pixels, stride, 0);
 
                 // Only Bgra32, Indexed4 and Indexed8 are read; other formats yield no colours.
