@@ -204,6 +204,10 @@ internal class AssetUriConflictResolverWorker
                     // EHub errors keep the current sequence and go straight to the next subscribe.
                     logger.LogError(ex, "EHUB error occurred");
                 }
+                catch (Exception ex) when (ex is not OperationCanceledException)
+                {
+                    logger.LogError(ex, "Error occurred while processing changes");
+                }
             }
         }
         catch (OperationCanceledException)
