@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 namespace CYLAREX.EDIUS.Hub.AssetAdminEngine
 {
@@ -13,6 +14,7 @@ namespace CYLAREX.EDIUS.Hub.AssetAdminEngine
 	{
 		readonly AssetAdminEngineEventSource eventSource = AssetAdminEngineEventSource.Instance;
 		readonly List<object> scopes = new List<object>();
+		readonly AsyncLocal<object[]> currentScopes = new AsyncLocal<object[]>();
 
 		public EdiusLogger(string categoryName)
 		{
@@ -34,7 +36,7 @@ namespace CYLAREX.EDIUS.Hub.AssetAdminEngine
 			{
 				// Scopes are joined oldest first, e.g. "Startup => req-1:\n", followed by the
 				// formatted message.
-				message += string.Join(" => ", scopes.Select(x => x?.ToString())) + ":\n";
+				message += string.Join(" => ", scopes.Concat(currentScopes.Value ?? new object[0]).Select(x => x?.ToString())) + ":\n";
 			}
 
 			message += formatter(state, null);
@@ -82,19 +84,14 @@ namespace CYLAREX.EDIUS.Hub.AssetAdminEngine
 
 		IDisposable ILogger.BeginScope<TState>(TState state)
 		{
-			lock (scopes)
-			{
-				scopes.Add(state);
-			}
+			var previous = currentScopes.Value;
+			currentScopes.Value = (previous ?? new object[0]).Concat(new object[] { state }).ToArray();
 
 			var scope = new Scope(() =>
 			{
-				lock (scopes)
-				{
-					// Removes the last entry rather than this scope's own state, so scopes must be
-					// closed in reverse order of opening, or a different entry is removed.
-					scopes.RemoveAt(scopes.Count - 1);
-				}
+				// Restores the scopes that were open when this scope began, so scopes must be
+				// closed in reverse order of opening.
+				currentScopes.Value = previous;
 			});
 
 			return scope;
