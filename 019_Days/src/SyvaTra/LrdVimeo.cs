@@ -217,9 +217,9 @@ namespace SyvaTra
 						// Stores the OAuth JSON for this service ID; SetService also refreshes
 						// UserID if that JSON holds a userID.
 						this.SetService(context.ID, oauthJson);
-						// The setting control is built from the json string passed in, so this
-						// change to context does not reach it.
+						// The JSON is rebuilt here so the setting control receives the new userID.
 						context.userID = UserID;
+						json = context.ToString();
 
 						LrdVimeoSetting setting = new LrdVimeoSetting(json);
 						setting.UpdateParameter += new UpdateParameterHandler(UpdateParam);
