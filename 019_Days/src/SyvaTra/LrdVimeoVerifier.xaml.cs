@@ -82,7 +82,7 @@ namespace SyvaTra
             wb.Navigate(uri);
         }
         /// <summary>
-        /// The query is lower-cased before parsing, so keys and the captured code are both lower
+        /// The query is lower-cased before parsing the keys; the captured code keeps its original
         /// case.
         /// </summary>
         private void Navigation_Browser(object sender, NavigatingCancelEventArgs e)
@@ -103,7 +103,7 @@ namespace SyvaTra
                 return;
 
             // With repeated "code" values only the first is kept.
-            veri_key = param.GetValues("code").First();
+            veri_key = System.Web.HttpUtility.ParseQueryString(e.Uri.Query).GetValues("code").First();
 
             // Setting DialogResult closes a window shown with ShowDialog; skipped when the window
             // is not active, leaving the code stored.
