@@ -311,7 +311,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
          }
       );
       // Wakes waiting subscribers. The lock serialises the call with subscription add and remove.
-      lock (OnChanged)
+      lock (onChangedLock)
       {
         OnChanged(new EventArgs());
       }
@@ -321,6 +321,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
 
     private delegate void ChangeEventHandler(EventArgs args);
     private event ChangeEventHandler OnChanged;
+    private readonly object onChangedLock = new object();
 
     public async Task<SubscribeResult> Subscribe(SubscribeRequest req, CancellationToken cancellationToken)
     {
@@ -360,7 +361,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
         // the event and is not missed.
         using var evt = new AutoResetEvent(false);
         ChangeEventHandler onChanged = (args) => evt.Set();
-        lock (OnChanged)
+        lock (onChangedLock)
         {
           OnChanged += onChanged;
         }
@@ -382,7 +383,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
         }
         finally
         {
-          lock (OnChanged)
+          lock (onChangedLock)
           {
             OnChanged -= onChanged;
           }
@@ -425,8 +426,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
         }
       }
       logger.LogTrace($"[{channelName}] Current Message Count = {recordCount}, {sw.ElapsedMilliseconds}ms");
-      // An empty handler keeps OnChanged non-null, so it can be locked on and invoked without a
-      // null check.
+      // An empty handler keeps OnChanged non-null, so it can be invoked without a null check.
       OnChanged += (args) => { };
     }
 
