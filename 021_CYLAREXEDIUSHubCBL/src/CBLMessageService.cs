@@ -128,7 +128,16 @@ public class CBLMessageService : IMessageService, IMessageServicePurge, IDisposa
                 return new CBLMessageChannel(logger, settings, cblLocation, cblFactory, channelName);
             });
         });
-        return v.Value;
+        try
+        {
+            return v.Value;
+        }
+        catch
+        {
+            // A failed open is not kept, so the next call for this channel tries again.
+            channels.TryRemove(new System.Collections.Generic.KeyValuePair<string, Lazy<CBLMessageChannel>>(channelName, v));
+            throw;
+        }
     }
 
     public Task Publish(string channel, System.Collections.Generic.IList<PublishMessageRequest> messages, CancellationToken cancellationToken = default)
