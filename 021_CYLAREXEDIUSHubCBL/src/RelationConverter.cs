@@ -52,6 +52,9 @@ public class RelationConverter : JsonConverter<Relation>
 						relation.properties.Add(propertyName, JsonElement.ParseValue(ref reader));
 					}
 					break;
+				default:
+					reader.Skip();
+					break;
 			}
 		}
 
