@@ -231,6 +231,8 @@ public class ConfigService : IConfigService
             doc.model.keys.Add(model);
             _modelService.MakeupModel(doc.model, null, context.Modified);
             (repoResult, formerModel) = context.UpdateDocument(doc.dbDoc, doc.model);
+            var changes = doc.model!.GetChangeForDocument(ChangeOperation.Updated, repoResult!, formerModel);
+            _changeBuffer.Push(changes);
         });
         return model!;
     }
@@ -343,6 +345,8 @@ public class ConfigService : IConfigService
             }
             _modelService.MakeupModel(doc.model, doc.model, context.Modified);
             (repoResult, formerModel) = context.UpdateDocument(doc.dbDoc, doc.model);
+            var changes = doc.model!.GetChangeForDocument(ChangeOperation.Updated, repoResult!, formerModel);
+            _changeBuffer.Push(changes);
         });
         return (model, created)!;
     }
@@ -455,7 +459,11 @@ public class ConfigService : IConfigService
             foreach (var key in configMap.Keys)
             {
                 var entry = configMap[key];
-                entry.Item3 = context.UpdateDocument(entry.Item1, entry.Item2).Item1;
+                entry.Item2.modified = context.Modified;
+                var (repoResult, formerModel) = context.UpdateDocument(entry.Item1, entry.Item2);
+                entry.Item3 = repoResult;
+                var changes = entry.Item2.GetChangeForDocument(ChangeOperation.Updated, repoResult!, formerModel);
+                _changeBuffer.Push(changes);
             }
             foreach (var (ope, res) in bulkReq.operations.Zip(bulkRes.results))
             {
