@@ -89,7 +89,11 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                 // We already copy the first time for everything so, we only need to move and change the location of the database filename.
                 maintStatus.UpdateStatus("Migrating database.");
                 // No need to move database if the destination exists
-                CopyDirectory(oldDataPath, dataPath, true, stoppingToken);
+                string tempDataPath = dataPath + ".tmp";
+                if (Directory.Exists(tempDataPath))
+                    Directory.Delete(tempDataPath, true);
+                CopyDirectory(oldDataPath, tempDataPath, true, stoppingToken);
+                Directory.Move(tempDataPath, dataPath);
             }
 
             stoppingToken.ThrowIfCancellationRequested();
