@@ -27,6 +27,7 @@ namespace CYLAREX.EDIUS.Hub
                 // SafeZip pairs each requested doc (t1, the former value) with its stored result
                 // (t2).
                 var docOpeDocsDocResDocsZip = docOpe.docs.SafeZip(docRes.docs).ToList();
+                var docResRepoResults = docRes.repoResults;
                 ChangeOperation? changeOpe = null;
                 switch (docOpe.ope)
                 {
@@ -58,6 +59,7 @@ namespace CYLAREX.EDIUS.Hub
                                 changeOpe = ChangeOperation.Update;
                                 // On update, only pairs that have both a former and a result value
                                 // are kept, so the t2.id read below cannot hit a null.
+                                docResRepoResults = docRes.repoResults.Where((r, i) => i < docOpeDocsDocResDocsZip.Count && docOpeDocsDocResDocsZip[i].t1 != null && docOpeDocsDocResDocsZip[i].t2 != null).ToList();
                                 docOpeDocsDocResDocsZip = docOpeDocsDocResDocsZip.Where(x => x.t1 != null && x.t2 != null).ToList();
                             }
                         }
@@ -94,7 +96,7 @@ namespace CYLAREX.EDIUS.Hub
                     }
                     if (docOpeDocsDocResDocsZip.Count > 0)
                     {
-                        docRes.repoResults.ForEach(x => repoResults.Add(x));
+                        docResRepoResults.ForEach(x => repoResults.Add(x));
                         docOpeDocsDocResDocsZip.ForEach(x =>
                         {
                             models.Add(x.t2);
