@@ -11,6 +11,7 @@ namespace CYLAREX.EDIUS.Hub
         protected List<MetadataSchema> builtInSchemas;
         protected MetadataSchemaDocument customSchema;
         protected List<SearchDataSchemaListHolder> searchSchemas;
+        private readonly object syncRoot = new();
 
         public List<MetadataSchema> Initialize(
             IEnumerable<MetadataSchema> builtInSchemas,
@@ -34,17 +35,20 @@ namespace CYLAREX.EDIUS.Hub
         /// </summary>
         public List<MetadataSchema> UpdateCustomSchema(MetadataSchemaDocument customSchema)
         {
-            this.customSchema = customSchema;
-            var allSchemas = GetMetadataSchemaList(false).schemas;
-            searchSchemas.ForEach(x => x.SetSearchSchemas(allSchemas));
-            return allSchemas;
+            lock (syncRoot)
+            {
+                this.customSchema = customSchema;
+                var allSchemas = GetMetadataSchemaList(false).schemas;
+                searchSchemas.ForEach(x => x.SetSearchSchemas(allSchemas));
+                return allSchemas;
+            }
         }
 
         public MetadataSchemaList GetMetadataSchemaList(bool? isCustom)
         {
-            // The lock is taken on the current document object. UpdateCustomSchema swaps that
-            // object without locking, so a later call locks a different instance.
-            lock (customSchema)
+            // The lock is taken on a dedicated object that UpdateCustomSchema also holds while it
+            // swaps the document.
+            lock (syncRoot)
             {
                 // Schemas marked deleted are hidden. A null deleted flag counts as not deleted.
                 var rest = customSchema.schemas.Where(x => !x.deleted.GetValueOrDefault());
@@ -66,12 +70,15 @@ namespace CYLAREX.EDIUS.Hub
             bool? isCustom,
             Action<MetadataSchemaDocument, List<MetadataSchema>> onPatched)
         {
-            lock (customSchema)
+            lock (syncRoot)
             {
                 var now = DateTime.UtcNow;
                 // ToDictionary throws if the stored custom schemas hold a duplicate key.
                 var currentSchemas = customSchema.schemas
                     .ToDictionary(x => x.key);
+                if (patchReq.patches.Any(p => p.ope == ArrayPatchOperation.Upsert
+                    && (string.IsNullOrWhiteSpace(p.value.key) || !p.value.type.HasValue)))
+                    throw new EHubException(EHubError.InvalidArg, $"Schema key or type cannot be empty.");
                 foreach (var patch in patchReq.patches)
                 {
                     if (patch.ope == ArrayPatchOperation.Remove)
@@ -87,9 +94,8 @@ namespace CYLAREX.EDIUS.Hub
                     }
                     else if (patch.ope == ArrayPatchOperation.Upsert)
                     {
-                        // A missing key or type fails the whole request. Patches applied before it
-                        // have already changed the dictionary entries, but the schema list is not
-                        // rebuilt.
+                        // A missing key or type fails the whole request. Every upsert is checked for
+                        // this before any patch is applied.
                         if (string.IsNullOrWhiteSpace(patch.value.key) || !patch.value.type.HasValue)
                             throw new EHubException(EHubError.InvalidArg, $"Schema key or type cannot be empty.");
                         // check duplicate key
@@ -156,7 +162,8 @@ namespace CYLAREX.EDIUS.Hub
             searchRegexSchemas.ForEach(x =>
             {
                 var dictKey = toSchemaDictKey(x.key);
-                var regex = System.Text.RegularExpressions.Regex.Replace(x.key, ":{[^:]+}", ":.*") + "$";
+                var regex = string.Join(":.*", System.Text.RegularExpressions.Regex.Split(x.key, ":{[^:]+}")
+                    .Select(System.Text.RegularExpressions.Regex.Escape)) + "$";
                 this.searchRegexSchemas[dictKey].Add((x, regex));
             });
         }
