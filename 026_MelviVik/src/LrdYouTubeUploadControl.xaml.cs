@@ -333,8 +333,8 @@ namespace MelviVik
                 }
 
                 // This exchanges the stored refresh token for a new access token synchronously
-                // before the service is built. A failure here lands in the bare catch below with
-                // isError still false.
+                // before the service is built. A failure here lands in the catch below, which
+                // reports it and keeps the dialog open.
                 var refreshed = credential.RefreshTokenAsync(CancellationToken.None).Result;
                 var youtubeService = new YouTubeService(new BaseClientService.Initializer
                 {
@@ -348,9 +348,9 @@ namespace MelviVik
 
                 //タグ
                 var tags = new List<string>();
-                // The whole tag box is sent as a single tag. For example, "cat, dog" becomes one
-                // tag "cat, dog", not two.
-                tags.Add(YoutubeTags.Text);
+                // The tag box is split on commas. For example, "cat, dog" becomes the two tags
+                // "cat" and "dog"; empty entries are skipped.
+                tags.AddRange(YoutubeTags.Text.Split(',').Select(t => t.Trim()).Where(t => t.Length > 0));
                 video.Snippet.Tags = tags;
 
                 //カテゴリー
@@ -455,7 +455,18 @@ namespace MelviVik
             }
             catch
             {
-
+                isError = true;
+                if (stream != null)
+                {
+                    stream.Dispose();
+                    stream = null;
+                }
+                var msg = new LrdMessageBox(Properties.Resources.RES_strError,
+                    Properties.Resources.RES_strError,
+                    Properties.Resources.RES_v03_strErrorConnectDssc,
+                    System.Drawing.SystemIcons.Error, MessageBoxButton.OK, string.Empty,
+                    Properties.Resources.Culture);
+                msg.Show();
             }
             // DialogResult is set only when no check stopped the upload. Setting it on a window
             // that was not shown as a dialog throws InvalidOperationException, which is ignored
