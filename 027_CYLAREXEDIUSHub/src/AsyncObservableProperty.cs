@@ -89,10 +89,11 @@ namespace CYLAREX.EDIUS.Hub
 
 		void Unsubscribe(IObserver<T> observer)
 		{
+			Invoker? invoker;
 			lock(observers) {
-				observers.TryRemove(observer, out var invoker);
-				invoker!.Dispose();
+				observers.TryRemove(observer, out invoker);
 			}
+			invoker!.Dispose();
 		}
 
 		public ICollection<IObserver<T>> GetObservers()
