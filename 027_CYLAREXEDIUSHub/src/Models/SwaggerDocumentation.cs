@@ -80,7 +80,7 @@ namespace CYLAREX.EDIUS.Hub.Models
 				// Only schemas marked by RemoveSchema carry both the Deprecated flag and this
 				// exact description, so schemas that are deprecated for other reasons are kept.
 				return s.Deprecated && s.Description == nameof(SwaggerExcludeAttribute);
-			});
+			}).ToList();
 			// The keys query is lazy and reads from the dictionary being changed. Removing entries
 			// while enumerating it can throw, so materialising the keys first avoids that.
 			foreach (var key in deprecated)
