@@ -256,7 +256,7 @@ namespace CYLAREX.EDIUS.Hub.N1ql
             // Invariant culture keeps '.' as the decimal separator; whole numbers gain '.0', so 3
             // becomes '3.0' and stays a double literal.
             var s = value.ToString(CultureInfo.InvariantCulture);
-            if (!s.Contains('.')) s = value.ToString("0.0", CultureInfo.InvariantCulture);
+            if (!s.Contains('.') && !s.Contains('E')) s = value.ToString("0.0", CultureInfo.InvariantCulture);
             return new N1qlValueExpr(s);
         }
         /// <summary>
