@@ -124,7 +124,7 @@ public static class RawJsonValueExtensions
                     c.stackedTypes.Push((arrType, true, c.valueProperty));
                     // The created container must implement IList, because EndObject adds elements
                     // to it through that interface.
-                    var arr = Activator.CreateInstance(arrType);
+                    var arr = Activator.CreateInstance(arrType.IsArray ? typeof(List<>).MakeGenericType(c.valueType) : arrType);
                     c.stackedObjs.Push(arr);
                 }
                 continue;
@@ -139,6 +139,13 @@ public static class RawJsonValueExtensions
                 c.valueProperty = prop;
 
                 var obj = c.stackedObjs.Pop();
+                if (vType.IsArray)
+                {
+                    var list = (System.Collections.IList)obj;
+                    var typedArr = Array.CreateInstance(vType.GetElementType()!, list.Count);
+                    list.CopyTo(typedArr, 0);
+                    obj = typedArr;
+                }
                 EndObject(obj, c);
 
                 continue;
@@ -364,11 +371,18 @@ public static class RawJsonValueExtensions
 
         var decoder = System.Text.Encoding.UTF8.GetDecoder();
         var totalChars = 0;
+        Span<char> scratch = stackalloc char[512];
         foreach (var mem in sequence)
         {
             // Counting uses flush false so a multibyte character split across segments is counted
             // once, when its last bytes arrive.
-            totalChars += decoder.GetCharCount(mem.Span, flush: false);
+            var bytes = mem.Span;
+            while (bytes.Length > 0)
+            {
+                decoder.Convert(bytes, scratch, flush: false, out int bytesUsed, out int charsCounted, out _);
+                totalChars += charsCounted;
+                bytes = bytes.Slice(bytesUsed);
+            }
         }
         // The final flush counts any bytes still pending in the decoder, matching what the second
         // pass will emit.
