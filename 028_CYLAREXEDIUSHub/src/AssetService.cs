@@ -372,11 +372,12 @@ namespace CYLAREX.EDIUS.Hub
                     // have built up they are pushed in the middle of the same batch.
                     var (res, ss) = context.DeleteDocument<Asset>(x, DeleteDocFlags.None);
                     changeList = ss.GetChangeForDocument(ChangeOperation.Delete, res, null, changeList);
-                    // After an intermediate push the list keeps its entries, since it is never
-                    // cleared here, and the final push sends it again when non-empty.
+                    // After an intermediate push a new list is started, and the final push sends
+                    // whatever remains when non-empty.
                     if (changeList.Count >= 100)
                     {
                         PushChanges(changeList);
+                        changeList = new List<Change>();
                     }
                     result.total++;
                 }
