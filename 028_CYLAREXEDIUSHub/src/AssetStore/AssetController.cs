@@ -284,6 +284,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
         /// Builds the full filter set, including association, clip and marker ids, which
         /// CountAssets does not accept. A null value for paging leaves its default to the service.
         /// </summary>
+        [NonAction]
         public Task<List<Asset>?> GetAssets(
             string? associationId,
             string? clipId,
