@@ -365,6 +365,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 					// after the loop.
 					if (changes.Count >= 100) {
 						PushChanges(changes);
+						changes = new List<Models.Change>();
 					}
 					result.total++;
 				}
