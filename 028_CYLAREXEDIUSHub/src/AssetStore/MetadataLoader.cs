@@ -12,6 +12,9 @@ public class MetadataLoader: IMetadataLoader
         {
             List<MetadataSchema>? schemas = null;
 
+            if (!Directory.Exists(dir))
+                continue;
+
             var schemaFiles = Directory.EnumerateFiles(dir, "*.metadata.schema.json").ToList();
             // Files ending in "EHAssetStore.metadata.schema.json" sort first, so their schemas
             // come first in the list.
