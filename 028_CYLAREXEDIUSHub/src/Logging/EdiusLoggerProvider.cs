@@ -81,10 +81,11 @@ namespace CYLAREX.EDIUS.Hub.Logging
     {
         private readonly AssetStoreEventSource eventSource = AssetStoreEventSource.Instance;
         /// <summary>
-        /// The first entry is always the category name; later entries are active scopes in the
-        /// order they were opened.
+        /// The only entry is the category name; active scopes are held per async flow in
+        /// activeScopes, in the order they were opened.
         /// </summary>
         private readonly List<object> scopes = new List<object>();
+        private readonly System.Threading.AsyncLocal<object[]> activeScopes = new System.Threading.AsyncLocal<object[]>();
 
         public EdiusLogger(string categoryName)
         {
@@ -105,7 +106,7 @@ namespace CYLAREX.EDIUS.Hub.Logging
             {
                 // For example, category "Api" inside scope "req 7" gives the prefix "Api => req
                 // 7:" followed by a newline.
-                logMessage += string.Join(" => ", scopes.Select(x => x?.ToString())) + ":\n";
+                logMessage += string.Join(" => ", scopes.Concat(activeScopes.Value ?? Array.Empty<object>()).Select(x => x?.ToString())) + ":\n";
             }
 
             // The exception goes to the formatter as null and is appended in full afterwards, so
@@ -142,18 +143,12 @@ namespace CYLAREX.EDIUS.Hub.Logging
 
         IDisposable ILogger.BeginScope<TState>(TState state)
         {
-            lock (scopes)
-            {
-                scopes.Add(state);
-            }
+            var previous = activeScopes.Value ?? Array.Empty<object>();
+            activeScopes.Value = previous.Append((object)state).ToArray();
             return new Scope(() =>
             {
-                lock (scopes)
-                {
-                    // Removes the most recently added scope, which assumes scopes are disposed in
-                    // reverse order of creation.
-                    scopes.RemoveAt(scopes.Count - 1);
-                }
+                // Restores the scopes that were active in this flow when this scope was opened.
+                activeScopes.Value = previous;
             });
         }
 
