@@ -171,8 +171,7 @@ public struct CBLReplicatorStatus
         // Copies each field from the Couchbase Lite status so the snapshot does not depend on the
         // replicator after the callback returns.
         Activity = s.Activity;
-        // Progress counts come straight from the replicator here, unlike the other constructor,
-        // which always stores zero.
+        // Progress counts come straight from the replicator here.
         Completed = s.Progress.Completed;
         Total = s.Progress.Total;
         Error = s.Error;
@@ -191,10 +190,9 @@ public struct CBLReplicatorStatus
         // The parameter shares the property's name, so the "this." qualifier is needed to assign
         // the property rather than the parameter to itself.
         this.Activity = Activity;
-        // Completed and Total are always set to zero, whatever values are passed in; only Activity
-        // and Error keep the caller's input.
-        Completed = 0;
-        Total = 0;
+        // Completed and Total keep the values passed in, as do Activity and Error.
+        Completed = completed;
+        Total = total;
         // The error may be null, meaning the status carries no failure.
         Error = error;
     }
