@@ -550,7 +550,13 @@ public class CBLSyncService : ICBLSyncService, ISyncService, IDisposable
 							}
 							if (resetReplicator != null || proceedFromPull == true)
 							{
-								ctx.reconnectTask = _ReconnectSyncContext(targetHost, ctx.param, resetReplicator ?? false, proceedFromPull);
+								var reconnectTask = _ReconnectSyncContext(targetHost, ctx.param, resetReplicator ?? false, proceedFromPull);
+								ctx.reconnectTask = reconnectTask;
+								reconnectTask.ContinueWith(t =>
+								{
+									logger.LogError(t.Exception, $"Data sync with '{targetHost}' reconnect failed.");
+									if (ctx.reconnectTask == t) ctx.reconnectTask = null;
+								}, TaskContinuationOptions.OnlyOnFaulted);
 							}
 						}
 					}
