@@ -343,7 +343,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.N1ql
                 Operator.StartsWith when sInfo.schema?.isFullText == true => cond._FullTextSearch(sInfo),
                 Operator.StartsWith when cond.value.ValueKind == JsonValueKind.String =>
                     e.Between(N1qlExpr.String(cond.value.GetString()!), N1qlExpr.String(cond.value.GetString() + "\uFFF0"), false),
-                Operator.StartsWith when cond.value.ValueKind == JsonValueKind.String => e.Like(N1qlExpr.String('%' + cond.value.GetString()!), false),
+                Operator.EndsWith when cond.value.ValueKind == JsonValueKind.String => e.Like(N1qlExpr.String('%' + cond.value.GetString()!), false),
                 _ => e.Operate(cond.ope, _SimpleConstValueExpression(cond.value, sInfo)),
             };
         }
