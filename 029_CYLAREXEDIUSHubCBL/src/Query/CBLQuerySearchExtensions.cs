@@ -515,7 +515,7 @@ namespace CYLAREX.EDIUS.Hub.CBL.Query
                 else
                     return null;
             });
-            return ordered.ToArray();
+            return ordered?.ToArray();
         }
 
         /// <summary>
