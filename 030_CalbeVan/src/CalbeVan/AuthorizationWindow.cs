@@ -31,7 +31,6 @@ namespace CalbeVan
             Uri loginUrl = oauthClient.GetLoginUrl(new
             {
                 client_id = FB_APP_ID,
-                client_secret = FB_APP_SECRET,
                 redirect_uri = "https://www.facebook.com/connect/login_success.html",
                 response_type = "token",
                 scope = "publish_actions"
