@@ -191,6 +191,7 @@ namespace CalbeVan
                         if (_invalidToken == true)
                         {
                             //再認証させる
+                            accessToken = string.Empty;
                             var _f = await AuthrizeProc(presetid, win);
                             _invalidToken = !_f;
                         }
@@ -347,9 +348,11 @@ namespace CalbeVan
                      catch (FacebookApiException _e)
                      {
                          _ErrString = _e.Message;
+                         auReset3.Set();
                      }
                      catch (Exception _e)
                      {
+                         auReset3.Set();
                      } 
                   });
 
