@@ -40,8 +40,8 @@ namespace Convert
 
             if (value is System.Windows.Media.Imaging.BitmapImage) {
                 System.Windows.Media.Imaging.BitmapImage bitmapImage = value as System.Windows.Media.Imaging.BitmapImage;
-                // Reloads from UriSource, so the result depends on the file at that URI.
-                return BitmapConvertConv.Conv( new System.Windows.Media.Imaging.BitmapImage(bitmapImage.UriSource));
+                // Reloads from UriSource when it is absolute, so the result depends on the file at that URI.
+                return BitmapConvertConv.Conv(bitmapImage.UriSource == null || !bitmapImage.UriSource.IsAbsoluteUri ? (BitmapSource)bitmapImage : new System.Windows.Media.Imaging.BitmapImage(bitmapImage.UriSource));
             }
             if (value is System.Windows.Media.Imaging.BitmapSource) {
                 return BitmapConvertConv.Conv(value as System.Windows.Media.Imaging.BitmapSource);
@@ -87,9 +87,8 @@ namespace Convert
                 var bytes = new byte[bpp * bitmapImage.PixelWidth * bitmapImage.PixelHeight];
                 bitmapImage.CopyPixels(bytes, bpp * bitmapImage.PixelWidth, 0);
                 var _PixelFormat = bitmapImage.Format;
-                // Steps four bytes per pixel whatever bpp is, so the three channel subtractions
-                // line up with pixels only for four-byte formats.
-                for (int i = 0; i < bytes.Count(); i = i + 4)
+                // Steps bpp bytes per pixel, and only the channels the pixel has are darkened.
+                for (int i = 0; i < bytes.Count(); i = i + bpp)
                 {
                     // Subtracts 180, 184 and 185 from the first three bytes of each step, clamping
                     // at 0 so a byte never wraps. A byte of 200 becomes 20, one of 150 becomes 0.
@@ -101,6 +100,7 @@ namespace Convert
                     {
                         bytes[i] = (byte)(bytes[i] - 180);
                     }
+                    if (bpp > 1)
                     if ((bytes[i + 1] - 184) < 0)
                     {
                         bytes[i + 1] = 0;
@@ -109,6 +109,7 @@ namespace Convert
                     {
                         bytes[i + 1] = (byte)(bytes[i + 1] - 184);
                     }
+                    if (bpp > 2)
                     if ((bytes[i + 2] - 185) < 0)
                     {
                         bytes[i + 2] = 0;
