@@ -322,6 +322,9 @@ namespace EdiusHubCli
         {
             try
             {
+                // The ID is recorded before the walk so that a relation leading back to this
+                // asset is not followed again. It is taken out again if this asset's delete fails.
+                deletedAssetIDs.Add(asset.Id);
                 // Only assets related to this one are fetched here. Any failure in this call or a
                 // nested one goes to the catch below rather than to the caller.
                 var assets = await Program._assetClient.GetAssetsAsync(relationUri: "urn:edius:assetid:" + asset.Id);
@@ -336,12 +339,11 @@ namespace EdiusHubCli
                 // The parent is deleted only after its dependants have been handled, so the server
                 // is never left holding assets that point at an ID that no longer exists.
                 await Program._assetClient.DeleteAssetAsync(asset.Id);
-                // The ID is recorded only after the delete succeeds, so a failed asset is not
-                // treated as done by later lookups.
-                deletedAssetIDs.Add(asset.Id);
             }
             catch (ApiException<ProblemDetails> e)
             {
+                // A failed asset is not treated as done by later lookups.
+                deletedAssetIDs.Remove(asset.Id);
                 Console.WriteLine(JsonConvert.SerializeObject(e.Result, Formatting.Indented));
             }
 
