@@ -533,6 +533,7 @@ namespace BrareNor
                        upload.SetParameter(Host, middleFolder, bIsCheck, kvp.Value.Item3);
 
                        bool bIsTransfare = false;
+                       int errorCountBefore = errorFilen.Count;
                        try
                        {
                            SaveuriEnd = upload.Upload(ref fs, ref bIsTransfare, ref bCancel, uploadProgress);                      
@@ -578,7 +579,7 @@ namespace BrareNor
                            string strUri = string.Empty;
                            // An empty URI is reported when the group failed or bIsTransfare came
                            // back true, so the listener still receives one call per group.
-                           if ( (bError == false) && (bIsTransfare == false) )
+                           if ( (errorFilen.Count == errorCountBefore) && (bIsTransfare == false) )
                                strUri = this.Host + middlefolder + SaveuriEnd;
 
                            Upload_Uploadfinished(strUri);
