@@ -64,7 +64,7 @@ namespace BrareNor
                     if (usingDirectory.IndexOf(SlashString) != -1)
                     {
                         subFolder = usingDirectory.Substring(usingDirectory.IndexOf(SlashString) == 0 ? 1 : 0,
-                            usingDirectory.Length - fi.Name.Length - 1);
+                            Math.Max(0, usingDirectory.Length - fi.Name.Length - 1 - (usingDirectory.IndexOf(SlashString) == 0 ? 1 : 0)));
                         newFolder += subFolder;
                         newFolder += SlashString;
                     }
@@ -123,7 +123,7 @@ namespace BrareNor
 
                                 // A zero-length existing file does not trigger the warning, since
                                 // only a positive ContentLength counts.
-                                var response = (FtpWebResponse)req.GetResponse();
+                                using (var response = (FtpWebResponse)req.GetResponse())
                                 if (response.ContentLength > 0)
                                 {
                                     Application.Current.Dispatcher.Invoke(act_show);    // 파일이 있다는 Warning Box
@@ -157,9 +157,13 @@ namespace BrareNor
                                     if (act != null)
                                         act((ulong)totalByte);
 
-                                    // Cancel ends only the current file's copy; the loop then
-                                    // finishes that STOR and moves on to the next file.
-                                    if (bCancel) break;
+                                    // Cancel aborts the current file's STOR and stops the whole
+                                    // batch; files already sent stay uploaded.
+                                    if (bCancel)
+                                    {
+                                        request.Abort();
+                                        return newFileNname;
+                                    }
                                 }
                             }
                         }
