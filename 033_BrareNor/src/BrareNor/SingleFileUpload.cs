@@ -57,7 +57,7 @@ namespace BrareNor
                     {
                         // For a file directly under the root, "/b.txt" gives a zero-length
                         // substring and middleString just gains a slash.
-                        middleString = middleString + usingFolder.Substring(nPos == 0 ? 1 : 0, usingFolder.Length - fi.Name.Length - 1);
+                        middleString = middleString + usingFolder.Substring(nPos == 0 ? 1 : 0, Math.Max(0, usingFolder.Length - fi.Name.Length - 1 - (nPos == 0 ? 1 : 0)));
                         middleString += SlashString;
                     }
                 }
@@ -122,7 +122,7 @@ namespace BrareNor
                             bCan = true;
                     });
 
-                    var response = (FtpWebResponse)reqCheck.GetResponse();
+                    using (var response = (FtpWebResponse)reqCheck.GetResponse())
                     if (response.ContentLength > 0)
                     {
                         Application.Current.Dispatcher.Invoke(act_show);   // 파일이 있다는 Warning Box
