@@ -23,9 +23,9 @@ namespace Days.Converter
 				byte[] pixels = new byte[bytesperpixel * bitmapImage.PixelWidth * bitmapImage.PixelHeight];
 				bitmapImage.CopyPixels(pixels, (int)bytesperpixel * bitmapImage.PixelWidth, 0);
 				System.Windows.Media.PixelFormat format = bitmapImage.Format;
-				// Walks 4 bytes at a time, darkening the first three and clamping at 0, e.g. 200
-				// minus 180 gives 20; the fourth byte is untouched.
-				for (int i = 0; i < pixels.Count(); i += 4)
+				// Walks one pixel at a time, darkening up to its first three bytes and clamping at 0, e.g. 200
+				// minus 180 gives 20; any fourth byte is untouched.
+				for (int i = 0; i < pixels.Count(); i += bytesperpixel)
 				{
 
 					if (pixels[i] - 180 < 0)
@@ -37,7 +37,10 @@ namespace Days.Converter
 					{
 						pixels[i] -= 180;
 					}
-					if (pixels[i + 1] - 184 < 0)
+					if (bytesperpixel < 2)
+					{
+					}
+					else if (pixels[i + 1] - 184 < 0)
 					{
 						pixels[i + 1] = 0;
 
@@ -46,7 +49,10 @@ namespace Days.Converter
 					{
 						pixels[i + 1] -= 184;
 					}
-					if (pixels[i + 2] - 185 < 0)
+					if (bytesperpixel < 3)
+					{
+					}
+					else if (pixels[i + 2] - 185 < 0)
 					{
 						pixels[i + 2] = 0;
 
