@@ -299,6 +299,7 @@ namespace Days.JalveRio
                 }
                 if (this.storyboard != null)
                 {
+                    this.storyboard.Completed -= AnimiationCompleted1;
                     this.storyboard.Children.Clear();
                 }
                 else
