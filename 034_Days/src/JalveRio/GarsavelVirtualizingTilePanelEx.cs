@@ -126,7 +126,7 @@ namespace Days.JalveRio
             set {
                 // Equals here compares references, so changing the existing list in place does not
                 // clear the extent cache or trigger a new measure; assign a new list instead.
-                if (_groupedInfo.Equals(value) == false)
+                if (object.Equals(_groupedInfo, value) == false)
                 {
                     _extentCache.Clear();
                     _groupedInfo = value;
@@ -1208,14 +1208,15 @@ namespace Days.JalveRio
 
             // A width change empties the whole cache, because a tile may size itself to the width;
             // a matching width returns the cached size without generating a container.
+            object sizeKey = Tuple.Create(type, availableSize.Width);
             if (_prevAvaSize.Width != availableSize.Width)
             {
                 _dicItemSize.Clear();
                 _prevAvaSize = availableSize;
             }
-            else if (_dicItemSize.Contains(type) == true)
+            else if (_dicItemSize.Contains(sizeKey) == true)
             {
-                return (Size)_dicItemSize[type];
+                return (Size)_dicItemSize[sizeKey];
             }
 
             Size size = new Size();
@@ -1263,7 +1264,7 @@ namespace Days.JalveRio
 
                     child.Measure(availableSize);
                     size = child.DesiredSize;
-                    _dicItemSize[type] = size;
+                    _dicItemSize[sizeKey] = size;
                 }
             }
 
