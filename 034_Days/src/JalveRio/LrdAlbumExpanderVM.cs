@@ -497,11 +497,11 @@ namespace Days.JalveRio
 		{
 			foreach (var item in idList)
 			{
-				// An item with no Tag is returned straight away, whatever id is being searched
+				// An item with no Tag is skipped, whatever id is being searched
 				// for.
 				if (item.Tag.Value == null)
 				{
-					return item;
+					continue;
 				}
 				// Only items whose Tag has exactly the same runtime type as id are compared, so
 				// IDs of different types with equal numbers never match.
