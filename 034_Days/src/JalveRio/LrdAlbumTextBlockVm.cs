@@ -212,8 +212,9 @@ namespace Days.JalveRio
             {
                 return;
             }
-            var startI = t.IndexOf(global::JalveRio.Properties.Resources.RES_strOpenKakko);
-            var endl = t.IndexOf(global::JalveRio.Properties.Resources.RES_strCloseKakko);
+            var from = t.StartsWith(TextOrg, StringComparison.Ordinal) ? TextOrg.Length : 0;
+            var startI = t.IndexOf(global::JalveRio.Properties.Resources.RES_strOpenKakko, from);
+            var endl = t.IndexOf(global::JalveRio.Properties.Resources.RES_strCloseKakko, from);
             if (startI != -1)
             {
                 t = t.Substring(startI + 1, endl - startI);
