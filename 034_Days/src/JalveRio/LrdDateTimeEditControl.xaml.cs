@@ -250,9 +250,9 @@ namespace Days.JalveRio
         private void CloseCalendar(bool bOK)
         {
             CalendarPopup.IsOpen = false;
-            if (bOK)
+            if (bOK && CalendarControl.SelectedDate.HasValue)
             {
-                // The cast throws when the calendar has no selected date.
+                // Nothing is applied when the calendar has no selected date.
                 UpdateDateValue((DateTime)CalendarControl.SelectedDate);
             }
         }
@@ -324,7 +324,7 @@ namespace Days.JalveRio
         {
             // With f false this returns before InitializeComponent, so every named control stays
             // null.
-            if (!f) return;
+            if (!f) { bDefault = false; return; }
             // This constructor sets no DateTime handlers, and the finalizer returns early only
             // when bDefault is false.
             bDefault = f;
