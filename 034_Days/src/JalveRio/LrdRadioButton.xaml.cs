@@ -254,6 +254,8 @@ namespace Days.JalveRio
                 if (storyboard != null)
                 {
                     storyboard.Children.Clear();
+                    this.storyboard.Completed -= this.AnimiationCompleted1;
+                    this.storyboard.Completed -= this.AnimiationCompleted2;
                 }
                 else
                 {
