@@ -265,8 +265,8 @@ namespace Days.JalveRio
             if(!IsLoop)
             {
                 int val = this.GetValue();
-                this.ButtonUp.IsEnabled = this.IsReverse ? val < this._max : val > this._min;
-                this.ButtonDown.IsEnabled = this.IsReverse ? val > this._min : val < this._max;    
+                this.ButtonUp.IsEnabled = this.IsReverse ? val > this._min : val < this._max;
+                this.ButtonDown.IsEnabled = this.IsReverse ? val < this._max : val > this._min;    
             }
             else
             {
