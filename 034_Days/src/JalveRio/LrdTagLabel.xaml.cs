@@ -641,7 +641,7 @@ namespace Days.JalveRio
 
                 // Whitespace-only text drops the entry completely instead of leaving an empty
                 // chip.
-                if ((txt == null) || (txt == string.Empty) || (string.IsNullOrWhiteSpace(txt)))
+                if ((txt == null) || (txt == string.Empty) || (string.IsNullOrWhiteSpace(txt.Replace(";", ""))))
                 {                    
                     vm?.wrapList?.Remove(tb);
                     vm?.EndOfTextChange?.Invoke(tb, this, bContain, false);
