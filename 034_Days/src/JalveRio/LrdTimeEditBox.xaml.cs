@@ -198,6 +198,26 @@ namespace Days.JalveRio
 				// assignments re-enter this handler.
 				if (int.TryParse(txt.Text, out selectpos) || txt.Text == "")
 				{
+					// A two-character value outside the field's range, or signed, is rewritten
+					// into range. The assignment re-enters this handler, which raises the event;
+					// after a typed digit the caret then moves on as below.
+					if (txt.Text.Length == 2)
+					{
+						int maxValue = txt.Name == "HourText" ? 23 : 59;
+						string rangedText = Math.Min(Math.Max(selectpos, 0), maxValue).ToString("00");
+						if (rangedText != txt.Text)
+						{
+							int caret = txt.CaretIndex;
+							txt.Text = rangedText;
+							if (bFullEdit == false)
+							{
+								txt.CaretIndex = caret - 1 < 0 ? 0 : caret - 1;
+								MoveRigthCaret(txt, false);
+							}
+							return;
+						}
+					}
+
 					if (txt.Text == "")
 					{
 						txt.Text = "00";
