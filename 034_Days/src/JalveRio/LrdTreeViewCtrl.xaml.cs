@@ -96,10 +96,11 @@ namespace Days.JalveRio
                     keys = _NodeDictionary.Keys.ToArray();
                 }
 
-                // The match is by prefix only, so every key that starts with url is returned,
-                // including the node itself and all nodes below it. Note that "C:\A" also matches
-                // "C:\AB".
-                var hits = keys.Where(p => p.IndexOf(url) == 0);
+                // Every key that starts with url at a path boundary is returned, including the
+                // node itself and all nodes below it. Note that "C:\A" does not match "C:\AB".
+                var hits = keys.Where(p => p.IndexOf(url) == 0 &&
+                    (p.Length == url.Length || url.EndsWith("\\") || url.EndsWith("/") ||
+                     p[url.Length] == '\\' || p[url.Length] == '/'));
 
                 // Returns an empty list, never null, when nothing matches.
                 if (hits.Count() == 0)
