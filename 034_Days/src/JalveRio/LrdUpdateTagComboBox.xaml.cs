@@ -41,12 +41,21 @@ namespace Days.JalveRio
         }
 
         /// <summary>
-        /// Starts unset and is set by the ComboList setter. Once set it stays set, so later waits
+        /// Starts unset and is set when ComboList is assigned. Once set it stays set, so later waits
         /// return at once.
         /// </summary>
         ManualResetEventSlim slim = new ManualResetEventSlim(false);
 
-        public static readonly DependencyProperty ComboListProperty = DependencyProperty.Register("ComboList", typeof(List<string>), typeof(LrdUpdateTagComboBox), new PropertyMetadata(new List<string>()));
+        public static readonly DependencyProperty ComboListProperty = DependencyProperty.Register("ComboList", typeof(List<string>), typeof(LrdUpdateTagComboBox), new PropertyMetadata(new List<string>(), Callback_comboList));
+
+        private static void Callback_comboList(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            LrdUpdateTagComboBox view = d as LrdUpdateTagComboBox;
+            if (view != null)
+            {
+                view.slim.Set();
+            }
+        }
 
         public AutoCompleteFilterPredicate<string> TextFilter
         {
