@@ -24,13 +24,13 @@ namespace Days.LrdPageTransitions
 		}
 
 		/// <summary>
-		/// Pages waiting to be shown; each ShowNextPage pops exactly one.
+		/// Pages waiting to be shown; each ShowNextPage takes exactly one, oldest first.
 		/// </summary>
-		private Stack<UserControl> pages = new Stack<UserControl>();
+		private Queue<UserControl> pages = new Queue<UserControl>();
 
 		public void ShowPage(UserControl newPage)
 		{
-			pages.Push(newPage);
+			pages.Enqueue(newPage);
 			ShowNewPage();
 		}
 
@@ -63,7 +63,7 @@ namespace Days.LrdPageTransitions
 
 		private void ShowNextPage()
 		{
-			var newPage = pages.Pop();
+			var newPage = pages.Dequeue();
 			newPage.Loaded += newPage_Loaded;
 			contentPresenter.Content = newPage;
 		}
