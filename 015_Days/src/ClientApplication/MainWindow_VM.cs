@@ -686,9 +686,10 @@ namespace Days.ClientApplication
 
             updateBaseHost();
             string lang;
-            if (CultureInfo.CurrentUICulture.Name == "zh-Hant") lang = "zht";
-            else if (CultureInfo.CurrentUICulture.Name == "zh-Hans") lang = "zhs";
-            else lang = CultureInfo.CurrentUICulture.Parent.Name;
+            var uiCulture = CultureInfo.CurrentUICulture.IsNeutralCulture ? CultureInfo.CurrentUICulture : CultureInfo.CurrentUICulture.Parent;
+            if (uiCulture.Name == "zh-Hant") lang = "zht";
+            else if (uiCulture.Name == "zh-Hans") lang = "zhs";
+            else lang = uiCulture.Name;
             queryParamsBase = string.Format(CultureInfo.InvariantCulture, "env=Lansadex&userid={0}&workspace=LansadexX&lang={1}&disableSync={2}&process={3}",
                                             EHServiceUtil.GetUserSid(), lang, EHServiceUtil.IsEnableAssetStoreSync() ? 0 : 1, Environment.ProcessId);
 
