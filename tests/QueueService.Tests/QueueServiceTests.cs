@@ -315,4 +315,54 @@ public class QueueServiceTests(QueueServiceFactory factory) : IClassFixture<Queu
         Assert.Equal(QueueJobState.Waiting, await State(running.id));
         Assert.Equal(QueueJobState.Cancelled, await State(cancelling.id));
     }
+
+    [Fact]
+    public async Task Fractional_contents_of_a_Double_field_are_indexed_and_found()
+    {
+        var client = await factory.ReadyClient();
+        Assert.Equal(HttpStatusCode.Created, (await client.PostAsync(Base, Body("""
+            {"name":"double","daysKeepHistory":7,"schemaVersion":1,
+             "schemas":[{"key":"rate","type":"Double","indexing":true}]}
+            """))).StatusCode);
+        var job = await Read<QueueJob>(await client.PostAsync($"{Base}/double/jobs", Body("""{"name":"job-rate","contents":{"rate":1.5}}""")), HttpStatusCode.Created);
+
+        var res = await Read<QueueJobSearchResult>(await client.PostAsync($"{Base}/double/jobs/_search",
+            Body("""{"query":{"gt":{"contents.rate":1.2}}}""")));
+        Assert.Equal(1, res.total);
+        Assert.Equal(job.id, Assert.Single(res.jobs!).id);
+    }
+
+    [Fact]
+    public async Task Job_without_contents_or_with_a_text_for_an_object_field_is_a_bad_request()
+    {
+        var client = await factory.ReadyClient();
+        Assert.Equal(HttpStatusCode.Created, (await client.PostAsync(Base, Body("""
+            {"name":"nested","daysKeepHistory":7,"schemaVersion":1,
+             "schemas":[{"key":"media","type":"Object","properties":[{"key":"path","type":"String","required":true}]}]}
+            """))).StatusCode);
+
+        // no required top-level key: a job without contents is valid
+        Assert.Equal(HttpStatusCode.Created, (await client.PostAsync($"{Base}/nested/jobs", Body("""{"name":"no-contents"}"""))).StatusCode);
+        Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsync($"{Base}/nested/jobs", Body("""{"name":"text","contents":{"media":"a.mxf"}}"""))).StatusCode);
+    }
+
+    [Fact]
+    public async Task Waiting_requests_woken_by_new_jobs_hand_each_to_one_engine_only()
+    {
+        var client = await NewQueue("race");
+        var pending = Enumerable.Range(1, 6).Select(i => Request(client, "race", $"engine-{i}", timeout: 3000)).ToList();
+        await Task.Delay(500);
+        var jobs = new[] { await NewJob(client, "race", "a.mxf"), await NewJob(client, "race", "b.mxf") };
+
+        var handed = new List<QueueJob>();
+        foreach (var res in await Task.WhenAll(pending))
+        {
+            if (res.StatusCode == HttpStatusCode.OK)
+                handed.AddRange(await Read<List<QueueJob>>(res));
+        }
+        // each job to one engine, and an engine that lost a job to another still gets the next one
+        Assert.Equal(jobs.Select(j => j.id).Order(), handed.Select(j => j.id).Order());
+        foreach (var job in handed)
+            Assert.Equal(job.processBy, (await Read<QueueJob>(await client.GetAsync($"{Base}/race/jobs/{job.id}"))).processBy);
+    }
 }
