@@ -36,8 +36,7 @@ public class AttachmentConverter : JsonConverter<Attachment>
 		{
 			var propertyName = reader.GetPropertyName();
 			reader.Read();
-			// Unknown properties are not skipped here; a nested object or array under an unlisted
-			// name would make the loop read its inner tokens as properties.
+			// Unknown properties are skipped whole, including a nested object or array.
 			switch (propertyName)
 			{
 				case "id":
@@ -77,6 +76,9 @@ public class AttachmentConverter : JsonConverter<Attachment>
 						if (propertyName == "digest")
 							attachment.blobHolder = ExistingBlobHolder.FromDigest(databasePath, reader.GetString()!);
 					}
+					break;
+				default:
+					reader.Skip();
 					break;
 			}
 		}
