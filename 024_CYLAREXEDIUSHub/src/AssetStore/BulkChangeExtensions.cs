@@ -25,6 +25,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
             // shorter sequence, so extra entries on either side are ignored.
             foreach (var (opDocOpe, resDocRes) in bulkReq.GetDocOperations().Zip(bulkRes.results, (first, second) => (first, second))) {
                 var docPairs = opDocOpe.docs.SafeZip(resDocRes.docs).ToList();
+                var docRepoResults = resDocRes.repoResults;
                 ChangeOperation? docChOpe = null;
                 switch (opDocOpe.ope) {
                     case DocOperationType.Create:
@@ -54,7 +55,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
                             } else {
                                 docChOpe = ChangeOperation.Update;
                                 // For updates found rather than created, only pairs with both a
-                                // former and a new document are kept.
+                                // former and a new document are kept, with their repository results.
+                                docRepoResults = resDocRes.repoResults.Where((r, i) => i < docPairs.Count && docPairs[i].Item1 != null && docPairs[i].Item2 != null).ToList();
                                 docPairs = docPairs.Where(x => x.Item1 != null && x.Item2 != null).ToList();
                             }
                         }
@@ -90,7 +92,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
                     // With no document pairs, the single-document fields are used; the result
                     // document falls back to the request document.
                     if (docPairs.Count > 0) {
-                        resDocRes.repoResults.ForEach(x => repoResults.Add(x));
+                        docRepoResults.ForEach(x => repoResults.Add(x));
                         docPairs.ForEach(x => {
                             models.Add(x.Item2);
                             formers.Add(x.Item1);
