@@ -76,10 +76,11 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         private readonly ApiGatewayEventSource eventSource = ApiGatewayEventSource.Instance;
 
         /// <summary>
-        /// The first entry is always the category name; BeginScope pushes and disposing its Scope
-        /// pops, so scopes must be disposed in reverse order.
+        /// Holds only the category name; the open scopes are kept per async flow in currentScopes,
+        /// so concurrent requests do not see each other's scopes.
         /// </summary>
         private readonly List<object> scopes = new List<object>();
+        private readonly AsyncLocal<object[]> currentScopes = new AsyncLocal<object[]>();
 
         public EdiusLogger(string categoryName)
         {
@@ -102,7 +103,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             {
                 // Example: category "Ocelot" with scope "req1" gives "Ocelot => req1:" followed by
                 // a newline and the message.
-                scope += string.Join(" => ", scopes.Select(x => x?.ToString())) + ":\n";
+                scope += string.Join(" => ", scopes.Concat(currentScopes.Value ?? new object[0]).Select(x => x?.ToString())) + ":\n";
             }
             // The exception is passed as null so it is not formatted twice; it is appended in full
             // below.
@@ -136,18 +137,13 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
 
         IDisposable ILogger.BeginScope<TState>(TState state)
         {
-            lock (scopes)
-            {
-                scopes.Add(state);
-            }
+            var previous = currentScopes.Value;
+            currentScopes.Value = (previous ?? new object[0]).Concat(new object[] { state }).ToArray();
             return new Scope(() =>
             {
-                lock (scopes)
-                {
-                    // Removes the last entry, not the specific state, so out-of-order disposal
-                    // removes the wrong scope.
-                    scopes.RemoveAt(scopes.Count - 1);
-                }
+                // Restores the scopes that were open when this scope began, so scopes must be
+                // closed in reverse order of opening.
+                currentScopes.Value = previous;
             });
         }
 
