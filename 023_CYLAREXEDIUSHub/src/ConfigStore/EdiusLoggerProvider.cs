@@ -71,6 +71,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
         private readonly ConfigStoreEventSource eventSource = ConfigStoreEventSource.Instance;
 
         private readonly List<object> scopes = new List<object>();
+        private readonly AsyncLocal<object[]> currentScopes = new AsyncLocal<object[]>();
         private struct Scope : IDisposable
         {
             private readonly Action onDispose;
@@ -106,7 +107,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             string message = "";
             lock (scopes)
             {
-                message += String.Join(" => ", scopes.Select(x => x?.ToString())) + ":\n";
+                message += String.Join(" => ", scopes.Concat(currentScopes.Value ?? new object[0]).Select(x => x?.ToString())) + ":\n";
             }
             message += formatter(state, null);
             if (exception != null)
@@ -141,16 +142,11 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
 
         IDisposable ILogger.BeginScope<TState>(TState state)
         {
-            lock (scopes)
-            {
-                scopes.Add(state);
-            }
+            var previous = currentScopes.Value;
+            currentScopes.Value = (previous ?? new object[0]).Concat(new object[] { state }).ToArray();
             return new Scope(() =>
             {
-                lock (scopes)
-                {
-                    scopes.RemoveAt(scopes.Count - 1);
-                }
+                currentScopes.Value = previous;
             });
         }
     }
