@@ -39,6 +39,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
   public class EdiusLogger : Microsoft.Extensions.Logging.ILogger {
     readonly AssetStoreEventSource eventSource = AssetStoreEventSource.Instance;
     readonly System.Collections.Generic.List<object> scopes = new();
+    readonly System.Threading.AsyncLocal<object[]> currentScopes = new();
 
     public EdiusLogger(string categoryName) {
       scopes.Add(categoryName);
@@ -57,10 +58,9 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
       string message = "";
 
       lock(scopes) {
-        // The scope chain is read under the lock because BeginScope and scope disposal change the
-        // same list from other threads. With only the category present, the prefix is
-        // "Category:\n".
-        message += string.Join(" => ", scopes.Select(x => x?.ToString())) + ":\n";
+        // The category is followed by the scopes open in this async flow. With only the category
+        // present, the prefix is "Category:\n".
+        message += string.Join(" => ", scopes.Concat(currentScopes.Value ?? new object[0]).Select(x => x?.ToString())) + ":\n";
       }
 
       // The exception is passed as null so the formatter's text holds only the message; the full
@@ -93,18 +93,15 @@ namespace CYLAREX.EDIUS.Hub.AssetStore {
     }
 
     /// <summary>
-    /// The category added in the constructor is index 0 and is never removed. Disposal removes the
-    /// last entry, so scopes must be disposed in reverse order of creation.
+    /// The category added in the constructor is never removed. Disposal restores the scopes open
+    /// when this scope began, so scopes must be disposed in reverse order of creation.
     /// </summary>
     IDisposable Microsoft.Extensions.Logging.ILogger.BeginScope<TState>(TState state) {
-      lock (scopes) {
-        scopes.Add(state);
-      }
+      var previous = currentScopes.Value;
+      currentScopes.Value = (previous ?? new object[0]).Concat(new object[] { state }).ToArray();
 
       return new Scope(() => {
-        lock (scopes) {
-          scopes.RemoveAt(scopes.Count - 1);
-        }
+        currentScopes.Value = previous;
       });
     }
 
