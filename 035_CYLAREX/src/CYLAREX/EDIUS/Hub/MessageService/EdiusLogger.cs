@@ -93,9 +93,10 @@ public class EdiusLogger : ILogger
     private readonly MessageServiceEventSource eventSource = MessageServiceEventSource.Instance;
 
     /// <summary>
-    /// Scope stack shared by all callers of this logger instance, so every access is locked.
+    /// Holds the category name; the open scopes are kept per async flow in currentScopes.
     /// </summary>
     private readonly List<object> scopes = [];
+    private readonly AsyncLocal<object[]> currentScopes = new();
     #endregion
 
     public EdiusLogger(string categoryName) 
@@ -116,7 +117,7 @@ public class EdiusLogger : ILogger
         {
             // Example: category "App" with scope "Req1" gives "App => Req1:\n" before the message
             // text.
-            message += string.Join(" => ", scopes.Select(x => x?.ToString())) + ":\n";
+            message += string.Join(" => ", scopes.Concat(currentScopes.Value ?? []).Select(x => x?.ToString())) + ":\n";
         }
 
         // The exception is appended separately below, so the formatter is given null to avoid
@@ -155,18 +156,14 @@ public class EdiusLogger : ILogger
     }
 
     /// <summary>
-    /// Scopes are popped from the end, so they must be disposed in reverse order of creation or the
-    /// wrong entry is removed.
+    /// Disposal restores the scopes open when this scope began, so scopes must be disposed in
+    /// reverse order of creation.
     /// </summary>
     IDisposable ILogger.BeginScope<TState>(TState state)
     {
-        lock (scopes)
-            scopes.Add(state);
-        return new Scope(() =>
-        {
-            lock (scopes)
-                scopes.RemoveAt(scopes.Count - 1);
-        });
+        var previous = currentScopes.Value;
+        currentScopes.Value = [.. previous ?? [], state];
+        return new Scope(() => currentScopes.Value = previous);
     }
 
     private struct Scope : IDisposable
