@@ -59,6 +59,7 @@ namespace CYLAREX.EDIUS.Hub.Logging
         }
 
         readonly List<object> scopes = new List<object>();
+        readonly AsyncLocal<object[]> currentScopes = new AsyncLocal<object[]>();
 
         public bool IsEnabled(LogLevel logLevel)
         {
@@ -73,7 +74,7 @@ namespace CYLAREX.EDIUS.Hub.Logging
             {
                 // Scopes are joined outermost first, e.g. "Queue => req1:\n" followed by the
                 // message.
-                message += string.Join(" => ", scopes.Select(x =>
+                message += string.Join(" => ", scopes.Concat(currentScopes.Value ?? new object[0]).Select(x =>
                {
                    if (x == null) return null;
                    return x.ToString();
@@ -113,13 +114,13 @@ namespace CYLAREX.EDIUS.Hub.Logging
 
         IDisposable ILogger.BeginScope<TState>(TState state)
         {
-            lock (scopes)
-                scopes.Add(state!);
+            var previous = currentScopes.Value;
+            currentScopes.Value = (previous ?? new object[0]).Concat(new object[] { state! }).ToArray();
 
             return new Scope(() =>
             {
-                lock (scopes)
-                    scopes.RemoveAt(scopes.Count - 1);
+                // Restores the scopes that were open when this scope began.
+                currentScopes.Value = previous;
             });
         }
 
