@@ -186,6 +186,32 @@ public sealed class AssetAdminEngineTests : IDisposable
     }
 
     [Fact]
+    public async Task An_original_association_without_uri_does_not_stop_later_merges()
+    {
+        await Gateway();
+        var msgUrl = MessageService();
+        var (store, storeUrl) = await AssetStore(msgUrl);
+        Engine(msgUrl, storeUrl);
+        await Until(() => Task.FromResult(feedSubscribed), "feed subscription");
+        await Task.Delay(500);
+
+        // an Original association still under construction, with no uri yet
+        await Json(await store.PostAsJsonAsync("assets", new JsonObject
+        {
+            ["assetType"] = "Media",
+            ["associations"] = new JsonArray(new JsonObject { ["type"] = "Original", ["state"] = "UnderConstruction", ["fileId"] = "file-1" }),
+        }));
+        await Task.Delay(1000);
+
+        const string uri = "file://testhost/C:/media/after.mxf";
+        await Json(await store.PostAsJsonAsync("assets", NewAsset(uri, "first")));
+        await Json(await store.PostAsJsonAsync("assets", NewAsset(uri, "second")));
+
+        var query = new JsonObject { ["query"] = new JsonObject { ["eq"] = new JsonObject { ["association:Original:uri"] = uri } }, ["maxResults"] = 10 };
+        await Until(async () => (await Json(await store.PostAsJsonAsync("assets/_search", query)))["assets"]!.AsArray().Count == 1, "merge");
+    }
+
+    [Fact]
     public async Task Full_scan_is_retried_after_the_asset_store_fails()
     {
         await Gateway();

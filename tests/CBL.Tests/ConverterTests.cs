@@ -107,4 +107,12 @@ public class ConverterTests
         using var read = db.GetDocument("asset-1");
         Assert.True(changed.DeepEquals(read.CBLDocToModel<Asset>()));
     }
+
+    [Fact]
+    public void Relation_with_an_unknown_object_property_still_reads_the_properties_after_it()
+    {
+        var options = new JsonSerializerOptions { Converters = { new RelationConverter() } };
+        var relation = JsonSerializer.Deserialize<Relation>("{\"note\":{\"by\":\"editor\"},\"uri\":\"urn:asset:1\"}", options)!;
+        Assert.Equal("urn:asset:1", relation.uri);
+    }
 }

@@ -85,4 +85,20 @@ public class MessageChannelTests
         using var got = await waiting.WaitAsync(TimeSpan.FromSeconds(5));
         Assert.Equal(["1"], got.messages!.Select(m => m.data.GetRawText()));
     }
+
+    [Fact]
+    public async Task Query_endsWith_selects_by_the_tail_of_a_metadata_value()
+    {
+        using var tmp = NewService(out var svc);
+        static GenericObject File(string name) => new() { ["file"] = JsonSerializer.SerializeToElement(name) };
+        await svc.Publish("eh-test", new List<PublishMessageRequest>
+        {
+            new() { subject = "upload", data = Data(1), metadata = File("clip.mp4") },
+            new() { subject = "upload", data = Data(2), metadata = File("clip.mov") },
+        });
+
+        var query = JsonDocument.Parse("{\"endsWith\":{\"metadata:file\":\".mp4\"}}").RootElement;
+        using var r = await svc.Subscribe("eh-test", new SubscribeRequest { subject = "upload", maxResults = 10, query = query }, CancellationToken.None);
+        Assert.Equal(["1"], r.messages!.Select(m => m.data.GetRawText()));
+    }
 }
