@@ -71,7 +71,6 @@ namespace Couchbase.Lite
                             i++;
                             break;
                         }
-                        if (s[i] == '\\' && c != '`' && i + 1 < s.Length) { sb.Append(s[i + 1]); i += 2; continue; }
                         sb.Append(s[i++]);
                     }
                     list.Add(new Token(c == '`' ? T.QuotedIdent : T.String, sb.ToString(), start));
