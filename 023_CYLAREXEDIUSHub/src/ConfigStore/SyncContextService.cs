@@ -59,8 +59,7 @@ public class SyncContextService(ILogger<SyncContextService> logger, IConfigRepos
                 {
                     List<ConfigurationResource>? formerModels = syncChg.FormerModels?.Select(x => x as ConfigurationResource).ToList();
                     List<ConfigurationResource>? models = syncChg.Models?.Select(x => x as ConfigurationResource).ToList();
-                    // Assumes Models is present for ConfigurationResource pulls; a null list would
-                    // throw here.
+                    // A pulled delete has no Models; its deleted documents come as formerModels.
                     List<Change> changes = models!.GetChangesForDocuments<ConfigurationResource>(syncChg.Operation, null, formerModels, null);
                     changeBuffer.Push(changes);
                 }
