@@ -38,6 +38,20 @@ public class ChangeMessageTests
         Assert.Equal("alice", Assert.Single(change.data!.users!).name);
     }
 
+    [Fact]
+    public void Configuration_delete_given_only_the_former_documents_publishes_them()
+    {
+        var former = new ConfigurationResource { id = "c1", configurationType = ConfigurationType.User, user = "bob", classId = "k", workspace = "dev" };
+
+        var change = Assert.Single(((List<ConfigurationResource>?)null).GetChangesForDocuments(ChangeOperation.Delete, null, [former]));
+
+        Assert.Equal(new[] { "c1" }, change.changeIds);
+        Assert.Equal(ConfigurationType.User, change.configurationType);
+        Assert.Equal("bob", change.user);
+        Assert.Equal("k", change.classId);
+        Assert.Same(former, Assert.Single(change.data!.configurations!));
+    }
+
     class RecordingMessageService : IMessageService
     {
         public List<(string channel, List<string> subjects)> Published = [];

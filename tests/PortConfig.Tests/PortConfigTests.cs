@@ -88,4 +88,14 @@ public class PortConfigTests : IDisposable
         Assert.Equal(0, Run("reserve", "--start-port", "2224", "--auto-retry").code);
         Assert.Equal(2324 + 9, PortOf("Queue Service", "Https"));
     }
+
+    [Fact]
+    public void AutoRetryThatFindsNoFreeRangeRecordsAndAppliesNothing()
+    {
+        File.WriteAllText(Ranges, "65000 536\n");
+
+        Assert.Equal(2, Run("reserve", "--start-port", "65000", "--auto-retry").code);
+        Assert.False(File.Exists(Path.Combine(Hub, "PortConfig", "ReservedPorts.json")));
+        Assert.Equal(1233, PortOf("Queue Service", "Https"));
+    }
 }

@@ -66,6 +66,21 @@ public class ServiceSettingsTests
     }
 
     [Fact]
+    public void A_newer_shipped_file_without_a_certificate_still_replaces_a_stored_one_with_a_certificate()
+    {
+        using var pd = new TempProgramData();
+        var stored = pd.Write(serviceEnum.Queue, "appsettings.json",
+            "{\"Version\": 1, \"Kestrel\": {\"EndPoints\": {\"Https\": {\"Url\": \"https://127.0.0.1:6002\", \"Certificate\": {\"Path\": \"hub.pfx\"}}}}}");
+        var shipped = Path.Combine(pd.Root, "shipped.json");
+        File.WriteAllText(shipped, TempProgramData.Kestrel(null, "https://127.0.0.1:1233", 2));
+
+        EHServerSideUtil.reWriteSettingJson(shipped, stored);
+
+        Assert.Contains("\"Version\": 2", File.ReadAllText(stored));
+        Assert.Equal(6002, stored.getPortNumber(true).port);
+    }
+
+    [Fact]
     public void The_server_settings_file_is_read_under_hubServer_and_reloaded_when_it_changes()
     {
         using var pd = new TempProgramData();
