@@ -60,6 +60,18 @@ public class CliTests
     }
 
     [Fact]
+    public void Delete_with_relations_ends_when_two_assets_relate_to_each_other()
+    {
+        Assert.Equal(0, Run("asset", "create",
+            """{"id":"cli-cycle-a","assetType":"Media","relations":[{"type":"Media","uri":"urn:edius:assetid:cli-cycle-b"}]}""").code);
+        Assert.Equal(0, Run("asset", "create",
+            """{"id":"cli-cycle-b","assetType":"Media","relations":[{"type":"Media","uri":"urn:edius:assetid:cli-cycle-a"}]}""").code);
+
+        // The walk comes back; the store itself refuses to delete assets that are still referred to.
+        Assert.Equal(0, Run("asset", "delete-with-relations", "cli-cycle-a").code);
+    }
+
+    [Fact]
     public void Queue_create_then_job_create()
     {
         var (code, output) = Run("queue", "create",

@@ -4,7 +4,11 @@ using System.Net.Http.Json;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using CYLAREX.EDIUS.Hub.IdentityService;
+using CYLAREX.EDIUS.Hub.Models;
 using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Extensions.DependencyInjection;
+using OpenIddict.Abstractions;
 using Xunit;
 
 namespace Identity.Tests;
@@ -192,8 +196,31 @@ public class IdentityServiceTests(IdentityServiceFixture service)
         var bulkResult = await (await client.SendAsync(bulk)).Content.ReadFromJsonAsync<JsonElement>();
         Assert.Equal("DOMAIN\\dave", bulkResult.GetProperty("results")[0].GetProperty("doc").GetProperty("name").GetString());
 
-        Assert.Equal(HttpStatusCode.NoContent, (await client.DeleteAsync($"users/{sid}")).StatusCode);
+        var delete = new HttpRequestMessage(HttpMethod.Delete, $"users/{sid}");
+        delete.Headers.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+        Assert.Equal(HttpStatusCode.NoContent, (await client.SendAsync(delete)).StatusCode);
         Assert.Equal(HttpStatusCode.NotFound, (await Get($"users/{sid}", accessToken)).StatusCode);
+    }
+
+    [Fact]
+    public async Task Deleting_a_user_needs_a_token()
+    {
+        const string sid = "S-1-5-21-1-2-3-1004";
+        var accessToken = (await SignIn(sid, "DOMAIN\\erin")).GetProperty("access_token").GetString();
+
+        Assert.Equal(HttpStatusCode.Unauthorized, (await client.DeleteAsync($"users/{sid}")).StatusCode);
+        Assert.Equal(HttpStatusCode.OK, (await Get($"users/{sid}", accessToken)).StatusCode);
+    }
+
+    [Fact]
+    public async Task Client_entry_without_grant_types_is_skipped()
+    {
+        using var scope = service.Services.CreateScope();
+        var manager = scope.ServiceProvider.GetRequiredService<IOpenIddictApplicationManager>();
+
+        await Worker.RegisterOidcClientAsync(manager, new OidcClient { clientId = "no-grant-types", clientSecretPlain = "secret" }, CancellationToken.None);
+
+        Assert.Null(await manager.FindByClientIdAsync("no-grant-types", CancellationToken.None));
     }
 
     [Fact]
