@@ -335,7 +335,7 @@ namespace BrareNor
                     string subFolder = string.Empty;
                     if (ind != -1)
                     {
-                        subFolder = rootFullPath.Substring(ind == 0 ? 1 : 0, Math.Max(0, rootFullPath.Length - fileInf.Name.Length - 1 - (ind == 0 ? 1 : 0)));
+                        subFolder = rootFullPath.Substring(ind == 0 ? 1 : 0, rootFullPath.Length - fileInf.Name.Length - 1);
                         tmpMidStr = tmpMidStr + subFolder;
                         tmpMidStr = tmpMidStr + "/";
                     }
@@ -438,8 +438,7 @@ namespace BrareNor
 
                             if (bCancel)
                             {
-                                request.Abort();
-                                return newFileNname;
+                                break;
                             }
                         }
                     }
@@ -449,8 +448,8 @@ namespace BrareNor
                     ((FtpWebResponse)request.GetResponse()).Close();
 
 
-                    // A cancel inside the copy has already aborted the current file and returned
-                    // above; this stops the remaining files on a cancel seen after the copy.
+                    // A cancel inside the copy has already closed the current file; this stops the
+                    // remaining files.
                     if (bCancel)
                     {
                         break;

@@ -16,10 +16,6 @@ namespace CYLAREX.EDIUS.Hub
             foreach (var mdDir in dirPaths)
             {
                 List<MetadataSchema>? schemas = null;
-                if (!Directory.Exists(mdDir))
-                {
-                    continue;
-                }
                 var schemaFiles = Directory.EnumerateFiles(mdDir, "*.metadata.schema.json").ToList();
                 // Sorts files ending in EHAssetStore.metadata.schema.json to the front so their
                 // schemas come first in the result.

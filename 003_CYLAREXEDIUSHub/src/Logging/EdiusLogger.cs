@@ -59,7 +59,6 @@ namespace CYLAREX.EDIUS.Hub.Logging
         }
 
         readonly List<object> scopes = new List<object>();
-        readonly AsyncLocal<object[]> currentScopes = new AsyncLocal<object[]>();
 
         public bool IsEnabled(LogLevel logLevel)
         {
@@ -74,7 +73,7 @@ namespace CYLAREX.EDIUS.Hub.Logging
             {
                 // Scopes are joined outermost first, e.g. "Queue => req1:\n" followed by the
                 // message.
-                message += string.Join(" => ", scopes.Concat(currentScopes.Value ?? new object[0]).Select(x =>
+                message += string.Join(" => ", scopes.Select(x =>
                {
                    if (x == null) return null;
                    return x.ToString();
@@ -114,13 +113,13 @@ namespace CYLAREX.EDIUS.Hub.Logging
 
         IDisposable ILogger.BeginScope<TState>(TState state)
         {
-            var previous = currentScopes.Value;
-            currentScopes.Value = (previous ?? new object[0]).Concat(new object[] { state! }).ToArray();
+            lock (scopes)
+                scopes.Add(state!);
 
             return new Scope(() =>
             {
-                // Restores the scopes that were open when this scope began.
-                currentScopes.Value = previous;
+                lock (scopes)
+                    scopes.RemoveAt(scopes.Count - 1);
             });
         }
 

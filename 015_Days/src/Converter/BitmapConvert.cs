@@ -82,15 +82,15 @@ namespace Days.Converter
                 bitmapImage.CopyPixels(bytes, bytesPerPixel * bitmapImage.PixelWidth, 0);
                 var format = bitmapImage.Format;
 
-                // Steps one whole pixel at a time, and only the channels the pixel has are
-                // darkened.
-                for (var i = 0; i < bytes.Count(); i += bytesPerPixel)
+                // Steps one whole pixel at a time. The channel offsets assume BGR-ordered layouts
+                // of 3 or more bytes per pixel.
+                for (var i = 0; bytesPerPixel >= 3 && i + 2 < bytes.Count(); i += bytesPerPixel)
                 {
                     // bytes[i] = B, bytes[i+1] = G and bytes[i+2] = R
                     if ((int)bytes[i + 0] - 180 < 0) bytes[i + 0] = 0; else bytes[i + 0] -= 180;  // B
                     // For example, a G value of 200 becomes 16, and 100 becomes 0.
-                    if (bytesPerPixel > 1) { if ((int)bytes[i + 1] - 184 < 0) bytes[i + 1] = 0; else bytes[i + 1] -= 184; }  // G
-                    if (bytesPerPixel > 2) { if ((int)bytes[i + 2] - 185 < 0) bytes[i + 2] = 0; else bytes[i + 2] -= 185; }  // R
+                    if ((int)bytes[i + 1] - 184 < 0) bytes[i + 1] = 0; else bytes[i + 1] -= 184;  // G
+                    if ((int)bytes[i + 2] - 185 < 0) bytes[i + 2] = 0; else bytes[i + 2] -= 185;  // R
                 }
 
                 // Indexed images are returned as they are. The edited bytes would be palette
@@ -129,12 +129,8 @@ namespace Days.Converter
         {
             try
             {
-                // Format and size are read on the dispatcher's thread too, which owns the bitmap.
-                PixelFormat format = default(PixelFormat);
-                int pixelWidth = 0, pixelHeight = 0;
-                dispatcher.Invoke(new Action(() => { format = bitmapImage.Format; pixelWidth = bitmapImage.PixelWidth; pixelHeight = bitmapImage.PixelHeight; }));
-                int bytesPerPixel = (format.BitsPerPixel + 7) / 8;
-                byte[] bytes = new byte[bytesPerPixel * pixelWidth * pixelHeight];
+                int bytesPerPixel = (bitmapImage.Format.BitsPerPixel + 7) / 8;
+                byte[] bytes = new byte[bytesPerPixel * bitmapImage.PixelWidth * bitmapImage.PixelHeight];
 
                 var result = dispatcher.BeginInvoke(
                     new Func<BitmapSource, byte[], int, BitmapSource>((_bitmapImage, _bytes, _bytesPerPixel) =>
@@ -149,12 +145,14 @@ namespace Days.Converter
 
                 bitmapImage = result.Result as BitmapSource;
 
-                for (var i = 0; i < bytes.Count(); i += bytesPerPixel)
+                var format = bitmapImage.Format;
+
+                for (var i = 0; i < bytes.Count(); i += 4)
                 {
                     // bytes[i] = B, bytes[i+1] = G and bytes[i+2] = R
                     if ((int)bytes[i + 0] - 180 < 0) bytes[i + 0] = 0; else bytes[i + 0] -= 180;  // B
-                    if (bytesPerPixel > 1) { if ((int)bytes[i + 1] - 184 < 0) bytes[i + 1] = 0; else bytes[i + 1] -= 184; }  // G
-                    if (bytesPerPixel > 2) { if ((int)bytes[i + 2] - 185 < 0) bytes[i + 2] = 0; else bytes[i + 2] -= 185; }  // R
+                    if ((int)bytes[i + 1] - 184 < 0) bytes[i + 1] = 0; else bytes[i + 1] -= 184;  // G
+                    if ((int)bytes[i + 2] - 185 < 0) bytes[i + 2] = 0; else bytes[i + 2] -= 185;  // R
                 }
 
                 if (format == PixelFormats.Indexed8)
@@ -164,14 +162,14 @@ namespace Days.Converter
 
 
                 return BitmapSource.Create(
-                 pixelWidth,
-                 pixelHeight,
+                 bitmapImage.PixelWidth,
+                 bitmapImage.PixelHeight,
                  96, // dpiX
                  96, // dpiY
                  format,
                  null,
                  bytes,
-                  bytesPerPixel * pixelWidth
+                  bytesPerPixel * bitmapImage.PixelWidth
                 );
 
             }

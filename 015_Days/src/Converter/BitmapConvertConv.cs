@@ -23,9 +23,9 @@ namespace Days.Converter
                 bitmapImage.CopyPixels(pixels, bytesPerPixel * bitmapImage.PixelWidth, 0);
 
                 var pixelFormat = bitmapImage.Format;
-                // The loop steps one whole pixel at a time, and only the channels the pixel has
-                // are darkened.
-                for (int i = 0; i < pixels.Count(); i += bytesPerPixel)
+                // The loop steps one whole pixel at a time and only edits formats with at least
+                // three bytes per pixel.
+                for (int i = 0; bytesPerPixel >= 3 && i < pixels.Count(); i += bytesPerPixel)
                 {
                     // Example: a byte of 200 becomes 20, and 100 becomes 0 instead of wrapping.
                     if (pixels[i] - 180 < 0)
@@ -37,10 +37,7 @@ namespace Days.Converter
                         pixels[i] -= 180;
                     }
 
-                    if (bytesPerPixel < 2)
-                    {
-                    }
-                    else if (pixels[i + 1] - 184 < 0)
+                    if (pixels[i + 1] - 184 < 0)
                     {
                         pixels[i + 1] = 0;
                     }
@@ -49,10 +46,7 @@ namespace Days.Converter
                         pixels[i + 1] -= 184;
                     }
 
-                    if (bytesPerPixel < 3)
-                    {
-                    }
-                    else if (pixels[i + 2] - 185 < 0)
+                    if (pixels[i + 2] - 185 < 0)
                     {
                         pixels[i + 2] = 0;
                     }
@@ -108,7 +102,7 @@ pixelFormat, null, pixels, bytesPerPixel * bitmapImage.PixelWidth);
 
                 bitmapImage = asyncOperation.Result as BitmapSource;
 
-                for (int i = 0; i < pixels.Count(); i += bytesPerPixel)
+                for (int i = 0; bytesPerPixel >= 3 && i < pixels.Count(); i += bytesPerPixel)
                 {
                     if (pixels[i] - 180 < 0)
                     {
@@ -119,10 +113,7 @@ pixelFormat, null, pixels, bytesPerPixel * bitmapImage.PixelWidth);
                         pixels[i] -= 180;
                     }
 
-                    if (bytesPerPixel < 2)
-                    {
-                    }
-                    else if (pixels[i + 1] - 184 < 0)
+                    if (pixels[i + 1] - 184 < 0)
                     {
                         pixels[i + 1] = 0;
                     }
@@ -131,10 +122,7 @@ pixelFormat, null, pixels, bytesPerPixel * bitmapImage.PixelWidth);
                         pixels[i + 1] -= 184;
                     }
 
-                    if (bytesPerPixel < 3)
-                    {
-                    }
-                    else if (pixels[i + 2] - 185 < 0)
+                    if (pixels[i + 2] - 185 < 0)
                     {
                         pixels[i + 2] = 0;
                     }

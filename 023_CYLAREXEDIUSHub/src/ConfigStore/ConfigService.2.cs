@@ -47,8 +47,6 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                     // The document is made up with no former model, using the batch time.
                     _modelService.MakeupModel(docResult.model, null, context.Modified);
                     (repoResult, formerModel) = context.UpdateDocument(docResult.dbDoc, docResult.model);
-                    var changes = docResult.model.GetChangeForDocument(ChangeOperation.Update, repoResult, formerModel);
-                    _changeBuffer.Push(changes);
                 }
             });
             return model;
@@ -205,8 +203,6 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                     // The document is passed as its own former model, with the batch time.
                     _modelService.MakeupModel(docResult.model, docResult.model, context.Modified);
                     (repoResult, formerModel) = context.UpdateDocument(docResult.dbDoc, docResult.model);
-                    var changes = docResult.model.GetChangeForDocument(ChangeOperation.Update, repoResult, formerModel);
-                    _changeBuffer.Push(changes);
                 }
             });
             // created is true only when the key was appended.
@@ -340,9 +336,7 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                     // been applied to it.
                     foreach (var id in configMap.Keys) {
                         var (dbDoc, config, _) = configMap[id];
-                        var (repoResult, formerModel) = context.UpdateDocument(dbDoc, config);
-                        var changes = config.GetChangeForDocument(ChangeOperation.Update, repoResult, formerModel);
-                        _changeBuffer.Push(changes);
+                        (_, _)  = context.UpdateDocument(dbDoc, config);
                     }
 
                     // Zip pairs by position. Exactly one result was added per operation, in the

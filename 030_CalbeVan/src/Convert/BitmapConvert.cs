@@ -40,8 +40,8 @@ namespace Convert
 
             if (value is System.Windows.Media.Imaging.BitmapImage) {
                 System.Windows.Media.Imaging.BitmapImage bitmapImage = value as System.Windows.Media.Imaging.BitmapImage;
-                // Reloads from UriSource when it is absolute, so the result depends on the file at that URI.
-                return BitmapConvertConv.Conv(bitmapImage.UriSource == null || !bitmapImage.UriSource.IsAbsoluteUri ? (BitmapSource)bitmapImage : new System.Windows.Media.Imaging.BitmapImage(bitmapImage.UriSource));
+                // Reloads from UriSource when there is one, so the result depends on the file at that URI.
+                return BitmapConvertConv.Conv(bitmapImage.UriSource == null ? (BitmapSource)bitmapImage : new System.Windows.Media.Imaging.BitmapImage(bitmapImage.UriSource));
             }
             if (value is System.Windows.Media.Imaging.BitmapSource) {
                 return BitmapConvertConv.Conv(value as System.Windows.Media.Imaging.BitmapSource);

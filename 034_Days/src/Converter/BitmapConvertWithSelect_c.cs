@@ -40,9 +40,9 @@ namespace Days.Converter
 
                 bool IsReverse = true;
 
-                // The reverse flag is read when three or more values are bound; otherwise it
+                // The reverse flag is read only when exactly three values are bound; otherwise it
                 // defaults to true.
-                if (values.Count() >= 3)
+                if (values.Count() == 3)
                 {
                     if (values[2] != null && values[2] != DependencyProperty.UnsetValue)
                     {
@@ -62,7 +62,8 @@ namespace Days.Converter
                     don_Convert = false;
                 }
 
-                // A true fourth value forces the unchanged image.
+                // A true fourth value forces the unchanged image. With four values, the third is
+                // never read, so IsReverse stays true.
                 if (values.Count() == 4)
                 {
                     if (values[3] != null && (bool)values[3])
