@@ -18,7 +18,7 @@ public class Program
 {
     public static void Main(string[] args)
     {
-        // Exceptions from Run are swallowed, so the process exits without rethrowing.
+        // Exceptions from Run are rethrown, so the process exits with a failure code.
         IHost host = CreateHostBuilder(args).Build();
         try
         {
@@ -26,6 +26,7 @@ public class Program
         }
         catch (Exception)
         {
+            throw;
         }
     }
 
