@@ -25,6 +25,7 @@ namespace CYLAREX.EDIUS.Hub.QueueService
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

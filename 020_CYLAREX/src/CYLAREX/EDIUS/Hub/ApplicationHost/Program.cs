@@ -20,7 +20,7 @@ namespace CYLAREX.EDIUS.Hub.ApplicationHost
         {
             try
             {
-                // Any exception during build or run is swallowed, so the process exits quietly;
+                // Any exception during build or run is rethrown, so the process exits with a failure code;
                 // the finally block still flushes the log.
                 CreateHostBuilder(args)
                     .Build()
@@ -28,6 +28,7 @@ namespace CYLAREX.EDIUS.Hub.ApplicationHost
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
