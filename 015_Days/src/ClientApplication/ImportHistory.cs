@@ -767,18 +767,25 @@ namespace Days.ClientApplication
 					{
 						continue;
 					}
-					if (result == null)
-					{
-						result = criteria;
-						continue;
-					}
-					using (ILrdAssetCriteria left = result)
-					using (criteria)
-					{
-						result = creator.And(left, criteria);
-					}
+					result = Join(result, criteria, creator.And);
 				}
 				return result;
+			}
+		}
+
+		/// <summary>
+		/// left joined with right (both released), or right alone when there is no left yet.
+		/// </summary>
+		private static ILrdAssetCriteria Join(ILrdAssetCriteria left, ILrdAssetCriteria right, Func<ILrdAssetCriteria, ILrdAssetCriteria, ILrdAssetCriteria> join)
+		{
+			if (left == null)
+			{
+				return right;
+			}
+			using (left)
+			using (right)
+			{
+				return join(left, right);
 			}
 		}
 
@@ -813,17 +820,7 @@ namespace Days.ClientApplication
 						{
 							continue;
 						}
-						ILrdAssetCriteria one = creator.AssetType(type);
-						if (criteria == null)
-						{
-							criteria = one;
-							continue;
-						}
-						using (ILrdAssetCriteria left = criteria)
-						using (one)
-						{
-							criteria = creator.Or(left, one);
-						}
+						criteria = Join(criteria, creator.AssetType(type), creator.Or);
 					}
 					return criteria;
 				}
