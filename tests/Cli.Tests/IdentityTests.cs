@@ -26,7 +26,7 @@ public sealed class IdentityProcess : IDisposable
         listener.Stop();
         BaseUrl = $"https://127.0.0.1:{port}/edius-hub/identity/v1";
 
-        var bin = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../010_CYLAREXEDIUSHub/bin/Debug/net10.0"));
+        var bin = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../CYLAREX.EDIUS.Hub.IdentityService/bin/Debug/net10.0"));
         var settings = JsonNode.Parse(File.ReadAllText(Path.Combine(bin, "appsettings.json")))!;
         settings["Kestrel"]!["EndPoints"]!["Https"]!["Url"] = $"https://127.0.0.1:{port}";
         var stored = Path.Combine(_dir, "IxmeZo", "Chorus Hub", "Identity Service");
