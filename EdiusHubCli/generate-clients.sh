@@ -29,7 +29,7 @@ declare -A EXCLUDED=(
 # Render's document has no server entry and keeps the route prefix in its paths (the other services'
 # document filters move "/edius-hub/<service>/v1" into the server URL, which is also the form of the
 # base URLs that `service get` saves), and it describes JsonPatchDocument<Job> by its .NET members.
-# jq gives it the server URL (011: https 1224) with the prefix moved there, and PatchJob's body as what
+# jq gives it the server URL (EHServiceUtility: https 1224) with the prefix moved there, and PatchJob's body as what
 # goes over the wire, an array of JSON-patch operations (Operation: op, path, from, value).
 RENDER_FIX='.servers = [{"url": "https://localhost:1224/edius-hub/render/v1"}]
   | .paths |= with_entries(.key |= sub("^/edius-hub/render/v1"; ""))

@@ -66,7 +66,7 @@ namespace Couchbase.Lite.Sync
         public Authenticator? Authenticator { get; set; }
 
         // Replicator options by name (the library keeps them in an internal dictionary that part
-        // 029 reaches by reflection); this replacement keeps them and does nothing with them.
+        // CYLAREX.EDIUS.Hub.CBL reaches by reflection); this replacement keeps them and does nothing with them.
         internal Dictionary<string, object?> Options { get; } = new();
 
         public ReplicatorConfiguration AddCollection(Collection collection, CollectionConfiguration? config = null)

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the native licence ("watch") component EHRenderWatch.dll, which cannot be had here.
- * It exports the four entry points that part 001's XREWatchLoader declares, and it ALWAYS refuses:
+ * It exports the four entry points that CYLAREX.EDIUS.Hub.RenderService's XREWatchLoader declares, and it ALWAYS refuses:
  * no licence is ever found, the licence count stays 0, and no watch object is created.
  * It holds no key and checks nothing that could pass.
  */

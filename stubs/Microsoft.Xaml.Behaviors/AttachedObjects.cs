@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.Xaml.Behaviors.Wpf (not served by any registry here): the attachable
 // objects (behaviors, triggers, trigger actions) and the collections that attach them.
-// Written from the callers in parts 016, 034 and 015; only the members they use.
+// Written from the callers in GalsaVia, JalveRio and Lansadex; only the members they use.
 using System;
 using System.Collections.Specialized;
 using System.Windows;

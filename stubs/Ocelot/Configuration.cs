@@ -1,4 +1,4 @@
-// Stand-in for Ocelot's configuration repository and setter (part 013 reads and replaces the live
+// Stand-in for Ocelot's configuration repository and setter (CYLAREX.EDIUS.Hub.ApiGateway reads and replaces the live
 // route table through them). The table starts from the "Routes" of the configuration (ocelot.json)
 // and is kept in memory; each route's upstream template is compiled for the proxy middleware.
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// Stand-in for Ocelot's file configuration model (the ocelot.json schema), written from part 013's
+// Stand-in for Ocelot's file configuration model (the ocelot.json schema), written from CYLAREX.EDIUS.Hub.ApiGateway's
 // callers: only the route members that ocelot.json and the gateway's own code use.
 namespace Ocelot.Configuration.File
 {

@@ -1,5 +1,5 @@
 // Stand-in for Ocelot's service registration (AddOcelotUsingBuilder, AddDelegatingHandler) and its
-// middleware (UseOcelot), written from part 013's callers. A request that matches a route of the
+// middleware (UseOcelot), written from CYLAREX.EDIUS.Hub.ApiGateway's callers. A request that matches a route of the
 // live table is forwarded by Yarp.ReverseProxy's IHttpForwarder to the route's first downstream
 // host, through the route's delegating handlers; a request that matches none gets 404.
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-// Stand-in for Ocelot's response wrappers, as part 013 reads them (IsError, Errors, Data).
+// Stand-in for Ocelot's response wrappers, as CYLAREX.EDIUS.Hub.ApiGateway reads them (IsError, Errors, Data).
 namespace Ocelot.Responses
 {
     public class Error

@@ -1,5 +1,5 @@
 // Stand-in for the package Serilog.Sinks.Observable, which no registry here serves.
-// Only what part 020 calls: LoggerSinkConfiguration.Observers(Action<IObservable<LogEvent>>),
+// Only what CYLAREX.EDIUS.Hub.ApplicationHost calls: LoggerSinkConfiguration.Observers(Action<IObservable<LogEvent>>),
 // a sink that hands every event it receives to the observers subscribed to it.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for System.ServiceProcess.ServiceController (the Windows service control manager),
-// written for this tree: the port configuration tool (part 007) stops and starts the Hub's
+// written for this tree: the port configuration tool (ChorusHubPortConfig) stops and starts the Hub's
 // Windows services. This machine has no service control manager, so every service is reported as
 // one that can't be controlled here, with the InvalidOperationException the real class throws for
 // a service it can't open; the tool prints it and goes on.

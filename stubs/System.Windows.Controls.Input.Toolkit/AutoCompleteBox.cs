@@ -1,5 +1,5 @@
 // Stub: stands in for the WPF Toolkit's System.Windows.Controls.AutoCompleteBox, which no package
-// registry here serves. Only the members that part 034 (JalveRio) uses are here. It is a working
+// registry here serves. Only the members that JalveRio uses are here. It is a working
 // control: a text box ("Text") with a popup ("Popup") that lists ("Selector") the ItemsSource
 // strings that TextFilter keeps for the typed text; picking one puts it in the text box.
 using System.Collections;

@@ -1,5 +1,5 @@
 // Stub: replaces the Vanara.PInvoke.DnsApi package (not served; dnsapi.dll exists only on Windows).
-// It holds only the DNS-SD members that part 011 (CYLAREX.EDIUS.Hub.DnsUtil) calls, with the same
+// It holds only the DNS-SD members that EHServiceUtility (CYLAREX.EDIUS.Hub.DnsUtil) calls, with the same
 // names. Browse, resolve and register are done over multicast DNS by Makaretu.Dns.Multicast. Results
 // reach the callbacks as the same structures, written to unmanaged memory that is freed when the
 // callback returns, so the caller's Marshal.PtrToStructure reads work unchanged.

@@ -1,5 +1,5 @@
 // Stub: replaces the IN_ADDR / IN6_ADDR structures of the Vanara.PInvoke.Ws2_32 package (not served),
-// only the members that part 011 (DnsUtil.RegisterService) uses. Managed only: no ws2_32.dll.
+// only the members that EHServiceUtility (DnsUtil.RegisterService) uses. Managed only: no ws2_32.dll.
 using System.Net;
 
 namespace Vanara.PInvoke

@@ -5,7 +5,7 @@ using Range = CYLAREX.EDIUS.Hub.Models.Range;
 
 namespace CBL.Tests;
 
-// 029's converters with 021's asset-store converters, registered as the Asset Store does.
+// CYLAREX.EDIUS.Hub.CBL's converters with CYLAREX.EDIUS.Hub.CBL.Models' asset-store converters, registered as the Asset Store does.
 public class ConverterTests
 {
     static ConverterTests() => CBLConverter.AddFactory(new CBLAssetConverterFactory());

@@ -6,7 +6,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace CBL.Tests;
 
-// 021's embedded message service, registered as the Message Service (035) registers it.
+// CYLAREX.EDIUS.Hub.CBL.Models' embedded message service, registered as the Message Service (CYLAREX.EDIUS.Hub.MessageService) registers it.
 public class MessageChannelTests
 {
     static TempCBL NewService(out IMessageService svc)

@@ -8,7 +8,7 @@ using CYLAREX.EDIUS.Hub.Models.Search;
 
 namespace CBL.Tests;
 
-// 029's QueryBuilder front-end: a search request (query JSON + orderBy) turned into a CBL query.
+// CYLAREX.EDIUS.Hub.CBL's QueryBuilder front-end: a search request (query JSON + orderBy) turned into a CBL query.
 public class QueryTests
 {
     static readonly (string id, string name, string state, int priority)[] Jobs =

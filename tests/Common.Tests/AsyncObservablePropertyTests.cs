@@ -3,7 +3,7 @@ using CYLAREX.EDIUS.Hub.Models;
 
 namespace Common.Tests;
 
-// 027 AsyncObservableProperty: the API Gateway's server status, watched by its subscribers.
+// EH.Common AsyncObservableProperty: the API Gateway's server status, watched by its subscribers.
 public class AsyncObservablePropertyTests
 {
     class Status : IDeepCloneable<Status>

@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Http;
 
 namespace Common.Tests;
 
-// 008 ChangeBuffer: services push their changes here; ChangeBufferSubscriber drains it into the
+// EH.Models ChangeBuffer: services push their changes here; ChangeBufferSubscriber drains it into the
 // Message Service.
 public class ChangeBufferTests
 {

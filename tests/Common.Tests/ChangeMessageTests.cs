@@ -7,7 +7,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 
 namespace Common.Tests;
 
-// 008 change messages: what a service publishes after it saved documents.
+// EH.Models change messages: what a service publishes after it saved documents.
 public class ChangeMessageTests
 {
     [Fact]
@@ -82,7 +82,7 @@ public class ChangeMessageTests
     }
 }
 
-// 008 MessageServiceClient (through 027 WebServiceClientBase): how services reach the Message Service.
+// EH.Models MessageServiceClient (through EH.Common WebServiceClientBase): how services reach the Message Service.
 public class MessageServiceClientTests
 {
     class Handler(Func<HttpRequestMessage, Task<HttpResponseMessage>> respond) : HttpMessageHandler

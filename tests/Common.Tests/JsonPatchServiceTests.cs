@@ -5,7 +5,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 
 namespace Common.Tests;
 
-// 027 JsonPatchService: the PATCH endpoints apply RFC 6902 patches to the stored model.
+// EH.Common JsonPatchService: the PATCH endpoints apply RFC 6902 patches to the stored model.
 public class JsonPatchServiceTests
 {
     readonly IJsonPatchService svc = new JsonPatchService(NullLogger<JsonPatchService>.Instance);

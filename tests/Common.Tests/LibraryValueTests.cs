@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.WebUtilities;
 
 namespace Common.Tests;
 
-// 027/008 value handling shared by the services: text of pooled buffers, query literals, metadata
+// EH.Common/EH.Models value handling shared by the services: text of pooled buffers, query literals, metadata
 // conversion, and the Asset Store client's query string.
 public class LibraryValueTests
 {

@@ -4,7 +4,7 @@ using CYLAREX.EDIUS.Hub.Models.Search;
 
 namespace Common.Tests;
 
-// 027 SearchExtensions: the JSON query every search endpoint takes is turned into an Operation tree.
+// EH.Common SearchExtensions: the JSON query every search endpoint takes is turned into an Operation tree.
 public class SearchModelTests
 {
     static JsonElement Json(string s) => JsonDocument.Parse(s).RootElement;

@@ -12,7 +12,7 @@ using Microsoft.Extensions.Logging;
 
 namespace QueueService.Tests;
 
-// The Queue Service's jobs over HTTP, through its own Program/Startup (part 003 with 002, 029 and the
+// The Queue Service's jobs over HTTP, through its own Program/Startup (CYLAREX.EDIUS.Hub.QueueService with CYLAREX.EDIUS.Hub, CYLAREX.EDIUS.Hub.CBL and the
 // Couchbase Lite replacement). Each test works in a queue of its own.
 public class QueueServiceTests(QueueServiceFactory factory) : IClassFixture<QueueServiceFactory>
 {

@@ -9,7 +9,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace RenderService.Tests;
 
 /// <summary>
-/// The Render Service's own host program (part 031) and Startup, with its settings folder and
+/// The Render Service's own host program (CYLAREX.EDIUS.Hub.RenderServiceHost) and Startup, with its settings folder and
 /// database in a temp dir. The licence comes from the native stand-in, which always refuses.
 /// </summary>
 public class RenderServiceFactory : WebApplicationFactory<CYLAREX.EDIUS.Hub.RenderServiceHost.Program>

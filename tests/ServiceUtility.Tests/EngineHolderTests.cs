@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ServiceUtility.Tests;
 
-/// <summary>Part 002: the Queue Service's engine holder and change paths.</summary>
+/// <summary>CYLAREX.EDIUS.Hub: the Queue Service's engine holder and change paths.</summary>
 public class EngineHolderTests
 {
     [Fact]

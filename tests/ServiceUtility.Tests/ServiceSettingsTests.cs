@@ -19,7 +19,7 @@ public class ServiceSettingsTests
         Assert.Equal(5124, EHServiceUtil.GetServicePortSetting(serviceEnum.Render, true));
         Assert.Equal(5129, EHServiceUtil.GetServicePortSetting(serviceEnum.Gateway, false));
         Assert.Equal(5130, EHServiceUtil.GetServicePortSetting(serviceEnum.Gateway, true));
-        // No file, or a file without the asked endpoint: the fixed port of part 011.
+        // No file, or a file without the asked endpoint: the fixed port of EHServiceUtility.
         Assert.Equal(1225, EHServiceUtil.GetServicePortSetting(serviceEnum.Asset));
         Assert.Equal(1227, EHServiceUtil.GetServicePortSetting(serviceEnum.Config, true));
         Assert.Equal(1233, EHServiceUtil.GetServicePortSetting(serviceEnum.Queue, true));

@@ -24,7 +24,7 @@ namespace CYLAREX.EDIUS.Hub.Models
     public enum QueueJobDataType
     {
         Int32, Int64, UInt32, UInt64, String, Boolean, Double, DateTime, Object, ObjectArray,
-        // read by part 003 (a field whose sub-properties are never indexed)
+        // read by CYLAREX.EDIUS.Hub.QueueService (a field whose sub-properties are never indexed)
         BinaryAttachment
     }
 }

@@ -5,7 +5,7 @@ namespace Days.JalveRio
 	/// <summary>
 	/// A side-bar entry (icon, caption with its count, remove or menu button, search progress) shown
 	/// from its view model LrdAlbumTextBlockVm; mouse and drag events go to the VM's commands.
-	/// Written from its callers in part 015, which reach the entry's VM through vm.
+	/// Written from its callers in Lansadex, which reach the entry's VM through vm.
 	/// </summary>
 	public partial class LrdAlbumTextBlock : UserControl
 	{

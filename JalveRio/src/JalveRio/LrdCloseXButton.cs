@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace Days.JalveRio
 {
 	/// <summary>
-	/// The "x" button in the title row of the client's windows (written from its callers in part 015:
+	/// The "x" button in the title row of the client's windows (written from its callers in Lansadex:
 	/// x:Name, layout and the CloseClick event, handled in code or by an i:EventTrigger).
 	/// </summary>
 	public class LrdCloseXButton : Button

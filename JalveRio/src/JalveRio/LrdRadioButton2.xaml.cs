@@ -18,7 +18,7 @@ namespace Days.JalveRio
 	/// <summary>
 	/// A radio button drawn as a rounded box with an icon glyph (InfoText, in the control's font)
 	/// and a caption (Text); the stroke takes CheckedStrokeBrush while checked, and a focus border
-	/// with a soft edge shows while it has the keyboard focus. Written from its callers in part 015
+	/// with a soft edge shows while it has the keyboard focus. Written from its callers in Lansadex
 	/// (the setting window's page buttons). IsChecked is a string ("true"/"false"), as on
 	/// LrdRadioButton and GarsavelRadioButton2. Like RadioButtons in one panel, the
 	/// LrdRadioButton2s that share a parent panel uncheck one another.

@@ -7,7 +7,7 @@ namespace Days.ClientApplication
 
     /// <summary>
     /// The Hub's Asset Store client of the offline restore (written like LrdConfigStoreClient of
-    /// part 004): requests carry the Identity Service token and go to the Asset Store's base URL.
+    /// LrdGlobalData): requests carry the Identity Service token and go to the Asset Store's base URL.
     /// When setup fails AssetClient stays null and each later call fails inside its caller's catch.
     /// </summary>
     public class LrdAssetStoreClient

@@ -1,5 +1,5 @@
 // Enums of the Config models that the schema generator wrote beside them and that are not in the
-// tree: written with the values of the server's own models (part 008: PostConversionRule,
+// tree: written with the values of the server's own models (EH.Models: PostConversionRule,
 // SameNameRule, NameRule, ExistingFileRule, Queue Priority, ClosedCaptionMode, ClosedCaptionBurnInType),
 // sent as strings (StringEnumConverter on each property).
 namespace XRETranscoderSDK

@@ -1,7 +1,7 @@
 namespace CYLAREX.EDIUS.Hub.RenderService
 {
     /// <summary>
-    /// Result of one render-job database operation: what 008's change helpers read, plus the
+    /// Result of one render-job database operation: what EH.Models' change helpers read, plus the
     /// database sequence number of the saved document (written from its callers: IBatchContext,
     /// CBLRepoOperationResult).
     /// </summary>

@@ -5,7 +5,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
     /// <summary>
     /// Sync contexts of the render database (written after the other services' SyncContextService):
     /// replication of the jobs to a target host through IRepositoryService&lt;Job&gt;; conflicts are
-    /// settled by 008's ResolveConflict, pulled jobs and context changes go to the change buffer.
+    /// settled by EH.Models' ResolveConflict, pulled jobs and context changes go to the change buffer.
     /// </summary>
     public class SyncContextService : ISyncContextService
     {
