@@ -97,8 +97,7 @@ namespace Days.ClientApplication
             string modulename = System.AppContext.BaseDirectory + System.Diagnostics.Process.GetCurrentProcess().MainModule.ModuleName;
             var a = System.Diagnostics.FileVersionInfo.GetVersionInfo(modulename);
             // A major part of 10 gives a key ending in \10.00\App.
-            string path = "HKEY_LOCAL_MACHINE\\SOFTWARE\\IxmeZo\\EDIUS\\" + a.ProductMajorPart.ToString() + ".00\\App";
-            return path;
+            return "HKEY_LOCAL_MACHINE\\SOFTWARE\\IxmeZo\\EDIUS\\" + a.ProductMajorPart.ToString() + ".00\\App";
         }
         public static string GetWebView2Arguments()
         {

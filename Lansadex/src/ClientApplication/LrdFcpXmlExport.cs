@@ -413,7 +413,7 @@ namespace Days.ClientApplication {
                                                                         if (size == intsize) {
                                                                             outpoint = intsize;
                                                                         } else {
-                                                                            outpoint = (int)(intsize + 1);
+                                                                            outpoint = intsize + 1;
                                                                         }
                                                                     }
                                                                 }

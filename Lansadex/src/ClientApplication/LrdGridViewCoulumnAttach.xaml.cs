@@ -205,7 +205,7 @@ namespace Days.ClientApplication
         {
             List<GridView> grids = GetGridViewsForColumnSource(view);
             if (grids.Count == 0)
-                ((INotifyCollectionChanged)view).CollectionChanged += ColumnsSource_CollectionChanged;
+                view.CollectionChanged += ColumnsSource_CollectionChanged;
             grids.Add(gridView);
             gridView.Columns.CollectionChanged += ColumnsSourceOrder_CollectionChanged;
         }
@@ -228,7 +228,7 @@ namespace Days.ClientApplication
             List<GridView> grids = GetGridViewsForColumnSource(view);
             grids.Remove(gridView);
             if (grids.Count == 0)
-                ((INotifyCollectionChanged)view).CollectionChanged -= ColumnsSource_CollectionChanged;
+                view.CollectionChanged -= ColumnsSource_CollectionChanged;
         }
 
         #region カレントリストの並び順が変わったとき
@@ -394,7 +394,7 @@ namespace Days.ClientApplication
         /// </summary>
         private static GridViewColumn CreateColumn(GridView gridView, object obj)
         {
-            DetailFunction model = null as DetailFunction;
+            DetailFunction model = null;
             GridViewColumn col = new GridViewColumn();
             GridViewColumnHeader ch = new GridViewColumnHeader();
 

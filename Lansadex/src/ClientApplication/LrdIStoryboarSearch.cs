@@ -126,7 +126,7 @@ namespace Days.ClientApplication
                     var _media = GD[LrdGlobalConst.MediaController] as IGarsavelMediaController;
                     if (_media == null) return;
                     using (IGarsavelStoryboardCriteriaCreator _creator = _media.GetStoryboardCriteriaCreator())
-                    using (IGarsavelStoryboardCriteria dateCriteria = _creator.BetweenLastWriteDate((int)Start.Year, (int)Start.Month, (int)Start.Day, (int)End.Year, (int)End.Month, (int)End.Day))
+                    using (IGarsavelStoryboardCriteria dateCriteria = _creator.BetweenLastWriteDate(Start.Year, Start.Month, Start.Day, End.Year, End.Month, End.Day))
                     using (IGarsavelStoryboardCriteria txt = _creator.Text(text))
                     using (IGarsavelStoryboardCriteria and = _creator.And(dateCriteria, txt))
                     using (IGarsavelStoryboardIDVector _searchedList = _media.GetStoryboardIDs(and))

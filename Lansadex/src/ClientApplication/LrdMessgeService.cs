@@ -323,7 +323,7 @@ namespace Days.ClientApplication
 
                     var Service = EnumValues.FirstOrDefault(p =>
                     {
-                        return EHServiceUtility.CommonAttribute.GetStringValue((Enum)p) == res["Item1"].Value;
+                        return EHServiceUtility.CommonAttribute.GetStringValue(p) == res["Item1"].Value;
                     });
 
 

@@ -213,12 +213,12 @@ namespace Days.ClientApplication
                 if (endslider != null) endslider.SuppressValueChanged = true;
                 try
                 {
-                    markerslider.SelectionStart = (ulong)inPoint;//シークバー上の開始位置
-                    markerslider.SelectionEnd = (ulong)inPoint + (ulong)duration;//シークバー上の終了位置
-                    markerslider.Value = (ulong)inPoint + (ulong)duration; //現在地
+                    markerslider.SelectionStart = inPoint;//シークバー上の開始位置
+                    markerslider.SelectionEnd = inPoint + duration;//シークバー上の終了位置
+                    markerslider.Value = inPoint + duration; //現在地
                     markerslider.DataContext = p;
                     markerslider.IsEnabled = !(p.redFlag || p.original || p.isClip);
-                    if (endslider != null) endslider.Value = (ulong)inPoint;
+                    if (endslider != null) endslider.Value = inPoint;
                 }
                 finally
                 {
@@ -276,7 +276,7 @@ namespace Days.ClientApplication
                 // recorded in _markerSliderMap.
                 if (markerslider.Maximum < inPoint) return;
                 markerslider.SelectionStart = inPoint;                 // シークバー上の開始位置
-                markerslider.SelectionEnd = inPoint + (ulong)duration;   // シークバー上の終了位置
+                markerslider.SelectionEnd = inPoint + duration;   // シークバー上の終了位置
                 if (markerslider.Maximum < markerslider.SelectionEnd) return;
                 markerslider.Value = markerslider.SelectionEnd;       // 現在地
                 markerslider.TickFrequency = 1;

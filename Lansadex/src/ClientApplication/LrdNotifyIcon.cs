@@ -289,7 +289,7 @@ namespace Days.ClientApplication
 			if( menuStrip != null )
 			{
 				//クリックメニューを表示する
-				((ToolStripItem)this.opne).Text = Resources.RES_strOpenStatus;
+				this.opne.Text = Resources.RES_strOpenStatus;
 				// Both global entries must hold an LrdOperationTask here, because Count is read
 				// without a null check.
 				LrdOperationTask lrdOpTask1 = GD[ LrdGlobalConst.UploadQueue ] as LrdOperationTask;

@@ -999,7 +999,7 @@ namespace Days.ClientApplication
                         Player.Open(info.AssetId, (uint)opFlag);
                     else if (null != info.media)
                     {
-                        ILrdMediaAsset obj = info.media as ILrdMediaAsset;
+                        ILrdMediaAsset obj = info.media;
                         if (null == obj)
                             return;
                         Player.Open(obj, (uint)opFlag);
@@ -1060,7 +1060,7 @@ namespace Days.ClientApplication
         protected void OpendPluginCheck(object obj, EventArgs e)
         {
             if (null == obj)
-                PlayerNotify(null, (uint)LrdPlayerControlEventListener.LRDPC_OPEN_SUCCEEDED, -1);
+                PlayerNotify(null, LrdPlayerControlEventListener.LRDPC_OPEN_SUCCEEDED, -1);
         }
 
         private void Player_Event(object sender, LrdPlayerEventArgs e)
@@ -1264,7 +1264,7 @@ namespace Days.ClientApplication
         }
 
 
-        private void aap(LrdMultiRangePreviewSliderVm p)
+        private void ConnectSliderCallbacks(LrdMultiRangePreviewSliderVm p)
         {
             p.MarkerUpdate = vm.MarkerUpdate;
             p.InOutUpdate = vm.InOutUpdate;

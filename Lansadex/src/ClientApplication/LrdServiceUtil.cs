@@ -41,7 +41,7 @@ namespace Days.ClientApplication
         var ag = await EHServiceUtility.ServiceDiscoveryHelper.GetServerAPIGatewayInfo();
         if (ag?.Count > 0)
         {
-           var ip = EHServiceUtility.ServiceDiscoveryHelper.UInt32IPToString((uint)ag[0].ip);
+           var ip = EHServiceUtility.ServiceDiscoveryHelper.UInt32IPToString(ag[0].ip);
            resultList.Add(("Shared Server", ip, ag[0].port));
         }
         else

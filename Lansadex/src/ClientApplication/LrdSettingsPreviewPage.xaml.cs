@@ -227,7 +227,7 @@ namespace Days.ClientApplication
                         // ClosedCaptionStream i+1.
                         for (int i = 1; i < (7); ++i)
                         {
-                            streamList.Add(String.Format((string)Days.Properties.Resources.RES_v150_strClosedCaption708Service, i));
+                            streamList.Add(String.Format(Days.Properties.Resources.RES_v150_strClosedCaption708Service, i));
                         }
                     }
                     else if (key == Days.Properties.Resources.RES_v150_strClosedCaption608)
@@ -437,8 +437,8 @@ namespace Days.ClientApplication
                 Border? selected = sender as Border;
                 if (selected == null) return;
 
-                int row = (int)(int)selected.GetValue(Grid.RowProperty);  // 行の位置を取得
-                int col = (int)(int)selected.GetValue(Grid.ColumnProperty);  // 列位置を取得
+                int row = (int)selected.GetValue(Grid.RowProperty);  // 行の位置を取得
+                int col = (int)selected.GetValue(Grid.ColumnProperty);  // 列位置を取得
 
                 // This maps the 5x5 grid cell to a position. The low 4 bits give the slot 0-8, and
                 // bit 0x10 marks a long-meter position at slot+9. For example, row 0 col 3 gives
@@ -566,7 +566,7 @@ namespace Days.ClientApplication
                 var activeList = ((Canvas)(DisplayPositionSettingView.Child)).Children.OfType<LrdDisplayIcon>();
 
                 foreach (var items in activeList)
-                    if ((string)items.ID != sel) items.UnCheck();
+                    if (items.ID != sel) items.UnCheck();
                 
 
                 if (SetFullScreenPosition is not null)

@@ -269,7 +269,7 @@ namespace Days.ClientApplication
         {
             // Existing view settings from global data overwrite the defaults; without them drop
             // frame stays on, the tree stays shown and the project number stays 25.
-            var data = (Days.LrdGlobalDataName.ViewPageDlg)GD[(LrdConstant.LrdGlobalConst)8198];
+            var data = (Days.LrdGlobalDataName.ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage];
             if (data != null)
             {
                 _bDropFrame = data.bDropFrame;
@@ -326,7 +326,7 @@ namespace Days.ClientApplication
             // The combo box item's Tag must hold "True" or "False"; other text makes bool.Parse
             // throw.
             bool bDropFrame = bool.Parse((string)item.Tag);
-            ((LrdGlobalDataName.ViewPageDlg)GD[(LrdConstant.LrdGlobalConst)8198]).bDropFrame = bDropFrame;
+            ((LrdGlobalDataName.ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage]).bDropFrame = bDropFrame;
             this.UpdatePreview?.Invoke(null);
         }
 
@@ -348,7 +348,7 @@ namespace Days.ClientApplication
             if (e.Source is not CheckBox cb)
                 return;
 
-            ((LrdGlobalDataName.ViewPageDlg)GD[(LrdConstant.LrdGlobalConst)8198]).bShowEDIUSTree = cb.IsChecked.GetValueOrDefault();
+            ((LrdGlobalDataName.ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage]).bShowEDIUSTree = cb.IsChecked.GetValueOrDefault();
             this.UpdateTree?.Invoke();
         }
 
@@ -387,7 +387,7 @@ namespace Days.ClientApplication
             // The item's Tag must hold an integer string, which becomes the number of projects
             // shown in the tree.
             int number = int.Parse((string)item.Tag);
-            ((LrdGlobalDataName.ViewPageDlg)GD[(LrdConstant.LrdGlobalConst)8198]).numberEDIUSProject = number;
+            ((LrdGlobalDataName.ViewPageDlg)GD[LrdConstant.LrdGlobalConst.ViewPage]).numberEDIUSProject = number;
             this.SetProjectTreeNumber?.Invoke(number);
         }
 

@@ -1511,8 +1511,7 @@ namespace Days.ClientApplication
             }
             // ViewOrderSnap has to have run first, because this compares against that snapshot. It
             // returns true only if GD.PL holds the same clip IDs in the same order.
-            var bRee = now.SequenceEqual(snap);
-            return bRee;
+            return now.SequenceEqual(snap);
         }
         #endregion
         /// <summary>

@@ -184,7 +184,7 @@ namespace Days.ClientApplication
             ImageFile ifile = null;
             // Items without a Guid are skipped and the first match wins; selection goes to the
             // ListBox directly.
-            lock (ViewModel.ImageLists) ifile = ViewModel.ImageLists.FirstOrDefault(p => p.Guid != (LrdAssetID)null && p.Guid.id == assetID);
+            lock (ViewModel.ImageLists) ifile = ViewModel.ImageLists.FirstOrDefault(p => p.Guid != null && p.Guid.id == assetID);
             if (ifile != null) GetListControl().SelectedItem = ifile;
         }
 
@@ -205,7 +205,7 @@ namespace Days.ClientApplication
             if (ViewModel.ImageLists != null)
             {
                 ImageFile ifile = null;
-                lock (ViewModel.ImageLists) ifile = ViewModel.ImageLists.FirstOrDefault(p => p.Guid != (LrdAssetID)null && p.Guid.id == assetID);
+                lock (ViewModel.ImageLists) ifile = ViewModel.ImageLists.FirstOrDefault(p => p.Guid != null && p.Guid.id == assetID);
                 return ScrollIntoView(ifile, bSelect);
             }
             else
@@ -263,7 +263,7 @@ namespace Days.ClientApplication
             if (panel != null && ViewModel.ImageLists != null)
             {
                 ImageFile ifile = null;
-                lock (ViewModel.ImageLists) ifile = ViewModel.ImageLists.FirstOrDefault(p => p.Guid != (LrdAssetID)null && p.Guid.id == assetID);
+                lock (ViewModel.ImageLists) ifile = ViewModel.ImageLists.FirstOrDefault(p => p.Guid != null && p.Guid.id == assetID);
                 if (ifile == null) return false;
 
                 Rect rect = panel.GetItemRect(ifile);

@@ -493,7 +493,7 @@ namespace Days.ClientApplication
             GarsavelVirtualizingTilePanelEx panel = VirtualTreeTools.FindVisualChild<GarsavelVirtualizingTilePanelEx>(this.AssociatedObject);
             if (panel == null) return;
 
-            Rect rc = panel.GetItemRect((object)ScrollImageFile);
+            Rect rc = panel.GetItemRect(ScrollImageFile);
             // An item the panel cannot place yields Empty, and nothing is scrolled.
             if (rc == Rect.Empty) return;
             panel.BringIntoView(rc);

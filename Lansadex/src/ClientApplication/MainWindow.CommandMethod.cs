@@ -532,7 +532,7 @@ namespace Days.ClientApplication
         internal void SetTheNumberOfPageMain(int t)
         {
             MWVM.AssetCountOf1Page =
-(UInt32)10000;
+10000;
         }
         /// <summary>
         /// The config document is read before the destination is written. The value read is not

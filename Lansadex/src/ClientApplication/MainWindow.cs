@@ -589,7 +589,7 @@ namespace Days.ClientApplication
             }
 
             //汎用コメント(いわゆるタグ)
-            taglist.Add(new Tuple<LrdImportTag, string>(LrdImportTag.Tags, (string)imTag5.Text));
+            taglist.Add(new Tuple<LrdImportTag, string>(LrdImportTag.Tags, imTag5.Text));
 
             // Add throws if the dictionary already holds a tag list, so this must be called once
             // per parameter dictionary.

@@ -33,7 +33,7 @@ namespace Days.ClientApplication
     {
         #region Import list update operation.
         /// <summary>
-        /// SP60:インポート中のプログレスバーが無くなったら停止してグレーアウトを解除する。
+        /// インポート中のプログレスバーが無くなったら停止してグレーアウトを解除する。
         /// </summary>
         /// <param name="obj"></param>
         /// <param name="e"></param>
@@ -74,7 +74,7 @@ namespace Days.ClientApplication
                         // them as they are. thisNode is null when no TREE_NODE was passed.
                         if (import_node != null && import_node.get.GetURI() == thisNode.GetURI())
                         {                 
-                            TransferProgressGrid.Visibility = Visibility.Hidden;   //SP1634_2:待機アイテムをプログレッシブ表示しない.
+                            TransferProgressGrid.Visibility = Visibility.Hidden;   //待機アイテムをプログレッシブ表示しない.
                             TransferGrid.Visibility = Visibility.Visible; //Work No3382.
                         }
                     }
@@ -184,14 +184,13 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Import Cancel by menu -SP56.7
+        /// Import Cancel by menu
         /// And if import by event (plug-in) then cancel import task, too.
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void ImportCancelButtonClicked(object sender, RoutedEventArgs e)
         {
-            //SP1844.
             try
             {
                 if (CurrentSideBarItem == LrdCurrentSideBar.FileSystem)
@@ -532,7 +531,7 @@ namespace Days.ClientApplication
 
 
         /// <summary>
-        /// Work degilent/SP143重複起動時に移動ウィンドウからACTIVATEをもらうとコールされてコケます.
+        /// Work degilent/重複起動時に移動ウィンドウからACTIVATEをもらうとコールされてコケます.
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
@@ -599,7 +598,7 @@ namespace Days.ClientApplication
             this.InitializeInputBindings(true);
             // Gesture texts are cleared unless in clamshell mode. This must run after the input
             // bindings exist because it reads the same tables.
-            UpdateInputGestureText(!MWVM.IsClamshellMode());    //SP1647.
+            UpdateInputGestureText(!MWVM.IsClamshellMode());
         }
     }
 }

@@ -401,7 +401,7 @@ namespace Days.ClientApplication
             if (view == null) return;
             ILrdMediaPlayer target = mediaPlayer ?? GetPlayerInstance();
             target?.SetOSDParameter(view.bDisplayAudioLevelOSD, (uint)view.OSDPosition, (uint)view.OSDOption, view.bDropFrame,
-                                    view.bShowTimecode ? 1u : 0u, view.ClosedCaption, (uint)view.ClosedCaptionType, (uint)view.ClosedCaptionStream);
+                                    view.bShowTimecode ? 1u : 0u, view.ClosedCaption, view.ClosedCaptionType, view.ClosedCaptionStream);
         }
 
         /// <summary>

@@ -66,15 +66,15 @@ namespace Days.ClientApplication
         }
 
         /// <summary>
-        /// Creates the ten keys and reads the tag names (adg).
+        /// Creates the ten keys and reads the tag names (InitializeAsync).
         /// </summary>
         public TaggingKeyWindowVM()
         {
-            _ = adg();
+            _ = InitializeAsync();
         }
 
         /// <summary>
-        /// The subscription from adg is released only when this object is finalized.
+        /// The subscription from InitializeAsync is released only when this object is finalized.
         /// </summary>
         ~TaggingKeyWindowVM()
         {
@@ -552,7 +552,7 @@ namespace Days.ClientApplication
             ShortCutAddTag2(key);
         }
 
-        private async Task adg()
+        private async Task InitializeAsync()
         {
             await SetSelItems(null, true);
             LoadTaggingKeys();

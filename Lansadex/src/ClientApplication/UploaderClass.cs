@@ -184,10 +184,10 @@ namespace Days.ClientApplication
                     var db = CurrentDataBase.GetCurrentDB().get;
 
                     using var ass = db.GetAsset(list[0]);
-                    using var media = DaysCore.CreateMedia(ass, null, (ILrdMediaApplicationSettings)main!.MediaApplicationSettings);
+                    using var media = DaysCore.CreateMedia(ass, null, main!.MediaApplicationSettings);
                     // Int32.MinValue is passed as the size argument together with the small
                     // thumbnail size for both width and height.
-                    var img_size = (int)Int32.MinValue;
+                    var img_size = Int32.MinValue;
                     bs = media.GetThumbnailPix(img_size, DaysCore.LrdThumbnailSizeS, DaysCore.LrdThumbnailSizeS, 1);
                     // The bitmap is frozen so it can cross from this worker thread to the status
                     // window and the plug-in on the UI thread. The fallback icons are chosen by
@@ -383,7 +383,7 @@ namespace Days.ClientApplication
 
             // In full-screen mode the dialog is owned by the full-screen window so it appears
             // above it instead of behind.
-            window.Owner = main!.MWVM.IsFullScreenMode()? (System.Windows.Window)main.FullScreenWindow: System.Windows.Application.Current.MainWindow;
+            window.Owner = main!.MWVM.IsFullScreenMode()? main.FullScreenWindow: System.Windows.Application.Current.MainWindow;
 
             window.KeyDown += (sender, e) =>
             {
@@ -568,12 +568,12 @@ namespace Days.ClientApplication
             Application.Current.Dispatcher.BeginInvoke(new Action<ulong, ulong>((arg,arg2) =>
             {
                 if (bytotal != 0)
-                    ((LrdStatusControl)status!).SetTotalCount = arg2;
+                    status!.SetTotalCount = arg2;
 
-                ((LrdStatusControl)status!).SetCurrentCount = arg;
+                status!.SetCurrentCount = arg;
 
-                if (UploadDescription != ((LrdStatusControl)status!).Description)
-                    ((LrdStatusControl)status!).Description = UploadDescription;
+                if (UploadDescription != status!.Description)
+                    status!.Description = UploadDescription;
             }), [bytesent, bytotal]);
 
             // The cancel request is reported back through the ref parameter on every progress
@@ -590,12 +590,12 @@ namespace Days.ClientApplication
             Application.Current.Dispatcher.BeginInvoke(new Action<ulong, ulong>((arg, arg2) =>
             {
                 if (bytotal != 0)
-                    ((LrdStatusControl)status!).SetTotalCount = arg2;
+                    status!.SetTotalCount = arg2;
 
-                ((LrdStatusControl)status!).SetCurrentCount = arg;
+                status!.SetCurrentCount = arg;
 
-                if (((LrdStatusControl)status!).Description != desc)
-                    ((LrdStatusControl)status!).Description = desc;
+                if (status!.Description != desc)
+                    status!.Description = desc;
 
             }), [bytesent, bytotal]);
 
@@ -659,9 +659,9 @@ namespace Days.ClientApplication
                                 FileName = fi.Name;
 
                                 System.Windows.Media.Imaging.BitmapSource? bs = null;
-                                using (var media = DaysCore.CreateMedia(asset, null, (ILrdMediaApplicationSettings)main!.MediaApplicationSettings))
+                                using (var media = DaysCore.CreateMedia(asset, null, main!.MediaApplicationSettings))
                                 {
-                                    var img_size = (int)Int32.MinValue;
+                                    var img_size = Int32.MinValue;
                                     bs = media.GetThumbnailPix(img_size, DaysCore.LrdThumbnailSizeS, DaysCore.LrdThumbnailSizeS, 1);
                                     if (bs is not null)
                                         bs.Freeze();
@@ -812,8 +812,7 @@ namespace Days.ClientApplication
             var token = s.Token;
             // Tokens are stored encrypted and returned to the plug-in decrypted;
             // SetServiceInformation is the reverse.
-            var decry = CryptClass.Decrypt(token);
-            return decry;
+            return CryptClass.Decrypt(token);
         }
 
         public void SetServiceInformation(string id, string context)

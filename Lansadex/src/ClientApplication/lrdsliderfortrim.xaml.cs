@@ -385,7 +385,7 @@ namespace Days.ClientApplication {
                         var rstrg = data.GetStoryboard(sid);
                         if (rstrg == null) return;
 
-                        using (var Board = rstrg as ILrdStoryboard) {
+                        using (var Board = rstrg) {
                             using (var cid = new LrdClipID(tmpClipID)) {
                                 // The previous clip reference is released before being replaced.
                                 LrdClip?.Dispose();
@@ -1141,7 +1141,7 @@ namespace Days.ClientApplication {
         /// </summary>
         private void ThumbanilSlider_TouchDown(object sender, TouchEventArgs e) {
             //タッチ位置を取得
-            mouseDown.mouseSet(e.GetTouchPoint(this as UIElement).Position);
+            mouseDown.mouseSet(e.GetTouchPoint(this).Position);
         }
 
         /// <summary>

@@ -306,8 +306,7 @@ namespace Days.ClientApplication
 			var item = lsSnsAlbum.Find(p => p.ID == id);
 			if (item == null) return string.Empty;
 			var token = item.Token;
-			var context = Days.Tools.CryptClass.Decrypt(token);
-			return context;
+			return Days.Tools.CryptClass.Decrypt(token);
 		}
 		/// <summary>
 		/// アカウント情報登録
@@ -339,8 +338,7 @@ namespace Days.ClientApplication
 			dic.Add(Days.Properties.Resources.RES_strUpInfo_Context, Item.Context);
 			dic.Add(Days.Properties.Resources.RES_strUpInfo_Name, Item.Name);
 
-			string json = Days.Tools.Json.CreateJson(dic).ToString();
-			return json;
+			return Days.Tools.Json.CreateJson(dic).ToString();
 		}
 		/// <summary>
 		/// パラメーター更新

@@ -23,7 +23,6 @@ namespace Days.Converter
             // skips it silently.
             if (values[2] is bool isSub)
             {
-                isSub = (bool)values[2];
                 if (isSub)
                 {
                     myString += Environment.NewLine + Days.Properties.Resources.RES_v130_strSubClip + " : (" + (values[3] as string) + ")";

@@ -35,7 +35,7 @@ namespace Days.Converter
 
             // The uint/int comparison promotes both sides to long, so a negative Tag never
             // matches.
-            if (currentTag != null && currentTag.Tag is int && (uint)currentIndex == (int)currentTag.Tag)
+            if (currentTag != null && currentTag.Tag is int && currentIndex == (int)currentTag.Tag)
             {
                 return new SolidColorBrush(Color.FromRgb(119, 185, 066));
             }

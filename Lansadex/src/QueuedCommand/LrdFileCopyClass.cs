@@ -132,7 +132,7 @@ namespace Days.QueuedCommand
                 // media was being created, Execute never starts, but the finally block still
                 // disposes the instance and shows the cancel balloon.
                 exe = DaysCore.GetMediaCopyExecuter(this.vec, stored_path);
-                exe.SetProgressUpdater((ILrdCopyNotifier)this);
+                exe.SetProgressUpdater(this);
 
                 if (bCancel == true)
                     return;
@@ -280,7 +280,7 @@ namespace Days.QueuedCommand
                     // thumbnail; for example a size of 160 gives 90. Freeze lets the bitmap made
                     // on this worker thread be used by the UI thread. When there is no picture,
                     // the audio icon is used instead.
-                    bip = (BitmapSource)ms.GetThumbnailPix(int.MinValue, DaysCore.LrdThumbnailSizeS, (int)(DaysCore.LrdThumbnailSizeS * 9.0f / 16.0f), 3);
+                    bip = ms.GetThumbnailPix(int.MinValue, DaysCore.LrdThumbnailSizeS, (int)(DaysCore.LrdThumbnailSizeS * 9.0f / 16.0f), 3);
                     if (bip != null)
                         bip.Freeze();
                     else

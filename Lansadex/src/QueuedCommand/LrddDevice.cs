@@ -73,7 +73,7 @@ namespace Days.QueuedCommand
                     // A Cancel that arrives between creating the command and this check skips
                     // Execute. A Cancel after this point goes through cmd.Cancel instead.
                     if (!bCancel)
-                        cmd.Execute((ILrdMediaDeviceCommandProgressListener)this);
+                        cmd.Execute(this);
                 }
             }
             catch (NullReferenceException) { }
@@ -254,7 +254,7 @@ namespace Days.QueuedCommand
                 {
                     if (!bCancel)
                     {
-                        res = this.cmd.Execute((ILrdMediaDeviceCommandProgressListener)this);
+                        res = this.cmd.Execute(this);
                     }
                 }
                 else
@@ -336,8 +336,7 @@ namespace Days.QueuedCommand
         {
             if (!bCancel)
             {
-                ILrdMediaAsset aMS = cmd.GetResult();
-                return aMS;
+                return cmd.GetResult();
             }
             return null;
         }
@@ -583,7 +582,7 @@ namespace Days.QueuedCommand
                         return;
 
                     ShowBallon.show(LrdBallonMessage.BulkImport, nodeName);
-                    bExecute = tcmd.Execute((ILrdMediaDeviceCommandProgressListener)this);
+                    bExecute = tcmd.Execute(this);
                 }
                 catch (ILrdCoreException ex)
                 {
@@ -828,7 +827,7 @@ namespace Days.QueuedCommand
                 if (vcmd.CanExecute())
                 {
                     if (!bCancel)
-                        resExe = vcmd.Execute((ILrdMediaCommandProgressListener)this);
+                        resExe = vcmd.Execute(this);
                 }
 
                 // After a cancel, UIEnd is never raised, so listeners only see the begin and

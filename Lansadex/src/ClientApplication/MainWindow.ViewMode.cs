@@ -506,8 +506,6 @@ namespace Days.ClientApplication
             }
             else if (GD.PL.Count >= 0)
             {
-                PhotoList temp = GD.PL;
-                temp = null;
                 GD.PL = pl;
             }
             else

@@ -115,7 +115,6 @@ namespace Days.ClientApplication
         {
             try
             {
-                //CIV-1660
                 var pl = GD.PL;
                 if (pl != null)
                 {
@@ -310,10 +309,8 @@ namespace Days.ClientApplication
                 }
                 else
                 {
-                    // CIV-1826
                     if (!dat.bFileSystemDB)
                     {
-                        // CIV-2099
                         if (CurrentSideBarItem == LrdCurrentSideBar.VideoEdit)
                         {
                             object res = Resources["ThumbnailMenuForEdit"];
@@ -335,7 +332,6 @@ namespace Days.ClientApplication
             }
             else
             {
-                // CIV-1834
                 selectedItems = new Dictionary<string, LrdAssetID>();
                 selectedItems.Add("true", dat.Guid);
                 var sideBarMode = GD[LrdGlobalConst.CurrentSideBarItem] as LrdCurrentSideBar?;
@@ -401,11 +397,11 @@ namespace Days.ClientApplication
         internal void ChangePreviewMode(bool bPreview = true)
         {
             if (bPreview)
-            {//CIV-1819 Enter preview mode
+            {// Enter preview mode
                 DisplayFullScreenPreview();
             }
             else
-            {//CIV-1819 Return from preview mode.
+            {// Return from preview mode.
                 MWVM.CloseFullScreen();
             }
         }
@@ -414,11 +410,11 @@ namespace Days.ClientApplication
         {
             // Shift with more than one file enters preview even when bPreview is false.
             if (bPreview || (Keyboard.Modifiers == ModifierKeys.Shift && ifiles.Count() > 1))
-            {//CIV-1819 Enter preview mode
+            {// Enter preview mode
                 DisplayFullScreenPreview(ifiles);
             }
             else
-            {//CIV-1819 Return from preview mode.
+            {// Return from preview mode.
                 MWVM.CloseFullScreen();
             }
         }
@@ -561,7 +557,7 @@ namespace Days.ClientApplication
                     return;
                 }
 
-                // 2018.05.10 Keyboard.Modifiers判定追加 (CIV-1428)
+                // 2018.05.10 Keyboard.Modifiers判定追加
                 ModifierKeys fMouseDownModifyer = MouseDownModifiers;
                 var operationCtrl = IsCtrlKeyDown(fMouseDownModifyer);
                 // Without Ctrl, pressing on an item other than the last one clicked clears the
@@ -592,7 +588,7 @@ namespace Days.ClientApplication
 
                 string dragFormat = Days.Controls.LrdControlConstant.LRD_FORMAT;
 
-                // 2018.05.10 Keyboard.Modifiers判定追加 (CIV-1428)
+                // 2018.05.10 Keyboard.Modifiers判定追加
                 MouseDownModifiers = fMouseDownModifyer;
 
                 // A drag goes ahead for a single item without Ctrl, or for a multi-selection. A
@@ -682,7 +678,6 @@ namespace Days.ClientApplication
                     this.DragOver += LRDDragOver;
 
                     DataObject dragData;
-                    // CIV-1915 & CIV-1993
                     if (operationCtrl && dragFormat == Days.Controls.LrdControlConstant.LRD_FORMAT && ifile.Guid != null)
                     {
                         dragData = new DataObject(Controls.LrdControlConstant.LRD_COPY_MOVE_FROM_PIC, new LDragData(ifile.Guid.id, selectedItems.Select(p => p.Guid.id), null));
@@ -708,7 +703,7 @@ namespace Days.ClientApplication
                     {
                         if (_mouseDownItem != null && _mouseDownItem.DataContext is ImageFile)
                         {
-                            ImageFile ifileItem = (ifile as ImageFile);
+                            ImageFile ifileItem = ifile;
                             if (ifileItem != null)
                             {
                                 if (items.Contains(ifileItem))
@@ -796,7 +791,6 @@ namespace Days.ClientApplication
             }
         }
 
-        //CIV-1622
         internal bool SetFocusItem(ItemsControl control, Days.LrdImageItem.ImageFile img)
         {
             if (control == null || img == null) return false;

@@ -128,7 +128,7 @@ namespace Days.ClientApplication
                     if (item == null) return;
                     var device = item.device;
                     if (device == null) return;
-                    var dnode = item.thisNode as ILrdMediaDeviceNode;
+                    var dnode = item.thisNode;
                     var ejectres = false;
                     LoadingMarker.Begin(70);
                     try
@@ -251,8 +251,7 @@ namespace Days.ClientApplication
             // empty list rather than null.
             if (list != null)
                 try { files = list.OfType<Days.LrdImageItem.ImageFile>().Where(p => p.Guid != null && p.Guid.id != 0 || p.AssetId != null).ToList(); } catch (ArgumentNullException) { } catch (InvalidCastException) { } catch (NullReferenceException) { }
-            var ret = files;
-            return ret;
+            return files;
         }
 
         internal IEnumerable<ulong> GetCurrentSelectedAssetIDs()
