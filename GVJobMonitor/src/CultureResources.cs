@@ -30,7 +30,7 @@ namespace JobMonitorExeWithHTML
         public static void ChangeCulture(System.Globalization.CultureInfo culture)
         {
             //（↓どうやら同じCultureInfoを指定しても変更が走ってしまうようなので確認）
-            System.Globalization.CultureInfo tmp = Properties.Resources.Culture;
+            System.Globalization.CultureInfo previousCulture = Properties.Resources.Culture;
             Properties.Resources.Culture = culture;   //Cultureを変更
             if (provider == null && Application.Current != null)
             {
@@ -40,7 +40,7 @@ namespace JobMonitorExeWithHTML
             }
 
             //(CurrentCultureの値が変更された場合)
-            if (tmp != culture)
+            if (previousCulture != culture)
                 provider?.Refresh(); //ObjectDataProviderを再取得させて表示を変更
 
         }

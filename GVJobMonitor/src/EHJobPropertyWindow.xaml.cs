@@ -101,10 +101,9 @@ namespace JobMonitorExeWithHTML
                 // null browser folder.
                 for (; exeFolder != null; exeFolder = Path.GetDirectoryName(exeFolder))
                 {
-                    string folder = exeFolder;
-                    if (Directory.Exists(folder + GlobalConstant.RuntimeFolderName))
+                    if (Directory.Exists(exeFolder + GlobalConstant.RuntimeFolderName))
                     {
-                        exeFolder = folder + GlobalConstant.RuntimeFolderName;
+                        exeFolder += GlobalConstant.RuntimeFolderName;
                         break;
                     }
                 }

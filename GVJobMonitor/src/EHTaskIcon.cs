@@ -63,7 +63,7 @@ namespace JobMonitorExeWithHTML
                 myNotifyIcon.Visible = true;
                 myNotifyIcon.BalloonTipClicked += new System.EventHandler(this.BallonClickHandle);
                 myNotifyIcon.MouseClick += new System.Windows.Forms.MouseEventHandler(this.MouseClick);
-                myNotifyIcon.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.Click1);
+                myNotifyIcon.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.OpenWindowClick);
 
                 // This must run after myNotifyIcon is assigned, because it attaches the menu to
                 // the icon.
@@ -132,12 +132,12 @@ namespace JobMonitorExeWithHTML
                 new MenuItemContent
                 {
                     text = Resources.RES_v1020_sOpenWindow,
-                    handler = new System.EventHandler(this.Click1)
+                    handler = new System.EventHandler(this.OpenWindowClick)
                 },
                 new MenuItemContent
                 {
                     text = Resources.RES_v1020_sCloseJobMonitor,//"XREモニターを閉じる",
-                    handler = new System.EventHandler(this.Click3)
+                    handler = new System.EventHandler(this.CloseJobMonitorClick)
                 }
             };
             // Items are added in list order, so "open" appears above "close".
@@ -197,14 +197,14 @@ namespace JobMonitorExeWithHTML
             }
 
         }
-        private void Click1(object sender, System.EventArgs e)
+        private void OpenWindowClick(object sender, System.EventArgs e)
         {
             // Shows the main window and pulses it to the front with the same one-shot Topmost
             // pattern.
             myWindow.MWVM.HideWindow.Value = false;
             myWindow.MWVM.MWTopmost.Value = true;
         }
-        private void Click3(object sender, System.EventArgs e)
+        private void CloseJobMonitorClick(object sender, System.EventArgs e)
         {
             myWindow.Close();
         }

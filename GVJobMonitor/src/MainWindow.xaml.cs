@@ -239,8 +239,7 @@ namespace JobMonitorExeWithHTML
                 // runtime.
                 for (; exeFolder != null; exeFolder = System.IO.Path.GetDirectoryName(exeFolder))
                 {
-                    var folder = exeFolder;
-                    if (System.IO.Directory.Exists(folder + GlobalConstant.RuntimeFolderName))
+                    if (System.IO.Directory.Exists(exeFolder + GlobalConstant.RuntimeFolderName))
                     {
                         exeFolder += GlobalConstant.RuntimeFolderName;
                         break;

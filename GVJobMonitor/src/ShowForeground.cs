@@ -19,8 +19,8 @@ namespace JobMonitorExeWithHTML
         public static int EnumerateWindows(IntPtr hWnd, int lParam)
         {
             UInt32 processId = 0;
-            var res = NativeMethods.GetWindowThreadProcessId(hWnd, ref processId);
-            if ((Int64)processId == target_proc.Id)
+            NativeMethods.GetWindowThreadProcessId(hWnd, ref processId);
+            if (processId == target_proc.Id)
                 target_hwnd.Add(hWnd);
 
             // Returning nonzero keeps EnumWindows going through all windows.
@@ -29,13 +29,12 @@ namespace JobMonitorExeWithHTML
 
         public static void show(Process target)
         {
-            // 32768 is 0x8000, the first value in the WM_APP range.
-            postMessaging(target, 32768);
+            postMessaging(target, (int)wm.WM_SHOW_WINDOW);
         }
 
         public static void closeProp(Process target)
         {
-            postMessaging(target, 32769);
+            postMessaging(target, (int)wm.WM_USER_CLOSEPROP);
         }
 
         private static void postMessaging(Process target, int msg)

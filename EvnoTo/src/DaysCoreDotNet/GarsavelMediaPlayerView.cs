@@ -113,12 +113,12 @@ namespace DaysCoreDotNet
             handled = false;
             // Casting through long sign-extends, so in a 32-bit process a wParam of -1 becomes
             // 0xFFFFFFFFFFFFFFFF.
-            LrdPlayerEventArgs stemp = new LrdPlayerEventArgs(GarsavelPlayerMessageEvent, msg, (ulong)(long)wParam, (ulong)(long)lParam);
+            LrdPlayerEventArgs args = new LrdPlayerEventArgs(GarsavelPlayerMessageEvent, msg, (ulong)(long)wParam, (ulong)(long)lParam);
             // Only TargetInvocationException from handlers is swallowed; any other exception
             // leaves WndProc.
             try
             {
-                RaiseEvent(stemp);
+                RaiseEvent(args);
             }
             catch (System.Reflection.TargetInvocationException)
             {

@@ -87,12 +87,12 @@ namespace Days.LrdPlugIn
                         if (type == null) { continue; }
                         dynamic classObj = Activator.CreateInstance(type);
                         //플러그인 클래스 리스트 가져옴 - dll마다.
-                        List<string> temp = new List<string>();
+                        List<string> typeNames = new List<string>();
                         // The entry object only reports the full type names of the plug-in classes
                         // in this dll. It is released right after.
-                        classObj.GetPlugInType( ref temp);
+                        classObj.GetPlugInType( ref typeNames);
                         classObj = null;
-                        foreach (var item in temp)
+                        foreach (var item in typeNames)
                         {
                             type = Ass.GetType(item);                            
                             dynamic Object = Activator.CreateInstance(type);

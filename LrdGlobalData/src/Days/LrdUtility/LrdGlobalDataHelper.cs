@@ -59,12 +59,12 @@ namespace Days.LrdUtility
 
             if (globalInstance.Contaions(keyParent))
             {
-                var item1 = globalInstance[keyParent] as List<Tuple<string, object>>;
+                var valueList = globalInstance[keyParent] as List<Tuple<string, object>>;
                 // A missing parent, a wrong stored type or an unknown key name all return null,
                 // the same as a stored null value.
-                if (item1 != null)
+                if (valueList != null)
                 {
-                    var item = item1.FirstOrDefault(p => p.Item1 == keyName);
+                    var item = valueList.FirstOrDefault(p => p.Item1 == keyName);
                     if (item != null)
                     {
                         return item.Item2;

@@ -851,8 +851,8 @@ public class LimitConcurrentQueue<T> : ConcurrentQueue<T>
 
             try
             {
-                UInt64 Tmp = 0;
-                NativeMethods.GetDiskFreeSpaceEx(path, out FreeSize, out TotalSize, out Tmp);
+                UInt64 totalFreeBytes = 0;
+                NativeMethods.GetDiskFreeSpaceEx(path, out FreeSize, out TotalSize, out totalFreeBytes);
             }
             catch
             {

@@ -856,22 +856,22 @@ namespace Days.LrdUtility
 		{
 			LrdDisplayRemainingTime displayRemainingTime = DaysCore.GetDisplayRemainingTime(remaining_time);
 
-			int secondsRemaining = displayRemainingTime.hour;
+			int hoursRemaining = displayRemainingTime.hour;
 			int minutesRemaining = displayRemainingTime.minite;
-			int hoursRemaining = displayRemainingTime.second;
+			int secondsRemaining = displayRemainingTime.second;
 
 			// All three parts at -1 means no estimate to show. Any single -1 omits that part, and
 			// a value of 1 takes the singular word.
-			if (secondsRemaining == -1 && minutesRemaining == -1 && hoursRemaining == -1)
+			if (hoursRemaining == -1 && minutesRemaining == -1 && secondsRemaining == -1)
 			{
 				//制作時間表示が不要の場合は時間表示削除
 				return "";
 			}
 			string timeText = aboutString;
-			if (secondsRemaining != -1)
+			if (hoursRemaining != -1)
 			{
-				timeText += " " + secondsRemaining.ToString();
-				if (secondsRemaining == 1)
+				timeText += " " + hoursRemaining.ToString();
+				if (hoursRemaining == 1)
 					timeText += " " + timeString.hour;
 				else
 					timeText += " " + timeString.hours;
@@ -884,10 +884,10 @@ namespace Days.LrdUtility
 				else
 					timeText += " " + timeString.minutes;
 			}
-			if (hoursRemaining != -1)
+			if (secondsRemaining != -1)
 			{
-				timeText += " " + hoursRemaining.ToString();
-				if (hoursRemaining == 1)
+				timeText += " " + secondsRemaining.ToString();
+				if (secondsRemaining == 1)
 					timeText += " " + timeString.second;
 				else
 					timeText += " " + timeString.seconds;

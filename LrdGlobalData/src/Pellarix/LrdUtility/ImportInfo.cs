@@ -39,24 +39,24 @@ namespace Days.LrdUtility
 			// TotalSizeInt changes, so the bulk ratio can be re-based on the new drive. Example:
 			// 0.25 of 400 GB is 100 GB, which becomes 0.5 on a 200 GB drive.
 			double BulkItemTemp = BulkItemSizeRate * TotalSizeInt;
-			ulong useAble;
-			ulong total;
-			LrdFileOperation.GetDiskUsed(out useAble, out total);
-			UsedSizeInt = useAble - total;
+			ulong totalBytes;
+			ulong freeBytes;
+			LrdFileOperation.GetDiskUsed(out totalBytes, out freeBytes);
+			UsedSizeInt = totalBytes - freeBytes;
 
 			// One buffer is reused for both strings, so each result is read out before the next
 			// call overwrites it.
 			System.Text.StringBuilder logicalDriveSizeString = new System.Text.StringBuilder(64);
-			LrdNative.StrFormatByteSizeEx(useAble, SFBS_FLAGS.TRUNCATE_UNDISPLAYED_DECIMAL_DIGITS, logicalDriveSizeString, (uint)logicalDriveSizeString.Capacity);
+			LrdNative.StrFormatByteSizeEx(totalBytes, SFBS_FLAGS.TRUNCATE_UNDISPLAYED_DECIMAL_DIGITS, logicalDriveSizeString, (uint)logicalDriveSizeString.Capacity);
 			TotalSize = logicalDriveSizeString.ToString();
 
-			LrdNative.StrFormatByteSizeEx(total, SFBS_FLAGS.TRUNCATE_UNDISPLAYED_DECIMAL_DIGITS, logicalDriveSizeString, (uint)logicalDriveSizeString.Capacity);
+			LrdNative.StrFormatByteSizeEx(freeBytes, SFBS_FLAGS.TRUNCATE_UNDISPLAYED_DECIMAL_DIGITS, logicalDriveSizeString, (uint)logicalDriveSizeString.Capacity);
 			UsedSize = logicalDriveSizeString.ToString();
 
 			// TotalSizeInt must be set before the ratios below divide by it. While it is 0 they
 			// come out as NaN or infinity, not an exception.
-			TotalSizeInt = useAble;
-			UsedSizeRate = (Double)(useAble - total) / (Double)useAble;
+			TotalSizeInt = totalBytes;
+			UsedSizeRate = (Double)(totalBytes - freeBytes) / (Double)totalBytes;
 			BulkItemSizeRate = BulkItemTemp / TotalSizeInt;
 			SelectedItemSizeRate = (double)SelectedItemSizeInt / (Double)TotalSizeInt;
 		}

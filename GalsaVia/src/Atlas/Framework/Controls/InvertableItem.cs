@@ -20,6 +20,6 @@ namespace Atlas.Framework.Controls
         /// </summary>
         public static readonly DependencyProperty IsInvertedProperty =
             ImageInverter.IsInvertedProperty.AddOwner(typeof(FrameworkElement),
-                new FrameworkPropertyMetadata((bool?)null, FrameworkPropertyMetadataOptions.Inherits));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits));
     }
 }

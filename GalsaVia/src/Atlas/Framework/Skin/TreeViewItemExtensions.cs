@@ -12,9 +12,9 @@ namespace Atlas.Framework.Skin
         /// </summary>
         public static int GetDepth(this TreeViewItem item)
         {
-            TreeViewItem temp = GetParent(item);
-            if (temp != null)
-                return temp.GetDepth() + 1;
+            TreeViewItem parent = GetParent(item);
+            if (parent != null)
+                return parent.GetDepth() + 1;
             return 0;
         }
 
