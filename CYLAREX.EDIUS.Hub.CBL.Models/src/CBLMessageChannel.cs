@@ -123,7 +123,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
     private IN1qlExpr _BuildQueryExpression(SubscribeRequest req)
     {
       IN1qlExpr queryExpr = null;
-      var filters = req.query as JsonElement?;
+      var filters = req.query;
       var opr = filters?.ToSearchOperation();
       if (opr != null)
       {

@@ -40,8 +40,7 @@ public static class EHCommonExtensions
     public static JsonSerializerOptions GetJsonSerializerOptions()
     {
         var default_options = new JsonSerializerOptions();
-        var fred_options = default_options.SetupForEdius();
-        return fred_options;
+        return default_options.SetupForEdius();
     }
 
     // Serialize/Deserialize with "CustomJsonSerializerOptions"

@@ -5,7 +5,7 @@ namespace CYLAREX.EDIUS.Hub
         // Related with x-originator-id
         bool IsRunningOnHubServer();
 
-        // FLX-2096, ignore x-originator-id when sending response to ASSET SVC
+        // Ignore x-originator-id when sending response to ASSET SVC
         bool IsRunningOnFrameLightX();
     }
 }

@@ -50,15 +50,15 @@ namespace CYLAREX.EDIUS.Hub
 		/// </summary>
 		public async Task WaitAsync(CancellationToken cancellation)
 		{
-			var rize = await ticks!.PopAsync(cancellation).ConfigureAwait(false);
+			var dueTick = await ticks!.PopAsync(cancellation).ConfigureAwait(false);
 			do {
-				long timeLeft = rize - TimerUtil.CurrentTick;
+				long timeLeft = dueTick - TimerUtil.CurrentTick;
 				if(timeLeft>0) {
 					int timerLeft = TimerUtil.TicksToMilliseconds(timeLeft);
 					await Task.Delay(timerLeft, cancellation).ConfigureAwait(false);
 				}
 				await enabledSignal!.WaitAsync(cancellation).ConfigureAwait(false);
-			} while (ticks!.Pop(0, cancellation, out rize));
+			} while (ticks!.Pop(0, cancellation, out dueTick));
 			return;
 		}
 

@@ -52,8 +52,8 @@ public static class CBLN1qlExtensions
 			{
 				// Explain runs only when the log level is enabled, so plans cost nothing
 				// otherwise.
-				var llll = q.Explain();
-				Logger?.Log(QueryLogLv, $"CBL.N1ql.Query #{seqno} {result.Count}hits ({t1}+{t2}+{t3}ms): {queryExp}\n\nExplain: {llll}");
+				var explain = q.Explain();
+				Logger?.Log(QueryLogLv, $"CBL.N1ql.Query #{seqno} {result.Count}hits ({t1}+{t2}+{t3}ms): {queryExp}\n\nExplain: {explain}");
 			}
 		});
 		return result;
@@ -80,8 +80,8 @@ public static class CBLN1qlExtensions
 			var t1 = stw1.ElapsedMilliseconds;
 			if (Logger?.IsEnabled(QueryLogLv) == true)
 			{
-				var llll = q.Explain();
-				Logger?.Log(QueryLogLv, $"CBL.N1ql.Query #{seqno} {result}count ({t2}+{t3}+{t1}ms): {queryExp}\n\nExplain: {llll}");
+				var explain = q.Explain();
+				Logger?.Log(QueryLogLv, $"CBL.N1ql.Query #{seqno} {result}count ({t2}+{t3}+{t1}ms): {queryExp}\n\nExplain: {explain}");
 			}
 		});
 		return result;
@@ -109,8 +109,8 @@ public static class CBLN1qlExtensions
 			var t1 = stw1.ElapsedMilliseconds;
 			if (Logger?.IsEnabled(QueryLogLv) == true)
 			{
-				var llll = q.Explain();
-				Logger?.Log(QueryLogLv, $"CBL.N1ql.Query(FTS) #{seqno} {result}count ({t2}+{t3}+{t1}ms): {queryExp}\n\nExplain: {llll}");
+				var explain = q.Explain();
+				Logger?.Log(QueryLogLv, $"CBL.N1ql.Query(FTS) #{seqno} {result}count ({t2}+{t3}+{t1}ms): {queryExp}\n\nExplain: {explain}");
 			}
 		});
 		return result;
@@ -169,8 +169,8 @@ public static class CBLN1qlExtensions
 			var t3 = stw1.ElapsedMilliseconds;
 			if (Logger?.IsEnabled(QueryLogLv) == true)
 			{
-				var llll = q.Explain();
-				Logger.Log(QueryLogLv, $"CBL.N1ql.Query(Group) #{seqno} {result.Count}hits ({t1}+{t2}+{t3}ms): {queryExp}\n\nExplain: {llll}");
+				var explain = q.Explain();
+				Logger.Log(QueryLogLv, $"CBL.N1ql.Query(Group) #{seqno} {result.Count}hits ({t1}+{t2}+{t3}ms): {queryExp}\n\nExplain: {explain}");
 			}
 		});
 		// Read after the batch because the lazy Select only advances cur when ToList runs inside

@@ -49,19 +49,19 @@ namespace CYLAREX.EDIUS.Hub.Logging
         /// Event ids must match the id passed to WriteEvent in the method body, or the manifest and
         /// payload disagree; null messages become empty strings.
         /// </summary>
-        [Event(3, Level = EventLevel.Informational, Task = (EventTask)Task.AssetStore, Channel = EventChannel.Analytic, Keywords = (EventKeywords)Keywords.Log)]
+        [Event(3, Level = EventLevel.Informational, Task = Task.AssetStore, Channel = EventChannel.Analytic, Keywords = Keywords.Log)]
         public void WriteInformational(string message) { WriteEvent(3, message ?? ""); }
 
-        [Event(11, Level = EventLevel.Critical, Task = (EventTask)Task.AssetStore, Channel = EventChannel.Analytic, Keywords = (EventKeywords)Keywords.Log)]
+        [Event(11, Level = EventLevel.Critical, Task = Task.AssetStore, Channel = EventChannel.Analytic, Keywords = Keywords.Log)]
         public void WriteCritical(string message) { WriteEvent(11, message ?? ""); }
 
-        [Event(12, Level = EventLevel.Error, Task = (EventTask)Task.AssetStore, Channel = EventChannel.Analytic, Keywords = (EventKeywords)Keywords.Log)]
+        [Event(12, Level = EventLevel.Error, Task = Task.AssetStore, Channel = EventChannel.Analytic, Keywords = Keywords.Log)]
         public void WriteError(string message) { WriteEvent(12, message ?? ""); }
 
-        [Event(13, Level = EventLevel.Warning, Task = (EventTask)Task.AssetStore, Channel = EventChannel.Analytic, Keywords = (EventKeywords)Keywords.Log)]
+        [Event(13, Level = EventLevel.Warning, Task = Task.AssetStore, Channel = EventChannel.Analytic, Keywords = Keywords.Log)]
         public void WriteWarning(string message) { WriteEvent(13, message ?? ""); }
 
-        [Event(14, Level = EventLevel.Verbose, Task = (EventTask)Task.AssetStore, Channel = EventChannel.Analytic, Keywords = (EventKeywords)Keywords.Log)]
+        [Event(14, Level = EventLevel.Verbose, Task = Task.AssetStore, Channel = EventChannel.Analytic, Keywords = Keywords.Log)]
         public void WriteVerbose(string message) { WriteEvent(14, message ?? ""); }
 
 

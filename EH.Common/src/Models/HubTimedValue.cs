@@ -19,7 +19,7 @@ public struct HubTimedValue<T>
     /// </summary>
     static DateTime _Floor(DateTime dt)
     {
-        return dt.AddTicks(-(dt.Ticks % 10000));
+        return dt.AddTicks(-(dt.Ticks % TimeSpan.TicksPerMillisecond));
     }
 
     /// <summary>

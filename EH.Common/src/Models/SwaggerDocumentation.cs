@@ -167,7 +167,7 @@ namespace CYLAREX.EDIUS.Hub.Models
                     {
                         if (openApiSchema is OpenApiSchemaReference oss)
                         {
-                            schema.Properties[t.Name] = (IOpenApiSchema)new OpenApiSchema()
+                            schema.Properties[t.Name] = new OpenApiSchema()
                             {
                                 Type = JsonSchemaType.Null,
                                 OneOf = [oss]

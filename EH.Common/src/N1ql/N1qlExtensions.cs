@@ -129,7 +129,7 @@ namespace CYLAREX.EDIUS.Hub.N1ql
         }
         public static IN1qlExpr? ToN1qlExpr(this IEnumerable<string>? values, string property, QueryOpe ope)
         {
-            return values.ToN1qlExpr((IN1qlExpr)ToN1qlPropExpr(property), ope);
+            return values.ToN1qlExpr(ToN1qlPropExpr(property), ope);
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace CYLAREX.EDIUS.Hub.N1ql
         }
         public static IN1qlExpr? ToN1qlExpr(this QueryOpeValue<string>? q, string property, bool nullOrMissing = false)
         {
-            return q.ToN1qlExpr((IN1qlExpr)ToN1qlPropExpr(property), nullOrMissing);
+            return q.ToN1qlExpr(ToN1qlPropExpr(property), nullOrMissing);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace CYLAREX.EDIUS.Hub.N1ql
         }
         public static IN1qlExpr? ToN1qlExpr<T>(this QueryOpeValue<T>? q, string property) where T : struct, Enum
         {
-            return q.ToN1qlExpr((IN1qlExpr)ToN1qlPropExpr(property));
+            return q.ToN1qlExpr(ToN1qlPropExpr(property));
         }
 
         public static IN1qlExpr EqualTo(this IN1qlExpr expr, string value)

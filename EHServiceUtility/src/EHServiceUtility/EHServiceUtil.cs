@@ -87,51 +87,51 @@ namespace EHServiceUtility
             // same port for either flag.
             if (service == serviceEnum.Render)
             {
-                return 1224;
+                return (ushort)serviceDefaultPortEnum.RenderService;
             }
 
             if (service == serviceEnum.Config)
             {
-                return 1227;
+                return (ushort)serviceDefaultPortEnum.ConfigStore;
             }
 
             if (service == serviceEnum.Asset)
             {
-                return 1225;
+                return (ushort)serviceDefaultPortEnum.AssetStore;
             }
 
             if (service == serviceEnum.Message)
             {
-                return 1226;
+                return (ushort)serviceDefaultPortEnum.MessageService;
             }
 
             if (service == serviceEnum.Identity)
             {
-                return 1231;
+                return (ushort)serviceDefaultPortEnum.IdentityService;
             }
 
             if (service == serviceEnum.Gateway && isHttps == true)
             {
-                return 1230;
+                return (ushort)serviceDefaultPortEnum.ApiGatewayExternal;
             }
 
             if (service == serviceEnum.Gateway && isHttps == false)
             {
-                return 1229;
+                return (ushort)serviceDefaultPortEnum.ApiGateway;
             }
 
             if (service == serviceEnum.AssetAdminEngine)
             {
-                return 1232;
+                return (ushort)serviceDefaultPortEnum.AssetAdminEngine;
             }
 
             if (service == serviceEnum.Queue)
             {
-                return 1233;
+                return (ushort)serviceDefaultPortEnum.QueueService;
             }
 
             // Any service not listed above, Eds included, falls back to 1228.
-            return 1228;
+            return (ushort)serviceDefaultPortEnum.ApplicationHost;
         }
 
         #endregion

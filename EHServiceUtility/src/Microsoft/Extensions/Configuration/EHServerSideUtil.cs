@@ -146,7 +146,7 @@ namespace Microsoft.Extensions.Configuration
                     obj = JsonConvert.DeserializeObject(sr.ReadToEnd());
                     if (obj["Kestrel"]["EndPoints"]["Https"] is JObject)
                     {
-                        if (((JToken)(obj["Kestrel"]["EndPoints"]["Https"] as JObject)).HasValues)
+                        if ((obj["Kestrel"]["EndPoints"]["Https"] as JObject).HasValues)
                         {
                             // The stored HTTPS port is kept only when both files define one, so a
                             // shipped file can add or drop an HTTPS endpoint.
@@ -165,7 +165,7 @@ namespace Microsoft.Extensions.Configuration
                     }
                     if (obj["Kestrel"]["EndPoints"]["Http"] is JObject)
                     {
-                        if (((JToken)(obj["Kestrel"]["EndPoints"]["Http"] as JObject)).HasValues && programHttpPort.HasValue && appHttpPort.HasValue)
+                        if ((obj["Kestrel"]["EndPoints"]["Http"] as JObject).HasValues && programHttpPort.HasValue && appHttpPort.HasValue)
                             obj = changePort(obj, programHttpPort.ToString(), obj["Kestrel"]["EndPoints"]["Http"]["Url"].Value as string, false);
                     }
                 }
