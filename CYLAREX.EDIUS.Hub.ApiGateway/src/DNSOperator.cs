@@ -138,9 +138,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             // The service type follows the role: CIS_HOST on a server, CIS_CLIENT otherwise, both
             // under ".local".
             var dns_name = instanceName + "." + CommonAttribute.GetStringValue(apigwHelper.IsRunningOnServer ? ServiceNameEnum.ApiGatewayServer : ServiceNameEnum.ApiGateway) + ".local";
-            var context = dnsUtil.RegisterService(dns_name, hostName, address, port);
-
-            return context;
+            return dnsUtil.RegisterService(dns_name, hostName, address, port);
         }
     }
 }

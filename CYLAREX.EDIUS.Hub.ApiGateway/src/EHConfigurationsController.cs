@@ -65,7 +65,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 var protocols = new[] { "Http", "Https" };
                 foreach (var item in routes.ToList())
                 {
-                    var obj = (JObject)(object)item;
+                    var obj = (JObject)item;
                     try
                     {
                         BaseURLPoints baseURLPoint = new BaseURLPoints();
@@ -161,7 +161,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                         var serviceJObj = new JObject();
                         serverList.ForEach(it =>
                         {
-                            var ip = (uint)it.ip;
+                            var ip = it.ip;
                             var port = it.port;
                             var hostEntry = ServiceDiscoveryHelper.GetHostName(EHServiceUtil.IpIntToString(ip));
                             if (hostEntry is not null)

@@ -20,8 +20,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             // Needs an active HttpContext; outside a request this dereferences null.
             var host = _httpContextAccessor.HttpContext.Request.Host.Value;
             request.Headers.Add("X-Forwarded-Host", host);
-            var response = await base.SendAsync(request, cancellationToken);
-            return response;
+            return await base.SendAsync(request, cancellationToken);
         }
     }
 }

@@ -129,7 +129,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         /// </summary>
         public static async void OverwriteMemoryConfig()
         {
-            var isRecieveSuccess = false;
+            var modify = false;
             var recieveUrl = $"http://localhost:{EHServiceUtil.GetServicePortSetting(serviceEnum.Gateway, false)}/edius-hub/apigw/v1/configuration";
             try
             {
@@ -153,25 +153,24 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                         if (downstreamHostAddressOriginal != modifiedAddress)
                         {
                             Console.WriteLine($"update address: " + modifiedAddress);
-                            // This flag means "something changed". It is not about the GET itself.
                             // The POST is skipped when nothing differs.
-                            isRecieveSuccess = true;
+                            modify = true;
                             route["downstreamHostAndPorts"][0]["host"] = modifiedAddress;
                         }
                         var downstreamHostPortOriginal = (route["downstreamHostAndPorts"][0]["port"] as JValue)?.Value;
                         if ((Int64)downstreamHostPortOriginal != servicePort && servicePort != 0)
                         {
                             Console.WriteLine($"update port: {servicePort}");
-                            isRecieveSuccess = true;
+                            modify = true;
                             route["downstreamHostAndPorts"][0]["port"] = servicePort;
                         }
                     }
                 }
-                if (!isRecieveSuccess)
+                if (!modify)
                     return;
                 string updatedJson = JsonConvert.SerializeObject(ocelotJson);
-                var response = new StringContent(updatedJson, Encoding.UTF8, "application/json");
-                var httpResponse2 = await client.PostAsync(recieveUrl, response);
+                var content = new StringContent(updatedJson, Encoding.UTF8, "application/json");
+                await client.PostAsync(recieveUrl, content);
             }
             catch
             {

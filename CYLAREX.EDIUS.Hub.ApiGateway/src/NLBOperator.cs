@@ -52,7 +52,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway {
 
             // Returns 0 when not running on a server, when NLB is disabled, or when the node was
             // not found. Otherwise it returns the node's status.
-            Code lastStatus = 0;
+            Code lastStatus = Code.Invalid;
 
             if (!apigwHelper.IsRunningOnServer || !ApiGatewayUtil.IsNLBEnabled(sttg)) {
                 return lastStatus;
@@ -115,7 +115,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway {
 
                             // A status of 0 leaves the flag false, so the next call queries the
                             // nodes again and does not start the watcher yet.
-                            isNodeStatusRetrieved = lastStatus != 0;
+                            isNodeStatusRetrieved = lastStatus != Code.Invalid;
                         } else {
                             logger.LogError($"NLB '{sttg.microsoftNLB.clusterIPAddress}': Node '{apigwHelper.MachineName}': Not found.");
                         }

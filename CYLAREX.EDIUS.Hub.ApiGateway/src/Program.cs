@@ -49,8 +49,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 {
                     webBuilder.ConfigureKestrel((context, options) =>
                     {
-                        // Passes 100000000 to SetKestrelOptions.
-                        options.SetKestrelOptions(context, 100000000);
+                        options.SetKestrelOptions(context, Constants.MaxRequestBodySize);
                     })
                     .ConfigureAppConfiguration((context, config) =>
                     {

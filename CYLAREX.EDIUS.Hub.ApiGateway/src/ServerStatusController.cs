@@ -83,8 +83,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 // The timeout is in milliseconds and defaults to 1, so omitting it makes the wait
                 // almost immediate. The result is not checked: on timeout the unchanged status is
                 // returned.
-                bool waitResult =
-                    await sem.WaitAsync(timeout ?? 1, cancellation).ConfigureAwait(false);
+                await sem.WaitAsync(timeout ?? 1, cancellation).ConfigureAwait(false);
             }
 
             // Uptime values are filled after hashing, so they never affect the digest and a

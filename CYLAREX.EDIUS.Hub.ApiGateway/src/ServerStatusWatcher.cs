@@ -72,17 +72,17 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                 }
 
                 stat.localServices.identityService.url = new UriBuilder(stat.localServices.identityService.url) {
-                    Port = (int)EHServiceUtil.GetServicePortSetting(serviceEnum.Identity, true),
+                    Port = EHServiceUtil.GetServicePortSetting(serviceEnum.Identity, true),
                 }.ToString();
                 stat.localServices.apiGateway.url = EHServiceUtil.GetBaseUrl(serviceEnum.Gateway, true);
                 stat.localServices.apiGateway.available = HubTimedValue<bool?>.Create(true);
 
-                stat.healthCheckInterval = 3000;
+                stat.healthCheckInterval = ApiGatewaySettings.DefaultHealthCheckInterval;
             });
 
             try {
                 while(!stoppingToken.IsCancellationRequested) {
-                    var interval = optApigwSttg.CurrentValue.healthCheckInterval ?? 3000;
+                    var interval = optApigwSttg.CurrentValue.healthCheckInterval ?? ApiGatewaySettings.DefaultHealthCheckInterval;
                     
                     var stopwatch = Stopwatch.StartNew();
                     

@@ -18,32 +18,32 @@ namespace CYLAREX.EDIUS.Hub.AssetAdminEngine
 		/// Each event ID must match the WriteEvent ID in its method; events 1 to 5 differ only in
 		/// level and share task, channel and keywords.
 		/// </summary>
-		[Event(1, Level = EventLevel.Critical, Task = (EventTask)8, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+		[Event(1, Level = EventLevel.Critical, Task = Task.AssetAdminEngine, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
 		public void WriteCritical(string message)
 		{
 			// A null message is replaced with an empty string before it reaches WriteEvent.
 			WriteEvent(1, message ?? "");
 		}
 
-		[Event(2, Level = EventLevel.Error, Task = (EventTask)8, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+		[Event(2, Level = EventLevel.Error, Task = Task.AssetAdminEngine, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
 		public void WriteError(string message)
 		{
 			WriteEvent(2, message ?? "");
 		}
 
-		[Event(3, Level = EventLevel.Warning, Task = (EventTask)8, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+		[Event(3, Level = EventLevel.Warning, Task = Task.AssetAdminEngine, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
 		public void WriteWarning(string message)
 		{
 			WriteEvent(3, message ?? "");
 		}
 
-		[Event(4, Level = EventLevel.Informational, Task = (EventTask)8, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+		[Event(4, Level = EventLevel.Informational, Task = Task.AssetAdminEngine, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
 		public void WriteInformational(string message)
 		{
 			WriteEvent(4, message ?? "");
 		}
 
-		[Event(5, Level = EventLevel.Verbose, Task = (EventTask)8, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+		[Event(5, Level = EventLevel.Verbose, Task = Task.AssetAdminEngine, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
 		public void WriteVerbose(string message)
 		{
 			WriteEvent(5, message ?? "");

@@ -16,7 +16,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
 		/// </summary>
 		public QueueCBLConverter()
 		{
-			((CBLConverter<Queue>)this).SetModel = (dict, m, _, ctx) => dict
+			SetModel = (dict, m, _, ctx) => dict
 				.SetEnum("docType", QueueDocType.Queue)
 				.SetOrRemove(nameof(m.name), m?.name)
 				.SetOrRemove(nameof(m.created), m?.created)
@@ -25,7 +25,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
 				.SetOrRemove(nameof(m.schemaVersion), m?.schemaVersion)
 				.SetOrRemoveList(nameof(m.schemas), m?.schemas, ctx);
 
-			((CBLConverter<Queue>)this).GetModel = (dict, ctx) => new Queue()
+			GetModel = (dict, ctx) => new Queue()
 			{
 				name = dict.GetString(nameof(Queue.name)),
 				created = dict.GetNullableDateTime(nameof(Queue.created)),

@@ -15,7 +15,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
 		/// </summary>
 		public QueueJobCBLConverter()
 		{
-			((CBLConverter<QueueJob>)this).SetModel = (dict, m, _, ctx) => dict
+			SetModel = (dict, m, _, ctx) => dict
 				.SetEnum("docType", QueueDocType.QueueJob)
 				.SetOrRemove(nameof(m.name), m?.name)
 				.SetOrRemove(nameof(m.created), m?.created)
@@ -28,7 +28,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
 				.SetOrRemoveList(nameof(m.logs), m?.logs, ctx)
 				.SetJsonElement(nameof(m.contents), m?.contents);
 
-			((CBLConverter<QueueJob>)this).GetModel = (dict, ctx) => new QueueJob()
+			GetModel = (dict, ctx) => new QueueJob()
 			{
 				name = dict.GetString(nameof(QueueJob.name)),
 				created = dict.GetNullableDateTime(nameof(QueueJob.created)),

@@ -84,10 +84,10 @@ namespace CYLAREX.EDIUS.Hub.QueueService
                         {
                             new Condition{ ope = Operator.Eq,
                                 name = nameof(QueueJob.state),
-                                value = ((QueueJobState)QueueJobState.Cancelling).ObjectToJsonElement() },
+                                value = QueueJobState.Cancelling.ObjectToJsonElement() },
                             new Condition { ope = Operator.Eq,
                                 name = nameof(QueueJob.state),
-                                value = ((QueueJobState)QueueJobState.InProgress).ObjectToJsonElement() },
+                                value = QueueJobState.InProgress.ObjectToJsonElement() },
                         },
                     },
                 },

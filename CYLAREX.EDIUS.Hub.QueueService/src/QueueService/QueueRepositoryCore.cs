@@ -71,7 +71,7 @@ public class QueueJobRepositoryCore (ILogger logger, CBLDatabase database, IDate
     public (CBLRepoOperationResult result, T model) CreateDocument<T>(ICBLBatchContext context, T model)
         where T : QueueDocument
     {
-        ((QueueDocument)model).created = ((QueueDocument)model).modified = _dateTimeService.UtcNow;
+        model.created = model.modified = _dateTimeService.UtcNow;
         var muDoc = model.ToCBLDocument<T>();
         var r = _SaveDocument(context, muDoc, default, model);
         return (r.result, model);

@@ -19,32 +19,32 @@ namespace CYLAREX.EDIUS.Hub.QueueService
         /// All five events share the same task, Admin channel and keyword and differ only by id and
         /// level, so event ids must stay 1 to 5 in this order.
         /// </summary>
-        [Event(1, Level = EventLevel.Critical, Task = (EventTask)9, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+        [Event(1, Level = EventLevel.Critical, Task = Task.QueueService, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
         public void WriteCritical(string message)
         {
             // A null message is written as an empty string.
             WriteEvent(1, message ?? "");
         }
 
-        [Event(2, Level = EventLevel.Error, Task = (EventTask)9, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+        [Event(2, Level = EventLevel.Error, Task = Task.QueueService, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
         public void WriteError(string message)
         {
             WriteEvent(2, message ?? "");
         }
 
-        [Event(3, Level = EventLevel.Warning, Task = (EventTask)9, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+        [Event(3, Level = EventLevel.Warning, Task = Task.QueueService, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
         public void WriteWarning(string message)
         {
             WriteEvent(3, message ?? "");
         }
 
-        [Event(4, Level = EventLevel.Informational, Task = (EventTask)9, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+        [Event(4, Level = EventLevel.Informational, Task = Task.QueueService, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
         public void WriteInformational(string message)
         {
             WriteEvent(4, message ?? "");
         }
 
-        [Event(5, Level = EventLevel.Verbose, Task = (EventTask)9, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+        [Event(5, Level = EventLevel.Verbose, Task = Task.QueueService, Channel = EventChannel.Admin, Keywords = Keywords.Log)]
         public void WriteVerbose(string message)
         {
             WriteEvent(5, message ?? "");

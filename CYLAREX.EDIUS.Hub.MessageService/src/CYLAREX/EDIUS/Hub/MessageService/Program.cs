@@ -44,8 +44,7 @@ public class Program
             })
             .ConfigureKestrel((context, options) =>
             {
-                // 100000000 bytes is about 95 MB, passed to the shared Kestrel setup.
-                options.SetKestrelOptions(context, 100000000);
+                options.SetKestrelOptions(context, Constants.MaxRequestBodySize);
             })
             .UseStartup<Startup>();
         })

@@ -503,11 +503,11 @@ public class CBLRenderServiceRepositoryCore {
         else {
             throw new NotSupportedException();
         }
-        var xx = view.QueryDocIds(exp, order, null, searchParams?.startAt, searchParams?.maxResults);
-        var result = xx.Select(x => GetDocument<T>(x, false));
+        var docIds = view.QueryDocIds(exp, order, null, searchParams?.startAt, searchParams?.maxResults);
+        var result = docIds.Select(x => GetDocument<T>(x, false));
 
-        var xc = view.CountRows(exp);
-        return (result.Select(x => ((IDbDocument)new CBLRepoDocument(x.Item1), x.Item2)), xc);
+        var total = view.CountRows(exp);
+        return (result.Select(x => ((IDbDocument)new CBLRepoDocument(x.Item1), x.Item2)), total);
     }
 
     /// <summary>

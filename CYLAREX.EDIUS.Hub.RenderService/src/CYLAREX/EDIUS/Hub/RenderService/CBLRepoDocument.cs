@@ -169,7 +169,7 @@ namespace CYLAREX.EDIUS.Hub.RenderService
         public Task<SyncContext> CreateSyncContextAsync(string targetHost, SyncContextParams param)
         {
             // Some filtering processes are necessary here. For example, system documents must not be synchronized.
-            var newParam = (SyncContextParams)((ICloneable)param).Clone();
+            var newParam = (SyncContextParams)param.Clone();
 
             newParam.Filter = (SyncFilterParams sfp) =>
             {

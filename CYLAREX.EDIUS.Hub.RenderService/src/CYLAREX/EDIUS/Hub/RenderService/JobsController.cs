@@ -55,14 +55,13 @@ namespace CYLAREX.EDIUS.Hub.RenderService
         public async Task<IActionResult> SearchJobs([FromBody] JobSearchRequest searchReq)
         {
             // The search body's optional paging is filled in here: a missing startAt becomes 0 and
-            // a missing maxResults becomes 50. The casts mean startAt and maxResults in the
-            // request need not be int already.
+            // a missing maxResults becomes 50.
             var searchParams = new Models.Search.ParameterSet()
             {
                 query = searchReq.query?.ToSearchOperation(),
                 orderBy = searchReq.orderBy?.ToSearchOrderBy(),
-                startAt = (int)(searchReq.startAt ?? 0),
-                maxResults = (int)(searchReq.maxResults ?? 50),
+                startAt = searchReq.startAt ?? 0,
+                maxResults = searchReq.maxResults ?? 50,
             };
 
             var results = await _jobService.PostSearchJobs(searchParams).ConfigureAwait(false);
