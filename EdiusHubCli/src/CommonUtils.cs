@@ -211,32 +211,32 @@ namespace EdiusHubCli
             catch (EdiusHubCli.AssetStore.ApiException<EdiusHubCli.AssetStore.ProblemDetails> ex)
             {
                 Console.WriteLine(JsonConvert.SerializeObject(ex.Result, Newtonsoft.Json.Formatting.Indented));
-                return 3;
+                return (int)ExitCode.ApiError;
             }
             catch (EdiusHubCli.RenderService.ApiException<EdiusHubCli.RenderService.ProblemDetails> ex)
             {
                 Console.WriteLine(JsonConvert.SerializeObject(ex.Result, Newtonsoft.Json.Formatting.Indented));
-                return 3;
+                return (int)ExitCode.ApiError;
             }
             catch (EdiusHubCli.ConfigStore.ApiException<EdiusHubCli.ConfigStore.ProblemDetails> ex)
             {
                 Console.WriteLine(JsonConvert.SerializeObject(ex.Result, Newtonsoft.Json.Formatting.Indented));
-                return 3;
+                return (int)ExitCode.ApiError;
             }
             catch (EdiusHubCli.IdentityService.ApiException<EdiusHubCli.IdentityService.ProblemDetails> ex)
             {
                 Console.WriteLine(JsonConvert.SerializeObject(ex.Result, Newtonsoft.Json.Formatting.Indented));
-                return 3;
+                return (int)ExitCode.ApiError;
             }
             catch (EdiusHubCli.QueueService.ApiException<EdiusHubCli.QueueService.ProblemDetails> ex)
             {
                 Console.WriteLine(JsonConvert.SerializeObject(ex.Result, Newtonsoft.Json.Formatting.Indented));
-                return 3;
+                return (int)ExitCode.ApiError;
             }
             catch (EdiusHubCli.APIGatewayService.ApiException<EdiusHubCli.APIGatewayService.EHubProblemDetails> ex)
             {
                 Console.WriteLine(JsonConvert.SerializeObject(ex.Result, Newtonsoft.Json.Formatting.Indented));
-                return 3;
+                return (int)ExitCode.ApiError;
             }
             catch (Exception ex)
             {

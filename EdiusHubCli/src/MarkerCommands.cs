@@ -157,9 +157,7 @@ namespace EdiusHubCli
                     command.ShowHelp();
                     return 1;
                 }
-                // The cast to object picks the client overload that accepts an untyped body for
-                // the array.
-                Console.WriteLine(JsonConvert.SerializeObject(await Program._assetClient.PatchMarkerAsync(markerId.Value, rev.Value(), (object)body), Formatting.Indented));
+                Console.WriteLine(JsonConvert.SerializeObject(await Program._assetClient.PatchMarkerAsync(markerId.Value, rev.Value(), body), Formatting.Indented));
                 return 0;
             }));
         }

@@ -43,7 +43,7 @@ namespace EdiusHubCli
             {
                 Console.WriteLine("Specify a command");
                 app.ShowHelp();
-                return 1;
+                return (int)ExitCode.ParseError;
             });
             app.Command("render-job", RenderJobCommands.Service, throwOnUnexpectedArg: true);
             app.Command("asset", AssetCommands.Service, throwOnUnexpectedArg: true);
@@ -76,12 +76,12 @@ namespace EdiusHubCli
             catch (CommandParsingException)
             {
                 app.ShowHelp();
-                return 1;
+                return (int)ExitCode.ParseError;
             }
             catch (Exception e)
             {
                 Console.WriteLine($"Exception: {e}");
-                return 2;
+                return (int)ExitCode.UnhandledException;
             }
             finally
             {

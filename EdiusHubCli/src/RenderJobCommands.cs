@@ -240,7 +240,7 @@ namespace EdiusHubCli
                     catch (ApiException<ProblemDetails> e)
                     {
                         Console.WriteLine(JsonConvert.SerializeObject(e.Result, Formatting.Indented));
-                        return 3;
+                        return (int)ExitCode.ApiError;
                     }
                 });
             });

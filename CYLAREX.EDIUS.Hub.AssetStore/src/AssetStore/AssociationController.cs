@@ -354,10 +354,7 @@ public class AssociationController : ControllerBase
 		[FromQuery, SwaggerParameter("Whether to retrieve name of MetadataProperty. (default: false)")] bool? retrieveMetadataName)
 	{
 		var options = new GetDocumentOptions(null, retrieveMetadataName);
-		// The association service is cast to IMetadataHolderService here. If the registered
-		// implementation lacks this interface, the cast throws an InvalidCastException at request
-		// time.
-		var got = await ((IMetadataHolderService)this.assocSvc).GetMetadataProperties(
+		var got = await this.assocSvc.GetMetadataProperties(
 			associationId, options).ConfigureAwait(false);
 		return Ok(got);
 	}
@@ -380,7 +377,7 @@ public class AssociationController : ControllerBase
 		var options = new GetDocumentOptions(null, retrieveMetadataName);
 		// The modified value is passed as its own argument, not inside update options, and no
 		// cancellation token reaches this call.
-		var patched = await ((IMetadataHolderService)this.assocSvc).PatchMetadataProperties(
+		var patched = await this.assocSvc.PatchMetadataProperties(
 			associationId, patchReq, modified, options).ConfigureAwait(false);
 		return Ok(patched);
 	}
@@ -404,9 +401,7 @@ public class AssociationController : ControllerBase
 		[FromBody] Attachment attachment, CancellationToken cancellation)
 	{
 		var options = new UpdateDocumentOptions(modified, cancellation: cancellation);
-		// This uses the same explicit-interface cast as the metadata actions, this time to
-		// IAttachmentHolderService.
-		var created = await ((IAttachmentHolderService)this.assocSvc).CreateAttachment(associationId, attachment, options).ConfigureAwait(false);
+		var created = await this.assocSvc.CreateAttachment(associationId, attachment, options).ConfigureAwait(false);
 
 		// The Location header is built with this controller's own helper, using the new attachment
 		// id, even though attachments are served by a different route.

@@ -248,10 +248,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             [FromQuery][SwaggerParameter("Whether to merge with source asset's properties. (default: false)")] bool? mergeWithParent,
             [FromQuery][SwaggerParameter("Whether to retrieve name of MetadataProperty. (default: false)")] bool? retrieveMetadataName)
         {
-            // The metadata operations are reached by casting the clip service to
-            // IMetadataHolderService, so whatever implements IClipService must also implement that
-            // interface or this throws InvalidCastException.
-            var result = await ((IMetadataHolderService)this.clipSvc).GetMetadataProperties(clipId, new GetDocumentOptions(mergeWithParent: mergeWithParent, getMetadataName: retrieveMetadataName)).ConfigureAwait(false);
+            var result = await this.clipSvc.GetMetadataProperties(clipId, new GetDocumentOptions(mergeWithParent: mergeWithParent, getMetadataName: retrieveMetadataName)).ConfigureAwait(false);
 
             return Ok(result);
         }
@@ -273,7 +270,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
         {
             // No cancellation token is given here, so a patch already under way continues even if
             // the client disconnects.
-            var result = await ((IMetadataHolderService)this.clipSvc).PatchMetadataProperties(clipId, patchReq, null,
+            var result = await this.clipSvc.PatchMetadataProperties(clipId, patchReq, null,
             getOpt: new GetDocumentOptions(mergeWithParent: mergeWithParent, getMetadataName: retrieveMetadataName)).ConfigureAwait(false);
 
             return Ok(result);
@@ -293,9 +290,8 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             [FromBody] Attachment attachment,
             System.Threading.CancellationToken cancellation)
         {
-            // This cast requires the clip service to also implement IAttachmentHolderService. Here
-            // modified is passed by position rather than by name.
-            var _attachment = await ((IAttachmentHolderService)this.clipSvc).CreateAttachment(clipId, attachment,
+            // Here modified is passed by position rather than by name.
+            var _attachment = await this.clipSvc.CreateAttachment(clipId, attachment,
             new UpdateDocumentOptions(modified, cancellation: cancellation)).ConfigureAwait(false);
 
             // The Location is built from the attachment id, not the clip id.

@@ -32,7 +32,7 @@ public class MetadataLoader: IMetadataLoader
             {
                 // ToDictionary throws on a duplicate key, so two schemas with the same key fail
                 // the whole load.
-                var useBuiltIn = schemas.ToDictionary(x => x.key);
+                _ = schemas.ToDictionary(x => x.key);
 
                 return schemas;
             }

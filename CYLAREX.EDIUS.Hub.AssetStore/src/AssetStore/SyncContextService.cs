@@ -53,7 +53,7 @@ public class SyncContextService : ISyncContextService {
 
     /// <summary>同期コンテキスト情報を生成し、データベースに追加する</summary>
     public Task<SyncContext> CreateSyncContext(SyncRequest syncReq) {
-        var intp = new SyncContextParams(syncReq) { Filter = null,
+        var options = new SyncContextParams(syncReq) { Filter = null,
             ResolveConflict = (local, remote) => {
                 var locAsset = local as Asset;
                 var remAsset = remote as Asset;
@@ -136,7 +136,7 @@ public class SyncContextService : ISyncContextService {
                 changeBuffer.Push(chgs);
             },
         };
-        return assetRepo.CreateSyncContextAsync(syncReq.targetHost, intp);
+        return assetRepo.CreateSyncContextAsync(syncReq.targetHost, options);
     }
 
     /// <summary>同期コンテキスト情報を削除する</summary>

@@ -753,27 +753,27 @@ namespace CYLAREX.EDIUS.Hub.CBL
         #region Sync
 
         public Task<SyncContext> GetSyncContextAsync(string targetHost)
-            => Task.Run(() => ((ISyncService)syncSvc).GetSyncContext(targetHost));
+            => Task.Run(() => syncSvc.GetSyncContext(targetHost));
 
         public Task<List<SyncContext>> EnumSyncContextsAsync()
-            => Task.Run(() => ((ISyncService)syncSvc).EnumSyncContexts());
+            => Task.Run(() => syncSvc.EnumSyncContexts());
 
         public Task<SyncContext> CreateSyncContextAsync(string targetHost, SyncContextParams param)
         {
             // System documents other than the metadata schemas are never replicated.
             var copy_param = (SyncContextParams)param.Clone();
             copy_param.Filter = sfp => AssetRepositoryDefs.SyncFilter(sfp.DocId) && (param.Filter?.Invoke(sfp) ?? true);
-            return ((ISyncService)syncSvc).CreateSyncContextAsync(targetHost, copy_param);
+            return syncSvc.CreateSyncContextAsync(targetHost, copy_param);
         }
 
         public Task DeleteSyncContextAsync(string targetHost)
-            => Task.Run(() => ((ISyncService)syncSvc).DeleteSyncContext(targetHost));
+            => Task.Run(() => syncSvc.DeleteSyncContext(targetHost));
 
         public Task<SyncTarget> GetSyncTargetAsync(string targetHost)
-            => Task.Run(() => ((ISyncService)syncSvc).GetSyncTarget(targetHost));
+            => Task.Run(() => syncSvc.GetSyncTarget(targetHost));
 
         public Task<List<SyncTarget>> EnumSyncTargetsAsync()
-            => Task.Run(() => ((ISyncService)syncSvc).EnumSyncTargets());
+            => Task.Run(() => syncSvc.EnumSyncTargets());
 
         #endregion
     }

@@ -35,31 +35,31 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
     {
         public static readonly ConfigStoreEventSource Instance = new ConfigStoreEventSource();
 
-        [Event(1, Level = EventLevel.Critical, Task = (EventTask)3, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+        [Event(1, Level = EventLevel.Critical, Task = EdiusHubEventSource.Task.ConfigStore, Channel = EventChannel.Admin, Keywords = EdiusHubEventSource.Keywords.Log)]
         public void WriteCritical(string message)
         {
             WriteEvent(1, message ?? "");
         }
 
-        [Event(2, Level = EventLevel.Error, Task = (EventTask)3, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+        [Event(2, Level = EventLevel.Error, Task = EdiusHubEventSource.Task.ConfigStore, Channel = EventChannel.Admin, Keywords = EdiusHubEventSource.Keywords.Log)]
         public void WriteError(string message)
         {
             WriteEvent(2, message ?? "");
         }
 
-        [Event(3, Level = EventLevel.Warning, Task = (EventTask)3, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+        [Event(3, Level = EventLevel.Warning, Task = EdiusHubEventSource.Task.ConfigStore, Channel = EventChannel.Admin, Keywords = EdiusHubEventSource.Keywords.Log)]
         public void WriteWarning(string message)
         {
             WriteEvent(3, message ?? "");
         }
 
-        [Event(4, Level = EventLevel.Informational, Task = (EventTask)3, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+        [Event(4, Level = EventLevel.Informational, Task = EdiusHubEventSource.Task.ConfigStore, Channel = EventChannel.Admin, Keywords = EdiusHubEventSource.Keywords.Log)]
         public void WriteInformational(string message)
         {
             WriteEvent(4, message ?? "");
         }
 
-        [Event(5, Level = EventLevel.Verbose, Task = (EventTask)3, Channel = EventChannel.Admin, Keywords = (EventKeywords)0x4000000000000000)]
+        [Event(5, Level = EventLevel.Verbose, Task = EdiusHubEventSource.Task.ConfigStore, Channel = EventChannel.Admin, Keywords = EdiusHubEventSource.Keywords.Log)]
         public new void WriteVerbose(string message)
         {
             WriteEvent(5, message ?? "");

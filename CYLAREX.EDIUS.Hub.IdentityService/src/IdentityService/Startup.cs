@@ -94,11 +94,11 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             var settings = new IdentityServiceSettings();
             Configuration.GetSection("IdentityService").Bind(settings);
             // With no setting, tokens are kept in memory and are lost on restart.
-            bool useInMemoryDatabase = settings.UseInMemoryDatabase ?? true;
+            bool useInMemoryDatabase = settings.UseInMemoryDatabase ?? IdentityServiceConstants.UseInMemoryDatabaseDefault;
             // Defaults are 4 hours (14400 seconds) for access tokens and 14 days (1209600 seconds)
             // for refresh tokens.
-            int accessTokenLifetimeSeconds = settings.AccessTokenLifetimeSeconds ?? 4 * 60 * 60;
-            int refreshTokenLifetimeSeconds = settings.RefreshTokenLifetimeSeconds ?? 14 * 24 * 60 * 60;
+            int accessTokenLifetimeSeconds = settings.AccessTokenLifetimeSeconds ?? IdentityServiceConstants.AccessTokenLifetimeSecondsDefault;
+            int refreshTokenLifetimeSeconds = settings.RefreshTokenLifetimeSeconds ?? IdentityServiceConstants.RefreshTokenLifetimeSecondsDefault;
             services.AddControllers().AddJsonOptions(options => options.JsonSerializerOptions.SetupForEdius());
 
             services.Configure<SyncSettings>(Configuration.GetSection("Sync"));

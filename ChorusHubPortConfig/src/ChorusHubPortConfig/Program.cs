@@ -23,8 +23,8 @@ namespace ChorusHubPortConfig
         {
             public string serviceName { get; }
             public string folderName { get; }
-            public (bool isHttps, int height)[] endPoints { get; }
-            public ServiceDesc(string serviceName, string folderName, (bool isHttps, int height)[] endPoints)
+            public (bool isHttps, int offset)[] endPoints { get; }
+            public ServiceDesc(string serviceName, string folderName, (bool isHttps, int offset)[] endPoints)
             {
                 this.serviceName = serviceName;
                 this.folderName = folderName;
@@ -92,7 +92,7 @@ namespace ChorusHubPortConfig
             app.OnExecute(() =>
             {
                 app.ShowHelp();
-                return 1;
+                return (int)ExitCode.ParseError;
             });
 
             try
@@ -102,12 +102,12 @@ namespace ChorusHubPortConfig
             catch (CommandParsingException)
             {
                 app.ShowHelp();
-                return 1;
+                return (int)ExitCode.ParseError;
             }
             catch (Exception err)
             {
                 Console.Error.WriteLine($"Exception: {err}");
-                return 2;
+                return (int)ExitCode.UnhandledException;
             }
         }
 
@@ -118,7 +118,7 @@ namespace ChorusHubPortConfig
             command.OnExecute(() =>
             {
                 ShowReservedPorts();
-                return 0;
+                return (int)ExitCode.Success;
             });
         }
         public static void ReserveCommand(CommandLineApplication command)
@@ -156,11 +156,11 @@ namespace ChorusHubPortConfig
                 // The block size comes from the last endpoint's offset, so the list must stay
                 // ordered with the highest offset last; here offsets 0..9 give numPorts = 10, e.g.
                 // ports 1224..1233 with the default start.
-                var numPorts = services.Last().endPoints.Last().height + 1;
+                var numPorts = services.Last().endPoints.Last().offset + 1;
 
                 ReservePorts(startPort, numPorts, services, force.HasValue(), autoRetry.HasValue());
 
-                return 0;
+                return (int)ExitCode.Success;
             });
         }
         public static void DeleteCommand(CommandLineApplication command)
@@ -172,7 +172,7 @@ namespace ChorusHubPortConfig
             command.OnExecute(() =>
             {
                 DeleteReservedPorts(force.HasValue());
-                return 0;
+                return (int)ExitCode.Success;
             });
         }
 
@@ -455,7 +455,7 @@ namespace ChorusHubPortConfig
                     var schema = endPoint.isHttps ? "Https" : "Http";
                     // Each endpoint's port is startPort plus its offset, e.g. start 1224 and
                     // offset 6 gives 1230 for the Api Gateway Https endpoint.
-                    var newPort = startPort + endPoint.height;
+                    var newPort = startPort + endPoint.offset;
                     Console.WriteLine($"Changing {schema} port to {newPort}.");
                     // A missing Kestrel, EndPoints, scheme or Url node is reported and skipped;
                     // the file is still rewritten with the other endpoints changed.

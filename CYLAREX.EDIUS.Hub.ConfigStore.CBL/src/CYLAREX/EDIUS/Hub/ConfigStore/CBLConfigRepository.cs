@@ -108,12 +108,12 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
 
         public Task<SyncContext> GetSyncContextAsync(string targetHost)
         {
-            return Task.Run(() => ((ISyncService)impl.syncSvc).GetSyncContext(targetHost));
+            return Task.Run(() => impl.syncSvc.GetSyncContext(targetHost));
         }
 
         public Task<List<SyncContext>> EnumSyncContextsAsync()
         {
-            return Task.Run(() => ((ISyncService)impl.syncSvc).EnumSyncContexts());
+            return Task.Run(() => impl.syncSvc.EnumSyncContexts());
         }
 
         public Task<SyncContext> CreateSyncContextAsync(string targetHost, SyncContextParams param)
@@ -135,22 +135,22 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                 return param.Filter?.Invoke(sfp) ?? true;
             };
 
-            return ((ISyncService)impl.syncSvc).CreateSyncContextAsync(targetHost, copy_param);
+            return impl.syncSvc.CreateSyncContextAsync(targetHost, copy_param);
         }
 
         public Task DeleteSyncContextAsync(string targetHost)
         {
-            return Task.Run(() => ((ISyncService)impl.syncSvc).DeleteSyncContext(targetHost));
+            return Task.Run(() => impl.syncSvc.DeleteSyncContext(targetHost));
         }
 
         public Task<SyncTarget> GetSyncTargetAsync(string targetHost)
         {
-            return Task.Run(() => ((ISyncService)impl.syncSvc).GetSyncTarget(targetHost));
+            return Task.Run(() => impl.syncSvc.GetSyncTarget(targetHost));
         }
 
         public Task<List<SyncTarget>> EnumSyncTargetsAsync()
         {
-            return Task.Run(() => ((ISyncService)impl.syncSvc).EnumSyncTargets());
+            return Task.Run(() => impl.syncSvc.EnumSyncTargets());
         }
     }
 }
