@@ -25,9 +25,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 		Task<List<Asset>>       QueryAssets( QueryAssetsExpressionSet exp, int? start, int? count, GetDocumentOptions getOpt );
 		Task<CountResult>       CountAssets(QueryAssetsExpressionSet exp, CancellationToken cancellation = default);
 
-//IIXIS22356 -->
 		Task<List<SearchDataSchema>>	GetAssetSearchSchemas();
-//IIXIS22356 <--
 		Task<AssetSearchResult>			SearchAssets( ParameterSet searchParams, GetDocumentOptions getOpt );
 		Task<AssetSearchGroupResult>	AssetSearchGroupBy(ParameterSet searchParams, CancellationToken cancellation = default);
 		Task<SearchGroupResult>	        SearchUriConflicts( ParameterSet searchParams );

@@ -33,9 +33,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 
 		Task<ClipBulkResponse>	        BulkOperation( ClipBulkRequest bulkReq, GetDocumentOptions getOpt, UpdateDocumentOptions updOpt );
 
-//IIXIS22356 -->
 		Task<List<SearchDataSchema>>	GetClipSearchSchemas();
-//IIXIS22356 <--
 		Task<ClipSearchResult>			    SearchClips( ParameterSet searchParams, GetDocumentOptions getOpt );
 		Task<ClipSearchGroupResult>		    ClipSearchGroupBy(ParameterSet searchParams, CancellationToken cancellation = default);
 

@@ -138,9 +138,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
 		Task<List<SearchDataSchema>>        GetAssetSearchSchemasAsync();
 		Task<AssetSearchResult>  SearchAssetsAsync(ParameterSet searchParams, CancellationToken cancellation = default);
 		Task<AssetSearchGroupResult>  SearchAssetsGroupByAsync(ParameterSet searchParams, CancellationToken cancellation = default);
-//IIXIS22356 -->
 		Task<List<SearchDataSchema>>        GetClipSearchSchemasAsync();
-//IIXIS22356 <--
 		Task<ClipSearchResult> SearchClipsAsync(ParameterSet searchParams, bool? mergeWithParent = default, CancellationToken cancellation = default);
 		Task<ClipSearchGroupResult> SearchClipsGroupByAsync(ParameterSet searchParams, CancellationToken cancellation = default);
 
