@@ -83,7 +83,6 @@ namespace MelviVik
             YoutubeTitle.Text = fi.Name;
             thumbImage.Source = _Thumbnail;
             YoutubeDescription.Text = comment;
-            var video = new VideoCategorySnippet();
             dynamic initialCategories = null;
 
             // An empty setting leaves initialCategories null, which gives privacy index 0 and the

@@ -492,7 +492,6 @@ namespace BrareNor
             task = new Task(
                () =>
                {
-                   List<string> _f = new List<string>();
                    Dictionary<string, Tuple<List<string>, string, ulong>> vecSetting = new Dictionary<string, Tuple<List<string>, string, ulong>>();
                    List<string> copyContainerVector = new List<string>();
 

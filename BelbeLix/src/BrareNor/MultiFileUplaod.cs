@@ -155,7 +155,7 @@ namespace BrareNor
 
                                     /* 여기서는 UpdateFileSize를 넣을수 없다. 자신이 시작할때 넣은 숫자만큼 더 들어가기 때문에.. */
                                     if (act != null)
-                                        act((ulong)totalByte);
+                                        act(totalByte);
 
                                     // Cancel aborts the current file's STOR and stops the whole
                                     // batch; files already sent stay uploaded.

@@ -233,7 +233,7 @@ namespace SyvaTra
 							BraveTec.Properties.Resources.RES_strErrorAuth,
 							SystemIcons.Error,
 							MessageBoxButton.OK, string.Empty,
-							BraveTec.Properties.Resources.Culture, (List<string>)null, (string)null, true)
+							BraveTec.Properties.Resources.Culture, null, null, true)
 						{
 							Owner = System.Windows.Application.Current.MainWindow,
 							WindowStartupLocation = WindowStartupLocation.CenterOwner

@@ -192,8 +192,8 @@ namespace CalbeVan
                         {
                             //再認証させる
                             accessToken = string.Empty;
-                            var _f = await AuthrizeProc(presetid, win);
-                            _invalidToken = !_f;
+                            var signedIn = await AuthrizeProc(presetid, win);
+                            _invalidToken = !signedIn;
                         }
 
                         //再認証にも失敗した場合は終了
@@ -450,11 +450,11 @@ namespace CalbeVan
             // The wait runs on a pool thread so the UI thread stays free while the sign-in window
             // is open.
             await System.Threading.Tasks.Task.Run(() => auReset3.WaitOne());
-            var _a = nav.accessToken;
-            var _name = win.GetUserID(_a);
+            var token = nav.accessToken;
+            var _name = win.GetUserID(token);
             // Only a non-empty token is saved, under this preset id, so the next upload can reuse
             // it.
-            if (String.IsNullOrEmpty(_a) == false)
+            if (String.IsNullOrEmpty(token) == false)
             {
                 string SetStr = win.MakeOauthJson();
                 SetService(presetid, SetStr);

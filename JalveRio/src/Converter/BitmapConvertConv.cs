@@ -21,7 +21,7 @@ namespace Days.Converter
 				// Rounded up to whole bytes, e.g. 24 bits gives 3, 32 gives 4.
 				int bytesperpixel = (bitmapImage.Format.BitsPerPixel + 7) / 8;
 				byte[] pixels = new byte[bytesperpixel * bitmapImage.PixelWidth * bitmapImage.PixelHeight];
-				bitmapImage.CopyPixels(pixels, (int)bytesperpixel * bitmapImage.PixelWidth, 0);
+				bitmapImage.CopyPixels(pixels, bytesperpixel * bitmapImage.PixelWidth, 0);
 				System.Windows.Media.PixelFormat format = bitmapImage.Format;
 				// Walks one pixel at a time, darkening up to its first three bytes and clamping at 0, e.g. 200
 				// minus 180 gives 20; any fourth byte is untouched.
@@ -72,7 +72,7 @@ namespace Days.Converter
 				{
 					return BitmapImage.Create(
 				   bitmapImage.PixelWidth, bitmapImage.PixelHeight, 96, 96,
-				   format, null, pixels, (int)bytesperpixel * bitmapImage.PixelWidth);
+				   format, null, pixels, bytesperpixel * bitmapImage.PixelWidth);
 				}
 			}
 

@@ -44,7 +44,7 @@ namespace Days.JalveRio
             // The drag position is taken relative to this control and converted to screen
             // coordinates before being passed to the callback.
             var p = this.PointToScreen(o.GetPosition(this));
-            ((Action<object>)e.Callback)(p);
+            e.Callback(p);
 
             
         }

@@ -284,7 +284,7 @@ namespace Days.JalveRio
         {
             // Checks this level first, then descends, so a shallower entry wins when several share
             // a header. Example: a top-level "A" is returned before a nested "A".
-            var ret = items.OfType<MenuItem>().FirstOrDefault(p => (p as HeaderedItemsControl).Header as string == st);
+            var ret = items.OfType<MenuItem>().FirstOrDefault(p => p.Header as string == st);
             if (ret != null) return ret;
 
             var collections = items.OfType<MenuItem>().Where(p => p.Items != null).Select(p => p.Items);

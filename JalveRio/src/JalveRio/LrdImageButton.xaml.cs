@@ -103,7 +103,7 @@ namespace Days.JalveRio
 		public Object Image
 		{
 			set { SetValue(ImageProperty, value); }
-			get { return (Object)GetValue(ImageProperty); }
+			get { return GetValue(ImageProperty); }
 		}
 
 		public static readonly DependencyProperty ButtonBorderThicknessProperty = DependencyProperty.Register(

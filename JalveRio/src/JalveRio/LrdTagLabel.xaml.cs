@@ -479,7 +479,7 @@ namespace Days.JalveRio
 
         public object uiElement
         {
-            get { return (object)GetValue(uiElementProperty); }
+            get { return GetValue(uiElementProperty); }
             set { SetValue(uiElementProperty, value); }
         }
 

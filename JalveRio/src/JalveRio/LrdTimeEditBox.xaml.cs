@@ -306,7 +306,6 @@ namespace Days.JalveRio
 		/// </summary>
 		private void MoveRigthCaret(TextBox tb, bool bTab)
 		{
-			int caret = tb.CaretIndex;
 			if (tb.Name == "HourText")
 			{
 				if ((tb.CaretIndex == 1 || tb.CaretIndex == 2) | bTab)
@@ -373,7 +372,6 @@ namespace Days.JalveRio
 			// Hour it stops at the first digit.
 			if (e.Key == Key.Left)
 			{
-				int caret = txt.CaretIndex;
 				if (txt.Name == "SecText")
 				{
 					if (txt.CaretIndex == 0)
