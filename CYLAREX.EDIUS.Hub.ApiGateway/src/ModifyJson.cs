@@ -32,8 +32,8 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             { "edius-hub/queue", EHServiceUtility.serviceEnum.Queue}
         };
         /// <summary>
-        /// The lock covers only the synchronous start of these async void methods. Work after their
-        /// first await runs outside the lock and outside this try.
+        /// The file rewrite is waited for inside the lock and this try. The memory rewrite is async
+        /// void: the lock covers only its synchronous start, and it catches its own errors.
         /// </summary>
         public static void Modify(bool alreadyReading)
         {
@@ -44,7 +44,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
                     if (alreadyReading)
                         OverwriteMemoryConfig();
                     else
-                        OverwriteFileConfig();
+                        OverwriteFileConfig().GetAwaiter().GetResult();
                 }
                 catch
                 {
@@ -56,7 +56,7 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
         /// Used when the gateway is not yet running. Rewrites ocelot.json next to the executable
         /// and does nothing if that file is absent.
         /// </summary>
-        private static async void OverwriteFileConfig()
+        private static async Task OverwriteFileConfig()
         {
             var processModule = Process.GetCurrentProcess().MainModule;
             var path = Path.GetDirectoryName(processModule.FileName);

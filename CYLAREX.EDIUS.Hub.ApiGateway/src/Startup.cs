@@ -106,9 +106,13 @@ namespace CYLAREX.EDIUS.Hub.ApiGateway
             services.Configure<ApiGatewaySettings>(Configuration.GetSection("ApiGateway")).ConfigureServerSettings(Configuration);
             ApiGatewayUtil.AddApiGatewayServices(services);
         }
+        /// <summary>
+        /// The Identity Service names "ehub_service" as the resource of its API scopes (ehub_api,
+        /// ehub_service), so a token requested for the hub's API carries it as its audience.
+        /// </summary>
         public bool AudienceValidatorDelegate(IEnumerable<string> audiences, SecurityToken securityToken, TokenValidationParameters validationParameters)
         {
-            return true;
+            return audiences.Contains("ehub_service");
         }
         public void Configure(IApplicationBuilder app, IWebHostEnvironment env, IHostApplicationLifetime appLifetime, ILogger<Startup> logger)
         {

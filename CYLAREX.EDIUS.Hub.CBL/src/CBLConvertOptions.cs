@@ -38,8 +38,12 @@ namespace CYLAREX.EDIUS.Hub.CBL
 
         public static CBLConvertOptions Default { get; } = new CBLConvertOptions();
 
+        /// <summary>
+        /// Holds UtcDateTimeConverter from the start, so every option set built from the defaults
+        /// reads and writes DateTime through it.
+        /// </summary>
         public static Dictionary<Type, JsonConverter> DefaultJsonConverters { get; }
-            = new Dictionary<Type, JsonConverter>();
+            = new Dictionary<Type, JsonConverter> { [typeof(DateTime)] = new UtcDateTimeConverter() };
 
         /// <summary>
         /// Built on first use, so converters registered in DefaultJsonConverters after that first

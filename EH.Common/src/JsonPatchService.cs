@@ -1,6 +1,7 @@
 using System;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 using Json.Patch;
 using Json.Pointer;
 using Microsoft.Extensions.Logging;
@@ -40,10 +41,14 @@ namespace CYLAREX.EDIUS.Hub
 
     public static class JsonPatchExtensions
     {
+        // The shared options leave null members out; the patch target keeps them, so that a patch
+        // can replace, remove or test a member whose value is null.
+        private static readonly JsonSerializerOptions targetOptions = new JsonSerializerOptions(EHCommonExtensions.CustomJsonSerializerOptions) { DefaultIgnoreCondition = JsonIgnoreCondition.Never };
+
         public static T ApplyJsonPatch<T>(this IJsonPatchService svc, T target, JsonElement patch)
         {
             // A round trip through JSON, so only the serialized members of T survive the patch.
-            var json_str = target.SerializeToJsonString();
+            var json_str = JsonSerializer.Serialize<object>(target, targetOptions);
             var json2 = svc.ApplyJsonPatch(json_str, patch);
             return json2.DeserializeJsonString<T>();
         }

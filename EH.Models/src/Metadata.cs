@@ -454,8 +454,8 @@ namespace CYLAREX.EDIUS.Hub
 
 		bool _CompareValue(MetadataProperty lhs, MetadataProperty rhs)
 		{
-			// Both values must be present, since .Value on a missing value throws.
-			return lhs.value.Value.JsonCompare(rhs.value.Value);
+			// A missing value equals only another missing value.
+			return lhs.value.JsonCompare(rhs.value);
 		}
 
 		public void ValidateMetadata(Metadata metadata, Metadata current, bool baseLayer)

@@ -3,6 +3,9 @@ using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json.Nodes;
 using CYLAREX.EDIUS.Hub.ApiGateway;
+using Microsoft.AspNetCore.Authentication.JwtBearer;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using Xunit;
 
 namespace ApiGateway.Tests;
@@ -95,6 +98,15 @@ public class GatewayTests : IClassFixture<GatewayFixture>
 
         var put = await Client.PutAsync(Base + "EHConfigurations/Message", Json("{\"port\":1300}"));
         Assert.Equal(HttpStatusCode.Unauthorized, put.StatusCode);
+    }
+
+    [Fact]
+    public void BearerToken_ForAnotherAudience_IsRefused()
+    {
+        var tvp = gw.Services.GetRequiredService<IOptionsMonitor<JwtBearerOptions>>().Get("Bearer").TokenValidationParameters;
+        // the hub's API scopes name "ehub_service" as their resource; an identity token names its client
+        Assert.True(tvp.AudienceValidator(["ehub_service"], null, tvp));
+        Assert.False(tvp.AudienceValidator(["ehub_cli"], null, tvp));
     }
 
     [Fact]

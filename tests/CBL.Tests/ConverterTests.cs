@@ -115,4 +115,16 @@ public class ConverterTests
         var relation = JsonSerializer.Deserialize<Relation>("{\"note\":{\"by\":\"editor\"},\"uri\":\"urn:asset:1\"}", options)!;
         Assert.Equal("urn:asset:1", relation.uri);
     }
+
+    [Fact]
+    public void Default_options_read_dates_as_utc_before_any_converter_lookup()
+    {
+        // A fresh load of the library: no converter lookup has run in it yet.
+        var cbl = new System.Runtime.Loader.AssemblyLoadContext(null, true).LoadFromAssemblyPath(typeof(CBLConvertOptions).Assembly.Location);
+        var options = cbl.GetType(typeof(CBLConvertOptions).FullName!)!;
+        var date = (DateTime)options.GetMethod(nameof(CBLConvertOptions.DeserializeJsonString))!.MakeGenericMethod(typeof(DateTime))
+            .Invoke(options.GetProperty(nameof(CBLConvertOptions.Default))!.GetValue(null), ["\"2024-05-01T19:00:00+09:00\""])!;
+        Assert.Equal(DateTimeKind.Utc, date.Kind);
+        Assert.Equal(new DateTime(2024, 5, 1, 10, 0, 0, DateTimeKind.Utc), date);
+    }
 }

@@ -3,7 +3,9 @@ using Couchbase.Lite;
 using Couchbase.Lite.Query;
 using CYLAREX.EDIUS.Hub;
 using CYLAREX.EDIUS.Hub.CBL;
+using CYLAREX.EDIUS.Hub.CBL.N1ql;
 using CYLAREX.EDIUS.Hub.CBL.Query;
+using CYLAREX.EDIUS.Hub.N1ql;
 using CYLAREX.EDIUS.Hub.Models.Search;
 
 namespace CBL.Tests;
@@ -83,5 +85,16 @@ public class QueryTests
         qp = Search(db, """{"and":[{"not":{"contains":{"name":"news"}}},{"eq":{"state":"Running"}}]}""", count: 10);
         Assert.Equal(["job-3"], Ids(qp));
         Assert.Equal(1, qp.CountRows());
+    }
+
+    [Fact]
+    public void N1ql_query_without_a_count_returns_every_match()
+    {
+        using var tmp = new TempCBL();
+        using var db = Fill(tmp);
+
+        var rows = db.DoQuery("j", [N1qlMeta.ID.ToN1qlSelectResult("j")], null!, N1qlExpr.Property("state").EqualTo(N1qlExpr.String("Queued")),
+            [N1qlOrdering.Expression(N1qlMeta.ID.ToN1qlPropExpr("j")).Ascending()], null, null);
+        Assert.Equal(["job-1", "job-4", "job-5"], rows.Select(r => (string)r[0]));
     }
 }

@@ -37,6 +37,24 @@ public class ChangeBufferTests
     }
 
     [Fact]
+    public async Task Merged_changes_keep_the_data_of_both()
+    {
+        using var buf = NewBuffer();
+        var first = Chg(ChangeOperation.Update, "a1");
+        first.data = new ChangeData { assets = [new Asset { id = "a1" }] };
+        var second = Chg(ChangeOperation.Update, "a2");
+        second.data = new ChangeData { clips = [new Clip { id = "c1" }] };
+        buf.Push(first);
+        buf.Push(second);
+
+        var (msgs, _) = await buf.PopAsync(10, CancellationToken.None);
+
+        var data = Assert.Single(msgs).change!.data!;
+        Assert.Equal("a1", Assert.Single(data.assets!).id);
+        Assert.Equal("c1", Assert.Single(data.clips!).id);
+    }
+
+    [Fact]
     public async Task End_marker_comes_after_the_changes_pushed_before_it()
     {
         using var buf = NewBuffer();

@@ -28,6 +28,15 @@ public class JsonPatchServiceTests
         Assert.Equal("dev", patched.user);
     }
 
+    [Fact]
+    public void Member_that_is_null_in_the_model_can_be_replaced()
+    {
+        var model = new ConfigurationResource { id = "c1", classId = null };
+        var patch = JsonDocument.Parse("""[{"op":"replace","path":"/classId","value":"new"}]""").RootElement;
+
+        Assert.Equal("new", svc.ApplyJsonPatch(model, patch).classId);
+    }
+
     [Theory]
     [InlineData("""[{"op":"test","path":"/rev","value":"2-b"},{"op":"replace","path":"/rev","value":"3-c"}]""")]
     [InlineData("""[{"op":"replace","path":"/missing/x","value":1}]""")]

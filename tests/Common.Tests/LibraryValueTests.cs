@@ -48,6 +48,18 @@ public class LibraryValueTests
         }
     }
 
+    [Fact]
+    public void Giving_a_value_to_an_unset_property_that_cannot_be_updated_is_refused()
+    {
+        var validator = new MetadataValidator();
+        validator.SetSchema([new MetadataSchema { key = "reel", type = MetadataType.String, canUpdate = false }]);
+        var current = new List<MetadataProperty> { new() { key = "reel", type = MetadataType.String } };
+        var sent = new List<MetadataProperty> { new() { key = "reel", type = MetadataType.String, value = "A001".ObjectToJsonElement() } };
+
+        var ex = Assert.Throws<EHubException>(() => validator.Validate(sent, current, true));
+        Assert.Equal(EHubError.InvalidArg, ex.Error);
+    }
+
     class Handler : HttpMessageHandler
     {
         public List<Uri> Requests = [];

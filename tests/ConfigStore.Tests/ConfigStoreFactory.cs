@@ -91,12 +91,12 @@ public sealed class ConfigStoreFactory : WebApplicationFactory<CYLAREX.EDIUS.Hub
         };
     }
 
-    public async Task<HttpClient> ClientFor(string user)
+    public async Task<HttpClient> ClientFor(string user, string? clientId = null)
     {
         await Services.GetRequiredService<IMaintenanceStatus>().WaitForComplete(CancellationToken.None);
         var client = CreateClient();
         var token = new JwtSecurityTokenHandler().WriteToken(new JwtSecurityToken(
-            "test", "ehub_api", [new Claim("sub", user)], DateTime.UtcNow, DateTime.UtcNow.AddHours(1),
+            "test", "ehub_api", [new Claim("sub", user), .. clientId == null ? Array.Empty<Claim>() : [new Claim("client_id", clientId)]], DateTime.UtcNow, DateTime.UtcNow.AddHours(1),
             new SigningCredentials(Key, SecurityAlgorithms.HmacSha256)));
         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
         return client;

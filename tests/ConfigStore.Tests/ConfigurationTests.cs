@@ -150,6 +150,19 @@ public class ConfigurationTests(ConfigStoreFactory factory) : IClassFixture<Conf
     }
 
     [Fact]
+    public async Task ImpersonateUser_IsTakenFromAServiceProgramsTokenOnly()
+    {
+        var service = await factory.ClientFor("service-program", clientId: "service-program");
+        service.DefaultRequestHeaders.Add("Impersonate-User", "bob");
+        var created = await Create(service, "User", "impersonate", "default");
+        Assert.Equal("bob", created.GetProperty("user").GetString());
+
+        var alice = await factory.ClientFor("alice", clientId: "ehub_cli");
+        alice.DefaultRequestHeaders.Add("Impersonate-User", "bob");
+        await Json(await alice.GetAsync($"{Base}/{created.GetProperty("id").GetString()}"), HttpStatusCode.MethodNotAllowed);
+    }
+
+    [Fact]
     public async Task Bulk_RunsEachOperationAndReportsItsResult()
     {
         var client = await factory.ClientFor("alice");

@@ -6,7 +6,9 @@ using System.Text;
 using System.Text.Json;
 using CYLAREX.EDIUS.Hub.IdentityService;
 using CYLAREX.EDIUS.Hub.Models;
+using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using OpenIddict.Abstractions;
 using Xunit;
@@ -230,6 +232,29 @@ public class IdentityServiceTests(IdentityServiceFixture service)
         Assert.Equal("[]", await client.GetStringAsync("edius-hub/identity/v1/syncTargets"));
         var response = await client.PostAsync("syncContexts", JsonContent.Create(new { continuous = false }));
         Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+    }
+
+    [Fact]
+    public async Task Users_are_counted_and_listed_with_a_query_expression_too()
+    {
+        var repo = service.Services.GetRequiredService<IIdentityRepository>();
+        Assert.Equal((await repo.CountAsync<User>(null)).total, (await repo.CountAsync<User>(QueryExpression.Config())).total);
+        Assert.Equal((await repo.QueryModelsAsync<User>(null, null, null)).Count, (await repo.QueryModelsAsync<User>(QueryExpression.Config(), null, null)).Count);
+    }
+
+    [Fact]
+    public async Task Request_a_proxy_forwards_as_https_is_not_redirected()
+    {
+        // the https port a redirect would go to, as Kestrel's https endpoint gives it outside the test server
+        service.Services.GetRequiredService<IConfiguration>()["HTTPS_PORT"] = "443";
+        using var http = service.CreateClient(new WebApplicationFactoryClientOptions
+        {
+            BaseAddress = new Uri("http://localhost/edius-hub/identity/v1/"),
+            AllowAutoRedirect = false,
+        });
+        var request = new HttpRequestMessage(HttpMethod.Get, "service/healthcheck");
+        request.Headers.Add("X-Forwarded-Proto", "https");
+        Assert.Equal(HttpStatusCode.OK, (await http.SendAsync(request)).StatusCode);
     }
 
     [Fact]

@@ -25,9 +25,8 @@ public static class CBLN1qlExtensions
 	public static List<object[]> DoQuery(this CBLDatabase db, string dbAlias, IN1qlSelectResult[] selectResults, IN1qlJoin[] joins, IN1qlExpr whereExpr, IN1qlOrdering[] orders, int? start, int? count
 		, Action<IQuery, string>? onQueryCreated = null)
 	{
-		// A null count becomes a limit of one row, so callers wanting more must pass count
-		// explicitly.
-		var queryExp = selectResults.ToSelectString() + N1qlDataSource.Database().As(dbAlias).ToFromString() + joins.ToJoinString() + whereExpr.ToWhereString() + orders.ToOrderString() + CYLAREX.EDIUS.Hub.N1ql.N1ql.ToOffsetString(start, count ?? 1);
+		// A null count writes no LIMIT, so every matching row is returned.
+		var queryExp = selectResults.ToSelectString() + N1qlDataSource.Database().As(dbAlias).ToFromString() + joins.ToJoinString() + whereExpr.ToWhereString() + orders.ToOrderString() + CYLAREX.EDIUS.Hub.N1ql.N1ql.ToOffsetString(start, count);
 
 		List<object[]>? result = null;
 		// The query, its execution and the reading of its rows all run inside one batch, so the

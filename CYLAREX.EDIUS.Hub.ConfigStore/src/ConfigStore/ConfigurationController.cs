@@ -36,6 +36,13 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
             {
                 if (!String.IsNullOrEmpty(userName))
                 {
+                    // Only a service-side program (a client credentials token, whose subject is the
+                    // client itself) may act for another user.
+                    var client = User.FindFirst("client_id")?.Value;
+                    if (String.IsNullOrEmpty(client) || client != User.FindFirst("sub")?.Value)
+                    {
+                        throw new EHubException(EHubError.NotAllowed);
+                    }
                     return userName;
                 }
             }

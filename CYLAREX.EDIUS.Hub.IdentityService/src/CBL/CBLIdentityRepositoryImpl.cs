@@ -321,13 +321,9 @@ namespace CYLAREX.EDIUS.Hub.CBL
             var exp = conds.Aggregate((IExpression)null, (e, x) => e.ConcatAnd(x));
 
             // conds is always empty here, so exp starts as null; the docType condition is added
-            // only when qe is null.
-            if (exp != null || qe == null)
-            {
-                // ConcatAnd joins the docType condition with the condition built so far.
-                exp = Expression.Property("docType").EqualTo(Expression.String(CBLIdentityExtensions.GetIdentityDocType(typeof(T)).ToString()))
-                    .ConcatAnd(exp);
-            }
+            // whether or not qe is given, and ConcatAnd joins it with the condition built so far.
+            exp = Expression.Property("docType").EqualTo(Expression.String(CBLIdentityExtensions.GetIdentityDocType(typeof(T)).ToString()))
+                .ConcatAnd(exp);
 
             return exp;
         }

@@ -233,14 +233,11 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             var subExps = new List<Query.IExpression>();
 
             var subExp = subExps.Aggregate<Query.IExpression?, Query.IExpression?>(null, (e, x) => e.ConcatAnd(x));
-            if (subExp != null || qe == null)
-            {
-                subExp = Query.Expression
-                    .Property("docType")
-                    .EqualTo(Query.Expression
-                        .String(typeof(T).GetIdentityDocType().ToString()))
-                    .ConcatAnd(subExp);
-            }
+            subExp = Query.Expression
+                .Property("docType")
+                .EqualTo(Query.Expression
+                    .String(typeof(T).GetIdentityDocType().ToString()))
+                .ConcatAnd(subExp);
             return subExp;
         }
 

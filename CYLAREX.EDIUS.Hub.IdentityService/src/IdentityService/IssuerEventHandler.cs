@@ -18,8 +18,9 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
         {
             UriBuilder uri = new(context.Issuer);
             uri.Path = "/edius-hub/identity/v1/".Trim('/');
-            if (_httpContextAccessor.HttpContext!.Request.Headers.TryGetValue("X-Forwarded-Host", out var forwardedHost)
-                    && forwardedHost[0]!.Split(':') is string[] hostSegs
+            // The request's host, which Startup's forwarded-headers middleware sets from X-Forwarded-Host
+            // only when the request comes from a trusted proxy (the gateway on this machine).
+            if (_httpContextAccessor.HttpContext!.Request.Host.Value!.Split(':') is string[] hostSegs
                     && hostSegs.Length == 2)
             {
                 uri.Host = hostSegs[0];

@@ -21,14 +21,13 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             UriBuilder url = new(context.Issuer);
             url.Path = "/edius-hub/identity/v1/".Trim('/');
 
-            if (_httpContextAccessor.HttpContext.Request.Headers.TryGetValue("X-Forwarded-Host", out StringValues hosts))
+            // The request's host, which Startup's forwarded-headers middleware sets from X-Forwarded-Host
+            // only when the request comes from a trusted proxy (the gateway on this machine).
+            string[] parts = _httpContextAccessor.HttpContext.Request.Host.Value.Split(':');
+            if (parts.Length == 2)
             {
-                string[] parts = hosts[0].Split(':');
-                if (parts.Length == 2)
-                {
-                    url.Host = parts[0];
-                    url.Port = ushort.Parse(parts[1]);
-                }
+                url.Host = parts[0];
+                url.Port = ushort.Parse(parts[1]);
             }
 
             context.Issuer = url.Uri;
@@ -51,14 +50,13 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
             UriBuilder url = new(context.Issuer);
             url.Path = "/edius-hub/identity/v1/".Trim('/');
 
-            if (_httpContextAccessor.HttpContext.Request.Headers.TryGetValue("X-Forwarded-Host", out StringValues hosts))
+            // The request's host, which Startup's forwarded-headers middleware sets from X-Forwarded-Host
+            // only when the request comes from a trusted proxy (the gateway on this machine).
+            string[] parts = _httpContextAccessor.HttpContext.Request.Host.Value.Split(':');
+            if (parts.Length == 2)
             {
-                string[] parts = hosts[0].Split(':');
-                if (parts.Length == 2)
-                {
-                    url.Host = parts[0];
-                    url.Port = ushort.Parse(parts[1]);
-                }
+                url.Host = parts[0];
+                url.Port = ushort.Parse(parts[1]);
             }
 
             context.Issuer = url.Uri;

@@ -320,14 +320,15 @@ namespace CYLAREX.EDIUS.Hub.IdentityService
 
             app.UseMiddleware<MaintenanceMiddleware>();
 
-            app.UseHttpsRedirection();
-
-            // Forwarded host and scheme are applied before routing so that URLs built from the
-            // request, such as those in the discovery document, reflect the proxy's view.
+            // Forwarded host and scheme are applied before HTTPS redirection and routing so that the
+            // redirect and URLs built from the request, such as those in the discovery document,
+            // reflect the proxy's view.
             app.UseForwardedHeaders(new ForwardedHeadersOptions()
             {
                 ForwardedHeaders = ForwardedHeaders.XForwardedHost | ForwardedHeaders.XForwardedProto,
             });
+            app.UseHttpsRedirection();
+
             // Routing sees paths with this prefix removed, so the OpenIddict endpoint paths above
             // are relative to it.
             app.UsePathBase("/edius-hub/identity/v1/");

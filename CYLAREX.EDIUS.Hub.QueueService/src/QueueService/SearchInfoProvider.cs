@@ -106,7 +106,7 @@ internal class SearchInfoProvider(List<QueueSchema> schemas) : ISearchInfoProvid
 
     private bool IsExactMatchSelectable(QueueJobDataType type)
     {
-        // Only Byte fields offer an exact-match choice.
+        // Only String fields offer an exact-match choice.
         return type == QueueJobDataType.String;
     }
 

@@ -53,34 +53,33 @@ namespace CYLAREX.EDIUS.Hub.Models
         public List<QueueJobChange>? queueJobChanges { get; set; }
 
         /// <summary>
-        /// Appends data's lists onto this instance's lists. A list that is null here is skipped, so
-        /// its incoming items are dropped. If this list exists but the matching list in data is
-        /// null, AddRange throws ArgumentNullException; the ! only silences the nullable warning.
+        /// Appends data's lists onto this instance's lists. A list that is null in data is skipped,
+        /// and a list that is null here is created first.
         /// </summary>
         public void Combine(ChangeData data)
         {
-            this.projects?.AddRange(data.projects!);
-            this.assets?.AddRange(data.assets!);
-            this.associations?.AddRange(data.associations!);
-            this.markers?.AddRange(data.markers!);
-            this.clips?.AddRange(data.clips!);
-            this.attachments?.AddRange(data.attachments!);
+            if (data.projects != null) (this.projects ??= []).AddRange(data.projects);
+            if (data.assets != null) (this.assets ??= []).AddRange(data.assets);
+            if (data.associations != null) (this.associations ??= []).AddRange(data.associations);
+            if (data.markers != null) (this.markers ??= []).AddRange(data.markers);
+            if (data.clips != null) (this.clips ??= []).AddRange(data.clips);
+            if (data.attachments != null) (this.attachments ??= []).AddRange(data.attachments);
 
-            this.syncContexts?.AddRange(data.syncContexts!);
-            this.syncTargets?.AddRange(data.syncTargets!);
+            if (data.syncContexts != null) (this.syncContexts ??= []).AddRange(data.syncContexts);
+            if (data.syncTargets != null) (this.syncTargets ??= []).AddRange(data.syncTargets);
 
-            this.metadataSchemas?.AddRange(data.metadataSchemas!);
+            if (data.metadataSchemas != null) (this.metadataSchemas ??= []).AddRange(data.metadataSchemas);
 
-            this.orders?.AddRange(data.orders!);
+            if (data.orders != null) (this.orders ??= []).AddRange(data.orders);
 
-            this.configurations?.AddRange(data.configurations!);
+            if (data.configurations != null) (this.configurations ??= []).AddRange(data.configurations);
 
-            this.renderJobChanges?.AddRange(data.renderJobChanges!);
+            if (data.renderJobChanges != null) (this.renderJobChanges ??= []).AddRange(data.renderJobChanges);
 
-            this.users?.AddRange(data.users!);
+            if (data.users != null) (this.users ??= []).AddRange(data.users);
 
-            this.queueChanges?.AddRange(data.queueChanges!);
-            this.queueJobChanges?.AddRange(data.queueJobChanges!);
+            if (data.queueChanges != null) (this.queueChanges ??= []).AddRange(data.queueChanges);
+            if (data.queueJobChanges != null) (this.queueJobChanges ??= []).AddRange(data.queueJobChanges);
         }
     }
 

@@ -463,8 +463,9 @@ namespace Days.ClientApplication
     }
 
     /// <summary>
-    /// The worker runs on the current synchronization context, so getObject and the tag creation
-    /// run on the UI thread. Only checked rows with an asset get coordinates.
+    /// The UI scheduler is handed to the worker as its state, so getObject reads the dependency
+    /// properties on the UI thread; the loop itself, the tag creation too, runs on a pool thread.
+    /// Only checked rows with an asset get coordinates.
     /// </summary>
     internal async Task SaveResultToDB()
     {

@@ -383,26 +383,19 @@ namespace Days.ClientApplication {
                                             if (type1 != LrdAssetType.Audio) { // 音声以外
                                                 if (reader.GetClipType() == LrdClipType.NormalClip) {
                                                     using (ILrdMediaAsset src = LrdMediaSourceResolver.CreateSource(DaysCore.ConvertFilePathToURI(originalpath))) {
-                                                        if (src == null) {
-                                                            // If the media cannot be opened, no clip element is
-                                                            // written for this file at all, not even one with
-                                                            // the fallback duration.
-                                                            continue;
-                                                        }
-                                                        using (ILrdMediaSource inSrc = src.Open()) {
-                                                            if (inSrc == null) {
-                                                                continue;
-                                                            }
+                                                        // If the media cannot be opened, the clip is still
+                                                        // written, with the fallback duration.
+                                                        using (ILrdMediaSource inSrc = src?.Open()) {
                                                             switch (type1) {
                                                             case LrdAssetType.Movie:
-                                                                using (ICtsVideoInfo vinfo = inSrc.GetVideoInfo()) {
+                                                                using (ICtsVideoInfo vinfo = inSrc?.GetVideoInfo()) {
                                                                     if (vinfo != null) {
                                                                         outpoint = vinfo.GetTotalFrames();
                                                                     }
                                                                 }
                                                                 break;
                                                             case LrdAssetType.Audio:
-                                                                using (ICtsAudioInfo aInfo = inSrc.GetAudioInfo()) {
+                                                                using (ICtsAudioInfo aInfo = inSrc?.GetAudioInfo()) {
                                                                     if (aInfo != null) {
                                                                         // The duration in frames is samples ÷ rate × fps,
                                                                         // rounded up so the last partial frame is kept. For

@@ -130,14 +130,14 @@ namespace Days.ClientApplication
                 String strLanguageDisplayName = GetLanguageName(strLanguage);
                 cbLanguage.SelectedItem = strLanguageDisplayName;
 
-                int index = 0; // Defalt
+                int index = 1; // Defalt
                 // The stored ThemeIndex and the combo index are in different orders: stored 0
                 // Default, 1 Dark, 2 Light; combo 0 Light, 1 Default, 2 Dark. The index set here
-                // does not apply that mapping.
+                // applies that mapping, the reverse of OnSelectionChangedColor.
                 if (((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).ThemeIndex == 1)
-                    index = 1;// Dark
+                    index = 2;// Dark
                 else if (((GenericPageDlg)GD[LrdGlobalConst.GenericPage]).ThemeIndex == 2)
-                    index = 2;// Light
+                    index = 0;// Light
                 cbColorMode.SelectedIndex = index;
             }
             catch { }

@@ -37,6 +37,7 @@ namespace Days.ClientApplication
         private int _IsEnableRedGUPDecoderIndex;
         LrdGlobalData GD = LrdGlobalData.GetInstance();
         private ObservableCollection<string> redList = new ObservableCollection<string>();
+        private readonly object redListLock = new object();
 
         /// <summary>
         /// This overload sets the capabilities directly and does no probing or list building.
@@ -52,7 +53,7 @@ namespace Days.ClientApplication
         {
             // UpdateUIParameter runs on a worker task and rebuilds redList, which is bound as the
             // combo box ItemsSource, so cross-thread changes must be synchronized.
-            BindingOperations.EnableCollectionSynchronization(redList, new object());
+            BindingOperations.EnableCollectionSynchronization(redList, redListLock);
             // Capability probing runs off the UI thread. If any probe throws, the error is
             // swallowed, and the properties keep their defaults (true for QSV and RAW, 0 for the
             // RED flag).
@@ -144,18 +145,22 @@ namespace Days.ClientApplication
 
         public ObservableCollection<string> CreateRedGPUModeList()
         {
-            redList.Clear();
-            redList.Add(Properties.Resources.RES_v151_strNoUse);
-            // Bit 1 of the flag means OpenCL and bit 2 means CUDA. For example, a flag of 3 gives
-            // three entries, a flag of 0 gives only the "not used" entry.
-            if ((_IsEnableRedGUPDecoderFlag & 1) > 0) redList.Add(Properties.Resources.RES_v151_strOpenCL);
-            if ((_IsEnableRedGUPDecoderFlag & 2) > 0) redList.Add(Properties.Resources.RES_v151_strCuda);
-            var ps = GD[LrdGlobalConst.PerformancePage] as PerformanceDlg;
-            int v = (int)(ps?.UseREDGPUModeDecode ?? 0);
-            // The saved mode is used directly as a list index and falls back to 0 when out of
-            // range. For example, with flag 1 the list has 2 entries, so a saved value of 2 gives
-            // index 0.
-            IsEnableRedGUPDecoderIndex = redList.Count > v ? v : 0;
+            lock (redListLock)
+            {
+                redList.Clear();
+                redList.Add(Properties.Resources.RES_v151_strNoUse);
+                // Bit 1 of the flag means OpenCL and bit 2 means CUDA. For example, a flag of 3 gives
+                // three entries, a flag of 0 gives only the "not used" entry.
+                if ((_IsEnableRedGUPDecoderFlag & 1) > 0) redList.Add(Properties.Resources.RES_v151_strOpenCL);
+                if ((_IsEnableRedGUPDecoderFlag & 2) > 0) redList.Add(Properties.Resources.RES_v151_strCuda);
+                var ps = GD[LrdGlobalConst.PerformancePage] as PerformanceDlg;
+                var v = ps?.UseREDGPUModeDecode ?? RedGPUMode.RedGPUMode_NotUse;
+                // The saved mode selects its own entry, as RedGpuModeChanged maps it back, and falls
+                // back to 0 when that entry is missing. For example, with flag 2 the list is "not
+                // used" and CUDA, so a saved CUDA gives index 1 and a saved OpenCL gives index 0.
+                string saved = v == RedGPUMode.RedGPUMode_CUDA ? Properties.Resources.RES_v151_strCuda : v == RedGPUMode.RedGPUMode_OpenCL ? Properties.Resources.RES_v151_strOpenCL : null;
+                IsEnableRedGUPDecoderIndex = Math.Max(0, redList.IndexOf(saved));
+            }
 
             return redList;
         }
