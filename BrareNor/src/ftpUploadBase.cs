@@ -365,11 +365,10 @@ namespace BrareNor
                         newFileNname = fileInf.Name;
                     }
 
-                    // Only the first file that reaches this point is checked for an existing copy.
-                    // A Yes answer lets every later file overwrite without asking.
+                    // Files are checked for an existing copy until the first one is found and
+                    // asked about. A Yes answer lets every later file overwrite without asking.
                     if (bInd == false)
                     {
-                        bInd = true;
                         FtpWebRequest requestFtp = BelbeLixer.CreateRequest(Host + tmporaryMidStr + newFileNname, WebRequestMethods.Ftp.GetFileSize);
 
                         try
@@ -397,6 +396,7 @@ namespace BrareNor
                                 }
                                           ));
 
+                                bInd = true;
                                 bIndCancel = bCan;
 
                             }

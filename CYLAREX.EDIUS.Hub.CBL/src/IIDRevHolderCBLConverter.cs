@@ -61,7 +61,7 @@ namespace CYLAREX.EDIUS.Hub.CBL
 
             JsonToModel = (json, ctx) =>
             {
-                var model = json.DocJson != null ? ctx.Options.DeserializeJsonString<T>(json.DocJson) : GetModelFromJson(json.DocJson!, ctx);
+                var model = GetModelFromJson == null ? ctx.Options.DeserializeJsonString<T>(json.DocJson!) : GetModelFromJson(json.DocJson!, ctx);
                 model.id = json.Id;
                 model.rev = json.Rev;
                 return model;

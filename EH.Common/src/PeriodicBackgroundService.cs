@@ -34,9 +34,8 @@ public abstract class PeriodicBackgroundService : BackgroundService
             }
             catch (Exception ex)
             {
+                // A failed run ends only this run; the next one follows after Period.
                 _executedOnce.TrySetException(ex);
-                // Rethrowing ends the loop, so one failed run stops all further runs.
-                throw;
             }
 
             // 実行完了後に period 待ち

@@ -146,6 +146,12 @@ public class AssetStoreTests
         var miss = await Json(await client.PostAsJsonAsync(Base + "assets/_search",
             JsonNode.Parse("""{"query":{"eq":{"asset:metadata:title":"searched-harbour"}},"maxResults":10}""")));
         Assert.Empty(miss["assets"]!.AsArray());
+
+        // Without maxResults a search gives a page of the default size, not one result.
+        await CreateAsset("searched-harbour-2.mxf");
+        var all = await Json(await client.PostAsJsonAsync(Base + "assets/_search",
+            JsonNode.Parse("""{"query":{"in":{"asset:metadata:title":["searched-harbour.mxf","searched-harbour-2.mxf"]}}}""")));
+        Assert.Equal(2, all["assets"]!.AsArray().Count);
     }
 
     [Fact]

@@ -97,4 +97,17 @@ public class QueryTests
             [N1qlOrdering.Expression(N1qlMeta.ID.ToN1qlPropExpr("j")).Ascending()], null, null);
         Assert.Equal(["job-1", "job-4", "job-5"], rows.Select(r => (string)r[0]));
     }
+
+    [Fact]
+    public void N1ql_group_returns_every_selected_column()
+    {
+        using var tmp = new TempCBL();
+        using var db = Fill(tmp);
+
+        var state = N1qlExpr.Property("state");
+        var groups = db.DoGroup("j", null, [N1qlSelectResult.Expression(state), N1qlSelectResult.Expression(N1qlFunction.Count(N1qlExpr.Property("name")))],
+            null!, null!, [state], null!, null, null, out var total);
+        Assert.Equal(3, total);
+        Assert.Equal(["Done:1", "Queued:3", "Running:2"], groups!.Select(g => $"{g.Item1[0]}:{g.Item1[1]}").Order());
+    }
 }

@@ -2,6 +2,9 @@ using System.Net;
 using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
+using CYLAREX.EDIUS.Hub.ConfigStore;
+using CYLAREX.EDIUS.Hub.Models;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace ConfigStore.Tests;
 
@@ -201,6 +204,22 @@ public class ConfigurationTests(ConfigStoreFactory factory) : IClassFixture<Conf
 
         await Json(await client.GetAsync($"{Base}/{kept}"), HttpStatusCode.OK);
         Assert.Empty((await Json(await client.GetAsync($"{Base}?classId=bulk-fail&environment=new"), HttpStatusCode.OK)).EnumerateArray());
+    }
+
+    [Fact]
+    public async Task KeyBulk_KeyCreatedThenDeletedInOneRequestIsGone()
+    {
+        var client = await factory.ClientFor("alice");
+        var id = (await Create(client, "User", "key-bulk", "default")).GetProperty("id").GetString()!;
+        using var scope = factory.Services.CreateScope();
+        var service = scope.ServiceProvider.GetRequiredService<IConfigService>();
+
+        var res = await service.KeyBulkOperation("alice", id, new KeyBulkRequest { operations = [
+            new() { ope = DocOperationType.Create, id = "tmp", doc = new ConfigurationKey { key = "tmp", value = JsonDocument.Parse("1").RootElement } },
+            new() { ope = DocOperationType.Delete, id = "tmp" }] });
+
+        Assert.Equal(2, res.results.Count);
+        Assert.Equal(0, (await Json(await client.GetAsync($"{Base}/{id}"), HttpStatusCode.OK)).GetProperty("keys").GetArrayLength());
     }
 
     [Fact]

@@ -97,8 +97,6 @@ namespace BrareNor
 
                         if (!bCheckFile)
                         {
-                            bCheckFile = true;
-
                             // 사이즈로 같은 이름의 파일인지 체크
                             FtpWebRequest req = BelbeLixer.CreateRequest(Host + newFolderName + newFileNname,
                                 "SIZE");
@@ -127,6 +125,7 @@ namespace BrareNor
                                 if (response.ContentLength > 0)
                                 {
                                     Application.Current.Dispatcher.Invoke(act_show);    // 파일이 있다는 Warning Box
+                                    bCheckFile = true;
                                     bIndCancel = bCan;
                                 }
                             }
@@ -137,8 +136,8 @@ namespace BrareNor
                         //업로드 시작
                         FtpWebRequest request = BelbeLixer.CreateRequest(Host + newFolderName + newFileNname,
                             "STOR");
-                        // A cancel from the first file's warning stops the whole batch; files
-                        // already sent stay uploaded.
+                        // A cancel from the warning stops the whole batch; files already sent
+                        // stay uploaded.
                         if (bIndCancel)
                             return newFileNname;
 

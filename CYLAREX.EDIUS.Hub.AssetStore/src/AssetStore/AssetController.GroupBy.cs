@@ -22,13 +22,13 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
             [FromBody] AssetSearchGroupRequest searchReq,
             CancellationToken cancellation)
         {
-            // Paging defaults match SearchAssets: offset 0 and one result when omitted.
+            // Paging defaults match SearchAssets: offset 0 and, when omitted, the repository's default count.
             var paramSet = new Models.Search.ParameterSet()
             {
                 query = searchReq.query?.ToSearchOperation(),
                 groupBy = searchReq.groupBy,
                 startAt = searchReq.startAt ?? 0,
-                maxResults = searchReq.maxResults ?? 1,
+                maxResults = searchReq.maxResults ?? 0,
             };
 
             var res = await assetSvc.AssetSearchGroupBy(paramSet, cancellation).ConfigureAwait(false);

@@ -504,7 +504,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 query = searchReq.query?.ToSearchOperation(),
                 orderBy = searchReq.orderBy?.ToSearchOrderBy(),
                 startAt = searchReq.startAt ?? 0,
-                maxResults = searchReq.maxResults ?? 1,
+                maxResults = searchReq.maxResults ?? 0,
             };
 
             var option = new GetDocumentOptions(null, retrieveMetadataName, cancellation);

@@ -329,7 +329,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 query = searchReq.query?.ToSearchOperation(),
                 orderBy = ((Models.SearchRequest)searchReq).orderBy?.ToSearchOrderBy(),
                 startAt = searchReq.startAt ?? 0,
-                maxResults = searchReq.maxResults ?? 1,
+                maxResults = searchReq.maxResults ?? 0,
             };
 
             var result = await this.clipSvc.SearchClips(set, new GetDocumentOptions(mergeWithParent: mergeWithParent, getMetadataName: retrieveMetadataName, cancellation: cancellation)).ConfigureAwait(false);
@@ -352,7 +352,7 @@ namespace CYLAREX.EDIUS.Hub.AssetStore
                 query = searchReq.query?.ToSearchOperation(),
                 groupBy = searchReq.groupBy,
                 startAt = searchReq.startAt ?? 0,
-                maxResults = searchReq.maxResults ?? 1,
+                maxResults = searchReq.maxResults ?? 0,
             };
 
             var result = await this.clipSvc.ClipSearchGroupBy(set, cancellation).ConfigureAwait(false);

@@ -140,9 +140,9 @@ public static class CBLN1qlExtensions
 			start ??= 0;
 			// Unbounded paging: subtracting start keeps start + count from overflowing int.
 			count ??= int.MaxValue - start;
-			// Column 0 holds the group count, so grouped values are read from columns 1 through
-			// the number of group-by expressions.
-			var ord = Enumerable.Range(1, groupByExps.Length).ToArray();
+			// Column 0 holds the group count, so the selected values are read from columns 1 through
+			// the number of select results.
+			var ord = Enumerable.Range(1, selectResults.Length).ToArray();
 			result = rs.Select(r =>
 			          {
 				          var id = cur++;

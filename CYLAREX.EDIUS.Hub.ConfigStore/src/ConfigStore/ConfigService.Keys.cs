@@ -345,15 +345,16 @@ namespace CYLAREX.EDIUS.Hub.ConfigStore
                         switch (ope.ope) {
                         case DocOperationType.Create: {
                                 // A null rev skips the revision check, which already ran in the
-                                // first pass.
+                                // first pass. A key that a later operation deleted is no longer
+                                // there, and the result shows the operation's own doc.
                                 var (config, i) = configMap.GetKey(user, id, ope.id, null);
-                                r.doc = config.keys[i];
+                                r.doc = i < 0 ? ope.doc : config.keys[i];
                                 r.repoResult = null;
                             }
                             break;
                         case DocOperationType.Update: {
                                 var (config, i) = configMap.GetKey(user, id, ope.id, null);
-                                r.doc = config.keys[i];
+                                r.doc = i < 0 ? ope.doc : config.keys[i];
                                 r.repoResult = null;
                             }
                             break;

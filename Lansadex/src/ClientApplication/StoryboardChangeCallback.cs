@@ -1662,8 +1662,8 @@ namespace Days.ClientApplication
                     return;
 
                 var previewImage = window.MWVM.GetPreviewImage();
-                // Updates are made only when the preview is the BGM of the changed storyboard.
-                if (previewImage.mediaType != MediaType.BGM || previewImage.StoryboardID != sid.id) return;
+                // Updates are made only when the preview is a clip of the changed storyboard.
+                if (previewImage.StoryboardID != sid.id) return;
 
                 var det = window.uPage as LrdThumbnailDetailView;
                 if (det == null)

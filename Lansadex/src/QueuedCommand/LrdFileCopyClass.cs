@@ -139,9 +139,9 @@ namespace Days.QueuedCommand
 
                 resExe = exe.Execute();
 
-                // Status.Close is queued to the UI thread because Do runs off it. Both the close
-                // and UIEnd happen only on success; on an ILrdCoreException the window is left for
-                // GetSetStatusWindow or the user to close.
+                // Status.Close is queued to the UI thread because Do runs off it. On an
+                // ILrdCoreException the window is closed too and UIEnd gets null, as from
+                // CopyFinished.
                 Application.Current.Dispatcher.BeginInvoke(new Action(() => status.Close()));
 
                 if (UIEnd != null)
@@ -149,7 +149,14 @@ namespace Days.QueuedCommand
                     UIEnd(resExe);
                 }
             }
-            catch (ILrdCoreException) { }
+            catch (ILrdCoreException)
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() => status.Close()));
+                if (UIEnd != null)
+                {
+                    UIEnd(null);
+                }
+            }
             finally
             {
                 // Dispose is taken under lockObj so it cannot race GetSetStatusWindow and Cancel,
